@@ -1,0 +1,30 @@
+namespace Ixdalin.Cctv.DeviceApi
+{
+    /// <summary>
+    /// Defines which modes of dual recordings are enabled.
+    /// 
+    /// Using value based enumeration to enable bitwise combination of values.
+    /// </summary>
+    public enum DualRecordingEnum
+    {
+        /// <summary>
+        /// No dual recording enabled
+        /// </summary>
+        NoRecording,
+
+        /// <summary>
+        /// The single recording is enabled.
+        /// </summary>
+        SingleRecording,
+
+        /// <summary>
+        /// The secondary recording is enabled.
+        /// </summary>
+        SecondaryRecording,
+
+        /// <summary>
+        /// The buffered recording is enabled.
+        /// </summary>
+        BufferedRecording
+    }
+}

@@ -1,0 +1,12 @@
+namespace Ixdalin.Db
+{
+	/// <summary>
+	/// Utiliy to build a parameterized update statement
+	/// </summary>
+	public class DbUpdater
+	{
+		public DbUpdater()
+        {
+        }
+	}
+}

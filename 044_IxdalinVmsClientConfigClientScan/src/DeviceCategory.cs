@@ -1,0 +1,19 @@
+namespace Ixdalin.Vms.Client.ConfigClient.Scan
+{
+    /// <summary>
+    /// Unknown is zero, so it is the default value of an unset field.
+    /// </summary>
+    public enum DeviceCategory
+    {
+        Unknown = 0,
+        Vrm = 1,
+        Vsg = 2,
+        Dvr = 3,
+        VidosNvr = 4,
+        VrmPool = 5,
+        Encoder = 6,
+        OnvifEncoder = 7,
+        Storage = 8,
+        Decoder = 9
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video
+{
+    /// <summary>
+    /// Carries the old and new visibility of the additional data area so a handler can react to the
+    /// transition rather than only to the final state.
+    /// </summary>
+    public class AdditionalDataAreaVisibilityChangedEventArgs : EventArgs
+    {
+        public AdditionalDataAreaVisibilityChangedEventArgs(AreaVisibility previuos, AreaVisibility current)
+        {
+            Previous = previuos;
+            Current = current;
+        }
+
+        public AreaVisibility Current { get; private set; }
+
+        public AreaVisibility Previous { get; private set; }
+    }
+}

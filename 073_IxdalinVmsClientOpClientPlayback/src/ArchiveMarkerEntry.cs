@@ -1,0 +1,9 @@
+namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService
+{
+    /// <summary>
+    /// Base entry for timeline markers
+    /// </summary>
+    public class ArchiveMarkerEntry : ArchiveEntry
+    {
+    }
+}

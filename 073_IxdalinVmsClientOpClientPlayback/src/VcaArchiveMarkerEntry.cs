@@ -1,0 +1,9 @@
+namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService
+{
+    /// <summary>
+    /// Marker for additional VCA Data
+    /// </summary>
+    public class VcaArchiveMarkerEntry : ArchiveMarkerEntry
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using Ixdalin.Controls.Toolkit;
+
+namespace Ixdalin.Vms.Config.CompoundEvents.ConditionTree
+{
+    /// <summary>
+    /// Only object leaves can be selected, and several at once. Every other node cannot be
+    /// selected.
+    /// </summary>
+    internal class ConditionTreeSelectTypeProvider : SelectTypeProvider
+    {
+        public SelectType SelectType(object tag)
+        {
+            if (tag is CompoundEventObjectTag)
+            {
+                return SelectType.Multiple;
+            }
+
+            return SelectType.None;
+        }
+    }
+}

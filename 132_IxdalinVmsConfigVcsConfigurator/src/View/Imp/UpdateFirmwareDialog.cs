@@ -1,0 +1,401 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using Ixdalin.HostApplication.GuiHost;
+using Ixdalin.Utilities.Diagnostics;
+using Ixdalin.Vms.Client.ConfigClient.ConfigPermissions;
+using Ixdalin.Vms.Config.VcsConfigurator.View.Properties;
+using Ixdalin.Vms.Config.VcsConfigurator.ViewModel;
+using Ixdalin.Vms.Filter;
+using Ixdalin.Controls.FilterTextBox;
+using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Permissions;
+using Infragistics.Win;
+using Infragistics.Win.UltraWinGrid;
+using Infragistics.Win.UltraWinToolbars;
+
+namespace Ixdalin.Vms.Config.VcsConfigurator.View.Imp
+{
+    /// <summary>
+    /// Dialog shown when user requested to update firmware.
+    /// </summary>
+    internal class UpdateFirmwareDialog : VcsConfigDialogBase, IIpConfigDialog
+    {
+        #region Constants
+
+        private const string ColumnKeyPlatform = "Platform";
+
+        #endregion Constants
+
+        #region Fields
+
+        private static readonly log4net.ILog Logger = log4net.LogManager.GetLogger(typeof(UpdateFirmwareDialog));
+
+        private System.ComponentModel.IContainer components;
+        private System.Windows.Forms.ContextMenuStrip contextMenuFirmware;
+        private System.Windows.Forms.ToolStripMenuItem menuItemSelectAll;
+        private System.Windows.Forms.ToolStripMenuItem menuItemRefreshState;
+        private System.Windows.Forms.ToolStripMenuItem menuItemUpdateFirmware;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
+        private System.Windows.Forms.ToolStripMenuItem menuItemAuthenticate;
+
+        #endregion
+
+        /// <summary>
+        /// Creates a new instance.
+        /// </summary>
+        /// <param name="filterFactory">Factory used for creating a filter.</param>
+        /// <param name="filterTextBoxRecentList">List that provides the data for the recent list in the <see cref="FilterTextBox"/> control.</param>
+        /// <param name="viewModel">View model which is associated with the form.</param>
+        public UpdateFirmwareDialog(IFilterFactory filterFactory, IList<string> filterTextBoxRecentList, IVcsConfigViewModel viewModel)
+            : base(filterFactory, filterTextBoxRecentList, viewModel)
+        {
+            this.InitializeComponent();
+
+            // The toolbar button and the context menu item share one handler, so both pass the
+            // same checks and warning.
+            this.toolBar.Tools["UpdateFirmwareTool"].ToolClick += this.OnMenuItemUpdateFirmwareClick;
+
+            AreaServiceAccessor.SetArea(AreasEnum.Firmwareupdate, this);
+            AreaServiceAccessor.SetArea(AreasEnum.AllConfigWritePermissionCheckBox, this.closeButton);
+        }
+
+        #region IIpConfigDialog Members
+
+        void IIpConfigDialog.ShowDialog()
+        {
+            if (!this.CheckForDevices())
+            {
+                return;
+            }
+
+            // Ping results and property changes are hooked up before the grid is filled and states
+            // are refreshed, so the first state updates reach the grid.
+            this.viewModel.RegisterForPingResult();
+            this.viewModel.PropertyChanged += this.OnViewModelPropertyChanged;
+
+            this.RebuildDevices(this.viewModel.Devices);
+            viewModel.RefreshStates(this.viewModel.Devices);
+
+            base.ShowDialog();
+
+            // Runs only after the modal dialog has closed.
+            this.viewModel.DeregisterFromPingResult();
+        }
+
+        #endregion
+
+        #region Protected methods
+
+        /// <summary>
+        /// Called when the columns for the grid should be added.
+        /// </summary>
+        /// <seealso cref="Ixdalin.Vms.Config.VcsConfigurator.View.Imp.VcsConfigDialogBase.AddColumns()"/>
+        protected override void AddColumns()
+        {
+            base.AddColumns();
+            // IP address, firmware and platform columns follow the base columns, each 70 wide and
+            // passing false.
+            this.AddGridColumn(ColumnKeyCurrentIpAddress, Resources.DevicesGridColumn_IpAddress, 70, false);
+            this.AddGridColumn(ColumnKeyFirmwareVersion, Resources.DevicesGridColumn_FirmwareVersion, 70, false);
+            this.AddGridColumn(ColumnKeyPlatform, Resources.DevicesGridColumn_Platform, 70, false);
+
+            // There is no apply step here; firmware upload is started directly from the command.
+            this.applyButton.Visible = false;
+        }
+
+        protected override void InitializeColumns()
+        {
+            base.InitializeColumns();
+
+            // The base must have created the columns before the IP address column can get its
+            // default ascending sort.
+            this.GetGridColumn(ColumnKeyCurrentIpAddress).SortIndicator = SortIndicator.Ascending;
+        }
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #endregion
+
+        #region Private methods
+
+        private void OnMenuItemRefreshStateClick(object sender, System.EventArgs e)
+        {
+            var devices = this.GetSelectedDevices(false);
+            this.viewModel.RefreshStates(devices);
+        }
+
+        private void OnMenuItemSelectAllClick(object sender, System.EventArgs e)
+        {
+            this.SelectAllRows();
+        }
+
+        private void OnMenuItemAuthenticateClick(object sender, System.EventArgs e)
+        {
+            IList<IVcsConfigDeviceViewModel> devices = this.GetSelectedDevices(false);
+            // Authentication handles exactly one device, matching the rule that enables this menu
+            // item.
+            if (devices.Count == 1)
+            {
+                this.viewModel.AuthenticateAsync(devices[0]);
+            }
+        }
+
+        private void OnMenuItemUpdateFirmwareClick(object sender, System.EventArgs e)
+        {
+            if (!CheckOnlyEditableDevicesSelected(true))
+            {
+                return;
+            }
+
+            // The user must confirm the upload warning. OK is the default button.
+            System.Windows.Forms.DialogResult result = MessageBox.Show(Resources.FirmwareUploadWarning,
+                    System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Asterisk,
+                    System.Windows.Forms.MessageBoxDefaultButton.Button1, 0);
+
+            if (result == System.Windows.Forms.DialogResult.OK)
+            {
+                // If the view model does not implement IUpdateFirmwareDialogViewModel, confirming
+                // does nothing.
+                var dialogViewModel = this.viewModel as IUpdateFirmwareDialogViewModel;
+                // The selection is read again after the warning closes.
+                dialogViewModel?.UpdateFirmware(this.GetSelectedDevices(false));
+            }
+        }
+
+        /// <summary>
+        /// Updates the enabled states of the toolbar and context menu commands.
+        /// </summary>
+        protected override void UpdateGridCommandEnabledStates()
+        {
+            var selectedDevices = this.GetSelectedDevices(false);
+
+            var applyIsRunning = this.viewModel.ApplyIsRunning;
+
+            // Requires the firmware area to be unrestricted, no apply running, and at least one
+            // editable device selected.
+            bool hasStates = !AreaServiceAccessor.IsRestricted(AreasEnum.Firmwareupdate) && !applyIsRunning && selectedDevices.Any(d => d.IsEditable());
+            // Also needs at least one VCS device in the selection. It need not be the editable
+            // one.
+            bool hasVideoChannelScanner = hasStates && selectedDevices.Any(d => d.IsVcsDevice());
+            this.menuItemUpdateFirmware.Enabled = hasVideoChannelScanner;
+
+            // Offered only for a single device that is Locked or Off.
+            this.menuItemAuthenticate.Enabled = !AreaServiceAccessor.IsRestricted(AreasEnum.Firmwareupdate) &&
+                                                !applyIsRunning &&
+                                                selectedDevices.Count == 1 && (selectedDevices[0].State == DeviceStateEnum.Locked || selectedDevices[0].State == DeviceStateEnum.Off);
+
+            this.menuItemRefreshState.Enabled = !applyIsRunning;
+
+            // The toolbar button mirrors the menu item's enabled state.
+            this.toolBar.Tools["UpdateFirmwareTool"].SharedProps.Enabled = hasVideoChannelScanner;
+
+            // With nothing selected the grid gets no context menu, so right-clicking shows
+            // nothing.
+            if (selectedDevices.Count >= 1)
+            {
+                this.devicesGrid.ContextMenuStrip = this.contextMenuFirmware;
+            }
+            else
+            {
+                this.devicesGrid.ContextMenuStrip = null;
+            }
+        }
+
+        #endregion
+
+        #region Windows Form Designer generated code
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            Infragistics.Win.UltraWinToolbars.UltraToolbar ultraToolbar1 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("UpdateFirmwareToolbar");
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(UpdateFirmwareDialog));
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool1 = new Infragistics.Win.UltraWinToolbars.ButtonTool("RefreshAllStatesTool");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool2 = new Infragistics.Win.UltraWinToolbars.ButtonTool("SelectAllTool");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool4 = new Infragistics.Win.UltraWinToolbars.ButtonTool("UpdateFirmwareTool");
+            Infragistics.Win.UltraWinToolbars.LabelTool labelTool1 = new Infragistics.Win.UltraWinToolbars.LabelTool("EmptyTool");
+            Infragistics.Win.UltraWinToolbars.ControlContainerTool controlContainerTool1 = new Infragistics.Win.UltraWinToolbars.ControlContainerTool("FilterTool");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool3 = new Infragistics.Win.UltraWinToolbars.ButtonTool("UpdateFirmwareTool");
+            Infragistics.Win.Appearance appearance1 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance2 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance3 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance4 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance5 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance6 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance7 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance8 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance9 = new Infragistics.Win.Appearance();
+            this.contextMenuFirmware = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.menuItemRefreshState = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemSelectAll = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemUpdateFirmware = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
+            this.menuItemAuthenticate = new System.Windows.Forms.ToolStripMenuItem();
+            ((System.ComponentModel.ISupportInitialize)(this.toolBar)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.devicesGrid)).BeginInit();
+            this.buttonPanel.SuspendLayout();
+            this.contextMenuFirmware.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // toolBar
+            // 
+            this.toolBar.MenuSettings.ForceSerialization = true;
+            ultraToolbar1.DockedColumn = 0;
+            ultraToolbar1.DockedRow = 0;
+            controlContainerTool1.ControlName = "filterTextBox";
+            ultraToolbar1.NonInheritedTools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            buttonTool1,
+            buttonTool2,
+            buttonTool4,
+            labelTool1,
+            controlContainerTool1});
+            resources.ApplyResources(ultraToolbar1, "ultraToolbar1");
+            this.toolBar.Toolbars.AddRange(new Infragistics.Win.UltraWinToolbars.UltraToolbar[] {
+            ultraToolbar1});
+            this.toolBar.ToolbarSettings.AllowCustomize = Infragistics.Win.DefaultableBoolean.False;
+            this.toolBar.ToolbarSettings.AllowHiding = Infragistics.Win.DefaultableBoolean.False;
+            this.toolBar.ToolbarSettings.FillEntireRow = Infragistics.Win.DefaultableBoolean.True;
+            this.toolBar.ToolbarSettings.PaddingLeft = 8;
+            this.toolBar.ToolbarSettings.PaddingRight = 8;
+            appearance1.Image = Resources.UpdateFirmware;
+            buttonTool3.SharedPropsInternal.AppearancesSmall.Appearance = appearance1;
+            resources.ApplyResources(buttonTool3.SharedPropsInternal, "buttonTool3.SharedPropsInternal");
+            buttonTool3.SharedPropsInternal.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.ImageAndText;
+            buttonTool3.ForceApplyResources = "SharedPropsInternal";
+            this.toolBar.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            buttonTool3});
+            // 
+            // _IpDeviceConfiguratorForm_Toolbars_Dock_Area_Left
+            // 
+            resources.ApplyResources(this._IpDeviceConfiguratorForm_Toolbars_Dock_Area_Left, "_IpDeviceConfiguratorForm_Toolbars_Dock_Area_Left");
+            // 
+            // _IpDeviceConfiguratorForm_Toolbars_Dock_Area_Right
+            // 
+            resources.ApplyResources(this._IpDeviceConfiguratorForm_Toolbars_Dock_Area_Right, "_IpDeviceConfiguratorForm_Toolbars_Dock_Area_Right");
+            // 
+            // _IpDeviceConfiguratorForm_Toolbars_Dock_Area_Top
+            // 
+            resources.ApplyResources(this._IpDeviceConfiguratorForm_Toolbars_Dock_Area_Top, "_IpDeviceConfiguratorForm_Toolbars_Dock_Area_Top");
+            // 
+            // devicesGrid
+            // 
+            appearance2.BackColor = System.Drawing.SystemColors.Window;
+            appearance2.BorderColor = System.Drawing.SystemColors.InactiveCaption;
+            this.devicesGrid.DisplayLayout.Appearance = appearance2;
+            this.devicesGrid.DisplayLayout.AutoFitStyle = Infragistics.Win.UltraWinGrid.AutoFitStyle.ResizeAllColumns;
+            this.devicesGrid.DisplayLayout.BorderStyle = Infragistics.Win.UIElementBorderStyle.Solid;
+            this.devicesGrid.DisplayLayout.CaptionVisible = Infragistics.Win.DefaultableBoolean.False;
+            this.devicesGrid.DisplayLayout.GroupByBox.BorderStyle = Infragistics.Win.UIElementBorderStyle.Solid;
+            this.devicesGrid.DisplayLayout.MaxRowScrollRegions = 1;
+            appearance3.BackColor = System.Drawing.SystemColors.Window;
+            appearance3.ForeColor = System.Drawing.SystemColors.ControlText;
+            this.devicesGrid.DisplayLayout.Override.ActiveCellAppearance = appearance3;
+            this.devicesGrid.DisplayLayout.Override.AllowColMoving = Infragistics.Win.UltraWinGrid.AllowColMoving.NotAllowed;
+            this.devicesGrid.DisplayLayout.Override.AllowColSwapping = Infragistics.Win.UltraWinGrid.AllowColSwapping.NotAllowed;
+            this.devicesGrid.DisplayLayout.Override.BorderStyleCell = Infragistics.Win.UIElementBorderStyle.Dotted;
+            this.devicesGrid.DisplayLayout.Override.BorderStyleRow = Infragistics.Win.UIElementBorderStyle.Dotted;
+            appearance4.BackColor = System.Drawing.Color.Transparent;
+            this.devicesGrid.DisplayLayout.Override.CardAreaAppearance = appearance4;
+            appearance5.BorderColor = System.Drawing.Color.Silver;
+            appearance5.TextTrimming = Infragistics.Win.TextTrimming.EllipsisCharacter;
+            this.devicesGrid.DisplayLayout.Override.CellAppearance = appearance5;
+            this.devicesGrid.DisplayLayout.Override.CellClickAction = Infragistics.Win.UltraWinGrid.CellClickAction.EditAndSelectText;
+            this.devicesGrid.DisplayLayout.Override.CellPadding = 3;
+            appearance6.BackColor = System.Drawing.SystemColors.Control;
+            appearance6.BackColor2 = System.Drawing.SystemColors.ControlDark;
+            appearance6.BackGradientAlignment = Infragistics.Win.GradientAlignment.Element;
+            appearance6.BackGradientStyle = Infragistics.Win.GradientStyle.Vertical;
+            appearance6.BorderColor = System.Drawing.SystemColors.Window;
+            this.devicesGrid.DisplayLayout.Override.GroupByRowAppearance = appearance6;
+            resources.ApplyResources(appearance7, "appearance7");
+            this.devicesGrid.DisplayLayout.Override.HeaderAppearance = appearance7;
+            this.devicesGrid.DisplayLayout.Override.HeaderClickAction = Infragistics.Win.UltraWinGrid.HeaderClickAction.SortMulti;
+            this.devicesGrid.DisplayLayout.Override.HeaderStyle = Infragistics.Win.HeaderStyle.WindowsXPCommand;
+            appearance8.BackColor = System.Drawing.SystemColors.Window;
+            appearance8.BorderColor = System.Drawing.Color.Silver;
+            this.devicesGrid.DisplayLayout.Override.RowAppearance = appearance8;
+            this.devicesGrid.DisplayLayout.Override.RowSelectors = Infragistics.Win.DefaultableBoolean.True;
+            this.devicesGrid.DisplayLayout.Override.RowSelectorStyle = Infragistics.Win.HeaderStyle.Standard;
+            appearance9.BackColor = System.Drawing.SystemColors.ControlLight;
+            this.devicesGrid.DisplayLayout.Override.TemplateAddRowAppearance = appearance9;
+            this.devicesGrid.DisplayLayout.ScrollBounds = Infragistics.Win.UltraWinGrid.ScrollBounds.ScrollToFill;
+            this.devicesGrid.DisplayLayout.ScrollStyle = Infragistics.Win.UltraWinGrid.ScrollStyle.Immediate;
+            resources.ApplyResources(this.devicesGrid, "devicesGrid");
+            // 
+            // contextMenuFirmware
+            // 
+            this.contextMenuFirmware.ImageScalingSize = new System.Drawing.Size(20, 20);
+            this.contextMenuFirmware.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.menuItemRefreshState,
+            this.menuItemSelectAll,
+            this.menuItemUpdateFirmware,
+            this.toolStripSeparator1,
+            this.menuItemAuthenticate});
+            this.contextMenuFirmware.Name = "contextMenuLockedDevice";
+            resources.ApplyResources(this.contextMenuFirmware, "contextMenuFirmware");
+            // 
+            // menuItemRefreshState
+            // 
+            this.menuItemRefreshState.Name = "menuItemRefreshState";
+            resources.ApplyResources(this.menuItemRefreshState, "menuItemRefreshState");
+            this.menuItemRefreshState.Click += new System.EventHandler(this.OnMenuItemRefreshStateClick);
+            // 
+            // menuItemSelectAll
+            // 
+            this.menuItemSelectAll.Name = "menuItemSelectAll";
+            resources.ApplyResources(this.menuItemSelectAll, "menuItemSelectAll");
+            this.menuItemSelectAll.Click += new System.EventHandler(this.OnMenuItemSelectAllClick);
+            // 
+            // menuItemUpdateFirmware
+            // 
+            this.menuItemUpdateFirmware.Name = "menuItemUpdateFirmware";
+            resources.ApplyResources(this.menuItemUpdateFirmware, "menuItemUpdateFirmware");
+            this.menuItemUpdateFirmware.Click += new System.EventHandler(this.OnMenuItemUpdateFirmwareClick);
+            // 
+            // toolStripSeparator1
+            // 
+            this.toolStripSeparator1.Name = "toolStripSeparator1";
+            resources.ApplyResources(this.toolStripSeparator1, "toolStripSeparator1");
+            // 
+            // menuItemAuthenticate
+            // 
+            this.menuItemAuthenticate.Name = "menuItemAuthenticate";
+            resources.ApplyResources(this.menuItemAuthenticate, "menuItemAuthenticate");
+            this.menuItemAuthenticate.Click += new System.EventHandler(this.OnMenuItemAuthenticateClick);
+            // 
+            // UpdateFirmwareDialog
+            // 
+            resources.ApplyResources(this, "$this");
+            this.Name = "UpdateFirmwareDialog";
+            this.Controls.SetChildIndex(this._IpDeviceConfiguratorForm_Toolbars_Dock_Area_Top, 0);
+            this.Controls.SetChildIndex(this._IpDeviceConfiguratorForm_Toolbars_Dock_Area_Bottom, 0);
+            this.Controls.SetChildIndex(this._IpDeviceConfiguratorForm_Toolbars_Dock_Area_Right, 0);
+            this.Controls.SetChildIndex(this._IpDeviceConfiguratorForm_Toolbars_Dock_Area_Left, 0);
+            this.Controls.SetChildIndex(this.buttonPanel, 0);
+            this.Controls.SetChildIndex(this.devicesGrid, 0);
+            ((System.ComponentModel.ISupportInitialize)(this.toolBar)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.devicesGrid)).EndInit();
+            this.buttonPanel.ResumeLayout(false);
+            this.buttonPanel.PerformLayout();
+            this.contextMenuFirmware.ResumeLayout(false);
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+    }
+}

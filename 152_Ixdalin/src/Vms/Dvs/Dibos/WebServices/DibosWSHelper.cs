@@ -1,0 +1,78 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.InteropServices;
+using System.ServiceModel;
+using Ixdalin.VideoSDKs.DVR.DVRService.DataContracts;
+using Ixdalin.VideoSDKs.DVR.DVRService.ServiceContracts;
+using Ixdalin.Vms.Core;
+
+using interop.LogOnServer;
+
+namespace Ixdalin.Vms.Dvs.Dibos.WebServices
+{
+    public static class DibosWsHelper
+    {
+        #region Public Methods
+
+        /// <summary>
+        /// A COMException from the encryptor is swallowed, leaving Name and Password unset; the
+        /// result still carries the client host and info.
+        /// </summary>
+        public static UserCredentials CreateUserCredentials(string userName, string password, string clientInfo)
+        {
+            var uc = new UserCredentials { ClientHost = Environment.MachineName, ClientInfo = clientInfo };
+            try
+            {
+                IEncryptor encryptor = new EncryptorClass();
+                uc.Name = encryptor.Encrypt(userName);
+                uc.Password = encryptor.Encrypt(password);
+            }
+            catch (COMException)
+            {
+            }
+
+            return uc;
+        }
+
+        public static string CreateNetTcpUriAsString(string host)
+        {
+            // Port 808 is the net.tcp default; the connector appends "/DVR2" to this string.
+            return string.Format("net.tcp://{0}:808", host);
+        }
+
+        public static string CreateHttpUriAsString(string host)
+        {
+            return string.Format("http://{0}:8080", host);
+        }
+
+        /// <summary>
+        /// Returns null for null, empty or malformed input, and for any scheme other than "http" or
+        /// "net.tcp", matching what the connector accepts.
+        /// </summary>
+        public static Uri CreateUri(string uriToParse)
+        {
+            Uri uri = null;
+            if (!string.IsNullOrEmpty(uriToParse))
+            {
+                try
+                {
+                    var uri1 = new Uri(uriToParse);
+                    if (uri1.Scheme == "http" || uri1.Scheme == "net.tcp")
+                        uri = uri1;
+                }
+                catch (UriFormatException)
+                {
+                }
+            }
+
+            return uri;
+        }
+
+        public static bool IsValidUri(string uri)
+        {
+            return CreateUri(uri) != null;
+        }
+
+        #endregion
+    }
+}

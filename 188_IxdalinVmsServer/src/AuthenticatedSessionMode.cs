@@ -1,0 +1,13 @@
+namespace Ixdalin.Vms.Server
+{
+    /// <summary>
+    /// Session mode: single site, multisite, remote, or multisite combined with remote.
+    /// </summary>
+    public enum AuthenticatedSessionMode
+    {
+        Singlesite,
+        Multisite,
+        Remote,
+        MultisiteAndRemote
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Threading.Tasks;
+using Ixdalin.Vms.Shared.Communication.Client;
+
+namespace Ixdalin.Vms.Shared.Communication.WcfClient
+{
+    internal class NullSession<TWcfContract> : ISession<TWcfContract>
+    {
+        public bool IsSessionValid => false;
+
+        public string LogId => string.Empty;
+
+        public void CallOperation(Action<TWcfContract> operation)
+        {
+        }
+
+        public TResult CallOperation<TResult>(Func<TWcfContract, TResult> operation)
+        {
+            return default;
+        }
+
+        public Task CallOperationAsync(Func<TWcfContract, Task> operation)
+        {
+            // Async members return null rather than a completed task, so awaiting the result
+            // throws; callers should check IsSessionValid first.
+            return null;
+        }
+
+        public Task<TResult> CallOperationAsync<TResult>(Func<TWcfContract, Task<TResult>> operation)
+        {
+            return null;
+        }
+
+        public TResult CallOperationWithContext<TResult, TParam>(Func<TWcfContract, TResult> operation, string headerKey, TParam value)
+        {
+            return default;
+        }
+
+        public Task<TResult> CallOperationWithContextAsync<TResult, TParam>(Func<TWcfContract, Task<TResult>> operation, string headerKey, TParam value)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Always false, so connection checks treat this session as down.
+        /// </summary>
+        public bool CheckConnection()
+        {
+            return false;
+        }
+
+        public void CloseOrAbortChannel(TimeSpan timeout)
+        {
+        }
+
+        public void CloseOrAbortChannelAsynchronously()
+        {
+        }
+
+        /// <summary>
+        /// Try variants always report failure and leave the operation unrun.
+        /// </summary>
+        public bool TryCallOperation<TResult>(Func<TWcfContract, TResult> operation, out TResult result)
+        {
+            result = default;
+            return false;
+        }
+
+        public bool TryCallOperation<TResult>(Func<TWcfContract, TResult> operation, TResult defaultResultValue, out TResult result)
+        {
+            // The supplied default is ignored here; result is always the type's default, not
+            // defaultResultValue.
+            result = default;
+            return false;
+        }
+
+        public bool TryCallOperation(Action<TWcfContract> operation)
+        {
+            return false;
+        }
+
+        public Task<bool> TryCallOperationAsync(Func<TWcfContract, Task> operationAsync)
+        {
+            return null;
+        }
+
+        public Task<(TResult result, bool flag)> TryCallOperationAsync<TResult>(Func<TWcfContract, Task<TResult>> operationAsync, TResult defaultResultValue = default)
+        {
+            return null;
+        }
+
+        public Task<(TResult result, bool flag)> TryCallOperationWithContextAsync<TResult, TParam>(Func<TWcfContract, Task<TResult>> operation, string headerKey, TParam value)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// No resources are held, so disposal only suppresses finalization.
+        /// </summary>
+        public void Dispose()
+        {
+            GC.SuppressFinalize(this);
+        }
+    }
+}

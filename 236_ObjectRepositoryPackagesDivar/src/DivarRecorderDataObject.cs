@@ -1,0 +1,91 @@
+using System.Reflection;
+
+using ObjectRepository;
+using ObjectRepository.Attributes;
+using ObjectRepository.Oda;
+using ObjectRepository.Oda.Core.Scripting;
+using ObjectRepository.Packages.Core;
+using ObjectRepository.Packages.Vms;
+using ObjectRepository.Packages.Vms.Events;
+using ObjectRepository.Packages.VideoSDK;
+using ObjectRepository.Packages.VideoSDK.Events;
+using ObjectRepository.Packages.VideoSDK.Recorder;
+using ObjectRepository.TypeSystem;
+
+using Ixdalin.Vms.Backend;
+using Ixdalin.Vms.Dvs.Api;
+
+namespace ObjectRepository.Packages.Divar
+{
+	[DataClass(typeof(DivarPackage))]
+	public class DivarRecorderDataObject : RecorderDataObject, VideoSDKConnectable, INetworkDevice
+	{
+		#region DataMembers
+
+		/// <summary>
+		/// Each child getter wraps the stored value in a new ValueCollection with this recorder as
+		/// owner. A camera's ParentDevice depends on that owner.
+		/// </summary>
+		[ DataMember(typeof(DivarCameraDataObject), Binding.Own), Child ]
+		public ValueCollection<DivarCameraDataObject> Cameras
+		{
+			get { return new ValueCollection<DivarCameraDataObject>(this[MethodBase.GetCurrentMethod()], this); }
+		}
+
+		[DataMember(typeof (DivarInputDataObject), Binding.Own), Child]
+		public ValueCollection<DivarInputDataObject> Relays
+        {
+            get { return new ValueCollection<DivarInputDataObject>(this[MethodBase.GetCurrentMethod()], this); }
+        }
+
+		[DataMember]
+		public string UserName
+		{
+            get { return (string)this[MethodBase.GetCurrentMethod()]; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
+		}
+		[DataMember]
+		public string UserPassword
+		{
+            get { return (string)this[MethodBase.GetCurrentMethod()]; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
+		}
+		[DataMember]
+		public string Protocol
+		{
+            // Fixed, with no setter, so ConnectionString always starts with "http".
+            get { return "http"; }
+		}
+        [DataMember]
+        public string ProgId
+        {
+            get { return (string)this[MethodBase.GetCurrentMethod()]; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
+        }
+		public string ConnectionString
+        {
+            get { return string.Format("{0}://{1}:{2}@{3}", Protocol, UserName, UserPassword, NetworkAddress); }
+        }
+		[DataMember]
+		public string NetworkAddress
+		{
+            get
+            {
+                return (string)this[MethodBase.GetCurrentMethod()];
+            }
+
+            set
+            {
+                this[MethodBase.GetCurrentMethod()] = value;
+            }
+		}
+
+		[DataMember(typeof(DivarRelayDataObject), Binding.Own), Child]
+		public ValueCollection<DivarRelayDataObject> Inputs
+		{
+			get { return new ValueCollection<DivarRelayDataObject>(this[MethodBase.GetCurrentMethod()], this); }
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,22 @@
+using ObjectRepository;
+using ObjectRepository.Attributes;
+using ObjectRepository.Oda;
+using ObjectRepository.Packages.Core;
+using ObjectRepository.Packages.Vms;
+using ObjectRepository.Packages.VideoSDK;
+using ObjectRepository.Packages.VideoSDK.Events;
+using ObjectRepository.Packages.VideoSDK.Events.Sources;
+using ObjectRepository.Packages.VideoSDK.Recorder;
+using ObjectRepository.TypeSystem;
+
+namespace ObjectRepository.Packages.Divar
+{
+    /// <summary>
+    /// Adds no members. The type exists so relays register under DivarPackage and can be owned by a
+    /// recorder.
+    /// </summary>
+    [DataClass(typeof(DivarPackage))]
+    public class DivarRelayDataObject : VideoSDKRelayDataObject
+    {
+    }
+}

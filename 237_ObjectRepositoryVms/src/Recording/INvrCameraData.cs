@@ -1,0 +1,10 @@
+namespace ObjectRepository.Vms.Recording
+{
+    public interface INvrCameraData
+    {
+        /// <summary>
+        /// Stream number used for recording.
+        /// </summary>
+        int RecordingStreamNumber { get; }
+    }
+}

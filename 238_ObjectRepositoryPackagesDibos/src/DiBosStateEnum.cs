@@ -1,0 +1,15 @@
+namespace ObjectRepository.Packages.Dibos
+{
+    /// <summary>
+    /// DiBos pool status
+    /// </summary>
+    public enum DibosStateEnum
+    {
+        /// <summary>
+        /// Zero is the default before any count has been made.
+        /// </summary>
+        Unknown = 0,
+        Ok,
+        Warn
+    }
+}

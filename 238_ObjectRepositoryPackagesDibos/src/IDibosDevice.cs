@@ -1,0 +1,13 @@
+namespace ObjectRepository.Packages.Dibos
+{
+    /// <summary>
+    /// Support DiBos pool status check
+    /// </summary>
+    public interface IDibosDevice
+    {
+        /// <summary>
+        /// Report the DiBos pool status
+        /// </summary>
+        DibosStateEnum DibosState { get; }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Reflection.Emit;
+using System.Runtime.Serialization.Formatters.Binary;
+using ObjectRepository.Elements;
+using ObjectRepository.Contexts;
+using ObjectRepository.Number;
+
+namespace ObjectRepository
+{
+    /// <exclude />
+    public interface ISortExtent : IExtent
+    {
+        /// <exclude />
+        new ISortEnumerator GetEnumerator();
+
+        /// <exclude />
+        ISortEnumerator FindFirst(params object[] key);
+
+    }
+
+   
+}

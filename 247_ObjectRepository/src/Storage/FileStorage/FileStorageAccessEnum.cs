@@ -1,0 +1,8 @@
+namespace ObjectRepository.Storage.FileStorage;
+
+public enum FileStorageAccessEnum
+{
+	DirectFileAccess,
+	ReadOnlyAccess,
+	DirectFileAccessUnencrypted
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace ObjectRepository.Storage;
+
+public interface IElementProviderEvents
+{
+	event EventHandler<ElementDataStoredEventArgs> ElementDataStored;
+}

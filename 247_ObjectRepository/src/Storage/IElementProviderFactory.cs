@@ -1,0 +1,6 @@
+namespace ObjectRepository.Storage;
+
+public interface IElementProviderFactory
+{
+	IElementProvider CreateElementProvider();
+}

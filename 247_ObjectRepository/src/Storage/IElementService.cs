@@ -1,0 +1,6 @@
+namespace ObjectRepository.Storage;
+
+public interface IElementService
+{
+	IElementProviderService CreateElementProviderService();
+}

@@ -1,0 +1,1312 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using log4net;
+using ObjectRepository.Common;
+using ObjectRepository.Common.Misc;
+using ObjectRepository.Elements;
+using ObjectRepository.Types;
+using ObjectRepository.TypeSystem;
+using TypeCode = ObjectRepository.Types.TypeCode;
+
+namespace ObjectRepository.Storage
+{
+	/// <summary>
+	/// Serves element reads and writes over an IElementStorage. A broker transaction caches type
+	/// sets at the latest version, and a security provider masks reads and checks writes. Public
+	/// members take syncRoot, so the whole manager runs one caller at a time.
+	/// </summary>
+	public class StorageManager : IElementProvider, IDisposable, IElementProviderEvents
+	{
+		private const int ElementCacheSize = 500000000;
+
+		private readonly IElementStorage storage;
+
+		private readonly object syncRoot = new object();
+
+		private ISecurityProvider securityProvider;
+
+		private ISecurityProvider customSecurityProvider;
+
+		private readonly ObjectBroker broker;
+
+		private Hashtable ownerTypes;
+
+		private bool databaseOpen;
+
+		private int lockLevel;
+
+		/// <summary>
+		/// Grants fetched when the outermost Lock is taken. BeginSecurityCheck reuses them for
+		/// every check made while lockLevel is above zero.
+		/// </summary>
+		private bool transactionGrantWrites;
+
+		private bool transactionGrantReads;
+
+		/// <summary>
+		/// Set by a migration write so that the cache is rebuilt once the outermost Unlock releases
+		/// storage.
+		/// </summary>
+		private bool transactionRequestInvalidation;
+
+		private bool propagateDeletes = true;
+
+		private string connectionString;
+
+		private readonly Stopwatch sw1 = new Stopwatch();
+
+		private static readonly ILog Logger = LogManager.GetLogger(typeof(StorageManager));
+
+		/// <summary>
+		/// Incremented only when info logging is on, so the number counts logged fetches rather
+		/// than all fetches.
+		/// </summary>
+		private int _requestCnt1;
+
+		public event EventHandler<ElementDataStoredEventArgs> ElementDataStored;
+
+		public StorageManager(IElementStorage storage)
+		{
+			if (storage == null)
+			{
+				throw new ArgumentNullException("storage", "IElementStorage storage must not be null");
+			}
+			this.storage = storage;
+			securityProvider = null;
+			customSecurityProvider = null;
+			broker = new ObjectBroker(this.storage, 500000000);
+			broker.Transaction.PerformanceLogging = false;
+		}
+
+		private TypeCode GetOwnerTypeCode(ObjectId ownerId)
+		{
+			// A Hashtable indexer returns null for a missing key, so an unknown owner yields
+			// TypeCode.Null rather than throwing.
+			object obj = ownerTypes[ownerId];
+			if (obj != null)
+			{
+				return (TypeCode)obj;
+			}
+			return TypeCode.Null;
+		}
+
+		public void Lock()
+		{
+			lock (syncRoot)
+			{
+				CheckDatabaseOpen();
+				// Only the outermost Lock locks storage and asks the security provider. Nested
+				// calls just count.
+				if (lockLevel == 0)
+				{
+					storage.Lock();
+					// Must run before the increment: BeginSecurityCheck asks the provider only
+					// while lockLevel is still 0.
+					BeginSecurityCheck(out transactionGrantReads, out transactionGrantWrites);
+				}
+				lockLevel++;
+			}
+		}
+
+		private void BeginSecurityCheck(out bool temporaryGrantReads, out bool temporaryGrantWrites)
+		{
+			// Outside any lock the provider is asked on every call. Inside a lock the grants
+			// captured by Lock are returned.
+			if (lockLevel == 0)
+			{
+				securityProvider.BeginSecurityCheck(this, out transactionGrantReads, out transactionGrantWrites);
+			}
+			temporaryGrantReads = transactionGrantReads;
+			temporaryGrantWrites = transactionGrantWrites;
+		}
+
+		public void Unlock()
+		{
+			lock (syncRoot)
+			{
+				CheckDatabaseOpen();
+				// Only the outermost Unlock releases storage and runs an invalidation requested
+				// during the lock.
+				if (lockLevel == 1)
+				{
+					storage.Unlock();
+					if (transactionRequestInvalidation)
+					{
+						Invalidate();
+					}
+				}
+				// An Unlock without a matching Lock leaves the count at zero instead of going
+				// negative.
+				if (lockLevel > 0)
+				{
+					lockLevel--;
+				}
+			}
+		}
+
+		private ElementSet FetchTypeStripe(ISetKey setKey, out bool cached)
+		{
+			// A plain request is served from the broker's cached set, which is shared. Any option
+			// bypasses the cache and reads storage directly.
+			if (setKey.Option == SetOption.None)
+			{
+				while (broker == null)
+				{
+					Thread.Sleep(1);
+				}
+				ElementResult elementData = broker.Transaction.GetElementData(setKey);
+				cached = true;
+				return elementData.ElementData[0] as ElementSet;
+			}
+			ElementVersion transactionVersion;
+			bool prefetched;
+			ElementSet obj = (ElementSet)((IElementProvider)storage).GetElementData(setKey, out transactionVersion, out prefetched);
+			// A set read straight from storage shares this manager's lock object.
+			obj.SyncRoot = syncRoot;
+			cached = false;
+			return obj;
+		}
+
+		private ElementResult FetchElementData(ILog customLogger, params ISetKey[] setKey)
+		{
+			ILog log = customLogger ?? Logger;
+			if (log.IsInfoEnabled)
+			{
+				// The stopwatch is a single field. It is safe only because every caller holds
+				// syncRoot.
+				sw1.Reset();
+				sw1.Start();
+			}
+			ElementData[] array = new ElementData[setKey.Length];
+			for (int num = 0; num < setKey.Length; num++)
+			{
+				// A null key leaves a null slot in the result at the same index.
+				if (setKey[num] == null)
+				{
+					continue;
+				}
+				ElementSet elementSet;
+				// Owner set: all non-bit members of one owner, gathered from each member type's
+				// stripe.
+				if (setKey[num].HasStyle(SetStyle.OwnerSet))
+				{
+					TypeCode ownerTypeCode = GetOwnerTypeCode(setKey[num]._Owner);
+					// An owner missing from ownerTypes, or one whose class type is unknown, leaves
+					// the slot null.
+					if (ownerTypeCode == TypeCode.Null)
+					{
+						continue;
+					}
+					Type classType = TypeManager.GetClassType(ownerTypeCode);
+					if (classType == null)
+					{
+						continue;
+					}
+					SetKey setKey2 = new SetKey();
+					setKey2._Version = setKey[num]._Version;
+					setKey2._History = setKey[num]._History;
+					setKey2.Option = setKey[num].Option;
+					elementSet = new ElementSet(setKey[num], readModifyOnly: false, syncRoot);
+					TypeCode[] memberCodes = TypeManager.GetMemberCodes(classType);
+					foreach (TypeCode typeCode in memberCodes)
+					{
+						DataMemberAttribute memberAttribute = TypeManager.GetMemberAttribute(typeCode);
+						if (memberAttribute.IsBitMember)
+						{
+							continue;
+						}
+						setKey2._TypeCode = typeCode;
+						bool cached = false;
+						ElementSet elementSet2 = FetchTypeStripe(setKey2, out cached);
+						IEnumerator enumerator = elementSet2.FindRange(setKey[num]._Owner, typeCode);
+						while (enumerator.MoveNext())
+						{
+							Element current = enumerator.Current as Element;
+							elementSet.Append(current);
+						}
+					}
+					// An owner with no elements gives a null slot, not an empty set.
+					if (elementSet.Count == 0)
+					{
+						continue;
+					}
+				}
+				else if (setKey[num].HasStyle(SetStyle.DeltaSet))
+				{
+					// A delta set is not masked again in GetElementDataImp; it is built through
+					// this provider's GetElementData, which already masks.
+					elementSet = GetDeltaSet(setKey[num]);
+				}
+				else if (setKey[num].HasStyle(SetStyle.TypeSet))
+				{
+					bool cached;
+					elementSet = FetchTypeStripe(setKey[num], out cached);
+					// A cached stripe is cloned, so that the read-only marking in
+					// GetElementDataImp applies to the returned set object and not to the cached
+					// one.
+					if (cached)
+					{
+						elementSet = (elementSet.Clone() as ElementSet);
+					}
+				}
+				else if (setKey[num].HasStyle(SetStyle.RefSet))
+				{
+					// For ref and list-owner sets the empty set is stored before the lookups. An
+					// unknown owner therefore returns an empty set, not null, and skips the
+					// version-margin upgrade.
+					elementSet = new ElementSet(setKey[num], readModifyOnly: true, syncRoot);
+					array[num] = elementSet;
+					TypeCode ownerTypeCode = GetOwnerTypeCode(setKey[num]._Ref);
+					if (ownerTypeCode == TypeCode.Null)
+					{
+						continue;
+					}
+					Type classType = TypeManager.GetClassType(ownerTypeCode);
+					if (classType == null)
+					{
+						continue;
+					}
+					SetKey setKey3 = new SetKey();
+					setKey3._Version = setKey[num]._Version;
+					setKey3.Option = setKey[num].Option;
+					ValueAccessor refAccessor = new RefAccessor(setKey[num]._Ref);
+					TypeCode[] referredCodes = TypeManager.GetReferredCodes(classType);
+					foreach (TypeCode typeCode2 in referredCodes)
+					{
+						setKey3._TypeCode = typeCode2;
+						bool cached = false;
+						ElementSet elementSet3 = FetchTypeStripe(setKey3, out cached);
+						// The same accessor is passed as both lower and upper bound, so only
+						// elements referring to exactly this id match.
+						IEnumerator enumerator2 = elementSet3.FindValueRange(typeCode2, refAccessor, refAccessor);
+						while (enumerator2.MoveNext())
+						{
+							Element current2 = enumerator2.Current as Element;
+							elementSet.Import(current2);
+						}
+					}
+				}
+				else
+				{
+					if (!setKey[num].HasStyle(SetStyle.ListOwnersSet))
+					{
+						throw new DataErrorException("unsupported set style request!");
+					}
+					elementSet = new ElementSet(setKey[num], readModifyOnly: true, syncRoot);
+					array[num] = elementSet;
+					bool cached;
+					ElementSet elementSet4 = FetchTypeStripe(new SetKey
+					{
+						_TypeCode = setKey[num]._TypeCode,
+						_Version = setKey[num]._Version
+					}, out cached);
+					if (elementSet4 == null)
+					{
+						continue;
+					}
+					IEnumerator enumerator3 = elementSet4.FindRange(setKey[num]._Owner, setKey[num]._TypeCode);
+					while (enumerator3.MoveNext())
+					{
+						Element element = (Element)enumerator3.Current;
+						// Deleted list entries do not pull their owner into the result.
+						if (!element.IsDeleted)
+						{
+							PopulateOwnerSet(element.RefId, setKey[num]._Version, setKey[num].Option, setKey[num]._History, elementSet);
+						}
+					}
+				}
+				// Records that the set was read at the current transaction version.
+				elementSet.UpgradeVersionMarginsAfterRead(broker.Transaction.TransactionVersion);
+				array[num] = elementSet;
+			}
+			if (log.IsInfoEnabled)
+			{
+				sw1.Stop();
+				ILog log2 = log;
+				string message = "{0}; {1}; {2}; {3}";
+				object[] args = new object[4]
+				{
+					LogPrefix(++_requestCnt1),
+					ToDebugString(sw1),
+					ToDebugString(setKey),
+					ToDebugString(array)
+				};
+				log2.InfoFormat(message, args);
+			}
+			return new ElementResult(array, broker.Transaction.TransactionVersion, syncRoot);
+		}
+
+		private void PopulateOwnerSet(ObjectId ownerId, ElementVersion version, SetOption option, bool history, ElementSet ownerSet)
+		{
+			TypeCode ownerTypeCode = GetOwnerTypeCode(ownerId);
+			if (ownerTypeCode != TypeCode.Null)
+			{
+				Type classType = TypeManager.GetClassType(ownerTypeCode);
+				if (!(classType == null))
+				{
+					SetKey setKey = new SetKey();
+					setKey._Version = version;
+					setKey._History = history;
+					setKey.Option = option;
+					TypeCode[] memberCodes = TypeManager.GetMemberCodes(classType);
+					foreach (TypeCode typeCode in memberCodes)
+					{
+						DataMemberAttribute memberAttribute = TypeManager.GetMemberAttribute(typeCode);
+						if (!memberAttribute.IsBitMember)
+						{
+							setKey._TypeCode = typeCode;
+							bool cached = false;
+							ElementSet elementSet = FetchTypeStripe(setKey, out cached);
+							IEnumerator enumerator = elementSet.FindRange(ownerId, typeCode);
+							while (enumerator.MoveNext())
+							{
+								Element ownerElement = (Element)enumerator.Current;
+								ownerSet.Append(ownerElement);
+							}
+						}
+					}
+				}
+			}
+		}
+
+		private ElementSet GetDeltaSet(ISetKey deltaSetKey)
+		{
+			TypeCode _TypeCode = deltaSetKey._TypeCode;
+			ElementVersion _DeltaStartVersion = deltaSetKey._DeltaStartVersion;
+			ElementVersion _DeltaEndVersion = deltaSetKey._DeltaEndVersion;
+			ElementSet elementSet = new ElementSet(deltaSetKey, readModifyOnly: true, syncRoot);
+			SetKey setKey = new SetKey();
+			setKey._Version = _DeltaEndVersion;
+			setKey._TypeCode = _TypeCode;
+			setKey.Option = SetOption.IncludeDeleted;
+			// IncludeDeleted keeps deletions in the delta. This call re-enters syncRoot on the
+			// same thread.
+			IElementData elementData = ((IElementProvider)this).GetElementData(setKey, out var transactionVersion, out var prefetched);
+			foreach (Element item in elementData)
+			{
+				// Keeps versions strictly after the start and up to the end inclusive, with Latest
+				// as no upper bound. For start 10 and end 15, versions 11 to 15 are kept.
+				if (!(item.Version <= _DeltaStartVersion) && (_DeltaEndVersion == ElementVersion.Latest || !(item.Version > _DeltaEndVersion)))
+				{
+					// Cloned and marked Modified, so a caller can replay the delta without
+					// changing the fetched elements.
+					Element element = (Element)item.Clone();
+					element.SetState(ElementState.Modified);
+					elementSet.Import(element);
+				}
+			}
+			return elementSet;
+		}
+
+		IElementData IElementProvider.GetElementData(ISetKey setKey, out ElementVersion transactionVersion, out bool prefetched)
+		{
+			ElementResult elementDataImp = GetElementDataImp(null, setKey);
+			transactionVersion = elementDataImp.TransactionVersion;
+			// Only the first key's result is exposed through this overload.
+			prefetched = elementDataImp.Prefetched[0];
+			if (elementDataImp.ElementData[0] == null)
+			{
+				return null;
+			}
+			return elementDataImp.ElementData[0];
+		}
+
+		private ElementResult GetElementDataImp(ILog logger, params ISetKey[] setKey)
+		{
+			lock (syncRoot)
+			{
+				CheckDatabaseOpen();
+				ElementResult elementResult = FetchElementData(logger, setKey);
+				BeginSecurityCheck(out var temporaryGrantReads, out var _);
+				for (int i = 0; i < elementResult.ElementData.Length; i++)
+				{
+					if (elementResult.ElementData[i] == null)
+					{
+						continue;
+					}
+					if (setKey[i].HasStyle(SetStyle.OwnerSet) || setKey[i].HasStyle(SetStyle.ListOwnersSet))
+					{
+						ElementSet elementSet = elementResult.ElementData[i] as ElementSet;
+						bool flag = false;
+						foreach (Element item in elementSet)
+						{
+							// A denied element keeps its place, but its value is cleared and its
+							// ref is set to MissingAuthorization.
+							if (!temporaryGrantReads && !securityProvider.HasReadPermit(item.OwnerId, item.TypeCode))
+							{
+								item.SetValues(null, ObjectId.MissingAuthorization);
+								// If the owner element itself is denied, the whole owner set is
+								// dropped to null.
+								if (item.Id == item.OwnerId)
+								{
+									flag = true;
+									break;
+								}
+							}
+						}
+						if (flag)
+						{
+							elementResult.ElementData[i] = null;
+						}
+					}
+					else if (setKey[i].HasStyle(SetStyle.TypeSet) || setKey[i].HasStyle(SetStyle.RefSet))
+					{
+						ElementSet elementSet2 = elementResult.ElementData[i] as ElementSet;
+						// Sets read for migration stay writable. All others are returned
+						// read-only.
+						if (!elementSet2.SetKey.HasOption(SetOption.ForMigration))
+						{
+							elementSet2.MakeReadOnly();
+						}
+						foreach (Element item2 in elementSet2)
+						{
+							if (!temporaryGrantReads && !securityProvider.HasReadPermit(item2.OwnerId, item2.TypeCode))
+							{
+								item2.SetValues(null, ObjectId.MissingAuthorization);
+							}
+						}
+					}
+					else if (!setKey[i].HasStyle(SetStyle.DeltaSet))
+					{
+						throw new RepositoryException("unsupported set style requested!");
+					}
+				}
+				return elementResult;
+			}
+		}
+
+		ElementResult IElementProvider.GetElementData(params ISetKey[] setKeys)
+		{
+			return GetElementDataImp(null, setKeys);
+		}
+
+		public ElementResult GetElementData(ILog logger, params ISetKey[] setKeys)
+		{
+			return GetElementDataImp(logger, setKeys);
+		}
+
+		ElementVersion IElementProvider.StoreElementData(IElementData elementData)
+		{
+			lock (syncRoot)
+			{
+				CheckDatabaseOpen();
+				if (Logger.IsDebugEnabled)
+				{
+					Logger.DebugFormat("Beginning to store element data - Element count: {0}; data size: {1}.", elementData.Count, elementData.Size);
+				}
+				ElementVersion elementVersion;
+				IElementData elementData2 = null;
+				ElementSet elementSet = null;
+				Lock();
+				try
+				{
+					// A store without a set key is treated as a normal, validated store.
+					if (elementData.SetKey == null || !elementData.SetKey.HasOption(SetOption.ForMigration))
+					{
+						ElementSet elementSet2 = ValidateConcurrency(elementData);
+						// Conflicts stop the store before validation or any write.
+						if (elementSet2.Count > 0)
+						{
+							throw new ConcurrencyException(elementSet2);
+						}
+						QuerySimulator q = new QuerySimulator(broker.Transaction, elementData, syncRoot);
+						BindingEngine bindingEngine = new BindingEngine(q, syncRoot);
+						ICollection collection;
+						try
+						{
+							collection = ValidateElementData(elementData, q, bindingEngine);
+						}
+						catch (UniqueException ue)
+						{
+							// A uniqueness clash is reported as a concurrency conflict carrying
+							// the clashing element.
+							elementSet2.Import(ue.Element as Element);
+							throw new ConcurrencyException(elementSet2);
+						}
+						if (propagateDeletes && collection != null && collection.Count > 0)
+						{
+							// Covers owners deleted directly and owners deleted through composite
+							// members.
+							elementData2 = bindingEngine.GetDeletePropagates(collection);
+						}
+						elementSet = new ElementSet(null, readModifyOnly: false, syncRoot);
+						// For each deleted owner, the elements still referring to it are looked up
+						// at the latest version. The pending data is laid over them, and each one
+						// left is stored as a deletion.
+						foreach (ObjectId item in collection)
+						{
+							SetKey setKey = new SetKey();
+							setKey._Ref = item;
+							setKey._Version = ElementVersion.Latest;
+							IElementData elementData3 = q.CreateSimulatedRefSet(item, FetchElementData(null, setKey).ElementData[0] as ElementSet);
+							if (elementData3 == null)
+							{
+								continue;
+							}
+							foreach (IElement item2 in elementData3)
+							{
+								elementSet.Import(item2.Id, item2.OwnerId, item2.TypeCode, item2.Version, isDeleted: true, ObjectId.Null, null, ElementState.Deleted);
+							}
+						}
+						LogElementData("ElementData", elementData);
+						elementVersion = storage.StoreElementData(elementData);
+						// The cache is patched only after storage has assigned the new version.
+						UpdateCacheTypeData(elementData, elementVersion);
+						if (elementData2 != null && elementData2.Count > 0)
+						{
+							ElementVersion transactionVersion = storage.StoreElementData(elementData2);
+							UpdateCacheTypeData(elementData2, elementVersion);
+							LogElementData("DeletePropagates", elementData2);
+						}
+						if (elementSet.Count > 0)
+						{
+							ElementVersion transactionVersion2 = storage.StoreElementData(elementSet);
+							UpdateCacheTypeData(elementSet, elementVersion);
+							LogElementData("RefDeletes", elementSet);
+						}
+					}
+					else
+					{
+						// Migration writes skip concurrency checks and validation, so they need
+						// both read and write grants.
+						CheckSecurityClearance();
+						elementVersion = storage.StoreElementData(elementData);
+						// The cache is not patched here. Because this method holds its own Lock,
+						// the outermost Unlock invalidates it instead.
+						transactionRequestInvalidation = true;
+						if (lockLevel == 0)
+						{
+							Invalidate();
+						}
+					}
+				}
+				catch (Exception ex)
+				{
+					Logger.Error("StoreElementData failed!", ex);
+					throw;
+				}
+				finally
+				{
+					// Always releases the lock taken above, including on failure, so the lock
+					// count stays balanced.
+					Unlock();
+				}
+				// The broker's version advances only after all writes succeeded.
+				broker.Transaction.SetTransactionVersion(elementVersion);
+				if (Logger.IsDebugEnabled)
+				{
+					Logger.DebugFormat("Successful storage of ElementData results in new version {0}.", elementVersion);
+				}
+				// The data is already stored at this point. A failing listener is logged and
+				// ignored unless the exception is critical.
+				try
+				{
+					EventHandler<ElementDataStoredEventArgs> eventHandler = this.ElementDataStored;
+					if (eventHandler != null)
+					{
+						ElementDataStoredEventArgs e = new ElementDataStoredEventArgs(elementVersion, elementData, elementData2, elementSet);
+						eventHandler(this, e);
+					}
+				}
+				catch (Exception ex2)
+				{
+					bool flag = ExceptionUtil.IsCritical(ex2);
+					Logger.Error($"Firing event ElementDataStored failed! Exception is critical: {flag}", ex2);
+					if (flag)
+					{
+						throw;
+					}
+				}
+				return elementVersion;
+			}
+		}
+
+		private void LogElementData(string headline, IElementData elementData)
+		{
+			if (!Logger.IsDebugEnabled)
+			{
+				return;
+			}
+			if (elementData == null)
+			{
+				Logger.Debug("----------------(" + headline + ")---------- (elementData = null)");
+				return;
+			}
+			Logger.Debug($"----------------({headline})---------- (Count: {elementData.Count}; Size: {elementData.Size}; SetStyle: {elementData.SetKey?.Style})");
+			// Only modified elements are logged. An element whose value cannot be read is logged
+			// as a warning and skipped.
+			foreach (Element item in elementData)
+			{
+				if (!item.IsModified)
+				{
+					continue;
+				}
+				bool flag = item.OwnerId == item.Id;
+				bool isDeleted = item.IsDeleted;
+				ValueDataType valueDataType;
+				string debugInfo = "<undefined>";
+				string memberName;
+				string name;
+				string text;
+				try
+				{
+					debugInfo = item.TypeCode.DebugInfo;
+					DataMemberAttribute memberAttribute = TypeManager.GetMemberAttribute(item.TypeCode);
+					memberName = (memberAttribute.MemberName ?? string.Empty);
+					valueDataType = memberAttribute.ValueDataType;
+					name = memberAttribute.ValueType.Name;
+					if (isDeleted)
+					{
+						text = "(Element deleted)";
+					}
+					else if (memberAttribute.ValueDataType == ValueDataType.Reference)
+					{
+						text = "refId: " + item.RefId.DebugInfo;
+					}
+					else
+					{
+						ValueAccessor value = item.GetValue(memberAttribute.ValueDataType);
+						text = "value: '" + value.ToString(memberAttribute.ValueType, 32) + "'";
+					}
+				}
+				catch (Exception arg)
+				{
+					Logger.Warn($"Access to value of Element failed; Id: {item.Id}; OwnerId: {item.OwnerId}; TypeCode: {debugInfo} - ", arg);
+					continue;
+				}
+				string message = $"Element version: {item.Version}; ownerId: {item.OwnerId.DebugInfo}; isOwnerEl: {flag}; " + $"typeCode: {debugInfo}; state: {item.State}; valueDataType: {valueDataType}; {text}; ";
+				Logger.Debug(message);
+			}
+		}
+
+		private ElementSet GetVersionSet(TypeCode typeCode, Hashtable versionSets)
+		{
+			ElementSet elementSet = versionSets[typeCode] as ElementSet;
+			// The Contains check also caches a missing set as null, so each type code is fetched
+			// at most once per validation.
+			if (elementSet == null && !versionSets.Contains(typeCode))
+			{
+				SetKey setKey = new SetKey();
+				setKey._Version = ElementVersion.Latest;
+				setKey._TypeCode = typeCode;
+				elementSet = (broker.Transaction.GetElementData(setKey).ElementData[0] as ElementSet);
+				versionSets[typeCode] = elementSet;
+			}
+			return elementSet;
+		}
+
+		private ElementSet ValidateConcurrency(IElementData elementData)
+		{
+			Hashtable hashtable = new Hashtable();
+			foreach (Element item in elementData)
+			{
+				// Owners added in this same data cannot clash with stored members, so their
+				// members are skipped below.
+				if (item.State == ElementState.Added && item.Id == item.OwnerId)
+				{
+					hashtable[item.OwnerId] = null;
+				}
+			}
+			Hashtable versionSets = new Hashtable();
+			ElementSet elementSet = new ElementSet(null, readModifyOnly: true, syncRoot);
+			foreach (Element item2 in elementData)
+			{
+				if (!item2.IsModified)
+				{
+					continue;
+				}
+				if (item2.State == ElementState.Modified)
+				{
+					ElementSet versionSet = GetVersionSet(item2.TypeCode, versionSets);
+					if (versionSet != null)
+					{
+						Element element = versionSet.Find(item2.OwnerId, item2.TypeCode, item2.Id);
+						// A modified element conflicts unless the cached latest copy exists and
+						// has the same version it was read at.
+						if (element != null && element.Version == item2.Version)
+						{
+							continue;
+						}
+					}
+					elementSet.Import(item2);
+				}
+				else
+				{
+					// An added member conflicts only when it is not a list member and the owner
+					// already has that member stored. Stub owners are exempt.
+					if (item2.State != ElementState.Added || hashtable.Contains(item2.OwnerId) || item2.OwnerId == ObjectId.Stub)
+					{
+						continue;
+					}
+					DataMemberAttribute memberAttribute = TypeManager.GetMemberAttribute(item2.TypeCode);
+					if (!memberAttribute.ListMember)
+					{
+						ElementSet versionSet2 = GetVersionSet(item2.TypeCode, versionSets);
+						if (versionSet2 != null && versionSet2.Find(item2.OwnerId, item2.TypeCode) != null)
+						{
+							elementSet.Import(item2);
+						}
+					}
+				}
+			}
+			ValidateConcurrentDeletes(elementData, ref elementSet);
+			return elementSet;
+		}
+
+		private void ValidateConcurrentDeletes(IElementData elementData, ref ElementSet concurrentData)
+		{
+			BindingEngine bindingEngine = new BindingEngine(new BindingQuery(broker.Transaction, this), syncRoot);
+			Hashtable hashtable = new Hashtable();
+			foreach (Element item in elementData)
+			{
+				if ((item.State & ElementState.Added) == ElementState.Added && item.Id == item.OwnerId)
+				{
+					hashtable[item.OwnerId] = null;
+				}
+			}
+			foreach (Element item2 in elementData)
+			{
+				if (hashtable.Contains(item2.OwnerId))
+				{
+					continue;
+				}
+				if (item2.IsModified)
+				{
+					if (item2.Id == item2.OwnerId)
+					{
+						continue;
+					}
+					// A change to a member whose owner is no longer visible is a conflict, unless
+					// the change is itself a delete.
+					if (!bindingEngine.IsVisible(item2.OwnerId) && !item2.IsDeleted)
+					{
+						concurrentData.Import(item2);
+					}
+				}
+			}
+		}
+
+		private void UpdateCacheTypeData(IElementData elementData, ElementVersion transactionVersion)
+		{
+			SetKey setKey = new SetKey();
+			setKey._Version = ElementVersion.Latest;
+			foreach (Element item in elementData)
+			{
+				if (!item.IsModified)
+				{
+					continue;
+				}
+				// New owners are recorded so that later owner-set reads can resolve their type.
+				if (item.Id == item.OwnerId && !ownerTypes.Contains(item.OwnerId))
+				{
+					ownerTypes.Add(item.OwnerId, item.TypeCode);
+				}
+				setKey._TypeCode = item.TypeCode;
+				// Only stripes already cached are patched. Others are loaded fresh on their next
+				// read.
+				if (broker.Transaction.currentTransaction.FindItem(setKey) is ElementSet elementSet)
+				{
+					elementSet.UpgradeVersionMarginsAfterWrite(transactionVersion);
+					if ((item.State & ElementState.Added) == ElementState.Added)
+					{
+						// Added elements get the new version. Modified ones are copied into the
+						// cached element, and deleted ones are removed.
+						elementSet.Import(item.Id, item.OwnerId, item.TypeCode, transactionVersion, item.IsDeleted, item.RefId, item.Content);
+					}
+					else
+					{
+						Element element = elementSet.Find(item.OwnerId, item.TypeCode, item.Id);
+						if (element != null)
+						{
+							if (!item.IsDeleted)
+							{
+								Element.CopyValues(item, element, transactionVersion);
+							}
+							else
+							{
+								elementSet.Remove(item.OwnerId, item.TypeCode, item.Id);
+							}
+						}
+					}
+				}
+				// Deleting an owner removes all of its members from every cached stripe of its
+				// class.
+				if (item.IsDeleted && item.Id == item.OwnerId)
+				{
+					TypeCode[] memberCodes = TypeManager.GetMemberCodes(TypeManager.GetClassType(item.TypeCode));
+					foreach (TypeCode typeCode in memberCodes)
+					{
+						setKey._TypeCode = typeCode;
+						if (broker.Transaction.currentTransaction.FindItem(setKey) is ElementSet elementSet2)
+						{
+							elementSet2.RemoveRange(item.OwnerId, typeCode);
+						}
+					}
+				}
+			}
+		}
+
+		private ICollection ValidateElementData(IElementData elementData, IElementQuery query, BindingEngine bindingEngine)
+		{
+			bool grantReads = false;
+			bool grantWrites = false;
+			BeginSecurityCheck(out grantReads, out grantWrites);
+			Hashtable hashtable = new Hashtable();
+			Hashtable hashtable2 = new Hashtable();
+			Hashtable hashtable3 = new Hashtable();
+			try
+			{
+				foreach (Element item in elementData)
+				{
+					if (!item.IsModified)
+					{
+						continue;
+					}
+					// Each modified element needs a write permit. A ref of MissingAuthorization
+					// marks a value that was masked on read, and it can never be written back.
+					if (!(grantWrites || securityProvider.HasWritePermit(item.OwnerId, item.TypeCode)) || item.RefId == ObjectId.MissingAuthorization)
+					{
+						throw new DataErrorException("security violation writing data!");
+					}
+					if (item.OwnerId == item.Id)
+					{
+						if (item.IsDeleted)
+						{
+							// Hashtable.Add throws on a duplicate key, so the same owner deleted
+							// twice in one store fails here.
+							hashtable2.Add(item.OwnerId, item);
+							bindingEngine.MarkAsInvisible(item.OwnerId);
+						}
+						else if ((item.State & ElementState.Added) == ElementState.Added)
+						{
+							hashtable.Add(item.OwnerId, item);
+						}
+					}
+					else if (item.IsDeleted)
+					{
+						DataMemberAttribute memberAttribute = TypeManager.GetMemberAttribute(item.TypeCode);
+						// A deleted composite member also deletes the object it refers to if that
+						// object is then no longer visible. That object is added below, with a
+						// null value.
+						if ((memberAttribute.Binding & Binding.Composite) == Binding.Composite)
+						{
+							bindingEngine.MarkCompositeMemberDeleted(item.Id);
+							hashtable3.Add(item.Id, item);
+						}
+					}
+				}
+				foreach (IElement value in hashtable3.Values)
+				{
+					if (!bindingEngine.IsVisible(value.RefId) && !hashtable2.Contains(value.RefId))
+					{
+						hashtable2.Add(value.RefId, null);
+					}
+				}
+			}
+			finally
+			{
+				// Visibility marks are cleared before the validation handlers run with the same
+				// engine.
+				bindingEngine.Reset();
+			}
+			try
+			{
+				// Handler order: begin, owner deletes, owner adds, element checks, finalize.
+				// Cleanup always runs.
+				foreach (ValidationHandler validationHandler in TypeManager.GetValidationHandlers())
+				{
+					validationHandler.BeginValidationCheck(query, bindingEngine);
+				}
+				foreach (ObjectId key in hashtable2.Keys)
+				{
+					Type classType = TypeManager.GetClassType(key.TypeCode);
+					if (classType == null)
+					{
+						Logger.WarnFormat("ClassType not found for ownerId: {0}", key.DebugInfo);
+						continue;
+					}
+					TypeCode[] memberCodes = TypeManager.GetMemberCodes(classType);
+					foreach (TypeCode typeCode in memberCodes)
+					{
+						DataValidationAttribute[] validationAttributes = TypeManager.GetValidationAttributes(typeCode);
+						foreach (DataValidationAttribute dataValidationAttribute in validationAttributes)
+						{
+							dataValidationAttribute.Handler.CheckOwnerDelete(key, dataValidationAttribute, typeCode);
+						}
+					}
+				}
+				foreach (IElement value2 in hashtable.Values)
+				{
+					TypeCode[] memberCodes = TypeManager.GetMemberCodes(TypeManager.GetClassType(value2.TypeCode));
+					foreach (TypeCode typeCode2 in memberCodes)
+					{
+						DataValidationAttribute[] validationAttributes = TypeManager.GetValidationAttributes(typeCode2);
+						foreach (DataValidationAttribute dataValidationAttribute2 in validationAttributes)
+						{
+							dataValidationAttribute2.Handler.CheckOwnerAdd(value2.OwnerId, dataValidationAttribute2, typeCode2);
+						}
+					}
+				}
+				foreach (Element item2 in elementData)
+				{
+					if (!item2.IsModified)
+					{
+						continue;
+					}
+					DataValidationAttribute[] validationAttributes = TypeManager.GetValidationAttributes(item2.TypeCode);
+					foreach (DataValidationAttribute dataValidationAttribute3 in validationAttributes)
+					{
+						ValidationHandler handler = dataValidationAttribute3.Handler;
+						if (item2.IsDeleted)
+						{
+							handler.CheckElementDelete(dataValidationAttribute3, item2);
+							continue;
+						}
+						// Added elements are checked as both add and modify. Deleted ones get only
+						// the delete check.
+						if ((item2.State & ElementState.Added) == ElementState.Added)
+						{
+							handler.CheckElementAdd(dataValidationAttribute3, item2);
+						}
+						handler.CheckElementModify(dataValidationAttribute3, item2);
+					}
+				}
+				foreach (ValidationHandler validationHandler2 in TypeManager.GetValidationHandlers())
+				{
+					validationHandler2.FinalizeValidationCheck();
+				}
+			}
+			finally
+			{
+				foreach (ValidationHandler validationHandler3 in TypeManager.GetValidationHandlers())
+				{
+					validationHandler3.CleanupValidationCheck();
+				}
+				bindingEngine.Reset();
+			}
+			// Keys of all owners being deleted, including those deleted through composite members.
+			return hashtable2.Keys;
+		}
+
+		void IElementProvider.ValidateElementData(IElementData elementData)
+		{
+			lock (syncRoot)
+			{
+				CheckDatabaseOpen();
+				ElementSet elementSet = ValidateConcurrency(elementData);
+				if (elementSet.Count > 0)
+				{
+					throw new ConcurrencyException(elementSet);
+				}
+				QuerySimulator query = new QuerySimulator(broker.Transaction, elementData, syncRoot);
+				BindingEngine bindingEngine = new BindingEngine(query, syncRoot);
+				ValidateElementData(elementData, query, bindingEngine);
+				storage.ValidateElementData(elementData);
+			}
+		}
+
+		public void Open(string connectionString)
+		{
+			Open(connectionString, default(Guid), null);
+		}
+
+		public void Open(byte[] initialData)
+		{
+			Open(string.Empty, default(Guid), initialData);
+		}
+
+		public void Open(string connectionString, Guid newStorageGuid)
+		{
+			Open(connectionString, newStorageGuid, null);
+		}
+
+		private void Open(string connectionString, Guid newStorageGuid, byte[] initialData)
+		{
+			lock (syncRoot)
+			{
+				// Opening again closes the current database first.
+				Close();
+				try
+				{
+					// Non-empty initial data takes precedence over the connection string.
+					if (initialData != null && initialData.Length != 0)
+					{
+						storage.Open(initialData);
+					}
+					else
+					{
+						storage.Open(connectionString, newStorageGuid);
+					}
+					databaseOpen = true;
+					ownerTypes = storage.GetOwnerTypes();
+					// Must follow GetOwnerTypes: the effective provider wraps the owner type
+					// table.
+					SecurityProvider = customSecurityProvider;
+				}
+				catch (Exception ex)
+				{
+					throw new RepositoryException("error opening database: \n" + ex.Message, ex);
+				}
+				// Outside the try, so an invalidation failure is not wrapped as an open error. The
+				// connection string is kept only after a successful open.
+				Invalidate();
+				this.connectionString = connectionString;
+			}
+		}
+
+		public string ConnectionString => connectionString;
+
+		public void Close()
+		{
+			lock (syncRoot)
+			{
+				if (databaseOpen)
+				{
+					// Cleared first, so a failed close still leaves the manager closed.
+					databaseOpen = false;
+					try
+					{
+						// A held storage lock is released and the count reset, so nested locks do
+						// not outlive the database.
+						if (lockLevel > 0)
+						{
+							storage.Unlock();
+							lockLevel = 0;
+						}
+						storage.Close();
+						ownerTypes = null;
+						securityProvider = null;
+					}
+					catch (Exception ex)
+					{
+						throw new RepositoryException("error closing database: \n" + ex.Message, ex);
+					}
+					broker.Transaction.Reset();
+				}
+			}
+		}
+
+		public void Invalidate()
+		{
+			lock (syncRoot)
+			{
+				// Order matters: drop the cached transaction, refresh storage, reload owner types,
+				// then begin a new transaction.
+				broker.Transaction.Reset();
+				storage.Invalidate();
+				ownerTypes = storage.GetOwnerTypes();
+				broker.Transaction.Begin();
+				transactionRequestInvalidation = false;
+			}
+		}
+
+		internal IElementProvider Storage => storage;
+
+		private void CheckDatabaseOpen()
+		{
+			if (!databaseOpen)
+			{
+				throw new RepositoryException("database is closed!");
+			}
+		}
+
+		private void CheckSecurityClearance()
+		{
+			BeginSecurityCheck(out var temporaryGrantReads, out var temporaryGrantWrites);
+			if (!temporaryGrantReads || !temporaryGrantWrites)
+			{
+				throw new RepositoryException("insufficient security clearance!");
+			}
+		}
+
+		public ElementVersion LatestVersion
+		{
+			get
+			{
+				lock (syncRoot)
+				{
+					CheckDatabaseOpen();
+					return storage.LatestVersion;
+				}
+			}
+		}
+
+		public string Ident
+		{
+			get
+			{
+				lock (syncRoot)
+				{
+					CheckDatabaseOpen();
+					return storage.Ident;
+				}
+			}
+		}
+
+		public void CleanupHistory(ElementVersion version)
+		{
+			lock (syncRoot)
+			{
+				CheckDatabaseOpen();
+				CheckSecurityClearance();
+				storage.CleanupHistory(version);
+				Invalidate();
+			}
+		}
+
+		public void RestoreVersion(ElementVersion version)
+		{
+			lock (syncRoot)
+			{
+				CheckDatabaseOpen();
+				CheckSecurityClearance();
+				// A version below 1 means restoring to before any data, which drops everything.
+				if ((int)version >= 1)
+				{
+					storage.RestoreVersion(version);
+					Invalidate();
+				}
+				else
+				{
+					Drop();
+				}
+			}
+		}
+
+		public void Drop()
+		{
+			lock (syncRoot)
+			{
+				CheckDatabaseOpen();
+				storage.Drop();
+				Invalidate();
+			}
+		}
+
+		public ISecurityProvider SecurityProvider
+		{
+			// Returns the custom provider, not the effective wrapper.
+			get
+			{
+				return customSecurityProvider;
+			}
+			set
+			{
+				customSecurityProvider = value;
+				// While closed only the custom provider is kept. Open builds the wrapper.
+				if (databaseOpen)
+				{
+					securityProvider = new SecurityProvider(ownerTypes, customSecurityProvider);
+				}
+			}
+		}
+
+		internal bool DeletePropagation
+		{
+			get
+			{
+				return propagateDeletes;
+			}
+			set
+			{
+				propagateDeletes = value;
+			}
+		}
+
+		protected bool Disposed
+		{
+			get;
+			private set;
+		}
+
+		public void Dispose()
+		{
+			Dispose(disposing: true);
+			GC.SuppressFinalize(this);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+			try
+			{
+				if (!Disposed && disposing)
+				{
+					Close();
+					securityProvider = null;
+					if (broker != null)
+					{
+						broker.Dispose();
+					}
+				}
+			}
+			finally
+			{
+				// Marked disposed even if Close throws, so a second Dispose does nothing.
+				Disposed = true;
+			}
+		}
+
+		private static string LogPrefix(int requestCounter)
+		{
+			string result = $"[{requestCounter}]";
+			return result;
+		}
+
+		private static string ToDebugString(ISetKey[] setKeys)
+		{
+			string text = string.Empty;
+			if (setKeys != null)
+			{
+				for (int i = 0; i < setKeys.Length; i++)
+				{
+					SetKey setKey = (SetKey)setKeys[i];
+					text = ((setKey != null) ? (text + $"({i + 1}/{setKeys.Length}) {setKey.DebugInfo}") : (text + "NULL"));
+					if (i + 1 < setKeys.Length)
+					{
+						text += ", ";
+					}
+					// Lists at most the first six keys, then "(...)". For 10 keys, entries 1 to 6
+					// are printed.
+					if (i >= 5)
+					{
+						text += "(...)";
+						break;
+					}
+				}
+			}
+			else
+			{
+				text = "NULL";
+			}
+			return text;
+		}
+
+		private static string ToDebugString(IEnumerable<ElementData> elementDataArray)
+		{
+			int num = 0;
+			int num2 = 0;
+			if (elementDataArray != null)
+			{
+				foreach (ElementData item in elementDataArray)
+				{
+					if (item != null)
+					{
+						num += item.Count;
+						num2 += item.Size;
+					}
+				}
+				return $"OverallElements: {num.ToString("N0")}; OverallSize: {num2.ToString("N0")}";
+			}
+			return "NULL";
+		}
+
+		private static string ToDebugString(Stopwatch stopwatch)
+		{
+			string result = $"[{stopwatch.ElapsedMilliseconds.ToString("N0")} ms]";
+			return result;
+		}
+	}
+}

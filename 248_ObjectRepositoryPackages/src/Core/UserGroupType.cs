@@ -1,0 +1,19 @@
+namespace ObjectRepository.Packages.Core
+{
+    using ObjectRepository.Types;
+    using ObjectRepository.Details.Serializing;
+
+    /// <summary>
+    /// Types of user groups
+    /// </summary>
+    [StaticEnum(Keys = new int[] { (int)UserGroupType.Local, (int)UserGroupType.Multisite, (int)UserGroupType.Remote })]
+    [EnumFormats(FormatWithPrefix = new string[] { "Local user group", "Multisite user group", "Remote user group" }, FormatWithoutPrefix = new string[] { "Local user group", "Multisite user group", "Remote user group" })]
+    public enum UserGroupType : int
+    {
+        // Local is 0, so a default value means a local group; the display strings are matched to
+        // the keys by position.
+        Local = 0,
+        Multisite = 1,
+        Remote = 2
+    }
+}

@@ -1,0 +1,32 @@
+namespace ObjectRepository.Packages
+{
+    using ObjectRepository.Types;
+    using ObjectRepository.Details.Serializing;
+    using System;
+
+    /// <summary>
+    /// Devicce platform enumeration
+    /// </summary>
+    [StaticEnum(Keys = new Int32[] { (Int32)DevicePlatformEnum.None, (Int32)DevicePlatformEnum.Cpp3, (Int32)DevicePlatformEnum.Cpp4, (Int32)DevicePlatformEnum.CppEnc, (Int32)DevicePlatformEnum.Cpp5, (Int32)DevicePlatformEnum.Cpp6, (Int32)DevicePlatformEnum.Cpp7, (Int32)DevicePlatformEnum.Cpp73, (Int32)DevicePlatformEnum.Cpp13, (Int32)DevicePlatformEnum.Cpp14dot1, (Int32)DevicePlatformEnum.Cpp14dot2, (Int32)DevicePlatformEnum.Cpp14m, (Int32)DevicePlatformEnum.Cpp14dot2dotSMARC, (Int32)DevicePlatformEnum.Cpp14dot3, (Int32)DevicePlatformEnum.Other })]
+    [EnumFormats(FormatWithPrefix = new String[] { "None", "Cpp3", "Cpp4", "CppEnc", "Cpp5", "Cpp6", "Cpp7", "Cpp7.3", "Cpp13", "Cpp14.1", "Cpp14.2", "Cpp14m", "Cpp14.2-SMARC", "Cpp14.3", "Other" }, FormatWithoutPrefix = new String[] { "None", "Cpp3", "Cpp4", "CppEnc", "Cpp5", "Cpp6", "Cpp7", "Cpp7.3", "Cpp13", "Cpp14.1", "Cpp14.2", "Cpp14m", "Cpp14.2-SMARC", "Cpp14.3", "Other" })]
+    public enum DevicePlatformEnum : int
+    {
+        // Value 8 is skipped and Other is 255; the numbers are used as keys, so existing values
+        // must not be renumbered.
+        None = 0,
+        Cpp3 = 1,
+        Cpp4 = 2,
+        CppEnc = 3,
+        Cpp5 = 4,
+        Cpp6 = 5,
+        Cpp7 = 6,
+        Cpp73 = 7,
+        Cpp13 = 9,
+        Cpp14dot1 = 10,
+        Cpp14dot2 = 11,
+        Cpp14m = 12,
+        Cpp14dot2dotSMARC = 13,
+        Cpp14dot3 = 14,
+        Other = 255
+    }
+}

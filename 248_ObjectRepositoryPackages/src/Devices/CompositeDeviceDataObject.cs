@@ -1,0 +1,30 @@
+using ObjectRepository.Packages.Core;
+using ObjectRepository.Packages.Devices;
+using ObjectRepository.TypeSystem;
+using System.Reflection;
+
+namespace ObjectRepository.Packages.Devices
+{
+  /// <summary>
+  /// Device that is held by a parent object through the Composite contract.
+  /// </summary>
+  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.No)]
+  public class CompositeDeviceDataObject : DeviceDataObject, Composite
+  {
+    [DataMember(Binding.Owner)]
+    public DataObject Parent
+    {
+      get => (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];
+      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+    }
+
+    /// <summary>
+    /// Setting an owner that is not a DataObject stores null as the parent.
+    /// </summary>
+    object Composite.Owner
+    {
+      get => (object) this.Parent;
+      set => this.Parent = value as DataObject;
+    }
+  }
+}

@@ -1,0 +1,65 @@
+using ObjectRepository.TypeSystem;
+using System.Reflection;
+
+namespace ObjectRepository.Packages.Devices
+{
+  /// <summary>
+  /// Internal geo record with the plain position and view fields, without the dome and level fields
+  /// of the camera variant.
+  /// </summary>
+  [DataClass(typeof(ObjectRepository.Packages.Devices.DevicePackage), SecurityCheck = Secured.No)]
+  internal class GeoInformationDataObject : DataObject
+  {
+    /// <summary>
+    /// Owner binding ties this record to its device.
+    /// </summary>
+    [DataMember(Binding.Owner)]
+    public DeviceDataObject Device
+    {
+      get => (DeviceDataObject) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];
+      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) (DataObject) value;
+    }
+
+    [DataMember]
+    public double Latitude
+    {
+      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
+      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+    }
+
+    [DataMember]
+    public double Longitude
+    {
+      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
+      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+    }
+
+    [DataMember]
+    public double Azimuth
+    {
+      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
+      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+    }
+
+    [DataMember]
+    public double ViewAngle
+    {
+      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
+      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+    }
+
+    [DataMember]
+    public double ViewLength
+    {
+      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
+      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+    }
+
+    [DataMember]
+    public double Altitude
+    {
+      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
+      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+    }
+  }
+}

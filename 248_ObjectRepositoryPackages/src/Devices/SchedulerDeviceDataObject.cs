@@ -1,0 +1,15 @@
+using ObjectRepository.TypeSystem;
+
+namespace ObjectRepository.Packages.Devices
+{
+  /// <summary>
+  /// Device with no members of its own.
+  /// </summary>
+  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.No)]
+  public class SchedulerDeviceDataObject : DeviceDataObject
+  {
+    public SchedulerDeviceDataObject()
+    {
+    }
+  }
+}

@@ -1,0 +1,55 @@
+namespace ObjectRepository.Packages.Nvr
+{
+    /// <summary>
+    /// Formatting state
+    /// </summary>
+    public enum FormattingState
+    {
+        /// <summary>
+        /// unknown
+        /// </summary>
+        Unknown = 0,
+        /// <summary>
+        /// unformatted
+        /// </summary>
+        Unformatted = 1,
+        /// <summary>
+        /// formatted
+        /// </summary>
+        Formatted = 2,
+        /// <summary>
+        /// Formatting is in progress
+        /// </summary>
+        Formatting = 4
+    }
+
+    /// <summary>
+    /// Live playback method.
+    /// </summary>
+    public enum LiveConnectModeEnum : int
+    {
+        /// <summary>
+        /// Values are not contiguous: 3 is unused and Rtsp is 4.
+        /// </summary>
+        Line = 0,
+        Profile = 1,
+        Jpeg = 2,
+        Rtsp = 4
+    }
+
+    /// <summary>
+    /// Compression format of live stream.
+    /// </summary>
+    public enum RtspCompressionFormat : int
+    {
+        None = 0,
+        /// <summary>
+        /// Rtsp is 4, the same value as LiveConnectModeEnum.Rtsp, and the codec-specific variants
+        /// follow it from 5.
+        /// </summary>
+        Rtsp = 4,
+        RtspH263 = 5,
+        RtspH264 = 6,
+        RtspJpeg = 7
+    }
+}

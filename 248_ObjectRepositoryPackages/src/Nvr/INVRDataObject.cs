@@ -1,0 +1,28 @@
+namespace ObjectRepository.Packages.Nvr {
+    using Ixdalin.Cctv.DeviceApi;
+    using Ixdalin.Cctv.DeviceApi.Config;
+    using ObjectRepository.Packages.Vms;
+    using System;
+
+    /// <summary>
+    /// Internal contract for recorders that take encoders and enforce a camera limit.
+    /// </summary>
+    internal interface INVRDataObject : IConfigurableRecorder, IRecorder, INetworkDevice {
+        RedundantNVRDataObject RedundantNVR { get; set; }
+
+        AssignmentState AssignmentState { get; set; }
+
+        Guid Id { get; }
+
+        String DisplayName { get; set; }
+
+        Guid ServerId { get; }
+
+        void AddEncoder(EncoderDeviceDataObject encoder);
+
+        /// <summary>
+        /// Callers check this before calling AddEncoder.
+        /// </summary>
+        Boolean IsCameraLimitReached();
+    }
+}

@@ -1,0 +1,16 @@
+using Ixdalin.Vms.Shared.Infrastructure.Services;
+using Ixdalin.Vms.Shared.Infrastructure.Services.VMExceptions;
+
+namespace ObjectRepository.Packages.OtherDevices.AccessControl
+{
+    /// <summary>
+    /// Interface which expose additional information about the different ACS entity objects.
+    /// </summary>
+    public interface IAcsEntity : INamedObject
+    {
+        /// <summary>
+        /// Gets or sets the ACS entity id.
+        /// </summary>
+        string AcsEntityId { get; set; }
+    }
+}

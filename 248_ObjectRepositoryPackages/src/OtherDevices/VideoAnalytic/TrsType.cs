@@ -1,0 +1,17 @@
+namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
+{
+    /// <summary>
+    /// TRS type
+    /// </summary>
+    public enum TrsType
+    {
+        /// <summary>
+        /// Remote network tracker (Video metadata ± Tracking)
+        /// </summary>
+        CoreTrs = 0,
+        /// <summary>
+        /// Embedded network tracker (IVA ± Tracking)
+        /// </summary>
+        EdgeTrs = 1
+    }
+}

@@ -1,0 +1,7 @@
+namespace ObjectRepository.Packages.VideoSDK
+{
+    public interface IAudioNumberProvider
+    {
+        int AudioNumber { get; }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Reflection;
+using ObjectRepository.Packages.Devices;
+using ObjectRepository.TypeSystem;
+
+namespace ObjectRepository.Packages.Vms
+{
+    [DataClass(typeof(VmsPackage), SecurityCheck = Secured.ReadAndWrite)]
+    public class RelayDataObject : CompositeDeviceDataObject, IAssignable
+    {
+        [DataMember]
+        public AssignmentState AssignmentState
+        {
+            get => (AssignmentState)this[MethodBase.GetCurrentMethod()];
+            set => this[MethodBase.GetCurrentMethod()] = (int)value;
+        }
+    }
+}
