@@ -4,7 +4,7 @@ namespace Ixdalin.RuntimeExtension
 {
   #region Exception (Abstract Base)
 
-  public abstract class Exception : ApplicationException
+  internal abstract class Exception : ApplicationException
   {
     /// <summary>
     /// Private, so subclasses must pass a message.
