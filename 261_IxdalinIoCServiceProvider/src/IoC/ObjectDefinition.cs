@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+
+namespace Ixdalin.IoC
+{
+    /// <summary>
+    /// One &lt;object&gt; element of a definition file.
+    /// </summary>
+    internal sealed class ObjectDefinition
+    {
+        /// <summary>
+        /// The name the object is looked up by; null for an object reachable by type only.
+        /// </summary>
+        public string Id;
+
+        public string TypeName;
+
+        /// <summary>
+        /// True (the default): one instance per context, created on first use. False: a new
+        /// instance on every lookup.
+        /// </summary>
+        public bool Singleton = true;
+
+        /// <summary>
+        /// Static method or property of the type that returns the object instead of a constructor.
+        /// </summary>
+        public string FactoryMethod;
+
+        /// <summary>
+        /// Fills every constructor parameter with the object wired for its type.
+        /// </summary>
+        public bool AutowireConstructor;
+
+        public readonly List<ConstructorArgument> ConstructorArguments = new List<ConstructorArgument>();
+
+        public string Source;
+
+        /// <summary>
+        /// The loaded type and the type of the objects it gives (the factory member's type, if
+        /// any); filled on first use.
+        /// </summary>
+        public System.Type Type;
+        public System.Type ProducedType;
+
+        public override string ToString()
+        {
+            return string.Format("object '{0}' of type '{1}' ({2})", Id ?? "(no id)", TypeName, Source);
+        }
+    }
+
+    /// <summary>
+    /// One &lt;constructor-arg&gt;: either a reference to another object or a literal value.
+    /// </summary>
+    internal sealed class ConstructorArgument
+    {
+        public string Name;
+        public int? Index;
+        public string Ref;
+        public string Value;
+    }
+}
