@@ -1,3 +1,5 @@
+using Ixdalin.Cctv.DeviceApi;
+
 namespace Ixdalin.Vms.Shared.Infrastructure.Services
 {
     public interface IUserPermissions
