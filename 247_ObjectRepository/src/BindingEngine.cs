@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using ObjectRepository.Elements;
 using ObjectRepository.Types;
+using TypeCode = ObjectRepository.Types.TypeCode;
 using ObjectRepository.TypeSystem;
 
 namespace ObjectRepository

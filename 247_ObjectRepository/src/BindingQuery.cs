@@ -2,6 +2,7 @@ using System;
 using ObjectRepository.Elements;
 using ObjectRepository.Storage;
 using ObjectRepository.Types;
+using TypeCode = ObjectRepository.Types.TypeCode;
 using ObjectRepository.TypeSystem;
 using log4net;
 
@@ -14,11 +15,11 @@ namespace ObjectRepository
 	{
 		private static readonly ILog Logger = LogManager.GetLogger(typeof(BindingQuery));
 
-		private readonly ObjectRepository.Transactions.TransactionMgr transactionManager;
+		private readonly TransactionMgr transactionManager;
 		private readonly IElementProvider elementProvider;
 		private readonly object syncRoot = new object();
 
-		internal BindingQuery(ObjectRepository.Transactions.TransactionMgr transactionManager, IElementProvider elementProvider)
+		internal BindingQuery(TransactionMgr transactionManager, IElementProvider elementProvider)
 		{
 			this.transactionManager = transactionManager;
 			this.elementProvider = elementProvider;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using ObjectRepository.Elements;
 using ObjectRepository.Types;
+using TypeCode = ObjectRepository.Types.TypeCode;
 using ObjectRepository.TypeSystem;
 using ObjectRepository.TypeSystem.MetaData;
 

@@ -5,6 +5,7 @@ using System.Linq;
 using ObjectRepository.Elements;
 using ObjectRepository.Storage;
 using ObjectRepository.Types;
+using TypeCode = ObjectRepository.Types.TypeCode;
 
 namespace ObjectRepository {
 

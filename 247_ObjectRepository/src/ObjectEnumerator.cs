@@ -34,7 +34,7 @@ namespace ObjectRepository
 				keys[i] = key;
 			}
 
-			CompoundElements data = broker.Transaction.GetElementData(keys);
+			ElementResult data = broker.Transaction.GetElementData(keys);
 			IElementData[] elems = data.ElementData;
 
 			for (int i=0; i<elems.Length; i++)

@@ -273,7 +273,7 @@ namespace ObjectRepository.Storage
 					setKey3._Version = setKey[num]._Version;
 					setKey3.Option = setKey[num].Option;
 					ValueAccessor refAccessor = new RefAccessor(setKey[num]._Ref);
-					TypeCode[] referredCodes = TypeManager.GetReferredCodes(classType);
+					ICollection referredCodes = TypeManager.GetReferredCodes(classType);
 					foreach (TypeCode typeCode2 in referredCodes)
 					{
 						setKey3._TypeCode = typeCode2;

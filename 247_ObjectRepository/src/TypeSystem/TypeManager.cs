@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using ObjectRepository.Blocks;
 using ORBlocks = ObjectRepository.Blocks;
 using ObjectRepository.Types;
+using TypeCode = ObjectRepository.Types.TypeCode;
 using ObjectRepository.TypeSystem.MetaData;
 using ObjectRepository.Database;
 using ObjectRepository.Elements;
@@ -805,7 +806,7 @@ namespace ObjectRepository.TypeSystem
 			return foundKeys.Keys;
 		}
 
-		public static ICollection GetBindingMemberCodes(Type classType, Blocks.Binding bindingTypes)
+		public static ICollection GetBindingMemberCodes(Type classType, Binding bindingTypes)
 		{
 			ArrayList memberCodes = new ArrayList();
 			foreach(TypeCode classCode in GetClassCodes(classType))

@@ -11,6 +11,7 @@ using ObjectRepository.Common.Misc;
 using ObjectRepository.Elements;
 using ObjectRepository.Storage.FileStorage.Encryption;
 using ObjectRepository.Types;
+using TypeCode = ObjectRepository.Types.TypeCode;
 using ObjectRepository.TypeSystem;
 
 namespace ObjectRepository.Storage.FileStorage

@@ -14,7 +14,7 @@ namespace ObjectRepository.Storage.MSSQL
 	/// <summary>
 	/// Allows storing element data in an database
 	/// </summary>
-	public class SqlElementStorage : global::ObjectRepository.Elements.IElementStorage, IElementProvider, IDisposable
+	public class SqlElementStorage : IElementStorage, IElementProvider, IDisposable
 	{
 		/// <summary>
 		/// Bits a set key may not use in its style or option. Any match makes GetElementData throw.
@@ -156,7 +156,7 @@ namespace ObjectRepository.Storage.MSSQL
 		private void InitVersioning()
 		{
 			// Serializable isolation keeps concurrent schema checks and installs from overlapping.
-			SqlTransaction transaction = this.connection.BeginTransaction(IsolationLevel.Serializable);
+			SqlTransaction transaction = this.connection.BeginTransaction(System.Data.IsolationLevel.Serializable);
 			try
 			{
 				ElementVersion version = ElementVersion.Invalid;
@@ -208,7 +208,7 @@ namespace ObjectRepository.Storage.MSSQL
 			{
 				this.EnsureConnectionOpen();
 
-				this.transaction = this.connection.BeginTransaction(IsolationLevel.Serializable);
+				this.transaction = this.connection.BeginTransaction(System.Data.IsolationLevel.Serializable);
 
 				if(this.concurrencyMode || this.latestVersion == ElementVersion.Invalid)
 					this.latestVersion = this.GetLatestVersion(this.transaction);
@@ -801,6 +801,9 @@ namespace ObjectRepository.Storage.MSSQL
 			this.InitSqlCommands();
 			this.InitVersioning();
 		}
+		// The SQL storage is named by its connection string (see Ident), so a given storage Guid has no place to go.
+		public void Open(string connectionString, Guid newStorageGuid) { this.Open(connectionString); }
+		public void Open(byte[] initialData) { throw new NotSupportedException("an SQL element storage cannot be opened from in-memory data"); }
 		/// <summary>
 		/// Close connection to underlying storage medium
 		/// </summary>
