@@ -61,7 +61,7 @@ namespace Ixdalin.Vms.Core.ServiceInstaller
                 dwResetPeriodSeconds = failureCountResetSeconds,
                 lpCommand = failureRunCommand,
                 lpRebootMsg = failureRebootMessage,
-                lpsaActions = tmp.ToInt32()
+                lpsaActions = tmp
             };
         }
         
