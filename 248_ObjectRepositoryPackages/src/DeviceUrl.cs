@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using System.Web;
 using Ixdalin.Net;
 using ObjectRepository.Packages.Vms;
-using Res = ObjectRepository.Packages.Properties.Resources;
+using Res = ObjectRepository.Packages.Resources.Resources;
 
 namespace ObjectRepository.Packages
 {

@@ -9,7 +9,7 @@ using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Trees;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Res = ObjectRepository.Packages.Properties.Resources;
+using Res = ObjectRepository.Packages.Resources.Resources;
 
 namespace ObjectRepository.Packages
 {

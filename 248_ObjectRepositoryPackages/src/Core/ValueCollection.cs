@@ -8,6 +8,7 @@ namespace ObjectRepository.Packages.Core
     using System;
     using System.Collections;
     using System.Collections.Generic;
+    using TypeCode = ObjectRepository.Types.TypeCode;
 
     /// <summary>
     /// Typed view over a stored value list; every operation is forwarded to the inner list.

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 using ObjectRepository.Packages.Core;
-using ObjectRepository.Packages.EventsAndAlarms.Properties;
 using ObjectRepository.TypeSystem;
 
 namespace ObjectRepository.Packages.EventsAndAlarms;

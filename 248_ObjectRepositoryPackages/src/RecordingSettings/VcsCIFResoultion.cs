@@ -3,7 +3,7 @@ namespace ObjectRepository.Packages.RecordingSettings
     /// <summary>
     /// Sizes a resolution for content from a VCS camera.
     /// </summary>
-    public enum VcsCIFResoultion
+    public enum VcsCIFResolution
     {
         /// <summary>
         /// QCIF resolution

@@ -5,7 +5,7 @@ using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;
 using ObjectRepository.TypeSystem.DataAttributes;
 using ObjectRepository.Attributes;
-using Res = ObjectRepository.Packages.Properties.Resources;
+using Res = ObjectRepository.Packages.Resources.Resources;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.Core;
 

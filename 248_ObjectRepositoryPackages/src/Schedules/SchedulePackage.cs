@@ -5,7 +5,7 @@ using ObjectRepository.TypeSystem.DataAttributes;
 using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.Core;
-using Res = ObjectRepository.Packages.Properties.Resources;
+using Res = ObjectRepository.Packages.Resources.Resources;
 
 namespace ObjectRepository.Packages.Schedules
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using ObjectRepository.TypeSystem;
-using Res = ObjectRepository.Packages.Properties.Resources;
+using Res = ObjectRepository.Packages.Resources.Resources;
 using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Core;
 

@@ -1,7 +1,5 @@
 using ObjectRepository.Types;
 using ObjectRepository.TypeSystem;
-using ObjectRepository.Services;
-using ObjectRepository.Contracts.DataClasses;
 
 namespace ObjectRepository.Packages.UserManagement
 {

@@ -1,6 +1,5 @@
 using System.Security.AccessControl;
 using ObjectRepository.TypeSystem;
-using ObjectRepository.Services;
 
 namespace ObjectRepository.Packages.UserManagement
 {

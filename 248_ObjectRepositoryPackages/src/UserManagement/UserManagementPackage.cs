@@ -30,6 +30,8 @@ using System.Runtime.Serialization.Formatters.Soap;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using TypeCode = ObjectRepository.Types.TypeCode;
+using FavoritesTreeNode = ObjectRepository.Packages.Trees.Obsolete.FavoritesTreeNode;
+using FavoritesTreeNodeRoot = ObjectRepository.Packages.Trees.Obsolete.FavoritesTreeNodeRoot;
 
 namespace ObjectRepository.Packages.UserManagement
 {

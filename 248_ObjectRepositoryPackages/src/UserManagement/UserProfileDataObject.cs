@@ -14,6 +14,7 @@ using log4net;
 using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.TypeSystem;
+using DataMemberAttribute = ObjectRepository.TypeSystem.DataMemberAttribute;
 
 namespace ObjectRepository.Packages.UserManagement
 {

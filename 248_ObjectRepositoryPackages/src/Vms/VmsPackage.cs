@@ -4,7 +4,6 @@ namespace ObjectRepository.Packages.Vms
     using System.Collections.Generic;
     using System.Linq;
     using log4net;
-    using Ntp;
     using UserManagement;
     using MalfunctionRelay;
     using Packages.Devices;
@@ -13,11 +12,8 @@ namespace ObjectRepository.Packages.Vms
     using Packages.RecordingSettings;
     using Packages.UserManagement;
     using Packages.Video;
-    using Packages.WallUtilities;
     using TypeSystem;
-    using VideoAnalytics;
     using ApplicationPermissionsDataObject = Packages.UserManagement.ApplicationPermissionsDataObject;
-    using ViewServerDataObject = Packages.WallUtilities.ViewServerDataObject;
 
     // DO NOT DELETE OR CHANGE ANNOTATIONS
     [DataPackage(MajorVersion = 27, MinorVersion = 1)]
