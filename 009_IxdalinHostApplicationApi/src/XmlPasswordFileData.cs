@@ -15,6 +15,11 @@ namespace Ixdalin.HostApplication.Api
 
         /// <summary>MD5 hash of the user password</summary>
         public byte[] MD5PasswordHash;
+
+        /// <summary>
+        /// hash of the user's password as made by the hash engine
+        /// </summary>
+        public string PasswordHashString;
     }
 
     /// <summary>

@@ -1,0 +1,11 @@
+namespace Ixdalin.Cctv.DeviceApi.Config
+{
+    /// <summary>
+    /// A camera in the configuration.
+    /// </summary>
+    public interface IConfigurableCamera
+    {
+        /// <summary>Gets the encoder of the camera.</summary>
+        IConfigurableEncoder Parent { get; }
+    }
+}

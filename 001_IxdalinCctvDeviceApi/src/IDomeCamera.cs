@@ -1,0 +1,9 @@
+namespace Ixdalin.Cctv.DeviceApi
+{
+    /// <summary>
+    /// A camera that can be moved (dome).
+    /// </summary>
+    public interface IDomeCamera
+    {
+    }
+}

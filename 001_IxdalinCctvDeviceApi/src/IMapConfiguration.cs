@@ -1,0 +1,9 @@
+namespace Ixdalin.Cctv.DeviceApi
+{
+    /// <summary>
+    /// The map configuration.
+    /// </summary>
+    public interface IMapConfiguration
+    {
+    }
+}

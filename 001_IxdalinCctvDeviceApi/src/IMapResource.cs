@@ -1,0 +1,9 @@
+namespace Ixdalin.Cctv.DeviceApi
+{
+    /// <summary>
+    /// A map resource.
+    /// </summary>
+    public interface IMapResource
+    {
+    }
+}

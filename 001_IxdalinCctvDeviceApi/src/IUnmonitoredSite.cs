@@ -1,0 +1,9 @@
+namespace Ixdalin.Cctv.DeviceApi
+{
+    /// <summary>
+    /// An unmonitored site.
+    /// </summary>
+    public interface IUnmonitoredSite
+    {
+    }
+}

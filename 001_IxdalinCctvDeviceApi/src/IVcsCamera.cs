@@ -1,0 +1,9 @@
+namespace Ixdalin.Cctv.DeviceApi
+{
+    /// <summary>
+    /// A camera of a video encoder.
+    /// </summary>
+    public interface IVcsCamera
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ixdalin.Cctv.DeviceApi.Storage
+{
+    /// <summary>
+    /// A logical unit of a storage target.
+    /// </summary>
+    public interface ILun
+    {
+    }
+}
