@@ -1,6 +1,5 @@
 using System;
 using ObjectRepository.Types;
-using ObjectRepository.Modeling;
 using ObjectRepository.Elements;
 using ObjectRepository.TypeSystem;
 using TypeCode = ObjectRepository.Types.TypeCode;

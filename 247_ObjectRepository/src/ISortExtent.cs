@@ -1,8 +1,6 @@
 using System.Reflection.Emit;
 using System.Runtime.Serialization.Formatters.Binary;
 using ObjectRepository.Elements;
-using ObjectRepository.Contexts;
-using ObjectRepository.Number;
 
 namespace ObjectRepository
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using ObjectRepository.Elements;
 using ObjectRepository.Types;
 using TypeCode = ObjectRepository.Types.TypeCode;
-using ObjectRepository.Transactions;
 using ObjectRepository.TypeSystem;
 
 namespace ObjectRepository

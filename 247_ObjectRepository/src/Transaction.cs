@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using ObjectRepository.Elements;
-using ObjectRepository.Queries;
 using ObjectRepository.Types;
 
 namespace ObjectRepository

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using ObjectRepository.Transactions;
 using ObjectRepository.Storage;
 using ObjectRepository.Types;
 

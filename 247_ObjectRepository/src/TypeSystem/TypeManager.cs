@@ -3,15 +3,11 @@ using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
 
-using ObjectRepository.Blocks;
-using ORBlocks = ObjectRepository.Blocks;
 using ObjectRepository.Types;
 using TypeCode = ObjectRepository.Types.TypeCode;
 using ObjectRepository.TypeSystem.MetaData;
-using ObjectRepository.Database;
 using ObjectRepository.Elements;
 using ObjectRepository.Serialization;
-using ObjectRepository.Query;
 
 using log4net;
 
