@@ -1,4 +1,4 @@
-namespace Ixdalin.Vms.Core
+namespace Ixdalin.Utilities
 {
     using System;
     using System.Configuration;
@@ -63,6 +63,14 @@ namespace Ixdalin.Vms.Core
             }
 
             return defaultValue;
+        }
+
+        /// <summary>
+        /// The value of the key, or null when the key is missing.
+        /// </summary>
+        public static string GetString(string key)
+        {
+            return GetString(key, null);
         }
     }
 }
