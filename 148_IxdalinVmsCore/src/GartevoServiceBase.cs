@@ -9,6 +9,7 @@ namespace Ixdalin.Vms.Core
 	using Ixdalin.Utilities;
 	using Ixdalin.Diagnostics;
 	using Ixdalin.Collections.Functionals;
+	using Lambda = Ixdalin.Collections.Functionals.Lambda;
 	using Ixdalin.Win32;
 	using Ixdalin.Vms.Core.ServiceWiring.Handlers;
 	using Ixdalin.Vms.Core.ServiceWiring;
