@@ -856,7 +856,7 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting
         #endregion
     }
 
-    class RemotingSetting:IRemotingSetting
+    public class RemotingSetting:IRemotingSetting
     {
 #region Constants & Enums
 

@@ -1,4 +1,5 @@
 using System;
+using Ixdalin.Vms.Shared.WcfServiceHost;
 
 namespace Ixdalin.Vms.Backend.SnmpServer.WebServices
 {

@@ -5,7 +5,7 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Security.Tokens;
 
-namespace Ixdalin.Vms.Backend.SnmpServer.WebServices
+namespace Ixdalin.Vms.Shared.WcfServiceHost
 {
     [ComVisible(false)]
     public class ServiceHostEx : ServiceHost

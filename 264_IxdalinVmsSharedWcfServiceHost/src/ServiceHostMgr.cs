@@ -3,9 +3,9 @@ using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using log4net;
 
-namespace Ixdalin.Vms.Backend.SnmpServer.WebServices
+namespace Ixdalin.Vms.Shared.WcfServiceHost
 {
-    internal abstract class ServiceHostMgr<TService> : IDisposable
+    public abstract class ServiceHostMgr<TService> : IDisposable
     {
         #region Fields
 
@@ -18,7 +18,7 @@ namespace Ixdalin.Vms.Backend.SnmpServer.WebServices
 
         #region Constructors
 
-        internal ServiceHostMgr()
+        protected ServiceHostMgr()
         {
 
         }
@@ -93,6 +93,25 @@ namespace Ixdalin.Vms.Backend.SnmpServer.WebServices
                 // With no host, Stop only clears the field, so repeated calls do nothing more.
                 this.serviceHost = null;
             }
+        }
+
+        /// <summary>
+        /// Stops the host on a thread-pool thread, so the caller does not wait for open sessions
+        /// to close.
+        /// </summary>
+        public virtual void StopAsynchronously()
+        {
+            System.Threading.ThreadPool.QueueUserWorkItem(state =>
+            {
+                try
+                {
+                    this.Stop();
+                }
+                catch (Exception ex)
+                {
+                    Logger.Error(string.Format("Closing service host for service '{0}' failed", typeof(TService)), ex);
+                }
+            });
         }
 
         public void Dispose()
