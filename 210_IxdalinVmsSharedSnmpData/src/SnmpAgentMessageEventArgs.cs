@@ -1,4 +1,5 @@
 using System;
+using Ixdalin.Vms.Snmp.SnmpEngine;
 
 namespace Ixdalin.Vms.Shared.SnmpData
 {

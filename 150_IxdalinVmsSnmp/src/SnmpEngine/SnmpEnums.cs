@@ -7,6 +7,8 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
 		/// </summary>
 		AboveTreshold = 0,
 		BelowTreshold = 1,
+		Exceeded = AboveTreshold,
+		Normal = BelowTreshold,
 	}
 
 	public enum SnmpVersion
@@ -17,5 +19,7 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
 		/// </summary>
 		SnmpV1 = 0,
 		SnmpV2 = 1,
+		V1 = SnmpV1,
+		V2C = SnmpV2,
 	}
 }

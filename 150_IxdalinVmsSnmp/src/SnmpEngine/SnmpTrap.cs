@@ -14,6 +14,11 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
 		public string OID;
 		public string Value;
 
+		public string Oid
+		{
+			get { return OID; }
+		}
+
 		internal SnmpTrapData(string OID, string Value)
 		{
 			this.OID = OID;
@@ -47,6 +52,16 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
 		/// Array containing all Data as object SnmpTrapData
 		/// </summary>
 		public SnmpTrapData[] allDataEntries;
+
+		public IPAddress Sender
+		{
+			get { return sender; }
+		}
+
+		public SnmpTrapData[] GetTrapData()
+		{
+			return allDataEntries;
+		}
 
 		/// <summary>
 		/// Constructor for translating a Message to a Payload
