@@ -12,5 +12,13 @@ namespace Ixdalin.HostApplication.Api
         ManagementSuite = 0,
         Office2003 = 1,
         VisualStudio2005 = 2,
+
+        // The names below are the ones the host application's code and its callers use.
+        OfficeStyle = Office2003,
+        VisualStudio2005Style = VisualStudio2005,
+        ToolWindow = 3,
+        Default = 4,
+        Standard = 5,
+        Windows10 = 6,
     }
 }
