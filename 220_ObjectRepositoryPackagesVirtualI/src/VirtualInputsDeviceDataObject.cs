@@ -7,7 +7,7 @@ namespace ObjectRepository.Packages.VirtualInputs
   /// <summary>
   /// VirtualInputsDeviceDataObject -- device holding the virtual inputs
   /// </summary>
-  [DataClass(typeof(VirtualInputsPackage), SecurityCheck = Secured.IgnoreParent)]
+  [DataClass(typeof(VirtualInputsPackage), SecurityCheck = Secured.None)]
   [InstanceLimit(1)]
   public class VirtualInputsDeviceDataObject : CoreDataObject
   {    
@@ -25,7 +25,7 @@ namespace ObjectRepository.Packages.VirtualInputs
     /// <summary>
     /// Inputs
     /// </summary>
-    [Child, DataMember(typeof(VirtualInputDataObject), Binding.Dependent)]
+    [Child, DataMember(typeof(VirtualInputDataObject), Binding.Dependency)]
     public ValueCollection<VirtualInputDataObject> Inputs
     {
       // A new wrapper is made on each read, keyed by this property's own method; the values stay

@@ -37,7 +37,7 @@ namespace ObjectRepository.Packages.Adam
         }
 
         [Child]
-        [DataMember(typeof(AdamInputDataObject), Binding.Children)]
+        [DataMember(typeof(AdamInputDataObject), Binding.Composite)]
         public ValueCollection<AdamInputDataObject> Inputs
         {
             // Each access wraps the stored child list in a new collection owned by this box, so
@@ -46,7 +46,7 @@ namespace ObjectRepository.Packages.Adam
         }
 
         [Child]
-        [DataMember(typeof(AdamRelayDataObject), Binding.Children)]
+        [DataMember(typeof(AdamRelayDataObject), Binding.Composite)]
         public ValueCollection<AdamRelayDataObject> Relays
         {
             get { return new ValueCollection<AdamRelayDataObject>(base[MethodBase.GetCurrentMethod()], (DataObject)this); }

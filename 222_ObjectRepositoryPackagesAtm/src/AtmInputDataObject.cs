@@ -7,7 +7,7 @@ namespace ObjectRepository.Packages.Atm
     /// <summary>
     /// Represents an ATM input data object that encapsulates information about inputs.
     /// </summary>
-    [DataClass(typeof(AtmPackage), SecurityCheck = Secured.False)]
+    [DataClass(typeof(AtmPackage), SecurityCheck = Secured.None)]
     public class AtmInputDataObject : InputDataObject
     {
         /// <summary>

@@ -23,13 +23,13 @@ namespace ObjectRepository.Packages.Atm
         /// holds four slots with two inputs each, which covers the eight inputs of the old single
         /// ATM.
         /// </summary>
-        [Child][DataMember(Binding.OneWay)]
+        [Child][DataMember(Binding.Aggregate)]
         public AtmDataObject Atm1 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)(DataObject)value; }
-        [Child][DataMember(Binding.OneWay)]
+        [Child][DataMember(Binding.Aggregate)]
         public AtmDataObject Atm2 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)(DataObject)value; }
-        [Child][DataMember(Binding.OneWay)]
+        [Child][DataMember(Binding.Aggregate)]
         public AtmDataObject Atm3 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)(DataObject)value; }
-        [Child][DataMember(Binding.OneWay)]
+        [Child][DataMember(Binding.Aggregate)]
         public AtmDataObject Atm4 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)(DataObject)value; }
     }
 }

@@ -25,7 +25,7 @@ namespace ObjectRepository.Packages.Vcs
 
     #region Properties
 
-    [DataMember(StorageMode = StorageMode.Field, ValueDataType = ValueDataType.Int32)]
+    [DataMember(StorageMode = StorageMode.Field, ValueDataType = ValueDataType.Integer)]
     public Ixdalin.Cctv.DeviceApi.AnyEncoderTypeEnum AnyEncoderType
     {
       // The value is stored as Int32, so it is cast through int; a stored number outside the enum

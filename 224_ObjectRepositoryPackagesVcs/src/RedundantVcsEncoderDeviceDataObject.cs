@@ -90,7 +90,7 @@ namespace ObjectRepository.Packages.Vcs
         }
 
         /// <summary> Gets or sets the PrimaryEncoder. </summary>
-        [DataMember(Binding.ChildIsNotReferenced)]
+        [DataMember(Binding.Aggregate)]
         [NotNull]
         public VcsEncoderDeviceDataObject PrimaryEncoder
         {

@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 using ObjectRepository;
 using ObjectRepository.Packages.App;
@@ -164,7 +165,7 @@ namespace ObjectRepository.Packages.Vcs
         }
 
         #region Properties
-        [DataMember(Binding.Reference)]
+        [DataMember(Binding.Aggregate)]
         protected internal VcsAudioDataObject primaryAudioDevices
         {
             get { return (VcsAudioDataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -341,7 +342,7 @@ namespace ObjectRepository.Packages.Vcs
         /// The data object for primary camera.
         /// </summary>
         /// <value>The primary camera.</value>
-        [DataMember(Binding.Reference)]
+        [DataMember(Binding.Aggregate)]
         public VcsCameraDataObject PrimaryCamera
         {
             get { return (VcsCameraDataObject)this[MethodInfo.GetCurrentMethod()]; }

@@ -744,28 +744,28 @@ namespace ObjectRepository.Packages.Vcs
         /// The resolution entries are linked child objects. Setting one to null unlinks that
         /// stream's resolution.
         /// </summary>
-        [DataMember(Binding.CreateLinked)]
+        [DataMember(Binding.Composite)]
         public CodecResolutionDataObject VideoStreamCodecResolution1
         {
             get => (CodecResolutionDataObject)this[MethodInfo.GetCurrentMethod()];
             set => this[MethodInfo.GetCurrentMethod()] = value;
         }
 
-        [DataMember(Binding.CreateLinked)]
+        [DataMember(Binding.Composite)]
         public CodecResolutionDataObject VideoStreamCodecResolution2
         {
             get => (CodecResolutionDataObject)this[MethodInfo.GetCurrentMethod()];
             set => this[MethodInfo.GetCurrentMethod()] = value;
         }
 
-        [DataMember(Binding.CreateLinked)]
+        [DataMember(Binding.Composite)]
         public CodecResolutionDataObject VideoStreamCodecResolution3
         {
             get => (CodecResolutionDataObject)this[MethodInfo.GetCurrentMethod()];
             set => this[MethodInfo.GetCurrentMethod()] = value;
         }
 
-        [DataMember(Binding.CreateLinked)]
+        [DataMember(Binding.Composite)]
         public CodecResolutionDataObject VideoStreamCodecResolution4
         {
             get => (CodecResolutionDataObject)this[MethodInfo.GetCurrentMethod()];
@@ -775,7 +775,7 @@ namespace ObjectRepository.Packages.Vcs
         /// <summary>
         /// A new wrapper over the stored collection is created on every read.
         /// </summary>
-        [DataMember(typeof(VcsSupportedCodecPair), Binding.CreateLinked)]
+        [DataMember(typeof(VcsSupportedCodecPair), Binding.Composite)]
         public ValueCollection<VcsSupportedCodecPair> SupportedCodecs => new ValueCollection<VcsSupportedCodecPair>(this[MethodInfo.GetCurrentMethod()], this);
 
         internal void SetVideoStreamCodecSettings(VcsStreamCodecSettingsDataObject setting)
@@ -814,7 +814,7 @@ namespace ObjectRepository.Packages.Vcs
         /// This enum is stored as an int and cast back on read, so the stored value must be a
         /// defined PanoramicMode for the result to be meaningful.
         /// </summary>
-        [DataMember(StorageMode = StorageMode.Variable, ValueDataType = ValueDataType.Enum, IsObsolete = true)]
+        [DataMember(StorageMode = StorageMode.Variable, ValueDataType = ValueDataType.Integer, IsObsolete = true)]
         private PanoramicMode PanoramicModeEnum
         {
             get => (PanoramicMode)(int)this[MethodInfo.GetCurrentMethod()];

@@ -22,7 +22,7 @@ namespace ObjectRepository.Packages.Vcs
             get { return 8; }
         }
 
-        [DataMember(Binding.ByObject)]
+        [DataMember(Binding.Aggregate)]
         public SecondaryVrmDataObject SecondaryParent
         {
             get { return (SecondaryVrmDataObject)this[System.Reflection.MethodInfo.GetCurrentMethod()]; }
@@ -287,7 +287,7 @@ namespace ObjectRepository.Packages.Vcs
             set { this[System.Reflection.MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(typeof(VcsSupportedCodecPair), Binding.ByValue)]
+        [DataMember(typeof(VcsSupportedCodecPair), Binding.Composite)]
         public ValueCollection<VcsSupportedCodecPair> SupportedCodecs {
             get { return new ValueCollection<VcsSupportedCodecPair>(this[System.Reflection.MethodInfo.GetCurrentMethod()], this); }
         }

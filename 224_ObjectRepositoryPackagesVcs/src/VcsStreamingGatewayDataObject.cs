@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Net;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 using ObjectRepository.Packages.Network;

@@ -2,7 +2,6 @@ using ObjectRepository;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.TypeSystem;
-using ObjectRepository.TypeSystem.Serialization;
 
 
 namespace ObjectRepository.Packages.Smtp

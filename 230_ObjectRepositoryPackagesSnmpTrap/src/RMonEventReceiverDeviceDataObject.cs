@@ -26,7 +26,7 @@ namespace ObjectRepository.Packages.SnmpTrap
 			GenericRMonEvents.RMonSettings.Add( rmonDefault );
 		}
 
-		[DataMember( typeof(RMonSettingReferencesCollectionDataObject), Binding.BSON )]
+		[DataMember( typeof(RMonSettingReferencesCollectionDataObject), Binding.Composite )]
 		public RMonSettingReferencesCollectionDataObject GenericRMonEvents
 		{
 			get

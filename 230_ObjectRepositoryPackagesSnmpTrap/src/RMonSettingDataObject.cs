@@ -68,7 +68,7 @@ namespace ObjectRepository.Packages.SnmpTrap
 			get{return this;}
 		}
 
-		[DataMember( typeof(RMonSettingDataObject), Binding.BSON )]
+		[DataMember( typeof(RMonSettingDataObject), Binding.Composite )]
 		public RMonSettingDataObject OriginalDefaults
 		{
 			get

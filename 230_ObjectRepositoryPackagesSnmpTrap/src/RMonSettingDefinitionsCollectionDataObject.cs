@@ -26,7 +26,7 @@ namespace ObjectRepository.Packages.SnmpTrap
 		/// <summary>
 		/// The settings are embedded in this list, so this list owns the definitions.
 		/// </summary>
-		[DataMember( typeof(RMonSettingDataObject), Binding.BSON)]
+		[DataMember( typeof(RMonSettingDataObject), Binding.Composite)]
 		public ValueCollection<RMonSettingDataObject> RMonSettings
 		{
 			get
@@ -41,7 +41,7 @@ namespace ObjectRepository.Packages.SnmpTrap
 		/// Stored only as a reference, so it should point to one of the settings held in
 		/// RMonSettings.
 		/// </summary>
-		[DataMember( typeof(RMonSettingDataObject), Binding.Reference )]
+		[DataMember( typeof(RMonSettingDataObject), Binding.Aggregate )]
 		public RMonSettingDataObject Default
 		{
 			get

@@ -9,7 +9,7 @@ namespace ObjectRepository.Packages.SnmpTrap
 	[DataClassAttribute(typeof(RMonSettingsPackage))]
 	public class RMonSettingReferencesCollectionDataObject: CoreDataObject
 	{
-		[DataMember(typeof(RMonSettingDataObject), Binding.Reference)]
+		[DataMember(typeof(RMonSettingDataObject), Binding.Aggregate)]
 		public ValueCollection<RMonSettingDataObject> RMonSettings
 		{
 			get

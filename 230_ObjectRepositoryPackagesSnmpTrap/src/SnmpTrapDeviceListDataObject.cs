@@ -20,7 +20,7 @@ namespace ObjectRepository.Packages.SnmpTrap
         /// Defines a collection of a list of devices, either single devices or ranges from one 
         /// single device /RangeFrom to another one /RangeTo
         /// </summary>
-        [DataMember(typeof(SnmpTrapDeviceRangeDataObject), Binding.Navigational)]
+        [DataMember(typeof(SnmpTrapDeviceRangeDataObject), Binding.Aggregate)]
         public ValueCollection<SnmpTrapDeviceRangeDataObject> SnmpTrapDeviceList
         {
             // A new collection wrapper is built on each access over the stored member value, so

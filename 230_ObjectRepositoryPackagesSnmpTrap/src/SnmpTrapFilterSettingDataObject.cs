@@ -55,7 +55,7 @@ namespace ObjectRepository.Packages.SnmpTrap
             get { return this; }
         }
 
-        [DataMember(typeof(SnmpTrapFilterSettingDataObject), Binding.Navigational)]
+        [DataMember(typeof(SnmpTrapFilterSettingDataObject), Binding.Aggregate)]
         public SnmpTrapFilterSettingDataObject OriginalDefaults
         {
             get { return (SnmpTrapFilterSettingDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }

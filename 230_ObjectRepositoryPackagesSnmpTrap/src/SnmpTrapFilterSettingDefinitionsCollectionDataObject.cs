@@ -22,7 +22,7 @@ namespace ObjectRepository.Packages.SnmpTrap
         /// <summary>
         /// Defines a collection of a list from available SnmpTrapFilterSettingDataObject
         /// </summary>
-        [DataMember(typeof(SnmpTrapFilterSettingDataObject), Binding.Navigational)]
+        [DataMember(typeof(SnmpTrapFilterSettingDataObject), Binding.Aggregate)]
         public ValueCollection<SnmpTrapFilterSettingDataObject> SnmpTrapFilterSettings
         {
             get { return new ValueCollection<SnmpTrapFilterSettingDataObject>(this[MethodBase.GetCurrentMethod()], this); }

@@ -23,7 +23,7 @@ namespace ObjectRepository.Packages.SnmpTrap
 
         #endregion
 
-        [DataMember(typeof(SnmpTrapFilterSettingDefinitionsCollectionDataObject), Binding.Navigational)]
+        [DataMember(typeof(SnmpTrapFilterSettingDefinitionsCollectionDataObject), Binding.Aggregate)]
         public SnmpTrapFilterSettingDefinitionsCollectionDataObject SnmpTrapFilterRules
         {
             get { return (SnmpTrapFilterSettingDefinitionsCollectionDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }

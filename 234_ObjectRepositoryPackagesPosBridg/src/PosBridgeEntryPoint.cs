@@ -2,11 +2,6 @@ using System;
 using System.Reflection;
 using Ixdalin.RuntimeExtension;
 using ObjectRepository;
-using ObjectRepository.Reflection;
-using ObjectRepository.Runtime;
-using ObjectRepository.Runtime.Framework;
-using ObjectRepository.Runtime.Security;
-using ObjectRepository.Runtime.WellKnownObjects;
 using ObjectRepository.TypeSystem;
 
 

@@ -7,6 +7,7 @@ using ObjectRepository.TypeSystem;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Packages.Core;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using ObjectRepository.Packages.Devices;
 
 namespace ObjectRepository.Packages.PosBridge
@@ -106,7 +107,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input01
         {
             // Cast through DataObject first, because the indexer stores DataObject values.
@@ -126,7 +127,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input02
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -141,7 +142,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input03
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -156,7 +157,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input04
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -171,7 +172,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input05
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -186,7 +187,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input06
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -201,7 +202,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input07
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -216,7 +217,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input08
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -231,7 +232,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input09
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -246,7 +247,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input10
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -261,7 +262,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input11
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -276,7 +277,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input12
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -291,7 +292,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input13
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -306,7 +307,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input14
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -321,7 +322,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input15
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
@@ -336,7 +337,7 @@ namespace ObjectRepository.Packages.PosBridge
         }
 
         [Child()]
-        [DataMember(Binding.Fixed)]
+        [DataMember(Binding.Aggregate)]
         public PosBridgeInputDataObject Input16
         {
             get { return (PosBridgeInputDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; }

@@ -26,13 +26,13 @@ namespace ObjectRepository.Packages.Divar
 		/// Each child getter wraps the stored value in a new ValueCollection with this recorder as
 		/// owner. A camera's ParentDevice depends on that owner.
 		/// </summary>
-		[ DataMember(typeof(DivarCameraDataObject), Binding.Own), Child ]
+		[ DataMember(typeof(DivarCameraDataObject), Binding.Composite), Child ]
 		public ValueCollection<DivarCameraDataObject> Cameras
 		{
 			get { return new ValueCollection<DivarCameraDataObject>(this[MethodBase.GetCurrentMethod()], this); }
 		}
 
-		[DataMember(typeof (DivarInputDataObject), Binding.Own), Child]
+		[DataMember(typeof (DivarInputDataObject), Binding.Composite), Child]
 		public ValueCollection<DivarInputDataObject> Relays
         {
             get { return new ValueCollection<DivarInputDataObject>(this[MethodBase.GetCurrentMethod()], this); }
@@ -80,7 +80,7 @@ namespace ObjectRepository.Packages.Divar
             }
 		}
 
-		[DataMember(typeof(DivarRelayDataObject), Binding.Own), Child]
+		[DataMember(typeof(DivarRelayDataObject), Binding.Composite), Child]
 		public ValueCollection<DivarRelayDataObject> Inputs
 		{
 			get { return new ValueCollection<DivarRelayDataObject>(this[MethodBase.GetCurrentMethod()], this); }

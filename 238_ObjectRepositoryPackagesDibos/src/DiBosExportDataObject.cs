@@ -35,7 +35,7 @@ namespace ObjectRepository.Packages.Dibos
         public int MountId => mountId.GetValue();
 
         [Child]
-        [DataMember(typeof(DiBosExportCameraDataObject), Binding.Strong)]
+        [DataMember(typeof(DiBosExportCameraDataObject), Binding.Composite)]
         public ValueCollection<DiBosExportCameraDataObject> Cameras
         {
             // Strong binding with the Child attribute ties these cameras to this export object as

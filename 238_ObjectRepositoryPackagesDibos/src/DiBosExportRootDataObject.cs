@@ -14,7 +14,7 @@ namespace ObjectRepository.Packages.Dibos
 		/// Each read builds a new wrapper over the value stored under this getter's own method.
 		/// </summary>
 		[Child]
-    	[DataMember(typeof(DiBosExportDataObject), Binding.Tree)]
+    	[DataMember(typeof(DiBosExportDataObject), Binding.Composite)]
 		public ValueCollection<DiBosExportDataObject> Exports { get { return new ValueCollection<DiBosExportDataObject>(this[System.Reflection.MethodInfo.GetCurrentMethod()], this); } }
 	}
 }

@@ -32,7 +32,7 @@ namespace ObjectRepository.Packages.Dibos
         /// A collection of DiBosCameraDataObject that contains the cameras reported by TState server
         /// </summary>
         [Child]
-        [DataMember(typeof(DiBosCameraDataObject), Binding.Strong)]
+        [DataMember(typeof(DiBosCameraDataObject), Binding.Composite)]
         public ValueCollection<DiBosCameraDataObject> Cameras
         {
             get => new ValueCollection<DiBosCameraDataObject>((ValueReference[])base[MethodBase.GetCurrentMethod()], this);
@@ -42,7 +42,7 @@ namespace ObjectRepository.Packages.Dibos
         /// A collection of DiBosRelayDataObject that contains the relays reported by TState server
         /// </summary>
         [Child]
-        [DataMember(typeof(DiBosRelayDataObject), Binding.Strong)]
+        [DataMember(typeof(DiBosRelayDataObject), Binding.Composite)]
         public ValueCollection<DiBosRelayDataObject> Relays
         {
             get => new ValueCollection<DiBosRelayDataObject>((ValueReference[])base[MethodBase.GetCurrentMethod()], this);
@@ -52,7 +52,7 @@ namespace ObjectRepository.Packages.Dibos
         /// A collection of DiBosInputDataObject that contains the inputs reported by TState server
         /// </summary>
         [Child]
-        [DataMember(typeof(DiBosInputDataObject), Binding.Strong)]
+        [DataMember(typeof(DiBosInputDataObject), Binding.Composite)]
         public ValueCollection<DiBosInputDataObject> Inputs
         {
             get => new ValueCollection<DiBosInputDataObject>((ValueReference[])base[MethodBase.GetCurrentMethod()], this);

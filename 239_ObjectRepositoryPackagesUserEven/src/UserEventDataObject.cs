@@ -4,7 +4,7 @@ using ObjectRepository.TypeSystem;
 
 namespace ObjectRepository.Packages.UserEvents
 {
-    [DataClass(typeof(UserEventsPackage), SecurityCheck = Secured.No)]
+    [DataClass(typeof(UserEventsPackage), SecurityCheck = Secured.None)]
     public class UserEventDataObject : InputDataObject
     {
         [DataMember]

@@ -56,7 +56,7 @@ namespace ObjectRepository.Packages.Fcr
 		///Maps to the <see cref="FcrDevice0"/>
 		///</summary>
 		[Child()]
-		[DataMember(Binding.CodeOnly)]
+		[DataMember(Binding.Aggregate)]
         public FcrDeviceDataObject FcrDevice0 {						
 			   // Child with code-only binding; slots can be null until a device is assigned.
 			   get {return (FcrDeviceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
@@ -69,7 +69,7 @@ namespace ObjectRepository.Packages.Fcr
 		///Maps to the <see cref="FcrDevice1"/>
 		///</summary>
 		[Child()]
-		[DataMember(Binding.CodeOnly)]
+		[DataMember(Binding.Aggregate)]
         public FcrDeviceDataObject FcrDevice1 {						
 			   get {return (FcrDeviceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
 			   set {this[MethodInfo.GetCurrentMethod()] = (DataObject)value;}					
@@ -81,7 +81,7 @@ namespace ObjectRepository.Packages.Fcr
 		///Maps to the <see cref="FcrDevice2"/>
 		///</summary>
 		[Child()]
-		[DataMember(Binding.CodeOnly)]
+		[DataMember(Binding.Aggregate)]
         public FcrDeviceDataObject FcrDevice2 {						
 			   get {return (FcrDeviceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
 			   set {this[MethodInfo.GetCurrentMethod()] = (DataObject)value;}					
@@ -93,7 +93,7 @@ namespace ObjectRepository.Packages.Fcr
 		///Maps to the <see cref="FcrDevice3"/>
 		///</summary>
 		[Child()]
-		[DataMember(Binding.CodeOnly)]
+		[DataMember(Binding.Aggregate)]
         public FcrDeviceDataObject FcrDevice3 {						
 			   get {return (FcrDeviceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
 			   set {this[MethodInfo.GetCurrentMethod()] = (DataObject)value;}					

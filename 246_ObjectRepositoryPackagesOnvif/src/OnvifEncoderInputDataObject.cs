@@ -2,6 +2,7 @@ using System.Net;
 using System.Reflection;
 
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;

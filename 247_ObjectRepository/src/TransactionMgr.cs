@@ -56,7 +56,8 @@ namespace ObjectRepository
 
 		internal IElementProvider elementProvider;
 		internal Transaction currentTransaction;
-		internal bool instantValidation;
+		// On unless a tool switches it off for a bulk change (MergeTool switches it back on).
+		internal bool instantValidation = true;
 
 		private readonly object syncRoot;
 		private readonly int elementCacheSize;
@@ -733,8 +734,9 @@ namespace ObjectRepository
 		}
 
 		/// <summary>
-		/// With instant validation on, checks a new value against the member's validation rules
-		/// at once (as it would be checked when stored), on the data the transaction sees.
+		/// With instant validation on, checks a new value of a member marked [Unique(Instant = true)]
+		/// at once (as it would be checked when stored), on the data the transaction sees; the other
+		/// rules are checked when the data is stored.
 		/// </summary>
 		internal void InstantValueValidation(IElement element, byte[] newContent, ObjectId newRefId)
 		{
@@ -745,8 +747,13 @@ namespace ObjectRepository
 				return;
 			ElementSet probeSet = new ElementSet(null, true, syncRoot);
 			IElement probe = probeSet.Import(element.Id, element.OwnerId, element.TypeCode, element.Version, false, newRefId, newContent, ElementState.Modified);
+			DataMemberAttribute memberAttribute = TypeManager.GetMemberAttribute(element.TypeCode);
+			if (memberAttribute == null || !memberAttribute.InstantUniqueDectection)
+				return;
 			foreach (DataValidationAttribute attribute in attributes)
 			{
+				if (!(attribute is UniqueAttribute))
+					continue;
 				ValidationHandler handler = attribute.Handler;
 				try
 				{

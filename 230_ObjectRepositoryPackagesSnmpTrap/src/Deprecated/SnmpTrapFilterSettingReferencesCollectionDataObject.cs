@@ -14,7 +14,7 @@ namespace ObjectRepository.Packages.SnmpTrap.Deprecated
         /// <summary>
         /// Defines a collection of a list from available SnmpTrapFilterSettingDataObject
         /// </summary>
-        [DataMember(typeof(SnmpTrapFilterSettingDataObject), Binding.Referential)]
+        [DataMember(typeof(SnmpTrapFilterSettingDataObject), Binding.Aggregate)]
         public ValueCollection<SnmpTrapFilterSettingDataObject> SnmpTrapFilterSettings
         {
             get { return new ValueCollection<SnmpTrapFilterSettingDataObject>(this[MethodBase.GetCurrentMethod()], this); }

@@ -4,6 +4,7 @@ namespace ObjectRepository.Packages.Allegiant
     using System.Reflection;
 
     using Ixdalin.Cctv.DeviceApi;
+    using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 
     using ObjectRepository.TypeSystem;
     using ObjectRepository.Packages.Vms;

@@ -25,7 +25,7 @@ namespace ObjectRepository.Packages.Allegiant
         /// Child collections are owned by this matrix, so deleting the matrix removes them too.
         /// </summary>
         [Child]
-        [DataMember(typeof(AllegiantInputDataObject), Binding.Children)]
+        [DataMember(typeof(AllegiantInputDataObject), Binding.Composite)]
         public ValueCollection<AllegiantInputDataObject> Inputs
         {
             // A new wrapper is built on every access, so keep the returned collection instead of
@@ -34,14 +34,14 @@ namespace ObjectRepository.Packages.Allegiant
         }
 
         [Child]
-        [DataMember(typeof(AllegiantMonitorDataObject), Binding.Children)]
+        [DataMember(typeof(AllegiantMonitorDataObject), Binding.Composite)]
         public ValueCollection<AllegiantMonitorDataObject> Outputs
         {
             get => new ValueCollection<AllegiantMonitorDataObject>(this[MethodBase.GetCurrentMethod()], this);
         }
 
         [Child]
-        [DataMember(typeof(AllegiantCameraDataObject), Binding.Children)]
+        [DataMember(typeof(AllegiantCameraDataObject), Binding.Composite)]
         public ValueCollection<AllegiantCameraDataObject> Cameras
         {
             get => new ValueCollection<AllegiantCameraDataObject>(this[MethodBase.GetCurrentMethod()], this);

@@ -7,7 +7,7 @@ namespace ObjectRepository.Packages.Allegiant
     using ObjectRepository.Packages.Vms;
     using ObjectRepository.TypeSystem;
 
-    [DataClass(typeof(AllegiantPackage), SecurityCheck = Secured.Never)]
+    [DataClass(typeof(AllegiantPackage), SecurityCheck = Secured.None)]
     public class AllegiantMonitorDataObject : MonitorDataObject, IMatrixOutput, IAnalogMonitor
     {
         [DataMember]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Reflection;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Cctv.DeviceApi.Config;
 using Ixdalin.Cctv.DeviceApi.Storage;
 using Ixdalin.Cctv.VideoApi.Device;
@@ -174,7 +175,7 @@ namespace ObjectRepository.Packages.Dvr
         ///     Defines a Dvr camera collection
         /// </summary>
         [Child]
-        [DataMember(typeof (DvrCameraDataObject), Binding.AllowedAndMandatory)]
+        [DataMember(typeof (DvrCameraDataObject), Binding.Composite)]
         public ValueCollection<DvrCameraDataObject> Cameras
         {
             // Each read wraps the stored child values in a new collection bound to this device, so
@@ -186,7 +187,7 @@ namespace ObjectRepository.Packages.Dvr
         ///     Defines a Dvr Relays collection
         /// </summary>
         [Child]
-        [DataMember(typeof (DvrRelayDataObject), Binding.AllowedAndMandatory)]
+        [DataMember(typeof (DvrRelayDataObject), Binding.Composite)]
         public ValueCollection<DvrRelayDataObject> Relays
         {
             get { return new ValueCollection<DvrRelayDataObject>(this[MethodInfo.GetCurrentMethod()], this); }
@@ -196,7 +197,7 @@ namespace ObjectRepository.Packages.Dvr
         ///     Defines a Dvr Inputs collection
         /// </summary>
         [Child]
-        [DataMember(typeof (DvrInputDataObject), Binding.AllowedAndMandatory)]
+        [DataMember(typeof (DvrInputDataObject), Binding.Composite)]
         public ValueCollection<DvrInputDataObject> Inputs
         {
             get { return new ValueCollection<DvrInputDataObject>(this[MethodInfo.GetCurrentMethod()], this); }

@@ -195,7 +195,9 @@ namespace ObjectRepository.Elements
         public static IElementData Download(object syncRoot, ISetKey setKey, IElementProviderService elementProviderService, out ElementVersion transactionVersion, out bool prefetched)
         {
             //getFirstPortion ist die aufzurufende methode, nächsten bloecke in ElementDAta
-            byte[] portion = elementProviderService.GetFirstPortion(setKey, out transactionVersion, out prefetched);
+            bool lastPortion; bool[] prefetchedSets;
+            byte[][] portion = elementProviderService.GetFirstPortion(new ISetKey[] { setKey }, out transactionVersion, out prefetchedSets, out lastPortion);
+            prefetched = prefetchedSets[0];
             // A null first portion yields null instead of an empty set.
             if (portion == null )
                 return null;
@@ -203,16 +205,16 @@ namespace ObjectRepository.Elements
             MemoryStream ms = new MemoryStream();
             
             
-            ms.Write(portion, 0, portion.Length);
+            foreach (byte[] data in portion) ms.Write(data, 0, data.Length);
 
             
             
          
-            // Portions are appended in order until the first one shorter than PortionSize.
-            while(portion.Length >= PortionSize)
+            // Portions are appended in order until the one flagged lastPortion.
+            while(!lastPortion)
             {
-                portion = elementProviderService.GetNextPortion();
-                ms.Write(portion, 0, portion.Length);
+                portion = elementProviderService.GetNextPortion(out lastPortion);
+                if (portion != null) foreach (byte[] data in portion) ms.Write(data, 0, data.Length);
             }
             
             ms.Position = 0;

@@ -34,9 +34,10 @@ namespace ObjectRepository.TypeSystem
 		}
 
 		/// <summary>
-		/// The stored value of a member of ownerId as the given kind: an ObjectId for references,
-		/// int, double, string or byte[] for plain values; null if the owner holds no element of
-		/// the member.
+		/// The stored value of a member of ownerId as the given kind: an ObjectId for references
+		/// (also ObjectId, DataObject), int, double, string, byte[], Guid, DateTime (DateTimeType) or
+		/// bool (UndefinedOrOneTimeValue: a flag that reads false while it was never stored) for plain
+		/// values; null if the owner holds no element of the member.
 		/// </summary>
 		public object GetMemberValue(ObjectId ownerId, TypeCode memberCode, ValueDataType valueDataType)
 		{
@@ -45,7 +46,7 @@ namespace ObjectRepository.TypeSystem
 				return null;
 			IElement element = typeSet.Find(ownerId, memberCode);
 			if (element == null || element.IsDeleted)
-				return null;
+				return valueDataType == ValueDataType.UndefinedOrOneTimeValue ? (object)false : null;
 			return ToObject(element, valueDataType);
 		}
 
@@ -73,7 +74,15 @@ namespace ObjectRepository.TypeSystem
 			{
 				case ValueDataType.Reference:
 				case ValueDataType.KeyReference:
+				case ValueDataType.ObjectId:
+				case ValueDataType.DataObject:
 					return element.RefId;
+				case ValueDataType.Guid:
+					return (Guid)value;
+				case ValueDataType.DateTimeType:
+					return (DateTime)value;
+				case ValueDataType.UndefinedOrOneTimeValue:
+					return (bool)value;
 				case ValueDataType.Integer:
 					return (int)value;
 				case ValueDataType.Float:

@@ -8,5 +8,13 @@ public enum Secured
 	None,
 	Write,
 	ReadWrite = 3,
-	Default = 4
+	Default = 4,
+	/// <summary>Reads are checked (the read bit next to Write = 1; ReadWrite = 3 holds both).</summary>
+	Read = 2,
+	// Further class settings of the packages. ElementProvider checks every value other than
+	// None, Default and ReadWrite like Write (reads free, writes need the security provider).
+	DirectRights = 5,
+	ExistsQuery = 6,
+	AddNoCheck = 7,
+	Properties = 8
 }

@@ -95,6 +95,51 @@ namespace ObjectRepository.TypeSystem
     }
 
     /// <summary>
+    /// Refuses an object that is added without a value of a NotNull member, a value set to null (or
+    /// to an empty string, with TriggerStringEmpty) and the removal of the value while its object
+    /// stays. Members kept in the bit data (Embed, BitIndex) are not elements and are not checked.
+    /// </summary>
+    internal class NotNullValidationHandler : ValidationHandler
+    {
+        public override void CheckOwnerAdd(ObjectId ownerId, DataValidationAttribute attribute, TypeCode typeCode)
+        {
+            DataMemberAttribute attr = TypeManager.GetMemberAttribute(typeCode);
+            if (attr == null || attr.IsBitMember)
+                return;
+            IElementSet typeSet = Query.GetTypeSet(typeCode);
+            IElement element = typeSet == null ? null : typeSet.Find(ownerId, typeCode);
+            if (element == null || element.IsDeleted)
+                throw NullValue(attr, Query.GetOwnerElement(ownerId));
+        }
+
+        public override void CheckElementModify(DataValidationAttribute attribute, IElement element)
+        {
+            DataMemberAttribute attr = TypeManager.GetMemberAttribute(element.TypeCode);
+            if (attr == null)
+                return;
+            bool empty = element.Content == null && element.RefId == ObjectId.Null;
+            if (!empty && ((NotNullAttribute)attribute).TriggerStringEmpty && attr.ValueDataType == ValueDataType.String)
+                empty = string.IsNullOrEmpty((string)element.GetValue(ValueDataType.String));
+            if (empty)
+                throw NullValue(attr, element);
+        }
+
+        public override void CheckElementDelete(DataValidationAttribute attribute, IElement element)
+        {
+            IElement owner = Query.GetOwnerElement(element.OwnerId);
+            if (owner != null && !owner.IsDeleted)
+                throw NullValue(TypeManager.GetMemberAttribute(element.TypeCode), element);
+        }
+
+        private static ValidationException NullValue(DataMemberAttribute attr, IElement element)
+        {
+            string member = attr == null ? "?" : (attr.DeclaringClass != null ? attr.DeclaringClass.Name + "." : "") + attr.MemberName;
+            return new ValidationException(string.Format("member '{0}' must not be null!", member),
+                element == null ? new IElement[0] : new IElement[] { element });
+        }
+    }
+
+    /// <summary>
     /// Refuses an added object once more live objects of its class exist than the limit allows.
     /// </summary>
     internal class InstanceLimitValidationHandler : ValidationHandler

@@ -14,5 +14,11 @@ public enum ValueDataType
 	KeyReference,
 	List,
 	Serialized,
-	SerializedSize = 1
+	SerializedSize = 1,
+	// Kinds a MigrationHelper reads stored values as (see MigrationHelper.GetMemberValue).
+	Guid = 9,
+	ObjectId = 10,
+	DataObject = 11,
+	DateTimeType = 12,
+	UndefinedOrOneTimeValue = 13
 }

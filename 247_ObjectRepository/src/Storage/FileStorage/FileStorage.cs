@@ -64,7 +64,7 @@ namespace ObjectRepository.Storage.FileStorage
         public const long DefaultCapacityGrowth = 4194304;
 
         public const int StorageHeaderSize = 256;
-        private const Int64 StorageFileIdent = 72056632066047999;
+        internal const Int64 StorageFileIdent = 72056632066047999;
 
         private const int DefaultClusterSize = 16384;
 

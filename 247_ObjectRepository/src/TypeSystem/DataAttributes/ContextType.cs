@@ -7,5 +7,12 @@ public enum ContextType
 {
 	None,
 	Parent,
-	Child
+	Child,
+	Context = 3,
+	Device = 4,
+	Project = 5,
+	RecorderPageId = 6,
+	Task = 7,
+	UserName = 8,
+	VrmPoolPageId = 9
 }

@@ -28,5 +28,8 @@ public enum ConverterType
 	NullOrEmptyString,
 	DeviatingDurationSettings,
 	ThreatLevel,
-	ScriptCode
+	ScriptCode,
+	CaseDict = 21,
+	Sha256Hash = 22,
+	StringToLocalizedString = 23
 }

@@ -114,6 +114,10 @@ namespace ObjectRepository.TypeSystem
         public StorageMode StorageMode { get; set; } = StorageMode.Default;
         public FetchMode FetchMode { get; set; } = FetchMode.Default;
         public bool IsObsolete { get; set; }
+        /// <summary>The value can be large (documents, scripts).</summary>
+        public bool IsLarge { get; set; }
+        /// <summary>The value is loaded when it is first read, not with its object.</summary>
+        public bool LazyLoad { get; set; }
         public bool CaseInsensitive { get; set; }
         /// <summary>Name of the member of the referenced class that keys the reference; referencing elements then keep their content.</summary>
         public string KeyMember { get; set; }
@@ -205,6 +209,18 @@ namespace ObjectRepository.TypeSystem
         public UniqueAttribute() : base(typeof(UniqueValidationHandler)) { }
 
         public bool Instant { get; set; }
+    }
+
+    /// <summary>
+    /// The member must hold a value (a reference or content) as long as its object exists.
+    /// TriggerStringEmpty refuses an empty string as well.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Method, Inherited = false)]
+    public class NotNullAttribute : DataValidationAttribute
+    {
+        public NotNullAttribute() : base(typeof(NotNullValidationHandler)) { }
+
+        public bool TriggerStringEmpty { get; set; }
     }
 
     /// <summary>At most Limit objects of the class may be stored.</summary>

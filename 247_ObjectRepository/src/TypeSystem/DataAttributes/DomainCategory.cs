@@ -15,5 +15,12 @@ public enum DomainCategory
 	Alarms,
 	UserGroups,
 	Menu,
-	ConfigActivation
+	ConfigActivation,
+	Configuration = 11,
+	Core = 12,
+	DeviceType_Settings = 13,
+	Runtime = 14,
+	Security = 15,
+	System = 16,
+	CentralConfiguration = 17
 }

@@ -6,5 +6,19 @@ namespace ObjectRepository.TypeSystem.DataAttributes;
 public enum IncludeMode
 {
 	Default,
-	Always
+	Always,
+	AllChanges = 2,
+	AlwaysHashed = 3,
+	Both = 4,
+	BySuperObject = 5,
+	ContentDependend = 6,
+	HashedValue = 7,
+	MandatoryIdentifier = 8,
+	MandatoryInformative = 9,
+	New = 10,
+	OldOnly = 11,
+	OnChange = 12,
+	PostInclude = 13,
+	PreInclude = 14,
+	Value = 15
 }
