@@ -6,8 +6,6 @@ using ObjectRepository.Vms;
 using Ixdalin.RuntimeExtension;
 using Ixdalin.RuntimeExtension.Attributes;
 using ObjectRepository.Storage;
-using ObjectRepository.Persistence.SQLiteSchema;
-using ObjectRepository.Packages.NVR; 
 
 #endregion
 

@@ -2,7 +2,6 @@ using System;
 using ObjectRepository.Elements;
 using ObjectRepository.Vms.Wcf;
 using ObjectRepository.Packages.RecordingSettings;
-using ObjectRepository.Packages.Recordings;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Packages.EventsAndAlarms.SettingFactory;
 using ObjectRepository.Packages.EventsAndAlarms;
@@ -21,7 +20,7 @@ namespace ObjectRepository.Vms
     /// at once.
     /// </summary>
     [CLSCompliant(false)]
-    public interface IObjectRepositoryAccess
+    public partial interface IObjectRepositoryAccess
     {
         EventSettingItemFactory EventSettingFactory { get; }
 

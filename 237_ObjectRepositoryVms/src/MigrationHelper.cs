@@ -37,7 +37,7 @@ namespace ObjectRepository.Vms
         public static void LabelMigratedVersion(ObjectBroker broker)
         {
             ConfigMergeInfo baseLine = ObjectRepositoryAccess.GetCurrentBaseLine(broker);
-            ObjectRepositoryAccess.LabelConfig(broker, "SYSTEM", Resources.MigratedToVersion + GetRuntimeProductVersion(), baseLine);
+            ObjectRepositoryAccess.LabelConfig(broker, "SYSTEM", Resources.Resources.MigratedToVersion + GetRuntimeProductVersion(), baseLine);
         }
         public static ConfigLabel GetLatestLabel()
         {

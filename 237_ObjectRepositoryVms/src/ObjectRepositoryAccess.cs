@@ -2,23 +2,23 @@
 
 using System;
 using System.Diagnostics;
-using Ixdalin.Configuration.ConfigurationMode;
+using System.Runtime.InteropServices;
+using System.IO;
+using static Ixdalin.Configuration.ConfigurationMode;
 using log4net;
-using Entry = ObjectRepository.Packages.EventsAndAlarms.Entry;
+using ObjectRepository.Packages.SnmpTrap;
+using ObjectRepository.Packages.EventsAndAlarms.SettingFactory;
 using EventSettingItemFactory = ObjectRepository.Packages.EventsAndAlarms.SettingFactory.EventSettingItemFactory;
 using ObjectRepository.Packages.Core;
 using Vcs = ObjectRepository.Packages.Vcs;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Packages.EventsAndAlarms;
-using ObjectRepository.Packages.EventsAndAlarms.VideoLoss;
 using ObjectRepository.Packages.Schedules;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Core;
 using ObjectRepository.Packages.Vcs;
 using ObjectRepository.Storage;
 using ObjectRepository.Types;
-using ObjectRepository.Persistence.SQLiteSchema;
-using ObjectRepository.Packages.NVR;
 using ObjectRepository.Vms.Wcf;
 using ObjectRepository.Vms.Accessor;
 using StorageManager = ObjectRepository.Storage.StorageManager;
@@ -328,4 +328,90 @@ namespace ObjectRepository.Vms
         }
 
     }
+
+    /// <summary>
+    /// This interface can be used to access object repository da.
+    /// A local database is used by default, but it can also be connected to the remote repository.
+    /// </summary>
+    public partial interface IObjectRepositoryAccess
+    {
+        /// <summary>
+        /// Backups the current version database, and encrypt it.
+        /// </summary>
+        void BackupAndEncryptDatabase();
+    }
+
+    /// <summary>
+    /// Enables immplementers to do some initialization after the OR core package had been
+    /// installed.
+    /// </summary>
+    public interface IPackageInstaller
+    {
+        /// <summary>
+        /// Called after the core package is installed, so core types are available to the
+        /// implementer.
+        /// </summary>
+        void InstallPackages();
+    }
+
+    /// <summary>
+    /// Returning false stops the history walk early.
+    /// </summary>
+    public delegate bool ConfigLabelReadDelegate(ConfigLabel label);
+
+    /// <summary>
+    /// Delegates called when the objects are committed.
+    /// Is used to log the config activation process.
+    /// </summary>
+    /// <param name="totalCommittedObjects">Total objects committed.</param>
+    public delegate void ObjectsCommittedHandler(int totalCommittedObjects);
+
+    /// <summary>
+    /// Contains information about the current commit process.
+    /// </summary>
+    public interface ObjectCommitProgressMeter
+    {
+        /// <summary>
+        /// Returns the number of objects set to commit.
+        /// </summary>
+        uint ObjectsToCommit { get; }
+
+        /// <summary>
+        /// Raised when objects are committed.
+        /// </summary>
+        event ObjectsCommittedHandler ObjectsCommited;
+
+        /// <summary>
+        /// Returns the broker for which the objects are committed.
+        /// </summary>
+        ObjectBroker Broker { get; }
+
+    }
+
+    /// <summary>
+    /// The connection storage (local configuration file) 
+    /// </summary>
+    public enum ConnectionStorageType
+    {
+        /// <summary>
+        /// File storage type
+        /// </summary>
+        File
+    }
+
+    /// <summary>
+    /// An element provider that can also hold leases keyed by a Guid.
+    /// </summary>
+    internal interface IBinaryElementProvider : IElementProvider
+    {
+        /// <summary>
+        /// Returns whether the lease for the given id was granted.
+        /// </summary>
+        bool RequestLease(Guid guid);
+        /// <summary>
+        /// Releases the lease taken by RequestLease for the same id.
+        /// </summary>
+        void DropLease(Guid guid);
+    }
+
 }

@@ -12,7 +12,6 @@ using ObjectRepository.Packages.EventsAndAlarms;
 using ObjectRepository.Packages.EventsAndAlarms.SettingFactory;
 using ObjectRepository.Packages.Schedules;
 using ObjectRepository.Packages.UserManagement;
-using ObjectRepository.Packages.UserManagement.ReferenceTemplates;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Storage;
 using ObjectRepository.Storage.FileStorage;

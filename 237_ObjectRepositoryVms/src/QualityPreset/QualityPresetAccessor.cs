@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Linq;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.DeviceApi.Config;
-using ObjectRepository.Packages.Analytics;
 using ObjectRepository.Packages.RecordingSettings;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Vms.Recording;
