@@ -9,6 +9,7 @@ using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Shared.Communication.Client;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService;
 using Ixdalin.Vms.Shared.Communication.WcfClient;
+using AuthApplicationType = Ixdalin.Vms.Core.AuthApplicationType;
 
 namespace Ixdalin.Vms.Client.Shared.Authentication
 {
