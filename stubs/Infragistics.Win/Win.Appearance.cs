@@ -83,7 +83,7 @@ namespace Infragistics.Win
         public TextTrimming TextTrimming { get; set; }
         public Image ImageBackground { get; set; }
         public ImageBackgroundStyle ImageBackgroundStyle { get; set; }
-        public Rectangle ImageBackgroundStretchMargins { get; set; }
+        public ImageBackgroundStretchMargins ImageBackgroundStretchMargins { get; set; }
         public FontData FontData { get { return fontData; } }
 
         public string TextHAlignAsString
@@ -205,5 +205,19 @@ namespace Infragistics.Win
         private void OnChanged(object sender, EventArgs e) { Apply(); }
 
         public void Apply() { appearance?.ApplyTo(owner); }
+    }
+
+    /// <summary>The edges of a stretched background image, in pixels, that keep their size when the image is stretched.</summary>
+    public class ImageBackgroundStretchMargins
+    {
+        public ImageBackgroundStretchMargins(int left, int top, int right, int bottom)
+        {
+            Left = left; Top = top; Right = right; Bottom = bottom;
+        }
+
+        public int Left { get; }
+        public int Top { get; }
+        public int Right { get; }
+        public int Bottom { get; }
     }
 }

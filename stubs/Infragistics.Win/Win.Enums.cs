@@ -27,5 +27,6 @@ namespace Infragistics.Win
         AfterDrawElementBackground = 4,
         BeforeDrawForeground = 8,
         AfterDrawElement = 16,
+        BeforeDrawFocus = 32,
     }
 }

@@ -16,6 +16,9 @@ namespace Infragistics.Win
         public ToolTipInfo(Point location) { Location = location; }
         public Point Location { get; set; }
         public string ToolTipText { get; set; }
+        public Color BackColor { get; set; }
+        public Color ForeColor { get; set; }
+        public Color BorderColor { get; set; }
     }
 
     /// <summary>A tool tip shown on request over a control, built on the Windows Forms ToolTip.</summary>

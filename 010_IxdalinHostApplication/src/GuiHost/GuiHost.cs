@@ -1,6 +1,7 @@
 using System;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.IoCServiceProvider;
+using GuiHost_MessageBox = Ixdalin.HostApplication.GuiHost.MessageBox;
 
 namespace Ixdalin.HostApplication.GuiHost
 {
@@ -24,6 +25,24 @@ namespace Ixdalin.HostApplication.GuiHost
         public static IControlMgr ControlMgr
         {
             get { return ServiceProvider.GetObject<IControlMgr>(); }
+        }
+
+        /// <summary>
+        /// Gets the manager of the application's commands.
+        /// </summary>
+        public static ICommandMgr CommandMgr
+        {
+            get { return ServiceProvider.GetObject<ICommandMgr>(); }
+        }
+
+        /// <summary>
+        /// The application's message boxes, reached as GuiHost.MessageBox.
+        /// </summary>
+        public class MessageBox : GuiHost_MessageBox
+        {
+            protected MessageBox()
+            {
+            }
         }
 
         private static IInvokationService Invoker

@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Linq;
+using Infragistics.Win.UltraWinDataSource;
+using Infragistics.Win.UltraWinGrid;
+using Ixdalin.HostApplication.Api;
+
+namespace Ixdalin.Controls.Toolkit
+{
+    /// <summary>
+    /// Shortcuts for grids bound to an UltraDataSource: columns and groups of the first band by key, the data row
+    /// behind a cell or grid row, the selected rows, the end of editing and the application's appearance.
+    /// (It reads the host's appearance, so it builds with the host and not with the controls toolkit assembly.)
+    /// </summary>
+    public static class GridHelper
+    {
+        /// <summary>
+        /// The column of the grid's first band with the given key.
+        /// </summary>
+        public static UltraGridColumn GetCol(UltraGrid grid, string key)
+        {
+            return grid.DisplayLayout.Bands[0].Columns[key];
+        }
+
+        /// <summary>
+        /// The group of the grid's first band with the given key.
+        /// </summary>
+        public static UltraGridGroup GetGroup(UltraGrid grid, string key)
+        {
+            return grid.DisplayLayout.Bands[0].Groups[key];
+        }
+
+        /// <summary>
+        /// The data source row shown by the cell's row.
+        /// </summary>
+        public static UltraDataRow GetDataRow(this UltraGridCell cell)
+        {
+            return cell.Row.ListObject as UltraDataRow;
+        }
+
+        /// <summary>
+        /// The cell's value as the given type; the type's default for an empty cell.
+        /// </summary>
+        public static T GetCellValue<T>(this UltraGridCell cell)
+        {
+            object value = cell.Value;
+            return value == null || value is System.DBNull ? default(T) : (T)value;
+        }
+
+        /// <summary>
+        /// The grid row that shows the given data source row; null when no row shows it.
+        /// </summary>
+        public static UltraGridRow GetGridRow(UltraGrid grid, UltraDataRow dataRow)
+        {
+            return grid.Rows.FirstOrDefault(row => ReferenceEquals(row.ListObject, dataRow));
+        }
+
+        /// <summary>
+        /// The selected rows, in the order they were selected.
+        /// </summary>
+        public static List<UltraGridRow> GetSelectedRows(this UltraGrid grid)
+        {
+            return grid.Selected.Rows.ToList();
+        }
+
+        /// <summary>
+        /// The first selected row; null when no row is selected.
+        /// </summary>
+        public static UltraGridRow GetSelectedRow(this UltraGrid grid)
+        {
+            return grid.Selected.Rows.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Ends the editing of the active cell and writes the edited values to the data source.
+        /// </summary>
+        public static void EndEditing(UltraGrid grid)
+        {
+            grid.PerformAction(UltraGridAction.ExitEditMode);
+            grid.UpdateData();
+        }
+
+        /// <summary>
+        /// Styles the grid with the given appearance.
+        /// </summary>
+        public static void SetAppearance(UltraGrid grid, Appearance appearance)
+        {
+            appearance.ApplyTo(grid);
+        }
+    }
+}
