@@ -74,6 +74,17 @@ namespace ObjectRepository.Packages
         Cpp13And14xHD1080p60V2 = 58,
         Cpp13And14xHD5MPV2 = 59,
         Cpp13And14xUHDV2 = 60,
-        Cpp13And14xHD12MPV2 = 61
+        Cpp13And14xHD12MPV2 = 61,
+
+        // Bounds the packages compare platforms against (the code relies on the numeric order). Undefined is a
+        // quality for no particular platform; the V2 platforms run from
+        // IxdalinMaxiDomeSingle to EvidLeon; Cpp10Dual1 is the last one before CPP13 (presets of the older
+        // bitrate tables up to it); Cpp13CrossbarVcaSdVariant1 and MaxPlatform are the last one.
+        Undefined = None,
+        IxdalinMaxiDomeSingle = Cpp3SDV2,
+        EvidLeon = Cpp13And14xHD12MPV2,
+        Cpp10Dual1 = Cpp73HD12MPV2,
+        Cpp13CrossbarVcaSdVariant1 = Cpp13And14xHD12MPV2,
+        MaxPlatform = Cpp13And14xHD12MPV2
     }
 }

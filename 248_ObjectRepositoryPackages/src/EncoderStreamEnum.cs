@@ -15,6 +15,10 @@ namespace ObjectRepository.Packages
         None = 0,
         Stream1 = 1,
         Stream2 = 2,
-        Stream3 = 3
+        Stream3 = 3,
+
+        // The first and second stream under the names the recording presets use.
+        Primary = Stream1,
+        Secondary = Stream2
     }
 }

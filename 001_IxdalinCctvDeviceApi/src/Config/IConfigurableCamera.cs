@@ -3,7 +3,7 @@ namespace Ixdalin.Cctv.DeviceApi.Config
     /// <summary>
     /// A camera in the configuration.
     /// </summary>
-    public interface IConfigurableCamera
+    public interface IConfigurableCamera : ICamera
     {
         /// <summary>Gets the encoder of the camera.</summary>
         IConfigurableEncoder Parent { get; }

@@ -42,7 +42,7 @@ namespace ObjectRepository.Packages.Core
       }
     }
 
-    [DataMember(Binding.Owner)]
+    [DataMember(Binding.Dependency)]
     public AnalogMonitorGroupDataObject Amg
     {
       get => (AnalogMonitorGroupDataObject) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];

@@ -17,7 +17,7 @@ namespace ObjectRepository.Packages.Core
     /// Represents a group of analog monitors
     /// </summary>
     [DataClass(typeof (AnalogMonitorPackage))]
-    [AuditTrailClass(DomainCategory.DeviceConfiguration, "DeviceType_Amg")]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_Amg")]
     [InstanceLimit(MaxAmgCount)]
     public class AnalogMonitorGroupDataObject : DeviceDataObject, IEnumerable<AnalogMonitorDataObject>, IAmgDevice, IAssignable
     {
@@ -220,7 +220,7 @@ namespace ObjectRepository.Packages.Core
             get { return Monitors.GetMonitorRow(rowIndex).GetMonitorAtColumn(columnIndex); }
         }
 
-        [DataMember(Binding.Containment)]
+        [DataMember(Binding.Composite)]
         internal AnalogMonitorRowsCollection Monitors
         {
             get { return (AnalogMonitorRowsCollection) this[MethodInfo.GetCurrentMethod()]; }
@@ -379,7 +379,7 @@ namespace ObjectRepository.Packages.Core
         [DataMember]
         public AssignmentState AssignmentState
         {
-            get { return (AssignmentState) this[MethodInfo.GetCurrentMethod()]; }
+            get { return (AssignmentState)(int)this[MethodInfo.GetCurrentMethod()]; }
             // The enum is stored as an int and cast back when read.
             set { this[MethodInfo.GetCurrentMethod()] = (int) value; }
         }

@@ -19,7 +19,7 @@ namespace ObjectRepository.Packages.Core
         /// unique.
         /// </summary>
         [Child]
-        [DataMember(typeof(AnalogMonitorGroupDataObject), Binding.Containment)]
+        [DataMember(typeof(AnalogMonitorGroupDataObject), Binding.Composite)]
         public ValueCollection<AnalogMonitorGroupDataObject> AmgNodes
         {
             get { return new ValueCollection<AnalogMonitorGroupDataObject>(this[MethodInfo.GetCurrentMethod()], this); }

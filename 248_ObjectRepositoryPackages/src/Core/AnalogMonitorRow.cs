@@ -37,7 +37,7 @@ namespace ObjectRepository.Packages.Core
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(typeof (AnalogMonitorDataObject), Binding.Containment)] 
+        [DataMember(typeof (AnalogMonitorDataObject), Binding.Composite)] 
         internal IValueList analogMonitorList
         {
             get { return (ValueList) this[MethodInfo.GetCurrentMethod()]; }

@@ -14,7 +14,7 @@ namespace ObjectRepository.Packages.Core
     {
         #region DataMembers
 
-        [DataMember(typeof(AnalogMonitorRow), Binding.Containment)]
+        [DataMember(typeof(AnalogMonitorRow), Binding.Composite)]
         internal ValueCollection<AnalogMonitorRow> Rows
         {
             get { return new ValueCollection<AnalogMonitorRow>(this[MethodInfo.GetCurrentMethod()], this); }

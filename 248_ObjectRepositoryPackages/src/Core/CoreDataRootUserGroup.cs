@@ -5,7 +5,7 @@ namespace ObjectRepository.Packages.Core
     [DataClass(typeof(CorePackage))]
     public class CoreDataRootUserGroup : CoreDataObject
     {
-        [DataMember(typeof(CoreDataUserGroup), Binding.Onemany)]
+        [DataMember(typeof(CoreDataUserGroup), Binding.Composite)]
         public IValueList UserGroups
         {
             get { return (ValueList)base[ValueAccessor.CurrentMethodInfo]; }

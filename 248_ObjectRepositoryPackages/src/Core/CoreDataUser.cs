@@ -27,7 +27,7 @@ namespace ObjectRepository.Packages.Core
         /// <summary>
         /// The user group this user shall belong to.
         /// </summary>
-        [DataMember(Binding.Many)]
+        [DataMember(Binding.Aggregate)]
         public CoreDataUserGroup UserGroup
         {
             get { return (CoreDataUserGroup)base[ValueAccessor.CurrentMethodInfo]; }

@@ -1,8 +1,6 @@
 using ObjectRepository.Packages.Nvr;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Packages.Vms;
-using ObjectRepository.Query;
-using ObjectRepository.Selections;
 using ObjectRepository.Elements;
 using ObjectRepository.Types;
 using ObjectRepository.TypeSystem;
@@ -176,7 +174,7 @@ namespace ObjectRepository.Packages.Core
                         {
                             foreach (DependencyInfo info in DataObject.GetDependencies(ownerObject))
                             {
-                                if ((info.Binding & Binding.Middleman) == Binding.Middleman)
+                                if ((info.Binding & Binding.Dependency) == Binding.Dependency)
                                 {
                                     if (info.MemberId != ElementId.Null)
                                     {

@@ -10,7 +10,7 @@ namespace ObjectRepository.Packages.Core
 {
     [DataClass(typeof(CorePackage))]
     [InstanceLimit(1)]
-    [AuditTrailClass(DomainCategory.DeviceConfiguration, "DeviceType_Workstation")]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_Workstation")]
     public class DefaultWorkstationDataObject : DeviceDataObject
     {
         #region ctor
@@ -61,16 +61,16 @@ namespace ObjectRepository.Packages.Core
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [AuditTrailMember(DomainType.Configuration, "AuditTrail_Workstation_CameraDefaultProtocol", IncludeMode.Include, ConverterType.EnumConverter)]
+        [AuditTrailMember(DomainType.Configuration, "AuditTrail_Workstation_CameraDefaultProtocol", IncludeMode.Always, ConverterType.StreamingProtocol)]
         [DataMember]
         public StreamingProtocol CameraDefaultProtocol
         {
-            get { return (StreamingProtocol)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (StreamingProtocol)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
         [AuditTrailMember(DomainType.Configuration, "AuditTrail_Workstation_StreamingGatewaysUsedForLiveVideo")]
-        [DataMember(typeof(StreamingGatewayDataObject), Binding.Reference)]
+        [DataMember(typeof(StreamingGatewayDataObject), Binding.Aggregate)]
         public ValueCollection<StreamingGatewayDataObject> StreamingGatewaysUsedForLiveVideo
         {
             // A reference binding without an owner, so the gateways are only linked here and are
@@ -86,7 +86,7 @@ namespace ObjectRepository.Packages.Core
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [AuditTrailMember(DomainType.Configuration, "AuditTrail_Workstation_LiveStream", IncludeMode.Include, ConverterType.EnumPropertyConverter)]
+        [AuditTrailMember(DomainType.Configuration, "AuditTrail_Workstation_LiveStream", IncludeMode.Always, ConverterType.LiveStreamEnum)]
         [DataMember]
         public int LiveStream
         {
@@ -94,7 +94,7 @@ namespace ObjectRepository.Packages.Core
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [AuditTrailMember(DomainType.Configuration, "AuditTrail_Workstation_LiveStreamForThreeStreamsCamera", IncludeMode.Include, ConverterType.EnumPropertyConverter)]
+        [AuditTrailMember(DomainType.Configuration, "AuditTrail_Workstation_LiveStreamForThreeStreamsCamera", IncludeMode.Always, ConverterType.LiveStreamEnum)]
         [DataMember]
         public int LiveStreamForThreeStreamsCamera
         {

@@ -9,7 +9,7 @@ namespace ObjectRepository.Packages.Core
         /// <summary>
         /// Contained, so the export objects are owned by this root.
         /// </summary>
-        [DataMember(typeof (CoreDataObject), Binding.Containment)]
+        [DataMember(typeof (CoreDataObject), Binding.Composite)]
         public ValueCollection<CoreDataObject> Exports
         {
             get { return new ValueCollection<CoreDataObject>(this[MethodInfo.GetCurrentMethod()], this); }

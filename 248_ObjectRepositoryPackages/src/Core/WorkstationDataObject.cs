@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Net;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 using ObjectRepository.Packages.Devices;
@@ -94,7 +95,7 @@ namespace ObjectRepository.Packages.Core
             set { base[ValueAccessor.CurrentMethodInfo] = value; }
         }
 
-        [AuditTrailMember(DomainType.Application, "AuditTrail_Workstation_CameraDefaultProtocol", IncludeMode.Always, ConverterType.AuditTrailEnum)]
+        [AuditTrailMember(DomainType.Application, "AuditTrail_Workstation_CameraDefaultProtocol", IncludeMode.Always, ConverterType.StreamingProtocol)]
         [DataMember]
         public StreamingProtocol CameraDefaultProtocol
         {
@@ -109,7 +110,7 @@ namespace ObjectRepository.Packages.Core
         /// If this list is empty, all streaming gateways can be used.
         /// </summary>
         [AuditTrailMember(DomainType.Application, "AuditTrail_Workstation_StreamingGatewaysUsedForLiveVideo", IncludeMode.Always)]
-        [DataMember(typeof(StreamingGatewayDataObject), Binding.Manyone)]
+        [DataMember(typeof(StreamingGatewayDataObject), Binding.Aggregate)]
         public ValueCollection<StreamingGatewayDataObject> StreamingGatewaysUsedForLiveVideo
         {
             get { return new ValueCollection<StreamingGatewayDataObject>(base[ValueAccessor.CurrentMethodInfo]); }
@@ -129,7 +130,7 @@ namespace ObjectRepository.Packages.Core
         /// <summary>
         /// The stream that should be used for live video in FN
         /// </summary>
-        [AuditTrailMember(DomainType.Application, "AuditTrail_Workstation_LiveStream", IncludeMode.Always, ConverterType.AuditTrailLiveStream)]
+        [AuditTrailMember(DomainType.Application, "AuditTrail_Workstation_LiveStream", IncludeMode.Always, ConverterType.LiveStreamEnum)]
         [DataMember]
         public int LiveStream
         {
@@ -140,7 +141,7 @@ namespace ObjectRepository.Packages.Core
         /// <summary>
         /// The stream that should be used for live video in FN for three streams forwarding cameras,
         /// </summary>
-        [AuditTrailMember(DomainType.Application, "AuditTrail_Workstation_LiveStreamForThreeStreamsCamera", IncludeMode.Always, ConverterType.AuditTrailLiveStream)]
+        [AuditTrailMember(DomainType.Application, "AuditTrail_Workstation_LiveStreamForThreeStreamsCamera", IncludeMode.Always, ConverterType.LiveStreamEnum)]
         [DataMember]
         public int LiveStreamForThreeStreamsCamera
         {
@@ -162,7 +163,7 @@ namespace ObjectRepository.Packages.Core
         /// <summary>
         /// The keyboard that is used by the workstation. Null if no keyboard is used.
         /// </summary>
-        [DataMember(Binding.OneToOne)]
+        [DataMember(Binding.None)]
         public KeyboardDataObject Keyboard
         {
             get { return (KeyboardDataObject)base[ValueAccessor.CurrentMethodInfo]; }
@@ -173,7 +174,7 @@ namespace ObjectRepository.Packages.Core
         /// Obsolete serial port link. Upgrade step 10 turns it into an IntuiKey keyboard and clears
         /// it, so new code should use Keyboard.
         /// </summary>
-        [DataMember(Binding.OneToOne, IsObsolete = true)]
+        [DataMember(Binding.None, IsObsolete = true)]
         internal SerialPortDataObject KeyboardConnection
         {
             get { return (SerialPortDataObject)base[ValueAccessor.CurrentMethodInfo]; }
@@ -200,7 +201,7 @@ namespace ObjectRepository.Packages.Core
             get { return true; }
         }
 
-        [AuditTrailMember(DomainType.Network, "NetworkAddress", IncludeMode.AlwaysHashed)]
+        [AuditTrailMember(DomainType.NetworkAddress, "NetworkAddress", IncludeMode.AlwaysHashed)]
         [NotNull(TriggerStringEmpty = true)]
         [DataMember]
         public string NetworkAddress

@@ -6,8 +6,8 @@ namespace ObjectRepository.Packages.Devices
   /// <summary>
   /// Default device that Install adds once.
   /// </summary>
-  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.No)]
-  [AuditTrailClass(DomainCategory.DeviceType, "DeviceType_AlarmNotifierDevice")]
+  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.None)]
+  [AuditTrailClass(DomainCategory.Devices, "DeviceType_AlarmNotifierDevice")]
   public class AlarmNotifierDevice : DeviceDataObject
   {
     public AlarmNotifierDevice()

@@ -6,8 +6,8 @@ namespace ObjectRepository.Packages.Devices
   /// <summary>
   /// Default device that Install adds once.
   /// </summary>
-  [AuditTrailClass(DomainCategory.DeviceType, "DeviceType_AuthenticationNotifierDevice")]
-  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.No)]
+  [AuditTrailClass(DomainCategory.Devices, "DeviceType_AuthenticationNotifierDevice")]
+  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.None)]
   public class AuthenticationNotifierDevice : DeviceDataObject
   {
     public AuthenticationNotifierDevice()

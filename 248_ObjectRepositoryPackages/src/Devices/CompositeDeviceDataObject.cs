@@ -8,10 +8,10 @@ namespace ObjectRepository.Packages.Devices
   /// <summary>
   /// Device that is held by a parent object through the Composite contract.
   /// </summary>
-  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.No)]
+  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.None)]
   public class CompositeDeviceDataObject : DeviceDataObject, Composite
   {
-    [DataMember(Binding.Owner)]
+    [DataMember(Binding.Dependency)]
     public DataObject Parent
     {
       get => (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];

@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace ObjectRepository.Packages.Devices
 {
-  [AuditTrailClass(DomainCategory.DeviceType, "DeviceType_CompoundDevice")]
+  [AuditTrailClass(DomainCategory.Devices, "DeviceType_CompoundDevice")]
   [DataClass(typeof(DevicePackage))]
   public class CompoundDeviceDataObject : DeviceDataObject
   {
@@ -18,7 +18,7 @@ namespace ObjectRepository.Packages.Devices
     /// <summary>
     /// Mutual ownership links this device with its compound event.
     /// </summary>
-    [DataMember(Binding.MutualOwner)]
+    [DataMember(Binding.Bidirectional)]
     public CompoundEventDataObject CompoundEventDataObject
     {
       get => (CompoundEventDataObject) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];

@@ -11,7 +11,7 @@ namespace ObjectRepository.Packages.Devices
   /// <summary>
   /// Base of all devices; unlike most subclasses here, it is marked for security checks.
   /// </summary>
-  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.Yes)]
+  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.ReadWrite)]
   public class DeviceDataObject : CoreDataObject, IDeviceDataObject
   {
     /// <summary>
@@ -47,7 +47,7 @@ namespace ObjectRepository.Packages.Devices
     public virtual string DeviceTypeDisplayName => string.Empty;
 
     [DataMember]
-    [AuditTrailMember(DomainType.DeviceType, "IsBypassed", IncludeMode.BySuperObject, DomainCategory.Device)]
+    [AuditTrailMember(DomainType.DeviceType, "IsBypassed", IncludeMode.BySuperObject, DomainCategory.Devices)]
     public bool IsBypassed
     {
       get => (bool) this[(MemberInfo) MethodBase.GetCurrentMethod()];

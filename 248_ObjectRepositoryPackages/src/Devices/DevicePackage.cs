@@ -64,8 +64,8 @@ namespace ObjectRepository.Packages.Devices
           foreach (PortMappingDataObject dataObject in (IEnumerable) helper.Broker[typeof (PortMappingDataObject)])
           {
             ObjectId objectId = DataObject.GetObjectId((DataObject) dataObject);
-            dataObject.PublicPort = (int) helper.GetMemberValue(objectId, memberCode2, ValueDataType.Committed);
-            dataObject.PrivatePort = (int) helper.GetMemberValue(objectId, memberCode3, ValueDataType.Committed);
+            dataObject.PublicPort = (int) helper.GetMemberValue(objectId, memberCode2, ValueDataType.Integer);
+            dataObject.PrivatePort = (int) helper.GetMemberValue(objectId, memberCode3, ValueDataType.Integer);
           }
           return true;
         case 5:

@@ -8,10 +8,10 @@ namespace ObjectRepository.Packages.Devices
   /// Stored camera geo position, owned by its device; exposed to device code through the camera geo
   /// interfaces.
   /// </summary>
-  [DataClass(typeof(ObjectRepository.Packages.Devices.DevicePackage), SecurityCheck = Secured.No)]
+  [DataClass(typeof(ObjectRepository.Packages.Devices.DevicePackage), SecurityCheck = Secured.None)]
   public class GeoInformationCameraDataObject : DataObject, ICameraGeoInformation, IGeoInformation
   {
-    [DataMember(Binding.Owner)]
+    [DataMember(Binding.Dependency)]
     public DeviceDataObject Device
     {
       // Member values are keyed by the accessor's own method, so each property reads and writes

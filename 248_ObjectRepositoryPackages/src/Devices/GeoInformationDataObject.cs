@@ -7,13 +7,13 @@ namespace ObjectRepository.Packages.Devices
   /// Internal geo record with the plain position and view fields, without the dome and level fields
   /// of the camera variant.
   /// </summary>
-  [DataClass(typeof(ObjectRepository.Packages.Devices.DevicePackage), SecurityCheck = Secured.No)]
+  [DataClass(typeof(ObjectRepository.Packages.Devices.DevicePackage), SecurityCheck = Secured.None)]
   internal class GeoInformationDataObject : DataObject
   {
     /// <summary>
     /// Owner binding ties this record to its device.
     /// </summary>
-    [DataMember(Binding.Owner)]
+    [DataMember(Binding.Dependency)]
     public DeviceDataObject Device
     {
       get => (DeviceDataObject) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];

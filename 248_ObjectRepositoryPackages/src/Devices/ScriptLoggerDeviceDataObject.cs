@@ -6,8 +6,8 @@ namespace ObjectRepository.Packages.Devices
   /// <summary>
   /// Default device that Install adds once.
   /// </summary>
-  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.No)]
-  [AuditTrailClass(DomainCategory.DeviceType, "DeviceType_ScriptLogger")]
+  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.None)]
+  [AuditTrailClass(DomainCategory.Devices, "DeviceType_ScriptLogger")]
   public class ScriptLoggerDeviceDataObject : DeviceDataObject
   {
     public ScriptLoggerDeviceDataObject()

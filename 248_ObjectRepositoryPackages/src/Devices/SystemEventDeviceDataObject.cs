@@ -6,8 +6,8 @@ namespace ObjectRepository.Packages.Devices
   /// <summary>
   /// Upgrade to version 3 resets the names of these devices to the resource text.
   /// </summary>
-  [AuditTrailClass(DomainCategory.DeviceType, "DeviceType_SystemEvent")]
-  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.No)]
+  [AuditTrailClass(DomainCategory.Devices, "DeviceType_SystemEvent")]
+  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.None)]
   public class SystemEventDeviceDataObject : DeviceDataObject
   {
     public SystemEventDeviceDataObject()

@@ -4,7 +4,7 @@ using ObjectRepository.TypeSystem.DataAttributes;
 namespace ObjectRepository.Packages.Devices
 {
   [AuditTrailClass(DomainCategory.System, "ThreatLevelDevice")]
-  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.No)]
+  [DataClass(typeof(DevicePackage), SecurityCheck = Secured.None)]
   public class ThreatLevelDeviceDataObject : DeviceDataObject
   {
     public ThreatLevelDeviceDataObject()

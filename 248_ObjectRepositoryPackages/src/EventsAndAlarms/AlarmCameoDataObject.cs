@@ -35,7 +35,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         /// <summary>
         /// Gets a pointer to a node that will be shown on an alarm window (takes the data form LogicalTreeNode.LinkedObject property).
         /// </summary>
-        [DataMember(Binding.FullMandatory)]
+        [DataMember(Binding.Dependency)]
         public LogicalTreeNode CameoNode
         {
             get

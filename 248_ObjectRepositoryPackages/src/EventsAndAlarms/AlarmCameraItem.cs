@@ -17,7 +17,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         /// <summary>
         /// Gets or sets the camera.
         /// </summary>
-        [DataMember(Binding.FullMandatory)]
+        [DataMember(Binding.Dependency)]
         public CameraDataObject Camera
         {
             get

@@ -191,7 +191,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         /// Binding.Copy on this member, unlike AmgRows, marks the camera items as copied with the
         /// owning setting.
         /// </summary>
-        [DataMember(typeof(AlarmCameraItem), Binding.Copy)]
+        [DataMember(typeof(AlarmCameraItem), Binding.Composite)]
         internal ValueCollection<AlarmCameraItem> AlarmCameraSettingsValueCollection
         {
             get
@@ -210,7 +210,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
             }
         }
 
-        [DataMember(typeof(AlarmNotificationItem), Binding.Copy)]
+        [DataMember(typeof(AlarmNotificationItem), Binding.Composite)]
         public AlarmNotificationItem AlarmNotificationSettings
         {
             get { return (AlarmNotificationItem)(DataObject)this[System.Reflection.MethodBase.GetCurrentMethod()]; }

@@ -9,7 +9,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
     [DataClass(typeof(EventAndAlarmPackage))]
     public class CompoundEventDataObject : CoreDataObject
     {
-        [DataMember(typeof(EventConditionItem), Binding.Copy)]
+        [DataMember(typeof(EventConditionItem), Binding.Composite)]
         public ValueCollection<EventConditionItem> EventConditionItems
         {
             get

@@ -11,7 +11,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
     [DataClass(typeof(EventAndAlarmPackage))]
     public class ContinuousDataDataObject : DataObject
     {
-        [DataMember(Binding.FullMandatory)]
+        [DataMember(Binding.Dependency)]
         public CoreDataObject Device
         {
             get
@@ -25,7 +25,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
                 this[System.Reflection.MethodInfo.GetCurrentMethod()] = value;
             }
         }
-        [DataMember(Binding.FullMandatory)]
+        [DataMember(Binding.Dependency)]
         public EventStateConditionDataObject StateCondition
         {
             get

@@ -27,7 +27,7 @@ public class DeviceEventMappingDataObject : DataObject, INamedObject
     /// <summary>
     ///     Gets or sets the device.
     /// </summary>
-    [DataMember(Binding.Replace, TypeKey = "Object")]
+    [DataMember(Binding.Aggregate, TypeKey = "Object")]
     [NotNull]
     public CoreDataObject Device
     {
@@ -50,7 +50,7 @@ public class DeviceEventMappingDataObject : DataObject, INamedObject
     /// <summary>
     ///     Gets or sets the event data condition.
     /// </summary>
-    [DataMember(Binding.Replace)]
+    [DataMember(Binding.Aggregate)]
     public CoreDataObject EventDataCondition
     {
         get { return (CoreDataObject)this[MethodBase.GetCurrentMethod()]; }
@@ -60,7 +60,7 @@ public class DeviceEventMappingDataObject : DataObject, INamedObject
     /// <summary>
     ///     Event settings for this device mapping.
     /// </summary>
-    [DataMember(Binding.Read)]
+    [DataMember(Binding.Aggregate)]
     public EventSettingItem EventSetting
     {
         // EventSetting and AlarmSetting are bound read-only and supply the MinimumEventTime used
@@ -72,7 +72,7 @@ public class DeviceEventMappingDataObject : DataObject, INamedObject
     /// <summary>
     ///     Alarm settings for this device mapping.
     /// </summary>
-    [DataMember(Binding.Read)]
+    [DataMember(Binding.Aggregate)]
     public AlarmSettingItem AlarmSetting
     {
         get { return (AlarmSettingItem)this[MethodBase.GetCurrentMethod()]; }
@@ -82,7 +82,7 @@ public class DeviceEventMappingDataObject : DataObject, INamedObject
     /// <summary>
     ///     Dont use this property, this is only for internal compatibility issues in the data model.
     /// </summary>
-    [DataMember(Binding.Read)]
+    [DataMember(Binding.Aggregate)]
     [Obsolete("Dont use this property, this is only for internal compatibility issues in the data model.")]
     internal EventTypeDataObject Event
     {

@@ -2093,7 +2093,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
                         {
                             // Only recorded cameras with dual recording across all cameras in the
                             // group count toward the duration.
-                            if (item.Recording && item.Camera.EnabledDualRecording == DualRecordingEnum.AllCamerasInGroup)
+                            if (item.Recording && item.Camera.EnabledDualRecording == DualRecordingEnum.SecondaryRecording)
                             {
                                 int value;
                                 // value is 0 for a camera seen for the first time, so the stored

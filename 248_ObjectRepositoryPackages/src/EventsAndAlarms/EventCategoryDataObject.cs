@@ -19,7 +19,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         [DataMember]
         public EventCategory CategoryId
         {
-            get { return (EventCategory)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (EventCategory)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 

@@ -48,7 +48,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         [DataMember]
         public Gating Gating
         {
-            get { return (Gating)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (Gating)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
@@ -56,7 +56,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         /// Fetched lazily; a new wrapper is built on every read, so keep a reference rather than
         /// calling the getter in a loop.
         /// </summary>
-        [DataMember(typeof(CoreDataObject), FetchMode = FetchMode.Lazy)]
+        [DataMember(typeof(CoreDataObject), FetchMode = FetchMode.ObjectFetching)]
         public ValueCollection<CoreDataObject> Devices 
         { 
             get { return new ValueCollection<CoreDataObject>(this[MethodInfo.GetCurrentMethod()]); } 

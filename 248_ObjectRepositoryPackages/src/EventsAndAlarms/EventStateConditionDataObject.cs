@@ -24,21 +24,21 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         /// Assigned bindings: these settings objects may be shared between conditions via the
         /// setting factory.
         /// </summary>
-        [DataMember(Binding.Assigned)]
+        [DataMember(Binding.Aggregate)]
         public EventSettingItem InitialEventSetting
         {
             get { return (EventSettingItem)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(Binding.Assigned)]
+        [DataMember(Binding.Aggregate)]
         public EventSettingItem DefaultEventSetting
         {
             get { return (EventSettingItem)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
         
-        [DataMember(Binding.Assigned)]
+        [DataMember(Binding.Aggregate)]
         public AlarmSettingItem DefaultAlarmSettingItem
         {
             get { return (AlarmSettingItem)this[MethodInfo.GetCurrentMethod()]; }

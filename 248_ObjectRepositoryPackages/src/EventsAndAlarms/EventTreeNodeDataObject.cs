@@ -16,7 +16,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         /// Children are assigned and the wrapper is given this node as owner, so adding a child
         /// links it to this parent.
         /// </summary>
-        [DataMember(typeof(EventTreeNodeDataObject), Binding.Assigned)]
+        [DataMember(typeof(EventTreeNodeDataObject), Binding.Aggregate)]
         public ValueCollection<EventTreeNodeDataObject> Children
         {
             get

@@ -58,28 +58,28 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         [DataMember]
         public Visibility Visibility
         {
-            get { return (Visibility)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (Visibility)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
         [DataMember]
         public CreateAlarm CreateAlarm
         {
-            get { return (CreateAlarm)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (CreateAlarm)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
         [DataMember]
         public CreateEventLogEntry CreateEventLogEntry
         {
-            get { return (CreateEventLogEntry)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (CreateEventLogEntry)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
         [DataMember]
         public ExecuteScript ExecuteScript
         {
-            get { return (ExecuteScript)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (ExecuteScript)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
@@ -125,7 +125,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         [DataMember]
         public EventDataConditionKindEnum EventDataConditionKind
         {
-            get { return (EventDataConditionKindEnum)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (EventDataConditionKindEnum)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 

@@ -21,14 +21,14 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         /// <summary>
         /// Binding.CreateOnce on this link, unlike the Binding.Copy on Priorities.
         /// </summary>
-        [DataMember(Binding.CreateOnce)]
+        [DataMember(Binding.Aggregate)]
         public EventTypeDataObject LinkedEventType
         {
             get { return (EventTypeDataObject) (DataObject)this[System.Reflection.MethodBase.GetCurrentMethod()]; }
             set { this[System.Reflection.MethodBase.GetCurrentMethod()] = (DataObject) value; }
         }
 
-        [DataMember(typeof(StateConditionPriorityDataObject), Binding.Copy)]
+        [DataMember(typeof(StateConditionPriorityDataObject), Binding.Composite)]
         public ValueCollection<StateConditionPriorityDataObject> Priorities
         {
             get

@@ -14,7 +14,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         {
         }
 
-        [DataMember(Binding.FullMandatory)]
+        [DataMember(Binding.Dependency)]
         public OnvifEventDefinitionDataObject EventDefinition
         {
             get

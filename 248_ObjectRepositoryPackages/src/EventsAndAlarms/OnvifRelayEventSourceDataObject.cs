@@ -13,7 +13,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         {
         }
 
-        [DataMember(Binding.FullMandatory)]
+        [DataMember(Binding.Dependency)]
         public OnvifEventDefinitionDataObject EventDefinition
         {
             get

@@ -13,7 +13,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         {
         }
 
-        [DataMember(Binding.FullMandatory)]
+        [DataMember(Binding.Dependency)]
         public OnvifEventDefinitionDataObject EventDefinition
         {
             get
@@ -28,7 +28,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
             }
         }
 
-        [DataMember(Binding.FullMandatory)]
+        [DataMember(Binding.Dependency)]
         public EventStateConditionDataObject StateCondition
         {
             get

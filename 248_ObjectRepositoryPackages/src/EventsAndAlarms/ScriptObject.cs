@@ -47,21 +47,21 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         [DataMember]
         public ScriptType ScriptType
         {
-            get { return (ScriptType)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (ScriptType)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
         [DataMember]
         public ScriptLanguage ScriptLanguage
         {
-            get { return (ScriptLanguage)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (ScriptLanguage)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
         /// <summary>
         /// Assigned binding: the scriptlets are referenced, not owned through a parent link.
         /// </summary>
-        [DataMember(typeof(ScriptletObject), Binding.Assigned)]
+        [DataMember(typeof(ScriptletObject), Binding.Aggregate)]
         public ValueCollection<ScriptletObject> Scriptlets
         {
             get { return new ValueCollection<ScriptletObject>(this[MethodInfo.GetCurrentMethod()]); }

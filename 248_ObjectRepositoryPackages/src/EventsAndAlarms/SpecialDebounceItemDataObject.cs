@@ -39,7 +39,7 @@ public class SpecialDebounceItemDataObject : DataObject
     /// <summary>
     ///     Gets or sets the device
     /// </summary>
-    [DataMember(Binding.Replace)]
+    [DataMember(Binding.Aggregate)]
     [NotNull]
     public CoreDataObject Device
     {
@@ -52,7 +52,7 @@ public class SpecialDebounceItemDataObject : DataObject
     /// <summary>
     ///     Gets or sets the event type
     /// </summary>
-    [DataMember(Binding.Replace)]
+    [DataMember(Binding.Aggregate)]
     [NotNull]
     public EventTypeDataObject EventType
     {
@@ -63,7 +63,7 @@ public class SpecialDebounceItemDataObject : DataObject
     /// <summary>
     ///     The priority set which should be synchronized with the debounce settings
     /// </summary>
-    [DataMember(Binding.Replace)]
+    [DataMember(Binding.Aggregate)]
     [NotNull]
     public EventTypePrioritiesDataObject PrioritySet
     {

@@ -46,7 +46,7 @@ public class StateConditionPriorityDataObject : DataObject
     /// <summary>
     ///     Gets the EventState.
     /// </summary>
-    [DataMember(Binding.Replace)]
+    [DataMember(Binding.Aggregate)]
     public EventStateConditionDataObject StateCondition
     {
         get { return (EventStateConditionDataObject)this[MethodBase.GetCurrentMethod()]; }

@@ -30,7 +30,7 @@ namespace ObjectRepository.Packages.MalfunctionRelay
 		/// <summary>
 		/// Gets or sets the device event state condition
 		/// </summary>
-		[DataMember(typeof(EventStateConditionDataObject), Binding.Static)]
+		[DataMember(typeof(EventStateConditionDataObject), Binding.Aggregate)]
         public EventStateConditionDataObject EventStateCondition
         {
             get { return (EventStateConditionDataObject) (DataObject) this[MethodBase.GetCurrentMethod()]; }
@@ -40,7 +40,7 @@ namespace ObjectRepository.Packages.MalfunctionRelay
 		/// <summary>
 		/// Gets or sets the compound device 
 		/// </summary>
-		[DataMember(typeof(CompoundDeviceDataObject), Binding.Static)]
+		[DataMember(typeof(CompoundDeviceDataObject), Binding.Aggregate)]
         public CompoundDeviceDataObject CompoundDevice
         {
             get { return (CompoundDeviceDataObject) (DataObject) this[MethodBase.GetCurrentMethod()]; }

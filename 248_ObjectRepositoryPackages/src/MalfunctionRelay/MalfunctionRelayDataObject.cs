@@ -24,10 +24,10 @@ namespace ObjectRepository.Packages.MalfunctionRelay
         /// A new ValueCollection wrapper is built on every access; it wraps the stored value rather
         /// than keeping a collection of its own.
         /// </summary>
-        [DataMember(typeof(TriggerEventDataObject), Binding.OwnerToItemsOther)]
+        [DataMember(typeof(TriggerEventDataObject), Binding.Composite)]
         public Core.ValueCollection<TriggerEventDataObject> TriggerEvents => new Core.ValueCollection<TriggerEventDataObject>(this[MethodBase.GetCurrentMethod()]);
 
-        [DataMember(typeof(CompoundEventMappingDataObject), Binding.OwnerToItemsOther)]
+        [DataMember(typeof(CompoundEventMappingDataObject), Binding.Composite)]
         public Core.ValueCollection<CompoundEventMappingDataObject> CompoundEventMappings => new Core.ValueCollection<CompoundEventMappingDataObject>(this[MethodBase.GetCurrentMethod()]);
 
         public override string ToString()

@@ -56,7 +56,7 @@ namespace ObjectRepository.Packages.Maps
         /// The binding is optional, so LinkedObject can be null; LinkedObjectId already handles
         /// that case.
         /// </summary>
-        [DataMember(Binding.Optional)]
+        [DataMember(Binding.Aggregate)]
         public DataObject LinkedObject { get { return (DataObject)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = value; } }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace ObjectRepository.Packages.Maps
     /// InstanceLimit(1) makes this a single configuration record; Install and Upgrade in MapPackage
     /// rely on there being exactly one to read with GetFirst.
     /// </summary>
-    [DataClass(typeof (MapPackage), SecurityCheck = Secured.No), InstanceLimit(1)]
+    [DataClass(typeof (MapPackage), SecurityCheck = Secured.None), InstanceLimit(1)]
     public class MapConfigurationDataObject : DataObject, IMapConfiguration
     {
         [DataMember]

@@ -44,7 +44,7 @@ namespace ObjectRepository.Packages.Maps
         /// Every call wraps the stored value in a new ValueCollection tied to this map, which is
         /// why the map becomes the Owner of each hotspot.
         /// </summary>
-        [DataMember(typeof(HotspotDataItem), Binding.Required)]
+        [DataMember(typeof(HotspotDataItem), Binding.Composite)]
         public ValueCollection<HotspotDataItem> Hotspots => new ValueCollection<HotspotDataItem>(this[MethodInfo.GetCurrentMethod()], this);
 
         /// <summary>

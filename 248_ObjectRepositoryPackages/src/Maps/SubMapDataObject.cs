@@ -8,13 +8,13 @@ using ObjectRepository.Packages.Vms;
 
 namespace ObjectRepository.Packages.Maps
 {
-    [DataClass(typeof (MapPackage), SecurityCheck = Secured.No)]
+    [DataClass(typeof (MapPackage), SecurityCheck = Secured.None)]
     public class SubMapDataObject : DataObject, ISubMap, IResourceOwner
     {
         /// <summary>
         /// The resource binding is optional, so Resource can be null even on a stored sub-map.
         /// </summary>
-        [DataMember(Binding.Optional)]
+        [DataMember(Binding.Aggregate)]
         public ResourceDataObject Resource { get { return (ResourceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = (DataObject)value; } }
 
         /// <summary>

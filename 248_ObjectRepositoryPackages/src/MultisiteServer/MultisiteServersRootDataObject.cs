@@ -17,7 +17,7 @@ namespace ObjectRepository.Packages.MultisiteServer
         /// Binding.Parent: a server added to this collection gets the root as its parent.
         /// </summary>
         [Child]
-        [DataMember(typeof(ServerDataObject), Binding.Parent)]
+        [DataMember(typeof(ServerDataObject), Binding.Composite)]
         public ValueCollection<ServerDataObject> MultisiteServers
         {
             get { return new ValueCollection<ServerDataObject>(this[MethodBase.GetCurrentMethod()], this); }

@@ -45,7 +45,7 @@ namespace ObjectRepository.Packages.Network
             Protocol = protocol;
         }
 
-	    [DataMember(StorageMode = StorageMode.Plain)]
+	    [DataMember(StorageMode = StorageMode.Stripe)]
         public bool ManualEntry
         {
             get { return (bool)this[MethodBase.GetCurrentMethod()]; }
@@ -75,21 +75,21 @@ namespace ObjectRepository.Packages.Network
             set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(StorageMode = StorageMode.Plain)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public int PublicPort
         {
             get { return (int)this[MethodBase.GetCurrentMethod()]; }
             set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(StorageMode = StorageMode.Plain)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public bool PublicPortFixed
         {
             get { return (bool)this[MethodBase.GetCurrentMethod()]; }
             set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(StorageMode = StorageMode.Plain)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public int PrivatePort
         {
             get { return (int)this[MethodBase.GetCurrentMethod()]; }
@@ -99,7 +99,7 @@ namespace ObjectRepository.Packages.Network
         /// <summary>
         /// Stored as a plain int, so existing Protocol enum values must keep their numbers.
         /// </summary>
-        [DataMember(StorageMode = StorageMode.Plain, ValueDataType = ValueDataType.Int)]
+        [DataMember(StorageMode = StorageMode.Stripe, ValueDataType = ValueDataType.Integer)]
         public Protocol Protocol
         {
             get { return (Protocol)(int)this[MethodBase.GetCurrentMethod()]; }

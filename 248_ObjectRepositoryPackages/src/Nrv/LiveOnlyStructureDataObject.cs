@@ -76,7 +76,7 @@ namespace ObjectRepository.Packages.Nrv
         /// <summary>
         /// the actual implementation of LiveOnlyDevices filled from interface
         /// </summary>
-        [DataMember(typeof(EncoderDeviceDataObject), Binding.ContainmentForward)]
+        [DataMember(typeof(EncoderDeviceDataObject), Binding.Composite)]
         internal ValueCollection<EncoderDeviceDataObject> LiveOnlyDevicesImp
         {
             // A new wrapper is created on each access over the same stored value.

@@ -20,7 +20,7 @@ namespace ObjectRepository.Packages.Nvr
     /// Abstract base for the VRM server objects: stored address, credentials, ports and the secure
     /// flag, plus connection state kept per resolved address rather than per object.
     /// </summary>
-    [DataClass(typeof(NvrPackage)), AuditTrailClass(DomainCategory.DeviceType, "DeviceType_PrimaryVrm", true)]
+    [DataClass(typeof(NvrPackage)), AuditTrailClass(DomainCategory.Devices, "DeviceType_PrimaryVrm", true)]
     public abstract class BaseVrmDataObject
         : DeviceDataObject, IConfigurableNetworkDevice, IExtendedMappableNetworkDevice, IPingable, IProtectedDevice, IAssignable, ICmlibDevice
     {
@@ -112,7 +112,7 @@ namespace ObjectRepository.Packages.Nvr
         /// Audited through the encrypted-string converter so the value is not written in plain text
         /// to the trail.
         /// </summary>
-        [DataMember, AuditTrailMember(DomainType.Main, "Password", IncludeMode.Always, ConverterType.ENCRYPTED_STRING)]
+        [DataMember, AuditTrailMember(DomainType.Main, "Password", IncludeMode.Always, ConverterType.PasswordMask)]
         public string Password
         {
             get { return (string)this[MethodBase.GetCurrentMethod()]; }
@@ -210,7 +210,7 @@ namespace ObjectRepository.Packages.Nvr
         [DataMember]
         public virtual AssignmentState AssignmentState
         {
-            get { return (AssignmentState)this[MethodBase.GetCurrentMethod()]; }
+            get { return (AssignmentState)(int)this[MethodBase.GetCurrentMethod()]; }
             // Stored as int and cast back to the enum on read.
             set { this[MethodBase.GetCurrentMethod()] = (int)value; }
         }

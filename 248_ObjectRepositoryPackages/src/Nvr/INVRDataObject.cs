@@ -1,5 +1,6 @@
 namespace ObjectRepository.Packages.Nvr {
     using Ixdalin.Cctv.DeviceApi;
+    using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
     using Ixdalin.Cctv.DeviceApi.Config;
     using ObjectRepository.Packages.Vms;
     using System;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Reflection;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Cctv.DeviceApi.Config;
 using Ixdalin.Cctv.DeviceApi.Storage;
 using Ixdalin.Utilities;
@@ -153,7 +154,7 @@ namespace ObjectRepository.Packages.Nvr
         }
 
         [Child]
-        [DataMember(typeof (EncoderDeviceDataObject), Binding.LocalReference)]
+        [DataMember(typeof (EncoderDeviceDataObject), Binding.Aggregate)]
         public ValueCollection<EncoderDeviceDataObject> Encoders
         {
             get { return new ValueCollection<EncoderDeviceDataObject>(this[MethodBase.GetCurrentMethod()], this); }
@@ -165,7 +166,7 @@ namespace ObjectRepository.Packages.Nvr
         }
 
         [Child]
-        [DataMember(typeof (VrmStorage), Binding.LocalReference)]
+        [DataMember(typeof (VrmStorage), Binding.Aggregate)]
         public ValueCollection<VrmStorage> Storages
         {
             get { return new ValueCollection<VrmStorage>(this[MethodBase.GetCurrentMethod()], this); }

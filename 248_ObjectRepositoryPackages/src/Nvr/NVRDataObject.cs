@@ -198,7 +198,7 @@ namespace ObjectRepository.Packages.Nvr
             return null;
         }
 
-        [DataMember(typeof (StorageDataItem), Binding.LocalReference)]
+        [DataMember(typeof (StorageDataItem), Binding.Aggregate)]
         public ValueCollection<StorageDataItem> Storages
         {
             get { return new ValueCollection<StorageDataItem>(this[MethodBase.GetCurrentMethod()], this); }
@@ -233,7 +233,7 @@ namespace ObjectRepository.Packages.Nvr
         }
 
         [Child]
-        [DataMember(typeof (EncoderDeviceDataObject), Binding.LocalReference)]
+        [DataMember(typeof (EncoderDeviceDataObject), Binding.Aggregate)]
         public ValueCollection<EncoderDeviceDataObject> Encoders
         {
             get { return new ValueCollection<EncoderDeviceDataObject>(this[MethodBase.GetCurrentMethod()], this); }

@@ -2,15 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Ixdalin.Vms.Core.EventTreeDefines;
 using log4net;
-using ObjectRepository.Packages.Bis;
 using ObjectRepository.Packages.EventsAndAlarms;
-using ObjectRepository.Packages.Logic;
 using ObjectRepository.Packages.Nrv;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Types;
 using ObjectRepository.TypeSystem;
+using TypeCode = ObjectRepository.Types.TypeCode;
 
 namespace ObjectRepository.Packages.Nvr
 {
@@ -161,7 +159,7 @@ namespace ObjectRepository.Packages.Nvr
                         };
                         // Each controlled recorder is copied over by its stored object id, from
                         // the old ControlledServers collection.
-                        foreach (ValueAccessor memberValue in helper.GetMemberValues(DataObject.GetObjectId(value), memberCode2, ValueDataType.CollectionElement))
+                        foreach (ValueAccessor memberValue in helper.GetMemberValues(DataObject.GetObjectId(value), memberCode2, ValueDataType.Reference))
                         {
                             NVRDataObject objectById = helper.Broker.GetObjectById<NVRDataObject>((ObjectId)memberValue);
                             failoverNVRDataObject.ControlledServers.Add(objectById);

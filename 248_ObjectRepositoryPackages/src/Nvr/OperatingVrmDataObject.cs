@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Security.Cryptography;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Cctv.DeviceApi.Config;
 using Ixdalin.Cctv.DeviceApi.Storage;
 using Ixdalin.Collections.Generic;
@@ -292,7 +293,7 @@ namespace ObjectRepository.Packages.Nvr
         /// <param name="storage"></param>
         internal abstract void RemoveStorage(VrmStorage storage);
 
-        [DataMember(typeof(VrmPoolDataObject), Binding.Composition, TypeKey = "Pools")]
+        [DataMember(typeof(VrmPoolDataObject), Binding.Composite, TypeKey = "Pools")]
         internal ValueCollection<VrmPoolDataObject> PrivatePools
         {
             // A new wrapper over the stored value is built on each read.

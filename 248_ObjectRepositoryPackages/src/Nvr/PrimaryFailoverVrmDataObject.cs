@@ -9,7 +9,7 @@ namespace ObjectRepository.Packages.Nvr
     /// Failover counterpart of a primary VRM; the audit attribute ties it to VrmDataObject in the
     /// Context category.
     /// </summary>
-    [DataClass(typeof(NvrPackage)), AuditTrailClass(DomainCategory.DeviceType, "DeviceType_PrimaryFailoverVrm", new[] { ContextType.Context }, new[] { typeof(VrmDataObject) }, false)]
+    [DataClass(typeof(NvrPackage)), AuditTrailClass(DomainCategory.Devices, "DeviceType_PrimaryFailoverVrm", new[] { ContextType.Context }, new[] { typeof(VrmDataObject) }, false)]
     public class PrimaryFailoverVrmDataObject : BaseVrmDataObject, IFailoverVrm
     {
         // Parameterless constructor for the repository to create instances; it sets no address and

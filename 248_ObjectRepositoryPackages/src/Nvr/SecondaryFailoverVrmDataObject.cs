@@ -9,7 +9,7 @@ namespace ObjectRepository.Packages.Nvr
     /// Failover counterpart of a secondary VRM; the audit attribute ties it to
     /// SecondaryVrmDataObject in the Context category.
     /// </summary>
-    [DataClass(typeof(NvrPackage)), AuditTrailClass(DomainCategory.DeviceType, "DeviceType_SecondaryFailoverVrm", new[] { ContextType.Context }, new[] { typeof(SecondaryVrmDataObject) }, false)]
+    [DataClass(typeof(NvrPackage)), AuditTrailClass(DomainCategory.Devices, "DeviceType_SecondaryFailoverVrm", new[] { ContextType.Context }, new[] { typeof(SecondaryVrmDataObject) }, false)]
     public class SecondaryFailoverVrmDataObject : BaseVrmDataObject, IFailoverVrm
     {
         // Parameterless constructor for the repository to create instances; it sets no address and

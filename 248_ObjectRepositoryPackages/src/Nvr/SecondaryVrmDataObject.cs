@@ -14,7 +14,7 @@ namespace ObjectRepository.Packages.Nvr
     /// streaming gateways are not supported here.
     /// </summary>
     [DataClass(typeof(NvrPackage))]
-    [AuditTrailClass(DomainCategory.StorageDevice, "DeviceType_SecondaryVrm", new[] { ContextType.DeviceContext }, false)]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_SecondaryVrm", new[] { ContextType.Device }, false)]
     public class SecondaryVrmDataObject : OperatingVrmDataObject
     {
         #region Ctor
@@ -33,8 +33,8 @@ namespace ObjectRepository.Packages.Nvr
         #region Public Properties
 
         [Child(Order = 3)]
-        [DataMember(Binding = Binding.LocalReference)]
-        [AuditTrailMember(DomainType.None, "DeviceType_SecondaryFailoverVrm", IncludeMode.ContentDependend, ContextType.CommonContext)]
+        [DataMember(Binding = Binding.Aggregate)]
+        [AuditTrailMember(DomainType.None, "DeviceType_SecondaryFailoverVrm", IncludeMode.ContentDependend, ContextType.Context)]
         public SecondaryFailoverVrmDataObject FailoverVrm
         {
             get { return (SecondaryFailoverVrmDataObject) this[MethodBase.GetCurrentMethod()]; }
@@ -61,7 +61,7 @@ namespace ObjectRepository.Packages.Nvr
 
         // Local reference to the master; while it is set, pools cannot be configured by hand on
         // this node.
-        [DataMember(Binding = Binding.LocalReference)]
+        [DataMember(Binding = Binding.Aggregate)]
         public VrmDataObject MasterVrm
         {
             get { return (VrmDataObject) this[MethodBase.GetCurrentMethod()]; }
@@ -96,7 +96,7 @@ namespace ObjectRepository.Packages.Nvr
 
         // Stored under the "Encoders" type key as plain references, so encoders are not owned as
         // children of this node.
-        [DataMember(typeof (EncoderDeviceDataObject), Binding.Reference, TypeKey = "Encoders")]
+        [DataMember(typeof (EncoderDeviceDataObject), Binding.Aggregate, TypeKey = "Encoders")]
         internal ValueCollection<EncoderDeviceDataObject> PrivateEncoders
         {
             get { return new ValueCollection<EncoderDeviceDataObject>(this[MethodBase.GetCurrentMethod()]); }
@@ -156,7 +156,7 @@ namespace ObjectRepository.Packages.Nvr
 
         #region Storage
 
-        [DataMember(typeof (VrmStorage), Binding.Reference, TypeKey = "Storages")]
+        [DataMember(typeof (VrmStorage), Binding.Aggregate, TypeKey = "Storages")]
         internal ValueCollection<VrmStorage> PrivateStorages
         {
             get { return new ValueCollection<VrmStorage>(this[MethodBase.GetCurrentMethod()], this); }

@@ -4,7 +4,6 @@ using System.Reflection;
 
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.DeviceApi.Config;
-using Ixdalin.Cctv.DeviceApi.Settings;
 using Ixdalin.Cctv.DeviceApi.Storage;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 

@@ -2,7 +2,6 @@ using System.Net;
 using System.Reflection;
 using ObjectRepository.Packages.Core;
 using Ixdalin.Cctv.DeviceApi;
-using Ixdalin.Cctv.DeviceApi.Settings;
 using Ixdalin.Collections.Generic;
 using ObjectRepository.Packages.RecordingSettings;
 using ObjectRepository.Packages.VideoSDK;
@@ -126,6 +125,11 @@ namespace ObjectRepository.Packages.Nvr
 
         int VideoSDKCameraDataObject.VideoInputNumber => InputNumber;
 
+        /// <summary>
+        /// The parent the video SDK connects to is the camera itself, reached through its own URL.
+        /// </summary>
+        VideoSDKConnectable VideoSDKCameraDataObject.ParentDevice => new StreamingGatewayCameraVsdkParent(this);
+
         [DataMember]
         public LiveConnectModeEnum LiveConnectMode
         {
@@ -177,7 +181,7 @@ namespace ObjectRepository.Packages.Nvr
 
         #region IStorageSettings implementation
 
-        [DataMember(StorageMode = StorageMode.REFERENCE)]
+        [DataMember(StorageMode = StorageMode.ByReference)]
         public VcsRecordingSetDataObject ScheduledRecordingSet
         {
             get => (VcsRecordingSetDataObject)(DataObject)this[MethodBase.GetCurrentMethod()];
@@ -185,7 +189,7 @@ namespace ObjectRepository.Packages.Nvr
             set => this[MethodBase.GetCurrentMethod()] = (DataObject)value;
         }
 
-        [DataMember(StorageMode = StorageMode.CALCULATED)]
+        [DataMember(StorageMode = StorageMode.MemoryOnly)]
         public int MaxStorageTime
         {
             get => (int)this[MethodBase.GetCurrentMethod()];
@@ -193,7 +197,7 @@ namespace ObjectRepository.Packages.Nvr
             set => this[MethodBase.GetCurrentMethod()] = value;
         }
 
-        [DataMember(StorageMode = StorageMode.CALCULATED)]
+        [DataMember(StorageMode = StorageMode.MemoryOnly)]
         public int MinStorageTime
         {
             get => (int)this[MethodBase.GetCurrentMethod()];
@@ -215,7 +219,7 @@ namespace ObjectRepository.Packages.Nvr
         /// Buffered recording records both streams; otherwise only the auxiliary stream is
         /// recorded.
         /// </summary>
-        public override DualRecordingEnum EnabledDualRecording => IsBufferedRecording ? DualRecordingEnum.DualRecordingType_Enum_BOTH : DualRecordingEnum.DualRecordingType_Enum_AUX;
+        public override DualRecordingEnum EnabledDualRecording => IsBufferedRecording ? DualRecordingEnum.BufferedRecording : DualRecordingEnum.SecondaryRecording;
 
         public string ConnectionString => ((VideoSDKCameraDataObject)this).ParentDevice.ConnectionString;
     }

@@ -1,13 +1,11 @@
 using System;
 using System.Net;
+using System.Net.Sockets;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.VideoApi;
-using Ixdalin.Cctv.VideoApi.Archive;
 using Ixdalin.Cctv.VideoApi.Device;
 using Ixdalin.Net;
-using Ixdalin.Vms.Core.VideoSDK;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Infrastructure.Services.VMServices;
 using ObjectRepository.Packages.RecordingSettings;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;
@@ -269,7 +267,7 @@ namespace ObjectRepository.Packages.Nvr
         {
             // Derived only from IsBufferedRecording, so the result is either Both or Off, never
             // another value.
-            get { return IsBufferedRecording ? DualRecordingEnum.Both : DualRecordingEnum.Off; }
+            get { return IsBufferedRecording ? DualRecordingEnum.BufferedRecording : DualRecordingEnum.NoRecording; }
         }
 
         public string DisplayName

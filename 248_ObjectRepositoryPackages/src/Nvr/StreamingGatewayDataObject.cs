@@ -8,20 +8,15 @@ using Ixdalin.Cctv;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.DeviceApi.Config;
 using Ixdalin.Utilities;
-using Ixdalin.Vms.Core.EventTreeDefines;
-using Ixdalin.Vms.Core.ScriptDefines;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Infrastructure.Services.VMServices;
 using log4net;
 using ObjectRepository.Attributes;
-using ObjectRepository.Infrastructure.DataObjects;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.MonitorLayout;
 using ObjectRepository.Packages.Network;
 using ObjectRepository.Packages.RecordingSettings;
 using ObjectRepository.Packages.Vms;
-using ObjectRepository.Packages.Vms.SharedData;
 using ObjectRepository.TypeSystem;
 using ObjectRepository.TypeSystem.DataAttributes;
 
@@ -32,7 +27,7 @@ namespace ObjectRepository.Packages.Nvr
     /// Base record for a streaming gateway: an address, credentials and a line count, with the
     /// encoders it owns and the cameras reached through them.
     /// </summary>
-    [AuditTrailClass(DomainCategory.Common_Device, "DeviceType_Vsg")]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_Vsg")]
     [DataClass(typeof(NvrPackage))]
     public abstract class StreamingGatewayDataObject : CompositeDeviceDataObject, IConfigurableEncoder, IMappableNetworkDevice, ICredentialProperties, IVcsDeviceWithParentVrm
     {
@@ -97,7 +92,7 @@ namespace ObjectRepository.Packages.Nvr
             set { LocalNetworkAddress = value; }
         }
 
-        [AuditTrailMember(DomainType.ConfigurationItem, "UserName")]
+        [AuditTrailMember(DomainType.Configuration, "UserName")]
         [DataMember]
         public string UserName
         {
@@ -157,7 +152,7 @@ namespace ObjectRepository.Packages.Nvr
         }
 
 
-        [AuditTrailMember(DomainType.ConfigurationItem, "SupportsUDPEncryption")]
+        [AuditTrailMember(DomainType.Configuration, "SupportsUDPEncryption")]
         [DataMember]
         public bool SupportsUDPEncryption
         {
@@ -176,7 +171,7 @@ namespace ObjectRepository.Packages.Nvr
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [AuditTrailMember(DomainType.ConfigurationItem, "SecureConnection")]
+        [AuditTrailMember(DomainType.Configuration, "SecureConnection")]
         [DataMember]
         public bool SecureConnection
         {
@@ -351,8 +346,8 @@ namespace ObjectRepository.Packages.Nvr
         }
 
 
-        [AuditTrailMember(DomainType.ConfigurationItem, "PrivateEncoders")]
-        [DataMember(typeof(EncoderDeviceDataObject), Binding.Strong)]
+        [AuditTrailMember(DomainType.Configuration, "PrivateEncoders")]
+        [DataMember(typeof(EncoderDeviceDataObject), Binding.Composite)]
         internal ValueCollection<EncoderDeviceDataObject> PrivateEncoders
         {
             get
@@ -370,7 +365,7 @@ namespace ObjectRepository.Packages.Nvr
             get { return PrivateEncoders; }
         }
 
-        [DataMember(typeof(CameraDataObject), Binding.Weak, TypeKey = "Cameras")]
+        [DataMember(typeof(CameraDataObject), Binding.Aggregate, TypeKey = "Cameras")]
         internal ValueCollection<CameraDataObject> PrivateUnmanagedCameras
         {
             get
@@ -451,11 +446,11 @@ namespace ObjectRepository.Packages.Nvr
         {
             switch (role)
             {
-                case CredentialRoleEnum.Administrator:
+                case CredentialRoleEnum.Service:
                     // The administrator user name is taken from UserPassword, while NormalUser
                     // maps to the literal "user".
                     return UserPassword;
-                case CredentialRoleEnum.NormalUser:
+                case CredentialRoleEnum.User:
                     return "user";
                 default:
                     // Any role other than Administrator and NormalUser throws.
@@ -467,9 +462,9 @@ namespace ObjectRepository.Packages.Nvr
         {
             switch (role)
             {
-                case CredentialRoleEnum.Administrator:
+                case CredentialRoleEnum.Service:
                     return Password;
-                case CredentialRoleEnum.NormalUser:
+                case CredentialRoleEnum.User:
                     return UserPassword;
                 default:
                     throw new System.NotImplementedException("role " + role.ToString() + " is not implemented");
@@ -480,12 +475,12 @@ namespace ObjectRepository.Packages.Nvr
         {
             switch (role)
             {
-                case CredentialRoleEnum.Administrator:
+                case CredentialRoleEnum.Service:
                     // The administrator form uses the fixed user "service" with Password. The
                     // NormalUser form uses UserName and also Password, not UserPassword. The
                     // password is embedded unescaped.
                     return String.Format("{0}://service:{1}@{2}", Protocol, Password, NetworkAddress);
-                case CredentialRoleEnum.NormalUser:
+                case CredentialRoleEnum.User:
                     return String.Format("{0}://{1}:{2}@{3}", Protocol, UserName, Password, NetworkAddress);
                 default:
                     throw new System.NotImplementedException("role " + role.ToString() + " is not implemented");

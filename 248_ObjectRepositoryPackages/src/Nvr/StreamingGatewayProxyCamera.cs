@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Collections.Generic;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
@@ -83,7 +84,7 @@ namespace ObjectRepository.Packages.Nvr
         /// </summary>
         public int VideoInputNumber => InputNumber;
 
-        public VideoSDKConnectable ParentDevice => vsgChannel.Gateway;
+        public VideoSDKConnectable ParentDevice => (VideoSDKConnectable)vsgChannel.Gateway;
 
 
         public AudioDeviceDataObject AudioDevice { get; private set; }

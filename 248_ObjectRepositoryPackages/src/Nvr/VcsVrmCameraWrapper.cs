@@ -1,5 +1,6 @@
 using System.Net;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 using ObjectRepository.Packages.Vms;

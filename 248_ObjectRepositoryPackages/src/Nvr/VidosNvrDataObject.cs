@@ -10,24 +10,15 @@ using Ixdalin.Cctv.DeviceApi.Storage;
 using Ixdalin.Collections.Generic;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.Utilities;
-using Ixdalin.Vms.Core.EventTreeDefines;
-using Ixdalin.Vms.Core.ScriptDefines;
 using Ixdalin.Vms.Shared.Cryptography;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Infrastructure.Services.VMServices;
 using log4net;
 using ObjectRepository.Attributes;
-using ObjectRepository.Infrastructure.DataObjects;
-using ObjectRepository.Infrastructure.Vms;
-using ObjectRepository.Packages.Alarms;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.MonitorLayout;
 using ObjectRepository.Packages.Network;
-using ObjectRepository.Packages.Recordings;
-using Ixdalin.Vms.Core.VideoSDK;
 using ObjectRepository.Packages.Vms;
-using ObjectRepository.Packages.Vms.SharedData;
 using ObjectRepository.TypeSystem;
 
 namespace ObjectRepository.Packages.Nvr
@@ -40,7 +31,7 @@ namespace ObjectRepository.Packages.Nvr
     internal class VidosNvrDataObject : DeviceDataObject, INamedObject, IConfigurableRecorder, Composite, IMappableNetworkDevice
     {
         [Child]
-        [DataMember(typeof(EncoderDeviceDataObject), Binding.Strong)]
+        [DataMember(typeof(EncoderDeviceDataObject), Binding.Composite)]
         public ValueCollection<EncoderDeviceDataObject> Encoders
         {
             get
@@ -154,7 +145,7 @@ namespace ObjectRepository.Packages.Nvr
             set { DisplayName = value; }
         }
 
-        [DataMember(Binding.Explicit)]
+        [DataMember(Binding.Aggregate)]
         public DataObject Parent
         {
             get { return (DataObject)this[MethodInfo.GetCurrentMethod()]; }

@@ -15,7 +15,7 @@ namespace ObjectRepository.Packages.Nvr
     internal class VidosNvrNodeDataObject : DeviceDataObject, INamedObject
     {
         [Child]
-        [DataMember(typeof(VidosNvrDataObject), Binding.Strong)]
+        [DataMember(typeof(VidosNvrDataObject), Binding.Composite)]
         public ValueCollection<VidosNvrDataObject> Nvrs
         {
             get

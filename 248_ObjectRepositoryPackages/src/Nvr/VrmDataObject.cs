@@ -4,8 +4,6 @@ namespace ObjectRepository.Packages.Nvr
     using System.Reflection;
 
     using Ixdalin.Cctv.DeviceApi.Config;
-    using Ixdalin.Cctv.DeviceApi.Nvr;
-
     using global::ObjectRepository.Attributes;
     using global::ObjectRepository.Packages.Core;
     using global::ObjectRepository.Packages.Devices;
@@ -18,7 +16,7 @@ namespace ObjectRepository.Packages.Nvr
     /// DataObject representing a primary iscsi Ixdalin Recording Station.
     /// </summary>
     [DataClass(typeof(NvrPackage))]
-    [AuditTrailClass(DomainCategory.DeviceConfig, "DeviceType_PrimaryVrm")]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_PrimaryVrm")]
     public class VrmDataObject : OperatingVrmDataObject
     {
         /// <summary>
@@ -40,7 +38,7 @@ namespace ObjectRepository.Packages.Nvr
         ///   object instead.
         /// </summary>
         [Child(Order = 2)]
-        [DataMember(Binding.SinglePartMultiplicity)]
+        [DataMember(Binding.Composite)]
         public new SecondaryVrmDataObject MirrorVrm
         {
             // Hides the base MirrorVrm with a narrower type; a caller holding a base reference
@@ -66,8 +64,8 @@ namespace ObjectRepository.Packages.Nvr
         /// </summary>
         [Child(Order = 3)]
         [AuditTrailMember(
-            DomainType.Default, "DeviceType_PrimaryFailoverVrm", IncludeMode.Include, ContextType.VrmPoolPageId)]
-        [DataMember(Binding.SinglePartMultiplicity)]
+            DomainType.None, "DeviceType_PrimaryFailoverVrm", IncludeMode.Always, ContextType.VrmPoolPageId)]
+        [DataMember(Binding.Composite)]
         public PrimaryFailoverVrmDataObject FailoverVrm
         {
             get
@@ -116,7 +114,7 @@ namespace ObjectRepository.Packages.Nvr
             }
         }
 
-        [DataMember(typeof(EncoderDeviceDataObject), Binding.MultiPartMultiplicity, TypeKey = "Encoders")]
+        [DataMember(typeof(EncoderDeviceDataObject), Binding.Composite, TypeKey = "Encoders")]
         internal ValueCollection<EncoderDeviceDataObject> PrivateEncoders
         {
             get
@@ -154,7 +152,7 @@ namespace ObjectRepository.Packages.Nvr
             }
         }
 
-        [DataMember(typeof(StreamingGatewayDataObject), Binding.MultiPartMultiplicity, TypeKey = "StreamingGateways")]
+        [DataMember(typeof(StreamingGatewayDataObject), Binding.Composite, TypeKey = "StreamingGateways")]
         internal ValueCollection<StreamingGatewayDataObject> PrivateStreamingGateways
         {
             get
@@ -185,7 +183,7 @@ namespace ObjectRepository.Packages.Nvr
             this.PrivateStreamingGateways.Remove(gateway);
         }
 
-        [DataMember(typeof(VrmStorage), Binding.MultiPartMultiplicity, TypeKey = "Storages")]
+        [DataMember(typeof(VrmStorage), Binding.Composite, TypeKey = "Storages")]
         internal ValueCollection<VrmStorage> PrivateStorages
         {
             get

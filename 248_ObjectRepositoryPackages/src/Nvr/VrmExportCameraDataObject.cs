@@ -1,4 +1,3 @@
-using Ixdalin.Cctv.VideoApi.Archive;
 using Ixdalin.Cctv.VideoApi.Device;
 using Ixdalin.HostApplication.Api.Time;
 using Ixdalin.Cctv.DeviceApi;

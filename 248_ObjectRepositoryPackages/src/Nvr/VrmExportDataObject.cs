@@ -13,7 +13,7 @@ namespace ObjectRepository.Packages.Nvr
             _DisplayName = name;
         }
 
-        [DataMember(typeof(VrmExportCameraDataObject), Binding.Self)]
+        [DataMember(typeof(VrmExportCameraDataObject), Binding.Composite)]
         public ValueCollection<VrmExportCameraDataObject> Cameras
         {
             // Each read builds a new collection wrapper over the stored value, with this object

@@ -11,7 +11,7 @@ namespace ObjectRepository.Packages.Nvr
     /// DataObject representing an iSCSI LUN.
     /// </summary>
     [DataClass(typeof(NvrPackage))]
-    [AuditTrailClass(DomainCategory.DeviceConfig, "DeviceType_Lun", new[] { ContextType.RecorderPageId }, new[] { ContextType.RecorderPageId, ContextType.RecorderPageId })]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_Lun", new[] { ContextType.RecorderPageId }, new[] { ContextType.RecorderPageId, ContextType.RecorderPageId })]
     public class VrmLune : CompositeDeviceDataObject, Ixdalin.Cctv.DeviceApi.Storage.ILun
     {
         // Format state and progress are kept in plain fields and carry no DataMember attribute, so
@@ -39,7 +39,7 @@ namespace ObjectRepository.Packages.Nvr
         ///   Setting the index also sets the display name.
         /// </remarks>
         [DataMember]
-        [AuditTrailMember(DomainType.Default, "Number", IncludeMode.Include)]
+        [AuditTrailMember(DomainType.None, "Number", IncludeMode.Always)]
         public int Index
         {
             get

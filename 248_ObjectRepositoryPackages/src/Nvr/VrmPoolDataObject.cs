@@ -16,7 +16,7 @@ namespace ObjectRepository.Packages.Nvr
     /// Storage pool under an operating VRM. It holds encoders, streaming gateways and storage, and
     /// each change is mirrored in the parent VRM.
     /// </summary>
-    [DataClass(typeof(NvrPackage)), AuditTrailClass(DomainCategory.DeviceType, "DeviceType_VrmPool", new[] { ContextType.Device }, false)]
+    [DataClass(typeof(NvrPackage)), AuditTrailClass(DomainCategory.Devices, "DeviceType_VrmPool", new[] { ContextType.Device }, false)]
     public class VrmPoolDataObject : CompositeDeviceDataObject
     {
 
@@ -84,7 +84,7 @@ namespace ObjectRepository.Packages.Nvr
             private set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(typeof(EncoderDeviceDataObject), Binding.Self)]
+        [DataMember(typeof(EncoderDeviceDataObject), Binding.Composite)]
         [AuditTrailMember(DomainType.Main, "Encoder", IncludeMode.Always)]
         internal ValueCollection<EncoderDeviceDataObject> PrivateEncoders
         {
@@ -120,7 +120,7 @@ namespace ObjectRepository.Packages.Nvr
             PrivateEncoders.Remove(encoder);
         }
 
-        [DataMember(typeof(StreamingGatewayDataObject), Binding.Self)]
+        [DataMember(typeof(StreamingGatewayDataObject), Binding.Composite)]
         [AuditTrailMember(DomainType.Main, "VideoStreamingGateway", IncludeMode.Always)]
         internal ValueCollection<StreamingGatewayDataObject> PrivateStreamingGateways
         {
@@ -145,7 +145,7 @@ namespace ObjectRepository.Packages.Nvr
             PrivateStreamingGateways.Remove(gateway);
         }
 
-        [DataMember(typeof(VrmStorage), Binding.Self)]
+        [DataMember(typeof(VrmStorage), Binding.Composite)]
         [AuditTrailMember(DomainType.Main, "IscsiDevice", IncludeMode.Always)]
         internal ValueCollection<VrmStorage> PrivateStorages
         {
@@ -191,10 +191,10 @@ namespace ObjectRepository.Packages.Nvr
             set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
-        [DataMember, AuditTrailMember(DomainType.Main, "LoadBalancingMode", IncludeMode.Always, ConverterType.ENUM)]
+        [DataMember, AuditTrailMember(DomainType.Main, "LoadBalancingMode", IncludeMode.Always, ConverterType.LoadBalancingMode)]
         public LoadBalancingModeEnum LoadBalancingMode
         {
-            get { return (LoadBalancingModeEnum)this[MethodBase.GetCurrentMethod()]; }
+            get { return (LoadBalancingModeEnum)(int)this[MethodBase.GetCurrentMethod()]; }
             set { this[MethodBase.GetCurrentMethod()] = (int)value; }
         }
 
@@ -205,7 +205,7 @@ namespace ObjectRepository.Packages.Nvr
             set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
-        [DataMember, AuditTrailMember(DomainType.Main, "SecondaryTargetUsage", IncludeMode.Always, ConverterType.BOOLEAN)]
+        [DataMember, AuditTrailMember(DomainType.Main, "SecondaryTargetUsage", IncludeMode.Always, ConverterType.SecondaryTargetUsage)]
         public bool SecondaryTargetUsage
         {
             get { return (bool)this[MethodBase.GetCurrentMethod()]; }

@@ -7,6 +7,7 @@ namespace ObjectRepository.Packages.Nvr
     using System.Reflection;
 
     using Ixdalin.Cctv.DeviceApi;
+    using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
     using Ixdalin.Cctv.DeviceApi.Config;
     using Ixdalin.Cctv.DeviceApi.Storage;
     using Ixdalin.Collections.Generic;
@@ -23,7 +24,7 @@ namespace ObjectRepository.Packages.Nvr
     /// DataObject representing an ISCSI recording storage.
     /// </summary>
     [DataClass(typeof(NvrPackage))]
-    [AuditTrailClass(DomainCategory.DeviceConfig, "DeviceType_Iscsi", new[] { ContextType.RecorderPageId })]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_Iscsi", new[] { ContextType.RecorderPageId })]
     public class VrmStorage : CompositeDeviceDataObject, INamedObject, IStorage, INetworkDevice, IEseriesController, IAssignable, IVcsDeviceWithParentVrm, ICmlibDevice
     {
         // Private parameterless constructor for the type system when loading stored objects.
@@ -58,7 +59,7 @@ namespace ObjectRepository.Packages.Nvr
         /// </summary>
         /// <value>The network address.</value>
         [DataMember]
-        [AuditTrailMember(DomainType.IpAddress, "NetworkAddress", IncludeMode.Always)]
+        [AuditTrailMember(DomainType.NetworkAddress, "NetworkAddress", IncludeMode.Always)]
         public string NetworkAddress
         {
             get
@@ -109,7 +110,7 @@ namespace ObjectRepository.Packages.Nvr
         /// Gets or sets the eseries parent.
         /// </summary>
         /// <value>The eseries parent.</value>
-        [DataMember(Binding.SinglePartMultiplicity)]
+        [DataMember(Binding.Dependency)]
         public EseriesStorageDataObject EseriesParent
         {
             get
@@ -211,7 +212,7 @@ namespace ObjectRepository.Packages.Nvr
         /// </summary>
         /// <value>The user name for accessing the ISCSI device.</value>
         [DataMember]
-        [AuditTrailMember(DomainType.Default, "UserName", IncludeMode.Include)]
+        [AuditTrailMember(DomainType.None, "UserName", IncludeMode.Always)]
         public string UserName
         {
             get
@@ -300,7 +301,7 @@ namespace ObjectRepository.Packages.Nvr
         }
 
         [DataMember]
-        [AuditTrailMember(DomainType.Default, "IscsiDeviceType", IncludeMode.Include, ConverterType.StringToLocalizedString)]
+        [AuditTrailMember(DomainType.None, "IscsiDeviceType", IncludeMode.Always, ConverterType.StringToLocalizedString)]
         internal string deviceTypeText
         {
             get
@@ -318,7 +319,7 @@ namespace ObjectRepository.Packages.Nvr
         /// Gets the password to access the ISCSI device.
         /// </summary>
         [DataMember]
-        [AuditTrailMember(DomainType.Default, "Password", IncludeMode.Include, ConverterType.Encrypt)]
+        [AuditTrailMember(DomainType.None, "Password", IncludeMode.Always, ConverterType.PasswordMask)]
         public string Password
         {
             get
@@ -403,7 +404,7 @@ namespace ObjectRepository.Packages.Nvr
         ///   Gets the targets that belong to this storage.
         /// </summary>
         [Child]
-        [DataMember(typeof(VrmTarget), Binding.SinglePartMultiplicity)]
+        [DataMember(typeof(VrmTarget), Binding.Composite)]
         public ValueCollection<VrmTarget> Targets
         {
             get

@@ -21,7 +21,7 @@ namespace ObjectRepository.Packages.Nvr
         /// <summary>
         /// Gets the assigned target DataObject.
         /// </summary>
-        [DataMember(Binding.Soft)]
+        [DataMember(Binding.Aggregate)]
         [NotNull]
         [Unique]
         public DataObject Target

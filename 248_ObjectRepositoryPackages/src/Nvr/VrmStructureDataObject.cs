@@ -15,14 +15,14 @@ namespace ObjectRepository.Packages.Nvr
         /// <summary>
         /// Obsolete member kept for stored data; new nodes belong in VrmNodes.
         /// </summary>
-        [DataMember(typeof (OperatingVrmDataObject), Binding.LocalReference, IsObsolete = true)]
+        [DataMember(typeof (OperatingVrmDataObject), Binding.Aggregate, IsObsolete = true)]
         internal ValueCollection<OperatingVrmDataObject> Vrms
         {
             get { return new ValueCollection<OperatingVrmDataObject>(this[MethodBase.GetCurrentMethod()], this); }
         }
 
         [Child]
-        [DataMember(typeof(OperatingVrmDataObject), Binding.LocalReference)]
+        [DataMember(typeof(OperatingVrmDataObject), Binding.Aggregate)]
         public ValueCollection<OperatingVrmDataObject> VrmNodes
         {
             get { return new ValueCollection<OperatingVrmDataObject>(this[MethodBase.GetCurrentMethod()], this); }

@@ -14,7 +14,7 @@ namespace ObjectRepository.Packages.Nvr
     /// DataObject representing an iSCSI target.
     /// </summary>
     [DataClass(typeof(NvrPackage))]
-    [AuditTrailClass(DomainCategory.DeviceConfig, "DeviceType_Target", new[] { ContextType.RecorderPageId }, new[] { ContextType.RecorderPageId, ContextType.RecorderPageId })]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_Target", new[] { ContextType.RecorderPageId }, new[] { ContextType.RecorderPageId, ContextType.RecorderPageId })]
     public class VrmTarget : CompositeDeviceDataObject, ITarget
     {
         protected VrmTarget()
@@ -46,7 +46,7 @@ namespace ObjectRepository.Packages.Nvr
             }
         }
 
-        [DataMember(typeof(VrmLune), Binding.SinglePartMultiplicity)]
+        [DataMember(typeof(VrmLune), Binding.Composite)]
         public ValueCollection<VrmLune> Lunes
         {
             get

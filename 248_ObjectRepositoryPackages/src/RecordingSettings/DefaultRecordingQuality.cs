@@ -46,5 +46,6 @@ namespace ObjectRepository.Packages.RecordingSettings {
 
         PtzOptimized = 29,
         CloudOptimized = 30,
+        NoAdaptation = 31,
     }
 }

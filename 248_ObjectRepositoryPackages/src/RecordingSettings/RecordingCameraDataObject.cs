@@ -106,12 +106,12 @@ namespace ObjectRepository.Packages.RecordingSettings
                 // A VRM parent, a local storage parent and a streaming gateway under a VRM all
                 // report Vrm, so callers cannot tell these three apart from this value.
                 if (encoderDataObject.Parent as VrmDataObject != null)
-                    return DualRecordingEnum.Vrm;
+                    return DualRecordingEnum.SingleRecording;
                 if (encoderDataObject.Parent as LocalStorageDataObject != null)
-                    return DualRecordingEnum.Vrm;
+                    return DualRecordingEnum.SingleRecording;
                 if (IsParentRecordingStreamingGateway(encoderDataObject))
-                    return DualRecordingEnum.Vrm;
-                return DualRecordingEnum.None;
+                    return DualRecordingEnum.SingleRecording;
+                return DualRecordingEnum.NoRecording;
             }
         }
 
@@ -216,14 +216,14 @@ namespace ObjectRepository.Packages.RecordingSettings
         /// <summary>
         /// Binding.ToCopy makes this reference follow a copy of the camera.
         /// </summary>
-        [DataMember(Binding.ToCopy, StorageMode = StorageMode.Detail)]
+        [DataMember(Binding.Aggregate, StorageMode = StorageMode.Detail)]
         public virtual ScheduleDataObject BackupSchedule
         {
             get { return (ScheduleDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }
             set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(typeof(RecordingSettingsDataItem), Binding.ToMaster)]
+        [DataMember(typeof(RecordingSettingsDataItem), Binding.Aggregate)]
         public virtual ValueCollection<RecordingSettingsDataItem> RecordingSettings
         {
             // Each read wraps the stored value in a new collection bound to this camera as owner,
@@ -247,7 +247,7 @@ namespace ObjectRepository.Packages.RecordingSettings
         /// Stored as an int and cast back, so an int with no BackupLocation member reads back as an
         /// undefined enum value rather than failing.
         /// </summary>
-        [DataMember(StorageMode = StorageMode.Table, ValueDataType = ValueDataType.Inherit)]
+        [DataMember(StorageMode = StorageMode.Table, ValueDataType = ValueDataType.Null)]
         public virtual BackupLocation BackupLocation
         {
             get { return (BackupLocation)(int)this[MethodBase.GetCurrentMethod()]; }

@@ -222,7 +222,7 @@ namespace ObjectRepository.Packages.RecordingSettings
         /// <summary>
         /// The proxy reference is bound both to the master and to copies of this profile.
         /// </summary>
-        [DataMember(Binding.ToMaster | Binding.ToCopy)]
+        [DataMember(Binding.Aggregate)]
         public RecordingQualityProxyDataObject QualityProxy
         {
             get { return (RecordingQualityProxyDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }

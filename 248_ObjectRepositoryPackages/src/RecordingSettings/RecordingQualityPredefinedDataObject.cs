@@ -4,8 +4,6 @@ using ObjectRepository;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.TypeSystem;
 using ObjectRepository.TypeSystem.DataAttributes;
-using DefaultRecordingQuality = Ixdalin.Vms.Core.VideoSDK.DefaultRecordingQuality;
-
 namespace ObjectRepository.Packages.RecordingSettings
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using Ixdalin.BSC.ALM.VidEng.CP37.UI.UserControls;
 using Ixdalin.Cctv.DeviceApi.Config;
 using log4net;
 using ObjectRepository.Packages.Core;
@@ -22,7 +21,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             set { base[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(typeof(RecordingQualityDataObject), Binding.Multi)]
+        [DataMember(typeof(RecordingQualityDataObject), Binding.Composite)]
         public ValueCollection<RecordingQualityDataObject> Qualities
         {
             get { return new ValueCollection<RecordingQualityDataObject>(base[MethodInfo.GetCurrentMethod()], this); }

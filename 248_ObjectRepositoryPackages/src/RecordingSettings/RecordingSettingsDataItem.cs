@@ -1,10 +1,5 @@
 using System.Collections.Generic;
 using System.Reflection;
-using Ixdalin.Generics;
-using Ixdalin.SerializeService;
-using Ixdalin.SerializeService.Interfaces;
-using Ixdalin.SerializeService.Registry;
-using ObjectRepository.Legacy;
 using ObjectRepository.TypeSystem;
 
 namespace ObjectRepository.Packages.RecordingSettings
@@ -67,7 +62,7 @@ namespace ObjectRepository.Packages.RecordingSettings
         /// Schedule and Camera are bound by reference, so the item points at existing objects
         /// rather than holding its own copies.
         /// </summary>
-        [DataMember(Binding.Reference, StorageMode = StorageMode.Shared)]
+        [DataMember(Binding.Aggregate, StorageMode = StorageMode.BitIndex)]
         public RecordingScheduleDataObject Schedule
         {
             get
@@ -82,7 +77,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(Binding.Reference, StorageMode = StorageMode.Shared)]
+        [DataMember(Binding.Aggregate, StorageMode = StorageMode.BitIndex)]
         public RecordingCameraDataObject Camera
         {
             get
@@ -95,7 +90,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public bool PreeventAudioEnabled
         {
             get
@@ -151,7 +146,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             return Camera.Encoder.CanSetQuality(recordingQualityDataObject);
         }
 
-        [DataMember(StorageMode = StorageMode.Shared)]
+        [DataMember(StorageMode = StorageMode.BitIndex)]
         public RecordingQualityDataObject PreeventQuality
         {
             get
@@ -164,7 +159,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public bool NormalAudioEnabled
         {
             get
@@ -177,7 +172,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public bool NormalRecording
         {
             get
@@ -190,7 +185,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Shared)]
+        [DataMember(StorageMode = StorageMode.BitIndex)]
         public RecordingQualityDataObject NormalQuality        {
             get
             {
@@ -202,7 +197,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public bool MotionAudioEnabled
         {
             get
@@ -215,7 +210,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Shared)]
+        [DataMember(StorageMode = StorageMode.BitIndex)]
         public RecordingQualityDataObject MotionQuality        {
             get
             {
@@ -227,7 +222,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public int MotionPrealarmTime        {
             get
             {
@@ -239,7 +234,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public int MotionPostalarmTime        {
             get
             {
@@ -251,7 +246,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public bool AlarmAudioEnabled
         {
             get
@@ -264,7 +259,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Shared)]
+        [DataMember(StorageMode = StorageMode.BitIndex)]
         public RecordingQualityDataObject AlarmQuality        {
             get
             {
@@ -276,7 +271,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public int AlarmPrealarmTime        {
             get
             {
@@ -288,7 +283,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public int AlarmPostalarmTime        {
             get
             {
@@ -300,7 +295,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Shared)]
+        [DataMember(StorageMode = StorageMode.BitIndex)]
         public RecordingQualityDataObject Stream1Quality
         {
             get
@@ -313,7 +308,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Shared)]
+        [DataMember(StorageMode = StorageMode.BitIndex)]
         public RecordingQualityDataObject DefaultRecordingQuality
         {
             get
@@ -326,7 +321,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Shared)]
+        [DataMember(StorageMode = StorageMode.BitIndex)]
         public RecordingQualityDataObject Stream2Quality
         {
             get
@@ -339,7 +334,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Shared)]
+        [DataMember(StorageMode = StorageMode.BitIndex)]
         public RecordingQualityDataObject Stream3Quality
         {
             get
@@ -356,7 +351,7 @@ namespace ObjectRepository.Packages.RecordingSettings
         /// Enums are stored as int and cast back on read. Renumbering enum members changes how
         /// stored values are read.
         /// </summary>
-        [DataMember(StorageMode = StorageMode.Separated, ValueDataType = ValueDataType.Enum)]
+        [DataMember(StorageMode = StorageMode.Stripe, ValueDataType = ValueDataType.Integer)]
         public RecordingEnum Recording
         {
             get
@@ -369,7 +364,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated, ValueDataType = ValueDataType.Enum)]
+        [DataMember(StorageMode = StorageMode.Stripe, ValueDataType = ValueDataType.Integer)]
         public RecordingModeEnum NormalRecordingMode
         {
             get
@@ -400,7 +395,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             set { MotionPrealarmTime = value; }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated, ValueDataType = ValueDataType.Enum)]
+        [DataMember(StorageMode = StorageMode.Stripe, ValueDataType = ValueDataType.Integer)]
         public LiveStreamEnum LiveStream
         {
             get
@@ -413,7 +408,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated, ValueDataType = ValueDataType.Enum)]
+        [DataMember(StorageMode = StorageMode.Stripe, ValueDataType = ValueDataType.Integer)]
         public RecordingStreamEnum RecordingStream
         {
             get
@@ -426,7 +421,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Separated, ValueDataType = ValueDataType.Enum)]
+        [DataMember(StorageMode = StorageMode.Stripe, ValueDataType = ValueDataType.Integer)]
         public RecordingStreamEnum AlarmRecordingStream
         {
             get

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ObjectRepository;
 using ObjectRepository.Packages.RecordingSettings;
+using ObjectRepository.Packages.Vms;
 using Ixdalin.Utilities;
 
 namespace ObjectRepository.Packages.RecordingSettings

@@ -33,6 +33,15 @@ namespace ObjectRepository.Packages.RecordingSettings
         /// <summary>
         /// D1 2/3 resolution
         /// </summary>
-        D1_2_3
+        D1_2_3,
+
+        // The SD resolutions. RecordingQualityDataObject.RcppCif gives Vga, Sd144p, Sd288p and Sd432p the
+        // codes 7 to 10; Sd240p and Sd480p share the codes of CIF and CIF4, so they have values of their own.
+        Vga = 7,
+        Sd144p = 8,
+        Sd288p = 9,
+        Sd432p = 10,
+        Sd240p = 11,
+        Sd480p = 12,
     }
 }

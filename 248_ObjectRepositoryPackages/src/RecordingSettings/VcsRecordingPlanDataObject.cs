@@ -34,7 +34,7 @@ namespace ObjectRepository.Packages.RecordingSettings
             Schedule = schedule;
         }
 
-        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.EnumAsInt32)]
+        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.Integer)]
         public ChipSet DeviceFamily
         {
             get { return (ChipSet)(int)this[MethodInfo.GetCurrentMethod()]; }
@@ -48,21 +48,21 @@ namespace ObjectRepository.Packages.RecordingSettings
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.EnumAsInt32)]
+        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.Integer)]
         public RecordingEnum Recording
         {
             get { return (RecordingEnum)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
-        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.EnumAsInt32)]
+        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.Integer)]
         public RecordingModeEnum RecordingMode
         {
             get { return (RecordingModeEnum)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
-        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.EnumAsInt32)]
+        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.Integer)]
         public RecordingStreamEnum RecordingStream
         {
             get { return (RecordingStreamEnum)(int)this[MethodInfo.GetCurrentMethod()]; }
@@ -87,14 +87,14 @@ namespace ObjectRepository.Packages.RecordingSettings
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.EnumAsInt32)]
+        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.Integer)]
         public RecordingEnum AlarmRecording
         {
             get { return (RecordingEnum)(int)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = (int)value; }
         }
 
-        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.EnumAsInt32)]
+        [DataMember(StorageMode = StorageMode.ByValue, ValueDataType = ValueDataType.Integer)]
         public RecordingStreamEnum AlarmRecordingStream
         {
             get { return (RecordingStreamEnum)(int)this[MethodInfo.GetCurrentMethod()]; }

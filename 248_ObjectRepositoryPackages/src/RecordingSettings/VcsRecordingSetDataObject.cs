@@ -12,7 +12,7 @@ namespace ObjectRepository.Packages.RecordingSettings
     /// migration.
     /// </summary>
     [DataClass(typeof(RecordingSettingsPackage))]
-    [AuditTrailClassAttribute(DomainCategory.Recording, "ScheduledRecordingSettings")]
+    [AuditTrailClassAttribute(DomainCategory.CamerasAndRecording, "ScheduledRecordingSettings")]
     public class VcsRecordingSetDataObject : CoreDataObject
     {
         /// <summary>
@@ -76,7 +76,7 @@ namespace ObjectRepository.Packages.RecordingSettings
         /// Plans are composed into the set and fetched eagerly; each get returns a new wrapper over
         /// the same stored data.
         /// </summary>
-        [DataMember(typeof(VcsRecordingPlanDataObject), Binding.Compositions, FetchMode = FetchMode.Eager)]
+        [DataMember(typeof(VcsRecordingPlanDataObject), Binding.Composite, FetchMode = FetchMode.ListObjectsFetching)]
         public ValueCollection<VcsRecordingPlanDataObject> Settings
         {
             get

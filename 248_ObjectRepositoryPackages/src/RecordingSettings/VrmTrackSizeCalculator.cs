@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using ObjectRepository.Extension;
-
 namespace ObjectRepository.Packages.RecordingSettings
 {
     /// <summary>

@@ -40,7 +40,7 @@ namespace ObjectRepository.Packages.Resources
         /// <summary>
         /// Data value which holds the data of the file specified by the filename property.
         /// </summary>
-        [DataMember(ClassKey = "ResourceDataObject", IsLarge = true, LazyLoad = true, FetchMode = FetchMode.ByRequest)]
+        [DataMember(ClassKey = "ResourceDataObject", IsLarge = true, LazyLoad = true, FetchMode = FetchMode.ObjectFetching)]
         public byte[] Data
         {
             // The data is marked large and lazily loaded, so reading it may fetch the bytes on

@@ -51,7 +51,7 @@ namespace ObjectRepository.Packages.Resources
         /// <summary>
         /// Gets or sets the parent resource of this resource.
         /// </summary>
-        [DataMember(Binding.Parent)]
+        [DataMember(Binding.Dependency)]
         public BaseResourceDataObject Parent
         {
             get { return (BaseResourceDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }

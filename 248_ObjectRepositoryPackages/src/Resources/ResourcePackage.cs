@@ -99,11 +99,11 @@ namespace ObjectRepository.Packages.Resources
                 // them back through the current properties.
                 ObjectId objId = DataObject.GetObjectId(rootRes);
                 ObjectRepository.Types.TypeCode memberCode = TypeManager.CreateMemberCode("ResourcePackage", "BaseResourceDataObject", "FileName", typeof(string));
-                rootRes.FileName = (string)migHelper.GetMemberValue(objId, memberCode, ValueDataType.ScalarType);
+                rootRes.FileName = (string)migHelper.GetMemberValue(objId, memberCode, ValueDataType.String);
                 memberCode = TypeManager.CreateMemberCode("ResourcePackage", "BaseResourceDataObject", "Data", typeof(byte[]));
-                rootRes.Data = (byte[])migHelper.GetMemberValue(objId, memberCode, ValueDataType.BinaryType);
+                rootRes.Data = (byte[])migHelper.GetMemberValue(objId, memberCode, ValueDataType.Binary);
                 memberCode = TypeManager.CreateMemberCode("ResourcePackage", "BaseResourceDataObject", "Description", typeof(string));
-                rootRes.Description = (string)migHelper.GetMemberValue(objId, memberCode, ValueDataType.ScalarType);
+                rootRes.Description = (string)migHelper.GetMemberValue(objId, memberCode, ValueDataType.String);
                 memberCode = TypeManager.CreateMemberCode("ResourcePackage", "BaseResourceDataObject", "FileCreationTime", typeof(DateTime));
                 rootRes.FileCreationTime = (DateTime)migHelper.GetMemberValue(objId, memberCode, ValueDataType.DateTimeType);
                 memberCode = TypeManager.CreateMemberCode("ResourcePackage", "BaseResourceDataObject", "FileCreationTimeUtc", typeof(DateTime));

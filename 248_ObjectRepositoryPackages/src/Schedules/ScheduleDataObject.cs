@@ -52,19 +52,19 @@ namespace ObjectRepository.Packages.Schedules
       set { this[MethodBase.GetCurrentMethod()] = new ValueAccessor(value); }
     }
 
-    [DataMember(typeof(ScheduledDayDataItem), Binding.OneToMany)]
+    [DataMember(typeof(ScheduledDayDataItem), Binding.Composite)]
     public ValueCollection<ScheduledDayDataItem> ScheduledDays
     {
       get { return new ValueCollection<ScheduledDayDataItem>(this[MethodBase.GetCurrentMethod()], this); }
     }
 
-    [DataMember(typeof(ScheduledHolidayDataItem), Binding.OneToMany)]
+    [DataMember(typeof(ScheduledHolidayDataItem), Binding.Composite)]
     public ValueCollection<ScheduledHolidayDataItem> Holidays
     {
       get { return new ValueCollection<ScheduledHolidayDataItem>(this[MethodBase.GetCurrentMethod()], this); }
     }
 
-    [DataMember(typeof(ScheduledSpecialDayDataItem), Binding.OneToMany)]
+    [DataMember(typeof(ScheduledSpecialDayDataItem), Binding.Composite)]
     public ValueCollection<ScheduledSpecialDayDataItem> SpecialDays
     {
       get { return new ValueCollection<ScheduledSpecialDayDataItem>(this[MethodBase.GetCurrentMethod()], this); }

@@ -19,7 +19,7 @@ namespace ObjectRepository.Packages.Sequence
 
     #endregion
 
-    [DataMember(typeof(SequenceDataObject), Binding.OneToMany)]
+    [DataMember(typeof(SequenceDataObject), Binding.Composite)]
     public ValueCollection<SequenceDataObject> Sequences
     {
       get { return new ValueCollection<SequenceDataObject>(this[MethodBase.GetCurrentMethod()], this); }

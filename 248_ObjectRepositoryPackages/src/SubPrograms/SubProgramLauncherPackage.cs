@@ -229,7 +229,7 @@ namespace ObjectRepository.Packages.SubPrograms
         /// <summary>
         /// For information about the allocation state
         /// </summary>
-        [DataMember(StorageMode = StorageMode.Persistent, ValueDataType = ValueDataType.Int)]
+        [DataMember(StorageMode = StorageMode.Stripe, ValueDataType = ValueDataType.Integer)]
         public AssignmentState AssignmentState
         {
             // Stored as int because ValueDataType.Int is declared above, so the enum is cast both
@@ -250,7 +250,7 @@ namespace ObjectRepository.Packages.SubPrograms
         /// ContainmentForward binding: the root holds the walls. The property returns a new wrapper
         /// over the stored value on each access.
         /// </summary>
-        [DataMember(typeof(MonitorWallDataObject), Binding.ContainmentForward)]
+        [DataMember(typeof(MonitorWallDataObject), Binding.Composite)]
         public ValueCollection<MonitorWallDataObject> MonitorWalls
         {
             get { return new ValueCollection<MonitorWallDataObject>(base[MethodBase.GetCurrentMethod()], this); }

@@ -76,7 +76,7 @@ namespace ObjectRepository.Packages.SystemSettings
         /// Gets the child port ranges.
         /// </summary>
         /// <value>The port ranges.</value>
-        [DataMember(typeof(PortRangeDataObject), Binding.Relation)]
+        [DataMember(typeof(PortRangeDataObject), Binding.Composite)]
         public ValueCollection<PortRangeDataObject> PortRanges
         {
             get

@@ -10,7 +10,7 @@ using ObjectRepository.TypeSystem;
 namespace ObjectRepository.Packages.Trees
 {
     [DataClass(typeof(TreePackage), SecurityCheck = Secured.Properties)]
-    public class LogicalTreeNode : DataObject, IOrderedTreeNode, INamedObject
+    public class LogicalTreeNode : DataObject, IOrderedTreeNode, INamedObject, Composite
     {
         /// <summary>
         /// When set, this parent shadows the stored parent reference for reads and blocks writes to
@@ -33,7 +33,7 @@ namespace ObjectRepository.Packages.Trees
             LinkedObject = new LogicalTreeStructureNodeDataObject();
         }
 
-        [DataMember(Binding.Ref)]
+        [DataMember(Binding.Aggregate)]
         public virtual LogicalTreeNode Parent
         {
             // A transient parent takes priority over the persisted reference.
@@ -61,7 +61,7 @@ namespace ObjectRepository.Packages.Trees
 
         public Guid NodeId => new Guid(GetObjectId(this).Guid);
 
-        [DataMember(typeof(DataObject), Binding.Owner)]
+        [DataMember(typeof(DataObject), Binding.Dependency)]
         [NotNull]
         public object LinkedObject
         {
@@ -75,7 +75,7 @@ namespace ObjectRepository.Packages.Trees
             return $"{GetType().Name}, {DisplayName}, Id: {(Guid)GetObjectId(this)}, LinkedId: {(Guid)GetObjectId(LinkedObject as DataObject)}";
         }
 
-        [DataMember(typeof(LogicalTreeNode), Binding.Comp)]
+        [DataMember(typeof(LogicalTreeNode), Binding.Composite)]
         [Child]
         public virtual ValueCollection<LogicalTreeNode> Children =>
             new ValueCollection<LogicalTreeNode>(this[MethodInfo.GetCurrentMethod()], this);

@@ -10,7 +10,7 @@ namespace ObjectRepository.Packages.UserManagement
     [DataClass(typeof(UserManagementPackage))]
     public class AssociatedIdentityProviderGroupDataObject : DataObject
     {
-        [DataMember(Binding.ImplicitSet)]
+        [DataMember(Binding.Aggregate)]
         [NotNull]
         public UserGroupDataObject GartevoUserGroup
         {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Reflection;
-using ObjectRepository.Core;
 using ObjectRepository.TypeSystem;
 
 namespace ObjectRepository.Packages.UserManagement
@@ -490,7 +489,7 @@ namespace ObjectRepository.Packages.UserManagement
 				// AllowedGroups holds no null entries.
 				foreach (UserGroupBaseDataObject userGroupBaseDataObject in AllowedGroups)
 				{
-					if (userGroupBaseDataObject.UserGroupType == Core.UserGroupType.Standard)
+					if (userGroupBaseDataObject.UserGroupType == Core.UserGroupType.Local)
 					{
 						listOfGroupsToBeRemoved.Add(userGroupBaseDataObject);
 					}

@@ -11,7 +11,7 @@ namespace ObjectRepository.Packages.UserManagement
   [DataClass(typeof(UserManagementPackage))]
   public class DirectiveObject : DataObject
   {
-    [DataMember(Binding.Reference, StorageMode = StorageMode.Synch)]
+    [DataMember(Binding.Aggregate, StorageMode = StorageMode.Synch)]
     public DataObject Target
     {
       get { return (DataObject)this[MethodBase.GetCurrentMethod()]; }

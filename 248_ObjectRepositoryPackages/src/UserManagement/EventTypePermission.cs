@@ -9,7 +9,7 @@ namespace ObjectRepository.Packages.UserManagement
   [DataClass(typeof(UserManagementPackage))]
   public class EventTypePermission : DataObject
   {
-    [DataMember(Binding.Reference)]
+    [DataMember(Binding.Aggregate)]
     public EventTypeDataObject EventType
     {
       get { return (EventTypeDataObject)this[MethodBase.GetCurrentMethod()]; }
@@ -19,7 +19,7 @@ namespace ObjectRepository.Packages.UserManagement
     /// <summary>
     /// Each read wraps the stored value in a new collection view.
     /// </summary>
-    [DataMember(typeof(CoreDataObject), Binding.Feedback)]
+    [DataMember(typeof(CoreDataObject), Binding.None)]
     public ValueCollection<CoreDataObject> DeniedDevices
     {
       get { return new ValueCollection<CoreDataObject>(this[MethodBase.GetCurrentMethod()]); }

@@ -22,7 +22,7 @@ namespace ObjectRepository.Packages.UserManagement
     /// <summary>
     /// Contains a list of four eyes pairs. Each pair can contain two user groups.
     /// </summary>
-    [DataMember(typeof(FourEyesPair), Binding.Indirect)]
+    [DataMember(typeof(FourEyesPair), Binding.Composite)]
     public IValueList Pairs
     {
       get { return (ValueList)this[MethodBase.GetCurrentMethod()]; }

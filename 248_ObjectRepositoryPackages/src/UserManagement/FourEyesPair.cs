@@ -23,7 +23,7 @@ namespace ObjectRepository.Packages.UserManagement
     {
     }
 
-    [DataMember(Binding.Reference)]
+    [DataMember(Binding.Aggregate)]
     public FourEyesGroupDataObject FourEyesGroup
     {
       get { return (FourEyesGroupDataObject)this[MethodBase.GetCurrentMethod()]; }
@@ -32,7 +32,7 @@ namespace ObjectRepository.Packages.UserManagement
 
     // The UI is unable to select the same user group twice. So the pair id will be unique even if the
     // IDs of the user groups are not unique.
-    [DataMember(Binding.Reference)]
+    [DataMember(Binding.Aggregate)]
     [UniqueAttribute(Instant = true)]
     public string PairId
     {
@@ -71,7 +71,7 @@ namespace ObjectRepository.Packages.UserManagement
     /// First user group of the <see cref="FourEyesPair"/>.
     /// </summary>
     [AuditTrailMember(DomainType.Complex, "UserGroup1", IncludeMode.Always)]
-    [DataMember(Binding.Reference)]
+    [DataMember(Binding.Aggregate)]
     public CoreDataUserGroup UserGroup1
     {
       get { return (CoreDataUserGroup)this[MethodBase.GetCurrentMethod()]; }
@@ -87,7 +87,7 @@ namespace ObjectRepository.Packages.UserManagement
     /// Second user group of the <see cref="FourEyesPair"/>.
     /// </summary>
     [AuditTrailMember(DomainType.Complex, "UserGroup2", IncludeMode.Always)]
-    [DataMember(Binding.Reference)]
+    [DataMember(Binding.Aggregate)]
     public CoreDataUserGroup UserGroup2
     {
       get { return (CoreDataUserGroup)this[MethodBase.GetCurrentMethod()]; }

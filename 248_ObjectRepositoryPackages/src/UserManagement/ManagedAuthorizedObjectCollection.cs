@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
 using ObjectRepository.Packages.EventsAndAlarms;
-using ObjectRepository.Packages.MonitorLayout.Trees;
 using ObjectRepository.Packages.Trees;
 using ObjectRepository.Types;
 

@@ -1,6 +1,5 @@
 namespace ObjectRepository.Packages.UserManagement
 {
-    using ObjectRepository.Core;
     using ObjectRepository.Packages.Core;
 
     using log4net;

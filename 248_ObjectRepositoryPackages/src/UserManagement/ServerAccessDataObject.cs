@@ -26,7 +26,7 @@ namespace ObjectRepository.Packages.UserManagement
 		}
 
 		///<exclude/>
-		[DataMember(Binding.Hierarchy)]
+		[DataMember(Binding.Aggregate)]
 		public ServerDataObject Server
 		{
 			get { return (ServerDataObject)(DataObject)this[System.Reflection.MethodInfo.GetCurrentMethod()]; }

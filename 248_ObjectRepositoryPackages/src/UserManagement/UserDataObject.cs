@@ -10,7 +10,7 @@ namespace ObjectRepository.Packages.UserManagement {
   /// Defines the type-safe wrapper for the userdata
   /// </summary>
   [DataClass(typeof (UserManagementPackage))]
-  [AuditTrailClass(DomainCategory.DeviceType, "DeviceType_User", new[] { ContextType.Project }, false)]
+  [AuditTrailClass(DomainCategory.Devices, "DeviceType_User", new[] { ContextType.Project }, false)]
   public class UserDataObject : CoreDataUser
   {
     /// <summary>

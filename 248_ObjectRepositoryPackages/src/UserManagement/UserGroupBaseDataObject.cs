@@ -6,7 +6,6 @@ namespace ObjectRepository.Packages.UserManagement {
   using System.Reflection;
   using ObjectRepository.Packages.Core;
   using ObjectRepository.Packages.EventsAndAlarms;
-  using ObjectRepository.Packages.Pareto;
   using ObjectRepository.Packages.Schedules;
   using ObjectRepository.Packages.Trees;
   using ObjectRepository.Packages.Vms;
@@ -18,7 +17,7 @@ namespace ObjectRepository.Packages.UserManagement {
   /// Defines a user group.
   /// </summary>
   [DataClass(typeof (UserManagementPackage))]
-  [AuditTrailClass(DomainCategory.DeviceType, "DeviceType_UserGroup", true)]
+  [AuditTrailClass(DomainCategory.Devices, "DeviceType_UserGroup", true)]
   public abstract class UserGroupBaseDataObject : CoreDataUserGroup
   {
     #region Methods
@@ -124,7 +123,7 @@ namespace ObjectRepository.Packages.UserManagement {
     /// Gets the authorized object list.
     /// Not managed directly by the data model.
     /// </summary>
-    [DataMember(typeof(DataObject), FetchMode = FetchMode.Lazy)]
+    [DataMember(typeof(DataObject), FetchMode = FetchMode.ObjectFetching)]
     [SuppressMessage("Microsoft.Reliability", "CA2002:DoNotLockOnObjectsWithWeakIdentity", Justification = "no multi-threaded usage")]
     [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "int", Justification = "API taken from data model")]
     [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "API taken from data model")]
@@ -159,7 +158,7 @@ namespace ObjectRepository.Packages.UserManagement {
     /// Gets the denied LogicalTreeNode object list.
     /// Not managed directly by the data model.
     /// </summary>
-    [DataMember(typeof(DataObject), FetchMode = FetchMode.Lazy)]
+    [DataMember(typeof(DataObject), FetchMode = FetchMode.ObjectFetching)]
     [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "int", Justification = "API taken from data model")]
     [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "API taken from data model")]
     internal IValueList InnerDeniedLogicalTreeNodeList
@@ -375,7 +374,7 @@ namespace ObjectRepository.Packages.UserManagement {
     /// Gets the event permission list.
     /// Not managed directly by the data model.
     /// </summary>
-    [DataMember(typeof(EventTypePermission), FetchMode = FetchMode.Lazy)]
+    [DataMember(typeof(EventTypePermission), FetchMode = FetchMode.ObjectFetching)]
     [SuppressMessage("Microsoft.Reliability", "CA2002:DoNotLockOnObjectsWithWeakIdentity", Justification = "no multi-threaded usage")]
     [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "int", Justification = "API taken from data model")]
     [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "API taken from data model")]
@@ -411,7 +410,7 @@ namespace ObjectRepository.Packages.UserManagement {
     /// <summary>
     /// Gets the DirectiveObject objects associated with the UserGroup.
     /// </summary>
-    [DataMember(typeof(DirectiveObject), Binding.LinkReferenceable, KeyMember = "Target", FetchMode = FetchMode.ReferenceForLinks)]
+    [DataMember(typeof(DirectiveObject), Binding.Composite, KeyMember = "Target", FetchMode = FetchMode.ListObjectsFetching)]
     public ValueCollection<DirectiveObject> DirectiveObjects
     {
       // A new wrapper is returned on every access. Changes go through to the underlying stored
@@ -422,7 +421,7 @@ namespace ObjectRepository.Packages.UserManagement {
     /// <summary>
     /// Gets the CameraPermission objects associated with the UserGroup.
     /// </summary>
-    [DataMember(typeof(CameraDataDirectiveObject), Binding.LinkUpdateable, KeyMember = "Target", FetchMode = FetchMode.ReferenceForLinks)]
+    [DataMember(typeof(CameraDataDirectiveObject), Binding.Composite, KeyMember = "Target", FetchMode = FetchMode.ListObjectsFetching)]
     public ValueCollection<CameraDataDirectiveObject> CameraPermissions
     {
       // Entries are keyed by Target, so there is one camera permission exception per camera.
@@ -432,7 +431,7 @@ namespace ObjectRepository.Packages.UserManagement {
     /// <summary>
     /// Gets or sets the default camera permission.
     /// </summary>
-    [DataMember(Binding.LinkUpdateable, StorageMode = StorageMode.Object)]
+    [DataMember(Binding.Composite, StorageMode = StorageMode.Object)]
     public CameraPermissionDataObject DefaultCameraPermission
     {
       // Stored with StorageMode.Object, so the permission object is kept as a whole value rather
@@ -444,7 +443,7 @@ namespace ObjectRepository.Packages.UserManagement {
     /// <summary>
     /// Gets the ServerAccess objects associated with the UserGroup.
     /// </summary>
-    [DataMember(typeof(ServerAccessDataObject), Binding.LinkReferenceable)]
+    [DataMember(typeof(ServerAccessDataObject), Binding.Composite)]
     public ValueCollection<ServerAccessDataObject> ServerAccessList
     {
       get { return new ValueCollection<ServerAccessDataObject>(this[MethodBase.GetCurrentMethod()], this); }
@@ -464,7 +463,7 @@ namespace ObjectRepository.Packages.UserManagement {
     /// <summary>
     /// Gets or sets the security settings of this user group.
     /// </summary>
-    [DataMember(Binding.LinkReferenceable)]
+    [DataMember(Binding.Composite)]
     public SecuritySettingsDataObject SecuritySettings
     {
       [DebuggerStepThrough]
@@ -476,7 +475,7 @@ namespace ObjectRepository.Packages.UserManagement {
     /// <summary>
     /// Gets or sets the application permissions of this user group.
     /// </summary>
-    [DataMember(Binding.LinkReferenceable)]
+    [DataMember(Binding.Composite)]
     public ApplicationPermissionsDataObject ApplicationPermissions
     {
       [DebuggerStepThrough]

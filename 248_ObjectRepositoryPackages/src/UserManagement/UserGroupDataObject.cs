@@ -10,7 +10,7 @@ namespace ObjectRepository.Packages.UserManagement
     /// Represents a user group.
     /// </summary>
     [DataClass(typeof(UserManagementPackage))]
-    [AuditTrailClass(DomainCategory.DeviceType_UserGroup, "DeviceType_UserGroup")]
+    [AuditTrailClass(DomainCategory.UserGroups, "DeviceType_UserGroup")]
     public class UserGroupDataObject : UserGroupBaseDataObject
     {
         /// <summary>
@@ -38,7 +38,7 @@ namespace ObjectRepository.Packages.UserManagement
         /// Gets or sets LDAP group name.
         /// </summary>
         [DataMember]
-        [AuditTrailMember(DomainType.String, "LdapUserGroup", IncludeMode.AllChanges, DomainCategory.DeviceType_UserGroup)]
+        [AuditTrailMember(DomainType.String, "LdapUserGroup", IncludeMode.AllChanges, DomainCategory.UserGroups)]
         public string LdapUserGroup
         {
             // Storage is keyed by the calling accessor's MethodInfo. The getter and setter must
@@ -63,7 +63,7 @@ namespace ObjectRepository.Packages.UserManagement
         /// Gets or sets a value indicating whether dual authorization is forced to be used by users of the usergroup.
         /// </summary>
         [DataMember]
-        [AuditTrailMember(DomainType.String, "ForceDualAuthorization", IncludeMode.AllChanges, DomainCategory.DeviceType_UserGroup)]
+        [AuditTrailMember(DomainType.String, "ForceDualAuthorization", IncludeMode.AllChanges, DomainCategory.UserGroups)]
         public bool Force4Eyes
         {
             get { return (bool)this[MethodInfo.GetCurrentMethod()]; }
@@ -73,7 +73,7 @@ namespace ObjectRepository.Packages.UserManagement
         /// <summary>
         /// Gets the users list.
         /// </summary>
-        [DataMember(typeof(CoreDataUser), Binding.Plural)]
+        [DataMember(typeof(CoreDataUser), Binding.Composite)]
         public IValueList Users
         {
             get { return (ValueList)this[MethodInfo.GetCurrentMethod()]; }

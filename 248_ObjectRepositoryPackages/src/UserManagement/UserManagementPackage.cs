@@ -1,11 +1,8 @@
 using Ixdalin.HostApplication.Api;
-using Ixdalin.Persistence;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Shared.Cryptography;
-using Ixdalin.Vms.Shared.Cryptography.AccessControl;
 using log4net;
 using ObjectRepository.Elements;
-using ObjectRepository.Infrastructure.Types;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.EventsAndAlarms;
@@ -15,7 +12,6 @@ using ObjectRepository.Packages.SystemSettings;
 using ObjectRepository.Packages.Trees;
 using ObjectRepository.Packages.Trees.Obsolete;
 using ObjectRepository.Packages.Vms;
-using ObjectRepository.Query;
 using ObjectRepository.TypeSystem;
 using ObjectRepository.Types;
 using System;
@@ -510,7 +506,7 @@ namespace ObjectRepository.Packages.UserManagement
                             bool isPermissionObject = classType.IsSubclassOf(typeof(EventTypePermission));
                             // The one-to-one binding to the permission set is also removed, but
                             // nothing is deleted.
-                            bool isPermissionSet = classType == typeof(EventTypePermission) && dependency.Binding == Binding.OneToOne;
+                            bool isPermissionSet = classType == typeof(EventTypePermission) && dependency.Binding == Binding.None;
 
                             if (isPermissionObject || isPermissionSet)
                             {

@@ -1,6 +1,7 @@
 using System.Net;
 using System.Reflection;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using ObjectRepository.TypeSystem.DataAttributes;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;
@@ -18,7 +19,7 @@ namespace ObjectRepository.Packages.VideoSDK
         }
 
         [DataMember]
-        [AuditTrailMember(DomainType.Network, "NetworkAddress", IncludeMode.Include)]
+        [AuditTrailMember(DomainType.NetworkAddress, "NetworkAddress", IncludeMode.Always)]
         public string NetworkAddress
         {
             get

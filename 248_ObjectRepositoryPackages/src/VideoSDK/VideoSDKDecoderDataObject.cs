@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;
 using ObjectRepository.TypeSystem.DataAttributes;
@@ -72,7 +73,7 @@ namespace ObjectRepository.Packages.VideoSDK
             get { return string.Format("{0}://{1}:{2}@{3}", Protocol, UserName, Password, NetworkAddress); }
         }
 
-        [DataMember, AuditTrailMember(DomainType.Configuration, "VideoStream", IncludeMode.Value, ConverterType.EnumValues)]
+        [DataMember, AuditTrailMember(DomainType.Configuration, "VideoStream", IncludeMode.Value, ConverterType.StreamingProtocol)]
         public StreamingProtocol StreamingProtocol
         {
             // Stored as an int and cast back, so an enum member keeps its stored meaning only

@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using ObjectRepository.Packages.Network;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;
@@ -30,7 +31,7 @@ namespace ObjectRepository.Packages.VideoSDK
         /// Persisted under the key "NetworkAddress", so renaming this property does not break
         /// stored configurations, but changing TypeKey does.
         /// </summary>
-        [DataMember(TypeKey = "NetworkAddress"), AuditTrailMember(DomainType.Network, "NetworkAddress", IncludeMode.HashedValue)]
+        [DataMember(TypeKey = "NetworkAddress"), AuditTrailMember(DomainType.NetworkAddress, "NetworkAddress", IncludeMode.HashedValue)]
         public string LocalNetworkAddress
         {
             get { return (string)this[MethodBase.GetCurrentMethod()]; }

@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;
 using ObjectRepository.TypeSystem.DataAttributes;
@@ -25,7 +26,7 @@ namespace ObjectRepository.Packages.VideoSDK
         /// Gets the network address.
         /// </summary>
         /// <value>The network address.</value>
-        [AuditTrailMember(DomainType.Network, "NetworkAddress", IncludeMode.HashedValue)]
+        [AuditTrailMember(DomainType.NetworkAddress, "NetworkAddress", IncludeMode.HashedValue)]
         public string NetworkAddress
         {
             get

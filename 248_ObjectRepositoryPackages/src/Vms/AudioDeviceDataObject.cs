@@ -10,7 +10,7 @@ namespace ObjectRepository.Packages.Vms
     /// Composite device for audio devices.
     /// </summary>
     [DataClass(typeof(VmsPackage))]
-    [AuditTrailClass(DomainCategory.DeviceConfiguration, "AudioDeviceType")]
+    [AuditTrailClass(DomainCategory.Devices, "AudioDeviceType")]
     public class AudioDeviceDataObject : CompositeDeviceDataObject
     { }
 }

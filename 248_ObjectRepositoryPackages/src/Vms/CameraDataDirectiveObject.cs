@@ -1,4 +1,3 @@
-using ObjectRepository.Packages.Client;
 using ObjectRepository.Packages.UserManagement;
 using ObjectRepository.TypeSystem;
 using System.Reflection;

@@ -17,7 +17,6 @@ using Ixdalin.Collections.Generic;
 using ObjectRepository.TypeSystem;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.DeviceApi.Config;
-using Ixdalin.Vms.Core.VideoSDK;
 using log4net;
 using System.Linq;
 using System.Net;
@@ -30,8 +29,8 @@ namespace ObjectRepository.Packages.Vms
     /// Abstract base for every camera record. It keeps the camera's unique logical number, its dome
     /// and preset configuration, and the network data it reads from the parent device.
     /// </summary>
-    [DataClass(typeof(VmsPackage), SecurityCheck = Secured.Checked)]
-    [AuditTrailClass(DomainCategory.CameraDevice, "CameraDeviceType", new[] { ContextType.Task, ContextType.Task }, new[] { ContextType.Task, ContextType.Task, ContextType.Task }, false)]
+    [DataClass(typeof(VmsPackage), SecurityCheck = Secured.ReadWrite)]
+    [AuditTrailClass(DomainCategory.Devices, "CameraDeviceType", new[] { ContextType.Task, ContextType.Task }, new[] { ContextType.Task, ContextType.Task, ContextType.Task }, false)]
     public abstract class CameraDataObject : CompositeDeviceDataObject, IAssignable, IConfigurableCamera, IDeviceWithVideoInput, IDeviceWithPredefinedPositions, IDeviceWithAuxCommands
     {
         // The logger is keyed on the package type, not on this class, so its messages appear under
@@ -232,7 +231,7 @@ namespace ObjectRepository.Packages.Vms
 
         #region Properties
 
-        [AuditTrailMember(DomainType.Network, "NetworkAddress", IncludeMode.PostInclude)]
+        [AuditTrailMember(DomainType.NetworkAddress, "NetworkAddress", IncludeMode.PostInclude)]
         public virtual string NetworkAddress
         {
             // Returns an empty string when the parent is not a network device.
@@ -382,7 +381,7 @@ namespace ObjectRepository.Packages.Vms
             get { return true; }
         }
 
-        public virtual DualRecordingEnum EnabledDualRecording { get { return DualRecordingEnum.Disabled; } }
+        public virtual DualRecordingEnum EnabledDualRecording { get { return DualRecordingEnum.NoRecording; } }
 
         protected virtual bool IsReferenceImageCapable
         {
@@ -611,20 +610,20 @@ namespace ObjectRepository.Packages.Vms
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(StorageMode = StorageMode.Direct)]
+        [DataMember(StorageMode = StorageMode.Stripe)]
         public virtual int DomePort
         {
             get { return (int) this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(typeof (PredefinedPositionDataObject), Binding.Owner)]
+        [DataMember(typeof (PredefinedPositionDataObject), Binding.Composite)]
         public ValueCollection<PredefinedPositionDataObject> PredefinedPositions
         {
             get { return new ValueCollection<PredefinedPositionDataObject>(this[MethodInfo.GetCurrentMethod()], this); }
         }
 
-        [AuditTrailMember(DomainType.Configuration, "MaxPredefinedPositions", IncludeMode.PreInclude, DomainCategory.Equipment)]
+        [AuditTrailMember(DomainType.Configuration, "MaxPredefinedPositions", IncludeMode.PreInclude, DomainCategory.Devices)]
         [DataMember]
         public int MaxPredefinedPositions
         {
@@ -685,19 +684,19 @@ namespace ObjectRepository.Packages.Vms
             }
         }
 
-        [DataMember(typeof (SerialPortDataObject), Binding.Owner)]
+        [DataMember(typeof (SerialPortDataObject), Binding.Composite)]
         public ValueCollection<SerialPortDataObject> SerialPorts
         {
             get { return new ValueCollection<SerialPortDataObject>(this[MethodInfo.GetCurrentMethod()], this); }
         }
 
-        [DataMember(typeof (AuxCommandDataObject), Binding.Owner)]
+        [DataMember(typeof (AuxCommandDataObject), Binding.Composite)]
         public ValueCollection<AuxCommandDataObject> AuxCommands
         {
             get { return new ValueCollection<AuxCommandDataObject>(this[MethodInfo.GetCurrentMethod()], this); }
         }
 
-        [AuditTrailMember(DomainType.Configuration, "MaxAuxCommands", IncludeMode.PreInclude, DomainCategory.Equipment)]
+        [AuditTrailMember(DomainType.Configuration, "MaxAuxCommands", IncludeMode.PreInclude, DomainCategory.Devices)]
         [DataMember]
         public int MaxAuxCommands
         {
@@ -758,7 +757,7 @@ namespace ObjectRepository.Packages.Vms
         // Returns 0 when the parent is not an encoder.
         public int DomeLeaseTime => Parent is EncoderDeviceDataObject encoder ? VideoSDKHelper.GetLeaseTimeSeconds(encoder.VsdkDeviceTypeName) : 0;
 
-        [DataMember(StorageMode = StorageMode.Managed, ValueDataType = ValueDataType.Int)]
+        [DataMember(StorageMode = StorageMode.Managed, ValueDataType = ValueDataType.Integer)]
         public AssignmentState AssignmentState
         {
             get { return (AssignmentState)(int) this[MethodInfo.GetCurrentMethod()]; }
@@ -781,7 +780,7 @@ namespace ObjectRepository.Packages.Vms
             }
         }
 
-        [DataMember(StorageMode = StorageMode.Managed, ValueDataType = ValueDataType.Int)]
+        [DataMember(StorageMode = StorageMode.Managed, ValueDataType = ValueDataType.Integer)]
         public LiveStreamEnum LiveStream
         {
             get { return (LiveStreamEnum)(int)this[MethodInfo.GetCurrentMethod()]; }
@@ -806,7 +805,7 @@ namespace ObjectRepository.Packages.Vms
 
         public IProxyAttachedCamera ProxyAttachedCamera => StreamingGatewayChannel;
 
-        [DataMember(Binding.Owner)]
+        [DataMember(Binding.Composite)]
         public StreamingGatewayChannelDataObject StreamingGatewayChannel
         {
             get { return (StreamingGatewayChannelDataObject) this[MethodInfo.GetCurrentMethod()]; }

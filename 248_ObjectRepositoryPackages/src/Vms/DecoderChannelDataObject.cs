@@ -13,7 +13,7 @@ namespace ObjectRepository.Packages.Vms
     /// <summary>
     /// LEGACY: The video input/output of a decoder.
     /// </summary>
-    [AuditTrailClass(DomainCategory.DeviceType, "DeviceType_Monitors")]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_Monitors")]
     [DataClass(typeof(VmsPackage),SecurityCheck = Secured.Read)]
     public class DecoderChannelDataObject : MonitorDataObject, IAssignable, IAnalogMonitor, IDecoderChannel
     {
@@ -31,7 +31,7 @@ namespace ObjectRepository.Packages.Vms
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
-        [DataMember(typeof(DecoderLayoutDataObject), Binding.Create + Binding.Read + Binding.Update)]
+        [DataMember(typeof(DecoderLayoutDataObject), Binding.Composite)]
         public ValueCollection<DecoderLayoutDataObject> SupportedLayouts
         {
             // Unlike the decoder's own collections, this wrapper is built without an owner.
@@ -41,7 +41,7 @@ namespace ObjectRepository.Packages.Vms
         /// <summary>
         /// Definition of the display layout.
         /// </summary>
-        [DataMember(typeof(DecoderPaneDataObject), Binding.Create + Binding.Read + Binding.Update)]
+        [DataMember(typeof(DecoderPaneDataObject), Binding.Composite)]
         public ValueCollection<DecoderPaneDataObject> Panes
         {
             get { return new ValueCollection<DecoderPaneDataObject>(this[MethodInfo.GetCurrentMethod()]); }

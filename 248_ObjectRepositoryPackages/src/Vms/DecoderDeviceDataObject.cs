@@ -16,7 +16,7 @@ namespace ObjectRepository.Packages.Vms
     /// <summary>
     /// Base class of all devices that receive video via RTSP.
     /// </summary>
-    [AuditTrailClass(DomainCategory.DeviceType, "DeviceType_Decoder")]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_Decoder")]
     [DataClass(typeof(VmsPackage), SecurityCheck = Secured.None)]
     public abstract class DecoderDeviceDataObject :
         Devices.CompositeDeviceDataObject,
@@ -40,7 +40,7 @@ namespace ObjectRepository.Packages.Vms
         /// <summary>
         /// Optional keyboard connected to this device.
         /// </summary>
-        [DataMember(Binding.Create + Binding.Read + Binding.Update)]
+        [DataMember(Binding.Composite)]
         public KeyboardDataObject Keyboard
         {
             // The stored value is looked up by the property's own accessor method, so the getter
@@ -63,7 +63,7 @@ namespace ObjectRepository.Packages.Vms
         /// </summary>
         /// <remarks>deprecated. not used any more. Use the 'SerialPorts' collection instead</remarks>
         /// <seealso cref="SerialPorts"/>
-        [DataMember(Binding.Create + Binding.Read + Binding.Update, IsObsolete = true)]
+        [DataMember(Binding.Composite, IsObsolete = true)]
         internal SerialPortDataObject KeyboardConnection
         {
             // Kept only so older stored data still binds; new code should read the keyboard port
@@ -94,7 +94,7 @@ namespace ObjectRepository.Packages.Vms
         /// Video inputs (channels).
         /// </summary>
         [Child]
-        [DataMember(typeof(DecoderChannelDataObject), Binding.Create + Binding.Read + Binding.Update)]
+        [DataMember(typeof(DecoderChannelDataObject), Binding.Composite)]
         public ValueCollection<DecoderChannelDataObject> DecoderChannels
         {
             // A new wrapper is built on every read, so callers should keep the returned collection
@@ -106,7 +106,7 @@ namespace ObjectRepository.Packages.Vms
         /// Relay outputs of a VIP device.
         /// </summary>
         [Child]
-        [DataMember(typeof(RelayDataObject), Binding.Create + Binding.Read + Binding.Update)]
+        [DataMember(typeof(RelayDataObject), Binding.Composite)]
         public ValueCollection<RelayDataObject> Relays
         {
             get { return new ValueCollection<RelayDataObject>(this[MethodInfo.GetCurrentMethod()], this); }
@@ -116,7 +116,7 @@ namespace ObjectRepository.Packages.Vms
         /// Audio in/out-put devices.
         /// </summary>
         [Child]
-        [DataMember(typeof(AudioDeviceDataObject), Binding.Create + Binding.Read + Binding.Update)]
+        [DataMember(typeof(AudioDeviceDataObject), Binding.Composite)]
         public ValueCollection<AudioDeviceDataObject> AudioDevices
         {
             get { return new ValueCollection<AudioDeviceDataObject>(this[MethodInfo.GetCurrentMethod()], this); }
@@ -126,7 +126,7 @@ namespace ObjectRepository.Packages.Vms
         /// Input ports.
         /// </summary>
         [Child]
-        [DataMember(typeof(InputDataObject), Binding.Create + Binding.Read + Binding.Update)]
+        [DataMember(typeof(InputDataObject), Binding.Composite)]
         public ValueCollection<InputDataObject> Inputs
         {
             get { return new ValueCollection<InputDataObject>(this[MethodInfo.GetCurrentMethod()], this); }
@@ -137,7 +137,7 @@ namespace ObjectRepository.Packages.Vms
         /// the RS232 connections to the monitors connected to this decoder.
         /// </summary>
         [Child]
-        [DataMember(typeof(SerialPortDataObject), Binding.Create + Binding.Read + Binding.Update)]
+        [DataMember(typeof(SerialPortDataObject), Binding.Composite)]
         public ValueCollection<SerialPortDataObject> SerialPorts
         {
             get { return new ValueCollection<SerialPortDataObject>(this[MethodInfo.GetCurrentMethod()], this); }

@@ -180,21 +180,21 @@ namespace ObjectRepository.Packages.Vms
         [DataMember]
         public DevicePlatformEnum Platform
         {
-            get => (DevicePlatformEnum)this[MethodBase.GetCurrentMethod()];
+            get => (DevicePlatformEnum)(int)this[MethodBase.GetCurrentMethod()];
             set => this[MethodBase.GetCurrentMethod()] = (int)value;
         }
 
         [DataMember]
         public EncoderPlatformEnum EncoderPlatform
         {
-            get => (EncoderPlatformEnum)this[MethodBase.GetCurrentMethod()];
+            get => (EncoderPlatformEnum)(int)this[MethodBase.GetCurrentMethod()];
             set => this[MethodBase.GetCurrentMethod()] = (int)value;
         }
 
         [DataMember]
         public ChipSet EncoderFamily
         {
-            get => (ChipSet)this[MethodBase.GetCurrentMethod()];
+            get => (ChipSet)(int)this[MethodBase.GetCurrentMethod()];
             set => this[MethodBase.GetCurrentMethod()] = (int)value;
         }
 
@@ -382,7 +382,7 @@ namespace ObjectRepository.Packages.Vms
         }
 
         [Child]
-        [DataMember(typeof(SerialPortDataObject), Binding.OneToN)]
+        [DataMember(typeof(SerialPortDataObject), Binding.Composite)]
         public ValueCollection<SerialPortDataObject> SerialPorts => new ValueCollection<SerialPortDataObject>(this[MethodBase.GetCurrentMethod()], this);
 
         #region Implement IConfigurableEncoder
@@ -405,7 +405,7 @@ namespace ObjectRepository.Packages.Vms
         InstanceId IEncoder.InstanceId => new InstanceId(Id, ServerId);
 
         [Child]
-        [DataMember(typeof(CameraDataObject), Binding.OneToN)]
+        [DataMember(typeof(CameraDataObject), Binding.Composite)]
         public ValueCollection<CameraDataObject> Cameras => new ValueCollection<CameraDataObject>(this[MethodBase.GetCurrentMethod()], this);
 
         IEnumerable<ICamera> IEncoder.Cameras => Cameras.Covariant<CameraDataObject, ICamera>();
@@ -413,19 +413,19 @@ namespace ObjectRepository.Packages.Vms
         IEncoderType IEncoder.Type => Type;
 
         [Child]
-        [DataMember(typeof(InputDataObject), Binding.OneToN)]
+        [DataMember(typeof(InputDataObject), Binding.Composite)]
         public ValueCollection<InputDataObject> Inputs => new ValueCollection<InputDataObject>(this[MethodBase.GetCurrentMethod()], this);
 
         [Child]
-        [DataMember(typeof(RelayDataObject), Binding.OneToN)]
+        [DataMember(typeof(RelayDataObject), Binding.Composite)]
         public ValueCollection<RelayDataObject> Relays => new ValueCollection<RelayDataObject>(this[MethodBase.GetCurrentMethod()], this);
 
         [Child]
-        [DataMember(typeof(AudioDeviceDataObject), Binding.OneToN)]
+        [DataMember(typeof(AudioDeviceDataObject), Binding.Composite)]
         public ValueCollection<AudioDeviceDataObject> AudioDevices => new ValueCollection<AudioDeviceDataObject>(this[MethodBase.GetCurrentMethod()], this);
 
         [Child]
-        [DataMember(typeof(MonitorDataObject), Binding.OneToN)]
+        [DataMember(typeof(MonitorDataObject), Binding.Composite)]
         public ValueCollection<MonitorDataObject> Monitors => new ValueCollection<MonitorDataObject>(this[MethodBase.GetCurrentMethod()], this);
 
         public NetworkCredential Credentials
@@ -452,7 +452,7 @@ namespace ObjectRepository.Packages.Vms
         [DataMember]
         public virtual AssignmentState AssignmentState
         {
-            get => (AssignmentState)this[MethodBase.GetCurrentMethod()];
+            get => (AssignmentState)(int)this[MethodBase.GetCurrentMethod()];
             set => this[MethodBase.GetCurrentMethod()] = (int)value;
         }
 

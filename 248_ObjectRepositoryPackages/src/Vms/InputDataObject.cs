@@ -7,13 +7,13 @@ namespace ObjectRepository.Packages.Vms
     /// <summary>
     /// Reads and writes of inputs pass a security check, unlike RecorderDataObject.
     /// </summary>
-    [DataClass(typeof(VmsPackage), SecurityCheck = Secured.ReadAndWrite)]
+    [DataClass(typeof(VmsPackage), SecurityCheck = Secured.ReadWrite)]
     public class InputDataObject : CompositeDeviceDataObject, IAssignable
     {
         [DataMember]
         public AssignmentState AssignmentState
         {
-            get => (AssignmentState)this[MethodBase.GetCurrentMethod()];
+            get => (AssignmentState)(int)this[MethodBase.GetCurrentMethod()];
             set => this[MethodBase.GetCurrentMethod()] = (int)value;
         }
     }

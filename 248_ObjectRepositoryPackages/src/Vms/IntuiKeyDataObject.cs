@@ -10,7 +10,7 @@ namespace ObjectRepository.Packages.Vms
     /// IntuiKey DataObject
     /// </summary>
     [DataClass(typeof(VmsPackage))]
-    [AuditTrailClass(DomainCategory.DeviceConfiguration, "DeviceType_Keyboard", true)]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_Keyboard", true)]
     public class IntuiKeyDataObject : KeyboardDataObject, INamedObject
     {
         /// <summary>
@@ -58,7 +58,7 @@ namespace ObjectRepository.Packages.Vms
         /// <summary>
         /// Sets or gets the connection.
         /// </summary>
-        [DataMember(Binding.OneWayToSource)]
+        [DataMember(Binding.Aggregate)]
         public SerialPortDataObject Connection
         {
             get

@@ -25,7 +25,7 @@ namespace ObjectRepository.Packages.Vms
         /// <summary>
         /// Stored as the concrete data object; DewarperState is the interface view of it.
         /// </summary>
-        [DataMember(Binding.OneToN)]
+        [DataMember(Binding.Composite)]
         public DewarperStateDataObject ImageDewarperState
         {
             get => (DewarperStateDataObject)this[MethodBase.GetCurrentMethod()];

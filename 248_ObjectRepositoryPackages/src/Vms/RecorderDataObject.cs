@@ -10,7 +10,7 @@ namespace ObjectRepository.Packages.Vms
         [DataMember]
         public AssignmentState AssignmentState
         {
-            get => (AssignmentState)this[MethodBase.GetCurrentMethod()];
+            get => (AssignmentState)(int)this[MethodBase.GetCurrentMethod()];
             set => this[MethodBase.GetCurrentMethod()] = (int)value;
         }
     }

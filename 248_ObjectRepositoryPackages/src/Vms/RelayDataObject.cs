@@ -4,13 +4,13 @@ using ObjectRepository.TypeSystem;
 
 namespace ObjectRepository.Packages.Vms
 {
-    [DataClass(typeof(VmsPackage), SecurityCheck = Secured.ReadAndWrite)]
+    [DataClass(typeof(VmsPackage), SecurityCheck = Secured.ReadWrite)]
     public class RelayDataObject : CompositeDeviceDataObject, IAssignable
     {
         [DataMember]
         public AssignmentState AssignmentState
         {
-            get => (AssignmentState)this[MethodBase.GetCurrentMethod()];
+            get => (AssignmentState)(int)this[MethodBase.GetCurrentMethod()];
             set => this[MethodBase.GetCurrentMethod()] = (int)value;
         }
     }

@@ -162,7 +162,7 @@ namespace ObjectRepository.Packages.Vms
                 case 26: //10.0
                     foreach (EncoderDeviceDataObject encoder in helper.Broker[typeof(EncoderDeviceDataObject)])
                     {
-                        if (encoder.Platform < EncoderPlatformEnum.Cpp7_1 && encoder.NumEncoderStreams > 2)
+                        if (encoder.Platform < DevicePlatformEnum.Cpp73 && encoder.NumEncoderStreams > 2)
                         {
                             encoder.NumEncoderStreams = 2;
                         }

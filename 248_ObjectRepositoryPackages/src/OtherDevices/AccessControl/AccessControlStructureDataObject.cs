@@ -41,7 +41,7 @@ namespace ObjectRepository.Packages.OtherDevices.AccessControl
         /// <summary>
         /// Gets a collection of AccessControlSystemDeviceDataObjects.
         /// </summary>
-        [DataMember(typeof(AccessControlSystemDeviceDataObject), Binding.Hard)]
+        [DataMember(typeof(AccessControlSystemDeviceDataObject), Binding.Composite)]
         [Child]
         internal ValueCollection<AccessControlSystemDeviceDataObject> DevicesImp => new ValueCollection<AccessControlSystemDeviceDataObject>(this[MethodBase.GetCurrentMethod()], this);
 

@@ -4,31 +4,25 @@ using System.Reflection;
 using Ixdalin.Cctv.DeviceApi;
 
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Infrastructure.Services.Extensions;
-using Ixdalin.Vms.Shared.Infrastructure.Services.VMExceptions;
-
 using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.TypeSystem;
 using ObjectRepository.TypeSystem.DataAttributes;
-
-using IECWrapper = Ixdalin.Vms.Shared.Infrastructure.Services.ErrorCodeWrapper;
-
 namespace ObjectRepository.Packages.OtherDevices.AccessControl
 {
     /// <summary>
     /// Data object representing an AccessControlServer.
     /// </summary>
     [DataClass(typeof(OtherDevicesPackage))]
-    [AuditTrailClass(DomainCategory.Device, "DeviceType_Acs")]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_Acs")]
     public class AccessControlSystemDeviceDataObject : CompositeDeviceDataObject, INetworkDevice, IAcsEntity
     {
         /// <summary>
         /// Gets/sets the network address of the device used for communication.
         /// </summary>
         [DataMember]
-        [AuditTrailMember(DomainType.Device, nameof(NetworkAddress), IncludeMode.AlwaysIncluded)]
+        [AuditTrailMember(DomainType.Device, nameof(NetworkAddress), IncludeMode.Always)]
         public string NetworkAddress
         {
             // The same accessor pattern as every member here: the store is keyed by this
@@ -103,7 +97,7 @@ namespace ObjectRepository.Packages.OtherDevices.AccessControl
         /// <summary>
         /// Gets a collection of AccessControllers.
         /// </summary>
-        [DataMember(typeof(AccessControllerDeviceDataObject), Binding.Hard)]
+        [DataMember(typeof(AccessControllerDeviceDataObject), Binding.Composite)]
         [Child]
         public ValueCollection<AccessControllerDeviceDataObject> AccessControllers => new ValueCollection<AccessControllerDeviceDataObject>(this[MethodBase.GetCurrentMethod()], this);
     }

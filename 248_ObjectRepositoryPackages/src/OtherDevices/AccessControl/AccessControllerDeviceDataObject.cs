@@ -1,9 +1,6 @@
 using System.Reflection;
 
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Infrastructure.Services.Extensions;
-using Ixdalin.Vms.Shared.Infrastructure.Services.VMExceptions;
-
 using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
@@ -16,7 +13,7 @@ namespace ObjectRepository.Packages.OtherDevices.AccessControl
     /// Data object representing an AccessControler.
     /// </summary>
     [DataClass(typeof(OtherDevicesPackage))]
-    [AuditTrailClass(DomainCategory.Device, "DeviceType_AccessController")]
+    [AuditTrailClass(DomainCategory.Devices, "DeviceType_AccessController")]
     public class AccessControllerDeviceDataObject : CompositeDeviceDataObject, IAcsEntity
     {
         /// <summary>
@@ -36,21 +33,21 @@ namespace ObjectRepository.Packages.OtherDevices.AccessControl
         /// <summary>
         /// Gets a collection of assigned entrances.
         /// </summary>
-        [DataMember(typeof(EntranceDataObject), Binding.Hard)]
+        [DataMember(typeof(EntranceDataObject), Binding.Composite)]
         [Child]
         public ValueCollection<EntranceDataObject> Entrances => new ValueCollection<EntranceDataObject>(this[MethodBase.GetCurrentMethod()], this);
 
         /// <summary>
         /// Gets a collection of assigned relays.
         /// </summary>
-        [DataMember(typeof(ControllerRelayDeviceDataObject), Binding.Hard)]
+        [DataMember(typeof(ControllerRelayDeviceDataObject), Binding.Composite)]
         [Child]
         public ValueCollection<ControllerRelayDeviceDataObject> Relays => new ValueCollection<ControllerRelayDeviceDataObject>(this[MethodBase.GetCurrentMethod()], this);
 
         /// <summary>
         /// Gets a collection of assigned inputs.
         /// </summary>
-        [DataMember(typeof(ControllerInputDeviceDataObject), Binding.Hard)]
+        [DataMember(typeof(ControllerInputDeviceDataObject), Binding.Composite)]
         [Child]
         public ValueCollection<ControllerInputDeviceDataObject> Inputs => new ValueCollection<ControllerInputDeviceDataObject>(this[MethodBase.GetCurrentMethod()], this);
     }

@@ -1,22 +1,17 @@
 using System.Reflection;
 
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Infrastructure.Services.Extensions;
-using Ixdalin.Vms.Shared.Infrastructure.Services.VMExceptions;
-
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;
 using ObjectRepository.TypeSystem.DataAttributes;
-using ObjectRepository.TypeSystem.VmsRuleAttributes;
-
 namespace ObjectRepository.Packages.OtherDevices.AccessControl
 {
     /// <summary>
     /// Implementation of the credential reader data object.
     /// </summary>
     [DataClass(typeof(OtherDevicesPackage))]
-    [AuditTrailClass(DomainCategory.Device, "AcsCredentialReaderDeviceType")]
+    [AuditTrailClass(DomainCategory.Devices, "AcsCredentialReaderDeviceType")]
     public class CredentialReaderDeviceDataObject : CompositeDeviceDataObject, IAcsEntity, IAssignable
     {
         /// <summary>

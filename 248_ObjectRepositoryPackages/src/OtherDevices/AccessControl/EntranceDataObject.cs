@@ -6,8 +6,6 @@ using ObjectRepository.Packages.Devices;
 using ObjectRepository.TypeSystem;
 
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Infrastructure.Services.Extensions;
-
 namespace ObjectRepository.Packages.OtherDevices.AccessControl
 {
     /// <summary>
@@ -31,14 +29,14 @@ namespace ObjectRepository.Packages.OtherDevices.AccessControl
         /// Gets a collection of credential reader devices.
         /// </summary>
         [Child]
-        [DataMember(typeof(CredentialReaderDeviceDataObject), Binding.Hard)]
+        [DataMember(typeof(CredentialReaderDeviceDataObject), Binding.Composite)]
         public ValueCollection<CredentialReaderDeviceDataObject> Readers => new ValueCollection<CredentialReaderDeviceDataObject>(this[MethodBase.GetCurrentMethod()], this);
 
         /// <summary>
         /// Gets a collection of door devices.
         /// </summary>
         [Child]
-        [DataMember(typeof(DoorDeviceDataObject), Binding.Hard)]
+        [DataMember(typeof(DoorDeviceDataObject), Binding.Composite)]
         public ValueCollection<DoorDeviceDataObject> Doors => new ValueCollection<DoorDeviceDataObject>(this[MethodBase.GetCurrentMethod()], this);
     }
 }

@@ -1,6 +1,4 @@
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Infrastructure.Services.VMExceptions;
-
 namespace ObjectRepository.Packages.OtherDevices.AccessControl
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Reflection;
 using Ixdalin.Utilities;
 using ObjectRepository.TypeSystem;
-using ObjectRepository.TypeSystem.Verification;
 using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
@@ -58,7 +57,7 @@ namespace ObjectRepository.Packages.OtherDevices.IntrusionPanel
         /// The points within this area are stored as child objects.
         /// </summary>
         [Child]
-        [DataMember(typeof(IntrusionPanelPointDataObject), Binding.Volatile)]
+        [DataMember(typeof(IntrusionPanelPointDataObject), Binding.Composite)]
         public ValueCollection<IntrusionPanelPointDataObject> Points
         {
             get { return new ValueCollection<IntrusionPanelPointDataObject>(this[MethodInfo.GetCurrentMethod()], this); }

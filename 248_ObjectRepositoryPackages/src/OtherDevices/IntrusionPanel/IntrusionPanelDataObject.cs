@@ -53,7 +53,7 @@ namespace ObjectRepository.Packages.OtherDevices.IntrusionPanel
     /// checks and tracks an assignment state.
     /// </summary>
     [AuditTrailClass(DomainCategory.Runtime, "IntrusionPanelPointDeviceType")]
-    [DataClass(typeof(OtherDevicesPackage), SecurityCheck = Secured.Both)]
+    [DataClass(typeof(OtherDevicesPackage), SecurityCheck = Secured.ReadWrite)]
     public class IntrusionPanelPointDataObject : CompositeDeviceDataObject, IAssignable
     {
         public IntrusionPanelPointDataObject()

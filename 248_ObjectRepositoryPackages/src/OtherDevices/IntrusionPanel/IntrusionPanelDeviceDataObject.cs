@@ -1,6 +1,7 @@
 using System.Net;
 using System.Reflection;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
@@ -32,7 +33,7 @@ namespace ObjectRepository.Packages.OtherDevices.IntrusionPanel
         /// <summary>
         /// Gets or sets the network address (URI) of the device.
         /// </summary>
-        [AuditTrailMember(DomainType.IPv4, "NetworkAddress", IncludeMode.MandatoryIdentifier)]
+        [AuditTrailMember(DomainType.NetworkAddress, "NetworkAddress", IncludeMode.MandatoryIdentifier)]
         [DataMember]
         public string NetworkAddress
         {
@@ -65,7 +66,7 @@ namespace ObjectRepository.Packages.OtherDevices.IntrusionPanel
         /// Gets sets the the areas which belong to this intrusion panel 
         /// </summary>
         [Child]
-        [DataMember(typeof(IntrusionPanelAreaDataObject), Binding.Volatile)]
+        [DataMember(typeof(IntrusionPanelAreaDataObject), Binding.Composite)]
         public ValueCollection<IntrusionPanelAreaDataObject> Areas
         {
             get { return new ValueCollection<IntrusionPanelAreaDataObject>(this[MethodInfo.GetCurrentMethod()], this); }
@@ -75,7 +76,7 @@ namespace ObjectRepository.Packages.OtherDevices.IntrusionPanel
         /// Gets sets the the keypads which belong to this intrusion panel 
         /// </summary>
         [Child]
-        [DataMember(typeof(IntrusionPanelPointDataObject), Binding.Volatile)]
+        [DataMember(typeof(IntrusionPanelPointDataObject), Binding.Composite)]
         public ValueCollection<IntrusionPanelPointDataObject> Keypads
         {
             get { return new ValueCollection<IntrusionPanelPointDataObject>(this[MethodInfo.GetCurrentMethod()], this); }
@@ -85,7 +86,7 @@ namespace ObjectRepository.Packages.OtherDevices.IntrusionPanel
         /// Gets sets the the outputs which belong to this intrusion panel 
         /// </summary>
         [Child]
-        [DataMember(typeof(IntrusionPanelOutputDataObject), Binding.Volatile)]
+        [DataMember(typeof(IntrusionPanelOutputDataObject), Binding.Composite)]
         public ValueCollection<IntrusionPanelOutputDataObject> Outputs
         {
             get { return new ValueCollection<IntrusionPanelOutputDataObject>(this[MethodInfo.GetCurrentMethod()], this); }
@@ -95,7 +96,7 @@ namespace ObjectRepository.Packages.OtherDevices.IntrusionPanel
         /// Gets or sets the the doors which belong to this intrusion panel 
         /// </summary>
         [Child]
-        [DataMember(typeof(IntrusionPanelDoorDataObject), Binding.Volatile)]
+        [DataMember(typeof(IntrusionPanelDoorDataObject), Binding.Composite)]
         public ValueCollection<IntrusionPanelDoorDataObject> Doors
         {
             get { return new ValueCollection<IntrusionPanelDoorDataObject>(this[MethodInfo.GetCurrentMethod()], this); }

@@ -4,8 +4,6 @@ using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Resources;
 using ObjectRepository.TypeSystem;
-using ObjectRepository.TypeSystem.Verification;
-
 namespace ObjectRepository.Packages.OtherDevices.IntrusionPanel
 {
     /// <summary>
@@ -20,7 +18,7 @@ namespace ObjectRepository.Packages.OtherDevices.IntrusionPanel
         /// Gets the intrusion panels.
         /// </summary>
         [Child]
-        [DataMember(typeof(IntrusionPanelDeviceDataObject), Binding.Volatile)]
+        [DataMember(typeof(IntrusionPanelDeviceDataObject), Binding.Composite)]
         public ValueCollection<IntrusionPanelDeviceDataObject> IntrusionPanels
         {
             get { return new ValueCollection<IntrusionPanelDeviceDataObject>(this[MethodInfo.GetCurrentMethod()], this); }

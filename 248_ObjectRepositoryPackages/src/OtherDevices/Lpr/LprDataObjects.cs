@@ -7,6 +7,7 @@ using ObjectRepository.Packages.Devices;
 using ObjectRepository.TypeSystem.DataAttributes;
 using System.Net;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Utilities;
 
 namespace ObjectRepository.Packages.OtherDevices.Lpr
@@ -20,7 +21,7 @@ namespace ObjectRepository.Packages.OtherDevices.Lpr
     [InstanceLimit(1)]
     public class LprDevicesRootDataObject : CoreDataObject
     {
-        [DataMember(typeof(TattileCameraDataObject), Binding.Multi)]
+        [DataMember(typeof(TattileCameraDataObject), Binding.Composite)]
         [Child]
         public ValueCollection<TattileCameraDataObject> LprDevices
         {
@@ -35,7 +36,7 @@ namespace ObjectRepository.Packages.OtherDevices.Lpr
     [DataClass(typeof(OtherDevicesPackage))]
     public class TattileCameraDataObject : CompositeDeviceDataObject, INetworkDevice, IAssignable
     {
-        [AuditTrailMember(DomainType.Host, "NetworkAddress", IncludeMode.OldOnly)]
+        [AuditTrailMember(DomainType.NetworkAddress, "NetworkAddress", IncludeMode.OldOnly)]
         [DataMember]
         public string NetworkAddress
         {

@@ -1,13 +1,12 @@
 using System.Net;
 using System.Reflection;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;
-using ObjectRepository.TypeSystem.Verification;
-
 namespace ObjectRepository.Packages.OtherDevices.UnmonitoredSites
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;
 using ObjectRepository.Attributes;
@@ -30,7 +31,7 @@ namespace ObjectRepository.Packages.OtherDevices.UnmonitoredSites
         /// </summary>
         /// <value>The network device list.</value>
         [Child]
-        [DataMember(typeof(UnmonitoredNetworkDeviceDataObject), Binding.Volatile)]
+        [DataMember(typeof(UnmonitoredNetworkDeviceDataObject), Binding.Composite)]
         public ValueCollection<UnmonitoredNetworkDeviceDataObject> NetworkDeviceList
         {
             // Each read returns a new wrapper over the stored child list, so changes made through

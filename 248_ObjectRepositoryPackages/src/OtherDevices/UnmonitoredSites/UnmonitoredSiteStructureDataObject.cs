@@ -3,7 +3,6 @@ using System.Reflection;
 using ObjectRepository.Attributes;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.TypeSystem;
-using ObjectRepository.TypeSystem.Verification;
 using Ixdalin.Infrastructure.ArgumentGuard;
 using log4net;
 
@@ -77,7 +76,7 @@ namespace ObjectRepository.Packages.OtherDevices.UnmonitoredSites
         /// Gets internal list of sites.
         /// </summary>
         [Child]
-        [DataMember(typeof(UnmonitoredSiteDataObject), Binding.Volatile)]
+        [DataMember(typeof(UnmonitoredSiteDataObject), Binding.Composite)]
         internal ValueCollection<UnmonitoredSiteDataObject> SitesImp => new ValueCollection<UnmonitoredSiteDataObject>(this[MethodInfo.GetCurrentMethod()], this);
     }
 }

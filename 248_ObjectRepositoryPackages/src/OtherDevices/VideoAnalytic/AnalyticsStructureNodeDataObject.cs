@@ -11,7 +11,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
     [InstanceLimit(1)]
     public class AnalyticsStructureNodeDataObject : DataObject
     {
-        [DataMember(typeof(VideoAnalyticConnectorDataObject), Binding.Multi)]
+        [DataMember(typeof(VideoAnalyticConnectorDataObject), Binding.Composite)]
         public ValueCollection<VideoAnalyticConnectorDataObject> AnalyticsNodes
         {
             get
@@ -24,7 +24,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
         /// Obsolete. TRS nodes now live under TrsStructureNodeDataObject, and this member stays
         /// only so that data stored earlier loads.
         /// </summary>
-        [DataMember(typeof(TrsDataObject), Binding.Multi, IsObsolete = true)]
+        [DataMember(typeof(TrsDataObject), Binding.Composite, IsObsolete = true)]
         internal ValueCollection<TrsDataObject> TrsNodes
         {
             get

@@ -11,7 +11,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
     [DataClass(typeof(OtherDevicesPackage))]
     public class AuthorizedSubjectGroupsDataItem : CoreDataItem
     {
-        [DataMember(typeof(SubjectGroupDataObject), Binding.Internal)]
+        [DataMember(typeof(SubjectGroupDataObject), Binding.Aggregate)]
         public ValueCollection<SubjectGroupDataObject> SubjectGroups
         {
             get

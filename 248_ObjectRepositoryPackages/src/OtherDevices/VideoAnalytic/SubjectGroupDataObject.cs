@@ -17,7 +17,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
         /// Names are compared without regard to case, must be unique, and an empty string counts as
         /// null.
         /// </summary>
-        [AuditTrailMember(DomainType.Name, "SubjectGroupName", IncludeMode.Always)]
+        [AuditTrailMember(DomainType.DisplayName, "SubjectGroupName", IncludeMode.Always)]
         [DataMember(CaseInsensitive = true)]
         [Unique(Instant = true)]
         [NotNull(TriggerStringEmpty = true)]
@@ -41,7 +41,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
         /// GetValue(typeof(Color)), not a plain cast.
         /// </summary>
         [DataMember(typeof(Color))]
-        [AuditTrailMember(DomainType.Text, "AlarmColor", IncludeMode.Always, ConverterType.ArgbColor)]
+        [AuditTrailMember(DomainType.Text, "AlarmColor", IncludeMode.Always, ConverterType.Color)]
         public Color DisplayColor
         {
             get

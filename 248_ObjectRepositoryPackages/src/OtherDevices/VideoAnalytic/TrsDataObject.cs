@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Utilities;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
@@ -17,7 +18,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
     [AuditTrailClass(DomainCategory.Runtime, "DeviceType_Trs")]
     public class TrsDataObject : DeviceDataObject, INetworkDevice, IAssignable
     {
-        [AuditTrailMember(DomainType.Host, "NetworkAddress", IncludeMode.OldOnly)]
+        [AuditTrailMember(DomainType.NetworkAddress, "NetworkAddress", IncludeMode.OldOnly)]
         [DataMember]
         public string NetworkAddress
         {
@@ -84,7 +85,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
             }
         }
 
-        [DataMember(typeof(TrsVideoStreamDataObject), Binding.Multi)]
+        [DataMember(typeof(TrsVideoStreamDataObject), Binding.Composite)]
         public ValueCollection<TrsVideoStreamDataObject> VideoSources
         {
             get

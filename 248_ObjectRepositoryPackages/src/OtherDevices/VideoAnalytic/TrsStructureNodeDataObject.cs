@@ -14,7 +14,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
     public class TrsStructureNodeDataObject : CoreDataObject
     {
         [Child]
-        [DataMember(typeof(TrsDataObject), Binding.Multi)]
+        [DataMember(typeof(TrsDataObject), Binding.Composite)]
         public ValueCollection<TrsDataObject> TrsNodes
         {
             get

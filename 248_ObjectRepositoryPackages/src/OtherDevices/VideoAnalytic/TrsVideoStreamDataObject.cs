@@ -48,7 +48,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
         /// <summary>
         /// Read-only and taken from the camera. The audit trail records only its old value.
         /// </summary>
-        [AuditTrailMember(DomainType.Host, "NetworkAddress", IncludeMode.OldOnly)]
+        [AuditTrailMember(DomainType.NetworkAddress, "NetworkAddress", IncludeMode.OldOnly)]
         public string NetworkAddress
         {
             get
@@ -75,7 +75,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
         /// Binding.Link only references the camera, so deleting the stream leaves the camera in
         /// place.
         /// </summary>
-        [DataMember(Binding.Link)]
+        [DataMember(Binding.Aggregate)]
         public CameraDataObject Camera
         {
             get
@@ -147,7 +147,7 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
         /// <summary>
         /// Subject groups whose members this stream may recognise.
         /// </summary>
-        [DataMember(Binding.Multi)]
+        [DataMember(Binding.Composite)]
         public AuthorizedSubjectGroupsDataItem AuthorizedSubjectGroups
         {
             get

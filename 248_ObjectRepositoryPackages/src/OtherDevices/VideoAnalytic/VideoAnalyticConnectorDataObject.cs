@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Utilities;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.Vms;

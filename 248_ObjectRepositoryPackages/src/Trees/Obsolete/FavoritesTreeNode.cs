@@ -50,7 +50,7 @@ namespace ObjectRepository.Packages.Trees.Obsolete
         /// <summary>
         /// Gets or sets the parent.
         /// </summary>
-        [DataMember(Binding.Reference)]
+        [DataMember(Binding.Aggregate)]
         public FavoritesTreeNode Parent
         {
             // The double cast first turns the stored value into DataObject and then into
@@ -99,7 +99,7 @@ namespace ObjectRepository.Packages.Trees.Obsolete
         /// </summary>
         /// <value>The children, referenced with relations.</value>
         [Child]
-        [DataMember(typeof(FavoritesTreeNode), Binding.Relation)]
+        [DataMember(typeof(FavoritesTreeNode), Binding.Composite)]
         public ValueCollection<FavoritesTreeNode> Children
         {
             get
@@ -184,7 +184,7 @@ namespace ObjectRepository.Packages.Trees.Obsolete
         /// Gets or sets the owner.
         /// </summary>
         /// <value>The owner.</value>
-        public DataObject Owner
+        public object Owner
         {
             get { return this.Parent; }
             // An owner that is not a FavoritesTreeNode is stored as a null Parent.
@@ -206,6 +206,8 @@ namespace ObjectRepository.Packages.Trees.Obsolete
         {
             get { return this.Children; }
         }
+
+        object ITreeNode.LinkedObject => LinkedObject;
 
         /// <summary>
         /// Gets or sets the criteria.

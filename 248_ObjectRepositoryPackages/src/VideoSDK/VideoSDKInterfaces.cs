@@ -1,0 +1,63 @@
+using Ixdalin.Cctv.DeviceApi;
+using ObjectRepository.Packages.Core;
+using ObjectRepository.Packages.Vms;
+
+namespace ObjectRepository.Packages.VideoSDK
+{
+    /// <summary>
+    /// A device the video SDK connects to: the connection string, the SDK proxy (ProgId) and the protocols to connect with.
+    /// </summary>
+    public interface VideoSDKConnectable
+    {
+        string ConnectionString { get; }
+
+        string ProgId { get; set; }
+
+        string Protocol { get; }
+
+        StreamingProtocol StreamingProtocol { get; }
+    }
+
+    /// <summary>
+    /// A device reached through the video SDK.
+    /// </summary>
+    public interface ISDKDevice
+    {
+    }
+
+    /// <summary>
+    /// A camera reached through the video SDK: its video input on the parent device.
+    /// </summary>
+    public interface VideoSDKCameraDataObject
+    {
+        int VideoInputNumber { get; }
+
+        VideoSDKConnectable ParentDevice { get; }
+
+        AudioDeviceDataObject AudioDevice { get; }
+    }
+
+    /// <summary>
+    /// The dome (PTZ) settings of a camera reached through the video SDK.
+    /// </summary>
+    public interface VideoSDKDomeCamera
+    {
+        bool IsDomeCamera { get; }
+
+        int DomePort { get; }
+
+        string DomeProtocol { get; }
+
+        int DomeAddress { get; }
+
+        int DomeLeaseTime { get; }
+
+        ValueCollection<AuxCommandDataObject> AuxCommands { get; }
+
+        int MaxAuxCommands { get; set; }
+
+        ValueCollection<PredefinedPositionDataObject> PredefinedPositions { get; }
+
+        int MaxPredefinedPositions { get; set; }
+    }
+}
