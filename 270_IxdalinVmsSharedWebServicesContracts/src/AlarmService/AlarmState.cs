@@ -1,0 +1,35 @@
+namespace Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Life-cycle state of an alarm as server and clients exchange it.
+    /// </summary>
+    [DataContract]
+    public enum AlarmState
+    {
+        [EnumMember] New = 0,
+        [EnumMember] Accepted,
+        [EnumMember] Cleared,
+        [EnumMember] NotAccepted,
+        [EnumMember] Unaccepted,
+        [EnumMember] Acknowledged,
+        [EnumMember] Active,
+        [EnumMember] Alarm,
+        [EnumMember] Workflow,
+        [EnumMember] Deactivate,
+        [EnumMember] SecondPage,
+        [EnumMember] RecordingStopped,
+    }
+
+    /// <summary>
+    /// Answer to a requested alarm state change.
+    /// </summary>
+    [DataContract]
+    public enum ChangeStateResult
+    {
+        [EnumMember] Success = 0,
+        [EnumMember] Failure,
+        [EnumMember] TriggeringEventStateLasts,
+    }
+}
