@@ -30,6 +30,7 @@ using System.Windows.Forms;
 using Application = Ixdalin.HostApplication.ApiHost.Application;
 using MessageBox = System.Windows.Forms.MessageBox;
 using Resources = Ixdalin.HostApplication.Gui.Resources;
+using Appearance = Ixdalin.HostApplication.Api.Appearance;
 
 namespace Ixdalin.HostApplication.GuiHost
 {
