@@ -941,6 +941,10 @@ namespace ObjectRepository
 			classHeader.RemoveDependency(dependency);
 		}
 
+		public DependencyInfo[] GetDependencies() { return GetDependencies(this); }
+
+		public void RemoveDependency(DependencyInfo dependency) { RemoveDependency(this, dependency); }
+
 		/// <summary>
 		/// Follows a chain of reference members. It returns a null accessor as soon as a link is
 		/// null, and the last code is read from the final object.
@@ -963,6 +967,8 @@ namespace ObjectRepository
 			else
 				return ObjectId.Null;
 		}
+
+		public ObjectId GetObjectId() { return GetObjectId(this); }
 
 		public static ValueAccessor GetValue(DataObject o, string memberName)
 		{

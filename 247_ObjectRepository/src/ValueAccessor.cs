@@ -383,6 +383,13 @@ namespace ObjectRepository
 		}
 		#endregion
 
+		/// <summary>The accessor method of the data member property being executed: the key of the DataObject indexer.</summary>
+		public static System.Reflection.MethodInfo CurrentMethodInfo
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			get { return (System.Reflection.MethodInfo)new System.Diagnostics.StackFrame(1).GetMethod(); }
+		}
+
 		internal void CopyFrom(ValueAccessor v)
 		{
 			content = v.content;

@@ -26,6 +26,19 @@ namespace ObjectRepository.Packages.Core
         }
     }
 
+    /// <summary>
+    /// The same order as NamedObjectComparer, for typed lists.
+    /// </summary>
+    public class NamedObjectComparer<T> : System.Collections.Generic.IComparer<T>
+    {
+        private readonly NamedObjectComparer comparer = new NamedObjectComparer();
+
+        public int Compare(T x, T y)
+        {
+            return comparer.Compare(x, y);
+        }
+    }
+
     public interface NamedObject
     {
         string DisplayName { get; set; }

@@ -169,7 +169,12 @@ namespace ObjectRepository.Packages.Core
             innerList.RemoveAll(value);
         }
 
-        public Object[] ToArray()
+        public T[] ToArray()
+        {
+            return (T[])innerList.ToArray(typeof(T));
+        }
+
+        Object[] IValueList.ToArray()
         {
             return innerList.ToArray();
         }

@@ -278,6 +278,16 @@ namespace ObjectRepository.Packages.Nvr
             set { CameraDisplayName = value; }
         }
         
+        /// <summary>
+        /// Whether a second stream profile is set for the camera (an ONVIF camera then takes two channels).
+        /// </summary>
+        [DataMember]
+        public bool Stream2ProfileSet
+        {
+            get { return (bool)this[System.Reflection.MethodBase.GetCurrentMethod()]; }
+            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = value; }
+        }
+
         [DataMember]
         public bool IsPanoramicCamera
         {

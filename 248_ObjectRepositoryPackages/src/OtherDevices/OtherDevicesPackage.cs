@@ -4,6 +4,8 @@ using ObjectRepository.Packages.OtherDevices.IntrusionPanel;
 using ObjectRepository.Packages.OtherDevices.Lpr;
 using ObjectRepository.Packages.OtherDevices.TaskActivityMonitor;
 using ObjectRepository.Packages.OtherDevices.UnmonitoredSites;
+using Ixdalin.Vms.Core.EventTreeDefines;
+using Ixdalin.Vms.Core.TaskRegistryInterface;
 using ObjectRepository.Packages.OtherDevices.VideoAnalytic;
 using ObjectRepository.Packages.Resources;
 using ObjectRepository.TypeSystem;

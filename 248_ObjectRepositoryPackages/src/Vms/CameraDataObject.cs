@@ -251,7 +251,7 @@ namespace ObjectRepository.Packages.Vms
             // Returns an empty credential, not null, when the parent is not a network device.
             get
             {
-                INetworkDevice networkDevice = Parent as INetworkDevice;
+                var networkDevice = Parent as Ixdalin.Cctv.DeviceApi.INetworkDevice;
                 if (networkDevice == null)
                 {
                     return new NetworkCredential();

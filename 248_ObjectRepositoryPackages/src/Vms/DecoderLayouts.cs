@@ -10,6 +10,15 @@ using System.Reflection;
 namespace ObjectRepository.Packages.Vms
 {
     /// <summary>
+    /// The decoder layouts by name, with the codes of DecoderLayoutCodes.
+    /// </summary>
+    public enum DecoderLayoutCode
+    {
+        FullSizeView = 1,
+        Quad = 2,
+    }
+
+    /// <summary>
     /// Packs a decoder layout into an int: bits 0-3 hold the size, bits 4-7 the thumbnail count,
     /// bits 8-11 the orientation, bits 12-15 the extra columns.
     /// </summary>

@@ -101,3 +101,39 @@ namespace ObjectRepository.Packages.Vms
         bool TryGetGopStructure(out VcsAvcGopStructure gop);
     }
 }
+
+namespace ObjectRepository.Packages.Vms
+{
+    /// <summary>
+    /// A camera that can be moved (dome), with its stored aux commands and predefined positions.
+    /// </summary>
+    public interface IDomeCamera
+    {
+        string DomeProtocol { get; }
+
+        int DomeAddress { get; }
+
+        ValueCollection<AuxCommandDataObject> AuxCommands { get; }
+
+        int MaxAuxCommands { get; set; }
+
+        ValueCollection<PredefinedPositionDataObject> PredefinedPositions { get; }
+
+        int MaxPredefinedPositions { get; set; }
+    }
+
+    /// <summary>
+    /// A camera of a DVR; it offers no aux commands.
+    /// </summary>
+    public interface IDvrCamera
+    {
+    }
+
+    /// <summary>
+    /// A camera whose live audio and reference image may be unsupported.
+    /// </summary>
+    public interface IRestrictedLiveCamera
+    {
+        bool SupportsLiveAudioReferenceImage { get; }
+    }
+}

@@ -234,7 +234,7 @@ namespace ObjectRepository.Packages.Vms
                 case ChipSet.Sahara: return true;
                 default:
                     // only RecordingQualityPredefinedDataObjects are supported, but not RecordingQualityCustomDataObjects
-                    return (value == null || value.QualityType != RecQualityTypeEnum.Predefined);
+                    return (value == null || value is RecordingQualityPredefinedDataObject);
             }
         }
 
