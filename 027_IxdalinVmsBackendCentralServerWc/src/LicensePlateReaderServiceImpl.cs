@@ -7,6 +7,7 @@ using Ixdalin.Vms.Shared.WebServices.Contracts;
 using Ixdalin.Vms.Shared.WebServices.Contracts.LicensePlateReader;
 using Ixdalin.Vms.Shared.WebServices.Contracts.Shared;
 using Ixdalin.Vms.Server.Lpr.LprWrapper.Contracts.Models;
+using VersionInformation = Ixdalin.Vms.Shared.WebServices.Contracts.VersionInformation;
 
 namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.LicensePlateReaderService
 {

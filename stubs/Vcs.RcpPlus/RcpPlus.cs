@@ -1,6 +1,6 @@
 // Stand-in for Vcs.RcpPlus, the RCP+ client library. An RcpClient talks to a stand-in device of StandInRcpDevices
 // (found by the host of its connection string): a request with a payload stores it as the device's value for
-// (op code, number) and succeeds; a request without payload answers the stored value, or fails with
+// (op code, number) and succeeds, answering what SetAnswer gave for the op code, if anything; a request without payload answers the stored value, or fails with
 // RcpStatus.ERROR when nothing was written; an unknown host answers RcpStatus.TIMEOUT. Callbacks run on the
 // thread pool as replies from a device do. Numbers are big-endian, strings UTF-16BE with a 0 terminator.
 using System;
@@ -14,6 +14,14 @@ namespace Vcs.RcpPlus
 {
     public enum OpCode : uint
     {
+    }
+
+    /// <summary>Command codes of the recording manager's configuration commands (cast to OpCode).</summary>
+    public enum CommandCode : uint
+    {
+        CONFIG_VRM_LUN_FORMAT_STRT = 0x0C000D01,
+        CONFIG_VRM_LUN_FORMAT_STAT = 0x0C000D02,
+        CONFIG_VRM_LUN_FORMAT_IND = 0x0C000D03,
     }
 
     public static class RcpOpCodes
@@ -123,6 +131,7 @@ namespace Vcs.RcpPlus
     public class StandInRcpDevice
     {
         private readonly Dictionary<Tuple<OpCode, ushort>, byte[]> values = new Dictionary<Tuple<OpCode, ushort>, byte[]>();
+        private readonly Dictionary<OpCode, byte[]> answers = new Dictionary<OpCode, byte[]>();
         private readonly Dictionary<long, Tuple<RcpCallback, object, OpCode[]>> subscribers = new Dictionary<long, Tuple<RcpCallback, object, OpCode[]>>();
         private long nextSubscriberId;
 
@@ -131,6 +140,18 @@ namespace Vcs.RcpPlus
         public void SetValue(OpCode opCode, ushort number, byte[] value)
         {
             lock (values) values[Tuple.Create(opCode, number)] = value;
+        }
+
+        /// <summary>Sets what the device answers to requests of the op code that carry a payload.</summary>
+        public void SetAnswer(OpCode opCode, byte[] answer)
+        {
+            lock (values) answers[opCode] = answer;
+        }
+
+        internal byte[] GetAnswer(OpCode opCode)
+        {
+            byte[] answer;
+            lock (values) return answers.TryGetValue(opCode, out answer) ? answer : null;
         }
 
         public byte[] GetValue(OpCode opCode, ushort number)
@@ -245,6 +266,7 @@ namespace Vcs.RcpPlus
             else if (request.Length > 0)
             {
                 device.SetValue(opCode, number, request);
+                answer = device.GetAnswer(opCode);
                 header.status = (byte)RcpStatus.SUCCESS;
             }
             else
