@@ -15,6 +15,14 @@ namespace Ixdalin.Vms.SDK
         }
 
         public Guid Id { get; private set; }
+
+        /// <summary>
+        /// True for the empty object a manager hands out when it knows no device of that number.
+        /// </summary>
+        public bool IsNull
+        {
+            get { return this.Id == Guid.Empty; }
+        }
     }
 
     /// <summary>
