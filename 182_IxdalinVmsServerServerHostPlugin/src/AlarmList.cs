@@ -346,7 +346,7 @@ namespace Ixdalin.Vms.Server.ServerHostPlugins.AlarmService.Impl
                     if (phase == StartPhase.Finished)
                     {
                         var aggregationResult = alarmAggregationController.Aggregate(alarm);
-                        if (aggregationResult != AggregationResult.Alarm)
+                        if (aggregationResult != AggregationResult.NewAlarm)
                         {
                             return;
                         }
