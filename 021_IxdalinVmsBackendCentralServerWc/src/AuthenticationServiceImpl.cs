@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.ServiceModel;
 using Contracts = Ixdalin.Vms.Shared.WebServices.Contracts;
+using VersionInformation = Ixdalin.Vms.Shared.WebServices.Contracts.VersionInformation;
 
 namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.AuthenticationService
 {

@@ -10,6 +10,7 @@ using ObjectRepository.Elements;
 using ObjectRepository.Storage;
 using ObjectRepository.Types;
 using TypeCode = ObjectRepository.Types.TypeCode;
+using VersionInformation = Ixdalin.Vms.Shared.WebServices.Contracts.VersionInformation;
 
 namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.RepositoryService
 {

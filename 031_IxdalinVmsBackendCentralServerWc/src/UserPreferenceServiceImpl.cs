@@ -7,6 +7,7 @@ using Ixdalin.Vms.Shared.UserService;
 using Ixdalin.Vms.Shared.WebServices.Contracts;
 using Ixdalin.Vms.Shared.WebServices.Contracts.Shared;
 using Ixdalin.Vms.Shared.WebServices.Contracts.UserPreferences;
+using VersionInformation = Ixdalin.Vms.Shared.WebServices.Contracts.VersionInformation;
 
 namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.UserPreferenceService
 {

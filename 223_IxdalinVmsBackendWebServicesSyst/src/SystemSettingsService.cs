@@ -187,7 +187,7 @@ namespace Ixdalin.Vms.Backend.WebServices.SystemSettings
 
         private static NetworkAdapterConfigurationData[] GetAdapterConfigurationsImpl()
         {
-            var configurations = NetworkManagementService.GetAllAdapterConfigurations();
+            var configurations = NetworkManagementService.GetAllAdapterConfigurations(System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces);
 
             var configurationsData = new NetworkAdapterConfigurationData[configurations.Count];
 
@@ -214,7 +214,7 @@ namespace Ixdalin.Vms.Backend.WebServices.SystemSettings
                                                                NetworkAdapterConfigurationData newConfiguration)
         {
             // The adapter is chosen by the Name inside the new configuration.
-            var netMgmt = new NetworkManagementService(newConfiguration.Name);
+            var netMgmt = NetworkManagementService.Create(System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces, newConfiguration.Name);
             // In DHCP mode the static address, mask, gateway and DNS fields are not applied.
             if (newConfiguration.DhcpModeEnabled)
             {
