@@ -1,0 +1,49 @@
+using System;
+
+namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
+{
+    /// <summary>
+    /// The kind of device a network address belongs to; decides whether two devices may share an address
+    /// (AddressTypesExtensions.IsEqualAddressOk compares single kinds). Flags, so a search can name several kinds.
+    /// The scan's names for a kind (VrmPrimary, StorageGateway, Dvr, VIDOSNVR, OnvifEncoder) are the same values as
+    /// the kinds the validator gives the configured devices, so a scanned device is checked like a configured one.
+    /// </summary>
+    [Flags]
+    public enum AddressTypes
+    {
+        Unspecified = 0,
+        Encoder = 1 << 0,
+        Decoder = 1 << 1,
+        Vrm = 1 << 2,
+        VrmFailover = 1 << 3,
+        StreamingGateway = 1 << 4,
+        DvrServer = 1 << 5,
+        LocalStorageDevice = 1 << 6,
+        Workstation = 1 << 7,
+        SnmpTrapManager = 1 << 8,
+        DiBosServer = 1 << 9,
+        AutoDetected = 1 << 10,
+        OnvifDevice = 1 << 11,
+        AccessControlLprEntryReader = 1 << 12,
+        AccessControlSystemDevice = 1 << 13,
+
+        /// <summary>Configuration address of an access control system.</summary>
+        ConfigUrl = 1 << 14,
+
+        /// <summary>Event address of an access control system.</summary>
+        EventUrl = 1 << 15,
+
+        VrmPrimary = Vrm,
+        StorageGateway = StreamingGateway,
+        Dvr = DvrServer,
+        VIDOSNVR = LocalStorageDevice,
+        OnvifEncoder = OnvifDevice,
+
+        /// <summary>Every kind of device.</summary>
+        AllDevices = Encoder | Decoder | Vrm | VrmFailover | StreamingGateway | DvrServer | LocalStorageDevice | Workstation
+                     | SnmpTrapManager | DiBosServer | AutoDetected | OnvifDevice | AccessControlLprEntryReader | AccessControlSystemDevice,
+
+        /// <summary>Every kind of device and every access control system address.</summary>
+        All = AllDevices | ConfigUrl | EventUrl,
+    }
+}
