@@ -259,7 +259,7 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
 
             // Pumps messages so the new status is painted while the download runs inside the OK
             // handler.
-            Application.DoEvents();
+            System.Windows.Forms.Application.DoEvents();
         }
 
         public void SetFinalAuthenticationData(AuthenticationData final)

@@ -225,7 +225,7 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
             this.login = new System.Windows.Forms.Panel();
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnOK = new System.Windows.Forms.Button();
-            this.applicationLoginTagUserControl = new Ixdalin.HostApplication.GuiHost.ApplicationLoginTagUserControl();
+            this.applicationLoginTagUserControl = new Ixdalin.HostApplication.GuiHost.GuiElements.ApplicationLoginTagUserControl();
             this.labelStatus = new Infragistics.Win.Misc.UltraLabel();
             this.login.SuspendLayout();
             this.SuspendLayout();

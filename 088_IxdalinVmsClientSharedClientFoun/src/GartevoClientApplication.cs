@@ -12,6 +12,7 @@ using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
+using Appearance = Ixdalin.HostApplication.Api.Appearance;
 
 namespace Ixdalin.Vms.Client.Shared.ClientFoundation
 {

@@ -19,32 +19,35 @@ namespace Ixdalin.Controls.EventItemBasedComboBox
         {
         }
 
-        public EventItemEntry(string displayText, string value)
+        public EventItemEntry(string displayText, string additionalData)
         {
             DisplayText = displayText ?? string.Empty;
-            Value = value ?? string.Empty;
+            AdditionalData = additionalData ?? string.Empty;
         }
 
         public string DisplayText { get; }
 
-        public string Value { get; }
+        /// <summary>
+        /// The value the entry stands for, e.g. the address of a connection.
+        /// </summary>
+        public string AdditionalData { get; }
 
         /// <summary>
         /// The value alone, without the text shown.
         /// </summary>
         public string GetSeparatedEntry()
         {
-            return Value;
+            return AdditionalData;
         }
 
         public override bool Equals(object obj)
         {
-            return obj is EventItemEntry other && string.Equals(Value, other.Value, StringComparison.OrdinalIgnoreCase);
+            return obj is EventItemEntry other && string.Equals(AdditionalData, other.AdditionalData, StringComparison.OrdinalIgnoreCase);
         }
 
         public override int GetHashCode()
         {
-            return StringComparer.OrdinalIgnoreCase.GetHashCode(Value);
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(AdditionalData);
         }
 
         public override string ToString()

@@ -308,6 +308,7 @@ namespace Infragistics.Win.UltraWinDock
     public enum DockAreaLayoutStyle { Default, FillContainer, SizeToControl }
     public enum PaneDoubleClickAction { Default, None, ToggleDockState, ToggleMaximize }
     public enum ChildPaneStyle { TabGroup, HorizontalSplit, VerticalSplit, SlidingGroup }
+    public enum DockedLocation { Floating, DockedLeft, DockedRight, DockedTop, DockedBottom }
 
     public class DockablePaneSettings
     {
@@ -339,6 +340,7 @@ namespace Infragistics.Win.UltraWinDock
         public Size ImageSizeTab { get; set; }
         public bool UseDefaultContextMenus { get; set; }
         public DockablePaneSettings DefaultPaneSettings { get; } = new DockablePaneSettings();
+        public DockAreasCollection DockAreas { get; } = new DockAreasCollection();
 
         public void BeginInit() { }
 
@@ -383,5 +385,17 @@ namespace Infragistics.Win.UltraWinDock
         public DockableGroupPane(string key) : base(key) { }
 
         public ChildPaneStyle ChildPaneStyle { get; set; }
+        public DockablePanesCollection Panes { get; } = new DockablePanesCollection();
     }
+
+    public class DockAreaPane : DockableGroupPane
+    {
+        public DockAreaPane(DockedLocation dockedLocation, string key) : base(key) { DockedLocation = dockedLocation; }
+
+        public DockedLocation DockedLocation { get; }
+    }
+
+    public class DockablePanesCollection : List<DockablePaneBase> { }
+
+    public class DockAreasCollection : List<DockAreaPane> { }
 }

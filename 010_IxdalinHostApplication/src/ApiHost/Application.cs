@@ -11,9 +11,9 @@ using log4net.Config;
 namespace Ixdalin.HostApplication.ApiHost
 {
     /// <summary>
-    /// Base of the host applications: runs the start (progress indicator, Load), the message loop
-    /// and the stop (Unload), handles unhandled exceptions and restarts, through the supervisor
-    /// process when one watches the application.
+    /// Base of the host applications: runs their life (update check, log-on, start with progress
+    /// indicator and Load, exit with Unload), handles unhandled exceptions and restarts, through the
+    /// supervisor process when one watches the application.
     /// </summary>
     public abstract class Application : IApplication
     {
@@ -91,9 +91,12 @@ namespace Ixdalin.HostApplication.ApiHost
         protected ISupervisorProxy SupervisorProxy { get; }
 
         /// <summary>
-        /// Starts the application and runs the message loop; returns when the application has stopped.
+        /// Runs the life of the application: the software update check, the log-on, then
+        /// <see cref="Start()"/>, which returns when the application has ended (a concrete application
+        /// runs its message loop there), and finally <see cref="Exit"/>. A failed update check or
+        /// log-on goes straight to Exit.
         /// </summary>
-        public void Start()
+        void IApplication.Start()
         {
             if (this.status != ApplicationStatus.Stopped || this.stopRequested)
             {
@@ -108,33 +111,89 @@ namespace Ixdalin.HostApplication.ApiHost
                 this.SupervisorProxy.RetrieveAuthenticationData();
             }
 
+            if (this.TryUpdateSoftwareVersion())
+            {
+                this.Log.Info("A new software version is being installed; the application ends.");
+            }
+            else if (!this.Authenticate())
+            {
+                this.Log.Info("Log-on failed or cancelled; the application ends.");
+            }
+            else
+            {
+                this.Authenticated();
+                this.Start();
+            }
+
+            this.Exit();
+        }
+
+        /// <summary>
+        /// True when a new software version is being installed, so this instance has to end. The
+        /// base has no update to install.
+        /// </summary>
+        protected virtual bool TryUpdateSoftwareVersion()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Logs the user on; false when it failed or was cancelled. The base needs no log-on.
+        /// </summary>
+        protected virtual bool Authenticate()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Runs after a successful log-on, before the start.
+        /// </summary>
+        protected virtual void Authenticated()
+        {
+        }
+
+        /// <summary>
+        /// Loads the application under the progress indicator and reports it started; the indicator
+        /// stays up for the caller to stop, unless the load fails. False when a stop was requested
+        /// meanwhile (e.g. a cancelled login).
+        /// </summary>
+        protected virtual bool Start()
+        {
             this.startProgressIndicator = this.GetProgressIndicator(this.GetNumberOfStepsForProgressIndicator());
             try
             {
                 this.Load();
             }
-            finally
+            catch
             {
                 this.startProgressIndicator.Stop();
+                throw;
             }
 
-            // A stop requested during the start (e.g. a cancelled login) ends the application here.
             if (this.stopRequested)
             {
-                return;
+                this.startProgressIndicator.Stop();
+                return false;
             }
 
             this.status = ApplicationStatus.Started;
             this.Started?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
 
-            System.Windows.Forms.Application.Run();
+        /// <summary>
+        /// Ends the application after its life: stops it when that has not happened yet.
+        /// </summary>
+        protected virtual void Exit()
+        {
+            this.Stop();
         }
 
         /// <summary>
         /// Stops the application: raises Stopping, unloads and ends the message loop. False when
         /// it is already stopping.
         /// </summary>
-        public bool Stop()
+        protected virtual bool Stop()
         {
             if (this.stopRequested)
             {

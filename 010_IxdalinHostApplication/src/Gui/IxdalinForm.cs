@@ -14,6 +14,12 @@ namespace Ixdalin.HostApplication.Gui
         private Api.Appearance appearance;
 
         /// <summary>
+        /// Set by tools that show the form on its own, without the application around it (previews,
+        /// UI tests): the form then shows sample content and skips the work that needs the application.
+        /// </summary>
+        public bool TestMode { get; set; }
+
+        /// <summary>
         /// Applies the appearance to the form; derived forms add their own styling.
         /// </summary>
         protected virtual void OnAppearanceChanged(Api.Appearance appearance)

@@ -34,6 +34,7 @@ using Appearance = Ixdalin.HostApplication.Api.Appearance;
 
 namespace Ixdalin.HostApplication.GuiHost
 {
+    using Resources = Ixdalin.HostApplication.Gui.Resources;
     /// <summary>
     /// This class contains all members related to application management that should not be
     /// conern/ not be known to other client applications, namely LogOff.
@@ -696,7 +697,7 @@ namespace Ixdalin.HostApplication.GuiHost
                     return;
                 }
 
-                MessageBox.Show(Resources.SingleInstanceAllowed, System.Windows.Forms.Application.ExecutablePath);
+                System.Windows.Forms.MessageBox.Show(Resources.SingleInstanceAllowed, System.Windows.Forms.Application.ExecutablePath);
                 mutex.ReleaseMutex();
             }
         }

@@ -1,4 +1,4 @@
-using Ixdalin.Gui.FrontEnd.Framework.Support;
+using Ixdalin.HostApplication.Gui.FrontEnd.Framework.Support;
 using ObjectRepository;
 
 namespace Ixdalin.HostApplication.Gui.Layout

@@ -1,0 +1,63 @@
+using System;
+using System.Windows.Forms;
+using Ixdalin.HostApplication.Api;
+using Ixdalin.IoCServiceProvider;
+
+namespace Ixdalin.HostApplication.GuiHost
+{
+    /// <summary>
+    /// A panel of the client that follows the appearance of the host application: it is styled when it loads and
+    /// again each time the appearance changes (the control counterpart of Gui.IxdalinForm).
+    /// </summary>
+    public class IxdalinControl : UserControl
+    {
+        private Api.Appearance appearance;
+
+        /// <summary>
+        /// Applies the appearance to the control and its children; derived controls add their own styling.
+        /// </summary>
+        public virtual void OnAppearanceChanged(Api.Appearance appearance)
+        {
+            appearance.ApplyTo(this);
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+
+            // Outside a running application (designer, tests) there is no appearance to follow.
+            IGuiApplication application = null;
+            try
+            {
+                application = DesignMode ? null : ServiceProvider.GetObject<IGuiApplication>();
+            }
+            catch (InvalidOperationException)
+            {
+                // No service provider is set up.
+            }
+
+            if (application != null && application.Appearance != null)
+            {
+                appearance = application.Appearance;
+                appearance.Changed += OnApplicationAppearanceChanged;
+                OnAppearanceChanged(appearance);
+            }
+        }
+
+        protected override void OnHandleDestroyed(EventArgs e)
+        {
+            if (appearance != null)
+            {
+                appearance.Changed -= OnApplicationAppearanceChanged;
+                appearance = null;
+            }
+
+            base.OnHandleDestroyed(e);
+        }
+
+        private void OnApplicationAppearanceChanged(Api.Appearance changed)
+        {
+            OnAppearanceChanged(changed);
+        }
+    }
+}
