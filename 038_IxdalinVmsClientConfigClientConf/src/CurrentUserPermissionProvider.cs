@@ -1,7 +1,6 @@
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Vms.Core;
 using ObjectRepository;
-using ObjectRepository.Object;
 using ObjectRepository.Packages.UserManagement;
 using ObjectRepository.Types;
 using System.Collections;

@@ -1,6 +1,5 @@
 using Ixdalin.Frontend.Framework.Wpf.Behaviors;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Permissions;
-using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Resources;
 using System;
 namespace Ixdalin.Vms.Client.ConfigClient.ConfigPermissions.Imp
 {

@@ -1,0 +1,47 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Ixdalin.Controls.Toolkit
+{
+    /// <summary>
+    /// Gives the context menu of a tree or list item (its tag); null when the item has none.
+    /// </summary>
+    public interface MenuProvider
+    {
+        Menu Menu(object tag);
+    }
+
+    /// <summary>
+    /// A <see cref="MenuProvider"/> that is given the whole path of tags from the root down to the
+    /// selected item (the selected item is the last element).
+    /// </summary>
+    public interface MenuProvider2 : MenuProvider
+    {
+        Menu Menu(object[] tagPath);
+    }
+
+    /// <summary>
+    /// A menu provider that takes additional context from the provider that calls it; the caller
+    /// sets Context before asking for the menu and clears it afterwards.
+    /// </summary>
+    public interface IMenuProviderContext
+    {
+        object Context { get; set; }
+    }
+
+    /// <summary>
+    /// Gives the image shown for an item (its tag).
+    /// </summary>
+    public interface ImageProvider
+    {
+        Image Image(object tag);
+    }
+
+    /// <summary>
+    /// Gives the text shown for an item (its tag).
+    /// </summary>
+    public interface CaptionProvider
+    {
+        string Caption(object tag);
+    }
+}
