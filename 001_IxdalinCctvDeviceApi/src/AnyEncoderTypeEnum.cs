@@ -21,7 +21,13 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <summary>
         /// VSG-RTSP encoder. Only compatible with <see cref="CVideoSDK.VideoConnect" />
         /// </summary>
-        VsgRtsp = 2
+        VsgRtsp = 2,
+        /// <summary>The encoder as the VCS package names it: any (MPEG2) encoder.</summary>
+        Any = Mpeg2,
+        /// <summary>The encoder as the VCS package names it: an MJPEG camera behind the VSG.</summary>
+        Mjpeg = VsgJpeg,
+        /// <summary>The encoder as the VCS package names it: an RTSP camera behind the VSG.</summary>
+        Rtsp = VsgRtsp
 #pragma warning restore CS0419 // Ungültige XML-Kommentarreferenz in cref-Attribut: 'CVideoSDK.VideoConnect'
     }
 }

@@ -25,6 +25,16 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <summary>
         /// The buffered recording is enabled.
         /// </summary>
-        BufferedRecording
+        BufferedRecording,
+
+        /// <summary>
+        /// The schedule drives the primary recording.
+        /// </summary>
+        SchedulePrimary,
+
+        /// <summary>
+        /// Automatic network replenishment: recording gaps are filled from the device's local recording.
+        /// </summary>
+        Anr
     }
 }

@@ -255,7 +255,7 @@ namespace ObjectRepository.Packages.Vcs
                 {
                     case VcsAuthenticatedDeviceCapabilities.Available:
                     case VcsAuthenticatedDeviceCapabilities.Unknown:
-                    case VcsAuthenticatedDeviceCapabilities.UnAvailable:
+                    case VcsAuthenticatedDeviceCapabilities.NotAvailable:
                         return true;                    
                 }
 

@@ -284,10 +284,14 @@ namespace ObjectRepository.Vms
                 // makes this file writable for all users (and system)
                 var usersSec = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
 
+                // Windows ACLs; under Mono (no file ACLs) the file keeps its Unix permissions.
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                {
                 var acl = File.GetAccessControl(path1);
                 var rule = new FileSystemAccessRule(usersSec, FileSystemRights.FullControl, AccessControlType.Allow);
                 acl.AddAccessRule(rule);
                 File.SetAccessControl(path1, acl);
+                }
 
                 var path2 = localDatabaseManager.StorageManager.ConnectionString + ".uenc";
                 var path3 = localDatabaseManager.StorageManager.ConnectionString + ".enc";
@@ -359,7 +363,7 @@ namespace ObjectRepository.Vms
             
             var upgradeRequired = false;
             var broker = new ObjectBroker(database);
-            if (database.LatestVersion >= 1)
+            if (database.LatestVersion >= ElementVersion.Initial)
             {
                 using (broker.Transaction.Begin())
                 {

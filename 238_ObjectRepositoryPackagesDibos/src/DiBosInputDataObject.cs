@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.TypeSystem;
 using System;

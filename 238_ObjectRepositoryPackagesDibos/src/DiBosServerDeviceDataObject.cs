@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Cctv.DeviceApi.Config;
 using Ixdalin.Cctv.DeviceApi.Storage;
 using Ixdalin.Utilities;
@@ -12,7 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Reflection;
-using ObjectBroker = ObjectRepository.TypeSystem.ObjectBroker;
+using ObjectBroker = ObjectRepository.ObjectBroker;
 using Ixdalin.Diagnostics;
 
 namespace ObjectRepository.Packages.Dibos

@@ -85,6 +85,8 @@ namespace ObjectRepository.Packages
         EvidLeon = Cpp13And14xHD12MPV2,
         Cpp10Dual1 = Cpp73HD12MPV2,
         Cpp13CrossbarVcaSdVariant1 = Cpp13And14xHD12MPV2,
-        MaxPlatform = Cpp13And14xHD12MPV2
+        MaxPlatform = Cpp13And14xHD12MPV2,
+        // The platform assumed for streams without an encoder of their own (plain H.264; not in the keys).
+        H264 = MaxPlatform + 1
     }
 }

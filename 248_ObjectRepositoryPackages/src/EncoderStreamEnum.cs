@@ -19,6 +19,8 @@ namespace ObjectRepository.Packages
 
         // The first and second stream under the names the recording presets use.
         Primary = Stream1,
-        Secondary = Stream2
+        Secondary = Stream2,
+        // The stream shown live when no recording stream is chosen (not in the keys: not stored).
+        Live = 4
     }
 }

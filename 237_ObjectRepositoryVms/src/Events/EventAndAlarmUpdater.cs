@@ -53,7 +53,7 @@ namespace ObjectRepository.Vms.Events
         {
             List<AlarmItemMapping> result = new List<AlarmItemMapping>();
             // Only event types with SPEC conditions have subject-group specific mappings.
-            if (eventTypeDo.EventDataConditionKind == EventDataConditionKindEnum.SPEC)
+            if (eventTypeDo.EventDataConditionKind == EventDataConditionKindEnum.SubjectGroups)
             {
                 foreach (EventStateConditionDataObject state in objectBroker[typeof (EventStateConditionDataObject)]
                                                                     .Filter("EventType", eventTypeDo))

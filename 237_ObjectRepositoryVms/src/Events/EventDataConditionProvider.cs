@@ -25,7 +25,7 @@ namespace ObjectRepository.Vms.Events
         {
             // Only subject matching has selectors; it yields every subject group in the broker,
             // possibly none.
-            if (eventDataConditionKindMethod == EventDataConditionKindEnum.SubjectMatching)
+            if (eventDataConditionKindMethod == EventDataConditionKindEnum.SubjectGroups)
             {
                 var sgDO_Collection = this.broker[typeof(SubjectGroupDataObject)];
                 foreach (SubjectGroupDataObject sgDO in sgDO_Collection)

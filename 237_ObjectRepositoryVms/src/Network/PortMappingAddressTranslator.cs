@@ -185,7 +185,7 @@ namespace ObjectRepository.Vms.Network
             }
             // Protocol.None means the rule does not force a protocol, so the caller's protocol is
             // kept.
-            if (data.Protocol == Protocol.None)
+            if (data.Protocol == Protocol.Undefined)
             {
                 Logger.Debug("undefined protocol for " + address);
                 return protocol;
@@ -222,7 +222,7 @@ namespace ObjectRepository.Vms.Network
             // A URL without a protocol is left without one even when the rule names a protocol.
             if (newUrl.Protocol != null)
             {
-                if (data.Protocol != Protocol.None)
+                if (data.Protocol != Protocol.Undefined)
                 {
                     newUrl.Protocol = ProtocolToString(data.Protocol);
                 }
@@ -252,7 +252,7 @@ namespace ObjectRepository.Vms.Network
         private static string ProtocolToString(Protocol protocol)
         {
             // Enum names are lowercased to form the protocol text; None maps to an empty string.
-            return protocol != Protocol.None ? protocol.ToString().ToLowerInvariant() : string.Empty;
+            return protocol != Protocol.Undefined ? protocol.ToString().ToLowerInvariant() : string.Empty;
         }
 
 

@@ -132,7 +132,7 @@ namespace ObjectRepository.Vms.QualityPreset
         public void AddRecordingPresets(QualityPresetList presetList, EncoderDeviceDataObject encoderDo,
             RecordingCameraDataObject recordingDto)
         {
-            EncoderStreamEnum primaryRecordingStream = EncoderStreamEnum.Invalid, primaryAlarmRecordingStream = EncoderStreamEnum.Invalid;
+            EncoderStreamEnum primaryRecordingStream = EncoderStreamEnum.None, primaryAlarmRecordingStream = EncoderStreamEnum.None;
             EncoderPlatformEnum platform = encoderDo.EncoderPlatform;
 
             if (recordingDto.ScheduledRecordingSet != null)

@@ -15,7 +15,7 @@ namespace ObjectRepository.Vms.Recording
             IScheduleMgr scheduleMgr,
             string displayName, 
             Packages.Vms.IVideoStream[] streamSettings,
-            List<RecordingSettingsData> recordings,
+            IList<RecordingSettingsData> recordings,
             bool isBypassed)
             : base(dataObjectId, displayName, streamSettings, recordings, isBypassed, false)
         {

@@ -136,7 +136,7 @@ namespace ObjectRepository.Vms.Recording
             EndTime = scheduledDay.EndTime,
             StartTime = scheduledDay.StartTime
           });
-        recordingScheduleData2.SetScheduledDays((IList<IScheduledDayDataItem>) list1);
+        recordingScheduleData2.SetScheduledDays(list1);
         List<IScheduledSpecialDayDataItem> list2 = new List<IScheduledSpecialDayDataItem>();
         foreach (ObjectRepository.Packages.Schedules.ScheduledSpecialDayDataItem specialDay in (IEnumerable<ObjectRepository.Packages.Schedules.ScheduledSpecialDayDataItem>) ((ScheduleDataObject) scheduleDo).SpecialDays)
           list2.Add((IScheduledSpecialDayDataItem) new ScheduledSpecialDayDataItem()
@@ -145,7 +145,7 @@ namespace ObjectRepository.Vms.Recording
             EndTime = specialDay.EndTime,
             StartTime = specialDay.StartTime
           });
-        recordingScheduleData2.SetSpecialDays((IList<IScheduledSpecialDayDataItem>) list2);
+        recordingScheduleData2.SetSpecialDays(list2);
         this.schedules.Add(((CoreDataObject) scheduleDo).Id, (IRecordingScheduleData) recordingScheduleData2);
         if (RecordingSettingsModel.Logger.IsDebugEnabled)
           RecordingSettingsModel.Logger.DebugFormat("add schedule {0} id {1}", (object) recordingScheduleData2.DisplayName, (object) recordingScheduleData2.DataObjectId);
@@ -226,7 +226,7 @@ namespace ObjectRepository.Vms.Recording
         vcsCameraData.NetworkAddress = ((CameraDataObject) vcsCameraDo).NetworkAddress;
         vcsCameraData.MinStorageTime = ((RecordingCameraDataObject) vcsCameraDo).MinStorageTime;
         vcsCameraData.VideoInputNumber = vcsCameraDo.VideoInputNumber;
-        vcsCameraData.RecordingMode = DualRecordingEnum.None;
+        vcsCameraData.RecordingMode = DualRecordingEnum.NoRecording;
         vcsCameraData.MaxPreAlarmDuration = 0;
         RecordingSettingsModel.Logger.DebugFormat("NVR: camera {0} live stream {1} video input {2} min storage {3}", (object) vcsCameraData.NetworkAddress, (object) vcsCameraData.LiveStreamNumber, (object) vcsCameraData.VideoInputNumber, (object) vcsCameraData.MinStorageTime);
       }
@@ -269,7 +269,7 @@ namespace ObjectRepository.Vms.Recording
           vcsCameraData.NetworkAddress = ((CameraDataObject) vcsCameraDo).NetworkAddress;
           vcsCameraData.MinStorageTime = ((RecordingCameraDataObject) vcsCameraDo).MinStorageTime;
           vcsCameraData.VideoInputNumber = vcsCameraDo.VideoInputNumber;
-          vcsCameraData.RecordingMode = DualRecordingEnum.None;
+          vcsCameraData.RecordingMode = DualRecordingEnum.NoRecording;
           vcsCameraData.MaxPreAlarmDuration = 0;
           RecordingSettingsModel.Logger.DebugFormat("LIVE: camera {0} live stream {1} video input {2} min storage {3}", (object) vcsCameraData.NetworkAddress, (object) vcsCameraData.LiveStreamNumber, (object) vcsCameraData.VideoInputNumber, (object) vcsCameraData.MinStorageTime);
         }

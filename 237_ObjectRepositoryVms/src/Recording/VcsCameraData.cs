@@ -28,7 +28,7 @@ namespace ObjectRepository.Vms.Recording
         /// displayName must be non-empty. recordings may be null. streamSettings may be null, and
         /// then NumberOfVideoStreamSettings returns 0.
         /// </summary>
-        public VcsCameraData(System.Guid dataObjectId, string displayName, ObjectRepository.Packages.Vms.IVideoStream[] streamSettings, List<RecordingSettingsData> recordings, bool isBypassed, bool isProfileDisabled)
+        public VcsCameraData(System.Guid dataObjectId, string displayName, ObjectRepository.Packages.Vms.IVideoStream[] streamSettings, IList<RecordingSettingsData> recordings, bool isBypassed, bool isProfileDisabled)
         {
             if (string.IsNullOrEmpty(displayName)) {
                 throw new System.ArgumentException("string is null or empty", "displayName");

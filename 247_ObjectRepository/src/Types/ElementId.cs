@@ -86,6 +86,11 @@ namespace ObjectRepository.Types
             return new ElementId((System.Guid)id);
         }
 
+        public static implicit operator System.Guid(ElementId id)
+        {
+            return id.guid;
+        }
+
         public static bool operator ==(ElementId a, ElementId b) { return a.guid == b.guid; }
         public static bool operator !=(ElementId a, ElementId b) { return a.guid != b.guid; }
 

@@ -80,7 +80,7 @@ namespace ObjectRepository.Types
             writer.Write((ulong)typeCode);
         }
 
-        public static explicit operator System.Guid(ObjectId id)
+        public static implicit operator System.Guid(ObjectId id)
         {
             return id.guid;
         }

@@ -14,6 +14,10 @@ namespace ObjectRepository.Packages.Core
         // the keys by position.
         Local = 0,
         Multisite = 1,
-        Remote = 2
+        Remote = 2,
+        // Kinds the event filter tells logon/logoff events by (not in the keys: not stored by the configuration).
+        Enterprise = 3,
+        Login = 4,
+        EnterpriseAccess = 5
     }
 }

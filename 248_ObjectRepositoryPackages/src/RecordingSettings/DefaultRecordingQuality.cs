@@ -47,5 +47,9 @@ namespace ObjectRepository.Packages.RecordingSettings {
         PtzOptimized = 29,
         CloudOptimized = 30,
         NoAdaptation = 31,
+        // Predefined quality types the recording settings compare with (not in the keys): None = the stream is off,
+        // Stream1 = recorded with the quality of stream 1.
+        None = 32,
+        Stream1 = 33,
     }
 }

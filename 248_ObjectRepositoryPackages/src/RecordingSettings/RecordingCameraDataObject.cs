@@ -238,6 +238,22 @@ namespace ObjectRepository.Packages.RecordingSettings
             set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
+        /// <summary>
+        /// Gives this camera the archive id after the highest one of the broker's recording cameras.
+        /// </summary>
+        protected void SetArchiveId(ObjectBroker broker)
+        {
+            int lastArchiveId = 0;
+            foreach (RecordingCameraDataObject camera in broker[typeof(RecordingCameraDataObject)])
+            {
+                if (camera != this && camera.ArchiveId > lastArchiveId)
+                {
+                    lastArchiveId = camera.ArchiveId;
+                }
+            }
+            ArchiveId = lastArchiveId + 1;
+        }
+
 
         #endregion RecordingSettings
 

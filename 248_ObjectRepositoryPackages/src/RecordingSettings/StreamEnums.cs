@@ -19,6 +19,7 @@ namespace ObjectRepository.Packages.RecordingSettings
         AlternateSecond,
         ThroughRouter,
         UseGlobalSetting,
+        Local,
     }
 
     /// <summary>

@@ -16,6 +16,17 @@ namespace ObjectRepository.Packages.Video
     }
 
     /// <summary>
+    /// The video operation modes of an encoder; stored as an int.
+    /// </summary>
+    public enum VideoOperationModeOptions
+    {
+        VOMO_UNKNOWN = 0,
+    }
+}
+
+namespace ObjectRepository.Packages.Vms
+{
+    /// <summary>
     /// The group-of-pictures structure of an H.264 stream.
     /// </summary>
     public enum VcsAvcGopStructure
@@ -26,10 +37,10 @@ namespace ObjectRepository.Packages.Video
     }
 
     /// <summary>
-    /// The video operation modes of an encoder; stored as an int.
+    /// The codec options (CABAC, deblocking, GOP structure) stored for each codec profile (VideoStreamCodecSettings of
+    /// the VCS package); callers only pass it on.
     /// </summary>
-    public enum VideoOperationModeOptions
+    public interface IVideoStreamCodecSettings
     {
-        VOMO_UNKNOWN = 0,
     }
 }

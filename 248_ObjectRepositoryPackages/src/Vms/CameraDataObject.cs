@@ -682,6 +682,7 @@ namespace ObjectRepository.Packages.Vms
                 }
                 return predefinedPositionsDictionary;
             }
+            set { predefinedPositionsDictionary = value; }
         }
 
         [DataMember(typeof (SerialPortDataObject), Binding.Composite)]
@@ -745,6 +746,7 @@ namespace ObjectRepository.Packages.Vms
                 }
                 return auxCommandsDictionary;
             }
+            set { auxCommandsDictionary = value; }
         }
 
         [DataMember(StorageMode = StorageMode.Managed)]
@@ -800,6 +802,14 @@ namespace ObjectRepository.Packages.Vms
                 throw new ArgumentOutOfRangeException("index", index, "index range < 1 is not allowed");
             }
             return new NullVideoStream();
+        }
+
+        /// <summary>
+        /// Sets the codec profile of stream <paramref name="index"/>; a camera without stream settings has none to set.
+        /// </summary>
+        public virtual void SetVideoStreamProfile(int index, int value)
+        {
+            throw new NotSupportedException("video stream profiles cannot be set on " + GetType().Name);
         }
         #endregion
 

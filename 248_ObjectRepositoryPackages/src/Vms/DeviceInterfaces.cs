@@ -93,12 +93,6 @@ namespace ObjectRepository.Packages.Vms
         VideoOperationModeOptions SupportedVideoOperationModeOptions { get; }
 
         HdResolution Resolution();
-
-        bool TryGetCabac(out bool cabac);
-
-        bool TryGetDeblocking(out bool deblocking);
-
-        bool TryGetGopStructure(out VcsAvcGopStructure gop);
     }
 }
 

@@ -15,7 +15,7 @@ namespace ObjectRepository.Packages.Vms
         /// A size reported by the device takes precedence over the table below. The table is only a
         /// fallback for when no usable report exists.
         /// </summary>
-        public static HdResolution GetResolution(VcsVideoCodecProfileNew codec, CodecResolution codecResolution)
+        public static HdResolution GetResolution(this VcsVideoCodecProfileNew codec, CodecResolution codecResolution)
         {
             // The null-conditional comparison to true covers a null codecResolution and an
             // unavailable one in one test. Either case falls through to the profile table, so
@@ -416,7 +416,7 @@ namespace ObjectRepository.Packages.Vms
         /// threshold is a strict greater-than, so a value that lands exactly on a boundary goes to
         /// the lower class.
         /// </summary>
-        public static EncoderPlatformEnum PlatformId(int height, int width, bool isSingleDefinition, int skip, int baseFrameRate, DevicePlatformEnum platform)
+        public static EncoderPlatformEnum PlatformId(this int height, int width, bool isSingleDefinition, int skip, int baseFrameRate, DevicePlatformEnum platform)
         {
             // A skip of 0 means no skipping and is treated as 1, which also avoids a division by
             // zero below. A negative skip is not corrected; it makes pixelRate negative, which
@@ -495,7 +495,7 @@ namespace ObjectRepository.Packages.Vms
         /// example, HD1944p12 is 5 MP by size but is placed in 720p30 here, and skip variants of
         /// large sizes sit in low classes.
         /// </summary>
-        public static EncoderPlatformEnum PlatformId(VcsVideoCodecProfileNew codec, DevicePlatformEnum platform)
+        public static EncoderPlatformEnum PlatformId(this VcsVideoCodecProfileNew codec, DevicePlatformEnum platform)
         {
             switch (codec)
             {

@@ -879,6 +879,10 @@ namespace ObjectRepository.Storage.FileStorage
                     // The 16384-byte buffer matches the cluster size.
                     return new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None, DefaultClusterSize); // Read  / Write access
 
+                case FileStorageAccessEnum.Shared:
+                    Logger.InfoFormat("open file {0} access {1}", path, access.ToString());
+                    return new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite, DefaultClusterSize);
+
                 case FileStorageAccessEnum.ReadOnlyAccess:
                     try
                     {

@@ -12,6 +12,10 @@ namespace ObjectRepository.Packages.OtherDevices.VideoAnalytic
         /// <summary>
         /// Embedded network tracker (IVA ± Tracking)
         /// </summary>
-        EdgeTrs = 1
+        EdgeTrs = 1,
+        /// <summary>
+        /// The primary node of a TRS pair (the one that reports the connection state)
+        /// </summary>
+        Primary = 2
     }
 }
