@@ -49,7 +49,7 @@ namespace Ixdalin.Tests.CentralServer
             var call = (IMethodCallMessage)msg;
             var method = (MethodInfo)call.MethodBase;
             Calls.Add(method.Name);
-            object result = method.ReturnType == typeof(Database) ? new Database(new ObjectRepository.Storage.FileStorage.FileStorage())
+            object result = method.ReturnType == typeof(Database) ? new Database(new global::ObjectRepository.Storage.FileStorage.FileStorage())
                 : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
             return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
         }
@@ -116,7 +116,7 @@ namespace Ixdalin.Tests.CentralServer
         {
             Wire("Recording");
             ServiceProvider.GetObject<IStartCoordinator>().PerformInit();
-            string plugIn = typeof(ObjectRepository.Packages.MonitorLayout.MonitorLayoutPackage).Assembly.Location;
+            string plugIn = typeof(global::ObjectRepository.Packages.MonitorLayout.MonitorLayoutPackage).Assembly.Location;
             ((XmlBatchLoader)typeof(GartevoServiceBase).GetField("loader", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(service)).LoadPlugIn(plugIn);
 
             Call("OnShutdown");
