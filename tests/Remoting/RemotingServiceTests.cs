@@ -15,6 +15,12 @@ namespace Ixdalin.Tests.Remoting
 {
     public class RemotingServiceTests
     {
+        // Other tests open configuration files, which switches the process into local mode, where no channel is built.
+        public RemotingServiceTests()
+        {
+            Ixdalin.Configuration.ConfigurationMode.SetIpConnection("127.0.0.1");
+        }
+
         public class Bouncer : MarshalByRefObject, IServiceBouncerService
         {
             public HostInformation LastCaller;
