@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Ixdalin.HostApplication.Api;
 using Ixdalin.HostApplication.GuiHost;
 using Infragistics.Win;
 using log4net;

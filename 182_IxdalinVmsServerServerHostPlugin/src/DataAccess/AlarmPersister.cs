@@ -8,7 +8,6 @@ using Ixdalin.Vms.Server.ServerHostPlugins.AlarmService;
 using Ixdalin.Vms.Shared.Alarms.AlarmInterfaces;
 using Ixdalin.Vms.Shared.Alarms.AlarmObjects.DataAccess;
 using Ixdalin.Vms.Shared.Infrastructure.Timers;
-using Ixdalin.Vms.Shared.Infrastructure.VMServices;
 using log4net;
 using ObjectRepository;
 using ObjectRepository.Types;

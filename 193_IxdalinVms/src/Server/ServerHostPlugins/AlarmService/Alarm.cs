@@ -1,5 +1,4 @@
 using ObjectRepository;
-using ObjectRepository.Packages.GartevoCore;
 using ObjectRepository.Packages.EventsAndAlarms;
 using System;
 using System.Data.Common;
