@@ -31,6 +31,14 @@ namespace Ixdalin.HostApplication.Api
         {
             return new TypedUserPreferences<UserPreferences>(values);
         }
+
+        /// <summary>
+        /// The typed view the extension classes of this assembly hand out.
+        /// </summary>
+        internal TypedUserPreferences<T> OfType<T>()
+        {
+            return new TypedUserPreferences<T>(values);
+        }
     }
 
     /// <summary>

@@ -21,7 +21,15 @@ namespace Ixdalin.HostApplication.GuiHost
 
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
-            AnonymousFunctionCall show = () => System.Windows.Forms.MessageBox.Show(Form.ActiveForm, text, caption, buttons, icon);
+            return Show(null, text, caption, buttons, icon);
+        }
+
+        /// <summary>
+        /// The box over owner; over the active form when owner is null.
+        /// </summary>
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            AnonymousFunctionCall show = () => System.Windows.Forms.MessageBox.Show(owner ?? Form.ActiveForm, text, caption, buttons, icon);
             IInvokationService invoker = ServiceProvider.GetObject<IInvokationService>();
             // Off the GUI thread the box is shown on it, and the caller waits for the answer.
             if (invoker != null && invoker.InvokeRequired)

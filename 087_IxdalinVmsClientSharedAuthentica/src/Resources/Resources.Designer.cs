@@ -290,6 +290,90 @@ namespace Ixdalin.Vms.Client.Shared.Authentication.Resources {
             }
         }
         
+        internal static string ListColumnName {
+            get {
+                return ResourceManager.GetString("ListColumnName", resourceCulture);
+            }
+        }
+        
+        internal static string ListColumnAddress {
+            get {
+                return ResourceManager.GetString("ListColumnAddress", resourceCulture);
+            }
+        }
+        
+        internal static string ListColumnDescription {
+            get {
+                return ResourceManager.GetString("ListColumnDescription", resourceCulture);
+            }
+        }
+        
+        internal static string FilterLabel {
+            get {
+                return ResourceManager.GetString("FilterLabel", resourceCulture);
+            }
+        }
+        
+        internal static string OkButton {
+            get {
+                return ResourceManager.GetString("OkButton", resourceCulture);
+            }
+        }
+        
+        internal static string CancelButton {
+            get {
+                return ResourceManager.GetString("CancelButton", resourceCulture);
+            }
+        }
+        
+        internal static string ChangeEmsButton {
+            get {
+                return ResourceManager.GetString("ChangeEmsButton", resourceCulture);
+            }
+        }
+        
+        internal static string EmsServerTitle {
+            get {
+                return ResourceManager.GetString("EmsServerTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ServerAddressLabel {
+            get {
+                return ResourceManager.GetString("ServerAddressLabel", resourceCulture);
+            }
+        }
+        
+        internal static string UserNameLabel {
+            get {
+                return ResourceManager.GetString("UserNameLabel", resourceCulture);
+            }
+        }
+        
+        internal static string PasswordLabel {
+            get {
+                return ResourceManager.GetString("PasswordLabel", resourceCulture);
+            }
+        }
+        
+        internal static string RememberDataLabel {
+            get {
+                return ResourceManager.GetString("RememberDataLabel", resourceCulture);
+            }
+        }
+        
+        internal static string NewServerTitle {
+            get {
+                return ResourceManager.GetString("NewServerTitle", resourceCulture);
+            }
+        }
+        
+        internal static string SelectAddressTitle {
+            get {
+                return ResourceManager.GetString("SelectAddressTitle", resourceCulture);
+            }
+        }
+        
         internal static string PublicAddressLabel {
             get {
                 return ResourceManager.GetString("PublicAddressLabel", resourceCulture);

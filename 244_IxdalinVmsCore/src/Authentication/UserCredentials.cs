@@ -1,6 +1,7 @@
 namespace Ixdalin.Vms.Core
 {
     using System;
+    using System.Collections.Generic;
 
     /// <summary>
     /// Credentials a session logs on with; the derived classes say how the user proves who he is.
@@ -14,7 +15,20 @@ namespace Ixdalin.Vms.Core
             UserName = userName;
         }
 
+        private static readonly List<IEncryption> SupportedEncryptions = new List<IEncryption>();
+
         public string UserName { get; }
+
+        /// <summary>
+        /// Registers an encryption the receiving side can decrypt credentials with.
+        /// </summary>
+        public static void AddSupportedEncryption(IEncryption encryption)
+        {
+            lock (SupportedEncryptions)
+            {
+                SupportedEncryptions.Add(encryption);
+            }
+        }
 
         /// <summary>
         /// The user name only, so passwords never reach a log line.
