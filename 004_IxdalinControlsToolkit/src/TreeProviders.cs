@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -43,5 +45,49 @@ namespace Ixdalin.Controls.Toolkit
     public interface CaptionProvider
     {
         string Caption(object tag);
+    }
+
+    /// <summary>
+    /// Takes the text the user gave an item (its tag), e.g. after a rename in the tree.
+    /// </summary>
+    public interface CaptionConsumer
+    {
+        void Caption(object tag, string caption);
+    }
+
+    /// <summary>
+    /// Takes the check state the user gave an item (its tag).
+    /// </summary>
+    public interface CheckStateConsumer
+    {
+        void CheckState(object tag, CheckState checkState);
+    }
+
+    /// <summary>
+    /// Gives the children of an item (its tag) in the order they are shown.
+    /// </summary>
+    public interface ChildrenProvider
+    {
+        bool HasChildren(object parent);
+
+        IEnumerable Children(object parent);
+
+        int ChildrenCount(object parent);
+    }
+
+    /// <summary>
+    /// Tells whether one item (tag) comes before another.
+    /// </summary>
+    public interface ComparisonProvider
+    {
+        bool Compare(object lhs, object rhs);
+    }
+
+    /// <summary>
+    /// An image provider that tells when its images change, so that the shown images can be renewed.
+    /// </summary>
+    public interface INotifyImageProvider
+    {
+        event EventHandler<EventArgs> ImagesChanged;
     }
 }

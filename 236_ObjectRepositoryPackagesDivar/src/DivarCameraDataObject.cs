@@ -1,12 +1,10 @@
 using System.Reflection;
 
 using ObjectRepository.Attributes;
-using ObjectRepository.Oda;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Packages.VideoSDK;
 using ObjectRepository.TypeSystem;
-using Ixdalin.Vms.Dvs.Api;
 
 namespace ObjectRepository.Packages.Divar
 {

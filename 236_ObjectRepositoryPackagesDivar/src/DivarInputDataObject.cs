@@ -1,13 +1,8 @@
-using Ixdalin.Vms.Dvs.Api;
 using ObjectRepository.Attributes;
-using ObjectRepository.Oda;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Vms;
-using ObjectRepository.Packages.Vms.Events;
 using ObjectRepository.Packages.VideoSDK;
-using ObjectRepository.Packages.VideoSDK.Events;
 using ObjectRepository.TypeSystem;
-using ObjectRepository.Packages.VideoSDK.Recorder;
 
 namespace ObjectRepository.Packages.Divar
 {

@@ -2,18 +2,11 @@ using System.Reflection;
 
 using ObjectRepository;
 using ObjectRepository.Attributes;
-using ObjectRepository.Oda;
-using ObjectRepository.Oda.Core.Scripting;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Vms;
-using ObjectRepository.Packages.Vms.Events;
 using ObjectRepository.Packages.VideoSDK;
-using ObjectRepository.Packages.VideoSDK.Events;
-using ObjectRepository.Packages.VideoSDK.Recorder;
 using ObjectRepository.TypeSystem;
 
-using Ixdalin.Vms.Backend;
-using Ixdalin.Vms.Dvs.Api;
 
 namespace ObjectRepository.Packages.Divar
 {
@@ -62,6 +55,13 @@ namespace ObjectRepository.Packages.Divar
             get { return (string)this[MethodBase.GetCurrentMethod()]; }
             set { this[MethodBase.GetCurrentMethod()] = value; }
         }
+		/// <summary>
+		/// Not stored: the recorder streams with the cameras' default protocol (TCP).
+		/// </summary>
+		public Ixdalin.Cctv.DeviceApi.StreamingProtocol StreamingProtocol
+		{
+			get { return Ixdalin.Cctv.DeviceApi.StreamingProtocol.Tcp; }
+		}
 		public string ConnectionString
         {
             get { return string.Format("{0}://{1}:{2}@{3}", Protocol, UserName, UserPassword, NetworkAddress); }

@@ -1,12 +1,8 @@
 using ObjectRepository;
 using ObjectRepository.Attributes;
-using ObjectRepository.Oda;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Packages.VideoSDK;
-using ObjectRepository.Packages.VideoSDK.Events;
-using ObjectRepository.Packages.VideoSDK.Events.Sources;
-using ObjectRepository.Packages.VideoSDK.Recorder;
 using ObjectRepository.TypeSystem;
 
 namespace ObjectRepository.Packages.Divar

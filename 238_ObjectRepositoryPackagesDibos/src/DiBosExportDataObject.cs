@@ -40,7 +40,7 @@ namespace ObjectRepository.Packages.Dibos
         {
             // Strong binding with the Child attribute ties these cameras to this export object as
             // their parent.
-            get => new ValueCollection<DiBosExportCameraDataObject>((ValueReference[])base[MethodBase.GetCurrentMethod()], this);
+            get => new ValueCollection<DiBosExportCameraDataObject>(base[MethodBase.GetCurrentMethod()], this);
         }
     }
 }

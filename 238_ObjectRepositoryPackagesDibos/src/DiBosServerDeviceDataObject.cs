@@ -36,7 +36,7 @@ namespace ObjectRepository.Packages.Dibos
         [DataMember(typeof(DiBosCameraDataObject), Binding.Composite)]
         public ValueCollection<DiBosCameraDataObject> Cameras
         {
-            get => new ValueCollection<DiBosCameraDataObject>((ValueReference[])base[MethodBase.GetCurrentMethod()], this);
+            get => new ValueCollection<DiBosCameraDataObject>(base[MethodBase.GetCurrentMethod()], this);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace ObjectRepository.Packages.Dibos
         [DataMember(typeof(DiBosRelayDataObject), Binding.Composite)]
         public ValueCollection<DiBosRelayDataObject> Relays
         {
-            get => new ValueCollection<DiBosRelayDataObject>((ValueReference[])base[MethodBase.GetCurrentMethod()], this);
+            get => new ValueCollection<DiBosRelayDataObject>(base[MethodBase.GetCurrentMethod()], this);
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace ObjectRepository.Packages.Dibos
         [DataMember(typeof(DiBosInputDataObject), Binding.Composite)]
         public ValueCollection<DiBosInputDataObject> Inputs
         {
-            get => new ValueCollection<DiBosInputDataObject>((ValueReference[])base[MethodBase.GetCurrentMethod()], this);
+            get => new ValueCollection<DiBosInputDataObject>(base[MethodBase.GetCurrentMethod()], this);
         }
 
         #region IRecorder members

@@ -64,6 +64,16 @@ namespace ObjectRepository.Packages.Onvif
             set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
+        /// <summary>
+        /// Indicates whether the camera is panoramic (as the streaming gateway channel of an ONVIF camera records it).
+        /// </summary>
+        [DataMember]
+        public bool IsPanoramicCamera
+        {
+            get { return (bool)this[MethodBase.GetCurrentMethod()]; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
+        }
+
         ///<inherited />
         protected override int InputNumber
         {

@@ -89,8 +89,8 @@ namespace ObjectRepository.Vms.ImportExport
                 using (var elementProvider = _sourceRepository.CreateElementProvider())
                 using (var elementProvider2 = destinationDatabase.CreateElementProvider())
                 {
-                    MergeTool.CreateSnapshot(elementProvider, elementProvider2, version, false, versionControlledTypes: CorePackage.VersionMetadataTypes,
-                        progressReport: progressHelper.GetSubRangeDelegate(20, 98));
+                    MergeTool.CreateSnapshot(elementProvider, elementProvider2, version, false, ignoreTypes: CorePackage.VersionMetadataTypes,
+                        progress: progressHelper.GetSubRangeDelegate(20, 98));
 
                     var objectBroker = new ObjectRepositoryObjectBroker(elementProvider2);
                     using (objectBroker.Transaction.Begin())

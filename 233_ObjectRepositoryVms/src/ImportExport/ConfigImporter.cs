@@ -161,7 +161,7 @@ namespace ObjectRepository.Vms.ImportExport
                                     var baseLine = _destinationRepository.GetCurrentBaseLine(broker);
                                     _destinationRepository.LabelConfig(broker, currentUserName, logEntry, baseLine);
 
-                                    if (!FeatureStatusVerification.IsPowerViewerModeLicensed())
+                                    if (!FeatureStatusVerifcation.IsPowerViewerModeLicensed())
                                     {
                                         _installationTypeManager.UpgradePowerViewerConfigToStandardGartevoConfig(broker);
                                     }

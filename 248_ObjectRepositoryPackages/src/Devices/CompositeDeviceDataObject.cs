@@ -19,6 +19,11 @@ namespace ObjectRepository.Packages.Devices
     }
 
     /// <summary>
+    /// The object that holds this device: its parent.
+    /// </summary>
+    public DataObject Owner => this.Parent;
+
+    /// <summary>
     /// Setting an owner that is not a DataObject stores null as the parent.
     /// </summary>
     object Composite.Owner
