@@ -168,6 +168,7 @@ namespace Ixdalin.Vms.Backend.SshServer
 
                 switch (authMode)
                 {
+                    case Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthenticationMode.Password:
                     case Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthenticationMode.Regular:
                         logonUserName = parsedUserName;
                         userCredentials = new UserCredentials
@@ -178,6 +179,7 @@ namespace Ixdalin.Vms.Backend.SshServer
 
                         break;
 
+                    case Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthenticationMode.RemoteUserGroup:
                     case Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthenticationMode.RemoteUsergroup:
                         logonUserName = string.Format("Remote({0}, {1})", parsedUserName, parsedLogOnUserName);
 
@@ -193,6 +195,7 @@ namespace Ixdalin.Vms.Backend.SshServer
 
                         break;
 
+                    case Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthenticationMode.FourEyesPassword:
                     case Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthenticationMode.FourEyes:
                         logonUserName = string.Format("FourEyes({0}, {1})", parsedUserName, parsedLogOnUserName);
                         userCredentials = new FourEyesUserCredentials
@@ -245,6 +248,7 @@ namespace Ixdalin.Vms.Backend.SshServer
 
                     switch (authenticationResult)
                     {
+                        case AuthenticationResult.Success:
                         case AuthenticationResult.IsGoodPassword:
                         case AuthenticationResult.IsForceChangedPassword:
                         case AuthenticationResult.PasswordChangeRequired:

@@ -3,3 +3,6 @@ using System.Runtime.CompilerServices;
 // The VMS repository access reads the package's internal NVR types (RecordingSettingsModel asks whether an encoder sits
 // on an NVR).
 [assembly: InternalsVisibleTo("ObjectRepository.Vms")]
+
+// The alarm objects create the package's internal DefaultAlarmSettingItem for alarms whose setting is not configured.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Shared.Alarms.AlarmObjects")]

@@ -1,6 +1,9 @@
 namespace Ixdalin.Vms.Shared.WebServices.Contracts.Shared
 {
     using System;
+    using System.Globalization;
+    using System.Linq;
+    using System.Security;
     using System.ServiceModel;
     using System.ServiceModel.Security;
     using Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService;
@@ -105,6 +108,102 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.Shared
             return fault != null && Enum.TryParse(fault.Message, out AuthenticationResult result) && !int.TryParse(fault.Message, out _)
                        ? result
                        : AuthenticationResult.AccessDenied;
+        }
+
+        /// <summary>
+        /// A user name that carries encoded credentials spans several lines (see GetEncodedUserCredentials);
+        /// a plain user name is a single line.
+        /// </summary>
+        public static bool IsUserNameWithEncodedCredentials(string userName)
+        {
+            return userName != null && userName.IndexOfAny(LineBreaks) >= 0;
+        }
+
+        /// <summary>
+        /// The lines of an encoded user name joined by '|', fit for one log line; a plain user name as it is.
+        /// </summary>
+        public static string GetDisplayStringForUserNameWithEncodedCredentials(string userName)
+        {
+            return IsUserNameWithEncodedCredentials(userName)
+                       ? string.Join("|", userName.Split(LineBreaks, StringSplitOptions.RemoveEmptyEntries))
+                       : userName;
+        }
+
+        /// <summary>
+        /// Reads a password hash sent as a hex string (two digits a byte, as GetEncodedUserCredentials writes it).
+        /// Item1 is the hash, or null when the string is no hex string; Item2 tells whether it was one.
+        /// </summary>
+        public static Tuple<byte[], bool> TryConvertHexStringToByteArray(string hexString)
+        {
+            if (string.IsNullOrEmpty(hexString) || hexString.Length % 2 != 0 || !hexString.All(Uri.IsHexDigit))
+            {
+                return Tuple.Create<byte[], bool>(null, false);
+            }
+
+            var bytes = new byte[hexString.Length / 2];
+            for (var i = 0; i < bytes.Length; i++)
+            {
+                bytes[i] = byte.Parse(hexString.Substring(2 * i, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+            }
+
+            return Tuple.Create(bytes, true);
+        }
+
+        /// <summary>
+        /// The operator client sends the stored hash of the remote user group's password; any other application
+        /// sends the password as typed, which may read as hex as well. So the clear text is passed on unless the
+        /// password came as a hash from the operator client.
+        /// </summary>
+        public static bool UseClearTextPasswordForRemoteUserGroup(AuthApplicationType appType, bool hasHash)
+        {
+            return !hasHash || (appType != AuthApplicationType.OperatorClient
+                                && appType != AuthApplicationType.Operator
+                                && appType != AuthApplicationType.OperatorGartevo);
+        }
+
+        public static SecureString ConvertToSecureString(string password)
+        {
+            if (password == null)
+            {
+                return null;
+            }
+
+            var secureString = new SecureString();
+            foreach (var c in password)
+            {
+                secureString.AppendChar(c);
+            }
+
+            secureString.MakeReadOnly();
+            return secureString;
+        }
+
+        /// <summary>
+        /// The communication object behind a channel that ChannelFactory.CreateChannel returned.
+        /// </summary>
+        public static ICommunicationObject GetCommunicationObject<TChannel>(this TChannel channel)
+            where TChannel : class
+        {
+            return (ICommunicationObject)channel;
+        }
+
+        /// <summary>
+        /// Opening the channel that carries the credentials is the log-on: an open that goes through is Success,
+        /// a rejected one gives the server's result (see GetAuthenticationResult) and the faulted channel is aborted.
+        /// Any other failure (server not reachable, timeout) goes to the caller.
+        /// </summary>
+        public static AuthenticationResult Authenticate(ICommunicationObject communicationObject, Action open)
+        {
+            try
+            {
+                open();
+                return AuthenticationResult.Success;
+            }
+            catch (MessageSecurityException e)
+            {
+                communicationObject.Abort();
+                return GetAuthenticationResult(e);
+            }
         }
 
         private static string Join(AuthenticationMode mode, AuthApplicationType appType, string userName, string logOnUserName)
