@@ -511,7 +511,7 @@ namespace Ixdalin.Vms.Core
             foreach (var obj in userGroups)
             {
                 var userGroup = obj as UserGroupBaseDataObject;
-                if(userGroup != null && userGroup.UserGroupType == ObjectRepository.Packages.Core.UserGroupType.User && userGroup.ServerAccessList != null)
+                if(userGroup != null && userGroup.UserGroupType == ObjectRepository.Packages.Core.UserGroupType.Enterprise && userGroup.ServerAccessList != null)
                 {
                     foreach (ServerAccessDataObject serverAcess in userGroup.ServerAccessList)
                     {

@@ -15,7 +15,7 @@ namespace ObjectRepository.Packages.Onvif
     /// OnvifCameraDataObject type.
     /// </summary>
     [DataClass(typeof(OnvifPackage))]
-    public class OnvifCameraDataObject : CameraDataObject, IOnvifCamera, IDomeCamera, IConnectionStringProvider, IDeviceAuxCommandsProvider
+    public class OnvifCameraDataObject : CameraDataObject, VideoSDKCameraDataObject, IOnvifCamera, IDomeCamera, IConnectionStringProvider, IDeviceAuxCommandsProvider
     {
 
         //#################################################################

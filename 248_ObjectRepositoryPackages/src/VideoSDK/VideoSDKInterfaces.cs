@@ -35,6 +35,8 @@ namespace ObjectRepository.Packages.VideoSDK
         VideoSDKConnectable ParentDevice { get; }
 
         AudioDeviceDataObject AudioDevice { get; }
+
+        string DisplayName { get; }
     }
 
     /// <summary>
