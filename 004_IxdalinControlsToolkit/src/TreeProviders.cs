@@ -76,6 +76,27 @@ namespace Ixdalin.Controls.Toolkit
     }
 
     /// <summary>
+    /// Tells which items (tags) a tree shows.
+    /// </summary>
+    public interface VisibilityProvider
+    {
+        bool Visible(object tag);
+
+        /// <summary>
+        /// Tells whether the visibility of a parent's children may have changed since the last update.
+        /// </summary>
+        bool IsVisibilityOfChildrenChanged(object parent);
+    }
+
+    /// <summary>
+    /// Tells whether the user may rename an item (its tag).
+    /// </summary>
+    public interface AllowLabelEditProvider
+    {
+        bool Allow(object tag);
+    }
+
+    /// <summary>
     /// Tells whether one item (tag) comes before another.
     /// </summary>
     public interface ComparisonProvider

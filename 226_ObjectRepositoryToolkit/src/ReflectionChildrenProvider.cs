@@ -5,6 +5,7 @@ using Ixdalin.Controls.Toolkit;
 namespace ObjectRepository.Toolkit {
   using Ixdalin.Vms.Shared.Infrastructure.Services;
   using Packages;
+  using Packages.Core;
 
   /// <summary>
   /// Implementation of ChildrenProvider sorting the children 

@@ -70,6 +70,11 @@ namespace Ixdalin.HostApplication.GuiHost
         event EventHandler UserPreferencesLoaded;
 
         /// <summary>
+        /// Occurs when the application is about to save the user preferences.
+        /// </summary>
+        event EventHandler SavingUserPreferences;
+
+        /// <summary>
         /// Gets the user preferences.
         /// </summary>
         UserPreferences UserPreferences { get; }

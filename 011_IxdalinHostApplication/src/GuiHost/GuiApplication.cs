@@ -295,6 +295,11 @@ namespace Ixdalin.HostApplication.GuiHost
             remove { this.UserPreferencesLoadedEventHandler -= value; }
         }
 
+        /// <summary>
+        /// Occurs when the user preferences are about to be saved.
+        /// </summary>
+        public event EventHandler SavingUserPreferences;
+
         // No wrapping or protectedness required.
         bool IGuiApplication.IsInGuiThread()
         {
@@ -476,6 +481,11 @@ namespace Ixdalin.HostApplication.GuiHost
 
         protected virtual void SaveUserPreferencesOnUnload(UserPreferences userPreferences)
         {
+            if (this.SavingUserPreferences != null)
+            {
+                this.SavingUserPreferences(this, EventArgs.Empty);
+            }
+
             // FileMode.Create truncates any existing file, so a failed serialization leaves a
             // partial or empty preferences file behind.
             using (Stream stream = new FileStream(this.GetUserPreferencesFileName(), FileMode.Create, FileAccess.Write))
