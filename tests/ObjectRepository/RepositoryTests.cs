@@ -11,7 +11,9 @@ using ObjectRepository;
 using ObjectRepository.Serialization.Soap;
 using ObjectRepository.Storage;
 using ObjectRepository.Storage.FileStorage;
+using ObjectRepository.Tools;
 using ObjectRepository.TypeSystem;
+using ObjectRepository.TypeSystem.MetaData;
 using Xunit;
 
 namespace Ixdalin.Tests.ObjectRepository
@@ -42,6 +44,51 @@ namespace Ixdalin.Tests.ObjectRepository
         public int Number
         {
             get { return (int)this[MethodBase.GetCurrentMethod()]; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
+        }
+    }
+
+    // Two versions of one package (same keys): version 1 stored the item's text as Title,
+    // version 2 calls it Caption and moves the stored values over in its upgrade step.
+    [DataPackage(TypeKey = "MigrationTestPackage", MajorVersion = 1, MinorVersion = 0)]
+    public class MigrationTestPackageV1 : RepositoryTestPackage { }
+
+    [DataClass(typeof(MigrationTestPackageV1), TypeKey = "MigrationTestItem", SecurityCheck = Secured.None)]
+    public class MigrationTestItemV1 : DataObject
+    {
+        [DataMember]
+        public string Title
+        {
+            get { return (string)this[MethodBase.GetCurrentMethod()]; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
+        }
+    }
+
+    [DataPackage(TypeKey = "MigrationTestPackage", MajorVersion = 2, MinorVersion = 0)]
+    public class MigrationTestPackageV2 : IDataPackage
+    {
+        public void Install(ObjectBroker broker) { }
+        public bool Upgrade(MigrationHelper helper, int newMajorVersion)
+        {
+            if (newMajorVersion != 2)
+                return false;
+            helper.MemberCopy(typeof(MigrationTestItem), "Caption", TypeManager.CreateMemberCode("MigrationTestPackage", "MigrationTestItem", "Title", typeof(string)));
+            return true;
+        }
+        public bool ReintegrateBranch(MigrationHelper helper, int sourceMajorVersion, string sourceBranch, out int resultingVersion)
+        {
+            resultingVersion = -1;
+            return false;
+        }
+    }
+
+    [DataClass(typeof(MigrationTestPackageV2), SecurityCheck = Secured.None)]
+    public class MigrationTestItem : DataObject
+    {
+        [DataMember]
+        public string Caption
+        {
+            get { return (string)this[MethodBase.GetCurrentMethod()]; }
             set { this[MethodBase.GetCurrentMethod()] = value; }
         }
     }
@@ -162,6 +209,53 @@ namespace Ixdalin.Tests.ObjectRepository
             Assert.True(SoapFormatterMigrator.TryDeserialize(soap.ToArray(), "Color", out object value));
             Assert.Equal(color.ToArgb(), ((Color)value).ToArgb());
             Assert.False(SoapFormatterMigrator.TryDeserialize(soap.ToArray(), "Missing", out value));
+        }
+
+        [Fact]
+        public void OlderStoredPackageVersionIsUpgradedByThePackagesStepAndRecordedAsNewVersion()
+        {
+            // The type registry holds one version of a package per process: version 1 writes in a domain of its own.
+            var domain = AppDomain.CreateDomain("version1", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            try
+            {
+                domain.SetData("file", file);
+                domain.DoCallBack(StoreWithVersion1);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+
+            TypeManager.RegisterPackage(typeof(MigrationTestPackageV2));
+            using (var broker = new ObjectBroker(OpenStorage()))
+            {
+                using (broker.Transaction.Begin())
+                {
+                    Assert.True(SchemaTool.UpgradeSchema(broker));
+                    broker.Transaction.Commit();
+                }
+                using (broker.Transaction.Begin())
+                {
+                    var item = (MigrationTestItem)broker[typeof(MigrationTestItem)].GetFirst();
+                    Assert.Equal("stored by version 1", item.Caption);
+                    var info = (PackageInfo)broker[typeof(PackageInfo)].Filter("PackageName", "MigrationTestPackage").GetFirst();
+                    Assert.Equal(2, info.MajorVersion);
+                }
+            }
+        }
+
+        private static void StoreWithVersion1()
+        {
+            TypeManager.RegisterPackage(typeof(MigrationTestPackageV1));
+            var storageManager = new StorageManager(new FileStorage(FileStorageAccessEnum.DirectFileAccess, null));
+            storageManager.Open((string)AppDomain.CurrentDomain.GetData("file"));
+            using (var broker = new ObjectBroker(storageManager))
+            using (broker.Transaction.Begin())
+            {
+                SchemaTool.InstallSchema(broker);
+                broker.Add(new MigrationTestItemV1 { Title = "stored by version 1" });
+                broker.Transaction.Commit();
+            }
         }
     }
 }
