@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Security;
+using System.Security.Cryptography;
 using Ixdalin.HostApplication.Api.OfflineAuthenticationData;
 using Ixdalin.Vms.Shared.Cryptography;
 
@@ -12,6 +14,27 @@ namespace Ixdalin.HostApplication.Api
 	{
 		private readonly OfflineAuthenticationDataProvider dataProvider;
 		private readonly IHashEngine hashEngine;
+
+		/// <summary>
+		/// The local password file of the client: "&lt;CommonApplicationData&gt;\Ixdalin\VMS\OperatorClient.Passwords.dpk",
+		/// beside the client's other per-machine files.
+		/// </summary>
+		private static string DefaultPasswordFilename
+		{
+			get
+			{
+				return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Ixdalin\VMS\OperatorClient.Passwords.dpk");
+			}
+		}
+
+		/// <summary>
+		/// Creates an instance for the client's local password file (<see cref="DefaultPasswordFilename"/>), hashing
+		/// with PBKDF2 / SHA-256 and the engine's default counts and sizes.
+		/// </summary>
+		public FileSavePwHelper()
+			: this(DefaultPasswordFilename, HashEngineFactory.Create(new HashParametersInput("PBKDF2", HashAlgorithmName.SHA256)))
+		{
+		}
 
 		/// <summary>
 		/// Creates an instance of this object

@@ -62,6 +62,11 @@ namespace Ixdalin.HostApplication.ApiHost
         }
 
         /// <summary>
+        /// The credentials of the log-on; set by the application when the user has logged on.
+        /// </summary>
+        public AuthenticationData AuthenticationData { get; protected set; }
+
+        /// <summary>
         /// True from a restart request on; the stop that follows is part of the restart.
         /// </summary>
         public bool IsRestarting { get; private set; }

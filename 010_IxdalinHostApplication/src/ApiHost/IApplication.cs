@@ -36,6 +36,11 @@ namespace Ixdalin.HostApplication.ApiHost
         ApplicationStatus Status { get; }
 
         /// <summary>
+        /// Gets the credentials the user logged on with; null before the log-on.
+        /// </summary>
+        AuthenticationData AuthenticationData { get; }
+
+        /// <summary>
         /// Occurs when the application begins to start.
         /// </summary>
         event EventHandler Starting;

@@ -91,6 +91,12 @@ namespace Ixdalin.HostApplication.GuiHost
         void LogOff();
 
         /// <summary>
+        /// Tells the application that entries of <see cref="IApplication.AuthenticationData"/> were changed
+        /// (e.g. a new password), so that it raises <c>AuthenticationDataChanged</c>.
+        /// </summary>
+        void OnAuthenticationDataChanged();
+
+        /// <summary>
         /// Updates authentication data passwords.
         /// </summary>
         /// <param name="userCredentials">The user credentials.</param>

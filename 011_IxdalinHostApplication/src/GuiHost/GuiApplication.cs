@@ -322,6 +322,19 @@ namespace Ixdalin.HostApplication.GuiHost
         }
 
         /// <summary>
+        /// Occurs when entries of the authentication data were changed (e.g. the user's new password).
+        /// </summary>
+        public event EventHandler AuthenticationDataChanged;
+
+        /// <summary>
+        /// Raises <see cref="AuthenticationDataChanged"/>; called after an entry of the authentication data was changed.
+        /// </summary>
+        public virtual void OnAuthenticationDataChanged()
+        {
+            this.AuthenticationDataChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
         /// Updates the passwords of the provided user credentials with the given data and triggers an update for GUI elements referencing the credentials by it's base uri.
         /// </summary>
         public virtual void UpdateAuthenticationDataPasswords(IEnumerable<NetworkCredential> userCredentials)
