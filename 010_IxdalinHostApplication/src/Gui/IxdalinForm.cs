@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Ixdalin.HostApplication.Api;
-using Ixdalin.IoCServiceProvider;
 
 namespace Ixdalin.HostApplication.Gui
 {
@@ -31,20 +30,9 @@ namespace Ixdalin.HostApplication.Gui
         {
             base.OnLoad(e);
 
-            // Outside a running application (designer, tests) there is no appearance to follow.
-            GuiHost.IGuiApplication application = null;
-            try
+            appearance = GuiHost.IxdalinControl.RunningAppearance(DesignMode);
+            if (appearance != null)
             {
-                application = DesignMode ? null : ServiceProvider.GetObject<GuiHost.IGuiApplication>();
-            }
-            catch (InvalidOperationException)
-            {
-                // No service provider is set up.
-            }
-
-            if (application != null && application.Appearance != null)
-            {
-                appearance = application.Appearance;
                 appearance.Changed += OnApplicationAppearanceChanged;
                 OnAppearanceChanged(appearance);
             }

@@ -25,23 +25,31 @@ namespace Ixdalin.HostApplication.GuiHost
         {
             base.OnLoad(e);
 
-            // Outside a running application (designer, tests) there is no appearance to follow.
+            appearance = RunningAppearance(DesignMode);
+            if (appearance != null)
+            {
+                appearance.Changed += OnApplicationAppearanceChanged;
+                OnAppearanceChanged(appearance);
+            }
+        }
+
+        /// <summary>
+        /// The appearance of the running application; null outside one (designer, tests), where there is nothing to
+        /// follow. Shared with Gui.IxdalinForm.
+        /// </summary>
+        internal static Api.Appearance RunningAppearance(bool designMode)
+        {
             IGuiApplication application = null;
             try
             {
-                application = DesignMode ? null : ServiceProvider.GetObject<IGuiApplication>();
+                application = designMode ? null : ServiceProvider.GetObject<IGuiApplication>();
             }
             catch (InvalidOperationException)
             {
                 // No service provider is set up.
             }
 
-            if (application != null && application.Appearance != null)
-            {
-                appearance = application.Appearance;
-                appearance.Changed += OnApplicationAppearanceChanged;
-                OnAppearanceChanged(appearance);
-            }
+            return application?.Appearance;
         }
 
         protected override void OnHandleDestroyed(EventArgs e)
