@@ -47,9 +47,15 @@ namespace Ixdalin.Tests.UserProfileCleanup
             Assert.Contains("Removed 1 unreferenced UserProfileDataObjects", Run("-l", "-f", file));
             Assert.Contains("Removed 2 unreferenced UserProfileDataObjects", Run("-f", file));
 
+            // The file now holds the storage's delete records, so the storage adds nothing on open: a run that
+            // persists nothing leaves it as it was.
+            var bytes = File.ReadAllBytes(file);
             var after = Run("-r", "-f", file);
             Assert.Contains("Found 2 UserProfile-DataObjects in total.", after);
             Assert.Contains("0 UserProfile-DataObjects are not referenced.", after);
+            Assert.Equal(bytes, File.ReadAllBytes(file));
+            Assert.Contains("The GARTEVO configuration remains unchanged.", Run("-f", file));
+            Assert.Equal(bytes, File.ReadAllBytes(file));
         }
 
         [Fact]
