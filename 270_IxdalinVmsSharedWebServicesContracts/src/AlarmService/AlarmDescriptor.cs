@@ -12,6 +12,36 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService
     {
         [DataMember]
         public int Key { get; set; }
+
+        [DataMember]
+        public string Title { get; set; }
+
+        [DataMember]
+        public int Priority { get; set; }
+
+        /// <summary>
+        /// The event (type and, for a state event, the state name) that raises the alarm.
+        /// </summary>
+        [DataMember]
+        public string EventTypeId { get; set; }
+
+        [DataMember]
+        public string EventState { get; set; }
+
+        [DataMember]
+        public Guid DeviceId { get; set; }
+
+        [DataMember]
+        public string DeviceName { get; set; }
+
+        [DataMember]
+        public AlarmCameraOption[] Cameras { get; set; }
+
+        /// <summary>
+        /// The image panes by index; an empty pane is null.
+        /// </summary>
+        [DataMember]
+        public AlarmCameoDisplayable[] Cameos { get; set; }
     }
 
     /// <summary>
