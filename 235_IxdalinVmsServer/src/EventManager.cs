@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces;
+using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Descriptors;
+using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Events;
+using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Imp.Descriptors;
+using Ixdalin.Vms.Core;
+using Ixdalin.Vms.Service.Shared.Infrastructure.Services;
+using Ixdalin.Vms.Shared.Infrastructure.Services;
+using log4net;
+using ObjectRepository.Packages.Devices;
+using ObjectRepository.Vms;
+
+namespace Ixdalin.Vms.Server
+{
+    /// <summary>
+    /// The central server's event manager: holds the devices and their device types, and receives
+    /// every event their sinks raise. Its own device is the configuration's system event device,
+    /// on which the system errors, warnings and infos are raised.
+    /// </summary>
+    public class EventManager : IEventManager, IEventManagerLocal, IStartAware
+    {
+        private static readonly ILog Logger = LogManager.GetLogger(typeof(EventManager));
+
+        private static readonly PeakEventTypeDesc SystemErrorEventDesc = new PeakEventTypeDesc("SystemErrorEventId", "SystemErrorEvent");
+        private static readonly PeakEventTypeDesc SystemWarningEventDesc = new PeakEventTypeDesc("SystemWarningEventId", "SystemWarningEvent");
+        private static readonly PeakEventTypeDesc SystemInfoEventDesc = new PeakEventTypeDesc("SystemInfoEventId", "SystemInfoEvent");
+
+        private readonly ConcurrentDictionary<Guid, IDeviceLocal> devices = new ConcurrentDictionary<Guid, IDeviceLocal>();
+        private readonly ConcurrentDictionary<string, DeviceTypeRecord> deviceTypes = new ConcurrentDictionary<string, DeviceTypeRecord>();
+        private SystemEventDevice systemDevice;
+
+        public IDictionary<string, DeviceTypeRecord> DeviceTypes
+        {
+            get { return deviceTypes; }
+        }
+
+        public IDevice GetDevice(Guid deviceId)
+        {
+            IDeviceLocal device;
+            return devices.TryGetValue(deviceId, out device) ? device : null;
+        }
+
+        public IEnumerable<IDevice> GetAllDevices()
+        {
+            return devices.Values.ToArray();
+        }
+
+        /// <summary>
+        /// Takes a device in: its type becomes known and the events of its sinks come here.
+        /// </summary>
+        public void AddDevice(IDeviceLocal device)
+        {
+            if (!devices.TryAdd(device.Id, device))
+            {
+                return;
+            }
+
+            deviceTypes.TryAdd(device.TypeDescriptor.DeviceTypeId, new DeviceTypeRecord(device.TypeDescriptor.DeviceType, "IdSystemCategory", device.TypeDescriptor.DeviceTypeId));
+            foreach (var sink in device.PeakEventSinks.OfType<IPeakEventSink>())
+            {
+                sink.EventFired += OnPeakEvent;
+            }
+
+            foreach (var sink in device.StateEventSinks)
+            {
+                sink.StateChanged += (stateSink, oldState, newState, detail) => OnStateChanged(device, stateSink, oldState, newState, detail);
+            }
+        }
+
+        public void SendSystemError(string text)
+        {
+            SendSystemEvent(SystemErrorEventDesc, text);
+        }
+
+        public void SendSystemWarning(string text)
+        {
+            SendSystemEvent(SystemWarningEventDesc, text);
+        }
+
+        public void SendSystemInfo(string text)
+        {
+            SendSystemEvent(SystemInfoEventDesc, text);
+        }
+
+        private void SendSystemEvent(PeakEventTypeDesc eventType, string text)
+        {
+            var device = systemDevice;
+            if (device == null)
+            {
+                Logger.WarnFormat("{0} before the system event device exists: {1}", eventType.EventTypeId, text);
+                return;
+            }
+
+            var eventData = new LogContainer(DateTime.UtcNow);
+            eventData.SetEventParams(text);
+            ((IPeakEventSink)device.PeakEventSinks.First(sink => sink.EventTypeDescriptor == eventType)).FireEvent(device, eventData);
+        }
+
+        private static void OnPeakEvent(IPeakEventSink sink, IDeviceLocal device, LogContainer eventData)
+        {
+            Logger.InfoFormat("Event {0} of device '{1}' ({2}): {3} {4}", sink.EventTypeDescriptor.EventTypeId, device.Name, device.Id,
+                eventData.Text, string.Join(" ", eventData.AllData.Select(pair => pair.Key + "=" + pair.Value)));
+        }
+
+        private static void OnStateChanged(IDeviceLocal device, IStateEventSink sink, object oldState, object newState, string detail)
+        {
+            Logger.InfoFormat("Event {0} of device '{1}' ({2}): {3} -> {4} {5}", sink.EventTypeDescriptor.EventTypeId, device.Name, device.Id,
+                oldState, newState, detail);
+        }
+
+        #region IStartAware
+
+        /// <summary>
+        /// Creates the system event device of the configuration.
+        /// </summary>
+        public void InitializeModule()
+        {
+            var dataObject = ObjectRepositoryAccess.Current[typeof(SystemEventDeviceDataObject)].Cast<SystemEventDeviceDataObject>().FirstOrDefault();
+            if (dataObject == null)
+            {
+                Logger.Error("The configuration holds no system event device");
+                return;
+            }
+
+            systemDevice = new SystemEventDevice(dataObject.Id, dataObject.DisplayName, this);
+            AddDevice(systemDevice);
+        }
+
+        public void StartModule(StartContext context)
+        {
+        }
+
+        public void StopModule(StartContext context)
+        {
+        }
+
+        public void ShutdownModule()
+        {
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The device of the system events; the event manager is its adapter.
+        /// </summary>
+        private sealed class SystemEventDevice : IDeviceLocal
+        {
+            private static readonly DeviceTypeDesc TypeDesc = new DeviceTypeDesc("IdSystemEventDevice", typeof(SystemEventDeviceDataObject),
+                new IPeakEventTypeDesc[] { SystemErrorEventDesc, SystemWarningEventDesc, SystemInfoEventDesc }, new IStateEventTypeDesc[0]);
+
+            private readonly IPeakEventSink[] peakEventSinks;
+
+            public SystemEventDevice(Guid id, string name, EventManager eventManager)
+            {
+                Id = id;
+                Name = name;
+                DeviceAdapter = new SystemEventAdapter();
+                peakEventSinks = new[] { SystemErrorEventDesc.CreateInstance(this), SystemWarningEventDesc.CreateInstance(this), SystemInfoEventDesc.CreateInstance(this) };
+            }
+
+            public Guid Id { get; }
+
+            public string Name { get; }
+
+            public string QualifiedTypeName
+            {
+                get { return typeof(SystemEventDeviceDataObject).FullName; }
+            }
+
+            public IDeviceTypeDesc TypeDescriptor
+            {
+                get { return TypeDesc; }
+            }
+
+            public IDeviceAdapter DeviceAdapter { get; }
+
+            public IEnumerable<IEventSink<IPeakEventTypeDesc>> PeakEventSinks
+            {
+                get { return peakEventSinks; }
+            }
+
+            public IEnumerable<IStateEventSink> StateEventSinks
+            {
+                get { return new IStateEventSink[0]; }
+            }
+
+            private sealed class SystemEventAdapter : IDeviceAdapter
+            {
+                public IEnumerable<IDeviceTypeDesc> DeviceTypes
+                {
+                    get { return new IDeviceTypeDesc[] { TypeDesc }; }
+                }
+            }
+        }
+    }
+}
