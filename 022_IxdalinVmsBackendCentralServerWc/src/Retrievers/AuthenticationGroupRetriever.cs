@@ -156,7 +156,8 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                         {
                             Id = group.DataObjectId,
                             Name = group.DisplayName,
-                            GroupType = group.UserGroupType,
+                            GroupType = group is UserGroupAdminDataObject ? AuthenticationGroupType.AdminUserGroup
+                                : group.UserGroupType == ObjectRepository.Packages.Core.UserGroupType.Multisite ? AuthenticationGroupType.MultiSiteUserGroup : AuthenticationGroupType.NotSpecified,
                             IsAdminGroup = group is UserGroupAdminDataObject
                         };
 

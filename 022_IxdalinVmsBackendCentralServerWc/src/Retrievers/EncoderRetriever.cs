@@ -57,7 +57,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                                  DisplayName = name,
                                  NetworkAddress = ipAddress,
                                  MaxCountStreams = maxCountStreams,
-                                 EntityType = (int)Shared.WebServices.Contracts.DataAccess.EntityType.EncoderVcs,
+                                 EntityType = (int)Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EntityType.EncoderVcs,
                                  Id = device.Id,
                                  ShortId = -1,
                                  ConnectionUri = connectString,
@@ -98,14 +98,14 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                                  DisplayName = name,
                                  NetworkAddress = ipAddress,
                                  MaxCountStreams = maxCountStreams,
-                                 EntityType = (int)Shared.WebServices.Contracts.DataAccess.EntityType.EncoderVcs,
+                                 EntityType = (int)Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EntityType.EncoderVcs,
                                  Id = device.Id,
                                  ShortId = -1,
                                  ConnectionUri = connectString,
                                  RemoteConnectionUri = getNetworkAddressTranslator().TranslateConnectionString(connectString),
                                  ParentId = device.Parent != null ? device.Parent.DataObjectId : Guid.Empty,
                                  Port = GetPort(device.ConnectionString),
-                                 EncoderFamily = (int)Shared.WebServices.Contracts.DataAccess.EncoderFamily.VSG,
+                                 EncoderFamily = (int)Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily.VSG,
                                  VsgCameraMapping = vsgCameraMapping,
                                  SupportsUdpEncryption = device.SupportsUDPEncryption,
                                  FriendlyEncoderTypeName = device.FriendlyName
@@ -115,7 +115,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             entity.EncoderType = deviceTypeData.DeviceType;
             // Unlike plain encoders, the dte type here comes from the VSG family name and not from
             // the device type data.
-            entity.DteEncoderType = "dte" + Shared.WebServices.Contracts.DataAccess.EncoderFamily.VSG;
+            entity.DteEncoderType = "dte" + Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily.VSG;
             entity.ProgId = deviceTypeData.ProgId;
             return new InternalEntity(entity, null);
         }
@@ -131,33 +131,33 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
         /// Any chipset not listed falls back to family C, so a new chipset value is reported as C
         /// until it gets its own case.
         /// </summary>
-        private static Shared.WebServices.Contracts.DataAccess.EncoderFamily ConvertToEncoderFamily(ChipSet chipSet)
+        private static Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily ConvertToEncoderFamily(ChipSet chipSet)
         {
             switch (chipSet)
             {
                 case ChipSet.C:
-                    return Shared.WebServices.Contracts.DataAccess.EncoderFamily.C;
+                    return Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily.C;
 
                 case ChipSet.E:
-                    return Shared.WebServices.Contracts.DataAccess.EncoderFamily.E;
+                    return Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily.E;
 
                 case ChipSet.Dec:
-                    return Shared.WebServices.Contracts.DataAccess.EncoderFamily.Dec;
+                    return Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily.Dec;
 
                 case ChipSet.Mp4:
-                    return Shared.WebServices.Contracts.DataAccess.EncoderFamily.Mp4;
+                    return Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily.Mp4;
 
                 case ChipSet.JpegV:
-                    return Shared.WebServices.Contracts.DataAccess.EncoderFamily.JpegVirtual;
+                    return Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily.JpegVirtual;
 
                 case ChipSet.CPlus:
-                    return Shared.WebServices.Contracts.DataAccess.EncoderFamily.CPlus;
+                    return Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily.CPlus;
 
                 case ChipSet.VSG:
-                    return Shared.WebServices.Contracts.DataAccess.EncoderFamily.VSG;
+                    return Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily.VSG;
 
                 default:
-                    return Shared.WebServices.Contracts.DataAccess.EncoderFamily.C;
+                    return Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EncoderFamily.C;
             }
         }
 

@@ -40,7 +40,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             var entity = new LogicalTreeFolder
                          {
                              DisplayName = device.DisplayName,
-                             EntityType = (int)Shared.WebServices.Contracts.DataAccess.EntityType.Folder,
+                             EntityType = (int)Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EntityType.Folder,
                              Id = device.Id,
                              ShortId = -1,
                              ParentId = Guid.Empty//root folder should have an empty parent id and all complete logical tree apis provide us with the relevant elements
@@ -54,7 +54,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             var entity = new LogicalTreeFolder
                          {
                              DisplayName = device.DisplayName,
-                             EntityType = (int)Shared.WebServices.Contracts.DataAccess.EntityType.Folder,
+                             EntityType = (int)Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EntityType.Folder,
                              Id = GetRootFolderId(device),
                              ShortId = -1,
                              ParentId = Guid.Empty//root folder should have an empty parent id and all complete logical tree apis provide us with the relevant elements

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ObjectRepository;
 using ObjectRepository.Packages;
 using ObjectRepository.Packages.Vms;
@@ -59,7 +60,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             var entity = new Input
                              {
                                  DisplayName = device.DisplayName,
-                                 EntityType = (int)Shared.WebServices.Contracts.DataAccess.EntityType.Input,
+                                 EntityType = (int)Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EntityType.Input,
                                  Id = device.Id,
                                  ShortId = -1
                              };

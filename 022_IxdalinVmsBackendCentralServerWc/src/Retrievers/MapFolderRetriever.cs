@@ -30,7 +30,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             var entity = new LogicalTreeFolder
             {
                 DisplayName = map.DisplayName,
-                EntityType = (int)Shared.WebServices.Contracts.DataAccess.EntityType.MapFolder,
+                EntityType = (int)Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EntityType.MapFolder,
                 Id = map.Id,
                 ShortId = -1,
                 ParentId = Guid.Empty//root folder should have an empty parent id and all complete logical tree apis provide us with the relevant elements

@@ -86,7 +86,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                             new MonitorChannel
                             {
                                 DisplayName = String.Format("{0} ({1})", monitor.DisplayName, i + 1),
-                                EntityType = EntityType.MonitorChannel,
+                                EntityType = (int)EntityType.MonitorChannel,
                                 Id = channelIds[i],
                                 ParentId = monitor.Id,
                                 ShortId = -1,

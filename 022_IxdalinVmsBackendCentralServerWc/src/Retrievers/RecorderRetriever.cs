@@ -83,7 +83,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             Func<TDataObject, Entity> createEntity)
             where TDataObject : DataObject
         {
-            return RetrieveEntities(
+            return RetrieveEntities<TDataObject>(
                 duringServiceInitialization,
                 d => WrapEntity(d, createEntity),
                 dataObject => dataObject.DataObjectId);
@@ -124,7 +124,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             return new VrmRecorder
             {
                 DisplayName = device.DisplayName,
-                EntityType = EntityType.Recorder,
+                EntityType = (int)EntityType.Recorder,
                 Id = device.DataObjectId,
                 ShortId = -1,
                 ParentId = Guid.Empty,
@@ -209,7 +209,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                 {
                     DisplayName = device.DisplayName,
                     NetworkAddress = device.NetworkAddress,
-                    EntityType = EntityType.Recorder,
+                    EntityType = (int)EntityType.Recorder,
                     Id = device.Id,
                     ShortId = -1,
                     ConnectionUri = connectionString,
@@ -230,7 +230,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                 {
                     DisplayName = device.DisplayName,
                     NetworkAddress = device.NetworkAddress,
-                    EntityType = EntityType.Recorder,
+                    EntityType = (int)EntityType.Recorder,
                     Id = device.Id,
                     ShortId = -1,
                     ConnectionUri = uri,
@@ -251,7 +251,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                 {
                     DisplayName = device.DisplayName,
                     NetworkAddress = device.NetworkAddress,
-                    EntityType = EntityType.Recorder,
+                    EntityType = (int)EntityType.Recorder,
                     Id = device.Id,
                     ShortId = -1,
                     ConnectionUri = connectionString,
@@ -271,7 +271,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                 {
                     DisplayName = device.DisplayName,
                     NetworkAddress = device.NetworkAddress,
-                    EntityType = EntityType.Recorder,
+                    EntityType = (int)EntityType.Recorder,
                     Id = device.Id,
                     ShortId = -1,
                     ConnectionUri = uri,

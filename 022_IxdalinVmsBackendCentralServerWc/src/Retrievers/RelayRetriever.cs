@@ -20,7 +20,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
 
         protected override IList<InternalEntity> RetrieveRecords(bool duringServiceInitialization, Guid userGroupId)
         {
-            return RetrieveEntities(duringServiceInitialization, CreateEntity, relayDo => relayDo.DataObjectId);
+            return RetrieveEntities<RelayDataObject>(duringServiceInitialization, CreateEntity, relayDo => relayDo.DataObjectId);
         }
 
         private static InternalEntity CreateEntity(RelayDataObject device)
@@ -30,7 +30,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             var entity = new Relay
             {
                 DisplayName = device.DisplayName,
-                EntityType = EntityType.Relay,
+                EntityType = (int)EntityType.Relay,
                 Id = device.Id,
                 ShortId = -1,
                 ParentId = device.Parent != null ? device.Parent.DataObjectId : Guid.Empty,

@@ -21,7 +21,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             var serversDevices = new List<InternalEntity>();
             // Copied into a new list so the caller gets an IList it owns, whatever
             // RetrieveEntities returns.
-            var servers = RetrieveEntities(duringServiceInitialization, CreateServerInfo, serverDo => serverDo.DataObjectId);
+            var servers = RetrieveEntities<ServerDataObject>(duringServiceInitialization, CreateServerInfo, serverDo => serverDo.DataObjectId);
             serversDevices.AddRange(servers);
             return serversDevices;
         }
@@ -35,7 +35,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                 DisplayName = serverDataObject.DisplayName,
                 ParentId = Guid.Empty,
 
-                EntityType = EntityType.Server,
+                EntityType = (int)EntityType.Server,
                 ConnectionUri = serverDataObject.NetworkAddress,
                 NetworkAddress = serverDataObject.NetworkAddress,
                 Port = 5392,

@@ -47,7 +47,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                 ParentId = Guid.Empty,
                 NetworkAddress = url.Host,
                 Port = url.Port.Value,
-                IsCoreNode = dataObject.NodeType == TrsType.TVM_CORE
+                IsCoreNode = dataObject.NodeType == TrsType.CoreTrs
             };
 
             // The object id is kept beside the entity so that denial providers can check

@@ -2,3 +2,6 @@ using System.Runtime.CompilerServices;
 
 // The feature-status verification (145) counts the DiBos server devices.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Core.FeatureStatusVerification")]
+
+// The data access service (022) builds recorder entities of the package's internal recorder types.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService")]

@@ -6,3 +6,6 @@ using System.Runtime.CompilerServices;
 
 // The alarm objects create the package's internal DefaultAlarmSettingItem for alarms whose setting is not configured.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Shared.Alarms.AlarmObjects")]
+
+// The data access service (022) builds recorder entities of the package's internal recorder types.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService")]
