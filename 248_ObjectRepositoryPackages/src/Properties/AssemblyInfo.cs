@@ -6,3 +6,6 @@ using System.Runtime.CompilerServices;
 
 // The alarm objects create the package's internal DefaultAlarmSettingItem for alarms whose setting is not configured.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Shared.Alarms.AlarmObjects")]
+
+// The server information service reads the internal port mapping settings (the server's external address or DNS name).
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Backend.CentralServer.WcfServices.ServerInformation")]
