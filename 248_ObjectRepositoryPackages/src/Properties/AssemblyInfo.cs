@@ -9,3 +9,6 @@ using System.Runtime.CompilerServices;
 
 // The data access service (022) builds recorder entities of the package's internal recorder types.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService")]
+
+// The server information service reads the internal port mapping settings (the server's external address or DNS name).
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Backend.CentralServer.WcfServices.ServerInformation")]
