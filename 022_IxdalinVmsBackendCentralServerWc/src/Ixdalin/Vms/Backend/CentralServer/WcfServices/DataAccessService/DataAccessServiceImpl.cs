@@ -495,7 +495,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService
         public string GetInternalName()
         {
             string clientAddress = WcfUtilities.GetClientAddressAsString(OperationContext.Current);
-            if (mvsConfigurationChecker.CheckIfConfigurationContainsMvs(clientAddress) != MvsConfigurationCheckResult.NotMvsConfiguration)
+            if (mvsConfigurationChecker.CheckIfConfigurationContainsMvs(clientAddress) != Core.MvsConfigurationCheckResult.NotMvsConfiguration)
             {
                 ThrowException("Call not authorized", DataAccessFaultType.InvalidParameter);
             }
