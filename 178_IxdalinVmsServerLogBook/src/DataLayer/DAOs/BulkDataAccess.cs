@@ -5,9 +5,6 @@ using System.Data.SqlClient;
 using System.Text;
 using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Server.LogBook.DataLayer.Converters;
-using Ixdalin.Vms.Server.LogBook.DataLayer.SchemaMigration;
-using Ixdalin.Vms.Server.LogBook.DataLayer.SchemaMigrations;
-using Ixdalin.Vms.Server.LogBook.DataLayer.Validator;
 using Ixdalin.Collections.Functionals;
 using log4net;
 namespace Ixdalin.Vms.Server.LogBook.DataLayer.DAOs{
@@ -123,7 +120,7 @@ DataTable bulk2 = converter.ConvertAdditionalData(guids, types[type]);
 this.additionalDataInserter.Insert(bulk2, sqlConnection1, transaction, CurrentConfig.CommandTimeoutWriter);
 if (type == typeof(LogAlarmContainer))
 {
-ILogContainerConverter converter2 = new LogAlarmContainerConverter();
+IContainerConverter<LogContainer> converter2 = new LogAlarmContainerConverter();
 DataTable bulk3 = converter2.Convert(guids, types[type]);
 this.alarmInserter.Insert(bulk3, sqlConnection1, transaction, CurrentConfig.CommandTimeoutWriter);
 }
