@@ -157,6 +157,11 @@ namespace Ixdalin.Vms.Snmp.wsnmp32DLL
 		SNMP_SYNTAX_NOSUCHOBJECT = 128, // 0x80
 		SNMP_SYNTAX_NOSUCHINSTANCE = 129, // 0x81
 		SNMP_SYNTAX_ENDOFMIBVIEW = 130, // 0x82
+		/// <summary>
+		/// The names 215's variable binding builder uses for octets and OIDs.
+		/// </summary>
+		SNMPAPI_OCTETS = SNMP_SYNTAX_OCTETS,
+		SNMPAPI_OID = SNMP_SYNTAX_OID,
 	}
 
 	/// <summary>

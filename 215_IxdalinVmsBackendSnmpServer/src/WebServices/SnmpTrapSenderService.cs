@@ -23,7 +23,7 @@ namespace Ixdalin.Vms.Backend.SnmpServer.WebServices
         /// Logs under the SnmpTrapReceiverService type, so entries from this class appear under
         /// that logger name.
         /// </summary>
-        private static readonly ILog Logger = LogManager.GetLogger( typeof( SnmpTrapReceiverService ) );
+        private static readonly ILog Logger = LogManager.GetLogger( typeof( SnmpTrapSenderService ) );
 
         private const string WriteCommunity = "public";
         private Ixdalin.Vms.Snmp.SnmpEngine.SnmpEngine snmpEngine;

@@ -1,9 +1,10 @@
 using System;
+using Ixdalin.Vms.Backend.Shared.WebServiceFramework;
 using Ixdalin.Vms.Shared.WcfServiceHost;
 
 namespace Ixdalin.Vms.Backend.SnmpServer.WebServices
 {
-    internal class SnmpTrapSenderServiceHost : ServiceHostMgr<SnmpTrapSenderService>, IGartevoWebService
+    internal class SnmpTrapSenderServiceHost : StartAwareServiceHostMgr<SnmpTrapSenderService>, IGartevoWebService
     {
         #region Public properties (2)
 
