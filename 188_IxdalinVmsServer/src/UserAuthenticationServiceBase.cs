@@ -19,15 +19,12 @@ using Ixdalin.Core.Remote;
 using Ixdalin.Infrastructure.ArgumentGuard;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Core;
-using Ixdalin.Vms.Core.FeatureStatusVerification;
-using Ixdalin.Vms.Core.FeatureSupportInterface;
 using Ixdalin.Vms.Core.UserAuthenticationCommon;
 using Ixdalin.Vms.Core.UserAuthenticationLdap;
 using Ixdalin.Vms.Infrastructure.Threading.Async;
 using Ixdalin.Vms.Server;
 using Ixdalin.Vms.Service.Service.Shared.Services;
 using Ixdalin.Vms.Service.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Service.Shared.Infrastructure.Services.ServerServices;
 using Ixdalin.Vms.Shared.PasswordComplexity;
 using Ixdalin.Vms.Shared.ScheduleManager;
 using Ixdalin.Vms.Shared.ScheduleManagerService;
@@ -1356,7 +1353,7 @@ namespace Ixdalin.Vms.Server
             if (knownGenuineChannelSessions != null)
             {
                 var securityContexts = authenticationContextManager.SecurityContextKeys();
-                foreach (var securityContext in securityContexts)
+                foreach (string securityContext in securityContexts)
                 {
                     if (securityContext != "LOCAL" && !securityContext.StartsWith("KEYBOARD") && !IsWcfSessionId(securityContext) && !knownGenuineChannelSessions.Generic<object>().ReadOnly().Contains(securityContext))
                     {

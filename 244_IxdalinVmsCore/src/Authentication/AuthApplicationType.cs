@@ -42,5 +42,8 @@ namespace Ixdalin.Vms.Core
         Fso,
         MapSource,
         Export,
+        // The same kinds under the names the server's session counting (188) gives them.
+        ConfigurationClient = ConfigClient,
+        Sdk = SDK,
     }
 }

@@ -7,14 +7,16 @@ namespace Ixdalin.Vms.Core
     {
         SingleUser = 0,
         FourEyes,
-        ExplicitPassword,
-        RemoteUserGroupCredentials,
-        LocalSystem,
-        Named,
-        Clear,
-        AsAnyGroup,
-        OnlyAdmin,
-        OnlyConfigClient,
-        OnlyForRemote,
+        ExplicitPassword = SingleUser,
+        LocalSystem = 2,
+        RemoteUserGroupCredentials = LocalSystem,
+        Named = SingleUser,
+        Clear = 3,
+        // The authentication helper (151) names the same modes by the groups they admit: a user of any group
+        // (single user), the admin, the config client, a remote user group (188's LocalSystem mode).
+        AsAnyGroup = SingleUser,
+        OnlyAdmin = 7,
+        OnlyConfigClient = 8,
+        OnlyForRemote = LocalSystem,
     }
 }

@@ -110,7 +110,6 @@ namespace Ixdalin.Vms.Core
         NotIntendedForUserInterface,
         NotProcessed,
         NotSupportedUserType,
-        Ok,
         Okay,
         PasswordAgeWarning,
         PasswordChangeCanceled,
@@ -155,5 +154,7 @@ namespace Ixdalin.Vms.Core
         WrongPassword,
         WrongPasswordDisabled,
         WrongUserOrPassword,
+        // 188 checks a successful logon under this name.
+        Ok = Success,
     }
 }

@@ -20,6 +20,11 @@ namespace Ixdalin.Vms.Core
         public string UserName { get; }
 
         /// <summary>
+        /// True when the client logs on without asking the user (kept in the session's authentication context).
+        /// </summary>
+        public bool SilentAuthentication { get; set; }
+
+        /// <summary>
         /// Registers an encryption the receiving side can decrypt credentials with.
         /// </summary>
         public static void AddSupportedEncryption(IEncryption encryption)

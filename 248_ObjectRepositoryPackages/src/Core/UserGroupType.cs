@@ -18,6 +18,14 @@ namespace ObjectRepository.Packages.Core
         // Kinds the event filter tells logon/logoff events by (not in the keys: not stored by the configuration).
         Enterprise = 3,
         Login = 4,
-        EnterpriseAccess = 5
+        EnterpriseAccess = 5,
+        // The same kinds under the names the authentication code (151, 188, 021) gives them.
+        UserGroup = Local,
+        Singlesite = Local,
+        GARTEVOUserBank = Multisite,
+        MapUserGroup = Multisite,
+        RemoteUserGroup = Remote,
+        // The admin group is a class (UserGroupAdminDataObject), not a stored kind: no group has this value.
+        AdminUserGroup = 6
     }
 }

@@ -73,7 +73,7 @@ namespace ObjectRepository.Packages.UserManagement
 		/// UserGroupPermission attribute, unlike the active flags.
 		/// </summary>
 		[DataMember(IsObsolete = true)]
-		internal bool LogonToConfigClient
+		public bool LogonToConfigClient
 		{
 			// The cast unboxes the stored object, so it throws if the stored value is null or is
 			// not a bool.

@@ -453,7 +453,7 @@ namespace ObjectRepository.Packages.UserManagement {
     /// Gets or sets the password object that is used when a remote user group is logged in.
     /// </summary>
     [DataMember(IsObsolete = true)]
-    internal byte[] RemoteUserGroupPassword
+    public byte[] RemoteUserGroupPassword
     {
       // Marked obsolete in the data model and kept only so that stored data can still be read.
       get { return (byte[])this[MethodBase.GetCurrentMethod()]; }
