@@ -205,9 +205,9 @@ namespace Ixdalin.Vms.Server
                                  "ESS={4}, Mobile={5}, Viewer={6}, Vrm={7}, " +
                                  "Local={8}",
                                  sessionTableWcfDa[AuthApplicationType.OperatorClient].Sum((authTypeSessCnt) => authTypeSessCnt.Value),
-                                 sessionTableGc[AuthApplicationType.ConfigurationClient].Sum((authTypeSessCnt) => authTypeSessCnt.Value),
+                                 sessionTableGc[AuthApplicationType.ConfigClient].Sum((authTypeSessCnt) => authTypeSessCnt.Value),
 
-                                 sessionTableWcf[AuthApplicationType.Sdk].Sum((authTypeSessCnt) => authTypeSessCnt.Value),
+                                 sessionTableWcf[AuthApplicationType.SDK].Sum((authTypeSessCnt) => authTypeSessCnt.Value),
                                  sessionTableGc[AuthApplicationType.KbConverterClient].Sum((authTypeSessCnt) => authTypeSessCnt.Value),
 
                                  sessionTableWcf[AuthApplicationType.EssClient].Sum((authTypeSessCnt) => authTypeSessCnt.Value),

@@ -20,6 +20,9 @@ namespace Ixdalin.Vms.Core
             this.licenseSource = licenseSource;
         }
 
+        /// <summary>Whether the last refresh found a valid licence.</summary>
+        public bool IsLicensed => isLicensed;
+
         public static LicenseController Instance
         {
             get { return instance; }

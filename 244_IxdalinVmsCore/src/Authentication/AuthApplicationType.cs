@@ -42,8 +42,5 @@ namespace Ixdalin.Vms.Core
         Fso,
         MapSource,
         Export,
-        // The same kinds under the names the server's session counting (188) gives them.
-        ConfigurationClient = ConfigClient,
-        Sdk = SDK,
     }
 }
