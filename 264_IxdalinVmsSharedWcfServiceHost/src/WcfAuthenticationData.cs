@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.ServiceModel;
+
+namespace Ixdalin.Vms.Shared.WcfServiceHost
+{
+    /// <summary>
+    /// What a user name/password validator found out about the caller: the session created for it and the
+    /// user's groups and kind. <see cref="Current"/> gives the data of the caller of the running operation:
+    /// the data last validated for the user name of its security context (null without one).
+    /// </summary>
+    public class WcfAuthenticationData
+    {
+        private static readonly Dictionary<string, WcfAuthenticationData> Validated = new Dictionary<string, WcfAuthenticationData>();
+
+        public WcfAuthenticationData(string sessionId, string userName, Guid userGroupId, Guid permissionGroupId, Guid userProfileId, bool isLdapUser, bool isAdminUser)
+        {
+            SessionId = sessionId;
+            UserName = userName;
+            UserGroupId = userGroupId;
+            PermissionGroupId = permissionGroupId;
+            UserProfileId = userProfileId;
+            IsLdapUser = isLdapUser;
+            IsAdminUser = isAdminUser;
+        }
+
+        public string SessionId { get; }
+
+        public string UserName { get; }
+
+        public Guid UserGroupId { get; }
+
+        public Guid PermissionGroupId { get; }
+
+        public Guid UserProfileId { get; }
+
+        public bool IsLdapUser { get; }
+
+        public bool IsAdminUser { get; }
+
+        public static WcfAuthenticationData Current
+        {
+            get
+            {
+                string name = ServiceSecurityContext.Current?.PrimaryIdentity?.Name;
+                if (string.IsNullOrEmpty(name))
+                {
+                    return null;
+                }
+
+                lock (Validated)
+                {
+                    Validated.TryGetValue(name, out WcfAuthenticationData data);
+                    return data;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Keeps the data a validator found for a (formatted) user name, for the operations of that caller.
+        /// </summary>
+        internal static void Register(string validatedUserName, WcfAuthenticationData data)
+        {
+            lock (Validated)
+            {
+                Validated[validatedUserName] = data;
+            }
+        }
+    }
+}
