@@ -14,6 +14,7 @@ using log4net;
 using AuthenticationResult = Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthenticationResult;
 using AuthenticationMode = Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthenticationMode;
 using AuthApplicationType = Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthApplicationType;
+using RemoteUserGroupCredentials = Ixdalin.Vms.Core.RemoteUserGroupCredentials;
 
 namespace Ixdalin.Vms.Backend.Shared.WebServiceFramework
 {

@@ -44,7 +44,7 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
             }
         }
 
-        public static Credentials ConvertToWcf(Core.UserCredentials input)
+        public static Credentials ConvertToWcf(this Core.UserCredentials input)
         {
             Credentials output;
             if (TryConvertToWcf(input, out output))
@@ -146,7 +146,7 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
         /// <summary>
         /// Core results without a case here are sent as AccessDenied.
         /// </summary>
-        public static AuthenticationService.AuthenticationResult ConvertToWcf(Core.AuthenticationResult authenticationResult)
+        public static AuthenticationService.AuthenticationResult ConvertToWcf(this Core.AuthenticationResult authenticationResult)
         {
             switch (authenticationResult)
             {
@@ -181,7 +181,7 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
             }
         }
 
-        public static Core.AuthApplicationType ConvertToRemoting(AuthApplicationType authApplicationType)
+        public static Core.AuthApplicationType ConvertToRemoting(this AuthApplicationType authApplicationType)
         {
             switch (authApplicationType)
             {
@@ -212,7 +212,7 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
             }
         }
 
-        public static Core.AuthenticationMode ConvertToRemoting(AuthenticationService.AuthenticationMode authenticationMode)
+        public static Core.AuthenticationMode ConvertToRemoting(this AuthenticationService.AuthenticationMode authenticationMode)
         {
             switch (authenticationMode)
             {

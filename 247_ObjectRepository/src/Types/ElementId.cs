@@ -18,7 +18,7 @@ namespace ObjectRepository.Types
 
         private readonly System.Guid guid;
 
-        private ElementId(System.Guid guid)
+        public ElementId(System.Guid guid)
         {
             this.guid = guid;
         }

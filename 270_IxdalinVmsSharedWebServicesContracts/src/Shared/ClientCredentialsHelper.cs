@@ -22,7 +22,7 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.Shared
 
         private static readonly char[] LineBreaks = { '\r', '\n' };
 
-        public static void SetClientCredentials<T>(ChannelFactory<T> factory, AuthApplicationType appType, Credentials credentials)
+        public static void SetClientCredentials<T>(this ChannelFactory<T> factory, AuthApplicationType appType, Credentials credentials)
         {
             GetEncodedUserCredentials(appType, credentials, out var userName, out var password);
             factory.Credentials.UserName.UserName = userName;
