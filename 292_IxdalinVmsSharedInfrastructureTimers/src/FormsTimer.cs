@@ -6,7 +6,7 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Timers
     /// A timer that raises <see cref="Tick"/> on the UI thread (System.Windows.Forms.Timer) every
     /// <see cref="Interval"/> milliseconds between <see cref="Start"/> and <see cref="Stop"/>.
     /// </summary>
-    public class FormsTimer : IDisposable
+    public class FormsTimer : ITimer
     {
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 

@@ -25,6 +25,12 @@ namespace Ixdalin.Cctv.DeviceApi.DeviceData
         /// </summary>
         private List<IAuxCommand> auxCommandsCollection;
 
+        /// <summary>The device data of a camera (what <see cref="CameraDataConverter.ToCameraDeviceData"/> gives).</summary>
+        public static ICameraDeviceData FromCamera(ICamera camera)
+        {
+            return camera.ToCameraDeviceData();
+        }
+
         /// <summary>
         /// Initializes a new instance of the <see cref="CameraDeviceData" /> class.
         /// </summary>

@@ -1,0 +1,32 @@
+using Ixdalin.Cctv.DeviceApi.DeviceData;
+
+namespace Ixdalin.Vms.Shared.Dome.Services
+{
+    /// <summary>PTZ control of one dome camera (speeds are signed; 0 stops the movement).</summary>
+    public interface IDomeControl
+    {
+        void MoveToSavedPos(int savedPosId);
+        void SavePosition(int posId);
+        void CallCommand(int commandId);
+        void Focus(int focusSpeed);
+        void Iris(int irisSpeed);
+        void Zoom(int zoomSpeed);
+        void Move(int panSpeed, int tiltSpeed);
+        void PanTiltZoom(int panSpeed, int tiltSpeed, int zoomSpeed);
+        void AuxOff(int command);
+        void AuxOn(int command);
+    }
+
+    /// <summary>The dome service of one kind of camera (DiBos, VideoSDK, ...).</summary>
+    public abstract class AbstractDomeService
+    {
+        public abstract bool WorksWith(ICameraDeviceData camera);
+        public abstract IDomeControl CreateDomeControl(ICameraDeviceData camera);
+    }
+
+    /// <summary>Finds the dome service that works with a camera (null: none).</summary>
+    public interface IAlarmDomeServiceProvider
+    {
+        AbstractDomeService DomeService(ICameraDeviceData camera);
+    }
+}

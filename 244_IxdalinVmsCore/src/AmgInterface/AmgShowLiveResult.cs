@@ -1,0 +1,11 @@
+namespace Ixdalin.Vms.Core.AmgInterface
+{
+    /// <summary>The outcome of showing a live camera on a monitor of an analog monitor group.</summary>
+    public enum AmgShowLiveResult
+    {
+        Ok,
+        ShowCameraFailed,
+        VideoCodecNotSupported,
+        AcquireTrunklineFailed
+    }
+}

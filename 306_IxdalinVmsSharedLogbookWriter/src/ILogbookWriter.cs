@@ -1,0 +1,25 @@
+using System;
+
+namespace Ixdalin.Vms.Shared.LogbookWriter
+{
+    /// <summary>Writes the operators' actions on devices into the logbook.</summary>
+    public interface ILogbookWriter
+    {
+        /// <summary>A PTZ action on the camera, done in the given security context.</summary>
+        void PtzAction(CameraItem camera, string securityContext);
+    }
+
+    /// <summary>A camera as the logbook names it: its server and its id.</summary>
+    [Serializable]
+    public class CameraItem
+    {
+        public CameraItem(Guid serverId, Guid id)
+        {
+            ServerId = serverId;
+            Id = id;
+        }
+
+        public Guid ServerId { get; private set; }
+        public Guid Id { get; private set; }
+    }
+}
