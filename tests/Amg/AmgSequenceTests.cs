@@ -87,7 +87,7 @@ namespace Ixdalin.Tests.Amg
             return camera;
         }
 
-        /// <summary>P1's wiring file (217's Wiring\\CentralServer.xml, copied beside the tests).</summary>
+        /// <summary>P1's wiring file (217's Wiring\CentralServer.xml, copied beside the tests).</summary>
         private static void Wire()
         {
             string wiring = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Wiring", "CentralServer.xml");
