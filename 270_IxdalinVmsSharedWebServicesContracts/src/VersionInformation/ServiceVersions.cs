@@ -11,6 +11,7 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.VersionInformation
     {
         public static readonly Version AuthenticationCurrentVersion = new Version(1, 0);
         public static readonly Version DataAccessCurrentVersion = new Version(1, 0);
+        public static readonly Version DeviceControlCurrentVersion = new Version(1, 0);
         public static readonly Version LicensePlateReaderCurrentVersion = new Version(1, 0);
         public static readonly Version RepositoryCurrentVersion = new Version(1, 0);
         public static readonly Version ServerInformationCurrentVersion = new Version(1, 0);
@@ -27,6 +28,7 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.VersionInformation
             {
                 Describe("Authentication", AuthenticationCurrentVersion),
                 Describe("DataAccess", DataAccessCurrentVersion),
+                Describe("DeviceControl", DeviceControlCurrentVersion),
                 Describe("LicensePlateReader", LicensePlateReaderCurrentVersion),
                 Describe("Repository", RepositoryCurrentVersion),
                 Describe("ServerInformation", ServerInformationCurrentVersion),
