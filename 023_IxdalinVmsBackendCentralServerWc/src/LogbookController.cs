@@ -5,6 +5,7 @@ using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Shared.Export;
 using Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess;
 using Ixdalin.Vms.Shared.WebServices.Contracts.Shared;
+using AuthorizationContext = Ixdalin.Vms.Shared.WebServices.Contracts.Shared.AuthorizationContext;
 
 namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Controllers
 {

@@ -24,19 +24,6 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl
     }
 
     /// <summary>
-    /// The caller (or the user of the given authorization context) lacks a permission.
-    /// </summary>
-    [DataContract]
-    public class AuthorizationFault
-    {
-        [DataMember]
-        public string Message { get; set; }
-
-        [DataMember]
-        public AuthorizationContext AuthContext { get; set; }
-    }
-
-    /// <summary>
     /// An entity does not exist or the caller may not use it.
     /// </summary>
     [DataContract]

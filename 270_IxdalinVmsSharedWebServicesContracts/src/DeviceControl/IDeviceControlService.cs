@@ -15,7 +15,7 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl
         [OperationContract]
         [FaultContract(typeof(InvalidArgumentFault))]
         [FaultContract(typeof(DeviceControlFault))]
-        [FaultContract(typeof(AuthorizationFault))]
+        [FaultContract(typeof(DataAccess.AuthorizationFault))]
         [FaultContract(typeof(EntityAccessFault))]
         Guid CameraExport(ExportSetting exportSetting);
 
@@ -24,7 +24,7 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl
         long EstimateExportSize(ExportSetting exportSetting);
 
         [OperationContract]
-        [FaultContract(typeof(AuthorizationFault))]
+        [FaultContract(typeof(DataAccess.AuthorizationFault))]
         bool CancelExport(Guid exportId, AuthorizationContext authContext);
 
         [OperationContract]
@@ -44,26 +44,26 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl
         [OperationContract]
         [FaultContract(typeof(InvalidArgumentFault))]
         [FaultContract(typeof(DeviceControlFault))]
-        [FaultContract(typeof(AuthorizationFault))]
+        [FaultContract(typeof(DataAccess.AuthorizationFault))]
         void WriteToLogbook(string message, AuthorizationContext authContext);
 
         [OperationContract]
         [FaultContract(typeof(InvalidArgumentFault))]
         [FaultContract(typeof(DeviceControlFault))]
-        [FaultContract(typeof(AuthorizationFault))]
+        [FaultContract(typeof(DataAccess.AuthorizationFault))]
         void SendCameraData(Guid cameraEntityId, string applicationId, DateTime dateTimeUtc, string[] dataStrings, AuthorizationContext authContext);
 
         [OperationContract]
         [FaultContract(typeof(InvalidArgumentFault))]
         [FaultContract(typeof(DeviceControlFault))]
-        [FaultContract(typeof(AuthorizationFault))]
+        [FaultContract(typeof(DataAccess.AuthorizationFault))]
         [FaultContract(typeof(EntityAccessFault))]
         void SendVirtualInputData(Guid virtualInputEntityId, string[] dataStrings, ulong externalId, AuthorizationContext authContext);
 
         [OperationContract]
         [FaultContract(typeof(InvalidArgumentFault))]
         [FaultContract(typeof(DeviceControlFault))]
-        [FaultContract(typeof(AuthorizationFault))]
+        [FaultContract(typeof(DataAccess.AuthorizationFault))]
         void SendEmail(Guid emailProviderId, string receivers, string subject, string message, AuthorizationContext authContext);
 
         [OperationContract]
