@@ -23,7 +23,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
 
         /// <summary>
         /// A call needs an authenticated session; a call made for another user (a context) also
-        /// needs a session of the administrators' group, and the context's group must exist.
+        /// needs a session of the administrators' group.
         /// </summary>
         protected void ValidateContextOrThrow(AuthorizationContext authContext)
         {
@@ -42,11 +42,6 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
             {
                 throw ExceptionsProvider.GetAuthorizationException(
                     string.Format("User ('{0}') may not call on behalf of another user.", HelperProvider.GetFullUserName(null)), authContext);
-            }
-
-            if (authContext.UserGroupId != System.Guid.Empty && !HelperProvider.UserGroupExists(authContext.UserGroupId))
-            {
-                throw ExceptionsProvider.GetInvalidArgumentException("authContext", string.Format("User group '{0}' does not exist.", authContext.UserGroupId));
             }
         }
     }

@@ -55,11 +55,6 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService
             get { return UserGroups.Where(g => g.IsAdminGroup).Select(g => g.Id).FirstOrDefault(); }
         }
 
-        public bool UserGroupExists(Guid userGroupId)
-        {
-            return UserGroups.Any(g => g.Id == userGroupId);
-        }
-
         /// <summary>
         /// The user name of the context as given (even empty); the session's user without one.
         /// </summary>
