@@ -8,7 +8,7 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.AdditionalDataSearch
     {
         [EnumMember] Start = 0,
         [EnumMember] InProgress,
-        [EnumMember] Finished,
+        [EnumMember] Completed,
         [EnumMember] Cancelled,
         [EnumMember] Error,
     }
