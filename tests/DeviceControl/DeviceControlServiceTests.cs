@@ -63,10 +63,10 @@ namespace Ixdalin.Tests.DeviceControl
 
         private IDeviceControlService Service()
         {
-            var broker = new Answering<IObjectBroker>(new System.Collections.Generic.Dictionary<string, Func<object[], object>>
+            var broker = Answering.Of<IObjectBroker>(new System.Collections.Generic.Dictionary<string, Func<object[], object>>
             {
                 ["GetObjectById"] = a => (Guid)a[0] == camera.Id ? camera : null
-            }).Object;
+            });
             new Host(session, broker, devices, exporter);
             return new DeviceControlServiceImpl();
         }

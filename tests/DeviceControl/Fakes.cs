@@ -14,20 +14,27 @@ using Ixdalin.Vms.Shared.WebServices.Contracts.Shared;
 namespace Ixdalin.Tests.DeviceControl
 {
     /// <summary>
-    /// Answers an interface's calls by method name from the given functions; others return default.
+    /// Answers an interface (given as a type) by method name from the given functions and records
+    /// the calls; other methods return their type's default.
     /// </summary>
-    internal class Answering<T> : RealProxy
+    internal class Answering : RealProxy
     {
         private readonly Dictionary<string, Func<object[], object>> answers;
+        private readonly List<string> calls;
 
-        public Answering(Dictionary<string, Func<object[], object>> answers) : base(typeof(T)) { this.answers = answers; }
+        public Answering(Type type, Dictionary<string, Func<object[], object>> answers, List<string> calls = null) : base(type)
+        {
+            this.answers = answers;
+            this.calls = calls ?? new List<string>();
+        }
 
-        public T Object => (T)GetTransparentProxy();
+        public static T Of<T>(Dictionary<string, Func<object[], object>> answers) => (T)new Answering(typeof(T), answers).GetTransparentProxy();
 
         public override IMessage Invoke(IMessage msg)
         {
             var call = (IMethodCallMessage)msg;
             var method = (MethodInfo)call.MethodBase;
+            lock (calls) calls.Add(method.Name);
             object result = answers.TryGetValue(method.Name, out var answer) ? answer(call.Args)
                 : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
             return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
@@ -45,14 +52,14 @@ namespace Ixdalin.Tests.DeviceControl
         public ClientDirectives[] Directives = { new ClientDirectives { UserGroupId = Operators, LogbookAccess = true } };
         public Entity[] Entities = new Entity[0];
 
-        public IDataAccessService CreateService() => new Answering<IDataAccessService>(new Dictionary<string, Func<object[], object>>
+        public IDataAccessService CreateService() => Answering.Of<IDataAccessService>(new Dictionary<string, Func<object[], object>>
         {
             ["GetAuthenticatedSessionInfo"] = a => new AuthenticatedSessionInfo { FirstUserName = "operator", FirstUserGroupId = Group },
             ["GetUserGroups"] = a => new[] { new AuthenticationGroup { Id = Admins, IsAdminGroup = true }, new AuthenticationGroup { Id = Operators } },
             ["GetClientDirectives"] = a => Directives.Where(d => ((Guid[])a[0]).Contains(d.UserGroupId)).ToArray(),
             ["GetEntitiesByIds"] = a => Entities.Where(e => ((Guid[])a[0]).Contains(e.Id)).ToArray(),
             ["GetDirectiveDenialsByEntityIds"] = a => new DirectiveDenialResults[0],
-        }).Object;
+        });
     }
 
     internal class LogWriterDevice : IDevice, ILogWriter
