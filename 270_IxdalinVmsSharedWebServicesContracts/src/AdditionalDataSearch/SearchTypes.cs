@@ -51,41 +51,13 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.AdditionalDataSearch
     }
 
     [DataContract]
-    public class SearchInterval
-    {
-        [DataMember] public DateTime? StartTimeUtc { get; set; }
-        [DataMember] public DateTime? EndTimeUtc { get; set; }
-    }
-
-    /// <summary>
-    /// A camera, the recorders holding its recordings and the intervals to search in them.
-    /// </summary>
-    [DataContract]
-    public class RecordingInfo
-    {
-        [DataMember] public Guid Camera { get; set; }
-        [DataMember] public string CameraNetworkAddress { get; set; }
-        [DataMember] public int CameraNumber { get; set; }
-        [DataMember] public string[] RecorderConnectionUri { get; set; }
-        [DataMember] public SearchInterval[] TimeIntervalsUtc { get; set; }
-    }
-
-    [DataContract]
-    public class RecordingSearchParameter
-    {
-        [DataMember] public int MaxSearchResultRowsPerCall { get; set; }
-        [DataMember] public RecordingInfo[] RecordingInfos { get; set; }
-        [DataMember] public AttributeCondition[] AttributeFilter { get; set; }
-    }
-
-    [DataContract]
     public class AdditionalDataRecord
     {
         [DataMember] public DateTime RecordingTimeUtc { get; set; }
-        [DataMember] public string EventId { get; set; }
+        [DataMember] public Guid EventId { get; set; }
         [DataMember] public string EventTypeId { get; set; }
         [DataMember] public string EventName { get; set; }
-        [DataMember] public string DeviceId { get; set; }
+        [DataMember] public Guid DeviceId { get; set; }
         [DataMember] public string DeviceName { get; set; }
         [DataMember] public int? PreAlarmTime { get; set; }
         [DataMember] public int? PostAlarmTime { get; set; }
@@ -107,11 +79,5 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.AdditionalDataSearch
         [DataMember] public SearchState SearchState { get; set; }
         [DataMember] public double Progress { get; set; }
         [DataMember] public SearchResultRow[] SearchResultList { get; set; }
-    }
-
-    [DataContract]
-    public class SearchFault
-    {
-        [DataMember] public string Message { get; set; }
     }
 }

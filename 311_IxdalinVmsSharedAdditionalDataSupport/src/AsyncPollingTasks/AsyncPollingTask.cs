@@ -26,7 +26,8 @@ namespace Ixdalin.Vms.Shared.AdditionalData.Support.AsyncPollingTasks
     /// <summary>
     /// A task that a scheduler starts and that then polls for its outcome at an interval, with at
     /// most the given number of polls running at once. It ends once: with TaskFinished (signalled,
-    /// or cancelled through its token) or with TaskError (failed start, failed poll, signalled).
+    /// or cancelled through its token once started) or with TaskError (failed start, failed poll,
+    /// signalled).
     /// </summary>
     public abstract class AsyncPollingTask : IDisposable
     {
@@ -34,6 +35,7 @@ namespace Ixdalin.Vms.Shared.AdditionalData.Support.AsyncPollingTasks
         private readonly SemaphoreSlim pollSlots;
         private readonly object syncTimer = new object();
         private Timer pollTimer;
+        private CancellationTokenRegistration cancellationRegistration;
         private int ended;
 
         protected AsyncPollingTask(CancellationToken cancellationToken, int concurrency)
@@ -61,6 +63,10 @@ namespace Ixdalin.Vms.Shared.AdditionalData.Support.AsyncPollingTasks
             else if (!OnStartTask())
             {
                 SignalError();
+            }
+            else
+            {
+                cancellationRegistration = cancellationToken.Register(Cancel);
             }
         }
 
@@ -130,17 +136,12 @@ namespace Ixdalin.Vms.Shared.AdditionalData.Support.AsyncPollingTasks
             if (disposing)
             {
                 StopPolling();
+                cancellationRegistration.Dispose();
             }
         }
 
         private void Poll()
         {
-            if (IsCanceled())
-            {
-                Cancel();
-                return;
-            }
-
             // A poll still running in every slot makes this tick pass.
             if (!pollSlots.Wait(0))
             {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading;
 
@@ -18,9 +19,9 @@ namespace Ixdalin.Vms.Shared.AdditionalData.Support.AsyncPollingTasks
 
     /// <summary>
     /// Starts the queued tasks one after another on a thread-pool thread; at most the given number
-    /// of tasks wait in the queue.
+    /// of tasks wait in the queue. Disposing it drops the tasks not started yet.
     /// </summary>
-    public class AsyncPollingTaskScheduler : IAsyncPollingTaskScheduler
+    public class AsyncPollingTaskScheduler : IAsyncPollingTaskScheduler, IDisposable
     {
         private readonly int maxQueuedTasks;
         private readonly Queue<AsyncPollingTask> queue = new Queue<AsyncPollingTask>();
@@ -57,6 +58,11 @@ namespace Ixdalin.Vms.Shared.AdditionalData.Support.AsyncPollingTasks
             {
                 queue.Clear();
             }
+        }
+
+        public void Dispose()
+        {
+            ClearAnyTasks();
         }
 
         private void StartQueuedTasks()
