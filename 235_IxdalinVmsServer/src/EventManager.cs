@@ -8,6 +8,8 @@ using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Events;
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Imp.Descriptors;
 using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Service.Shared.Infrastructure.Services;
+using Ixdalin.Vms.Shared.Events.EventInterfaces;
+using Ixdalin.Vms.Shared.Events.EventObjects;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 using log4net;
 using ObjectRepository.Packages.Devices;
@@ -18,9 +20,10 @@ namespace Ixdalin.Vms.Server
     /// <summary>
     /// The central server's event manager: holds the devices and their device types, and receives
     /// every event their sinks raise. Its own device is the configuration's system event device,
-    /// on which the system errors, warnings and infos are raised.
+    /// on which the system errors, warnings and infos are raised. As the server's event provider it
+    /// passes each event on to the modules that registered for them.
     /// </summary>
-    public class EventManager : IEventManager, IEventManagerLocal, IStartAware
+    public class EventManager : IEventManager, IEventManagerLocal, IEventProvider, IStartAware
     {
         private static readonly ILog Logger = LogManager.GetLogger(typeof(EventManager));
 
@@ -31,6 +34,21 @@ namespace Ixdalin.Vms.Server
         private readonly ConcurrentDictionary<Guid, IDeviceLocal> devices = new ConcurrentDictionary<Guid, IDeviceLocal>();
         private readonly ConcurrentDictionary<string, DeviceTypeRecord> deviceTypes = new ConcurrentDictionary<string, DeviceTypeRecord>();
         private SystemEventDevice systemDevice;
+
+        public event Action<IEvent> Event;
+
+        /// <summary>
+        /// The current state of each state event type of each device.
+        /// </summary>
+        public IEnumerable<IEvent> InitialEvents
+        {
+            get
+            {
+                return devices.Values.SelectMany(device => device.StateEventSinks.Select(sink => (IEvent)new StateChangedEvent(Guid.NewGuid(), Guid.Empty,
+                    sink.EventTypeDescriptor.EventTypeId, sink.EventTypeDescriptor.ObjectRepositoryMemberName, sink.EventTypeDescriptor.ObjectRepositoryMemberName,
+                    DateTime.UtcNow, device, sink.State, sink.State))).ToArray();
+            }
+        }
 
         public IDictionary<string, DeviceTypeRecord> DeviceTypes
         {
@@ -99,16 +117,20 @@ namespace Ixdalin.Vms.Server
             ((IPeakEventSink)device.PeakEventSinks.First(sink => sink.EventTypeDescriptor == eventType)).FireEvent(device, eventData);
         }
 
-        private static void OnPeakEvent(IPeakEventSink sink, IDeviceLocal device, LogContainer eventData)
+        private void OnPeakEvent(IPeakEventSink sink, IDeviceLocal device, LogContainer eventData)
         {
             Logger.InfoFormat("Event {0} of device '{1}' ({2}): {3} {4}", sink.EventTypeDescriptor.EventTypeId, device.Name, device.Id,
                 eventData.Text, string.Join(" ", eventData.AllData.Select(pair => pair.Key + "=" + pair.Value)));
+            Event?.Invoke(new Ixdalin.Vms.Shared.Events.EventObjects.Event(Guid.NewGuid(), Guid.Empty, sink.EventTypeDescriptor.EventTypeId, sink.EventTypeDescriptor.ObjectRepositoryMemberName,
+                sink.EventTypeDescriptor.ObjectRepositoryMemberName, eventData.EventTimeUtc, device));
         }
 
-        private static void OnStateChanged(IDeviceLocal device, IStateEventSink sink, object oldState, object newState, string detail)
+        private void OnStateChanged(IDeviceLocal device, IStateEventSink sink, object oldState, object newState, string detail)
         {
             Logger.InfoFormat("Event {0} of device '{1}' ({2}): {3} -> {4} {5}", sink.EventTypeDescriptor.EventTypeId, device.Name, device.Id,
                 oldState, newState, detail);
+            Event?.Invoke(new StateChangedEvent(Guid.NewGuid(), Guid.Empty, sink.EventTypeDescriptor.EventTypeId, sink.EventTypeDescriptor.ObjectRepositoryMemberName,
+                sink.EventTypeDescriptor.ObjectRepositoryMemberName, DateTime.UtcNow, device, oldState, newState));
         }
 
         #region IStartAware
