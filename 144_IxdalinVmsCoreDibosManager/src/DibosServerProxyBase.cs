@@ -31,6 +31,8 @@ namespace Ixdalin.Vms.Core.DibosManager
         /// Server has lost it's connection and wasn't reconnected yet
         /// </summary>
         ConnectionLoss = 3,
+        // The name the manager's commands use for a connected server.
+        Active = Connected,
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using Ixdalin.Vms.Core.CommandExecutor;
-using Ixdalin.VMS;
 
 namespace Ixdalin.Vms.Core.DibosManager.Commands
 {

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using Ixdalin.Vms.Core.CommandExecutor;
 using Ixdalin.Vms.Core.DibosManager.Threading;
-using Ixdalin.VMS;
 
 namespace Ixdalin.Vms.Core.DibosManager.Commands
 {

@@ -12,6 +12,8 @@ namespace Ixdalin.Vms.Core
         Reconnect = 2,
         Error = 3,
         NotAuthorized = 4,
+        LoginFailed = 5,
+        DisconnectedAbnormally = 6,
     }
 
     /// <summary>

@@ -19,7 +19,11 @@ namespace Ixdalin.VideoSDKs.DVR.DVRService.DataContracts
         /// <summary>
         /// The signal is not present.
         /// </summary>
-        NotPresent
+        NotPresent,
+        // The names the DVR2 service and the central server's DiBos adapter use.
+        SignalPresenceUnknown = None,
+        SignalPresenceValid = Present,
+        SignalPresenceLost = NotPresent
     }
 
     /// <summary>
@@ -47,7 +51,9 @@ namespace Ixdalin.VideoSDKs.DVR.DVRService.DataContracts
         /// <summary>
         /// The image has changed, for example, the camera position is changed.
         /// </summary>
-        TamperDetected = 8
+        TamperDetected = 8,
+        // The names the DVR2 service and the central server's DiBos adapter use.
+        Adjusting = 16
     }
 
     /// <summary>
@@ -97,7 +103,9 @@ namespace Ixdalin.VideoSDKs.DVR.DVRService.DataContracts
         /// <summary>
         /// The drive is disabled for recording.
         /// </summary>
-        Disabled
+        Disabled,
+        // The names the DVR2 service and the central server's DiBos adapter use.
+        Failed
     }
 
     /// <summary>
@@ -132,7 +140,15 @@ namespace Ixdalin.VideoSDKs.DVR.DVRService.DataContracts
         /// <summary>
         /// Recording can be started or stopped  by user interaction.
         /// </summary>
-        Manual
+        Manual,
+        // The names the DVR2 service and the central server's DiBos adapter use.
+        Off,
+        On,
+        Program,
+        Lifeguard,
+        SmartRecord,
+        Unknown = None,
+        ManualRecord = Manual
     }
 
     /// <summary>
@@ -234,7 +250,11 @@ namespace Ixdalin.VideoSDKs.DVR.DVRService.DataContracts
         /// <summary>
         /// Represents a sub-device of type 'Relay'.
         /// </summary>
-        Relay
+        Relay,
+        // The names the DVR2 service and the central server's DiBos adapter use.
+        Video = VideoInput,
+        AlarmOutput = Relay,
+        InputAlarm = AlarmInput
     }
 
     /// <summary>
@@ -268,7 +288,11 @@ namespace Ixdalin.VideoSDKs.DVR.DVRService.DataContracts
         /// <summary>
         /// Camera does not detect movement.
         /// </summary>
-        NotDetected
+        NotDetected,
+        // The names the DVR2 service and the central server's DiBos adapter use.
+        MotionDetectionUnknown = NotSupported,
+        MotionDetected = Detected,
+        NoMotionDetected = NotDetected
     }
 
     /// <summary>
@@ -287,7 +311,11 @@ namespace Ixdalin.VideoSDKs.DVR.DVRService.DataContracts
         /// <summary>
         /// Relay is currently off.
         /// </summary>
-        Off
+        Off,
+        // The names the DVR2 service and the central server's DiBos adapter use.
+        RelayUnknown = None,
+        RelayOn = On,
+        RelayOff = Off
     }
 
     /// <summary>
@@ -306,6 +334,10 @@ namespace Ixdalin.VideoSDKs.DVR.DVRService.DataContracts
         /// <summary>
         /// Alarm Input is currently inactive.
         /// </summary>
-        Off
+        Off,
+        // The names the DVR2 service and the central server's DiBos adapter use.
+        AlarmInputUnknown = None,
+        AlarmInputOn = On,
+        AlarmInputOff = Off
     }
 }

@@ -5,6 +5,7 @@ using System.ServiceModel.Channels;
 using Ixdalin.VideoSDKs.DVR.DVRService.DataContracts;
 using Ixdalin.VideoSDKs.DVR.DVRService.ServiceContracts;
 using Ixdalin.Vms.Core;
+using UserCredentials = Ixdalin.VideoSDKs.DVR.DVRService.DataContracts.UserCredentials;
 using System.Security;
 using System.ServiceModel.Security;
 using log4net;
