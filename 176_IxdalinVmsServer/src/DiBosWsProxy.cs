@@ -1,5 +1,6 @@
 using Ixdalin.Vms.Backend.Shared.Utilities;
 using Ixdalin.Vms.Core;
+using UserCredentials = Ixdalin.VideoSDKs.DVR.DVRService.DataContracts.UserCredentials;
 using Ixdalin.Vms.Dvs.Dibos.WebServices;
 using Ixdalin.VideoSDKs.DVR.DVRService.DataContracts;
 using System;

@@ -7,7 +7,6 @@ using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces;
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Events;
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Imp.Descriptors;
 using Ixdalin.Vms.Core;
-using Ixdalin.Vms.Dvs.Dibos.ConnectionMgr.WebService;
 using Ixdalin.Vms.Server.DCOM;
 using Ixdalin.Vms.Server.WebServices;
 

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces;
 using Ixdalin.Vms.Core;
+using ConnectionState = Ixdalin.Vms.Core.ConnectionState;
 using Ixdalin.Vms.Core.DibosManager;
 using interop.commoninterfaceslib;
 using interop.jobserver;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces;
 using Ixdalin.Vms.Core;
-using Ixdalin.Vms.Core.NvrInterface;
 using interop.jobserver;
 using log4net;
 

@@ -5,6 +5,7 @@ using log4net;
 
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces;
 using Ixdalin.Vms.Core;
+using RecordingMode = Ixdalin.Vms.Core.RecordingMode;
 using Ixdalin.Vms.Shared.Dome.Services;
 
 using System.ServiceModel;

@@ -151,6 +151,15 @@ namespace Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Imp.De
             StateEventTypes = stateEventTypes.ToDictionary(desc => desc.EventTypeId, desc => (IDeviceEventBinding<IStateEventTypeDesc>)new DeviceEventBinding<IStateEventTypeDesc>(desc));
         }
 
+        /// <summary>
+        /// A device type whose id is the one the device class's DeviceCategory attribute names.
+        /// </summary>
+        public DeviceTypeDesc(Type deviceType, IPeakEventTypeDesc[] peakEventTypes, IStateEventTypeDesc[] stateEventTypes)
+            : this(((DeviceCategoryAttribute)Attribute.GetCustomAttribute(deviceType, typeof(DeviceCategoryAttribute)))?.DeviceTypeId ?? deviceType.FullName,
+                deviceType, peakEventTypes, stateEventTypes)
+        {
+        }
+
         public string DeviceTypeId { get; }
 
         public Type DeviceType { get; }
