@@ -5,3 +5,5 @@ using System.Runtime.CompilerServices;
 
 // The data access service (022) builds recorder entities of the package's internal recorder types.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService")]
+// The central server's DiBos adapter (176) creates its devices from the DiBos data objects.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Server.DibosAdapter")]
