@@ -403,13 +403,13 @@ namespace Ixdalin.Vms.Frontend.Shared.PortAllocation
         public static PortMappingDataObject CreateServerMapping(int port)
         {
             string vmsAddress = new FullNetworkAddress(ServerDummyAddress, port).ToString();
-            return new PortMappingDataObject(null, vmsAddress, port, port, Protocol.None) { PublicPortFixed = true };
+            return new PortMappingDataObject(null, vmsAddress, port, port, Protocol.Undefined) { PublicPortFixed = true };
         }
 
         public static PortMappingDataObject CreateServerMapping(int publicPort, int targetPort)
         {
             string vmsAddress = new FullNetworkAddress(ServerDummyAddress, targetPort).ToString();
-            return new PortMappingDataObject(null, vmsAddress, publicPort, targetPort, Protocol.None) { PublicPortFixed = true };
+            return new PortMappingDataObject(null, vmsAddress, publicPort, targetPort, Protocol.Undefined) { PublicPortFixed = true };
         }
 
         private static bool IsPortWithinRanges(IEnumerable<PortRange> portRanges, int port)
@@ -487,7 +487,7 @@ namespace Ixdalin.Vms.Frontend.Shared.PortAllocation
         private static PortInformation GetPrivatePortAndProtocol(IMappableNetworkDevice device)
         {
             int port = 0;
-            Protocol protocol = Protocol.None;
+            Protocol protocol = Protocol.Undefined;
 
             IExtendedMappableNetworkDevice extendedMappableNetworkDevice = device as IExtendedMappableNetworkDevice;
             if (extendedMappableNetworkDevice != null)
@@ -503,7 +503,7 @@ namespace Ixdalin.Vms.Frontend.Shared.PortAllocation
             }
 
             FullNetworkAddress networkAddress;
-            if (port == 0 && FullNetworkAddress.TryParse(GetNetworkAddress(device), Protocol.NotSpecified, out networkAddress) && networkAddress.Port > 0)
+            if (port == 0 && FullNetworkAddress.TryParse(GetNetworkAddress(device), Protocol.Undefined, out networkAddress) && networkAddress.Port > 0)
             {
                 port = networkAddress.Port;
             }
@@ -515,7 +515,7 @@ namespace Ixdalin.Vms.Frontend.Shared.PortAllocation
                 port = 443;
             }
 
-            if (protocol == Protocol.None)
+            if (protocol == Protocol.Undefined)
             {
                 // Undefined protocol, deduce it
                 switch (port)
@@ -524,7 +524,7 @@ namespace Ixdalin.Vms.Frontend.Shared.PortAllocation
                         protocol = Protocol.Http;
                         break;
                     case 1756:
-                        protocol = Protocol.Rtsp;
+                        protocol = Protocol.Rcpp;
                         break;
                     default:
                         protocol = Protocol.Https;

@@ -20,6 +20,18 @@ namespace Ixdalin.Infrastructure.ArgumentGuard
         }
 
         /// <summary>
+        /// Throws <see cref="ArgumentOutOfRangeException"/> when <paramref name="value"/> lies outside
+        /// <paramref name="min"/>..<paramref name="max"/> (both included).
+        /// </summary>
+        public static void VerifyRange(int value, int min, int max, string parameterName)
+        {
+            if (value < min || value > max)
+            {
+                throw new ArgumentOutOfRangeException(parameterName, value, string.Format("The value must lie between {0} and {1}.", min, max));
+            }
+        }
+
+        /// <summary>
         /// Throws <see cref="ArgumentNullException"/> for a null string and
         /// <see cref="ArgumentException"/> for an empty one.
         /// </summary>

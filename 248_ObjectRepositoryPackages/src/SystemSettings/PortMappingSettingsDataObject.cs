@@ -10,7 +10,7 @@ namespace ObjectRepository.Packages.SystemSettings
     /// </summary>
     [DataClass(typeof(SystemSettingsPackage))]
     [InstanceLimit(1)]
-    internal class PortMappingSettingsDataObject : DataObject
+    public class PortMappingSettingsDataObject : DataObject
     {
         /// <summary>
         /// Gets or sets the IPv4 address of the local host.
