@@ -7,6 +7,7 @@ using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Server.LogBook.DataLayer.Converters;
 using Ixdalin.Collections.Functionals;
 using log4net;
+using ConnectionState = System.Data.ConnectionState;
 namespace Ixdalin.Vms.Server.LogBook.DataLayer.DAOs{
 /// <summary>
 /// Data Access Object for storage of containers with bulkcopies.
