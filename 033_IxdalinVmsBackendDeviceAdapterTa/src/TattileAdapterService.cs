@@ -76,7 +76,7 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
             {
                 lock (syncObject)
                 {
-                    ITattileCameraProxy newTattileCameraProxy = proxyManager.CreateProxy(connectionString, userOnDevice, password);
+                    TattileCameraProxy newTattileCameraProxy = proxyManager.CreateProxy(connectionString, userOnDevice, password);
                     result = newTattileCameraProxy?.DeviceProxyInfo;
                 }
             }

@@ -9,7 +9,6 @@ using Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter.Events;
 using Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter.Rest;
 using System.Web.Http;
 using Owin;
-using Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter.Models;
 
 namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
 {

@@ -4,7 +4,6 @@ using Ixdalin.Utilities;
 using ntcpsdk.NET;
 using ntcpsdk.NET.Base;
 using ntcpsdk.NET.Codes;
-using ntcpsdk.NET.Config;
 
 namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter.VrcClients
 {

@@ -9,6 +9,7 @@ namespace ntcpsdk.NET.Base
     public enum CameraError
     {
         ML_OK = 0,	                                //!< No error.
+        Error_CAMERA_NO_ERROR = ML_OK,              // the name the Tattile adapter (033) uses
 
 
         ML_ERR = 50000,                             //!< Generic error

@@ -50,5 +50,11 @@ namespace ntcpsdk.NET.Base
         NTCP_ERR_INTERNAL_CAMERA = 250,
 
         NTCP_ERR_NOT_SUPPORTED_YET = 999,
+
+        // The names the Tattile adapter (033) uses for the same codes.
+        Error_NTCP_NO_ERROR = NTCP_OK,
+        NTCP_NO = NTCP_OK,
+        Error_NTCP_NOT_INITIALIZED = NTCP_ERR_NOT_INITIALIZED,
+        NTCP_ERR_PARAMETERNOTFOUND = NTCP_ERR_PARAMETER_CODE_NOT_FOUND,
     }
 }
