@@ -1,9 +1,9 @@
 using System;
 using System.Net.Security;
 
-namespace Ixdalin.Vms.Server.Trs.TrsWrapper.Contracts
+namespace Ixdalin.Vms.Shared.Subsystem.Contracts
 {
-    /// <summary>Connection state of a proxy to a face recognition system (TRS).</summary>
+    /// <summary>Connection state of a proxy to a subsystem (face recognition system, access control system).</summary>
     public enum ProxyConnectionState
     {
         Unknown,
@@ -29,7 +29,7 @@ namespace Ixdalin.Vms.Server.Trs.TrsWrapper.Contracts
         public ProxyConnectionState NewState { get; }
     }
 
-    /// <summary>The TRS could not be reached or answered in a way the proxy cannot use.</summary>
+    /// <summary>The subsystem could not be reached or answered in a way the proxy cannot use.</summary>
     public class ProxyCommunicationException : Exception
     {
         public ProxyCommunicationException(string message)
@@ -45,12 +45,7 @@ namespace Ixdalin.Vms.Server.Trs.TrsWrapper.Contracts
 
     public interface IProxySettings
     {
-        /// <summary>Decides whether the TRS's server certificate is accepted; without one every certificate is refused.</summary>
+        /// <summary>Decides whether the subsystem's server certificate is accepted; without one every certificate is refused.</summary>
         RemoteCertificateValidationCallback ServerCertificateValidationCallback { get; }
-    }
-
-    public class TrsProxySettings : IProxySettings
-    {
-        public RemoteCertificateValidationCallback ServerCertificateValidationCallback { get; set; }
     }
 }
