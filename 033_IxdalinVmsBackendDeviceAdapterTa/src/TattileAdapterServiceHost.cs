@@ -1,7 +1,6 @@
 using System;
 using log4net;
 using Ixdalin.Vms.Shared.WcfServiceHost;
-using Ixdalin.Vms.Service.Shared.Infrastructure.Services;
 using Ixdalin.Vms.Backend.Shared.WebServiceFramework;
 using Ixdalin.Utilities;
 using Ixdalin.Infrastructure.ArgumentGuard;
@@ -17,7 +16,7 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
     /// Static properties hand the injected managers to the per-call service instances, which WCF
     /// creates without arguments.
     /// </summary>
-    internal class TattileAdapterServiceHost : ServiceHostMgr<TattileAdapterService>, IGartevoWebService, IStartAware
+    internal class TattileAdapterServiceHost : ServiceHostMgr<TattileAdapterService>, IGartevoWebService
     {
         /// <summary>
         /// Read once when the type is first used; port 33000 applies when the setting is missing.
@@ -88,14 +87,5 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
         {
             throw new NotSupportedException();
         }
-
-        // The central server's start coordinator starts and stops the adapter with its other modules.
-        public void InitializeModule() { }
-
-        public void StartModule(StartContext context) => Start();
-
-        public void StopModule(StartContext context) => Stop();
-
-        public void ShutdownModule() { }
     }
 }
