@@ -22,7 +22,11 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.FaceRecognitionService
     {
         private static readonly ILog Logger = LogManager.GetLogger(typeof(FaceRecognitionServiceImpl));
 
-        public FaceRecognitionServiceImpl() : this(WcfAuthenticationData.Current.SessionId)
+        /// <summary>
+        /// The caller's session comes from its authentication data; on an endpoint without user name security there
+        /// is none, and no session channel is registered.
+        /// </summary>
+        public FaceRecognitionServiceImpl() : this(WcfAuthenticationData.Current?.SessionId)
         {
         }
 
