@@ -1,5 +1,6 @@
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Events;
 using Ixdalin.Vms.Core;
+using Ixdalin.Vms.Shared.ScheduleManagerService;
 using System;
 
 namespace Ixdalin.Vms.Server

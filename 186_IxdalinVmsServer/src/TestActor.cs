@@ -1,5 +1,6 @@
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Events;
 using Ixdalin.Vms.Core;
+using Ixdalin.Vms.Shared.ScheduleManagerService;
 using Ixdalin.Vms.Server.DataStorage.DataObjects;
 using log4net;
 using System;

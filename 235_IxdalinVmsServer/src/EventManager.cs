@@ -38,6 +38,11 @@ namespace Ixdalin.Vms.Server
         public event Action<IEvent> Event;
 
         /// <summary>
+        /// Each event with the data it was raised with (none for a state change); the event/action engine performs its actions.
+        /// </summary>
+        public event Action<IEvent, LogContainer> EventRaised;
+
+        /// <summary>
         /// The current state of each state event type of each device.
         /// </summary>
         public IEnumerable<IEvent> InitialEvents
@@ -121,16 +126,20 @@ namespace Ixdalin.Vms.Server
         {
             Logger.InfoFormat("Event {0} of device '{1}' ({2}): {3} {4}", sink.EventTypeDescriptor.EventTypeId, device.Name, device.Id,
                 eventData.Text, string.Join(" ", eventData.AllData.Select(pair => pair.Key + "=" + pair.Value)));
-            Event?.Invoke(new Ixdalin.Vms.Shared.Events.EventObjects.Event(Guid.NewGuid(), Guid.Empty, sink.EventTypeDescriptor.EventTypeId, sink.EventTypeDescriptor.ObjectRepositoryMemberName,
-                sink.EventTypeDescriptor.ObjectRepositoryMemberName, eventData.EventTimeUtc, device));
+            IEvent ev = new Ixdalin.Vms.Shared.Events.EventObjects.Event(Guid.NewGuid(), Guid.Empty, sink.EventTypeDescriptor.EventTypeId, sink.EventTypeDescriptor.ObjectRepositoryMemberName,
+                sink.EventTypeDescriptor.ObjectRepositoryMemberName, eventData.EventTimeUtc, device);
+            Event?.Invoke(ev);
+            EventRaised?.Invoke(ev, eventData);
         }
 
         private void OnStateChanged(IDeviceLocal device, IStateEventSink sink, object oldState, object newState, string detail)
         {
             Logger.InfoFormat("Event {0} of device '{1}' ({2}): {3} -> {4} {5}", sink.EventTypeDescriptor.EventTypeId, device.Name, device.Id,
                 oldState, newState, detail);
-            Event?.Invoke(new StateChangedEvent(Guid.NewGuid(), Guid.Empty, sink.EventTypeDescriptor.EventTypeId, sink.EventTypeDescriptor.ObjectRepositoryMemberName,
-                sink.EventTypeDescriptor.ObjectRepositoryMemberName, DateTime.UtcNow, device, oldState, newState));
+            IEvent ev = new StateChangedEvent(Guid.NewGuid(), Guid.Empty, sink.EventTypeDescriptor.EventTypeId, sink.EventTypeDescriptor.ObjectRepositoryMemberName,
+                sink.EventTypeDescriptor.ObjectRepositoryMemberName, DateTime.UtcNow, device, oldState, newState);
+            Event?.Invoke(ev);
+            EventRaised?.Invoke(ev, null);
         }
 
         #region IStartAware

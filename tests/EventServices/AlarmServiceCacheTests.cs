@@ -37,6 +37,7 @@ namespace Ixdalin.Tests.EventServices
     {
         public IDictionary<string, IDeviceTypeDesc> DeviceTypeDescs { get; } = new Dictionary<string, IDeviceTypeDesc>();
         public IDictionary<EventSignature, ICollection<IEventAction>> EventActions { get; } = new Dictionary<EventSignature, ICollection<IEventAction>>();
+        public IEnumerable<Ixdalin.Vms.Server.DataStorage.DataObjects.IScriptData> Scripts => new Ixdalin.Vms.Server.DataStorage.DataObjects.IScriptData[0];
     }
 
     public class AlarmServiceCacheTests
