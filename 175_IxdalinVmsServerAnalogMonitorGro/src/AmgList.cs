@@ -10,7 +10,6 @@ using Ixdalin.Vms.Infrastructure.Threading.ThreadPool;
 using Ixdalin.Vms.Server.AnalogMonitorGroup.DecoderService;
 using Ixdalin.Vms.Shared.Events.EventInterfaces;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Vcs.Sequences;
 using ObjectRepository;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.SystemSettings;

@@ -10,17 +10,14 @@ using Ixdalin.Vms.Server.AnalogMonitorGroup;
 using Ixdalin.Vms.Server.AnalogMonitorGroup.DecoderService;
 using Ixdalin.Vms.Server.ServerHostPlugins.AlarmService;
 using Ixdalin.Vms.Service.Server.Modules.Amg.AmgServerServices;
-using Ixdalin.Vms.Service.Shared.Communication.WcfServices;
 using Ixdalin.Vms.Service.Shared.Infrastructure.Services;
 using Ixdalin.Vms.Shared.Alarms;
 using Ixdalin.Vms.Shared.Alarms.AlarmInterfaces;
 using Ixdalin.Vms.Shared.AnalogMonitor.Services;
-using Ixdalin.Vms.Shared.Infrastructure.ObjectProvider;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 using Ixdalin.Vms.Shared.Sequences;
 using Ixdalin.Vms.Shared.UserService;
 using Ixdalin.Vms.Shared.VcsServices;
-using Ixdalin.Vms.Shared.Vms;
 using Ixdalin.Vms.Shared.WebServices;
 using Ixdalin.Vms.Shared.WebServices.Contracts.DecoderManagement;
 using ObjectRepository.Packages.Allegiant;
@@ -291,9 +288,9 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
         {
             lock (SecurityContext2ChangedAmgs)
             {
-                if (SecurityContext2ChangedAmgs.ContainsKey(e.SecurityContext))
+                if (SecurityContext2ChangedAmgs.ContainsKey(Convert.ToString(e.SecurityContext)))
                 {
-                    SecurityContext2ChangedAmgs.Remove(e.SecurityContext);
+                    SecurityContext2ChangedAmgs.Remove(Convert.ToString(e.SecurityContext));
                     Logger.InfoFormat("removed remote client context '{0}' that was needed for AMG state changed events | {1} total context information remaining", e.SecurityContext, SecurityContext2ChangedAmgs.Keys.Count);
                 }
             }

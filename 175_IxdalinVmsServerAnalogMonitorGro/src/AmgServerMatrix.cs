@@ -11,6 +11,7 @@ using Ixdalin.Cctv.DeviceApi;
 using ObjectRepository;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Vms;
+using ObjectRepository.Packages.Video;
 using Ixdalin.Vms.Backend.CentralServer.WcfServices.SharedResourcesBroker.ResourceManagement;
 using Ixdalin.Vms.Shared.Vcs.RcpCallSequencer.VcsDataStructures;
 using Ixdalin.Vms.Server.AnalogMonitorGroup.Resource;

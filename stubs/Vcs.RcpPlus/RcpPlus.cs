@@ -1,6 +1,6 @@
 // Stand-in for Vcs.RcpPlus, the RCP+ client library. An RcpClient talks to a stand-in device of StandInRcpDevices
 // (found by the host of its connection string): a request with a payload stores it as the device's value for
-// (op code, number) and succeeds, answering what SetAnswer gave for the op code, if anything; a request without payload answers the stored value, or fails with
+// (op code, number) and succeeds with a new session id in the header, answering what SetAnswer gave for the op code, if anything; a request without payload answers the stored value, or fails with
 // RcpStatus.ERROR when nothing was written; an unknown host answers RcpStatus.TIMEOUT. Callbacks run on the
 // thread pool as replies from a device do. Numbers are big-endian, strings UTF-16BE with a 0 terminator.
 using System;
@@ -50,6 +50,8 @@ namespace Vcs.RcpPlus
         public byte status;
         public byte action;
         public ushort number;
+        /// <summary>The session a successful write opened on the device.</summary>
+        public uint sessionId;
     }
 
     public delegate void RcpCallback(object clientData, RcpHeader hdr, RcpInputStream payload);
@@ -134,6 +136,7 @@ namespace Vcs.RcpPlus
         private readonly Dictionary<OpCode, byte[]> answers = new Dictionary<OpCode, byte[]>();
         private readonly Dictionary<long, Tuple<RcpCallback, object, OpCode[]>> subscribers = new Dictionary<long, Tuple<RcpCallback, object, OpCode[]>>();
         private long nextSubscriberId;
+        private uint lastSessionId;
 
         public string Password { get; set; } = string.Empty;
 
@@ -146,6 +149,11 @@ namespace Vcs.RcpPlus
         public void SetAnswer(OpCode opCode, byte[] answer)
         {
             lock (values) answers[opCode] = answer;
+        }
+
+        internal uint NextSessionId()
+        {
+            lock (values) return ++lastSessionId;
         }
 
         internal byte[] GetAnswer(OpCode opCode)
@@ -268,6 +276,7 @@ namespace Vcs.RcpPlus
                 device.SetValue(opCode, number, request);
                 answer = device.GetAnswer(opCode);
                 header.status = (byte)RcpStatus.SUCCESS;
+                header.sessionId = device.NextSessionId();
             }
             else
             {
