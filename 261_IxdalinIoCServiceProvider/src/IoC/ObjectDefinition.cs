@@ -56,5 +56,9 @@ namespace Ixdalin.IoC
         public int? Index;
         public string Ref;
         public string Value;
+        /// <summary>&lt;null/&gt;: the argument is null.</summary>
+        public bool IsNull;
+        /// <summary>&lt;list&gt;&lt;ref object="..."/&gt;...&lt;/list&gt;: the argument is an array of the named objects.</summary>
+        public List<string> ListRefs;
     }
 }

@@ -130,9 +130,35 @@ namespace Ixdalin.IoC
                     argument.Index = int.Parse(index, CultureInfo.InvariantCulture);
                 }
 
-                if ((argument.Ref == null) == (argument.Value == null))
+                foreach (XmlElement content in Elements(child))
                 {
-                    throw new ObjectDefinitionException(string.Format("{0}: each constructor-arg needs either a ref or a value attribute.", definition));
+                    if (content.LocalName == "null")
+                    {
+                        argument.IsNull = true;
+                    }
+                    else if (content.LocalName == "list")
+                    {
+                        argument.ListRefs = new List<string>();
+                        foreach (XmlElement item in Elements(content))
+                        {
+                            string target = item.LocalName == "ref" ? Attribute(item, "object") : null;
+                            if (target == null)
+                            {
+                                throw Unsupported(item, path);
+                            }
+                            argument.ListRefs.Add(target);
+                        }
+                    }
+                    else
+                    {
+                        throw Unsupported(content, path);
+                    }
+                }
+
+                int given = (argument.Ref != null ? 1 : 0) + (argument.Value != null ? 1 : 0) + (argument.IsNull ? 1 : 0) + (argument.ListRefs != null ? 1 : 0);
+                if (given != 1)
+                {
+                    throw new ObjectDefinitionException(string.Format("{0}: each constructor-arg needs either a ref or a value attribute, a <null/> or a <list> of refs.", definition));
                 }
 
                 definition.ConstructorArguments.Add(argument);

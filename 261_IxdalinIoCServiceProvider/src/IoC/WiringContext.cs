@@ -242,19 +242,14 @@ namespace Ixdalin.IoC
             var referenced = new object[arguments.Count];
             for (int i = 0; i < arguments.Count; i++)
             {
-                if (arguments[i].Ref == null)
+                if (arguments[i].ListRefs != null)
                 {
-                    continue;
+                    referenced[i] = arguments[i].ListRefs.Select(name => CreateReferenced(name, definition)).ToArray();
                 }
-
-                WiringContext owner;
-                ObjectDefinition target;
-                if (!TryFind(arguments[i].Ref, out owner, out target))
+                else if (arguments[i].Ref != null)
                 {
-                    throw new NoSuchObjectDefinitionException(string.Format("No object named '{0}' is defined for {1} (it is looked up in that context and the ones pushed before it).", arguments[i].Ref, definition));
+                    referenced[i] = CreateReferenced(arguments[i].Ref, definition);
                 }
-
-                referenced[i] = owner.Create(target);
             }
 
             foreach (MethodBase candidate in candidates)
@@ -268,6 +263,36 @@ namespace Ixdalin.IoC
 
             throw new ObjectDefinitionException(string.Format("{0}: no {1} takes the {2} given argument(s).",
                 definition, definition.FactoryMethod != null ? "static member '" + definition.FactoryMethod + "'" : "constructor", arguments.Count));
+        }
+
+        private object CreateReferenced(string name, ObjectDefinition definition)
+        {
+            WiringContext owner;
+            ObjectDefinition target;
+            if (!TryFind(name, out owner, out target))
+            {
+                throw new NoSuchObjectDefinitionException(string.Format("No object named '{0}' is defined for {1} (it is looked up in that context and the ones pushed before it).", name, definition));
+            }
+
+            return owner.Create(target);
+        }
+
+        /// <summary>The element type of a parameter a list binds to (an array or a generic IEnumerable, ICollection or
+        /// IList), else null.</summary>
+        private static Type ListElementType(Type parameterType)
+        {
+            if (parameterType.IsArray)
+            {
+                return parameterType.GetElementType();
+            }
+
+            if (parameterType.IsGenericType && parameterType.GetGenericArguments().Length == 1)
+            {
+                Type element = parameterType.GetGenericArguments()[0];
+                return parameterType.IsAssignableFrom(element.MakeArrayType()) ? element : null;
+            }
+
+            return null;
         }
 
         private static bool TryBind(ParameterInfo[] parameters, List<ConstructorArgument> arguments, object[] referenced, out object[] args)
@@ -313,7 +338,27 @@ namespace Ixdalin.IoC
             for (int i = 0; i < arguments.Count; i++)
             {
                 Type parameterType = parameters[position[i]].ParameterType;
-                if (arguments[i].Ref != null)
+                if (arguments[i].IsNull)
+                {
+                    if (parameterType.IsValueType)
+                    {
+                        return false;
+                    }
+                }
+                else if (arguments[i].ListRefs != null)
+                {
+                    Type element = ListElementType(parameterType);
+                    var items = (object[])referenced[i];
+                    if (element == null || items.Any(item => item != null && !element.IsInstanceOfType(item)))
+                    {
+                        return false;
+                    }
+
+                    Array list = Array.CreateInstance(element, items.Length);
+                    Array.Copy(items, list, items.Length);
+                    bound[position[i]] = list;
+                }
+                else if (arguments[i].Ref != null)
                 {
                     if (referenced[i] != null && !parameterType.IsInstanceOfType(referenced[i]))
                     {
