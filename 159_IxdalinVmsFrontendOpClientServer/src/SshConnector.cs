@@ -7,6 +7,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
     using Ixdalin.Infrastructure.ArgumentGuard;
     using Ixdalin.Utilities;
     using Ixdalin.Vms.Core;
+    using AuthenticationResult = Ixdalin.Vms.Core.AuthenticationResult;
     using Ixdalin.Vms.Frontend.OpClient.ServerManagement.PortMapping;
     using Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService;
     using Ixdalin.Vms.Shared.WebServices.Contracts.Shared;

@@ -103,7 +103,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement.PortMapping
             // built sequence is evaluated anew each time.
             int numberOfPortsToMap = serverPorts.Count();
             PortRange[] portRanges = sshPortAllocatorSession.AllocateNetworkPorts(
-                SshProxyPortTarget.Vms,
+                SshProxyPortTarget.VmsService,
                 numberOfPortsToMap)
                 .Select(ConvertSshPortRange)
                 .ToArray();
@@ -204,7 +204,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement.PortMapping
         private List<PortMappingDataObject> CreatePortMappingsForNetworkDevices(IList<DeviceInformation> networkDevices)
         {
             PortRange[] devicePortRanges =
-                sshPortAllocatorSession.AllocateNetworkPorts(SshProxyPortTarget.Device, networkDevices.Count).Select(ConvertSshPortRange)
+                sshPortAllocatorSession.AllocateNetworkPorts(SshProxyPortTarget.NetworkDevice, networkDevices.Count).Select(ConvertSshPortRange)
                     .ToArray();
             var portMappingManager = new PortMappingManager();
             portMappingManager.UpdatePortMappings(networkDevices, devicePortRanges, "127.0.0.1");

@@ -154,6 +154,9 @@ namespace Ixdalin.Vms.Core
         WrongPassword,
         WrongPasswordDisabled,
         WrongUserOrPassword,
+        // 159's SSH connector reports a bad server address and a failed SSH exchange under these.
+        InvalidUrl,
+        SshProtocolError,
         // 188 checks a successful logon under this name.
         Ok = Success,
     }
