@@ -163,6 +163,20 @@ namespace Ixdalin.Vms.Frontend.OpClient.Communication
                 case ServerConnectionState.OnlineNewConfig:
                 case ServerConnectionState.PartiallyOnlineUpToDateConfig:
                 case ServerConnectionState.PartiallyOnlineNewConfig:
+                case ServerConnectionState.Online:
+                case ServerConnectionState.Degraded:
+                case ServerConnectionState.OnlineConnecting:
+                case ServerConnectionState.OnlineReconnecting:
+                case ServerConnectionState.OnlineNotAuthenticated:
+                case ServerConnectionState.OnlineAuthenticated:
+                case ServerConnectionState.OnlineAuthenticationFailed:
+                case ServerConnectionState.OnlineNoData:
+                case ServerConnectionState.OnlineNoService:
+                case ServerConnectionState.OnlineUpsell:
+                case ServerConnectionState.OnlineVersionMisMatch:
+                case ServerConnectionState.OnlineApplicationMisMatch:
+                case ServerConnectionState.CdpStateBeingReadFromCentralServer:
+                case ServerConnectionState.CdpStateBeingReadFromCentralServerWhileNotAuthenticated:
                     this.IsClientEnabled = true;
                     break;
 
@@ -176,6 +190,13 @@ namespace Ixdalin.Vms.Frontend.OpClient.Communication
                 case ServerConnectionState.WrongPasswordTooManyTimes:
                 case ServerConnectionState.UserAccountIsDisabled:
                 case ServerConnectionState.PasswordHasExpired:
+                case ServerConnectionState.ServerNotReachable:
+                case ServerConnectionState.ConfigurationNotAvailable:
+                case ServerConnectionState.UserCredentialsInvalid:
+                case ServerConnectionState.ExplicitOffline:
+                case ServerConnectionState.Detached:
+                case ServerConnectionState.Unknown:
+                case ServerConnectionState.ServerNotValidAfterSstoComparison:
                     this.IsClientEnabled = false;
                     break;
 

@@ -91,5 +91,28 @@ namespace Ixdalin.Vms.Frontend.OpClient.Communication
         /// Connection was not established because the user password has expired.
         /// </summary>
         PasswordHasExpired,
+
+        // The states the server proxies of 159 report (connection, authentication and version checks).
+        Online,
+        Degraded,
+        OnlineConnecting,
+        OnlineReconnecting,
+        OnlineNotAuthenticated,
+        OnlineAuthenticated,
+        OnlineAuthenticationFailed,
+        OnlineNoData,
+        OnlineNoService,
+        OnlineUpsell,
+        OnlineVersionMisMatch,
+        OnlineApplicationMisMatch,
+        CdpStateBeingReadFromCentralServer,
+        CdpStateBeingReadFromCentralServerWhileNotAuthenticated,
+        ServerNotReachable,
+        ConfigurationNotAvailable,
+        UserCredentialsInvalid,
+        ExplicitOffline,
+        Detached,
+        Unknown,
+        ServerNotValidAfterSstoComparison,
     }
 }

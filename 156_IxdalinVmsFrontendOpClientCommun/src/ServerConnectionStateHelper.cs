@@ -23,7 +23,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.Communication
             return !IsOnline(newState) && IsOnline(oldState);
         }
 
-        public static bool IsAtLeastPartiallyOnline(ServerConnectionState state)
+        public static bool IsAtLeastPartiallyOnline(this ServerConnectionState state)
         {
             return state == ServerConnectionState.OnlineNewConfig
                    || state == ServerConnectionState.OnlineUpToDateConfig
