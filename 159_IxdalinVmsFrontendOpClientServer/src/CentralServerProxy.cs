@@ -908,8 +908,8 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
         private void RefreshClientsToDisableIfOffline()
         {
             // While the application is stopping or stopped, clients keep their last state.
-            if (GuiHost.Application.Status != ApplicationStatus.AppStatusStopping &&
-                GuiHost.Application.Status != ApplicationStatus.AppStatusStopped)
+            if (GuiHost.Application.Status != ApplicationStatus.Stopping &&
+                GuiHost.Application.Status != ApplicationStatus.Stopped)
             {
                 foreach (ISingleSiteClient client in Clients)
                 {

@@ -69,5 +69,10 @@ namespace Ixdalin.HostApplication.ApiHost
         /// Restarts the application after an error, telling the user the given message.
         /// </summary>
         void AccidentalRestart(string message);
+
+        /// <summary>
+        /// Restarts the application, telling the user the given message (159 restarts this way after a failed SSH logon).
+        /// </summary>
+        void Restart(string message, bool restartingApplication, bool restartWithNewLogon = false);
     }
 }

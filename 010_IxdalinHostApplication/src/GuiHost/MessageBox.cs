@@ -24,6 +24,13 @@ namespace Ixdalin.HostApplication.GuiHost
             return Show(null, text, caption, buttons, icon);
         }
 
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
+        {
+            AnonymousFunctionCall show = () => System.Windows.Forms.MessageBox.Show(Form.ActiveForm, text, caption, buttons, icon, defaultButton);
+            IInvokationService invoker = ServiceProvider.GetObject<IInvokationService>();
+            return invoker != null && invoker.InvokeRequired ? (DialogResult)invoker.Invoke(show) : (DialogResult)show();
+        }
+
         /// <summary>
         /// The box over owner; over the active form when owner is null.
         /// </summary>

@@ -24,6 +24,7 @@ namespace ObjectRepository.Packages.Core
         Singlesite = Local,
         GARTEVOUserBank = Multisite,
         MapUserGroup = Multisite,
+        MultiSiteUserGroup = Multisite,
         RemoteUserGroup = Remote,
         // The admin group is a class (UserGroupAdminDataObject), not a stored kind: no group has this value.
         AdminUserGroup = 6
