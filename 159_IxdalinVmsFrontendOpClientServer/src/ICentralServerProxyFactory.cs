@@ -5,7 +5,6 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
 
     using Ixdalin.Vms.Frontend.OpClient.Communication;
     using Ixdalin.Vms.Frontend.OpClient.Remoting;
-    using Ixdalin.Vms.Frontend.OpClient.StateService;
     using Ixdalin.Vms.Frontend.OpClient.Wcf;
     using ObjectRepository.Packages.Trees;
 
