@@ -14,9 +14,12 @@ using Ixdalin.HostApplication.Api.Support;
 using Ixdalin.HostApplication.ApiHost;
 using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.IoCServiceProvider;
-using Ixdalin.Remoting.Interfaces.INoTouchDeployment;
+using Ixdalin.Remoting.Interfaces;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Core;
+using IServerIdProvider = Ixdalin.Vms.Frontend.OpClient.Communication.IServerIdProvider;
+using AuthenticationResult = Ixdalin.Vms.Core.AuthenticationResult;
+using RemoteUserGroupCredentials = Ixdalin.Vms.Core.RemoteUserGroupCredentials;
 using Ixdalin.Vms.InactivityLogoff;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Remoting.SingleSiteClient;
@@ -905,8 +908,8 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
         private void RefreshClientsToDisableIfOffline()
         {
             // While the application is stopping or stopped, clients keep their last state.
-            if (GuiHost.Application.Status != ApplicationStatus.AppStatusStopping &&
-                GuiHost.Application.Status != ApplicationStatus.AppStatusStopped)
+            if (GuiHost.Application.Status != ApplicationStatus.Stopping &&
+                GuiHost.Application.Status != ApplicationStatus.Stopped)
             {
                 foreach (ISingleSiteClient client in Clients)
                 {
