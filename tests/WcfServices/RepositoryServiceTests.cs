@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using Ixdalin.Vms.Backend.CentralServer.WcfServices.RepositoryService;
+using Ixdalin.Vms.Server;
+using ObjectRepository;
+using ObjectRepository.Packages.Core;
+using ObjectRepository.Packages.SystemSettings;
+using ObjectRepository.Storage;
+using ObjectRepository.Storage.FileStorage;
+using ObjectRepository.TypeSystem;
+using Xunit;
+
+namespace Ixdalin.Tests.WcfServices
+{
+    public class RepositoryServiceTests : IDisposable
+    {
+        private readonly string file = Path.Combine(Path.GetTempPath(), "rs028_" + Guid.NewGuid().ToString("N") + ".gartevo");
+
+        public void Dispose()
+        {
+            File.Delete(file);
+        }
+
+        /// <summary>
+        /// The host (internal, made by P1's wiring) hands a session's service the element service on the configuration
+        /// database; the session reads the repository's latest version as it changes.
+        /// </summary>
+        [Fact]
+        public void ASessionReadsTheConfigurationDatabasesLatestVersion()
+        {
+            TypeManager.RegisterPackage(typeof(CorePackage));
+            TypeManager.RegisterPackage(typeof(SystemSettingsPackage));
+            using (var storage = new StorageManager(new FileStorage()))
+            {
+                storage.Open(file);
+                using (var broker = new ObjectBroker(storage))
+                {
+                    Type hostType = typeof(RepositoryServiceImpl).Assembly.GetType("Ixdalin.Vms.Backend.CentralServer.WcfServices.RepositoryService.RepositoryServiceHost");
+                    Activator.CreateInstance(hostType, new ElementService(new Database(storage), null), new SessionChannelRegistry());
+                    var service = new RepositoryServiceImpl("session-1");
+
+                    int before = service.GetLatestVersion();
+                    broker.Transaction.Begin();
+                    broker.Add(new VideoNetworkDataObject { LocalHostIPv4Address = "127.0.0.1" });
+                    broker.Transaction.Commit();
+
+                    Assert.Equal(before + 1, service.GetLatestVersion());
+                }
+            }
+        }
+    }
+}
