@@ -18,8 +18,6 @@ namespace Ixdalin.Vms.Backend.Shared.WebServiceFramework
 
         protected ServiceBaseImpl(ISessionChannelRegistry sessionChannelRegistry, string sessionId, bool isAuthenticatedInstance)
         {
-            SessionId = sessionId;
-
             if (!isAuthenticatedInstance || string.IsNullOrEmpty(sessionId))
             {
                 return;
@@ -45,7 +43,5 @@ namespace Ixdalin.Vms.Backend.Shared.WebServiceFramework
             channel.Closed += unregister;
             channel.Faulted += unregister;
         }
-
-        protected string SessionId { get; }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.ServiceModel;
 using Ixdalin.Vms.Backend.CentralServer.WcfServices.RepositoryService;
 using Ixdalin.Vms.Server;
+using Ixdalin.Vms.Shared.WebServices.Contracts.UserPreferences;
 using ObjectRepository;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.SystemSettings;
@@ -21,6 +23,38 @@ namespace Ixdalin.Tests.WcfServices
             File.Delete(file);
         }
 
+        private static void CreateHost(Database database, ISessionChannelRegistry registry)
+        {
+            Type hostType = typeof(RepositoryServiceImpl).Assembly.GetType("Ixdalin.Vms.Backend.CentralServer.WcfServices.RepositoryService.RepositoryServiceHost");
+            Activator.CreateInstance(hostType, new ElementService(database, null), registry);
+        }
+
+        /// <summary>
+        /// A session's service (ServiceBaseImpl) registers the calling channel under its session id, so that the
+        /// registry can end the session's channel.
+        /// </summary>
+        [Fact]
+        public void TheSessionsChannelIsRegisteredUnderItsIdAndClosedThroughTheRegistry()
+        {
+            using (var storage = new StorageManager(new FileStorage()))
+            {
+                storage.Open(file);
+                var registry = new SessionChannelRegistry();
+                CreateHost(new Database(storage), registry);
+                // Any caller's channel (one that connects only on its first call).
+                var factory = new ChannelFactory<IUserPreferenceService>(new BasicHttpBinding(), new EndpointAddress("http://127.0.0.1:9/"));
+                var channel = (IContextChannel)factory.CreateChannel();
+                using (new OperationContextScope(channel))
+                {
+                    new RepositoryServiceImpl("session-2");
+                }
+
+                registry.CloseChannel("session-2");
+
+                Assert.Equal(CommunicationState.Closed, channel.State);
+            }
+        }
+
         /// <summary>
         /// The host (internal, made by P1's wiring) hands a session's service the element service on the configuration
         /// database; the session reads the repository's latest version as it changes.
@@ -35,8 +69,7 @@ namespace Ixdalin.Tests.WcfServices
                 storage.Open(file);
                 using (var broker = new ObjectBroker(storage))
                 {
-                    Type hostType = typeof(RepositoryServiceImpl).Assembly.GetType("Ixdalin.Vms.Backend.CentralServer.WcfServices.RepositoryService.RepositoryServiceHost");
-                    Activator.CreateInstance(hostType, new ElementService(new Database(storage), null), new SessionChannelRegistry());
+                    CreateHost(new Database(storage), new SessionChannelRegistry());
                     var service = new RepositoryServiceImpl("session-1");
 
                     int before = service.GetLatestVersion();
