@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
+using ICamera = Ixdalin.Vms.Core.ICamera;
 
 namespace Ixdalin.Vms.Server
 {

@@ -8,6 +8,7 @@ using Ixdalin.Vms.Shared.Infrastructure.Timers;
 using Ixdalin.Vms.Shared.Sequences;
 using Ixdalin.Vms.Shared.Sequences.Support;
 using Ixdalin.Vms.Shared.UserService;
+using ICamera = Ixdalin.Cctv.DeviceApi.ICamera;
 
 namespace Ixdalin.Vms.Service.Server.Modules.Amg.AmgSequences
 {

@@ -1,4 +1,6 @@
 using Ixdalin.Cctv.DeviceApi.DeviceData;
+using Ixdalin.Vms.Shared.Dome.Support;
+using Ixdalin.Vms.Shared.UserService;
 
 namespace Ixdalin.Vms.Shared.Dome.Services
 {
@@ -20,6 +22,20 @@ namespace Ixdalin.Vms.Shared.Dome.Services
     /// <summary>The dome service of one kind of camera (DiBos, VideoSDK, ...).</summary>
     public abstract class AbstractDomeService
     {
+        protected readonly IUserPermissions permissions;
+
+        protected AbstractDomeService(IUserPermissions permissions)
+        {
+            this.permissions = permissions;
+        }
+
+        /// <summary>A service works with a camera only for a user allowed to control its PTZ.</summary>
+        protected bool CheckPermissions(ICameraDeviceData camera)
+        {
+            return permissions.PTZ(camera);
+        }
+
+        public abstract IDomeSettings DomeSettings(ICameraDeviceData camera);
         public abstract bool WorksWith(ICameraDeviceData camera);
         public abstract IDomeControl CreateDomeControl(ICameraDeviceData camera);
     }

@@ -3,6 +3,7 @@ using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.DeviceApi.DeviceData;
 using Ixdalin.Vms.Core;
 using ObjectRepository.Packages.Core;
+using ICamera = Ixdalin.Cctv.DeviceApi.ICamera;
 
 namespace Ixdalin.Vms.Shared.UserService
 {

@@ -15,6 +15,7 @@ using Ixdalin.Vms.Shared.Infrastructure.Timers;
 using Ixdalin.Vms.Shared.Sequences;
 using Ixdalin.Vms.Shared.Sequences.Support;
 using Xunit;
+using ICamera = Ixdalin.Cctv.DeviceApi.ICamera;
 
 namespace Ixdalin.Tests.Amg
 {

@@ -236,6 +236,9 @@ namespace Ixdalin.Cctv.DeviceApi.DeviceData
         /// <summary>Gets a value indicating whether this instance is a Allegiant camera.</summary>
         public bool IsAllegiantCamera { get; }
 
+        /// <summary>Gets or sets a value indicating whether this instance is a DiBos camera.</summary>
+        public bool IsDibosCamera { get; set; }
+
         /// <summary>Gets a value indicating whether it is possible to get a recorder for the camera.</summary>
         public bool IsRecordingCamera { get; }
 

@@ -81,6 +81,9 @@ namespace Ixdalin.Cctv.DeviceApi.DeviceData
         /// <summary>Gets IsAllegiantCamera.</summary>
         bool IsAllegiantCamera { get; }
 
+        /// <summary>Gets IsDibosCamera.</summary>
+        bool IsDibosCamera { get; }
+
         /// <summary>Gets IsRecordingCamera.</summary>
         bool IsRecordingCamera { get; }
 

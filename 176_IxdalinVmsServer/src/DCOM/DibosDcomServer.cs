@@ -9,6 +9,7 @@ using ConnectionState = Ixdalin.Vms.Core.ConnectionState;
 using Ixdalin.Vms.Core.DibosManager;
 using interop.commoninterfaceslib;
 using interop.jobserver;
+using IVideoInfo = interop.jobserver.IVideoInfo;
 using log4net;
 using ObjectRepository.Packages.Dibos;
 using ObjectRepository.Packages.Vms;

@@ -4,6 +4,7 @@ using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Core.AmgInterface;
 using Ixdalin.Vms.Shared.Sequences;
+using ICamera = Ixdalin.Cctv.DeviceApi.ICamera;
 
 namespace Ixdalin.Vms.Service.Server.Modules.Amg.AmgServerServices
 {

@@ -45,6 +45,19 @@ namespace Ixdalin.Vms.Core
     {
     }
 
+    /// <summary>
+    /// A camera of the server: its logical number, whether its stream can be decoded by a hardware
+    /// decoder, and its recording control.
+    /// </summary>
+    public interface ICamera
+    {
+        int LogicalNumber { get; }
+
+        bool CanBeHwDecoded { get; }
+
+        IRecordingCtrl GetRecordingCtrl();
+    }
+
     public interface ISignalPresence
     {
         SignalPresence SignalPresence { get; }

@@ -155,7 +155,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Imp.De
         /// A device type whose id is the one the device class's DeviceCategory attribute names.
         /// </summary>
         public DeviceTypeDesc(Type deviceType, IPeakEventTypeDesc[] peakEventTypes, IStateEventTypeDesc[] stateEventTypes)
-            : this(((DeviceCategoryAttribute)Attribute.GetCustomAttribute(deviceType, typeof(DeviceCategoryAttribute)))?.DeviceTypeId ?? deviceType.FullName,
+            : this(((Ixdalin.Vms.Core.DeviceCategory)Attribute.GetCustomAttribute(deviceType, typeof(Ixdalin.Vms.Core.DeviceCategory)))?.DeviceId ?? deviceType.FullName,
                 deviceType, peakEventTypes, stateEventTypes)
         {
         }

@@ -89,6 +89,8 @@ namespace Ixdalin.VideoSDKs.DVR.DVRService.DataContracts
     [DataContract]
     [KnownType(typeof(VirtualInputMetadata))]
     [KnownType(typeof(AtmMetadata))]
+    [KnownType(typeof(PosMetadata))]
+    [KnownType(typeof(CardReaderMetadata))]
     public class Metadata
     {
     }
@@ -117,6 +119,20 @@ namespace Ixdalin.VideoSDKs.DVR.DVRService.DataContracts
         [DataMember] public string AccountNo { get; set; }
         [DataMember] public string BLZ { get; set; }
         [DataMember] public decimal Amount { get; set; }
+    }
+
+    [DataContract]
+    public class PosMetadata : Metadata
+    {
+        [DataMember] public string[] Fields { get; set; }
+    }
+
+    [DataContract]
+    public class CardReaderMetadata : Metadata
+    {
+        [DataMember] public string AccountNo { get; set; }
+        [DataMember] public string BLZ { get; set; }
+        [DataMember] public string CreditCardNo { get; set; }
     }
 
     /// <summary>The events of one sub-device since the last poll.</summary>
