@@ -67,7 +67,7 @@ namespace Ixdalin.Vms.Server
 
         private DibosWsVideo GetDibosVideo(Guid id)
         {
-            return eventManager.GetDevice(id) as DibosWsVideo;
+            return (eventManager.GetDevice(id) as DibosVideo)?.DiBosWsDevice as DibosWsVideo;
         }
     }
 }
