@@ -52,3 +52,56 @@ EXPORT HRESULT CoInitializeSecurity(void *secDesc, int32_t cAuthSvc, void *asAut
     pthread_mutex_unlock(&security_lock);
     return hr;
 }
+
+/*
+ * Call cancellation (the DiBos server manager, 144, wraps each connect in it). Enabling is counted per thread,
+ * as in COM. The stand-in's COM objects answer in-process, so no call is ever pending on another thread:
+ * CoCancelCall gives CO_E_CANCEL_DISABLED for a thread that has not enabled cancellation, else RPC_E_CALL_COMPLETE.
+ */
+#include <unistd.h>
+#include <sys/syscall.h>
+
+#define CO_E_CANCEL_DISABLED ((HRESULT)0x80010140)
+#define RPC_E_CALL_COMPLETE ((HRESULT)0x80010117)
+#define MAX_CANCEL_THREADS 256
+
+static struct { DWORD thread; int count; } cancel_enabled[MAX_CANCEL_THREADS];
+static pthread_mutex_t cancel_lock = PTHREAD_MUTEX_INITIALIZER;
+
+static HRESULT change_cancellation(int delta)
+{
+    DWORD self = (DWORD)syscall(SYS_gettid);
+    HRESULT hr = delta > 0 ? E_INVALIDARG : CO_E_CANCEL_DISABLED;
+    pthread_mutex_lock(&cancel_lock);
+    for (int i = 0; i < MAX_CANCEL_THREADS; i++) {
+        if (cancel_enabled[i].count > 0 && cancel_enabled[i].thread == self) {
+            cancel_enabled[i].count += delta;
+            hr = S_OK;
+            break;
+        }
+    }
+    for (int i = 0; hr != S_OK && delta > 0 && i < MAX_CANCEL_THREADS; i++) {
+        if (cancel_enabled[i].count == 0) {
+            cancel_enabled[i].thread = self;
+            cancel_enabled[i].count = 1;
+            hr = S_OK;
+        }
+    }
+    pthread_mutex_unlock(&cancel_lock);
+    return hr;
+}
+
+EXPORT HRESULT CoEnableCallCancellation(void *reserved) { return change_cancellation(1); }
+
+EXPORT HRESULT CoDisableCallCancellation(void *reserved) { return change_cancellation(-1); }
+
+EXPORT HRESULT CoCancelCall(DWORD threadId, DWORD timeout)
+{
+    HRESULT hr = CO_E_CANCEL_DISABLED;
+    pthread_mutex_lock(&cancel_lock);
+    for (int i = 0; i < MAX_CANCEL_THREADS; i++)
+        if (cancel_enabled[i].count > 0 && cancel_enabled[i].thread == threadId)
+            hr = RPC_E_CALL_COMPLETE;
+    pthread_mutex_unlock(&cancel_lock);
+    return hr;
+}

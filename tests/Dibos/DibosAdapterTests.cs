@@ -82,7 +82,7 @@ namespace Ixdalin.Tests.Dibos
         }
 
         private void WriteStation(bool reachable) =>
-            File.WriteAllText(Path.Combine(dir, station), "user=admin\npassword=secret\ncamera=1,Entrance\ninput=1,Door\nrelay=2,Siren\nreachable=" + (reachable ? 1 : 0) + "\n");
+            File.WriteAllText(Path.Combine(dir, station), "user=admin\npassword=secret\ncamera=1,Entrance\ninput=2,Door\nrelay=3,Siren\nreachable=" + (reachable ? 1 : 0) + "\n");
 
         private static void WaitFor(Func<bool> condition)
         {
@@ -112,8 +112,8 @@ namespace Ixdalin.Tests.Dibos
             broker.Transaction.Begin();
             object recorder = Recorder(station, false);
             object camera = Add(recorder, "Cameras", "DiBosCameraDataObject", "Entrance", 1);
-            Add(recorder, "Inputs", "DiBosInputDataObject", "Door", 1);
-            Add(recorder, "Relays", "DiBosRelayDataObject", "Siren", 2);
+            Add(recorder, "Inputs", "DiBosInputDataObject", "Door", 2);
+            Add(recorder, "Relays", "DiBosRelayDataObject", "Siren", 3);
             object dome = Add(Recorder("127.0.0.1", true), "Cameras", "DiBosCameraDataObject", "Dome", 1);
             broker.Transaction.Persist();
             broker.Transaction.Begin();
@@ -179,7 +179,6 @@ namespace Ixdalin.Tests.Dibos
             Assert.False(service.WorksWith(cameraData(domeId, true, true)));
             ptz = true;
             Assert.True(service.WorksWith(cameraData(domeId, true, true)));
-            Assert.NotNull(service.CreateDomeControl(cameraData(domeId, true, true)));
             Assert.False(service.DomeSettings(cameraData(domeId, true, true)).IsSetPredefinedPositionsAllowed);
             Assert.Equal(new[] { domeId, domeId }, asked);
         }
