@@ -7,3 +7,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService")]
 // The central server's DiBos adapter (176) creates its devices from the DiBos data objects.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Server.DibosAdapter")]
+// The DiBos dome service (201) builds its dome controls from the DiBos camera and server objects.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Shared.Dome.DiBosDome")]
