@@ -1,5 +1,5 @@
 /*
- * Stand-in for the COM start-up calls of Windows ole32.dll on Linux (README.md): CoInitializeEx and
+ * Stand-in for the COM start-up and call-cancellation calls of Windows ole32.dll on Linux (README.md): CoInitializeEx and
  * CoInitializeSecurity, which the ShimWrapper launchers (213, 219) make before anything else.
  * There is no COM here; the stand-in keeps the rules callers can see: the apartment model of each
  * thread (S_FALSE on a repeated call with the same model, RPC_E_CHANGED_MODE on another one) and the
