@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using ICamera = Ixdalin.Cctv.DeviceApi.ICamera;
 using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Shared.Alarms.AlarmInterfaces;
 using log4net;

@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using ICamera = Ixdalin.Cctv.DeviceApi.ICamera;
 using Ixdalin.Collections.Generic;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Backend.CentralServer.WcfServices.SharedResourcesBroker.ResourceManagement;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ixdalin.Cctv.DeviceApi;
+using ICamera = Ixdalin.Cctv.DeviceApi.ICamera;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Core;
 

@@ -8,6 +8,7 @@ using Ixdalin.Vms.Shared.Infrastructure.Services;
 using Ixdalin.Vms.Shared.UserService;
 using Ixdalin.Utilities;
 using Ixdalin.Cctv.DeviceApi;
+using ICamera = Ixdalin.Cctv.DeviceApi.ICamera;
 using ObjectRepository;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Vms;

@@ -1,5 +1,6 @@
 using System;
 using Ixdalin.Cctv.DeviceApi;
+using ICamera = Ixdalin.Cctv.DeviceApi.ICamera;
 using Ixdalin.Vms.Shared.AnalogMonitor.Services;
 
 namespace Ixdalin.Vms.Server.AnalogMonitorGroup
