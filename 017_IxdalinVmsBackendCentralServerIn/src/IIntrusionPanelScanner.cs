@@ -20,7 +20,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan
     /// method except the one for deleting a scan. Also see <see cref="IntrusionPanelScannerErrorType.ConnectedUnderOtherCredentials"/>.
     /// </para>
     /// </remarks>
-    public interface IIntrusionPanelScanner
+    public interface IIntrusionPanelScanner : IDisposable
     {
         /// <summary>
         /// Creates a new scan using specified parameters.

@@ -51,7 +51,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
             }
             catch (InvalidOperationException)
             {
-                throw new IntrusionPanelScannerException(Resource.SameDeviceConnectedUnderOtherCredentials, IntrusionPanelScannerErrorType.SameDeviceConnectedUnderOtherCredentials);
+                throw new IntrusionPanelScannerException(Resource.SameDeviceConnectedUnderOtherCredentials, IntrusionPanelScannerErrorType.ConnectedUnderOtherCredentials);
             }
             
             var scanId = Guid.NewGuid();
@@ -65,7 +65,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
             if (!scanExecutor.AddTask(scanTask))
             {
                 scanTask.ReleasePanel();
-                throw new IntrusionPanelScannerException(Resource.ScansQueueIsFull, IntrusionPanelScannerErrorType.ScansQueueIsFull);
+                throw new IntrusionPanelScannerException(Resource.ScansQueueIsFull, IntrusionPanelScannerErrorType.NoMoreScans);
             }
 
             lock (syncObject)
@@ -147,16 +147,16 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
                 scanTaskInfo = scans.FirstOrDefault(scanItem => scanItem.ScanResult.ScanId == scanId);
                 // Results are served only for completed scans; unknown, running, failed and
                 // cancelled scans all raise the same not-ready error.
-                if (scanTaskInfo == null || scanTaskInfo.ScanResult.ScanState != ScanState.Completed)
+                if (scanTaskInfo == null || scanTaskInfo.ScanResult.ScanState != ScanState.Succeeded)
                 {
-                    throw new IntrusionPanelScannerException(Resource.ScanResultsNotReady, IntrusionPanelScannerErrorType.ScanResultsNotReady);
+                    throw new IntrusionPanelScannerException(Resource.ScanResultsNotReady, IntrusionPanelScannerErrorType.ResultsNotReady);
                 }
             }
 
             var resultsList = new List<PanelEntity>();
             switch (panelEntityType)
             {
-                case PanelEntityType.Device:
+                case PanelEntityType.PanelDevice:
                     {
                         // The device is a single entity at index 0, so it is returned only when
                         // the page starts at 0 and asks for at least one item.
@@ -168,7 +168,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
                         break;
                     }
 
-                case PanelEntityType.Area:
+                case PanelEntityType.PanelArea:
                     {
                         // Skip and Take clamp out-of-range values: a start past the end or a zero
                         // count gives an empty page, a negative start counts as 0.
@@ -177,21 +177,21 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
                         break;
                     }
 
-                case PanelEntityType.Point:
+                case PanelEntityType.PanelPoint:
                     {
                         resultsList.AddRange(scanTaskInfo.ScanResult.Points.Skip(@from).Take(count));
 
                         break;
                     }
 
-                case PanelEntityType.Output:
+                case PanelEntityType.PanelOutput:
                     {
                         resultsList.AddRange(scanTaskInfo.ScanResult.Outputs.Skip(@from).Take(count));
 
                         break;
                     }
 
-                case PanelEntityType.Door:
+                case PanelEntityType.PanelDoor:
                     {
                         resultsList.AddRange(scanTaskInfo.ScanResult.Doors.Skip(@from).Take(count));
 

@@ -55,7 +55,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
 
                 // State changes are plain property writes read by other threads without this
                 // task's lock.
-                ScanTaskInfo.ScanResult.ScanState = ScanState.Started;
+                ScanTaskInfo.ScanResult.ScanState = ScanState.Running;
 
                 ScanTaskInfo.Panel.Connect();
 
@@ -99,21 +99,21 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
                 ScanTaskInfo.ScanResult.Outputs = panelOutputs;
                 ScanTaskInfo.ScanResult.Doors = panelDoors;
 
-                ScanTaskInfo.ScanResult.ScanState = ScanState.Completed;
+                ScanTaskInfo.ScanResult.ScanState = ScanState.Succeeded;
             }
             catch (PanelConnectionException panelConnectionEx)
             {
-                var scanError = panelConnectionEx.IsAuthenticationFailed ? ScanError.AuthenticationFailure : ScanError.ConnectionFailure;
+                var scanError = panelConnectionEx.IsAuthenticationFailed ? ScanError.AuthenticationError : ScanError.ConnectionError;
                 HandleError(scanError, panelConnectionEx);
             }
             catch (PanelResponseException panelResponseEx)
             {
-                HandleError(ScanError.ProtocolFailure, panelResponseEx,
+                HandleError(ScanError.ResponseError, panelResponseEx,
                     string.Format(" Additional info: panel response codes = {0} ({1})", panelResponseEx.ErrorCode, panelResponseEx.Code));
             }
             catch (Exception ex)
             {
-                HandleError(ScanError.GeneralProblem, ex);
+                HandleError(ScanError.OtherError, ex);
             }
             finally
             {
@@ -392,7 +392,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
                 return false;
             }
 
-            ScanTaskInfo.ScanResult.ScanState = ScanState.Cancelled;
+            ScanTaskInfo.ScanResult.ScanState = ScanState.Canceled;
             return true;
         }
 

@@ -25,6 +25,7 @@ namespace Ixdalin.Vms.Infrastructure.Threading.ThreadPool
         private readonly Queue<Action> queue = new Queue<Action>();
         private readonly List<Thread> threads = new List<Thread>();
         private bool disposed;
+        private int running;
 
         public PartitionedThreadPool(string name, int threadCount)
         {
@@ -49,7 +50,30 @@ namespace Ixdalin.Vms.Infrastructure.Threading.ThreadPool
                 }
                 queue.Enqueue(workItem);
                 ThreadPoolInfo.MaxWorkItemsQueued = Math.Max(ThreadPoolInfo.MaxWorkItemsQueued, queue.Count);
-                Monitor.Pulse(queue);
+                Monitor.PulseAll(queue);
+            }
+        }
+
+        public void QueueUserWorkItem(WaitCallback callback, object state)
+        {
+            QueueUserWorkItem(() => callback(state));
+        }
+
+        /// <summary>Waits until no work item is queued or running; false when the timeout (ms, -1 infinite) passes first.</summary>
+        public bool WaitForOutstandingWorkCompleted(int millisecondsTimeout)
+        {
+            var watch = Stopwatch.StartNew();
+            lock (queue)
+            {
+                while (queue.Count > 0 || running > 0)
+                {
+                    int left = millisecondsTimeout < 0 ? Timeout.Infinite : millisecondsTimeout - (int)watch.ElapsedMilliseconds;
+                    if (millisecondsTimeout >= 0 && left <= 0 || !Monitor.Wait(queue, left))
+                    {
+                        return false;
+                    }
+                }
+                return true;
             }
         }
 
@@ -59,6 +83,7 @@ namespace Ixdalin.Vms.Infrastructure.Threading.ThreadPool
             lock (queue)
             {
                 queue.Clear();
+                Monitor.PulseAll(queue);
             }
         }
 
@@ -88,6 +113,7 @@ namespace Ixdalin.Vms.Infrastructure.Threading.ThreadPool
                         return;
                     }
                     workItem = queue.Dequeue();
+                    running++;
                 }
                 var watch = Stopwatch.StartNew();
                 try
@@ -102,6 +128,8 @@ namespace Ixdalin.Vms.Infrastructure.Threading.ThreadPool
                 {
                     ThreadPoolInfo.MaximumExecutionTime = Math.Max(ThreadPoolInfo.MaximumExecutionTime, watch.ElapsedMilliseconds);
                     ThreadPoolInfo.TotalExecutedWorkItems++;
+                    running--;
+                    Monitor.PulseAll(queue);
                 }
             }
         }
