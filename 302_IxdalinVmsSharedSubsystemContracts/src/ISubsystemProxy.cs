@@ -65,3 +65,12 @@ namespace Ixdalin.Vms.Shared.Subsystem.Contracts
         }
     }
 }
+
+namespace Ixdalin.Vms.Shared.Subsystem.Contracts
+{
+    /// <summary>Connects to a subsystem server; the connection token comes back in the proxy's state change events.</summary>
+    public interface ISubsystemConnector
+    {
+        System.Threading.Tasks.Task<ISubsystemProxy> ConnectAsync(string networkAddress, string userName, string password, object connectionToken, System.Threading.CancellationToken cancellationToken);
+    }
+}
