@@ -74,7 +74,30 @@ namespace Ixdalin.Vms.Infrastructure.Threading.ThreadPool
                 queue.Enqueue(workItem);
                 ThreadPoolInfo.CurrentQueuedWorkItems = queue.Count;
                 ThreadPoolInfo.MaxWorkItemsQueued = Math.Max(ThreadPoolInfo.MaxWorkItemsQueued, queue.Count);
-                Monitor.Pulse(queue);
+                Monitor.PulseAll(queue);
+            }
+        }
+
+        public void QueueUserWorkItem(WaitCallback callback, object state)
+        {
+            QueueUserWorkItem(() => callback(state));
+        }
+
+        /// <summary>Waits until no work item is queued or running; false when the timeout (ms, -1 infinite) passes first.</summary>
+        public bool WaitForOutstandingWorkCompleted(int millisecondsTimeout)
+        {
+            var watch = Stopwatch.StartNew();
+            lock (queue)
+            {
+                while (queue.Count > 0 || running > 0)
+                {
+                    int left = millisecondsTimeout < 0 ? Timeout.Infinite : millisecondsTimeout - (int)watch.ElapsedMilliseconds;
+                    if (millisecondsTimeout >= 0 && left <= 0 || !Monitor.Wait(queue, left))
+                    {
+                        return false;
+                    }
+                }
+                return true;
             }
         }
 
@@ -90,6 +113,7 @@ namespace Ixdalin.Vms.Infrastructure.Threading.ThreadPool
             {
                 queue.Clear();
                 ThreadPoolInfo.CurrentQueuedWorkItems = 0;
+                Monitor.PulseAll(queue);
             }
         }
 
