@@ -6,6 +6,7 @@ using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces;
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Descriptors;
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Events;
 using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Imp.Descriptors;
+using Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Index;
 using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Service.Shared.Infrastructure.Services;
 using Ixdalin.Vms.Shared.Events.EventInterfaces;
@@ -21,9 +22,11 @@ namespace Ixdalin.Vms.Server
     /// The central server's event manager: holds the devices and their device types, and receives
     /// every event their sinks raise. Its own device is the configuration's system event device,
     /// on which the system errors, warnings and infos are raised. As the server's event provider it
-    /// passes each event on to the modules that registered for them.
+    /// passes each event on to the modules that registered for them. As the server's device index it
+    /// gives the descriptor of each device type it holds; no event settings are compiled into event
+    /// actions yet, so it holds none.
     /// </summary>
-    public class EventManager : IEventManager, IEventManagerLocal, IEventProvider, IStartAware
+    public class EventManager : IEventManager, IEventManagerLocal, IEventProvider, IDeviceIndex, IStartAware
     {
         private static readonly ILog Logger = LogManager.GetLogger(typeof(EventManager));
 
@@ -33,6 +36,8 @@ namespace Ixdalin.Vms.Server
 
         private readonly ConcurrentDictionary<Guid, IDeviceLocal> devices = new ConcurrentDictionary<Guid, IDeviceLocal>();
         private readonly ConcurrentDictionary<string, DeviceTypeRecord> deviceTypes = new ConcurrentDictionary<string, DeviceTypeRecord>();
+        private readonly ConcurrentDictionary<string, IDeviceTypeDesc> deviceTypeDescs = new ConcurrentDictionary<string, IDeviceTypeDesc>();
+        private readonly ConcurrentDictionary<EventSignature, ICollection<IEventAction>> eventActions = new ConcurrentDictionary<EventSignature, ICollection<IEventAction>>();
         private SystemEventDevice systemDevice;
 
         public event Action<IEvent> Event;
@@ -53,6 +58,16 @@ namespace Ixdalin.Vms.Server
         public IDictionary<string, DeviceTypeRecord> DeviceTypes
         {
             get { return deviceTypes; }
+        }
+
+        public IDictionary<string, IDeviceTypeDesc> DeviceTypeDescs
+        {
+            get { return deviceTypeDescs; }
+        }
+
+        public IDictionary<EventSignature, ICollection<IEventAction>> EventActions
+        {
+            get { return eventActions; }
         }
 
         public IDevice GetDevice(Guid deviceId)
@@ -77,6 +92,7 @@ namespace Ixdalin.Vms.Server
             }
 
             deviceTypes.TryAdd(device.TypeDescriptor.DeviceTypeId, new DeviceTypeRecord(device.TypeDescriptor.DeviceType, "IdSystemCategory", device.TypeDescriptor.DeviceTypeId));
+            deviceTypeDescs.TryAdd(device.TypeDescriptor.DeviceTypeId, device.TypeDescriptor);
             foreach (var sink in device.PeakEventSinks.OfType<IPeakEventSink>())
             {
                 sink.EventFired += OnPeakEvent;

@@ -48,7 +48,8 @@ namespace Ixdalin.IoC
     }
 
     /// <summary>
-    /// One &lt;constructor-arg&gt;: either a reference to another object or a literal value.
+    /// One &lt;constructor-arg&gt;: either a reference to another object, a literal value or
+    /// (a &lt;null/&gt; child) no object.
     /// </summary>
     internal sealed class ConstructorArgument
     {
@@ -56,5 +57,6 @@ namespace Ixdalin.IoC
         public int? Index;
         public string Ref;
         public string Value;
+        public bool IsNull;
     }
 }

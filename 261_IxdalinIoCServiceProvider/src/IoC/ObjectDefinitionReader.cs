@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Xml;
 
 namespace Ixdalin.IoC
@@ -122,7 +123,8 @@ namespace Ixdalin.IoC
                 {
                     Name = Attribute(child, "name"),
                     Ref = Attribute(child, "ref"),
-                    Value = Attribute(child, "value")
+                    Value = Attribute(child, "value"),
+                    IsNull = Elements(child).Any(e => e.LocalName == "null")
                 };
                 string index = Attribute(child, "index");
                 if (index != null)
@@ -130,9 +132,9 @@ namespace Ixdalin.IoC
                     argument.Index = int.Parse(index, CultureInfo.InvariantCulture);
                 }
 
-                if ((argument.Ref == null) == (argument.Value == null))
+                if (((argument.Ref == null) == (argument.Value == null)) != argument.IsNull)
                 {
-                    throw new ObjectDefinitionException(string.Format("{0}: each constructor-arg needs either a ref or a value attribute.", definition));
+                    throw new ObjectDefinitionException(string.Format("{0}: each constructor-arg needs either a ref or a value attribute, or a <null/> child.", definition));
                 }
 
                 definition.ConstructorArguments.Add(argument);

@@ -313,7 +313,14 @@ namespace Ixdalin.IoC
             for (int i = 0; i < arguments.Count; i++)
             {
                 Type parameterType = parameters[position[i]].ParameterType;
-                if (arguments[i].Ref != null)
+                if (arguments[i].IsNull)
+                {
+                    if (parameterType.IsValueType)
+                    {
+                        return false;
+                    }
+                }
+                else if (arguments[i].Ref != null)
                 {
                     if (referenced[i] != null && !parameterType.IsInstanceOfType(referenced[i]))
                     {
