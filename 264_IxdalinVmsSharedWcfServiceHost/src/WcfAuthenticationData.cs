@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Security.Principal;
 using System.ServiceModel;
 
 namespace Ixdalin.Vms.Shared.WcfServiceHost
@@ -42,7 +44,11 @@ namespace Ixdalin.Vms.Shared.WcfServiceHost
         {
             get
             {
-                string name = ServiceSecurityContext.Current?.PrimaryIdentity?.Name;
+                // The caller's primary identity, read where WCF derives it from: the security context's authorization
+                // context ("Identities"); Mono leaves ServiceSecurityContext.Current and PrimaryIdentity unset.
+                object identities = null;
+                OperationContext.Current?.ServiceSecurityContext?.AuthorizationContext?.Properties.TryGetValue("Identities", out identities);
+                string name = (identities as IList<IIdentity>)?.FirstOrDefault()?.Name;
                 if (string.IsNullOrEmpty(name))
                 {
                     return null;
