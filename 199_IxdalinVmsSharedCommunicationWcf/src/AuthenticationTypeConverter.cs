@@ -205,6 +205,9 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
                     return Core.AuthApplicationType.Unlocking;
                 case AuthApplicationType.HelperApplication:
                     return Core.AuthApplicationType.HelperApplication;
+                // The SSH tunnel service (216) logs its mobile clients on under this name.
+                case AuthApplicationType.MobilityApplication:
+                    return Core.AuthApplicationType.MobileClient;
                 default:
                     // An unknown service application type is reported to the caller as an
                     // invalid-credentials fault rather than an argument error.
@@ -219,9 +222,14 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
                 case AuthenticationService.AuthenticationMode.SingleUser:
                 // MultiUser has no core counterpart and is treated as SingleUser.
                 case AuthenticationService.AuthenticationMode.MultiUser:
+                // The modes a channel's user name carries (ClientCredentialsHelper), as the validators pass them on.
+                case AuthenticationService.AuthenticationMode.Password:
                     return Core.AuthenticationMode.SingleUser;
                 case AuthenticationService.AuthenticationMode.FourEyes:
+                case AuthenticationService.AuthenticationMode.FourEyesPassword:
                     return Core.AuthenticationMode.FourEyes;
+                case AuthenticationService.AuthenticationMode.RemoteUserGroup:
+                    return Core.AuthenticationMode.RemoteUserGroupCredentials;
                 default:
                     throw new FaultException(AuthenticationService.AuthenticationResult.InvalidCredentials.ToString());
             }

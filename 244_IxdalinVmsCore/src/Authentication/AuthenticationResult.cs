@@ -10,7 +10,6 @@ namespace Ixdalin.Vms.Core
         AccessDenied,
         AccountDisabled,
         AccountExpired,
-        AccountIsDisabled,
         AccountLocked,
         AccountLockout,
         AdMigrationMissing,
@@ -95,7 +94,6 @@ namespace Ixdalin.Vms.Core
         MultiUserOp,
         MultipleDongleMatches,
         MultipleLogonOfOperatorsDenied,
-        MustChangePassword,
         NagraChallengeError,
         NagraRenewalError,
         NewPasswordConfirmationMismatch,
@@ -119,7 +117,6 @@ namespace Ixdalin.Vms.Core
         PasswordDeactivationWarning,
         PasswordEmpty,
         PasswordExpired,
-        PasswordHasExpired,
         PasswordMustChange,
         PasswordTooShort,
         Permit,
@@ -152,9 +149,14 @@ namespace Ixdalin.Vms.Core
         UserWithoutPasswordIsNotAllowed,
         WrongExpirationDate,
         WrongPassword,
-        WrongPasswordDisabled,
-        WrongUserOrPassword,
         // 188 checks a successful logon under this name.
         Ok = Success,
+        // 188 reads the results of 151's checks (wrong password, lockout, disabled account, password to change or
+        // expired) under these names.
+        WrongUserOrPassword = WrongPassword,
+        WrongPasswordDisabled = AccountLockout,
+        AccountIsDisabled = AccountDisabled,
+        MustChangePassword = UserMustChangePassword,
+        PasswordHasExpired = PasswordExpired,
     }
 }
