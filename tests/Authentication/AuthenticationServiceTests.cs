@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Xml.Linq;
+using Ixdalin.IoCServiceProvider;
+using Ixdalin.Tests.WcfServices;
+using Ixdalin.Vms.Service.Shared.Infrastructure.Services;
+using Ixdalin.Vms.Shared.WebServices.Contracts;
+using Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService;
+using Ixdalin.Vms.Shared.WebServices.Contracts.Shared;
+using ObjectRepository;
+using ObjectRepository.Storage;
+using ObjectRepository.Storage.FileStorage;
+using ObjectRepository.Vms;
+using WcfUserNameLogon;
+using Xunit;
+
+namespace Ixdalin.Tests.Authentication
+{
+    /// <summary>The repository access of P1's wiring, serving the given broker as the latest configuration.</summary>
+    internal class RepositoryAccess : RealProxy
+    {
+        private readonly ObjectBroker broker;
+
+        public RepositoryAccess(ObjectBroker broker) : base(typeof(IObjectRepositoryAccess)) { this.broker = broker; }
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            var type = ((MethodInfo)call.MethodBase).ReturnType;
+            object result = type == typeof(ObjectBroker) ? broker : type == typeof(Database) ? new Database(new FileStorage()) : null;
+            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+        }
+    }
+
+    public class AuthenticationRun : MarshalByRefObject
+    {
+        /// <summary>
+        /// Starts the user authentication and the authentication service with P1's object definitions (217's wiring,
+        /// its coordinator cut to these two) and P1's endpoint (213's app.config), then logs on over net.tcp with the
+        /// given passwords; returns each result and, for a log-on, the session's user name.
+        /// </summary>
+        public string[] Run(string file, string[] passwords)
+        {
+            using (var storage = new StorageManager(new FileStorage()))
+            {
+                storage.Open(file);
+                using (var broker = new ObjectBroker(storage))
+                {
+                    UserMaker.AddAnna(broker);
+                    // The latest broker stays in a transaction, as 237's repository access keeps it.
+                    broker.Transaction.Begin();
+                    ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new RepositoryAccess(broker).GetTransparentProxy());
+                    var wiring = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Wiring", "CentralServer.xml"));
+                    wiring.Root.Elements().First(e => (string)e.Attribute("id") == "StartCoordinator").Element("constructor-arg")
+                        .SetAttributeValue("value", "UserAuthenticationService;AuthenticationServiceHost");
+                    string wiringFile = file + ".xml";
+                    wiring.Save(wiringFile);
+                    ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { wiringFile });
+
+                    var coordinator = ServiceProvider.GetObject<IStartCoordinator>();
+                    coordinator.PerformInit();
+                    coordinator.PerformStartup();
+                    try
+                    {
+                        return passwords.Select(LogOn).ToArray();
+                    }
+                    finally
+                    {
+                        coordinator.PerformShutdown();
+                        File.Delete(wiringFile);
+                    }
+                }
+            }
+        }
+
+        private static string LogOn(string password)
+        {
+            var binding = new CustomBinding(new UserNameLogonBindingElement(), new BinaryMessageEncodingBindingElement(), new TcpTransportBindingElement());
+            var factory = new ChannelFactory<IAuthenticationService>(binding, new EndpointAddress("net.tcp://127.0.0.1:5390/AuthenticationService"));
+            factory.SetClientCredentials(AuthApplicationType.ManagementClient, new UserCredentials { Name = "anna", Password = password });
+            IAuthenticationService channel = factory.CreateChannel();
+            ICommunicationObject communicationObject = channel.GetCommunicationObject();
+            AuthenticationResult result = ClientCredentialsHelper.Authenticate(communicationObject, communicationObject.Open);
+            string answer = result == AuthenticationResult.Success ? result + " " + channel.GetAuthenticatedSessionInfo().FirstUserName : result.ToString();
+            factory.Abort();
+            return answer;
+        }
+    }
+
+    public class AuthenticationServiceTests : IDisposable
+    {
+        private readonly string file = Path.Combine(Path.GetTempPath(), "auth021_" + Guid.NewGuid().ToString("N") + ".gartevo");
+
+        public void Dispose()
+        {
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void AUserLogsOnThroughTheAuthenticationServiceAndAWrongPasswordIsRefused()
+        {
+            string[] results = P1Domain.Create<AuthenticationRun>().Run(file, new[] { UserMaker.Password, "Wrong-1" });
+
+            Assert.Equal(new[] { "Success anna", "AccessDenied" }, results);
+        }
+    }
+}
