@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Ixdalin.HostApplication.Api.Support;
+using Ixdalin.RuntimeExtension;
 using Ixdalin.Utilities;
 using log4net;
 using log4net.Config;
@@ -20,6 +22,7 @@ namespace Ixdalin.HostApplication.ApiHost
         private readonly string name;
         private volatile ApplicationStatus status = ApplicationStatus.Stopped;
         private volatile bool stopRequested;
+        private readonly XmlBatchLoader plugInLoader = new XmlBatchLoader();
 
         /// <summary>
         /// False when exception handling was switched off (constructor argument or /debug).
@@ -289,13 +292,42 @@ namespace Ixdalin.HostApplication.ApiHost
         /// </summary>
         protected virtual void Load()
         {
+            this.LoadPlugins();
         }
 
         /// <summary>
-        /// Unloads the application during the stop.
+        /// Unloads the application during the stop: the loaded plug-ins, last loaded first.
         /// </summary>
         protected virtual void Unload()
         {
+            this.plugInLoader.Unload();
+        }
+
+        /// <summary>
+        /// The plug-in list the application loads: &lt;program&gt;Plugins.xml beside the program.
+        /// </summary>
+        protected virtual string PlugInListFile
+        {
+            get { return Path.ChangeExtension(System.Reflection.Assembly.GetEntryAssembly().Location, null) + "Plugins.xml"; }
+        }
+
+        /// <summary>
+        /// Loads the extensions of <see cref="PlugInListFile"/> in list order; an extension that can't be
+        /// loaded is reported and the others still load.
+        /// </summary>
+        protected virtual void LoadPlugins()
+        {
+            foreach (string plugIn in this.plugInLoader.LoadPlugInList(this.PlugInListFile))
+            {
+                try
+                {
+                    this.plugInLoader.LoadPlugIn(plugIn);
+                }
+                catch (ApplicationException e)
+                {
+                    this.Log.Error(e.Message, e.InnerException);
+                }
+            }
         }
 
         protected virtual int GetNumberOfStepsForProgressIndicator()

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace Ixdalin.Vms.Config.Core
+{
+    /// <summary>
+    /// The configuration client's main window: one tab button per published page, the active
+    /// page's toolbar with Save and Undo, and the active page below.
+    /// </summary>
+    public class ConfigMainForm : Form
+    {
+        private readonly FlowLayoutPanel tabPanel = new FlowLayoutPanel { Dock = DockStyle.Top, Height = ConfigTabUltraButton.ButtonsHeight + 6 };
+        private readonly ToolStrip toolbar = new ToolStrip { Dock = DockStyle.Top };
+        private readonly Panel pagePanel = new Panel { Dock = DockStyle.Fill };
+        private readonly Dictionary<string, ConfigurationControl> pages = new Dictionary<string, ConfigurationControl>();
+        private ConfigurationControl activePage;
+        private ConfigTabUltraButton activeButton;
+
+        public ConfigMainForm(string title, IEnumerable<ConfigurationControl> configurationControls)
+        {
+            Text = title;
+            Width = 1024;
+            Height = 768;
+            Controls.Add(pagePanel);
+            Controls.Add(toolbar);
+            Controls.Add(tabPanel);
+            foreach (ConfigurationControl ctrl in configurationControls)
+            {
+                string key = pages.Count.ToString();
+                pages.Add(key, ctrl);
+                tabPanel.Controls.Add(new ConfigTabUltraButton(key, ctrl, OnTabClick));
+            }
+            if (tabPanel.Controls.Count > 0)
+            {
+                SelectTab((ConfigTabUltraButton)tabPanel.Controls[0]);
+            }
+        }
+
+        /// <summary>
+        /// The page shown now; null when no extension published one.
+        /// </summary>
+        public ConfigurationControl ActivePage
+        {
+            get { return activePage; }
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (activePage != null && !activePage.DeActivate(true))
+            {
+                e.Cancel = true;
+            }
+            base.OnFormClosing(e);
+        }
+
+        private void OnTabClick(object sender, EventArgs e)
+        {
+            ConfigTabUltraButton button = (ConfigTabUltraButton)sender;
+            if (button != activeButton && (activePage == null || activePage.DeActivate(false)))
+            {
+                SelectTab(button);
+            }
+        }
+
+        private void SelectTab(ConfigTabUltraButton button)
+        {
+            ConfigurationControl lastPage = activePage;
+            if (activeButton != null)
+            {
+                activeButton.SetPassiveAppearance(lastPage);
+            }
+            activeButton = button;
+            activePage = pages[(string)button.Tag];
+            button.SetActiveAppearance(activePage);
+
+            toolbar.Items.Clear();
+            foreach (Tool tool in activePage.Tools)
+            {
+                if (tool.IsFirstInGroup)
+                {
+                    toolbar.Items.Add(new ToolStripSeparator());
+                }
+                toolbar.Items.Add(tool.Button);
+            }
+            toolbar.Items.Add(new ToolStripSeparator());
+            toolbar.Items.Add(activePage.AcceptTool.Button);
+            toolbar.Items.Add(activePage.CancelTool.Button);
+
+            pagePanel.Controls.Clear();
+            activePage.Dock = DockStyle.Fill;
+            pagePanel.Controls.Add(activePage);
+            activePage.Activate(lastPage);
+        }
+    }
+}

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Ixdalin.HostApplication.Api;
+using ObjectRepository;
+using Appearance = Ixdalin.HostApplication.Api.Appearance;
+
+namespace Ixdalin.Vms.Config.Core
+{
+    /// <summary>
+    /// Base of a configuration page. The host shows each page in a tab (ConfigTabUltraButton),
+    /// activates and deactivates it when the tab changes, and shows its toolbar buttons with the
+    /// Accept and Cancel buttons, which call OnAccept and OnCancel. Accept is enabled while the
+    /// page has unsaved changes (SetRepositoryDirty).
+    /// </summary>
+    public class ConfigurationControl : UserControl
+    {
+        private readonly List<Tool> tools = new List<Tool>();
+
+        public ConfigurationControl()
+        {
+            AcceptTool = new Tool(Resources.Accept, null, delegate { OnAccept(); });
+            CancelTool = new Tool(Resources.Cancel, null, delegate { OnCancel(); });
+            SetRepositoryClean();
+        }
+
+        protected internal virtual string Title
+        {
+            get { return Name; }
+        }
+
+        protected internal virtual Bitmap ActiveBitmap
+        {
+            get { return null; }
+        }
+
+        protected internal virtual Bitmap InactiveBitmap
+        {
+            get { return null; }
+        }
+
+        protected virtual Guid HelpId
+        {
+            get { return Guid.Empty; }
+        }
+
+        protected ObjectBroker ObjectBroker { get; set; }
+
+        protected internal Tool AcceptTool { get; private set; }
+
+        protected internal Tool CancelTool { get; private set; }
+
+        /// <summary>
+        /// The page's own toolbar buttons, in the order added.
+        /// </summary>
+        internal IList<Tool> Tools
+        {
+            get { return tools; }
+        }
+
+        protected Tool AddToolbarButton(string caption, Bitmap bmp, EventHandler clickHandler)
+        {
+            Tool tool = new Tool(caption, bmp, clickHandler);
+            tools.Add(tool);
+            return tool;
+        }
+
+        protected void SetRepositoryDirty()
+        {
+            AcceptTool.Enabled = true;
+            CancelTool.Enabled = true;
+        }
+
+        protected void SetRepositoryClean()
+        {
+            AcceptTool.Enabled = false;
+            CancelTool.Enabled = false;
+        }
+
+        internal void Activate(ConfigurationControl lastActiveConfig)
+        {
+            OnActivate(lastActiveConfig);
+        }
+
+        /// <summary>
+        /// False when the page refuses to be left.
+        /// </summary>
+        internal bool DeActivate(bool applicationShutdown)
+        {
+            if (!OnRequestDeActivate(applicationShutdown))
+            {
+                return false;
+            }
+            OnDeActivate();
+            return true;
+        }
+
+        protected virtual void OnAccept()
+        {
+        }
+
+        protected virtual void OnCancel()
+        {
+        }
+
+        protected virtual void OnActivate(ConfigurationControl lastActiveConfig)
+        {
+        }
+
+        protected virtual void OnDeActivate()
+        {
+        }
+
+        protected virtual bool OnRequestDeActivate(bool applicationShutdown)
+        {
+            return true;
+        }
+
+        protected virtual void OnAppearanceChanged(Appearance appearance)
+        {
+        }
+
+        public virtual void OnReActivate()
+        {
+        }
+
+        public virtual void LeaveControl()
+        {
+        }
+
+        /// <summary>
+        /// Called on every page after the configuration has been activated.
+        /// </summary>
+        public virtual void ConfigActivationFinished()
+        {
+        }
+
+        /// <summary>
+        /// Asks the page to save its pending changes; false when they were not saved.
+        /// </summary>
+        public virtual bool RequestSaveData()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Drawing;
+
+namespace Ixdalin.Vms.Config.Core
+{
+    /// <summary>
+    /// The part's texts and tab button images. The first commit holds no images for the tab
+    /// backgrounds: they are blank placeholders of the button's size.
+    /// </summary>
+    internal static class Resources
+    {
+        internal const string Accept = "Save";
+        internal const string Cancel = "Undo";
+
+        internal static Bitmap ImageNormal { get { return Blank(Color.Gainsboro); } }
+        internal static Bitmap ImageNormalHover { get { return Blank(Color.WhiteSmoke); } }
+        internal static Bitmap ImageNormalPressed { get { return Blank(Color.Silver); } }
+        internal static Bitmap ImagePressed { get { return Blank(Color.LightSteelBlue); } }
+        internal static Bitmap ImagePressedHover { get { return Blank(Color.LightSteelBlue); } }
+
+        private static Bitmap Blank(Color color)
+        {
+            Bitmap bmp = new Bitmap(ConfigTabUltraButton.ButtonsWidth, ConfigTabUltraButton.ButtonsHeight);
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(color);
+            }
+            return bmp;
+        }
+    }
+}
