@@ -304,11 +304,11 @@ namespace Ixdalin.HostApplication.ApiHost
         }
 
         /// <summary>
-        /// The plug-in list the application loads: &lt;program&gt;Plugins.xml beside the program.
+        /// The plug-in list the application loads: &lt;application name&gt;Plugins.xml beside the program.
         /// </summary>
         protected virtual string PlugInListFile
         {
-            get { return Path.ChangeExtension(System.Reflection.Assembly.GetEntryAssembly().Location, null) + "Plugins.xml"; }
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, this.name + "Plugins.xml"); }
         }
 
         /// <summary>
