@@ -8,6 +8,7 @@ using Ixdalin.Vms.Core;
 using Ixdalin.Vms.SDK;
 using Ixdalin.Vms.Server.DataStorage.DataObjects;
 using Ixdalin.Vms.Shared.Events.EventInterfaces;
+using Ixdalin.Vms.Shared.ScheduleManagerService;
 using log4net;
 using Ixdalin.Vms.ServerSDK;
 

@@ -4,6 +4,7 @@ using Ixdalin.Infrastructure.ArgumentGuard;
 using Ixdalin.Vms.SDK;
 using Ixdalin.Vms.SDK.Internal;
 using Ixdalin.Vms.SDK.Internal.ServerSdkContracts;
+using Ixdalin.Vms.Service.Shared.Infrastructure.Services.ServerServices.Common;
 using Ixdalin.Vms.Server.LogBook.Commons;
 using Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl;
 using Ixdalin.Vms.Shared.WebServices.Contracts.LogbookSearch;

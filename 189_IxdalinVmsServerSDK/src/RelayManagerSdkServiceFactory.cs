@@ -1,5 +1,6 @@
 using Ixdalin.Vms.Backend.CentralServer.WcfServices.EventsAndStatesService;
 using Ixdalin.Vms.SDK.Internal.ServerSdkContracts;
+using Ixdalin.Vms.Service.Shared.Infrastructure.Services.ServerServices.Common;
 
 namespace Ixdalin.Vms.ServerSDK
 {

@@ -101,7 +101,7 @@ namespace Ixdalin.Vms.ServerSDK
             // openInput true sets the input On, and false sets it Off.
             var state = new TypedState
             {
-                StateType = StateTypes.OnOff,
+                StateType = StateEventType.Digital,
                 StateValue = new OnOffState { Value = openInput ? OnOffStateValue.On : OnOffStateValue.Off }
             };
 
@@ -159,7 +159,7 @@ namespace Ixdalin.Vms.ServerSDK
         {
             if (virtualInputId == null)
             {
-                throw new FaultException<InvalidArgument>(new InvalidArgument { ParameterName = "virtualInputId" }, "Value can not be null. Parameter name: 'virtualInputId'.");
+                throw new FaultException<InvalidArgumentFault>(new InvalidArgumentFault { ParameterName = "virtualInputId" }, "Value can not be null. Parameter name: 'virtualInputId'.");
             }
 
             return !virtualInputId.IsEmpty;
@@ -169,7 +169,7 @@ namespace Ixdalin.Vms.ServerSDK
         {
             if (data == null)
             {
-                throw new FaultException<InvalidArgument>(new InvalidArgument { ParameterName = "data" }, "Value can not be null. Parameter name: 'data'.");
+                throw new FaultException<InvalidArgumentFault>(new InvalidArgumentFault { ParameterName = "data" }, "Value can not be null. Parameter name: 'data'.");
             }
         }
 

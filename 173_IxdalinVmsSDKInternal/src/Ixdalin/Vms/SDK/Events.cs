@@ -37,9 +37,26 @@ namespace Ixdalin.Vms.SDK
             this.Device = device;
         }
 
+        /// <summary>
+        /// An event the central server hands to its event scripts: also the device's name, the time and the event's data.
+        /// </summary>
+        public EventData(string type, Device device, string deviceName, DateTime timeUtc, IDictionary<string, string> data)
+            : this(type, device)
+        {
+            this.DeviceName = deviceName;
+            this.TimeUtc = timeUtc;
+            this.Data = data;
+        }
+
         public string Type { get; private set; }
 
         public Device Device { get; private set; }
+
+        public string DeviceName { get; private set; }
+
+        public DateTime TimeUtc { get; private set; }
+
+        public IDictionary<string, string> Data { get; private set; }
 
         public override string ToString()
         {
