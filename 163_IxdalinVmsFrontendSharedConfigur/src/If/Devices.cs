@@ -1,0 +1,77 @@
+// The configuration API's item contracts, written from the management interfaces of this part
+// (IDeviceManagement, IEventAlarmManagement, ILogicalTreeManagement, IConfigurationContext): nothing
+// calls a member of them yet, so they name the kinds of item only.
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Base
+{
+    public interface IConfigApiItem { }
+}
+
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices
+{
+    public interface IDevice : Base.IConfigApiItem { }
+}
+
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Allegiant { public interface IAllegiant : IDevice { } }
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.AnalogMonitorGroup { public interface IAnalogMonitorGroup : IDevice { } }
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Cameras { public interface ICamera : IDevice { } }
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Decoder { public interface IDecoder : IDevice { } }
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Dibos { public interface IDibosServer : IDevice { } }
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Dvr { public interface IDvrServer : IDevice { } }
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Encoder { public interface IEncoder : IDevice { } }
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Network
+{
+    public interface IPortMapping : Base.IConfigApiItem { }
+}
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Nvr
+{
+    public interface INvr : IDevice { }
+    public interface IVidosNvr : IDevice { }
+}
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.OtherDevices
+{
+    public interface IAdam : IDevice { }
+    public interface IAtm : IDevice { }
+    public interface IPosBridge : IDevice { }
+    public interface ISmtp : IDevice { }
+    public interface IVirtualInput : IDevice { }
+    public interface IKeyboard : IDevice { }
+    public interface IMobileVideoService : IDevice { }
+    public interface IESeriesStorage : IDevice { }
+}
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Vrm
+{
+    public interface IBaseVrm : IDevice { }
+    public interface IVrm : IBaseVrm { }
+}
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Workstation { public interface IWorkstation : IDevice { } }
+
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.EventsAlarms
+{
+    public interface IEventType : Base.IConfigApiItem { }
+    public interface IEventStateCondition { }
+}
+
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Recording
+{
+    public interface IRecordingSchedule : Base.IConfigApiItem { }
+    public interface IRecordingManagement { }
+
+    /// <summary>How an event's schedule is used when it is assigned (IEventAlarmManagement.AssignSchedule).</summary>
+    public enum ScheduleUsage { Recording, Alarm }
+}
+
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.LogicalTree
+{
+    public interface ILogicalTreeNode : Base.IConfigApiItem { }
+    public interface ILogicalTreeRootNode : ILogicalTreeNode { }
+}
+
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If
+{
+    public interface ISystemSettingsManagement { }
+}
+
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Users
+{
+    public interface IUserAccessManagement { }
+}
