@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities
@@ -97,5 +98,40 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities
     {
         NoPanoramicMode = 0,
         DevicePanoramic = 1
+    }
+
+    /// <summary>Where and how to reach a device whose capabilities are read.</summary>
+    public class ConnectionArg
+    {
+        public ConnectionArg(string protocol, string ipAddress, string password)
+        {
+            Protocol = protocol;
+            IpAddress = ipAddress;
+            Password = password;
+        }
+
+        public string Protocol { get; }
+
+        public string IpAddress { get; }
+
+        public string Password { get; }
+    }
+
+    public enum RetrieveResult
+    {
+        Success,
+        NoMatch,
+        DeviceAuthenticationFailed,
+        NotSupported
+    }
+
+    /// <summary>Reads what devices can do (168's RcppReadDeviceCapabilities).</summary>
+    public interface ICapabilitiesReader
+    {
+        GenericCapabilities RetrieveDeviceData(ConnectionArg connectionArg);
+
+        Dictionary<string, GenericCapabilities> RetrieveDeviceData(ConnectionArg[] ipAddress);
+
+        void RetrieveDeviceDataAsynchronously(ConnectionArg connectionArg, Action<RetrieveResult, GenericCapabilities> callback);
     }
 }
