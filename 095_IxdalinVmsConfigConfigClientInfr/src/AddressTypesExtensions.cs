@@ -1,6 +1,7 @@
 using System;
 
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 
 using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;
 
@@ -147,7 +148,7 @@ namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
                 {
                     case UnmonitoredNetworkDeviceTypeEnum.Dvr:
                         return AddressTypes.DvrServer;
-                    case UnmonitoredNetworkDeviceTypeEnum.Encoder:
+                    case UnmonitoredNetworkDeviceTypeEnum.IxdalinEncoder:
                         return AddressTypes.Encoder;
                     default:
                         return AddressTypes.Unspecified;

@@ -9,3 +9,6 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Server.DibosAdapter")]
 // The DiBos dome service (201) builds its dome controls from the DiBos camera and server objects.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Shared.Dome.DiBosDome")]
+
+// The configuration client's network address validator gives DiBos servers their own address type.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator.Imp")]

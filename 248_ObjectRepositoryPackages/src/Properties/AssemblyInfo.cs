@@ -12,3 +12,6 @@ using System.Runtime.CompilerServices;
 
 // The server information service reads the internal port mapping settings (the server's external address or DNS name).
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Backend.CentralServer.WcfServices.ServerInformation")]
+
+// The configuration client's network address validator tells NVRs apart by the package's internal NVR types.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator.Imp")]
