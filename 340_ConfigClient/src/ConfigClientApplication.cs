@@ -1,10 +1,17 @@
+using System;
+using System.Configuration;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.HostApplication.Gui;
 using Ixdalin.Vms.Client.Shared.ClientFoundation;
 using Ixdalin.Vms.Config.Core;
+using Ixdalin.Configuration;
+using Ixdalin.HostApplication.GuiHost;
+using Ixdalin.Utilities;
 using Ixdalin.Vms.Core;
+using ObjectRepository.Vms;
 
 namespace Ixdalin.Vms.Client.ConfigClient.Application
 {
@@ -25,8 +32,48 @@ namespace Ixdalin.Vms.Client.ConfigClient.Application
             return Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection.Condition.Allways;
         }
 
-        // The log-on against the central server (P1) plugs in here: Authenticate() is not
-        // overridden yet, so the base lets every start pass.
+        /// <summary>
+        /// Logs on against the central server named by the setting "CentralServer": the user's
+        /// credentials go to the repository service, whose channel logs on when it opens. The
+        /// credentials come from the command line (/user: /password:, the silent mode).
+        /// </summary>
+        protected override bool Authenticate()
+        {
+            if (!IsSilentAuthenticationRequired())
+            {
+                Log.Error("No user given: start with /user:<name> /password:<password>.");
+                return false;
+            }
+
+            var arguments = new CmdLineArguments(((Ixdalin.HostApplication.ApiHost.Application)(object)GuiHost.Application).CommandlineWithCredentials.ToArray());
+            string server = ConfigurationManager.AppSettings["CentralServer"];
+            ConfigurationMode.SetIpConnection(server);
+            var repositoryService = ObjectRepositoryAccess.RepositoryService;
+            // Over WCF the configuration client logs on as the management client (199's
+            // AuthenticationTypeConverter admits no other client type of this kind).
+            repositoryService.SetCredentials(arguments["user"], arguments["password"] ?? string.Empty, server, AuthApplicationType.ManagementClient);
+            bool loggedOn;
+            try
+            {
+                loggedOn = repositoryService.Client.Session.CheckConnection();
+            }
+            catch (ObjectDisposedException)
+            {
+                // Under Mono a refused channel takes its channel factory down with it, so asking
+                // the client again for a session fails.
+                loggedOn = false;
+            }
+
+            if (!loggedOn)
+            {
+                repositoryService.DisposeClient();
+                Log.ErrorFormat("Log-on of '{0}' at {1} refused.", arguments["user"], server);
+                return false;
+            }
+
+            Log.InfoFormat("'{0}' logged on at {1}.", arguments["user"], server);
+            return true;
+        }
 
         /// <summary>
         /// Runs the message loop on the main window until it is closed.
