@@ -1,11 +1,11 @@
-using Acme.Controls.Toolkit;
+using Ixdalin.Controls.Toolkit;
 using ObjectRepository.Packages.OtherDevices.IntrusionPanel;
 using System.Windows.Forms;
-using Acme.Vms.Client.OpClient.IntrusionPanelController.Resources;
-using Acme.Vms.Shared.WebServices.Contracts.EventsAndStates;
-using Acme.Vms.Shared.WebServices.Contracts.DeviceControl;
+using Ixdalin.Vms.Client.OpClient.IntrusionPanelController.Resources;
+using Ixdalin.Vms.Shared.WebServices.Contracts.EventsAndStates;
+using Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl;
 
-namespace Acme.Vms.Client.OpClient.IntrusionPanelController
+namespace Ixdalin.Vms.Client.OpClient.IntrusionPanelController
 {
     /// <summary>
     /// Builds the context menu for one intrusion panel area. Which items appear depends on the

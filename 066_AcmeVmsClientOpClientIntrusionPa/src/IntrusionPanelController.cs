@@ -1,24 +1,24 @@
-using Acme.Controls.Toolkit;
+using Ixdalin.Controls.Toolkit;
 using System;
-using Acme.Utilities;
-using Acme.Vms.Core;
-using Acme.Vms.Frontend.OpClient.ObjectStateTable;
+using Ixdalin.Utilities;
+using Ixdalin.Vms.Core;
+using Ixdalin.Vms.Frontend.OpClient.ObjectStateTable;
 using log4net;
 using ObjectRepository.Packages.OtherDevices.IntrusionPanel;
 using ObjectRepository.Packages.Devices;
 using System.Collections.Generic;
-using Acme.Vms.Frontend.OpClient.Wcf;
-using Acme.Vms.Frontend.OpClient.Communication;
-using Acme.Vms.Shared.WebServices.Contracts.Shared;
+using Ixdalin.Vms.Frontend.OpClient.Wcf;
+using Ixdalin.Vms.Frontend.OpClient.Communication;
+using Ixdalin.Vms.Shared.WebServices.Contracts.Shared;
 using System.Linq;
-using Acme.HostApplication.GuiHost;
-using Acme.Vms.Client.OpClient.IntrusionPanelController.Resources;
-using Acme.Vms.Shared.WebServices.Contracts.EventsAndStates;
-using Acme.Vms.Shared.UserService;
-using Acme.Vms.Shared.WebServices.Contracts.DeviceControl;
+using Ixdalin.HostApplication.GuiHost;
+using Ixdalin.Vms.Client.OpClient.IntrusionPanelController.Resources;
+using Ixdalin.Vms.Shared.WebServices.Contracts.EventsAndStates;
+using Ixdalin.Vms.Shared.UserService;
+using Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl;
 using System.Threading.Tasks;
 
-namespace Acme.Vms.Client.OpClient.IntrusionPanelController
+namespace Ixdalin.Vms.Client.OpClient.IntrusionPanelController
 {
     /// <summary>
     /// Turns operator menu choices into device control service calls on a worker thread. Failures

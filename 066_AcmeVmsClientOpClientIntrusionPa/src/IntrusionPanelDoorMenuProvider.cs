@@ -1,11 +1,11 @@
-using Acme.Controls.Toolkit;
+using Ixdalin.Controls.Toolkit;
 using ObjectRepository.Packages.OtherDevices.IntrusionPanel;
 using System;
 using System.Windows.Forms;
-using Acme.Vms.Client.OpClient.IntrusionPanelController.Resources;
-using Acme.Vms.Shared.WebServices.Contracts.EventsAndStates;
+using Ixdalin.Vms.Client.OpClient.IntrusionPanelController.Resources;
+using Ixdalin.Vms.Shared.WebServices.Contracts.EventsAndStates;
 
-namespace Acme.Vms.Client.OpClient.IntrusionPanelController
+namespace Ixdalin.Vms.Client.OpClient.IntrusionPanelController
 {
     /// <summary>
     /// Builds the door context menu. Visibility comes from permissions and enabling from server
