@@ -53,9 +53,8 @@ namespace Ixdalin.Cctv.DeviceApi
         /// </summary>
         /// <param name="camera">The camera.</param>
         /// <param name="streamingProtocol">The communication protocol to use for transport.</param>
-        /// <param name="isProxyAttachedCamera">True if the given camera is proxy attached camera.</param>
         /// <returns>IMicrophone.</returns>
-        IMicrophone GetMicrophone(ICamera camera, StreamingProtocol streamingProtocol, bool isProxyAttachedCamera);
+        IMicrophone GetMicrophone(ICamera camera, StreamingProtocol streamingProtocol);
 
         /// <summary>
         /// Gets the speaker of the specified camera.<br /><br />

@@ -218,6 +218,17 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
         }
 
         /// <inheritdoc/>
+        public IEnumerable<IEncoder> GetEncoder(IRecorder rec)
+        {
+            IConfigurableRecorder configurableRecorder = rec as IConfigurableRecorder;
+            if (configurableRecorder == null)
+            {
+                return new IEncoder[0];
+            }
+            return configurableRecorder.Encoders.Cast<IEncoder>();
+        }
+
+        /// <inheritdoc/>
         public IRecorder GetRecorder(ICamera camera, BvipPlaybackMode accessMode)
         {
             return GetRecorder(camera, accessMode, Guid.Empty);

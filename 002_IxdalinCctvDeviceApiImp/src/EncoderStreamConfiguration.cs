@@ -150,6 +150,14 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
         }
 
         /// <summary>
+        /// The configuration holds no privacy protected stream for a camera, so there is none.
+        /// </summary>
+        public int? GetPrivacyProtectedStream(ICamera camera)
+        {
+            return null;
+        }
+
+        /// <summary>
         /// Checks workstation profile overrides camera\recording settings.
         /// If overriding is set, checks the profiles' Use Transcoded flag.
         /// If workstation is null or not overridden, this method returns false.

@@ -9,3 +9,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Server.DibosAdapter")]
 // The DiBos dome service (201) builds its dome controls from the DiBos camera and server objects.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Shared.Dome.DiBosDome")]
+// The device configuration service (002) finds a DiBos camera's recorder and microphone.
+[assembly: InternalsVisibleTo("Ixdalin.Cctv.DeviceApi.Imp")]
