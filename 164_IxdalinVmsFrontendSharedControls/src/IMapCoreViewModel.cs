@@ -20,6 +20,6 @@ namespace Ixdalin.Vms.Frontend.Shared.Controls.MapControl
         /// When the duration is null, how long the point stays active is left to the
         /// implementation.
         /// </summary>
-        void ActivatePointOfInterest(GeoLocation location, TimeSpan? duration);
+        void ActivatePointOfInterest(GeoLocation location, TimeSpan? duration = null);
     }
 }
