@@ -7,6 +7,16 @@ namespace Ixdalin.Vms.Shared.LogbookWriter
     {
         /// <summary>A PTZ action on the camera, done in the given security context.</summary>
         void PtzAction(CameraItem camera, string securityContext);
+
+        /// <summary>
+        /// An operator opened (switched off) a relay.
+        /// </summary>
+        void RelayOpen(RelayItem relay);
+
+        /// <summary>
+        /// An operator closed (switched on) a relay.
+        /// </summary>
+        void RelayClose(RelayItem relay);
     }
 
     /// <summary>A camera as the logbook names it: its server and its id.</summary>
@@ -14,6 +24,19 @@ namespace Ixdalin.Vms.Shared.LogbookWriter
     public class CameraItem
     {
         public CameraItem(Guid serverId, Guid id)
+        {
+            ServerId = serverId;
+            Id = id;
+        }
+
+        public Guid ServerId { get; private set; }
+        public Guid Id { get; private set; }
+    }
+
+    [Serializable]
+    public class RelayItem
+    {
+        public RelayItem(Guid serverId, Guid id)
         {
             ServerId = serverId;
             Id = id;
