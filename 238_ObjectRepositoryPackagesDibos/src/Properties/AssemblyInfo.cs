@@ -12,3 +12,5 @@ using System.Runtime.CompilerServices;
 
 // The configuration client's network address validator gives DiBos servers their own address type.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator.Imp")]
+// The device configuration service (002) finds a DiBos camera's recorder and microphone.
+[assembly: InternalsVisibleTo("Ixdalin.Cctv.DeviceApi.Imp")]
