@@ -1,11 +1,8 @@
 using Ixdalin.HostApplication.ApiHost;
 using Ixdalin.Infrastructure.ArgumentGuard;
-using Ixdalin.Vms.Client.Services.AlarmService.Utility;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
-using Ixdalin.Vms.Frontend.OpClient.Wcf.AlarmsOperation;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.CentralServerServices.Alarms;
-using Ixdalin.Vms.Frontend.OpClient.Wcf.VideoSnapshot;
 using log4net;
 using System;
 using System.Collections.Generic;

@@ -114,5 +114,8 @@ namespace Ixdalin.Vms.Frontend.OpClient.Communication
         Detached,
         Unknown,
         ServerNotValidAfterSstoComparison,
+
+        // The state of a server the client has not connected yet (the alarm pull connector subscribes when it leaves it).
+        NotConnected,
     }
 }

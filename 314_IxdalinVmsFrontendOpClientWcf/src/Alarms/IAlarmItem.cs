@@ -1,0 +1,27 @@
+using System;
+using Ixdalin.Utilities;
+using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
+
+namespace Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms
+{
+    /// <summary>
+    /// An alarm of a central server as the operator client holds it: its id (alarm id and server id),
+    /// its state and the settings of the alarm that the server sent with it.
+    /// </summary>
+    public interface IAlarmItem
+    {
+        InstanceId Id { get; }
+
+        AlarmState State { get; set; }
+
+        DateTime TriggeringEventTimeUtc { get; }
+
+        string EventTypeId { get; }
+
+        bool IsStateEvent { get; }
+
+        string EventDetailsText { get; }
+
+        AlarmItemDescriptor Descriptor { get; }
+    }
+}
