@@ -47,6 +47,7 @@ namespace Ixdalin.Tests.ClientAlarms
         public string EventTypeId => "InputStateId";
         public bool IsStateEvent => true;
         public string EventDetailsText => "";
+        public int DescriptorKey => 1;
         public AlarmItemDescriptor Descriptor { get; } = new AlarmItemDescriptor { Title = "Door", Priority = 1 };
     }
 

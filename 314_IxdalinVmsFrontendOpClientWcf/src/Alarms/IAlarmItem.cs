@@ -22,6 +22,9 @@ namespace Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms
 
         string EventDetailsText { get; }
 
+        /// <summary>Key of the alarm's descriptor (AlarmDescriptor.Key) on its server.</summary>
+        int DescriptorKey { get; }
+
         AlarmItemDescriptor Descriptor { get; }
     }
 }

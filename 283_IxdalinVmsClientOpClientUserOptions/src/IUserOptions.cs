@@ -1,0 +1,15 @@
+using System;
+
+namespace Ixdalin.Vms.Client.OpClient.UserOptions
+{
+    /// <summary>
+    /// The operator's options, with a notice when one changes.
+    /// </summary>
+    public interface IUserOptions
+    {
+        /// <summary>Volume of the alarm sound (0-100).</summary>
+        int AlarmSoundVolume { get; }
+
+        event EventHandler AlarmSoundVolumeChanged;
+    }
+}
