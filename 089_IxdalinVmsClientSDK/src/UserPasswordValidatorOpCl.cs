@@ -14,6 +14,9 @@ namespace Ixdalin.Vms.ClientSDK
     using Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService;
     using Ixdalin.Vms.Shared.WebServices.Contracts.Shared;
     using ObjectRepository.Packages.UserManagement;
+    using AuthApplicationType = Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthApplicationType;
+    using AuthenticationMode = Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthenticationMode;
+    using AuthenticationResult = Ixdalin.Vms.Core.AuthenticationResult;
 
     /// <summary>
     /// Implementation of <see cref="IUserPasswordValidator"/> for OpCl.

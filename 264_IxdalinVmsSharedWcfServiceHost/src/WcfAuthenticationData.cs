@@ -15,7 +15,7 @@ namespace Ixdalin.Vms.Shared.WcfServiceHost
     {
         private static readonly Dictionary<string, WcfAuthenticationData> Validated = new Dictionary<string, WcfAuthenticationData>();
 
-        public WcfAuthenticationData(string sessionId, string userName, Guid userGroupId, Guid permissionGroupId, Guid userProfileId, bool isLdapUser, bool isAdminUser)
+        public WcfAuthenticationData(string sessionId, string userName, Guid userGroupId, Guid permissionGroupId, Guid userProfileId, bool isLdapUser = false, bool isAdminUser = false, bool isProxyUser = false, bool isScriptingUser = false)
         {
             SessionId = sessionId;
             UserName = userName;
@@ -24,6 +24,8 @@ namespace Ixdalin.Vms.Shared.WcfServiceHost
             UserProfileId = userProfileId;
             IsLdapUser = isLdapUser;
             IsAdminUser = isAdminUser;
+            IsProxyUser = isProxyUser;
+            IsScriptingUser = isScriptingUser;
         }
 
         public string SessionId { get; }
@@ -39,6 +41,12 @@ namespace Ixdalin.Vms.Shared.WcfServiceHost
         public bool IsLdapUser { get; }
 
         public bool IsAdminUser { get; }
+
+        /// <summary>The caller logs on for another user (a proxy); the operator client's SDK host sets false.</summary>
+        public bool IsProxyUser { get; }
+
+        /// <summary>The caller is a scripting user; the operator client's SDK host sets false.</summary>
+        public bool IsScriptingUser { get; }
 
         public static WcfAuthenticationData Current
         {

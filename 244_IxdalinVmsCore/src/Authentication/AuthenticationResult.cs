@@ -152,6 +152,8 @@ namespace Ixdalin.Vms.Core
         // 159's SSH connector reports a bad server address and a failed SSH exchange under these.
         InvalidUrl,
         SshProtocolError,
+        // The operator client's SDK validator (089) also accepts a logon whose second factor failed.
+        Successful2FAuthenticationFailed,
         // 188 checks a successful logon under this name.
         Ok = Success,
         // 188 reads the results of 151's checks (wrong password, lockout, disabled account, password to change or
