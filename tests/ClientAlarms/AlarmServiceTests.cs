@@ -20,9 +20,9 @@ namespace Ixdalin.Tests.ClientAlarms
         public ApplicationStatus Status { get; set; } = ApplicationStatus.Started;
         public AuthenticationData AuthenticationData => null;
         public event EventHandler Starting { add { } remove { } }
-        public event EventHandler Started { add { } remove { } }
+        public event EventHandler Started;
         public event EventHandler<ApplicationStopEventArgs> Stopping { add { } remove { } }
-        public void Start() { }
+        public void Start() { Status = ApplicationStatus.Started; Started?.Invoke(this, EventArgs.Empty); }
         public bool IsApplicationStopping() => Status == ApplicationStatus.Stopping;
         public void AccidentalRestart(string message) { }
         public void Restart(string message, bool restartingApplication, bool restartWithNewLogon = false) { }
