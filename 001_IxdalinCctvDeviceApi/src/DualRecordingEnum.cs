@@ -35,6 +35,16 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <summary>
         /// Automatic network replenishment: recording gaps are filled from the device's local recording.
         /// </summary>
-        Anr
+        Anr,
+
+        /// <summary>
+        /// The primary and the secondary recorder record the same (equal dual recording).
+        /// </summary>
+        Equal,
+
+        /// <summary>
+        /// The name the VCS device configurator (192) gives ANR: the encoder manages its recording by itself.
+        /// </summary>
+        Autarkic = Anr
     }
 }

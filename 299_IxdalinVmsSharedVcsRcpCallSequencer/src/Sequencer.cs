@@ -33,6 +33,8 @@ namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer
         public object UserData { get; set; }
         public int MaxTries { get; set; } = 1;
         public bool IgnoreError { get; set; }
+        /// <summary>A call that is not fatal has its error ignored (IgnoreError under the name the callers set).</summary>
+        public bool IsFatal { get { return !IgnoreError; } set { IgnoreError = !value; } }
         public int Timeout { get; set; } = 5000;
     }
 

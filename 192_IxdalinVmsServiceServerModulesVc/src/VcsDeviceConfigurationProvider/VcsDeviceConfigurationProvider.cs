@@ -4,7 +4,7 @@ using System.Net;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Vms.Service.Server.Modules.Vcs.VcsDeviceConfigurator.Impl.Commons;
 using Ixdalin.Vms.Shared.Vcs.RcpCallSequencer.VcsDataStructures;
-using Ixdalin.Vms.Shared.Vcs.RcpCallSequencer.VcsDataStructures.VcsEncoderFirmwareVersion;
+using static Ixdalin.Vms.Shared.Vcs.RcpCallSequencer.VcsDataStructures.VcsEncoderFirmwareVersion;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Vms.Recording;
 using Version = Ixdalin.Vms.Shared.Vcs.RcpCallSequencer.VcsDataStructures.VcsEncoderFirmwareVersion.Version;
