@@ -22,6 +22,7 @@ using IServerIdProvider = Ixdalin.Vms.Frontend.OpClient.Communication.IServerIdP
 using AuthenticationResult = Ixdalin.Vms.Core.AuthenticationResult;
 using RemoteUserGroupCredentials = Ixdalin.Vms.Core.RemoteUserGroupCredentials;
 using Ixdalin.Vms.Core.UserAuthenticationCommon;
+using Ixdalin.Vms.Core.UserAuthenticationLdap;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Remoting;
 using Ixdalin.Vms.Frontend.OpClient.Remoting.SingleSiteClient;

@@ -24,7 +24,6 @@ using Ixdalin.Vms.InactivityLogoff;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Remoting.SingleSiteClient;
 using Ixdalin.Vms.Shared.ScheduleManagerService;
-using Ixdalin.Vms.Frontend.OpClient.LogbookSearchService;
 using Ixdalin.Vms.Frontend.OpClient.Remoting;
 using Ixdalin.Vms.Frontend.OpClient.ServerManagement.PortMapping;
 using Ixdalin.Vms.Frontend.OpClient.Wcf;
@@ -32,11 +31,9 @@ using Ixdalin.Vms.Frontend.Shared.ConnectionMonitoring;
 using Ixdalin.Vms.Frontend.Shared.PortAllocation;
 using Ixdalin.Vms.Shared.Communication.Client;
 using Ixdalin.Vms.Shared.UserService;
-using Ixdalin.Vms.Shared.WebServices.Contracts.ConfigActivationService;
 using Ixdalin.Vms.Shared.WebServices.Contracts.VersionInformation;
 using ObjectRepository;
 using ObjectRepository.Packages.Allegiant;
-using ObjectRepository.Vms.ObjectRepositoryAccessor;
 using ObjectRepository.Packages.UserManagement;
 using ObjectRepository.Packages.MobileVideoService;
 using Ixdalin.Infrastructure.ArgumentGuard;
@@ -544,11 +541,10 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
                     cancellationToken);
                 switch (result)
                 {
-                    case CentralServerSyncResult.AllDevicesOnline:
+                    case CentralServerSyncResult.Successful:
                         break;
-                    case CentralServerSyncResult.SomeDeviceOfflineSynced:
-                        break;
-                    case CentralServerSyncResult.Aborted:
+                    case CentralServerSyncResult.FailedAndLocalDatabaseExists:
+                    case CentralServerSyncResult.FailedAndNoLocalDatabaseExists:
                         // An aborted sync marks the server Offline, and RefreshServerState leaves
                         // that state alone afterwards.
                         ServerConnectionState = ServerConnectionState.Offline;

@@ -5,6 +5,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
 
     using Ixdalin.Vms.Frontend.OpClient.Communication;
     using Ixdalin.Vms.Frontend.OpClient.Remoting;
+    using Ixdalin.Vms.Frontend.OpClient.Remoting.SingleSiteClient;
     using Ixdalin.Vms.Frontend.OpClient.Wcf;
     using ObjectRepository.Packages.Trees;
 

@@ -14,7 +14,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
         private readonly Dictionary<string, T> byName = new Dictionary<string, T>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<Guid, T> byId = new Dictionary<Guid, T>();
 
-        public IEnumerable<T> Values
+        public IList<T> Values
         {
             get { lock (sync) { return byName.Values.ToList(); } }
         }

@@ -9,6 +9,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
     using Ixdalin.Vms.Core;
     using AuthenticationResult = Ixdalin.Vms.Core.AuthenticationResult;
     using Ixdalin.Vms.Frontend.OpClient.ServerManagement.PortMapping;
+    using Ixdalin.Vms.Shared.WebServices.Contracts;
     using Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService;
     using Ixdalin.Vms.Shared.WebServices.Contracts.Shared;
 

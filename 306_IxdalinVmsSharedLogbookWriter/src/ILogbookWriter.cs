@@ -7,6 +7,9 @@ namespace Ixdalin.Vms.Shared.LogbookWriter
     {
         /// <summary>A PTZ action on the camera, done in the given security context.</summary>
         void PtzAction(CameraItem camera, string securityContext);
+
+        /// <summary>The operator logged on at the server from the given computer.</summary>
+        void Logon(Guid serverId, string computerName);
     }
 
     /// <summary>A camera as the logbook names it: its server and its id.</summary>
