@@ -134,7 +134,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
 
             var layoutToMonitorDispatcher = new LayoutToMonitorDispatcher(GuiApplication, ControlManager, ToolbarFactory, LayoutProvider, timeZoneService, isPowerViewerConfiguration);
 
-            RegistryBasedInstallationTypeInfoProvider.LogInstallationAndConfigurationType(isPowerViewerConfiguration);
+            Ixdalin.Vms.Core.RegistryBasedInstallationTypeInfoProvider.LogInstallationAndConfigurationType(isPowerViewerConfiguration);
 
             int controlMonitorIndex = monitorSetup.ControlMonitorNr;
             string controlMonitorLayoutName = monitorSetup.GetMonitorLayoutName(controlMonitorIndex);

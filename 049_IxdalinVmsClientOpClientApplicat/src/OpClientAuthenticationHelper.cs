@@ -68,16 +68,16 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
                         var syncResult = centralServerManager.SyncMainServerElements(aggregatedCredentials);
                         switch (syncResult)
                         {
-                            case CentralServerSyncResult.NoSyncRequired:
+                            case CentralServerSyncResult.FailedAndNoLocalDatabaseExists:
                                 fourEyesPairGroupGuid = firstUserGroupGuid = Guid.Empty;
                                 return AuthenticationResult.NoConfigurationDataAvailable;
 
-                            case CentralServerSyncResult.SyncFailed:
+                            case CentralServerSyncResult.FailedAndLocalDatabaseExists:
                                 Logger.WarnFormat("Main Server: Sync failed but server is online. Now try to authenticate locally...");
                                 return CheckCredentialsLocally(
                                     centralServerManager, aggregatedCredentials, out firstUserGroupGuid, out fourEyesPairGroupGuid);
 
-                            case CentralServerSyncResult.Ok:
+                            case CentralServerSyncResult.Successful:
                                 try
                                 {
                                     centralServerManager.CreateMainServerObjectBrokerClient();

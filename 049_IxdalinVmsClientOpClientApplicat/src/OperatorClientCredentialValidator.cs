@@ -3,6 +3,8 @@ using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Wcf;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService;
+using AuthenticationResult = Ixdalin.Vms.Core.AuthenticationResult;
+using AuthenticationMode = Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService.AuthenticationMode;
 
 namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
 {

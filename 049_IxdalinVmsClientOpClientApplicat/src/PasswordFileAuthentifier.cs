@@ -10,12 +10,11 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
         public AuthenticationResult AuthenticateToPasswordFile(IUserProvider userProvider, ICentralServerManager centralServerManager, PasswordUserCredentials credentials)
         {
             var passwordHelper = new FileSavePwHelper();
-            XmlPasswordFileData passWdFile = passwordHelper.GetAuthenticationDataFromFile();
             UserDataObject user = userProvider.GetUserDataObjectForUser(centralServerManager, credentials.UserName);
             if (user != null && 
-                passWdFile.TryFindAuthenticationData(user.UserProfile.Id, out var xmlAuthenticationDataObj))
+                passwordHelper.GetUserAuthenticationData(user.UserProfile.Id) is XmlAuthenticationData xmlAuthenticationDataObj)
             {
-                if (!passwordHelper.IsPwSameAsHash(credentials.SecurePassword, xmlAuthenticationDataObj.MD5PasswordHash))
+                if (!passwordHelper.DoesPasswordMatch(xmlAuthenticationDataObj, credentials.SecurePassword))
                 {
                     return AuthenticationResult.InvalidCredentials;
                 }

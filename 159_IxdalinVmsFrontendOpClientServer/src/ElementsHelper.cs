@@ -2,6 +2,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
 {
     using System;
     using System.IO;
+    using System.Security.Cryptography;
     using System.ServiceModel;
     using System.Threading;
     using Ixdalin.HostApplication.Api.Support;
@@ -23,6 +24,21 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
         }
 
         public event EventHandler<ProgressEventArgs> IncrementProgress;
+
+        /// <summary>Keeps an encrypted copy (machine key) of the configuration file beside it ("&lt;file&gt;.dpk").</summary>
+        public static void EncryptElements(string elementFile)
+        {
+            File.WriteAllBytes(elementFile + ".dpk", ProtectedData.Protect(File.ReadAllBytes(elementFile), null, DataProtectionScope.LocalMachine));
+        }
+
+        /// <summary>Removes the backup copies of the configuration file ("&lt;file&gt;*.bak").</summary>
+        public static void DeleteBackups(string elementFile)
+        {
+            foreach (var backup in Directory.GetFiles(Path.GetDirectoryName(elementFile), Path.GetFileName(elementFile) + "*.bak"))
+            {
+                File.Delete(backup);
+            }
+        }
 
         public CentralServerSyncResult SyncElements(string configFileFullPath, string rootFolderPath, ICentralServerProxyInfo serverProxyInfo, CancellationToken cancellationToken = default(CancellationToken))
         {

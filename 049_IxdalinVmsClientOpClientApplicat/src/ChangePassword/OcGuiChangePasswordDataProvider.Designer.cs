@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Infragistics.Win;
 using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinEditors;
+using Appearance = Infragistics.Win.Appearance;
 
 namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.ChangePassword {
     partial class OcGuiChangePasswordDataProvider {

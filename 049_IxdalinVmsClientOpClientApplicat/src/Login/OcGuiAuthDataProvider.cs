@@ -10,6 +10,7 @@ using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Remoting;
 using Infragistics.Win.UltraWinEditors;
 using log4net;
+using Appearance = Ixdalin.HostApplication.Api.Appearance;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

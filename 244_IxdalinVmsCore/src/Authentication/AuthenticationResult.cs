@@ -161,5 +161,16 @@ namespace Ixdalin.Vms.Core
         AccountIsDisabled = AccountDisabled,
         MustChangePassword = UserMustChangePassword,
         PasswordHasExpired = PasswordExpired,
+        // The results of the server's authentication service the operator client checks credentials with (049).
+        FourEyesPending,
+        WaitingForHigherPriorityOperation,
+        UnExpectedError,
+        LogonMethodIsNotAllowed,
+        BypassMainServerNotAvailable,
+        ClientVersionMismatch,
+        NoVersionInformationAvailable,
+        TokenRequired,
+        ConfigurationCorrupt,
+        UnsupportedCryptoKeyType,
     }
 }

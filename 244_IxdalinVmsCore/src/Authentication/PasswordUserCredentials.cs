@@ -22,6 +22,11 @@ namespace Ixdalin.Vms.Core
         {
         }
 
+        public PasswordUserCredentials(System.Net.NetworkCredential credential)
+            : this(credential.UserName, credential.Password)
+        {
+        }
+
         public string Password { get; }
 
         public SecureString SecurePassword => ToSecureString(Password);

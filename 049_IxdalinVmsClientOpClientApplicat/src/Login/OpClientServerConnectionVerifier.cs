@@ -1,0 +1,31 @@
+namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
+{
+    using System;
+    using System.Threading.Tasks;
+    using Ixdalin.Vms.Client.Shared.Authentication;
+    using Ixdalin.Vms.Frontend.OpClient.Communication;
+
+    /// <summary>
+    /// The server answers when its version service tells its version within the timeout (milliseconds).
+    /// </summary>
+    public class OpClientServerConnectionVerifier : IServerConnectionVerifier
+    {
+        private readonly int timeout;
+        private readonly ICentralServerProxy serverProxy;
+
+        public OpClientServerConnectionVerifier(int timeout, ICentralServerProxy serverProxy, bool isMainServer)
+        {
+            this.timeout = timeout;
+            this.serverProxy = serverProxy;
+            IsMainServer = isMainServer;
+        }
+
+        public bool IsMainServer { get; }
+
+        public bool IsServerReachable()
+        {
+            var check = Task.Run(() => { Version version; return serverProxy.TryGetServerVersion(out version); });
+            return check.Wait(timeout) && check.Result;
+        }
+    }
+}
