@@ -22,7 +22,7 @@ namespace Infragistics.Win.UltraWinEditors
 
     public class EditorButtonsCollection : List<EditorButton> { }
 
-    public class UltraTextEditor : TextBox
+    public class UltraTextEditor : TextBox, ISupportInitialize
     {
         private readonly AppearanceHolder appearance;
 
@@ -38,6 +38,8 @@ namespace Infragistics.Win.UltraWinEditors
         public EditorButtonsCollection ButtonsLeft { get; } = new EditorButtonsCollection();
         public EditorButtonsCollection ButtonsRight { get; } = new EditorButtonsCollection();
         public bool UseAppStyling { get; set; }
+        public void BeginInit() { }
+        public void EndInit() { }
 
         public object Value
         {
@@ -108,7 +110,7 @@ namespace Infragistics.Win.UltraWinEditors
 
     }
 
-    public class UltraCheckEditor : CheckBox
+    public class UltraCheckEditor : CheckBox, ISupportInitialize
     {
         private readonly AppearanceHolder appearance;
 
@@ -121,6 +123,8 @@ namespace Infragistics.Win.UltraWinEditors
         public GlyphInfoBase GlyphInfo { get; set; }
         public Color BackColorInternal { get { return BackColor; } set { BackColor = value; } }
         public bool UseAppStyling { get; set; }
+        public void BeginInit() { }
+        public void EndInit() { }
     }
 
     public class UltraNumericEditor : NumericUpDown

@@ -1,0 +1,21 @@
+// Stand-in for WPF's PresentationCore (Mono has no WPF): the visual base types and the visibility of an element.
+namespace System.Windows
+{
+    public enum Visibility : byte
+    {
+        Visible,
+        Hidden,
+        Collapsed,
+    }
+
+    public class UIElement : Media.Visual
+    {
+    }
+}
+
+namespace System.Windows.Media
+{
+    public abstract class Visual : DependencyObject
+    {
+    }
+}
