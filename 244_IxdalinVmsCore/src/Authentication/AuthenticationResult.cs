@@ -132,7 +132,6 @@ namespace Ixdalin.Vms.Core
         ServerInGracePeriod,
         ServerNotAvailable,
         SshConnectionToServerCannotBeEstablishedDueToRenderingClient,
-        Succeeded,
         Successful,
         TaskScheduleIsNotActive,
         TokenExpired,
@@ -154,6 +153,8 @@ namespace Ixdalin.Vms.Core
         SshProtocolError,
         // 188 checks a successful logon under this name.
         Ok = Success,
+        // 159 and 314 report a successful logon at the main server under this name, which 049 checks as Ok.
+        Succeeded = Success,
         // 188 reads the results of 151's checks (wrong password, lockout, disabled account, password to change or
         // expired) under these names.
         WrongUserOrPassword = WrongPassword,
