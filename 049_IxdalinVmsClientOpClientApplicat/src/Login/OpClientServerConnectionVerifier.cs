@@ -1,6 +1,8 @@
 namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
 {
     using System;
+    using System.Net.Sockets;
+    using System.ServiceModel;
     using System.Threading.Tasks;
     using Ixdalin.Vms.Client.Shared.Authentication;
     using Ixdalin.Vms.Frontend.OpClient.Communication;
@@ -24,7 +26,18 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
 
         public bool IsServerReachable()
         {
-            var check = Task.Run(() => { Version version; return serverProxy.TryGetServerVersion(out version); });
+            var check = Task.Run(() =>
+            {
+                try
+                {
+                    Version version;
+                    return serverProxy.TryGetServerVersion(out version);
+                }
+                catch (Exception e) when (e is CommunicationException || e is SocketException || e is TimeoutException)
+                {
+                    return false;
+                }
+            });
             return check.Wait(timeout) && check.Result;
         }
     }
