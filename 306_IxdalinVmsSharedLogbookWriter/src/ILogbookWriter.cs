@@ -17,6 +17,8 @@ namespace Ixdalin.Vms.Shared.LogbookWriter
         /// An operator closed (switched on) a relay.
         /// </summary>
         void RelayClose(RelayItem relay);
+        /// <summary>The operator logged on at the server from the given computer.</summary>
+        void Logon(Guid serverId, string computerName);
     }
 
     /// <summary>A camera as the logbook names it: its server and its id.</summary>

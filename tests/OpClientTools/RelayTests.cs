@@ -30,6 +30,7 @@ namespace Ixdalin.Tests.OpClientTools
         public T GetCurrentState<T>(InstanceId instanceId, StateEventType stateType, Func<TypedState, T> convert, Func<TypedState, bool> isWanted) => throw new NotSupportedException();
         public bool SetDeviceState<T>(InstanceId instanceId, T value, Func<T, TypedState> toState) { Switched = ((OnOffState)toState(value).StateValue).Value; return true; }
         public void PtzAction(CameraItem camera, string securityContext) { }
+        public void Logon(Guid serverId, string computerName) { }
         public void RelayOpen(RelayItem relay) { Logged = "open"; Done.Set(); }
         public void RelayClose(RelayItem relay) { Logged = "close"; Done.Set(); }
         public Type ClientType => typeof(IDeviceStateServiceClient);

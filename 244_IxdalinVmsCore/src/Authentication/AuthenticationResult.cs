@@ -132,7 +132,6 @@ namespace Ixdalin.Vms.Core
         ServerInGracePeriod,
         ServerNotAvailable,
         SshConnectionToServerCannotBeEstablishedDueToRenderingClient,
-        Succeeded,
         Successful,
         TaskScheduleIsNotActive,
         TokenExpired,
@@ -156,6 +155,8 @@ namespace Ixdalin.Vms.Core
         Successful2FAuthenticationFailed,
         // 188 checks a successful logon under this name.
         Ok = Success,
+        // 159 and 314 report a successful logon at the main server under this name, which 049 checks as Ok.
+        Succeeded = Success,
         // 188 reads the results of 151's checks (wrong password, lockout, disabled account, password to change or
         // expired) under these names.
         WrongUserOrPassword = WrongPassword,
@@ -163,5 +164,16 @@ namespace Ixdalin.Vms.Core
         AccountIsDisabled = AccountDisabled,
         MustChangePassword = UserMustChangePassword,
         PasswordHasExpired = PasswordExpired,
+        // The results of the server's authentication service the operator client checks credentials with (049).
+        FourEyesPending,
+        WaitingForHigherPriorityOperation,
+        UnExpectedError,
+        LogonMethodIsNotAllowed,
+        BypassMainServerNotAvailable,
+        ClientVersionMismatch,
+        NoVersionInformationAvailable,
+        TokenRequired,
+        ConfigurationCorrupt,
+        UnsupportedCryptoKeyType,
     }
 }
