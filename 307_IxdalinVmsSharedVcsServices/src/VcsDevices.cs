@@ -86,12 +86,11 @@ namespace Ixdalin.Vms.Shared.VcsServices
         private ConnectionState Probe()
         {
             byte status = (byte)RcpStatus.TIMEOUT;
-            using (var replied = new ManualResetEvent(false))
-            {
-                new RcpClient(ConnectionString).sendRequest(ProbeTimeout, (OpCode)SequencerOpCodes.ConfActiveConnectionList,
-                    (data, header, payload) => { status = header.status; replied.Set(); }, null);
-                replied.WaitOne(ProbeTimeout);
-            }
+            // Not disposed: the client's own timeout answer may come after the wait has ended.
+            var replied = new ManualResetEvent(false);
+            new RcpClient(ConnectionString).sendRequest(ProbeTimeout, (OpCode)SequencerOpCodes.ConfActiveConnectionList,
+                (data, header, payload) => { status = header.status; replied.Set(); }, null);
+            replied.WaitOne(ProbeTimeout);
             return status == (byte)RcpStatus.TIMEOUT ? ConnectionState.GeneralError : ConnectionState.Ok;
         }
     }
