@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
+using Ixdalin.HostApplication.Api;
 
 namespace Ixdalin.Config.ConfigClient.EditorControls
 {
@@ -9,7 +11,7 @@ namespace Ixdalin.Config.ConfigClient.EditorControls
     /// node of the device tree that has no settings of its own): its background picture (690x400)
     /// with the node's description text, and the help topic of the page.
     /// </summary>
-    public class StructureNodeControl : UserControl
+    public class StructureNodeControl : UserControl, IDeviceEditor
     {
         private readonly Label descriptionLabel;
 
@@ -38,5 +40,18 @@ namespace Ixdalin.Config.ConfigClient.EditorControls
 
         /// <summary>The description text shown on the page.</summary>
         public string Description => descriptionLabel.Text;
+
+        /// <summary>The page itself; a structure node has no settings, so each step succeeds as it is.</summary>
+        public Control Editor => this;
+
+        public EditorActionResult OnActivate(IList objects) => EditorActionResult.Success;
+
+        public EditorActionResult OnDeActivate() => EditorActionResult.Success;
+
+        public EditorActionResult OnAccept() => EditorActionResult.Success;
+
+        public EditorActionResult OnCancel() => EditorActionResult.Success;
+
+        public EditorActionResult OnAppearanceChanged(Ixdalin.HostApplication.Api.Appearance appearance) => EditorActionResult.Success;
     }
 }

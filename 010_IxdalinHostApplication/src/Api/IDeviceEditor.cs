@@ -1,0 +1,33 @@
+using System.Collections;
+using System.Windows.Forms;
+
+namespace Ixdalin.HostApplication.Api
+{
+    /// <summary>
+    /// The result an editor gives back for each step the configuration client asks of it.
+    /// </summary>
+    public enum EditorActionResult
+    {
+        Success,
+    }
+
+    /// <summary>
+    /// The editor the configuration client shows for the selected node of a tree: it is activated with the
+    /// selected objects, accepts or drops its changes and follows the client's appearance.
+    /// </summary>
+    public interface IDeviceEditor
+    {
+        /// <summary>The control shown in the client's editor area.</summary>
+        Control Editor { get; }
+
+        EditorActionResult OnActivate(IList objects);
+
+        EditorActionResult OnDeActivate();
+
+        EditorActionResult OnAccept();
+
+        EditorActionResult OnCancel();
+
+        EditorActionResult OnAppearanceChanged(Appearance appearance);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Ixdalin.Vms.Client.ConfigClient
+{
+    /// <summary>
+    /// Warns the user before a device is added to a configuration that is already large.
+    /// </summary>
+    public interface IConfigSizeChecker
+    {
+        /// <summary>
+        /// Shows the warning when it applies; false when the user chose not to add the device.
+        /// </summary>
+        bool ShowWarningBeforeAddDevice();
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using ObjectRepository;
+
+namespace Ixdalin.Vms.Config.DeviceTree
+{
+    /// <summary>
+    /// The device tree of the configuration client: the extensions add their structure nodes under its root.
+    /// </summary>
+    public class DeviceTree
+    {
+        /// <summary>The root node; null until the device tree page makes it.</summary>
+        public static DeviceTreeNode Root { get; set; }
+    }
+
+    /// <summary>
+    /// A node of the device tree: its name and icon, the nodes added under it, and the objects of the
+    /// configuration it shows (<see cref="Extent"/>).
+    /// </summary>
+    public abstract class DeviceTreeNode
+    {
+        private readonly List<DeviceTreeNode> nodes = new List<DeviceTreeNode>();
+
+        protected DeviceTreeNode(string displayName, Image image)
+        {
+            DisplayName = displayName;
+            Image = image;
+        }
+
+        public string DisplayName { get; }
+
+        public Image Image { get; }
+
+        public IList<DeviceTreeNode> Nodes
+        {
+            get { return nodes.AsReadOnly(); }
+        }
+
+        public void AddNode(DeviceTreeNode node)
+        {
+            nodes.Add(node);
+        }
+
+        /// <summary>The configuration's objects shown under this node.</summary>
+        public abstract IList Extent(ObjectBroker broker);
+    }
+
+    /// <summary>
+    /// A structure node (an adapter or container node): it shows the broker's objects of its child types.
+    /// </summary>
+    public class DeviceTreeStructureNode : DeviceTreeNode
+    {
+        private readonly Type[] childTypes;
+
+        public DeviceTreeStructureNode(string displayName, Image image)
+            : this(displayName, image, new Type[0])
+        {
+        }
+
+        public DeviceTreeStructureNode(string displayName, Image image, Type[] childTypes)
+            : base(displayName, image)
+        {
+            this.childTypes = childTypes;
+        }
+
+        public override IList Extent(ObjectBroker broker)
+        {
+            var objects = new ArrayList();
+            lock (broker.SyncRoot)
+            {
+                foreach (Type childType in childTypes)
+                {
+                    objects.AddRange((ICollection)broker[childType]);
+                }
+            }
+            return objects;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using ObjectRepository.Toolkit;
+
+namespace Ixdalin.Vms.Config
+{
+    /// <summary>What changed in the device tree.</summary>
+    public enum StructureChangeMode
+    {
+        /// <summary>Nodes were added or removed.</summary>
+        NodeInSubTreeCreatedOrDeleted,
+
+        /// <summary>The given objects changed.</summary>
+        ObjectsChanged,
+    }
+
+    public delegate void SubsetNeedUpdateHandler(StructureChangeMode structureChangeMode, params object[] changedObjects);
+
+    /// <summary>
+    /// The context menus of the device tree, by type of node object (a type's menu merges those of its base
+    /// types), and the notice the menus give when they changed the configuration.
+    /// </summary>
+    public static class MenuProviderFactory
+    {
+        public static HierarchicalType2MultiMenuProviderMap MenuProvider { get; } = HierarchicalType2MultiMenuProviderMap.CreateForDeviceTree();
+
+        /// <summary>Raised when a menu has changed the configuration, so that the tree shows it.</summary>
+        public static event SubsetNeedUpdateHandler SubsetNeedUpdate;
+
+        /// <summary>
+        /// Reports the objects a menu changed; without objects, that nodes were added or removed under the root.
+        /// </summary>
+        public static void RaiseUpdateEvent(params object[] changedObjects)
+        {
+            var handler = SubsetNeedUpdate;
+            if (handler == null)
+            {
+                return;
+            }
+            if (changedObjects.Length == 0)
+            {
+                handler(StructureChangeMode.NodeInSubTreeCreatedOrDeleted, DeviceTree.DeviceTree.Root);
+            }
+            else
+            {
+                handler(StructureChangeMode.ObjectsChanged, changedObjects);
+            }
+        }
+    }
+}
