@@ -41,7 +41,7 @@ namespace Ixdalin.Vms.OpClient.Keyboard.LogicalTreeMode.ClientTestPlugin
 
             // The mode gets a feedback consumer that ignores selection feedback, and null for one
             // dependency; panelMock serves as both panel and display target.
-            var mode = new LogicalTreeKeyboardMode(actionProviderServiceFactory, 
+            ISoftKeyMode mode = new LogicalTreeKeyboardMode(actionProviderServiceFactory, 
                                                    new NullSelectionNodeFeedbackConsumer(), panelMock, displayGraphics, logicalTreeNodeAccessor, displayNameProviderService, null, multisiteStatusProvider);
 
             // Enter runs before the mode is handed to the panel, so the panel shows soft keys for
