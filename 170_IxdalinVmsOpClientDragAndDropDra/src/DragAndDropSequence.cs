@@ -8,7 +8,7 @@ namespace Ixdalin.Vms.OpClient.DragAndDrop.DragAndDropSequence.Imp
     /// <summary>
     /// Drag and Drop sequence.
     /// </summary>
-    internal class DragAndDropSequence : ISequence
+    internal partial class DragAndDropSequence : ISequence
     {
         #region Constructor
 

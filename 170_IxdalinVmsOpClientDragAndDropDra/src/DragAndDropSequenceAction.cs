@@ -6,7 +6,7 @@ namespace Ixdalin.Vms.OpClient.DragAndDrop.DragAndDropSequence.Imp
     /// <summary>
     /// Sequence action class for Drag and Drop.
     /// </summary>
-    internal class DragAndDropSequenceAction : ISequenceAction
+    internal partial class DragAndDropSequenceAction : ISequenceAction
     {
         #region Constructor
         /// <summary>

@@ -9,7 +9,7 @@ namespace Ixdalin.Vms.OpClient.DragAndDrop.DragAndDropSequence.Imp
     /// Sequence step class for Drag and Drop.
     /// </summary>
     /// 
-    internal class DragAndDropSequenceStep :ISequenceStep
+    internal partial class DragAndDropSequenceStep :ISequenceStep
     {
         #region Constructor
 

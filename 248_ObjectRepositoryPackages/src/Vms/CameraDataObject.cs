@@ -31,7 +31,7 @@ namespace ObjectRepository.Packages.Vms
     /// </summary>
     [DataClass(typeof(VmsPackage), SecurityCheck = Secured.ReadWrite)]
     [AuditTrailClass(DomainCategory.Devices, "CameraDeviceType", new[] { ContextType.Task, ContextType.Task }, new[] { ContextType.Task, ContextType.Task, ContextType.Task }, false)]
-    public abstract class CameraDataObject : CompositeDeviceDataObject, IAssignable, IConfigurableCamera, IDeviceWithVideoInput, IDeviceWithPredefinedPositions, IDeviceWithAuxCommands
+    public abstract class CameraDataObject : CompositeDeviceDataObject, IAssignable, IConfigurableCamera, IDeviceWithVideoInput, IDeviceWithPredefinedPositions, IDeviceWithAuxCommands, IDisplayable
     {
         // The logger is keyed on the package type, not on this class, so its messages appear under
         // the package logger name.
