@@ -12,8 +12,14 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.Repository
     [DataContract]
     public class RepositoryKey
     {
-        [DataMember]
         public SetType SetType { get; set; }
+
+        /// <summary>
+        /// The set type as its number: a key's set type (SetKey.GetSetType) combines style and option, which no
+        /// member of SetType names, and the serializer sends only named enum values.
+        /// </summary>
+        [DataMember(Name = "SetType")]
+        private long SetTypeValue { get { return (long)SetType; } set { SetType = (SetType)value; } }
 
         [DataMember]
         public int Style { get; set; }
