@@ -10,6 +10,8 @@ using ObjectRepository.Packages.SystemSettings;
 using ObjectRepository.Storage;
 using ObjectRepository.Storage.FileStorage;
 using ObjectRepository.TypeSystem;
+using Ixdalin.Vms.Shared.WebServices.Contracts.Repository;
+using ObjectRepository.Elements;
 using Xunit;
 
 namespace Ixdalin.Tests.WcfServices
@@ -80,6 +82,23 @@ namespace Ixdalin.Tests.WcfServices
                     Assert.Equal(before + 1, service.GetLatestVersion());
                 }
             }
+        }
+
+        /// <summary>
+        /// The repository's client side (237's WcfElementProviderService) sends each key with its set type, which
+        /// combines style and option; such a key must cross the service's data contract.
+        /// </summary>
+        [Fact]
+        public void AKeyOfTheLatestTypeSetCrossesTheContractWithItsSetType()
+        {
+            var setKey = new SetKey { _TypeCode = (global::ObjectRepository.Types.TypeCode)0x308F87B98DE11DDAUL, Option = SetOption.IncludeDeleted };
+            var serializer = new System.Runtime.Serialization.DataContractSerializer(typeof(RepositoryKey));
+            var stream = new MemoryStream();
+
+            serializer.WriteObject(stream, new RepositoryKey { SetType = setKey.GetSetType(), Style = (int)setKey.Style });
+            stream.Position = 0;
+
+            Assert.Equal(setKey.GetSetType(), ((RepositoryKey)serializer.ReadObject(stream)).SetType);
         }
     }
 }
