@@ -8,6 +8,7 @@ using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces;
 using Ixdalin.Vms.Shared.Infrastructure.Remoting;
 using log4net;
+using Condition = Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection.Condition;
 
 namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp
 {

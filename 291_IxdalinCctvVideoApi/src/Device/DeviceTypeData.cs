@@ -12,6 +12,8 @@ namespace Ixdalin.Cctv.VideoApi.Device
         public string DeviceType { get; set; }
 
         public string ProgId { get; set; }
+
+        public string Description { get; set; }
     }
 
     /// <summary>
@@ -22,6 +24,8 @@ namespace Ixdalin.Cctv.VideoApi.Device
         bool TryGetDataById(int deviceTypeId, out DeviceTypeData data);
 
         bool TryGetDataByType(string deviceType, out DeviceTypeData data);
+
+        IEnumerable<DeviceTypeData> GetAllData();
     }
 
     /// <summary>
@@ -43,6 +47,11 @@ namespace Ixdalin.Cctv.VideoApi.Device
         {
             data = deviceTypes.Find(d => d.DeviceType == deviceType);
             return data != null;
+        }
+
+        public IEnumerable<DeviceTypeData> GetAllData()
+        {
+            return deviceTypes;
         }
     }
 }
