@@ -95,6 +95,7 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
         public ServerConnectionState ServerConnectionState
         {
             get { throw new NotSupportedException(); }
+            set { throw new NotSupportedException(); }
         }
 
         /// <see cref="Ixdalin.Vms.Frontend.OpClient.Communication.ICentralServerProxyInfo.GetServiceVersions"/>

@@ -2,7 +2,6 @@ using System.ServiceModel;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Wcf;
 using Ixdalin.Net;
-using Ixdalin.Vms.Frontend.Shared.NetworkAddressValidator;
 
 namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Net;
 using System.Threading;
-using Ixdalin.Configuration;
 using Ixdalin.HostApplication.Api.Support;
 using Ixdalin.HostApplication.ApiHost;
 using Ixdalin.Utilities;
@@ -11,14 +10,14 @@ using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces;
 namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.AuthenticationDataProviders
 {
     /// <summary>
-    /// Hands the wizard's user to the silent log-on at the local central server, once that server is alive. The user
-    /// is read from the settings "ConfigWizardUserName" and "ConfigWizardPassword".
+    /// Hands the wizard's user to the silent log-on at the central server of the setting "CentralServer", once that
+    /// server is alive. The user is read from the settings "ConfigWizardUserName" and "ConfigWizardPassword".
     /// </summary>
     public abstract class ConfigWizardSilentAuthenticationDataProvider : IAuthenticationDataProvider
     {
         private const int ServerAliveCheckInterval = 1000;
 
-        protected readonly string connectionString = ConfigurationMode.RemoteIp;
+        protected readonly string connectionString = ConfigReader.GetString("CentralServer", null);
 
         private readonly IServerStateMonitorProvider serverStateMonitorProvider;
         private readonly IPopUpDialogProvider popUpDialogProvider;
