@@ -9,7 +9,7 @@ namespace Ixdalin.Vms.TokenProvider
     /// <summary>
     /// The computer's signature: a SHA-1 hash of the machine name and the physical addresses of its network adapters.
     /// </summary>
-    public class TokenProvider
+    public class TokenProvider : Ixdalin.Core.Remote.ITokenProvider
     {
         public static TokenProvider Instance { get; } = new TokenProvider();
 

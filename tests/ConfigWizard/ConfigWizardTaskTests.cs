@@ -10,6 +10,7 @@ using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks.EventArguments;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks.TaskExecutionResults;
+using Ixdalin.Vms.ConfigWizard.LicenseWizard.Pages.LicenseActivation;
 using Xunit;
 using AuthenticationResult = Ixdalin.Vms.Core.AuthenticationResult;
 
@@ -86,6 +87,22 @@ namespace Ixdalin.Tests.ConfigWizard
             exit.Dispose();
             var enumResult = result as EnumDrivenTaskResult<AuthenticationResult>;
             return result.Succeeded + "/" + (enumResult != null ? enumResult.TaskState.ToString() : string.Empty);
+        }
+
+        /// <summary>
+        /// Runs the page managing task on the wizard's own ComponentWiring, then opens the licence activation page
+        /// (its Reset, as before it is shown) and enters an activation key. Returns the page's computer signature, the
+        /// machine's token in hex and the key the wizard's model then holds.
+        /// </summary>
+        public string[] OpenLicenseActivationPage(string key)
+        {
+            ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
+            new ManageWizardPagesTask().Run();
+            var page = ServiceProvider.GetObject<LicenseActivationViewModel>("LicenseActivationViewModel");
+            page.Reset();
+            page.LicenseActivationKey = key;
+            string token = BitConverter.ToString(Ixdalin.Vms.TokenProvider.TokenProvider.Instance.GetToken()).Replace("-", " ") + " ";
+            return new[] { page.ComputerSignature, token, ServiceProvider.GetObject<MainModel>("MainModel").CurrentLicenses.LicenseActivationKey };
         }
 
         public int RunPageManagers()
@@ -166,6 +183,21 @@ namespace Ixdalin.Tests.ConfigWizard
             var domain = WizardDomain.Create(config => config.Replace("Wiring\\ConfigWizard\\ComponentWiring.xml", wiring));
 
             Assert.Equal(2, domain.RunPageManagers());
+        }
+    
+        /// <summary>
+        /// The licence activation page, as the wizard's ComponentWiring makes and manages it, shows this computer's
+        /// signature (its token, byte by byte in hex) and keeps the activation key entered in the wizard's model.
+        /// </summary>
+        [Fact]
+        public void TheLicenseActivationPageShowsTheComputerSignatureAndKeepsTheKey()
+        {
+            var domain = WizardDomain.Create(config => config);
+
+            string[] shown = domain.OpenLicenseActivationPage("KEY-1");
+
+            Assert.Equal(shown[1], shown[0]);
+            Assert.Equal("KEY-1", shown[2]);
         }
     }
 }
