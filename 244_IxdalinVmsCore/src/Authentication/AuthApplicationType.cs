@@ -19,6 +19,7 @@ namespace Ixdalin.Vms.Core
         HostApplication,
         ControlClient,
         ConfigClient,
+        ConfigWizard,
         SDK,
         D4,
         NvrOperatorClient,
@@ -41,7 +42,5 @@ namespace Ixdalin.Vms.Core
         Fso,
         MapSource,
         Export,
-        // The Config Wizard (134) logs on over WCF, whose converter (199) knows it under this name.
-        ConfigWizard = ConfigService,
     }
 }
