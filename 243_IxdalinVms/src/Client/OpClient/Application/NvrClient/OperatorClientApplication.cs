@@ -52,6 +52,16 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
         }
 
         /// <summary>
+        /// After the log-on's wiring is pushed, makes the object of the component wiring that works only through the
+        /// events it subscribes to: the connector that takes the servers' alarms into the client's alarm service.
+        /// </summary>
+        protected override void Authenticated()
+        {
+            base.Authenticated();
+            ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
+        }
+
+        /// <summary>
         /// Runs the message loop until the application stops.
         /// </summary>
         protected override bool Start()
