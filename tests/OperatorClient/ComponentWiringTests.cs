@@ -24,8 +24,9 @@ namespace Ixdalin.Tests.OperatorClient
             // The log-on is refused (licence), so a started test application stands in for "GuiApplication".
             string bootstrap = Path.Combine(Path.GetTempPath(), "bootstrap-" + Guid.NewGuid() + ".xml");
             File.WriteAllText(bootstrap, $"<objects><object id='GuiApplication' type='{typeof(TestApplication).FullName}, Ixdalin.Tests'/></objects>");
-            GartevoConfigurationManager.AddConfiguration(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"..\AppData\Client\OpClient\ApplicationWiring\Nvr\OpClientOnly.config"));
-            var section = GartevoConfigurationManager.GetSection<WiringConfigSection>("WiringDef");
+            // The client-only configuration as the entry point adds it (read here without adding it for the other tests).
+            var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
+            var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
             var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
             provider.PushContext(new[] { bootstrap });
             provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
