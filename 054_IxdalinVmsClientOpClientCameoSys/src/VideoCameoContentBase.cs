@@ -107,13 +107,13 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video
                 {
                     // Index 0 holds stream 1 and index 1 holds stream 2; a missing settings object
                     // leaves the entry null.
-                    this.streamResolutions[0] = streamSettings.Resolution(streamSettings.Profile);
+                    this.streamResolutions[0] = streamSettings.Resolution();
                 }
 
                 streamSettings = cdo.VideoStreamSettings(2);
                 if (streamSettings != null)
                 {
-                    this.streamResolutions[1] = streamSettings.Resolution(streamSettings.Profile);
+                    this.streamResolutions[1] = streamSettings.Resolution();
                 }
 
                 // Only AlternateSecond selects stream 2; every other live stream setting maps to

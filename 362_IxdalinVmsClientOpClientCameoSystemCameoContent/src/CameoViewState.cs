@@ -1,6 +1,6 @@
 using System;
 
-namespace Ixdalin.Vms.Shared.CameoSystem.CameoContent
+namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent
 {
     /// <summary>
     /// view state object, defining "scrollbars"

@@ -1,7 +1,7 @@
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Utilities;
 
-namespace Ixdalin.Cctv.DeviceApi
+namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables
 {
   public class CameoDisplayableProxyBase : ICameoDisplayable
   {
@@ -26,10 +26,30 @@ namespace Ixdalin.Cctv.DeviceApi
     {
       get { return cameraCameoDisplayable; }
     }
+
+    public string DisplayName
+    {
+      get { return cameraCameoDisplayable.DisplayName; }
+    }
+
+    public T Extract<T>() where T : class
+    {
+      return cameraCameoDisplayable.Extract<T>();
+    }
   }
 
+  /// <summary>
+  /// What an image pane (cameo) can show: a camera, a map, a sub-program... A content service asks it for the
+  /// object it works with.
+  /// </summary>
   public interface ICameoDisplayable
   {
     InstanceId InstanceId { get; }
+
+    /// <summary>The name the pane shows for it.</summary>
+    string DisplayName { get; }
+
+    /// <summary>The displayed object as the given type, or null when it is not of that type.</summary>
+    T Extract<T>() where T : class;
   }
 }

@@ -1,0 +1,35 @@
+namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent
+{
+    using System;
+    using System.Drawing;
+
+    using Ixdalin.Cctv.DeviceApi;
+
+    /// <summary>A video stream connected to a video content.</summary>
+    public interface IVideoCameoContentStream : ICameoContentStream
+    {
+    }
+
+    /// <summary>A content showing the video of a camera.</summary>
+    public interface IVideoCameoContent : ICameoContent
+    {
+        ICamera Camera { get; }
+
+        Size Size { get; }
+
+        IVideoCameoContentStream Stream { get; set; }
+
+        event EventHandler<SizeChangedEventArgs> SizeChanged;
+    }
+
+    /// <summary>The new size of a content's view.</summary>
+    public class SizeChangedEventArgs : EventArgs
+    {
+        public SizeChangedEventArgs(Size size)
+        {
+            this.Size = size;
+        }
+
+        public Size Size { get; private set; }
+    }
+}
