@@ -22,6 +22,7 @@ namespace Ixdalin.HostApplication.ApiHost
         private readonly string name;
         private volatile ApplicationStatus status = ApplicationStatus.Stopped;
         private volatile bool stopRequested;
+        private volatile bool loadStarted;
         private readonly XmlBatchLoader plugInLoader = new XmlBatchLoader();
 
         /// <summary>
@@ -168,6 +169,7 @@ namespace Ixdalin.HostApplication.ApiHost
         protected virtual bool Start()
         {
             this.startProgressIndicator = this.GetProgressIndicator(this.GetNumberOfStepsForProgressIndicator());
+            this.loadStarted = true;
             try
             {
                 this.Load();
@@ -214,7 +216,11 @@ namespace Ixdalin.HostApplication.ApiHost
             this.Log.InfoFormat("Stopping application {0} (status was {1})", this.name, statusBefore);
 
             this.Stopping?.Invoke(this, new ApplicationStopEventArgs());
-            this.Unload();
+            // After a failed log-on nothing was loaded, so there is nothing to unload.
+            if (this.loadStarted)
+            {
+                this.Unload();
+            }
 
             if (this.SupervisorProxy.IsActive && !this.IsRestarting)
             {

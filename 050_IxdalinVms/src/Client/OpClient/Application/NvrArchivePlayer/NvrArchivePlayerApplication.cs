@@ -18,6 +18,8 @@ using Ixdalin.Vms.Client.OpClientUserPreferences;
 using Ixdalin.Vms.Client.Shared.ClientFoundation;
 using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Frontend.OpClient.Wpf.Styles;
+using Appearance = Ixdalin.HostApplication.Api.Appearance;
+using ConfigSection = Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 
 
 namespace Ixdalin.Vms.Client.OpClient.Application.NvrArchivePlayer
