@@ -1,13 +1,64 @@
 // Stand-in for WPF's PresentationFramework (Mono has no WPF): the base types of 087's windows and a list view that
-// filters its source list.
+// filters its source list; the Config Wizard's application (133), run on the dispatcher of WindowsBase.
 namespace System.Windows
 {
+    using System.Windows.Threading;
+
     public class FrameworkElement : UIElement
     {
+        public object DataContext { get; set; }
+    }
+
+    public enum SizeToContent
+    {
+        Manual,
+        Width,
+        Height,
+        WidthAndHeight,
     }
 
     public class Window : Controls.ContentControl
     {
+        public SizeToContent SizeToContent { get; set; }
+    }
+
+    /// <summary>The application: Run activates it (its window, which can't be shown here, would) and runs the
+    /// dispatcher until Shutdown.</summary>
+    public class Application : DispatcherObject
+    {
+        // The dispatcher of the thread that makes the application (WindowsBase's DispatcherObject finds it from here on).
+        private readonly Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+        private readonly DispatcherFrame frame = new DispatcherFrame();
+
+        public Application()
+        {
+            Current = this;
+        }
+
+        public static Application Current { get; private set; }
+
+        public Uri StartupUri { get; set; }
+
+        public int Run()
+        {
+            return Run(null);
+        }
+
+        public int Run(Window window)
+        {
+            dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnActivated(EventArgs.Empty)));
+            Dispatcher.PushFrame(frame);
+            return 0;
+        }
+
+        public void Shutdown()
+        {
+            frame.Continue = false;
+        }
+
+        protected virtual void OnActivated(EventArgs e)
+        {
+        }
     }
 }
 
@@ -19,6 +70,7 @@ namespace System.Windows.Controls
 
     public class ContentControl : Control
     {
+        public object Content { get; set; }
     }
 
     public class ViewBase : DependencyObject
