@@ -52,7 +52,7 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
                 // Any result other than CentralServerSyncResult.Success counts as a failure,
                 // including partial or skipped outcomes.
                 var sendToCentral = elementsHelper.SyncElements(ClientSideFilePath, rootFolderPath, centralServerProxyInfo);
-                var syncWasSuccessful = sendToCentral == CentralServerSyncResult.Success;
+                var syncWasSuccessful = sendToCentral == CentralServerSyncResult.Successful;
                 logger.DebugFormat("Elements file synchronization was done = {0}.", syncWasSuccessful);
                 RaiseDone(syncWasSuccessful);
             }
