@@ -73,5 +73,8 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If
 
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Users
 {
-    public interface IUserAccessManagement { }
+    public interface IUserAccessManagement
+    {
+        UserAccess.IUserGroupRoot UserGroupRoot { get; }
+    }
 }
