@@ -10,7 +10,7 @@ namespace Ixdalin.Vms.ConfigWizard.Pages.UserAccounts
         /// <summary>
         /// Gets or sets the check state.
         /// </summary>
-        public PasswordCheckState CheckState { get; set; }
+        public Ixdalin.Vms.Shared.PasswordComplexity.PasswordComplexityCheckState CheckState { get; set; }
 
         /// <summary>
         /// Gets or sets the error message on check faliure.

@@ -15,6 +15,8 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.UserAccess
     /// <summary>The root of the user group tree.</summary>
     public interface IUserGroupRoot : Base.IConfigApiItem
     {
+        string DisplayName { get; }
+
         IEnumerable<IUserGroupBase> GetUserGroups(Func<IUserGroupBase, bool> predicate);
     }
 
@@ -27,6 +29,10 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.UserAccess
     /// <summary>A user group holding users.</summary>
     public interface IUserGroup : IUserGroupBase
     {
+        string DisplayName { get; }
+
+        string Description { get; set; }
+
         IEnumerable<IUser> GetAllUser();
 
         IUser CreateUser(string logonName, string fullName, string description);
