@@ -1,7 +1,8 @@
 // Stand-in for the DiBos connection manager, which fetches a DiBos station's COM interfaces over DCOM. The stations
 // are the interop stand-ins: registered in the process with AddStation, or described by a file
 // $DIBOS_STANDIN_DIR/<station> (default ~/.dibos-standin) with lines "user=", "password=", "version=9.0.0.0",
-// "camera=<id>,<name>", "input=<id>,<name>", "relay=<id>,<name>" and "reachable=0|1". The file is read again
+// "camera=<id>,<name>", "input=<id>,<name>", "relay=<id>,<name>", "dome=<camera id>,<preset>[,<preset>...]" (a dome
+// camera; each command it takes is appended to <station>.dome.log beside the file) and "reachable=0|1". The file is read again
 // every second: "reachable=0" makes the station stop answering as a lost station does.
 using System;
 using System.Collections.Generic;
@@ -91,6 +92,7 @@ namespace Ixdalin.Vms.Dvs.Dibos
             if (lines == null) return null;
             var live = new LiveImageClass { Reachable = Value(lines, "reachable") != "0" };
             var archive = new ArchiveViewerClass { Reachable = live.Reachable };
+            var domes = new DomeCameraManagerClass();
             foreach (string line in lines)
             {
                 string[] parts = line.Split(new[] { '=' }, 2);
@@ -103,6 +105,11 @@ namespace Ixdalin.Vms.Dvs.Dibos
                     case "camera": live.AddCamera(id, idName[1]); archive.AddArchive(id, idName[1]); break;
                     case "input": live.AddInput(id, idName[1]); break;
                     case "relay": live.AddOutput(id, idName[1]); break;
+                    case "dome":
+                        DomeCameraClass dome = domes.AddDome((uint)id);
+                        foreach (string preset in idName[1].Split(',')) dome.SavedPositions[int.Parse(preset)] = "Preset " + preset.Trim();
+                        dome.Told = told => File.AppendAllText(Path.Combine(StandInDirectory, station + ".dome.log"), "dome " + id + ": " + told + Environment.NewLine);
+                        break;
                 }
             }
 
@@ -114,7 +121,7 @@ namespace Ixdalin.Vms.Dvs.Dibos
                 Password = Value(lines, "password") ?? string.Empty,
                 Live = live,
                 Archive = archive,
-                Interfaces = new object[] { live, archive, new DatabaseInfoClass(), new VersionMgrClass(version), new DomeCameraManagerClass() },
+                Interfaces = new object[] { live, archive, new DatabaseInfoClass(), new VersionMgrClass(version), domes },
             };
         }
 

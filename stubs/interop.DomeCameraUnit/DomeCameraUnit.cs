@@ -47,6 +47,8 @@ namespace interop.DomeCameraUnit
         public int IrisSpeed { get; private set; }
         public int? CurrentSavedPos { get; private set; }
         public int? LastCommand { get; private set; }
+        /// <summary>Told each command the dome takes ("Move 10,0"), after it took it.</summary>
+        public Action<string> Told { get; set; }
 
         public object GetSavedPosArray() { return ToArray(SavedPositions); }
         public object GetCommandArray() { return ToArray(Commands); }
@@ -55,23 +57,26 @@ namespace interop.DomeCameraUnit
         {
             if (!Commands.ContainsKey(commandId)) throw new COMException("Unknown command " + commandId);
             LastCommand = commandId;
+            Told?.Invoke("CallCommand " + commandId);
         }
 
-        public void Focus(int speed) { FocusSpeed = speed; }
-        public void Iris(int speed) { IrisSpeed = speed; }
-        public void Zoom(int speed) { ZoomSpeed = speed; }
+        public void Focus(int speed) { FocusSpeed = speed; Told?.Invoke("Focus " + speed); }
+        public void Iris(int speed) { IrisSpeed = speed; Told?.Invoke("Iris " + speed); }
+        public void Zoom(int speed) { ZoomSpeed = speed; Told?.Invoke("Zoom " + speed); }
 
         public void Move(int panSpeed, int tiltSpeed)
         {
             PanSpeed = panSpeed;
             TiltSpeed = tiltSpeed;
             if (panSpeed != 0 || tiltSpeed != 0) CurrentSavedPos = null;
+            Told?.Invoke("Move " + panSpeed + "," + tiltSpeed);
         }
 
         public void MoveToSavedPos(int savedPosId)
         {
             if (!SavedPositions.ContainsKey(savedPosId)) throw new COMException("Unknown preset " + savedPosId);
             CurrentSavedPos = savedPosId;
+            Told?.Invoke("MoveToSavedPos " + savedPosId);
         }
 
         private static object ToArray(IDictionary<int, string> entries)
