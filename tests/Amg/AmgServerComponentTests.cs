@@ -36,7 +36,7 @@ namespace Ixdalin.Tests.Amg
     public class AmgServerComponentTests : IDisposable
     {
         /// <summary>The repository access of P1's wiring: the test's broker as latest and current configuration.</summary>
-        private sealed class Access : RealProxy
+        internal sealed class Access : RealProxy
         {
             private readonly ObjectBroker broker;
 
