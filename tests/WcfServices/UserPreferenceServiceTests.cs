@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using Ixdalin.Vms.Backend.CentralServer.WcfServices.UserPreferenceService;
 using Ixdalin.Vms.Backend.Shared.WebServiceFramework;
@@ -13,6 +15,8 @@ namespace Ixdalin.Tests.WcfServices
 {
     public class UserPreferenceRun : MarshalByRefObject
     {
+        private readonly List<ChannelFactory> factories = new List<ChannelFactory>();
+
         /// <summary>
         /// Starts the user preference service (031) on a folder of preference files and its relay (035) as P1's
         /// wiring does, stores a user's file through the relay's endpoint and reads it back from the service's.
@@ -20,6 +24,9 @@ namespace Ixdalin.Tests.WcfServices
         /// </summary>
         public string[] Run(string folder, string userId)
         {
+            // Mono finds the relay's client contract by scanning the domain's assemblies (all types of each); once one
+            // with WPF types the stand-in lacks (164's map control) is loaded, that scan throws. Made first, it finds it.
+            RuntimeHelpers.RunClassConstructor(typeof(Ixdalin.Vms.Backend.WebServices.UserPreferences.UserPreferenceService).TypeHandle);
             var service = new UserPreferenceServiceHost(new UserPreferenceFileAccessor(folder), new SessionChannelRegistry());
             var relay = new StartAwareGartevoWebService(new RelayHost());
             service.StartModule(StartContext.Startup);
@@ -43,15 +50,18 @@ namespace Ixdalin.Tests.WcfServices
             }
             finally
             {
+                factories.ForEach(f => f.Abort());
                 relay.StopModule(StartContext.Destruct);
                 service.StopModule(StartContext.Destruct);
             }
         }
 
-        private static IUserPreferenceService Client(int port, string path)
+        private IUserPreferenceService Client(int port, string path)
         {
-            return new ChannelFactory<IUserPreferenceService>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://127.0.0.1:" + port + "/" + path)).CreateChannel();
+            var factory = new ChannelFactory<IUserPreferenceService>(new NetTcpBinding(SecurityMode.None),
+                new EndpointAddress("net.tcp://127.0.0.1:" + port + "/" + path));
+            factories.Add(factory);
+            return factory.CreateChannel();
         }
     }
 
