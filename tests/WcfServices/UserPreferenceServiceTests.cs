@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using Ixdalin.Vms.Backend.CentralServer.WcfServices.UserPreferenceService;
 using Ixdalin.Vms.Backend.Shared.WebServiceFramework;
@@ -24,9 +23,6 @@ namespace Ixdalin.Tests.WcfServices
         /// </summary>
         public string[] Run(string folder, string userId)
         {
-            // Mono finds the relay's client contract by scanning the domain's assemblies (all types of each); once one
-            // with WPF types the stand-in lacks (164's map control) is loaded, that scan throws. Made first, it finds it.
-            RuntimeHelpers.RunClassConstructor(typeof(Ixdalin.Vms.Backend.WebServices.UserPreferences.UserPreferenceService).TypeHandle);
             var service = new UserPreferenceServiceHost(new UserPreferenceFileAccessor(folder), new SessionChannelRegistry());
             var relay = new StartAwareGartevoWebService(new RelayHost());
             service.StartModule(StartContext.Startup);

@@ -80,6 +80,19 @@ namespace System.Windows.Controls
     public class GridView : ViewBase
     {
     }
+
+    // Base types of 164's map control, so its types load.
+    public abstract class Panel : FrameworkElement
+    {
+    }
+
+    public class Canvas : Panel
+    {
+    }
+
+    public class Image : FrameworkElement
+    {
+    }
 }
 
 namespace System.Windows.Data
