@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.ServiceModel;
 using Ixdalin.Vms.Backend.CentralServer.WcfServices.UserPreferenceService;
@@ -13,6 +14,8 @@ namespace Ixdalin.Tests.WcfServices
 {
     public class UserPreferenceRun : MarshalByRefObject
     {
+        private readonly List<ChannelFactory> factories = new List<ChannelFactory>();
+
         /// <summary>
         /// Starts the user preference service (031) on a folder of preference files and its relay (035) as P1's
         /// wiring does, stores a user's file through the relay's endpoint and reads it back from the service's.
@@ -43,15 +46,18 @@ namespace Ixdalin.Tests.WcfServices
             }
             finally
             {
+                factories.ForEach(f => f.Abort());
                 relay.StopModule(StartContext.Destruct);
                 service.StopModule(StartContext.Destruct);
             }
         }
 
-        private static IUserPreferenceService Client(int port, string path)
+        private IUserPreferenceService Client(int port, string path)
         {
-            return new ChannelFactory<IUserPreferenceService>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://127.0.0.1:" + port + "/" + path)).CreateChannel();
+            var factory = new ChannelFactory<IUserPreferenceService>(new NetTcpBinding(SecurityMode.None),
+                new EndpointAddress("net.tcp://127.0.0.1:" + port + "/" + path));
+            factories.Add(factory);
+            return factory.CreateChannel();
         }
     }
 
