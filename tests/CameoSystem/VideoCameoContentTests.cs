@@ -24,6 +24,8 @@ namespace Ixdalin.Tests.CameoSystem
             public InstanceId InstanceId => camera.InstanceId;
             public string DisplayName => camera.DisplayName;
             public T Extract<T>() where T : class => camera as T;
+            public bool TranscodedEnabled { get; set; }
+            public StreamSelector LiveStreamNumber { get; set; }
         }
 
         private class Zoom : IDigitalZoomFactory

@@ -36,6 +36,12 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables
     {
       return cameraCameoDisplayable.Extract<T>();
     }
+
+    /// <summary>Kept by the proxy: each pane showing the camera has its own.</summary>
+    public bool TranscodedEnabled { get; set; }
+
+    /// <summary>Kept by the proxy; the optimal stream until a stream is chosen for the pane.</summary>
+    public StreamSelector LiveStreamNumber { get; set; } = new StreamSelector();
   }
 
   /// <summary>
@@ -51,5 +57,11 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables
 
     /// <summary>The displayed object as the given type, or null when it is not of that type.</summary>
     T Extract<T>() where T : class;
+
+    /// <summary>The pane shows the camera's video transcoded.</summary>
+    bool TranscodedEnabled { get; set; }
+
+    /// <summary>The live stream the pane shows.</summary>
+    StreamSelector LiveStreamNumber { get; set; }
   }
 }
