@@ -32,6 +32,9 @@ namespace Ixdalin.IoC
 
         public readonly List<ConstructorArgument> ConstructorArguments = new List<ConstructorArgument>();
 
+        /// <summary>&lt;property name="..."&gt;: set on the object once it is made (by name, with the same contents as a constructor-arg).</summary>
+        public readonly List<ConstructorArgument> Properties = new List<ConstructorArgument>();
+
         public string Source;
 
         /// <summary>

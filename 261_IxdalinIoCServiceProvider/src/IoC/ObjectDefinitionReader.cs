@@ -113,7 +113,7 @@ namespace Ixdalin.IoC
 
             foreach (XmlElement child in Elements(element))
             {
-                if (child.LocalName != "constructor-arg")
+                if (child.LocalName != "constructor-arg" && child.LocalName != "property")
                 {
                     throw Unsupported(child, path);
                 }
@@ -158,10 +158,10 @@ namespace Ixdalin.IoC
                 int given = (argument.Ref != null ? 1 : 0) + (argument.Value != null ? 1 : 0) + (argument.IsNull ? 1 : 0) + (argument.ListRefs != null ? 1 : 0);
                 if (given != 1)
                 {
-                    throw new ObjectDefinitionException(string.Format("{0}: each constructor-arg needs either a ref or a value attribute, a <null/> or a <list> of refs.", definition));
+                    throw new ObjectDefinitionException(string.Format("{0}: each constructor-arg and property needs either a ref or a value attribute, a <null/> or a <list> of refs.", definition));
                 }
 
-                definition.ConstructorArguments.Add(argument);
+                (child.LocalName == "property" ? definition.Properties : definition.ConstructorArguments).Add(argument);
             }
 
             return definition;

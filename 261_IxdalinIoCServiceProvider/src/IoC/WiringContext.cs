@@ -126,6 +126,7 @@ namespace Ixdalin.IoC
                 try
                 {
                     instance = Instantiate(definition);
+                    SetProperties(definition, instance);
                 }
                 finally
                 {
@@ -263,6 +264,47 @@ namespace Ixdalin.IoC
 
             throw new ObjectDefinitionException(string.Format("{0}: no {1} takes the {2} given argument(s).",
                 definition, definition.FactoryMethod != null ? "static member '" + definition.FactoryMethod + "'" : "constructor", arguments.Count));
+        }
+
+        /// <summary>
+        /// Sets the properties of a definition on the made object (public or not): a reference, a
+        /// value, null or a list of references as an array of the property's element type.
+        /// </summary>
+        private void SetProperties(ObjectDefinition definition, object instance)
+        {
+            foreach (ConstructorArgument argument in definition.Properties)
+            {
+                PropertyInfo property = instance.GetType().GetProperty(argument.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (property == null || !property.CanWrite)
+                {
+                    throw new ObjectDefinitionException(string.Format("{0}: no settable property '{1}'.", definition, argument.Name));
+                }
+
+                object value = null;
+                if (argument.ListRefs != null)
+                {
+                    Type element = ListElementType(property.PropertyType);
+                    object[] items = argument.ListRefs.Select(name => CreateReferenced(name, definition)).ToArray();
+                    if (element == null || items.Any(item => item != null && !element.IsInstanceOfType(item)))
+                    {
+                        throw new ObjectDefinitionException(string.Format("{0}: the list does not fit property '{1}'.", definition, argument.Name));
+                    }
+
+                    Array list = Array.CreateInstance(element, items.Length);
+                    Array.Copy(items, list, items.Length);
+                    value = list;
+                }
+                else if (argument.Ref != null)
+                {
+                    value = CreateReferenced(argument.Ref, definition);
+                }
+                else if (!argument.IsNull && !TryConvert(argument.Value, property.PropertyType, out value))
+                {
+                    throw new ObjectDefinitionException(string.Format("{0}: '{1}' does not fit property '{2}'.", definition, argument.Value, argument.Name));
+                }
+
+                Invoke(definition, () => { property.SetValue(instance, value, null); return null; });
+            }
         }
 
         private object CreateReferenced(string name, ObjectDefinition definition)
