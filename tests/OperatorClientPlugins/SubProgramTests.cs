@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.IoCServiceProvider;
+using Ixdalin.Vms.Client.OpClient.SubPrograms;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 using Xunit;
 
@@ -41,6 +42,18 @@ namespace Ixdalin.Tests.OperatorClientPlugins
             Assert.True(File.Exists(output));
             Assert.False(ServiceProvider.GetObject<IAction>("SubProgramsLaunchAction").PerformAction(new object()));
             File.Delete(output);
+        }
+
+        /// <summary>A sub-program whose file can't be started gives the launch error the operator is shown, naming the file.</summary>
+        [Fact]
+        public void ASubProgramThatCannotStartGivesTheLaunchErrorNamingItsFile()
+        {
+            ComponentWiring.Push();
+            var data = new Dictionary<string, string> { { "FileName", "/nonexistent/viewer" }, { "Arguments", "" }, { "DisplayName", "Viewer" } };
+
+            var error = Assert.Throws<SubProgramsLaunchException>(() => ServiceProvider.GetObject<ISubProgramsLaunchService>().LaunchSubProgram(data));
+
+            Assert.EndsWith("\r\n/nonexistent/viewer", error.Message);
         }
     }
 }
