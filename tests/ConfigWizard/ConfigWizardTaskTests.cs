@@ -57,7 +57,7 @@ namespace Ixdalin.Tests.ConfigWizard
     /// Runs a scenario in an application domain that reads the Config Wizard's settings (133's exe.config), changed as
     /// the scenario needs, so that its wiring contexts are those the program pushes.
     /// </summary>
-    public class WizardDomain : MarshalByRefObject
+    public partial class WizardDomain : MarshalByRefObject
     {
         public static WizardDomain Create(Func<string, string> changeConfig)
         {

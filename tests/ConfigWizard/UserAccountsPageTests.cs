@@ -1,86 +1,106 @@
 using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Ixdalin.IoCServiceProvider;
+using Ixdalin.Tests.DataAccess;
+using Ixdalin.Utilities;
+using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks;
 using Ixdalin.Vms.ConfigWizard.Pages.UserAccounts;
 using Ixdalin.Vms.Core;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.EventsAlarms;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.LogicalTree;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Recording;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.UserAccess;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Users;
+using ObjectRepository;
+using ObjectRepository.Packages;
+using ObjectRepository.Packages.Allegiant;
+using ObjectRepository.Packages.UserManagement;
+using ObjectRepository.Storage;
+using ObjectRepository.Storage.FileStorage;
+using ObjectRepository.TypeSystem;
+using ObjectRepository.Vms;
 using Xunit;
 
 namespace Ixdalin.Tests.ConfigWizard
 {
-    /// <summary>A configuration whose user access holds one user group (no configuration API implementation builds yet).</summary>
-    public class OneGroupConfiguration : IConfigurationContext, IUserAccessManagement, IUserGroupRoot, IUserGroup
+    public partial class WizardDomain
     {
-        public readonly List<IUser> Users = new List<IUser>();
-
-        public IUserAccessManagement UserAccessManagement => this;
-        public IUserGroupRoot UserGroupRoot => this;
-        public IEnumerable<IUserGroupBase> GetUserGroups(Func<IUserGroupBase, bool> predicate) => new IUserGroupBase[] { this }.Where(predicate);
-        public UserGroupType UserGroupType => UserGroupType.None;
-        public string DisplayName => "Operators";
-        public string Description { get; set; }
-        public IEnumerable<IUser> GetAllUser() => Users;
-
-        public IUser CreateUser(string logonName, string fullName, string description)
+        /// <summary>
+        /// On a repository file holding the user groups the user management package installs, logged on as Admin:
+        /// runs the page managing task on the wizard's ComponentWiring, selects the operator group on the user accounts
+        /// page and adds a user through its dialog, then commits. Returns the task's success, whether the page shows
+        /// the repository's groups, the page's validity before and after the new user is set to need a complex
+        /// password, whether the dialog closed, and the users the file then holds ("admin group?/login/full name").
+        /// </summary>
+        public string[] AddUserOnTheUserAccountsPage(string file, string logOn, string fullName)
         {
-            var user = new User { LogonName = logonName };
-            Users.Add(user);
-            return user;
-        }
+            RegisterCorePackages.Register();
+            TypeManager.RegisterPackages(typeof(AllegiantPackage).Assembly);
+            IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
+            string[] shown;
+            using (var storage = new StorageManager(new FileStorage()))
+            {
+                storage.Open(file);
+                using (var broker = new ObjectBroker(storage))
+                {
+                    broker.Transaction.Begin();
+                    new UserManagementPackage().Install(broker);
+                    ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
+                    var wiring = GartevoConfigurationManager.GetSection<WiringConfigSection>("WiringDef");
+                    var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
+                    provider.PushContext(wiring.ObjectDefinitions("Bootstrap", Condition.Allways));
+                    provider.PushContext(wiring.ObjectDefinitions("Authentication", Condition.Allways));
+                    ServiceProvider.GetObject<ConfigWizardCentralServerProxyInfo>("CentralServerProxyInfo").Credentials = new PasswordUserCredentials("Admin", string.Empty);
+                    bool managed = false;
+                    var task = new ManageWizardPagesTask();
+                    task.Done += (s, e) => managed = e.TaskResult.Succeeded;
+                    task.Run();
 
-        public void Open() { }
-        public bool IsOpen() => true;
-        public void Close() { }
-        public void Save() { }
-        public IDeviceManagement DeviceManagement => null;
-        public IEventAlarmManagement EventAlarmManagement => null;
-        public ILogicalTreeManagement LogicalTreeManagement => null;
-        public IRecordingManagement RecordingManagement => null;
-        public ISystemSettingsManagement SystemSettingsManagement => null;
+                    var page = ServiceProvider.GetObject<UserAccountsViewModel>("UserAccountsViewModel");
+                    var groups = page.UserGroupRoots.Single().UserGroups;
+                    var repositoryGroups = broker[typeof(UserGroupRootDataObject)].GetFirst<UserGroupRootDataObject>().UserGroups.Cast<UserGroupBaseDataObject>().Select(g => g.DisplayName);
+                    string group = broker[typeof(UserGroupOperatorDataObject)].GetFirst<UserGroupOperatorDataObject>().DisplayName;
+                    page.SelectedObject = groups.Single(g => g.ToString() == group);
+                    page.AddUserCommand.Execute(null);
+                    var dialog = (AddNewUserViewModel)page.PopUpDialog;
+                    dialog.LogOn = logOn;
+                    dialog.FullName = fullName;
+                    dialog.Accept.Execute(null);
+                    bool validBefore = page.IsValid;
+                    page.UserGroupRoots.Single().UserGroups.Single(g => g.ToString() == group).Users.Single(u => u.ToString() == logOn).UseComplexPassword = true;
+                    shown = new[] { managed.ToString(), groups.Select(g => g.ToString()).SequenceEqual(repositoryGroups).ToString(), validBefore + "/" + page.IsValid, (page.PopUpDialog == null).ToString() };
+                    broker.Transaction.Commit();
+                    ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
+                }
+            }
 
-        public class User : IUser
-        {
-            public string LogonName { get; set; }
-            public bool HasNewLogonPassword => false;
-            public string NewLogonPassword => null;
+            using (var storage = new StorageManager(new FileStorage()))
+            {
+                storage.Open(file);
+                using (var broker = new ObjectBroker(storage))
+                using (broker.Transaction.Begin())
+                {
+                    var users = broker[typeof(UserDataObject)].Cast<UserDataObject>()
+                        .Select(u => (u.UserGroup is UserGroupAdminDataObject) + "/" + u.LoginName + "/" + u.FullName).OrderBy(u => u);
+                    return shown.Concat(users).ToArray();
+                }
+            }
         }
     }
 
     public class UserAccountsPageTests
     {
         /// <summary>
-        /// The user accounts page, managed by its manager, selects the configuration's user group; its add-user dialog
-        /// creates the user entered in that group and closes; a user that must use a complex password and has none
-        /// makes the page invalid.
+        /// The user accounts page, as the wizard's ComponentWiring makes and manages it on the configuration API (162),
+        /// shows the configuration's user groups; its add-user dialog creates the user entered in the selected group of
+        /// the repository and closes; a user that must use a complex password and has none makes the page invalid.
         /// </summary>
         [Fact]
-        public void TheAddUserDialogCreatesTheUserInTheSelectedGroupAndAComplexPasswordUserWithoutOneIsInvalid()
+        public void TheAddUserDialogCreatesTheUserInTheSelectedGroupOfTheRepository()
         {
-            var configuration = new OneGroupConfiguration();
-            var proxyInfo = new ConfigWizardCentralServerProxyInfo { Credentials = new PasswordUserCredentials("admin", string.Empty) };
-            var page = new UserAccountsViewModel();
-            var dialog = new AddNewUserViewModel(null, proxyInfo);
-            new UserAccountsManager(page, dialog, configuration, proxyInfo, null).ManagePage();
+            string file = Path.Combine(Path.GetTempPath(), "cw140_" + Guid.NewGuid().ToString("N") + ".gartevo");
+            var domain = WizardDomain.Create(config => config);
 
-            page.AddUserCommand.Execute(null);
-            Assert.Same(dialog, page.PopUpDialog);
-            dialog.LogOn = "operator1";
-            dialog.Accept.Execute(null);
+            string[] shown = domain.AddUserOnTheUserAccountsPage(file, "operator1", "Olga Operator");
 
-            Assert.Equal("operator1", configuration.Users.Single().LogonName);
-            Assert.Null(page.PopUpDialog);
-            UserViewModel user = page.UserGroupRoots.Single().UserGroups.Single().Users.Single();
-            Assert.True(page.IsValid);
-            user.UseComplexPassword = true;
-            Assert.False(page.IsValid);
-            Assert.True(page.ShowErrorMessage);
+            Assert.Equal(new[] { "True", "True", "True/False", "True", "False/operator1/Olga Operator", "True/Admin/" }, shown);
         }
     }
 }
