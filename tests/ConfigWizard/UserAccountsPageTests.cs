@@ -8,6 +8,8 @@ using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks;
 using Ixdalin.Vms.ConfigWizard.Pages.UserAccounts;
 using Ixdalin.Vms.Core;
+using Ixdalin.Vms.Frontend.Shared.ConfigurationApi;
+using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.UserAccess;
 using ObjectRepository;
 using ObjectRepository.Packages;
 using ObjectRepository.Packages.Allegiant;
@@ -101,6 +103,50 @@ namespace Ixdalin.Tests.ConfigWizard
             string[] shown = domain.AddUserOnTheUserAccountsPage(file, "operator1", "Olga Operator");
 
             Assert.Equal(new[] { "True", "True", "True/False", "True", "False/operator1/Olga Operator", "True/Admin/" }, shown);
+        }
+
+        /// <summary>
+        /// The configuration API hands out one item per data object while it stays open, so the wizard's pages share
+        /// them; the groups the system makes are of kind None (the page's), a group made in the configuration is Normal
+        /// (the save task's); after Close and Open (as the save task reopens it) it hands out new items.
+        /// </summary>
+        [Fact]
+        public void TheConfigurationApiKeepsOneItemPerGroupUntilItIsReopened()
+        {
+            RegisterCorePackages.Register();
+            TypeManager.RegisterPackages(typeof(AllegiantPackage).Assembly);
+            IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
+            using (var storage = new StorageManager(new FileStorage()))
+            {
+                storage.Open(Path.Combine(Path.GetTempPath(), "cw162_" + Guid.NewGuid().ToString("N") + ".gartevo"));
+                using (var broker = new ObjectBroker(storage))
+                {
+                    broker.Transaction.Begin();
+                    new UserManagementPackage().Install(broker);
+                    var guards = new UserGroupDataObject();
+                    Helper.InitUserGroup(broker, "Guards", guards);
+                    broker[typeof(UserGroupRootDataObject)].GetFirst<UserGroupRootDataObject>().UserGroups.Add(guards);
+                    ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
+                    try
+                    {
+                        var context = new ConfigurationContext();
+                        var none = context.UserAccessManagement.UserGroupRoot.GetUserGroups(g => g.UserGroupType == UserGroupType.None).ToList();
+                        var normal = context.UserAccessManagement.UserGroupRoot.GetUserGroups(g => g.UserGroupType == UserGroupType.Normal).Cast<IUserGroup>().ToList();
+
+                        Assert.Equal(2, none.Count);
+                        Assert.Equal("Guards", normal.Single().DisplayName);
+                        Assert.Equal(none, context.UserAccessManagement.UserGroupRoot.GetUserGroups(g => g.UserGroupType == UserGroupType.None));
+                        context.Close();
+                        Assert.False(context.IsOpen());
+                        context.Open();
+                        Assert.NotSame(normal.Single(), context.UserAccessManagement.UserGroupRoot.GetUserGroups(g => g.UserGroupType == UserGroupType.Normal).Single());
+                    }
+                    finally
+                    {
+                        ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
+                    }
+                }
+            }
         }
     }
 }
