@@ -43,7 +43,7 @@ namespace Ixdalin.Vms.Config
       /// <param name="data">event data.</param>
       /// <returns>Returns true if state of class instance update is desired (i.e. data was updated).</returns>
       [RxEntryPoint]
-      public static bool Entry(Message msg, Object data)
+      public static bool Entry(Ixdalin.RuntimeExtension.Message msg, Object data)
       {
          // All host messages are routed through the single static instance, which dispatches to
          // OnLoad and OnUnload.

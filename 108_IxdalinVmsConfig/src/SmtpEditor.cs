@@ -14,6 +14,9 @@ using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.Smtp;
 using ObjectRepository.Toolkit;
 using Resources = Ixdalin.Vms.Config.Resource.Resources;
+using IDeviceEditor = Ixdalin.HostApplication.Api.IDeviceEditor;
+using EditorActionResult = Ixdalin.HostApplication.Api.EditorActionResult;
+using MessageBox = Ixdalin.HostApplication.GuiHost.MessageBox;
 
 namespace Ixdalin.Vms.Config
 {

@@ -12,6 +12,8 @@ namespace Ixdalin.Vms.Config
     {
         private readonly Dictionary<Type, IDeviceEditor> editors = new Dictionary<Type, IDeviceEditor>();
 
+        private readonly Dictionary<string, string> namedEditors = new Dictionary<string, string>();
+
         public static EditorProviderFactory Instance { get; } = new EditorProviderFactory();
 
         public void RegisterProvider(Type type, IDeviceEditor editor)
@@ -19,11 +21,25 @@ namespace Ixdalin.Vms.Config
             editors[type] = editor;
         }
 
+        /// <summary>
+        /// Registers an editor by names (the node object's full type name, the editor's assembly-qualified
+        /// type name): the editor is made when a node of that type is first shown.
+        /// </summary>
+        public void RegisterProvider(string typeName, string editorTypeName)
+        {
+            namedEditors[typeName] = editorTypeName;
+        }
+
         /// <summary>The editor registered for the type; null if there is none.</summary>
         public IDeviceEditor Editor(Type type)
         {
             IDeviceEditor editor;
-            editors.TryGetValue(type, out editor);
+            string editorTypeName;
+            if (!editors.TryGetValue(type, out editor) && namedEditors.TryGetValue(type.FullName, out editorTypeName))
+            {
+                editor = (IDeviceEditor)Activator.CreateInstance(Type.GetType(editorTypeName, true));
+                editors[type] = editor;
+            }
             return editor;
         }
     }

@@ -22,6 +22,20 @@ namespace Ixdalin.Vms.Config
     {
         public static HierarchicalType2MultiMenuProviderMap MenuProvider { get; } = HierarchicalType2MultiMenuProviderMap.CreateForDeviceTree();
 
+        /// <summary>
+        /// Raised (sender: the object) before an object is removed from the device tree; a handler that sets
+        /// Cancel keeps it.
+        /// </summary>
+        public static event System.ComponentModel.CancelEventHandler BeforeRemoveEvent;
+
+        /// <summary>Asks the handlers of <see cref="BeforeRemoveEvent"/>; true if the object may be removed.</summary>
+        public static bool RaiseBeforeRemoveEvent(object removed)
+        {
+            var e = new System.ComponentModel.CancelEventArgs();
+            BeforeRemoveEvent?.Invoke(removed, e);
+            return !e.Cancel;
+        }
+
         /// <summary>Raised when a menu has changed the configuration, so that the tree shows it.</summary>
         public static event SubsetNeedUpdateHandler SubsetNeedUpdate;
 

@@ -9,6 +9,10 @@ namespace Ixdalin.HostApplication.Api
     public enum EditorActionResult
     {
         Success,
+
+        Ok,
+
+        CancelError,
     }
 
     /// <summary>
