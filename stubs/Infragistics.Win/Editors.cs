@@ -186,8 +186,11 @@ namespace Infragistics.Win.UltraWinEditors
     }
 
     /// <summary>Shows its items as radio buttons; the checked one is the set's value.</summary>
-    public class UltraOptionSet : Panel
+    public class UltraOptionSet : Panel, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
+
         private readonly AppearanceHolder appearance;
         private readonly OptionItems items;
         private int checkedIndex = -1;

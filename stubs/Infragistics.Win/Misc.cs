@@ -74,8 +74,11 @@ namespace Infragistics.Win.Misc
         }
     }
 
-    public class UltraGroupBox : GroupBox
+    public class UltraGroupBox : GroupBox, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
+
         private readonly AppearanceHolder appearance;
 
         public UltraGroupBox()
