@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Ixdalin.Cctv.VideoApi.Detection;
 using Ixdalin.Cctv.VideoApi.Device;
-using Ixdalin.HostApplication;
+using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Vms.Config.DeviceFactory;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities;
 using Infragistics.Win.Misc;

@@ -1,4 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Vms.Config.DeviceFactory;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinTree;
@@ -88,7 +89,7 @@ namespace Ixdalin.Vms.Config.TooltipProvider
             if(treeNode.Tag is IDibosDevice)
             {
                 var dibosDevice = (IDibosDevice)treeNode.Tag;
-                if (dibosDevice.DibosState == DibosStateEnum.CMSAVAILABLE_DIBOSNOTSUPPORTED)
+                if (dibosDevice.DibosState == DibosStateEnum.Warn)
                 {
                     toolTipText += Resource.DescriptorSeparator + Resource.DibosWarning;
                 }
@@ -108,7 +109,7 @@ namespace Ixdalin.Vms.Config.TooltipProvider
                 BaseVrmDataObject vrmDataObject = (BaseVrmDataObject)treeNode.Tag;
                 // Upgrade and migration warnings show only for authenticated recorders, and the
                 // upgrade warning takes precedence over migration.
-                if (vrmDataObject.CanAuthenticate == AuthenticationState.AUTHENTICATED)
+                if (vrmDataObject.CanAuthenticate == AuthenticationState.Ok)
                 {
                     if (vrmDataObject.HasWrongVersion)
                     {
@@ -127,7 +128,7 @@ namespace Ixdalin.Vms.Config.TooltipProvider
             }
 
             VcsStreamingGatewayDataObject vcsStreamingGateway = treeNode.Tag as VcsStreamingGatewayDataObject;
-            if(vcsStreamingGateway != null && vcsStreamingGateway.CanAuthenticate == AuthenticationState.AUTHENTICATED)
+            if(vcsStreamingGateway != null && vcsStreamingGateway.CanAuthenticate == AuthenticationState.Ok)
             {
                 // In a Power Viewer configuration the gateway upgrade warning is never shown.
                 if(!isPowerViewerConfiguration && vcsStreamingGateway.HasWrongVersion)

@@ -9,6 +9,8 @@ namespace Ixdalin.Vms.Frontend.Shared.RcppCapabilities
         None,
         Decoder,
         Encoder,
-        Codecs
+        Codecs,
+        TlsConnecction,
+        RcppLogin
     }
 }

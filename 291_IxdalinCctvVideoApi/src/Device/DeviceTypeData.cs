@@ -14,6 +14,15 @@ namespace Ixdalin.Cctv.VideoApi.Device
         public string ProgId { get; set; }
 
         public string Description { get; set; }
+
+        /// <summary>The chip set name (248's ChipSet) of the type; empty or "None" when it has none.</summary>
+        public string DeviceFamily { get; set; }
+
+        /// <summary>The dual recording capability name (GenericRecordingCapabilityEnum); empty when not available.</summary>
+        public string DualRecordingCapability { get; set; }
+
+        /// <summary>The platform name (GenericDevicePlatformEnum).</summary>
+        public string Platform { get; set; }
     }
 
     /// <summary>
@@ -29,9 +38,10 @@ namespace Ixdalin.Cctv.VideoApi.Device
     }
 
     /// <summary>
-    /// The device types added to it.
+    /// The device types added to it. As an enum translator it names a type id by its type (an id it does not hold
+    /// by its number, as Enum.ToString names an undefined value).
     /// </summary>
-    public class DeviceTypeDataTranslator : IDeviceTypeDataTranslator
+    public class DeviceTypeDataTranslator : IDeviceTypeDataTranslator, Detection.IDeviceEnumTranslator
     {
         private readonly List<DeviceTypeData> deviceTypes = new List<DeviceTypeData>();
 
@@ -47,6 +57,11 @@ namespace Ixdalin.Cctv.VideoApi.Device
         {
             data = deviceTypes.Find(d => d.DeviceType == deviceType);
             return data != null;
+        }
+
+        public string GetEnumString(int deviceTypeId)
+        {
+            return TryGetDataById(deviceTypeId, out DeviceTypeData data) ? data.DeviceType : deviceTypeId.ToString();
         }
 
         public IEnumerable<DeviceTypeData> GetAllData()
