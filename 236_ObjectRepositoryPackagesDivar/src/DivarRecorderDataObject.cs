@@ -62,6 +62,11 @@ namespace ObjectRepository.Packages.Divar
 		{
 			get { return Ixdalin.Cctv.DeviceApi.StreamingProtocol.Tcp; }
 		}
+		/// <summary>The recorder's user name and password, as the video SDK connects with them.</summary>
+		public System.Net.NetworkCredential Credentials
+		{
+			get { return new System.Net.NetworkCredential(UserName, UserPassword); }
+		}
 		public string ConnectionString
         {
             get { return string.Format("{0}://{1}:{2}@{3}", Protocol, UserName, UserPassword, NetworkAddress); }

@@ -54,7 +54,7 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Factories
 
 			var credentialProvider = new CredentialProvider(
 				new PasswordUserCredentials(authenticationData[0].UserName, authenticationData[0].Password),
-				AuthApplicationType.Configclient);
+				AuthApplicationType.ConfigClient);
 
 			// The mode delegate is read on every call, so each client follows the current mode
 			// rather than the mode at construction time.

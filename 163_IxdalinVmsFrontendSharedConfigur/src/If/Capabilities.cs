@@ -7,6 +7,10 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities
     public interface IDeviceCapabilities
     {
         IDeviceCapabilities Clone();
+
+        bool BelongsToSameDeviceCategory(GenericCapabilities capabilities);
+
+        CanCopyFromResult CanCopyFrom(GenericCapabilities capabilities, ICapabilitiesDefaultDataProvider dataProvider);
     }
 
     public interface ISubDeviceCapabilities

@@ -7,7 +7,7 @@ namespace ObjectRepository.Packages.VideoSDK
     /// <summary>
     /// A device the video SDK connects to: the connection string, the SDK proxy (ProgId) and the protocols to connect with.
     /// </summary>
-    public interface VideoSDKConnectable
+    public interface VideoSDKConnectable : Ixdalin.Cctv.DeviceApi.INetworkDevice
     {
         string ConnectionString { get; }
 

@@ -60,7 +60,7 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Updater
 
                     // Failed reads, and reads returning null capabilities, leave
                     // CanUpdateCapabilities false and Capabilities unset.
-                    if (capabilities == null || result == RetrieveResult.Failed)
+                    if (capabilities == null || result == RetrieveResult.DeviceAuthenticationFailed || result == RetrieveResult.NoMatch)
                     {
                         Logger.InfoFormat(
                             "Retrieving capabilities failed for {0} ({1}). Result: {2}",
@@ -68,7 +68,7 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Updater
                             connectable?.NetworkAddress,
                             result);
                     }
-                    else if (result == RetrieveResult.DevicesDoesNotSupportUpdateCapabilities ||
+                    else if (result == RetrieveResult.NotSupported ||
                              !currentCapabilities.BelongsToSameDeviceCategory(capabilities))
                     {
                         Logger.InfoFormat(
@@ -83,7 +83,7 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Updater
                         // Yes, leaves the update unavailable even though Capabilities is still
                         // set.
                         var canCopyCapabilityFrom =
-                            result == RetrieveResult.Successful &&
+                            result == RetrieveResult.Success &&
                             currentCapabilities.CanCopyFrom(capabilities, VcsDeviceFactory) == CanCopyFromResult.Yes;
 
                         checkResult.CanUpdateCapabilities = canCopyCapabilityFrom;
