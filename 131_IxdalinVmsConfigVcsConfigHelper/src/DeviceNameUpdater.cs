@@ -7,7 +7,7 @@ using Ixdalin.VideoSDK;
 using Ixdalin.VideoSDK.Device;
 using Ixdalin.VideoSDK.GCALib;
 using Ixdalin.VideoSDK.Live;
-using ObjectRepository.Packages.DiBos;
+using ObjectRepository.Packages.Dibos;
 using ObjectRepository.Packages.RecordingSettings;
 using ObjectRepository.Packages.Trees;
 using ObjectRepository.Packages.Vcs;

@@ -17,6 +17,14 @@ namespace Vcs.RcpPlus
     }
 
     /// <summary>Command codes of the recording manager's configuration commands (cast to OpCode).</summary>
+    /// <summary>The RCP+ password levels a client authenticates with.</summary>
+    public enum PasswordLevel : ushort
+    {
+        live = 1,
+        user = 2,
+        service = 3,
+    }
+
     public enum CommandCode : uint
     {
         CONFIG_VRM_LUN_FORMAT_STRT = 0x0C000D01,

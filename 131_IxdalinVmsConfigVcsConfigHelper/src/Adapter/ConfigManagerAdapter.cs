@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.HostApplication.GuiHost;
+using EditorActionResult = Ixdalin.HostApplication.Api.EditorActionResult;
 using Ixdalin.Net;
 using Ixdalin.StoreManagerUI;
 using Ixdalin.Vms.Client.Shared.ErrorHandling;
