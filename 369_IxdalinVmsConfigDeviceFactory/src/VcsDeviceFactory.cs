@@ -170,6 +170,62 @@ namespace Ixdalin.Vms.Config.DeviceFactory
             return encoder;
         }
 
+        /// <summary>
+        /// Gives a configured decoder new name, address, credentials and the capabilities read from it: its type and
+        /// volume setting, one channel per video output (numbered from 1; a new channel is named like the decoder, as
+        /// 224's VcsPackage names its first one) supporting the read layouts (a layout kept keeps its configured flag,
+        /// a new one is configured), and as many alarm inputs, relays, audio channels and serial ports as it reports.
+        /// </summary>
+        public void ChangeDecoder(VcsDecoderDeviceDataObject decoder, string displayName, string networkAddress, string userName, string password, DecoderCapabilities capabilities)
+        {
+            decoder.DisplayName = displayName;
+            decoder.NetworkAddress = networkAddress;
+            decoder.UserName = userName;
+            decoder.Password = password;
+            decoder.DeviceType = capabilities.HardwareId;
+            decoder.FriendlyName = capabilities.DeviceType;
+            decoder.SupportsVolumeSetting = capabilities.SupportsVolumeSetting;
+
+            Resize(decoder.DecoderChannels, capabilities.NumberOfVideoOutputs, c => ((VcsDecoderChannelDataObject)c).MonitorNumber,
+                n => new VcsDecoderChannelDataObject { MonitorNumber = n, Parent = decoder, DisplayName = displayName });
+            foreach (VcsDecoderChannelDataObject channel in decoder.DecoderChannels.Cast<VcsDecoderChannelDataObject>().ToList())
+            {
+                var codes = channel.MonitorNumber <= capabilities.SupportedLayouts.Length ? capabilities.SupportedLayouts[channel.MonitorNumber - 1] ?? new int[0] : new int[0];
+                foreach (var layout in channel.SupportedLayouts.Cast<DecoderLayoutDataObject>().Where(l => !codes.Contains(l.LayoutCode)).ToList())
+                {
+                    channel.SupportedLayouts.Remove(layout);
+                }
+                foreach (var code in codes.Where(c => !channel.SupportedLayouts.Cast<DecoderLayoutDataObject>().Any(l => l.LayoutCode == c)).ToList())
+                {
+                    channel.SupportedLayouts.Add(new DecoderLayoutDataObject(code, true));
+                }
+            }
+            Resize(decoder.Inputs, capabilities.NumberOfAlarmInputs, i => ((VcsDecoderInputDataObject)i).InputNumber,
+                n => new VcsDecoderInputDataObject { InputNumber = n, DisplayName = string.Format("Input {0} ({1})", n, networkAddress) });
+            Resize(decoder.Relays, capabilities.NumberOfRelays, r => ((VcsDecoderRelayDataObject)r).RelayNumber,
+                n => new VcsDecoderRelayDataObject { RelayNumber = n, DisplayName = string.Format("Relay {0} ({1})", n, networkAddress) });
+            Resize(decoder.AudioDevices, capabilities.NumberOfAudioInputs, a => ((VcsAudioDataObject)a).AudioNumber,
+                n => new VcsAudioDataObject { AudioNumber = n, DisplayName = string.Format("Audio {0} ({1})", n, networkAddress) });
+            Resize(decoder.SerialPorts, capabilities.NumberOfSerialPorts, p => ((VcsSerialPortDataObject)p).Port,
+                n => new VcsSerialPortDataObject(string.Format("Serial port {0} ({1})", n, networkAddress)) { Port = n });
+        }
+
+        /// <summary>Keeps the members numbered 1 to count, removes the others and adds the missing numbers.</summary>
+        private static void Resize<T>(ICollection<T> members, int count, Func<T, int> number, Func<int, T> create)
+        {
+            foreach (var member in members.Cast<T>().Where(m => number(m) < 1 || number(m) > count).ToList())
+            {
+                members.Remove(member);
+            }
+            for (int n = 1; n <= count; n++)
+            {
+                if (!members.Cast<T>().Any(m => number(m) == n))
+                {
+                    members.Add(create(n));
+                }
+            }
+        }
+
         /// <summary>Holds back the created-device notifications (nested calls count).</summary>
         public void SuspendEventNotification()
         {
