@@ -1,13 +1,13 @@
 namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video
 {
     /// <summary>
-    /// Hidden means the additional data area is not shown; the other two values give the
+    /// None means the additional data area is not shown; the other two values give the
     /// orientation of the visible area.
     /// </summary>
     public enum AreaVisibility
     {
-        Hidden,
-        VisibleVertical,
-        VisibleHorizontal,
+        None,
+        RightSide,
+        Below,
     }
 }

@@ -81,5 +81,11 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent
                 (Int32)(
                 (Math.Log((1000d / WPmille), 2d)/Math.Log(zoomBasePar, 2d)) + 0.5);
         }
+
+        /// <summary>A copy, which a pane puts back after its stream was reconnected.</summary>
+        public CameoViewState Clone()
+        {
+            return (CameoViewState)this.MemberwiseClone();
+        }
     }
 }

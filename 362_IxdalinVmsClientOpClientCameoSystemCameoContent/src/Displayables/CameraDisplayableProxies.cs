@@ -40,8 +40,8 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables
     /// <summary>Kept by the proxy: each pane showing the camera has its own.</summary>
     public bool TranscodedEnabled { get; set; }
 
-    /// <summary>Kept by the proxy; the optimal stream until a stream is chosen for the pane.</summary>
-    public StreamSelector LiveStreamNumber { get; set; } = new StreamSelector();
+    /// <summary>Kept by the proxy; null until a stream is chosen for the pane (the workstation's stream is shown).</summary>
+    public StreamSelector LiveStreamNumber { get; set; }
   }
 
   /// <summary>
@@ -61,7 +61,7 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables
     /// <summary>The pane shows the camera's video transcoded.</summary>
     bool TranscodedEnabled { get; set; }
 
-    /// <summary>The live stream the pane shows.</summary>
+    /// <summary>The live stream chosen for the pane; null for the workstation's configured stream.</summary>
     StreamSelector LiveStreamNumber { get; set; }
   }
 }

@@ -92,6 +92,16 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrArchivePlayer
 		}
 
 		/// <summary>
+		/// After the log-on's wiring is pushed, makes the object of the component wiring that works only through the
+		/// events it subscribes to: the panes' playback state image controller.
+		/// </summary>
+		protected override void Authenticated()
+		{
+			base.Authenticated();
+			ServiceProvider.GetObject<object>("ArchivePlayerCameoStateImageController");
+		}
+
+		/// <summary>
 		/// Decoders and video components load before settings and forms, since the forms built by
 		/// the base start may need them.
 		/// </summary>
