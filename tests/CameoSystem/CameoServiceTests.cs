@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Ixdalin.Cctv.DeviceApi;
+using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.DeviceControl;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using ObjectRepository.Packages;
 using ObjectRepository.Packages.Vcs;
 using Xunit;
@@ -21,12 +25,14 @@ namespace Ixdalin.Tests.CameoSystem
         internal static ICameoContent VideoContent(ICameoDisplayable displayable) =>
             Answering.Of<IVideoCameoContent>(new Dictionary<string, Func<object[], object>> { ["get_CameoDisplayable"] = a => displayable });
 
-        internal static Shown Camera(string name)
+        internal static VcsCameraDataObject CameraObject(string name)
         {
             RegisterCorePackages.Register();
             global::ObjectRepository.TypeSystem.TypeManager.RegisterPackages(typeof(VcsPackage).Assembly);
-            return new Shown(new VcsCameraDataObject(new VcsEncoderDeviceDataObject { NumEncoderStreams = 2 }) { DisplayName = name });
+            return new VcsCameraDataObject(new VcsEncoderDeviceDataObject { NumEncoderStreams = 2 }) { DisplayName = name };
         }
+
+        internal static Shown Camera(string name) => new Shown(CameraObject(name));
 
         private Space Register(int monitorNr)
         {
@@ -42,9 +48,15 @@ namespace Ixdalin.Tests.CameoSystem
             spaces.ForEach(CameoService.UnregisterCameoSpace);
         }
 
+        /// <summary>What a pane shows of a camera is made as the operator client wires it (243's ComponentWiring).</summary>
         [Fact]
         public void ACameraPutIntoAPaneIsFoundThereAndFollowsTheSelection()
         {
+            var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
+            var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
+            ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
+            var factory = ServiceProvider.GetObject<ICameoDisplayableProxyFactory>("CameoDisplayableProxyFactory");
+            VcsCameraDataObject entrance = CameraObject("Entrance");
             Space space = Register(2);
             Pane pane = space[3];
             var seen = new List<string>();
@@ -56,11 +68,13 @@ namespace Ixdalin.Tests.CameoSystem
             CameoService.SelectedCameoChanged += selected;
             try
             {
-                pane.Displayable = Camera("Entrance");
+                pane.Displayable = factory.CreateCameoDisplayable(entrance);
                 ICameoContent first = pane.Content;
                 CameoService.SelectedCameo = pane;
-                pane.Displayable = Camera("Hall");
+                pane.Displayable = factory.CreateCameoDisplayable(CameraObject("Hall"));
 
+                Assert.Equal("Entrance", first.CameoDisplayable.DisplayName);
+                Assert.Same(entrance, first.CameoDisplayable.Extract<ICamera>());
                 Assert.Same(pane, CameoService.FindCameo(pane.Content));
                 Assert.Null(CameoService.FindCameo(first));
                 Assert.Same(pane, CameoService.FindCameo(pane.ID));
