@@ -23,7 +23,8 @@ namespace Ixdalin.Vms.Server
     /// <summary>
     /// The server's event/action engine: on start it asks the event actors (named in the wiring,
     /// separated by ';') for the actions of the event setting of each event of each device of the
-    /// event manager (the device's own mapping, else the event state's default setting), and
+    /// event manager (the device's own mapping, else the event state's default setting; the same for
+    /// its alarm setting), and
     /// performs them on each event the event manager raises while their schedule is active: each
     /// action goes to the actors until one of them performs it.
     /// </summary>
@@ -89,7 +90,9 @@ namespace Ixdalin.Vms.Server
 
                         var schedules = new[] { eventSetting.AlarmSchedule, eventSetting.LogSchedule, eventSetting.ScriptSchedule }.Where(schedule => schedule != null)
                             .Select(schedule => schedule.Id).Distinct().ToDictionary(id => id, id => scheduleMgr.GetSchedule(id));
-                        var actions = actors.SelectMany(actor => actor.GetActions(new EventSettingData(eventSetting), null, null, schedules, binding.EventType.EventTypeId, device.Id)).ToList();
+                        var alarmSetting = mapping != null && mapping.AlarmSetting != null ? mapping.AlarmSetting : condition.DefaultAlarmSettingItem;
+                        var alarmSettingData = alarmSetting != null ? new AlarmSettingData(alarmSetting) : null;
+                        var actions = actors.SelectMany(actor => actor.GetActions(new EventSettingData(eventSetting), alarmSettingData, null, schedules, binding.EventType.EventTypeId, device.Id)).ToList();
                         if (actions.Count > 0)
                         {
                             eventActions[new EventSignature(binding, string.IsNullOrEmpty(condition.StateCondition) ? null : condition.StateCondition, device)] = actions;
@@ -209,6 +212,16 @@ namespace Ixdalin.Vms.Server
             {
                 get { return item.ReferencedScriptlet; }
             }
+        }
+
+        private sealed class AlarmSettingData : IAlarmSettingItemData
+        {
+            public AlarmSettingData(AlarmSettingItem item)
+            {
+                AlarmSettingItem = item;
+            }
+
+            public AlarmSettingItem AlarmSettingItem { get; }
         }
 
         private sealed class ScriptData : IScriptData

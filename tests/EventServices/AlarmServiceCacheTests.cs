@@ -67,7 +67,7 @@ namespace Ixdalin.Tests.EventServices
         {
             var camera = new Camera();
             var setting = new AlarmSettingItem { Title = "Intruder", Priority = 3 };
-            index.EventActions.Add(new EventSignature(Motion, null, camera), new List<IEventAction> { new AlarmAction(setting) });
+            index.EventActions.Add(new EventSignature(Motion, null, camera), new List<IEventAction> { new AlarmAction(null, Guid.Empty, null, setting) });
             var cache = CreateCache();
 
             cache.Invalidate();
@@ -84,8 +84,8 @@ namespace Ixdalin.Tests.EventServices
             var camera = new Camera();
             var setting = new AlarmSettingItem { Title = "Intruder" };
             var other = new AlarmSettingItem { Title = "Signal lost" };
-            index.EventActions.Add(new EventSignature(Motion, null, camera), new List<IEventAction> { new AlarmAction(setting) });
-            index.EventActions.Add(new EventSignature(Signal, "Monday", camera), new List<IEventAction> { new AlarmAction(setting), new AlarmAction(other) });
+            index.EventActions.Add(new EventSignature(Motion, null, camera), new List<IEventAction> { new AlarmAction(null, Guid.Empty, null, setting) });
+            index.EventActions.Add(new EventSignature(Signal, "Monday", camera), new List<IEventAction> { new AlarmAction(null, Guid.Empty, null, setting), new AlarmAction(null, Guid.Empty, null, other) });
             var cache = CreateCache();
 
             cache.Invalidate();

@@ -29,6 +29,7 @@ namespace Ixdalin.Vms.Server.DataStorage.DataObjects
     /// <summary>The alarm setting of an event of a device.</summary>
     public interface IAlarmSettingItemData
     {
+        AlarmSettingItem AlarmSettingItem { get; }
     }
 
     /// <summary>A script of the configuration.</summary>

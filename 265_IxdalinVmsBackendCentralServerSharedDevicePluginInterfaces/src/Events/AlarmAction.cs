@@ -1,3 +1,5 @@
+using System;
+using Ixdalin.Vms.Shared.ScheduleManagerService;
 using ObjectRepository.Packages.EventsAndAlarms;
 
 namespace Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Events
@@ -10,11 +12,13 @@ namespace Ixdalin.Vms.Backend.CentralServer.Shared.DevicePluginInterfaces.Events
     }
 
     /// <summary>
-    /// The action of an event setting that raises an alarm of the alarm setting AlarmSetting.
+    /// The action of an event setting that raises an alarm of the alarm setting AlarmSetting while the alarm schedule
+    /// is active.
     /// </summary>
-    public class AlarmAction : IEventAction
+    public class AlarmAction : EventAction
     {
-        public AlarmAction(AlarmSettingItem alarmSetting)
+        public AlarmAction(ISchedule scheduleDevice, Guid eventSettingId, IEventDataCondition dataCondition, AlarmSettingItem alarmSetting)
+            : base(scheduleDevice, eventSettingId, dataCondition)
         {
             AlarmSetting = alarmSetting;
         }
