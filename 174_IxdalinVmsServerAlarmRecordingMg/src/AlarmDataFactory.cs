@@ -7,6 +7,7 @@ using Ixdalin.Vms.Shared.AdditionalData;
 using Ixdalin.Vms.Shared.AdditionalData.Support;
 using Ixdalin.Vms.Shared.Alarms.AlarmInterfaces;
 using Ixdalin.Vms.Shared.Events.EventInterfaces;
+using Ixdalin.Vms.Shared.ScheduleManagerService;
 using ObjectRepository;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Nvr;
@@ -197,7 +198,7 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
             foreach (RecordingScheduleDataObject schedule in scheduleExtent)
             {
                 var device = this.eventManager.GetDevice(schedule.Id) as ISchedule;
-                if (device != null && device.ScheduleState == ScheduleState.Active)
+                if (device != null && device.IsActive(DateTime.UtcNow) > 0)
                 {
                     return schedule.Id;
                 }

@@ -43,6 +43,10 @@ namespace Ixdalin.Vms.Core
     /// </summary>
     public interface IRecordingCtrl
     {
+        /// <summary>Starts the alarm recording of the camera with the alarm's data (protected if asked).</summary>
+        bool StartAlarmRecording(bool protect, AlarmData data, Guid triggeringEventId);
+
+        bool StopAlarmRecording();
     }
 
     /// <summary>

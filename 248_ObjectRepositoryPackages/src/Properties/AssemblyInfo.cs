@@ -15,3 +15,6 @@ using System.Runtime.CompilerServices;
 
 // The configuration client's network address validator tells NVRs apart by the package's internal NVR types.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator.Imp")]
+
+// The alarm recording manager (174) tells NVR cameras apart by the package's internal NVR type.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Server.AlarmRecordingMgr")]

@@ -13,7 +13,18 @@ namespace Ixdalin.Vms.Infrastructure.Threading.Async
             PartitionedThreadPool = new PartitionedThreadPool(name, 1);
         }
 
+        /// <summary>As above, with a queue of at most maxQueueLength actions and what happens past it.</summary>
+        public OrderedExecution(string name, int maxQueueLength, QueueOverflowStrategy overflowStrategy)
+        {
+            PartitionedThreadPool = new PartitionedThreadPool(name, 1, new ThreadPoolPolicy(new ThreadPoolQueuePolicy(maxQueueLength, overflowStrategy)));
+        }
+
         public PartitionedThreadPool PartitionedThreadPool { get; }
+
+        public bool WaitForOutstandingWorkCompleted(int millisecondsTimeout)
+        {
+            return PartitionedThreadPool.WaitForOutstandingWorkCompleted(millisecondsTimeout);
+        }
 
         public void Add(Action action)
         {

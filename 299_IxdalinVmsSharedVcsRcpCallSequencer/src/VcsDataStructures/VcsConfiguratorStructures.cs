@@ -232,3 +232,20 @@ namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer.VcsDataStructures
         }
     }
 }
+
+namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer.VcsDataStructures
+{
+    /// <summary>The answer to a firmware version read: whether it succeeded and the version read.</summary>
+    public class VcsFirmwareReadResponse
+    {
+        public VcsFirmwareReadResponse(bool success, VcsEncoderFirmwareVersion.Version firmwareVersion)
+        {
+            Success = success;
+            FirmwareVersion = firmwareVersion;
+        }
+
+        public bool Success { get; }
+
+        public VcsEncoderFirmwareVersion.Version FirmwareVersion { get; }
+    }
+}
