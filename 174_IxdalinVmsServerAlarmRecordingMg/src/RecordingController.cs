@@ -90,7 +90,7 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
                 PostAlarmTime = setting.PostalarmDuration,
                 UntilStateChange = setting.RecordingTime == (int)RecordingTime.UntilStateChange,
                 DeviceId = triggeringEvent.Device.Id,
-                EventTypeId = triggeringEvent.EventTypeId,
+                EventTypeIdString = triggeringEvent.EventTypeIdString,
                 TriggeringEventId = triggeringEvent.Id
             };
             foreach (var item in cameras)
@@ -143,7 +143,7 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
             lock (runningRecordings)
             {
                 ended = runningRecordings.Values.Where(entry => entry.UntilStateChange && entry.TriggeringEventId != eventObj.Id
-                    && entry.DeviceId == eventObj.Device.Id && entry.EventTypeId == eventObj.EventTypeId).ToArray();
+                    && entry.DeviceId == eventObj.Device.Id && entry.EventTypeIdString == eventObj.EventTypeIdString).ToArray();
             }
 
             foreach (var entry in ended)

@@ -32,7 +32,7 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
 
         public Guid DeviceId { get; set; }
 
-        public Guid EventTypeId { get; set; }
+        public string EventTypeIdString { get; set; }
 
         public Guid TriggeringEventId { get; set; }
 
