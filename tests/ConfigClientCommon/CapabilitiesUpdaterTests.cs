@@ -25,8 +25,9 @@ namespace Ixdalin.Tests.ConfigClientCommon
             global::ObjectRepository.TypeSystem.TypeManager.RegisterPackages(typeof(VcsPackage).Assembly);
         }
 
-        // A refresh that checks capabilities first makes the refresh dialog's view model through the UI dispatcher
-        // (Dispatcher.Invoke(Action)), which Mono's WindowsBase does not hold; that path is not tested here.
+        // A refresh that checks capabilities first makes the refresh dialog's view model synchronously through the UI
+        // dispatcher, which Mono's WindowsBase does not implement (Dispatcher.Invoke throws NotImplementedException);
+        // that path is not tested here.
         [Fact]
         public void A_refresh_that_does_not_ask_for_capabilities_checks_no_device()
         {

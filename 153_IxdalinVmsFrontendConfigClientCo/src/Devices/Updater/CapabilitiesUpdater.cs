@@ -160,7 +160,9 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Updater
             {
                 // The view model is created synchronously on the UI thread, so it exists before
                 // any later InvokeAsync shows the dialog with it.
-                dispatcher.Invoke(new Action(
+                // Passed as Delegate: Mono's WindowsBase has no Invoke(Action), and the method would not even compile
+                // (JIT) there for a ping that asks for no capabilities.
+                dispatcher.Invoke((Delegate)new Action(
                     () => { viewModel = refreshDevicesViewModelFactory.CreateRefreshDevicesViewModel(this); }));
 
                 DeviceDetectionStarted?.Invoke(this, new DeviceDetectionStartedEventArgs(e.DeviceCount));
