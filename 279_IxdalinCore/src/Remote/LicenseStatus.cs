@@ -16,5 +16,11 @@ namespace Ixdalin.Core.Remote
 
         /// <summary>How many of the package are activated.</summary>
         public int Count;
+
+        /// <summary>The package's type number, the key of its entry in a licence bundle info.</summary>
+        public string TypeNumber;
+
+        /// <summary>The package's readable name.</summary>
+        public string Name;
     }
 }
