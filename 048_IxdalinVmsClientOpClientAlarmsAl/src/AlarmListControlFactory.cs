@@ -33,7 +33,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl
             // Before Create has run, callers get a fresh NullAlarmListControl each time. Values
             // set on it and handlers attached to it are not kept and do not reach the later real
             // control.
-            get { return alarmListControl ?? new NullAlarmListControl(); }
+            get { return (IAlarmListControl)alarmListControl ?? new NullAlarmListControl(); }
         }
 
         /// <summary>

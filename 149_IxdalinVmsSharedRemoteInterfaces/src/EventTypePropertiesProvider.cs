@@ -4,6 +4,7 @@ using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Core.EventTreeDefines;
 using Ixdalin.Vms.Core.IntrusionPanel;
 using Ixdalin.Vms.Core.ScriptInterfaces;
+using ISchedule = Ixdalin.Vms.Shared.ScheduleManagerService.ISchedule;
 
 namespace Ixdalin.Vms.Shared.RemoteInterfaces.SharedEnums
 {

@@ -1377,6 +1377,12 @@ namespace Infragistics.Win.UltraWinGrid
             grid.RefreshView();
         }
 
+        /// <summary>Moves a row; the stand-in raises no row events, so fireEvents changes nothing.</summary>
+        public void Move(UltraGridRow row, int index, bool fireEvents)
+        {
+            Move(row, index);
+        }
+
         /// <summary>Moves a row to another position in display order.</summary>
         public void Move(UltraGridRow row, int index)
         {

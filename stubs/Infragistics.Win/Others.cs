@@ -323,6 +323,7 @@ namespace Infragistics.Win.UltraWinDock
         public DefaultableBoolean AllowClose { get; set; }
         public DefaultableBoolean ShowCaption { get; set; }
         public PaneDoubleClickAction DoubleClickAction { get; set; }
+        public Appearance TabAppearance { get; } = new Appearance();
         public Appearance Appearance { get; set; } = new Appearance();
         public Appearance SelectedTabAppearance { get; set; } = new Appearance();
     }
@@ -378,6 +379,12 @@ namespace Infragistics.Win.UltraWinDock
         }
 
         private bool closed;
+    }
+
+    /// <summary>The window that hosts the control of a docked pane.</summary>
+    public class DockableWindow : Control
+    {
+        public DockableControlPane Pane { get; set; }
     }
 
     public class DockableGroupPane : DockablePaneBase

@@ -49,6 +49,8 @@ namespace Ixdalin.Tests.ClientAlarms
         public string EventDetailsText => "";
         public int DescriptorKey => 1;
         public AlarmItemDescriptor Descriptor { get; } = new AlarmItemDescriptor { Title = "Door", Priority = 1 };
+        public int EventType => (int)Vms.Shared.WebServices.Contracts.EventsAndStates.StateEventType.Digital;
+        public Vms.Frontend.OpClient.Wcf.AdditionalDataEntry[] GetAdditionalData() => null;
     }
 
     public class AlarmServiceTests

@@ -86,5 +86,42 @@ namespace Ixdalin.Controls.Toolkit
         {
             appearance.ApplyTo(grid);
         }
+    
+        /// <summary>
+        /// The common setup of a list grid: its rows are not edited in place.
+        /// </summary>
+        public static void Init(UltraGrid grid)
+        {
+            grid.DisplayLayout.Override.AllowUpdate = Infragistics.Win.DefaultableBoolean.False;
+        }
+
+        /// <summary>
+        /// The layout of the grid's first band: width, position and hidden state of each column.
+        /// </summary>
+        public static UserPreferences GetUserPreferences(UltraGrid grid)
+        {
+            var prefs = new UserPreferences();
+            foreach (UltraGridColumn column in grid.DisplayLayout.Bands[0].Columns)
+            {
+                prefs.OfTypeInt()[column.Key + ".Width"] = column.Width;
+                prefs.OfTypeInt()[column.Key + ".Position"] = column.Header.VisiblePosition;
+                prefs.OfTypeBool()[column.Key + ".Hidden"] = column.Hidden;
+            }
+
+            return prefs;
+        }
+
+        /// <summary>
+        /// Restores a layout saved by GetUserPreferences; columns it does not name keep theirs.
+        /// </summary>
+        public static void SetUserPreferences(UltraGrid grid, UserPreferences prefs)
+        {
+            foreach (UltraGridColumn column in grid.DisplayLayout.Bands[0].Columns)
+            {
+                column.Width = prefs.OfTypeInt()[column.Key + ".Width", column.Width];
+                column.Header.VisiblePosition = prefs.OfTypeInt()[column.Key + ".Position", column.Header.VisiblePosition];
+                column.Hidden = prefs.OfTypeBool()[column.Key + ".Hidden", column.Hidden];
+            }
+        }
     }
 }

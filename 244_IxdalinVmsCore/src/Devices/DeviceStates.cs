@@ -54,6 +54,13 @@ namespace Ixdalin.Vms.Core
     {
         OK = 0,
         Error = 1,
+
+        // The names of the ISignalQuality members that carry this state (the event registry, 149,
+        // names its event types by them); no states of their own.
+        SignalTooBright = OK,
+        SignalTooDark = OK,
+        SignalTooNoisy = OK,
+        SignalTooBlurry = OK,
     }
 
     public enum AdjustmentState
@@ -68,6 +75,26 @@ namespace Ixdalin.Vms.Core
         Detected = 1,
         NoMotionDetected = Idle,
         MotionDetected = Detected,
+
+        // The names of the motion members that carry this state (149 names its event types by
+        // them); no states of their own.
+        MotionDetect = Idle,
+        IvmdMotionDetect01 = Idle,
+        IvmdMotionDetect02 = Idle,
+        IvmdMotionDetect03 = Idle,
+        IvmdMotionDetect04 = Idle,
+        IvmdMotionDetect05 = Idle,
+        IvmdMotionDetect06 = Idle,
+        IvmdMotionDetect07 = Idle,
+        IvmdMotionDetect08 = Idle,
+        IvmdMotionDetect09 = Idle,
+        IvmdMotionDetect10 = Idle,
+        IvmdMotionDetect11 = Idle,
+        IvmdMotionDetect12 = Idle,
+        IvmdMotionDetect13 = Idle,
+        IvmdMotionDetect14 = Idle,
+        IvmdMotionDetect15 = Idle,
+        IvmdMotionDetect16 = Idle,
     }
 
     public enum RecordingMode
@@ -81,6 +108,10 @@ namespace Ixdalin.Vms.Core
         Lifeguard,
         ManualRecord,
         SmartRecord,
+
+        // The name of the IRecordingMode member that carries this state for the secondary
+        // recording (149 names the event type by it); no state of its own.
+        SecondaryRecordingMode = Unknown,
     }
 
     public enum VisibilityState

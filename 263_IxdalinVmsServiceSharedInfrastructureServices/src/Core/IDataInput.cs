@@ -9,4 +9,12 @@ namespace Ixdalin.Vms.Core
     {
         event DataInputDlgt DataInputEvent;
     }
+
+    /// <summary>
+    /// A virtual data input: data sent to the server through its SDK, raised like a device's data input.
+    /// </summary>
+    public interface IVirtualDataInput
+    {
+        event DataInputDlgt DataInputEvent;
+    }
 }

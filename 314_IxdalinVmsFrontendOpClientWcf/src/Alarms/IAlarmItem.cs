@@ -26,5 +26,11 @@ namespace Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms
         int DescriptorKey { get; }
 
         AlarmItemDescriptor Descriptor { get; }
+
+        /// <summary>The kind of the triggering event as the events-and-states contract numbers it (a StateEventType for a state event).</summary>
+        int EventType { get; }
+
+        /// <summary>The additional data the triggering event carried; null or empty when none.</summary>
+        AdditionalDataEntry[] GetAdditionalData();
     }
 }
