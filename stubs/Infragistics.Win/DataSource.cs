@@ -8,7 +8,7 @@ using System.ComponentModel;
 
 namespace Infragistics.Win.UltraWinDataSource
 {
-    public class UltraDataSource : Component, IListSource
+    public class UltraDataSource : Component, IListSource, ISupportInitialize
     {
         private readonly UltraDataBand band;
 
@@ -23,6 +23,10 @@ namespace Infragistics.Win.UltraWinDataSource
         }
 
         public UltraDataBand Band { get { return band; } }
+
+        public void BeginInit() { }
+
+        public void EndInit() { }
 
         public UltraDataRowsCollection Rows { get { return band.Rows; } }
 

@@ -311,6 +311,7 @@ namespace Infragistics.Win.UltraWinGrid
 
         internal void UpdateViewRow(UltraGridRow row)
         {
+            if (updating > 0) refreshPending = true;
             if (row.ViewRow == null || row.ViewRow.DataGridView != view || updating > 0) return;
             syncing++;
             try

@@ -52,13 +52,16 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
         }
 
         /// <summary>
-        /// After the log-on's wiring is pushed, makes the object of the component wiring that works only through the
-        /// events it subscribes to: the connector that takes the servers' alarms into the client's alarm service.
+        /// After the log-on's wiring is pushed, makes the objects of the component wiring that work only through the
+        /// events they subscribe to: the connector that takes the servers' alarms into the client's alarm service and the
+        /// alarm list's controllers.
         /// </summary>
         protected override void Authenticated()
         {
             base.Authenticated();
             ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
+            ServiceProvider.GetObject<object>("AlarmListController");
+            ServiceProvider.GetObject<object>("AlarmListAlarmTabController");
         }
 
         /// <summary>

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Ixdalin.HostApplication.Api;
+using Ixdalin.IoCServiceProvider;
+using Ixdalin.Tests.ClientAlarms;
+using Ixdalin.Utilities;
+using Ixdalin.Vms.Client.Services.AlarmService;
+using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
+using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
+using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
+using Xunit;
+
+namespace Ixdalin.Tests.OperatorClient
+{
+    /// <summary>
+    /// What the log-on's wiring would give the alarm list: the user's permissions, the alarm configuration, the server's
+    /// alarm state controller (which records the changes asked of it) and the server manager with the main server.
+    /// </summary>
+    public class LogOnObjects : IAlarmStateController
+    {
+        public static readonly List<Tuple<IAlarmItem, AlarmState>> Requested = new List<Tuple<IAlarmItem, AlarmState>>();
+
+        public static Vms.Shared.UserService.IUserPermissions Permissions => Answers<Vms.Shared.UserService.IUserPermissions>.With(
+            new Dictionary<string, object> { { "AlarmDisplay", true }, { "AlarmProcessing", true } });
+
+        public static readonly Guid ServerId = Guid.NewGuid();
+
+        /// <summary>The server manager once the log-on has connected the main server.</summary>
+        public static Vms.Frontend.OpClient.Communication.ICentralServerManager Servers => Answers<Vms.Frontend.OpClient.Communication.ICentralServerManager>.With(
+            new Dictionary<string, object> { { "GetServerDisplayName", "Server 1" } });
+
+        public static IAlarmConfigurationProvider AlarmConfiguration => Answers<IAlarmConfigurationProvider>.With(
+            new Dictionary<string, object> { { "IsAutoPopupAlarm", false }, { "GetResourceDisplayname", "" } });
+
+        public Task<ChangeStateResult> TryChangeStateAsync(IAlarmItem alarmToChange, AlarmState requestedState) => ChangeStateAsync(alarmToChange, requestedState);
+
+        public Task<ChangeStateResult> ChangeStateAsync(IAlarmItem alarmToChange, AlarmState requestedState)
+        {
+            lock (Requested) Requested.Add(Tuple.Create(alarmToChange, requestedState));
+            return Task.FromResult(ChangeStateResult.Success);
+        }
+
+        public void ResetAlarmStates() { }
+
+        public bool TryResetAlarmStates(Guid serverId, TimeSpan timeout) => true;
+
+        public bool IsPendingStateChange(IAlarmItem alarm) => false;
+    }
+
+    /// <summary>
+    /// The operator client's alarm list (048) in 243's component wiring: an alarm from the alarm service shows in the list
+    /// with its event's name from the event type registry (149), and a double click opens it through the state controller.
+    /// </summary>
+    public class AlarmListWiringTests
+    {
+        private static string Type<T>() => typeof(T).FullName + ", " + typeof(T).Assembly.GetName().Name;
+
+        [Fact]
+        public void AnAlarmShowsInTheAlarmListAndADoubleClickOpensIt()
+        {
+            var client = new Client();
+            var alarm = client.Raise(AlarmState.New, null);
+            Pump(() => client.Grid.Rows.Count > 0);
+
+            var shown = client.Cells();
+            Assert.Contains("Door", shown);
+            Assert.Contains("Input", shown);
+
+            typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(client.Grid, new object[] { new DataGridViewCellEventArgs(client.Grid.Columns.Cast<DataGridViewColumn>().First(c => c.Visible).Index, 0) });
+            Pump(() => LogOnObjects.Requested.Any(r => r.Item1 == alarm));
+            client.Form.Dispose();
+
+            Assert.Equal(AlarmState.SecondPage, LogOnObjects.Requested.Single(r => r.Item1 == alarm).Item2);
+        }
+
+        /// <summary>
+        /// The state column follows the alarm's state changes and adds the video verification state published for it.
+        /// </summary>
+        [Fact]
+        public void TheStateColumnFollowsStateChangesAndVideoVerification()
+        {
+            var client = new Client();
+            var alarm = client.Raise(AlarmState.New, null);
+            Pump(() => client.Grid.Rows.Count > 0);
+            Assert.Contains("New", client.Cells());
+
+            ServiceProvider.GetObject<IMediator>("Mediator").Publish(new Vms.Client.OpClient.Alarms.AlarmControllers.VideoVerificationAlarmUpdateMessage(new[]
+            {
+                new Vms.Client.OpClient.Alarms.AlarmControllers.VideoVerificationAlarmUpdateEntry { AlarmId = alarm.Id, RemainingTime = TimeSpan.FromSeconds(30.9) },
+            }));
+            Pump(() => client.Cells().Contains("New (30 s left)"));
+            Assert.Contains("New (30 s left)", client.Cells());
+
+            client.Raise(AlarmState.Cleared, alarm.Id);
+            Pump(() => client.Grid.Rows.Count > 0 && client.Cells().Contains("Cleared (30 s left)"));
+
+            Assert.Equal(1, client.Grid.Rows.Count);
+            Assert.Contains("Cleared (30 s left)", client.Cells());
+            client.Form.Dispose();
+        }
+
+        /// <summary>
+        /// 243's wiring pushed as the application does after a log-on, the list made by its factory as the control manager
+        /// does, shown in a dock pane's window, and the application started.
+        /// </summary>
+        private sealed class Client
+        {
+            private readonly object connector;
+
+            public Client()
+            {
+                string logOn = Path.Combine(Path.GetTempPath(), "logon-" + Guid.NewGuid() + ".xml");
+                File.WriteAllText(logOn, "<objects>" +
+                    $"<object id='GuiApplication' type='{Type<TestApplication>()}'/>" +
+                    $"<object id='UserPermissions' type='{Type<LogOnObjects>()}' factory-method='Permissions'/>" +
+                    $"<object id='AlarmConfigurationProvider' type='{Type<LogOnObjects>()}' factory-method='AlarmConfiguration'/>" +
+                    $"<object id='ServerAlarmStateController' type='{Type<LogOnObjects>()}'/>" +
+                    $"<object id='CentralServerManager' type='{Type<LogOnObjects>()}' factory-method='Servers'/></objects>");
+                var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
+                var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
+                var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
+                provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
+                provider.PushContext(new[] { logOn });
+                provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
+                File.Delete(logOn);
+
+                // As OperatorClientApplication.Authenticated does.
+                connector = ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
+                ServiceProvider.GetObject<object>("AlarmListController");
+                ServiceProvider.GetObject<object>("AlarmListAlarmTabController");
+                var list = ServiceProvider.GetObject<IControlFactory>("AlarmListControlFactory").Create(null);
+                Pane = new Infragistics.Win.UltraWinDock.DockableControlPane("AlarmList") { Control = list };
+                var window = new Infragistics.Win.UltraWinDock.DockableWindow { Pane = Pane, Dock = DockStyle.Fill };
+                window.Controls.Add(list);
+                Form = new Form();
+                Form.Controls.Add(window);
+                Form.Show();
+                ((TestApplication)ServiceProvider.GetObject<Ixdalin.HostApplication.ApiHost.IApplication>("GuiApplication")).Start();
+                Grid = All(list).OfType<DataGridView>().First();
+            }
+
+            public Form Form { get; }
+
+            public Infragistics.Win.UltraWinDock.DockableControlPane Pane { get; }
+
+            public DataGridView Grid { get; }
+
+            public List<string> Cells() => Grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)).ToList();
+
+            /// <summary>What the connector hands on from a server's pull client.</summary>
+            public Alarm Raise(AlarmState state, InstanceId id)
+            {
+                var alarm = new Alarm { Id = id ?? new InstanceId(Guid.NewGuid(), LogOnObjects.ServerId), State = state, TriggeringEventTimeUtc = DateTime.UtcNow };
+                connector.GetType().GetMethod("OnAlarmRaised", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(connector, new object[] { new List<IAlarmItem> { alarm } });
+                return alarm;
+            }
+        }
+
+        private static IEnumerable<Control> All(Control control) =>
+            new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(All));
+
+        private static void Pump(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+    }
+}
