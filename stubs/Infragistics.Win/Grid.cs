@@ -311,6 +311,7 @@ namespace Infragistics.Win.UltraWinGrid
 
         internal void UpdateViewRow(UltraGridRow row)
         {
+            if (updating > 0) refreshPending = true;
             if (row.ViewRow == null || row.ViewRow.DataGridView != view || updating > 0) return;
             syncing++;
             try
@@ -1375,6 +1376,12 @@ namespace Infragistics.Win.UltraWinGrid
         {
             Sort();
             grid.RefreshView();
+        }
+
+        /// <summary>Moves a row; the stand-in raises no row events, so fireEvents changes nothing.</summary>
+        public void Move(UltraGridRow row, int index, bool fireEvents)
+        {
+            Move(row, index);
         }
 
         /// <summary>Moves a row to another position in display order.</summary>
