@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Ixdalin.Cctv.DeviceApi;
+using INetworkDevice = Ixdalin.Cctv.DeviceApi.INetworkDevice;
 using Ixdalin.Cctv.VideoApi;
 using Ixdalin.Controls.Toolkit;
 

@@ -2,7 +2,7 @@
 // (found by the host of its connection string): a request with a payload stores it as the device's value for
 // (op code, number) and succeeds with a new session id in the header, answering what SetAnswer gave for the op code, if anything; a request without payload answers the stored value, or fails with
 // RcpStatus.ERROR when nothing was written; an unknown host answers RcpStatus.TIMEOUT. Callbacks run on the
-// thread pool as replies from a device do. Numbers are big-endian, strings UTF-16BE with a 0 terminator.
+// thread pool as replies from a device do. NetworkScanner.setIpAddress moves the device with the MAC address to the new host. Numbers are big-endian, strings UTF-16BE with a 0 terminator.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -148,6 +148,9 @@ namespace Vcs.RcpPlus
 
         public string Password { get; set; } = string.Empty;
 
+        /// <summary>The device's MAC address, by which the network scanner reaches it.</summary>
+        public byte[] MacAddress { get; set; }
+
         public void SetValue(OpCode opCode, ushort number, byte[] value)
         {
             lock (values) values[Tuple.Create(opCode, number)] = value;
@@ -222,6 +225,29 @@ namespace Vcs.RcpPlus
         public static void Clear()
         {
             lock (devices) devices.Clear();
+        }
+
+        /// <summary>Moves the device with the MAC address to the new host; false when there is none.</summary>
+        internal static bool Readdress(byte[] macAddress, string host)
+        {
+            lock (devices)
+            {
+                var entry = devices.FirstOrDefault(d => d.Value.MacAddress != null && d.Value.MacAddress.SequenceEqual(macAddress));
+                if (entry.Value == null) return false;
+                devices.Remove(entry.Key);
+                devices[host] = entry.Value;
+                return true;
+            }
+        }
+    }
+
+    /// <summary>The network scanner: sets a device's IP address by its MAC address (the scanner's broadcast);
+    /// the stand-in device answers under the new address afterwards.</summary>
+    public static class NetworkScanner
+    {
+        public static bool setIpAddress(byte[] macAddress, System.Net.IPAddress ipAddress, System.Net.IPAddress subnetMask, System.Net.IPAddress gateway)
+        {
+            return StandInRcpDevices.Readdress(macAddress, ipAddress.ToString());
         }
     }
 

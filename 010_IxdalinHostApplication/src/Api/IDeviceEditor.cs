@@ -13,6 +13,8 @@ namespace Ixdalin.HostApplication.Api
         Ok,
 
         CancelError,
+
+        Error,
     }
 
     /// <summary>
