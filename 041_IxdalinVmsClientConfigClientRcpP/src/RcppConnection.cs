@@ -4,7 +4,6 @@ using log4net;
 using System;
 using System.Threading;
 using System.Collections.Generic;
-using Ixdalin.Vms.Service.Server.Modules.Vcs.VcsService;
 
 namespace Ixdalin.Vms.Client.ConfigClient.RcpPlus.RcppConnector.Imp
 {
@@ -86,7 +85,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.RcpPlus.RcppConnector.Imp
 			{
 				// A null result means no feedback arrived in time, whatever the underlying reason
 				// was.
-				connectRes = new ConnectResultEventArgs(ipAddress, false, ConnectResultEnum.timeout);
+				connectRes = new ConnectResultEventArgs(ipAddress, false, ConnectResultEnum.Timeout);
 			}
 
 			return connectRes;

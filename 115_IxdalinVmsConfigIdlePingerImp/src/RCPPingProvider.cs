@@ -11,7 +11,7 @@ namespace Ixdalin.Vms.Config.IdlePinger.Imp
 {
     public class RCPPingProvider : ISDKDeviceAsyncPingProvider
     {
-        Dictionary<string,ConnectResultEnum> ipStates = new Dictionary<string, ConnectResultEnum>();
+        Dictionary<string,ConnectResultEnum?> ipStates = new Dictionary<string, ConnectResultEnum?>();
         Dictionary<string, Tuple<string, string, string>> ipAccounts = new Dictionary<string, Tuple<string, string, string>>();
         private IRcppConnection connector;
         private bool pinging = false;
@@ -51,25 +51,20 @@ namespace Ixdalin.Vms.Config.IdlePinger.Imp
         /// </summary>
         void GetResult(string ip, out State connectionState, out AuthenticationState authState)
         {
-            ConnectResultEnum res;
+            ConnectResultEnum? res;
             lock (ipStates)
             {
                if(!ipStates.TryGetValue(ip, out res))
-                   res= ConnectResultEnum.Unknown;
+                   res= null;
             }
 
             switch (res)
             {
-                case ConnectResultEnum.Session:
+                case ConnectResultEnum.Succeeded:
                     connectionState = State.Connected;
                     authState = AuthenticationState.Authorized;
                     return;
-                // A session that is only initialised is reported as disconnected and unauthorised.
-                case ConnectResultEnum.SessionTInit:
-                    connectionState = State.Disconnected;
-                    authState = AuthenticationState.Unauthorized;
-                    return;
-                case ConnectResultEnum.Authorized:
+                case ConnectResultEnum.AuthenticationFailed:
                     connectionState = State.Connected;
                     authState = AuthenticationState.Unauthorized;
                     return;
@@ -101,7 +96,7 @@ namespace Ixdalin.Vms.Config.IdlePinger.Imp
                 // this address.
                 if (!ipStates.ContainsKey(sdkDevice.NetworkAddress))
                 {
-                    ipStates.Add(sdkDevice.NetworkAddress, ConnectResultEnum.Unknown);
+                    ipStates.Add(sdkDevice.NetworkAddress, null);
                 }
             }
             lock (ipAccounts)

@@ -19,10 +19,15 @@ namespace ObjectRepository.Packages.VideoSDK
     }
 
     /// <summary>
-    /// A device reached through the video SDK.
+    /// A device reached through the video SDK (the idle pinger connects to it by protocol, address and password).
     /// </summary>
     public interface ISDKDevice
     {
+        string NetworkAddress { get; }
+
+        string Protocol { get; }
+
+        string Password { get; }
     }
 
     /// <summary>

@@ -1,0 +1,13 @@
+namespace Ixdalin.Vms.Client.ConfigClient.RcpPlus.RcppConnector.Imp
+{
+    /// <summary>
+    /// What reading a discovered LUN's block device info found (DiscoveredLun.State; Unknown until read).
+    /// </summary>
+    public enum LunStateEnum
+    {
+        Unknown,
+        Formatted,
+        Unformatted,
+        Failed
+    }
+}
