@@ -513,7 +513,7 @@ namespace Ixdalin.Vms.Core
 
         private static object GetProxyAttachedCameraIfNecessary(object cdo)
         {
-            var camera = cdo as ICamera;
+            var camera = cdo as Ixdalin.Cctv.DeviceApi.ICamera; // not 244's server-side Ixdalin.Vms.Core.ICamera
             if (camera != null)
             {
                 // This returns the proxy-attached camera when present, and otherwise the object

@@ -45,6 +45,7 @@ using System.Reflection;
 
 namespace Ixdalin.Vms.Core
 {
+    using INetworkDevice = ObjectRepository.Packages.Vms.INetworkDevice;
     /// <summary>
     /// Factory for generating default type-to-image-mappings. While it is possible to customize
     /// theses mappings after creation by type-checking them every time a device is added/updated

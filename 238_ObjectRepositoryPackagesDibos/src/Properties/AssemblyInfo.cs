@@ -14,3 +14,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator.Imp")]
 // The device configuration service (002) finds a DiBos camera's recorder and microphone.
 [assembly: InternalsVisibleTo("Ixdalin.Cctv.DeviceApi.Imp")]
+// The tree images (147) map the internal DiBos types to their images.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Core.ImageProviders")]

@@ -15,3 +15,6 @@ using System.Runtime.CompilerServices;
 
 // The configuration client's network address validator tells NVRs apart by the package's internal NVR types.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator.Imp")]
+
+// The tree images (147) map the internal NVR types to their images.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Core.ImageProviders")]

@@ -1,0 +1,88 @@
+using System;
+using ObjectRepository;
+using ObjectRepository.Packages.EventsAndAlarms;
+
+namespace Ixdalin.Vms.Core.EventTree
+{
+    /// <summary>
+    /// A node of the event tree (the tree of devices and their events the event and alarm pages show).
+    /// </summary>
+    public abstract class BaseNode
+    {
+    }
+
+    /// <summary>
+    /// The tree's root, standing for the repository's event tree root object.
+    /// </summary>
+    public class RootNode : BaseNode
+    {
+        public RootNode(DataObject dataObject)
+        {
+            DataObject = dataObject;
+        }
+
+        public DataObject DataObject { get; private set; }
+    }
+
+    /// <summary>
+    /// Groups the devices of one device type (its DeviceCategory attribute names the category).
+    /// </summary>
+    public class DeviceCategoryNode : BaseNode
+    {
+        public DeviceCategoryNode(Type deviceType)
+        {
+            DeviceType = deviceType;
+        }
+
+        public Type DeviceType { get; private set; }
+    }
+
+    /// <summary>
+    /// A device, shown with the tree image of its data object type.
+    /// </summary>
+    public class DeviceNode : BaseNode
+    {
+        public DeviceNode(Type dataObjectType)
+        {
+            DataObjectType = dataObjectType;
+        }
+
+        public Type DataObjectType { get; private set; }
+    }
+
+    /// <summary>
+    /// An event type of a device.
+    /// </summary>
+    public class EventNode : BaseNode
+    {
+        public EventNode(EventTypeDataObject eventTypeDO)
+        {
+            EventTypeDO = eventTypeDO;
+        }
+
+        public EventTypeDataObject EventTypeDO { get; private set; }
+    }
+
+    /// <summary>
+    /// An event type that reports a state change; its state values are its children.
+    /// </summary>
+    public class StateEventNode : EventNode
+    {
+        public StateEventNode(EventTypeDataObject eventTypeDO) : base(eventTypeDO)
+        {
+        }
+    }
+
+    /// <summary>
+    /// One value of a state event: the event under the condition that the state takes this value.
+    /// </summary>
+    public class StateValueNode : EventNode
+    {
+        public StateValueNode(EventTypeDataObject eventTypeDO, string stateCondition) : base(eventTypeDO)
+        {
+            StateCondition = stateCondition;
+        }
+
+        public string StateCondition { get; private set; }
+    }
+}
