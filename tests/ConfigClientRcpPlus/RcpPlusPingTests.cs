@@ -1,8 +1,11 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using Ixdalin.Vms.Client.ConfigClient.RcpPlus.RcppConnector;
 using Ixdalin.Vms.Client.ConfigClient.RcpPlus.RcppConnector.Imp;
+using Ixdalin.Vms.Config.IdlePinger;
 using Ixdalin.Vms.Config.IdlePinger.Imp;
 using Ixdalin.Vms.Frontend.Shared.RcppCapabilities;
 using ObjectRepository.Packages.VideoSDK;
@@ -14,11 +17,19 @@ namespace Ixdalin.Tests.ConfigClientRcpPlus
 {
     public class RcpPlusPingTests
     {
-        private class Device : ISDKDevice
+        private class Device : ISDKDevice, IPingable, IProtectedDevice
         {
             public string NetworkAddress { get; set; }
             public string Protocol { get { return "rcpp"; } }
             public string Password { get; set; }
+            public State State { get; set; }
+            public string UserName { get; set; }
+            public AuthenticationState CanAuthenticate { get; set; }
+        }
+
+        private class Devices : List<ISDKDevice>, ISDKDeviceEnumerable
+        {
+            public object SyncRoot { get { return this; } }
         }
 
         // The connection as the wiring makes it: the connector assembly's internal factory, by its type name.
@@ -58,6 +69,28 @@ namespace Ixdalin.Tests.ConfigClientRcpPlus
             Assert.Equal(expectedAuth, auths);
             provider.PingDevice(devices[0], out states[0], out auths[0]);
             Assert.Equal(State.Unaccessible, states[0]);
+        }
+
+        [Fact]
+        public void Idle_pinger_gives_devices_the_state_the_rcp_ping_provider_finds_and_reports_each_change_once()
+        {
+            StandInRcpDevices.Add("idle-ok.test").Password = "pw";
+            var device = new Device { NetworkAddress = "idle-ok.test", Password = "pw" };
+            var provider = new RCPPingProvider(CreateConnection(new StandInRcppConnectionManager()), 50);
+            var pingerType = typeof(RCPPingProvider).Assembly.GetType("Ixdalin.Vms.Config.IdlePinger.Imp.IdlePinger");
+            var pinger = (IIdlePinger)Activator.CreateInstance(pingerType, new Devices { device }, provider, 50);
+            var changes = 0;
+            pinger.OnDeviceConnectionChanged += changed => Interlocked.Increment(ref changes);
+
+            pinger.StartPing();
+            var watch = Stopwatch.StartNew();
+            while (device.State != State.Connected && watch.ElapsedMilliseconds < 5000) Thread.Sleep(50);
+            Thread.Sleep(300);
+            pinger.StopPing();
+
+            Assert.Equal(State.Connected, device.State);
+            Assert.Equal(AuthenticationState.Authorized, device.CanAuthenticate);
+            Assert.Equal(2, changes); // Unaccessible before the first round's result, then Connected
         }
 
         [Fact]
