@@ -18,3 +18,5 @@ using System.Runtime.CompilerServices;
 
 // The alarm recording manager (174) tells NVR cameras apart by the package's internal NVR type.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Server.AlarmRecordingMgr")]
+// The tree images (147) map the internal NVR types to their images.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Core.ImageProviders")]
