@@ -11,5 +11,8 @@ namespace Ixdalin.Vms.Client.OpClient.UserOptions
         int AlarmSoundVolume { get; }
 
         event EventHandler AlarmSoundVolumeChanged;
+
+        /// <summary>Seconds each camera of a sequence made from dropped cameras (or a folder) is shown.</summary>
+        int SequencingDwellTime { get; }
     }
 }

@@ -20,9 +20,12 @@ namespace Ixdalin.Vms.Shared.Sequences
     public interface ISequenceLoaderService
     {
         bool CanLoadFrom(InstanceId sequenceSeed);
+        /// <summary>Whether a tree node's linked object is a sequence.</summary>
+        bool CanLoadFrom(object linkedObject);
         bool CanLoadAutomaticFrom(IEnumerable<InstanceId> cameraIds);
         ISequence Load(InstanceId sequenceSeed, ISequenceOperand op);
         ISequence Load(int logicalNumber, ISequenceOperand op);
+        ISequence Load(object linkedObject, ISequenceOperand op);
         ISequence LoadAutomatic(string displayName, IEnumerable<InstanceId> cameraIds, int dwellTime, ISequenceOperand op);
     }
 

@@ -27,3 +27,15 @@ namespace Ixdalin.Vms.Frontend.Shared.StructuralTree
         object ResolveLinkedObject(object node);
     }
 }
+
+namespace Ixdalin.Vms.Frontend.Shared.StructuralTree
+{
+    /// <summary>The kind of structure a tree shows.</summary>
+    public enum StructuralTreeType
+    {
+        /// <summary>The logical tree (folders, maps, devices).</summary>
+        Logical,
+        /// <summary>The fire alarm structure.</summary>
+        FAS
+    }
+}

@@ -37,13 +37,14 @@ namespace Ixdalin.Tests.CameoSequences
     /// Camera sequences in the operator client's panes (390), as its ComponentWiring (243's CameoSequences.xml) loads
     /// them from the configuration and starts them in a pane.
     /// </summary>
-    public class CameoSequenceTests : IDisposable
+    public partial class CameoSequenceTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "cameoseq-" + Guid.NewGuid().ToString("N"));
         private readonly IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
         private readonly StorageManager storage = new StorageManager(new FileStorage());
         private readonly ObjectBroker broker;
         private readonly IndexedSpace space = new IndexedSpace(2, 2);
+        private IndexedSpace Space => space;
 
         public CameoSequenceTests()
         {

@@ -32,6 +32,17 @@ namespace Ixdalin.Vms.Shared.Sequences.Support
             return FindSequence(sequenceSeed) != null;
         }
 
+        /// <summary>A sequence node links the sequence configuration itself.</summary>
+        public bool CanLoadFrom(object linkedObject)
+        {
+            return linkedObject is SequenceDataObject;
+        }
+
+        public ISequence Load(object linkedObject, ISequenceOperand op)
+        {
+            return Load(linkedObject as SequenceDataObject, op);
+        }
+
         public bool CanLoadAutomaticFrom(IEnumerable<InstanceId> cameraIds)
         {
             return cameraIds != null && cameraIds.Any(id => FindCamera(id) != null);
