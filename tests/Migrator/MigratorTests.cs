@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using Xunit;
@@ -7,7 +8,19 @@ namespace Ixdalin.Tests.Migrator
 {
     public class MigratorTests
     {
-        // P8: the shipped plug-in list creates a database, a second run validates it.
+        private static int Run(string exe, string plugins, string database)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" \"" + plugins + "\" \"" + database + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var process = Process.Start(start))
+            {
+                process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return process.ExitCode;
+            }
+        }
+
+        // P8: the shipped plug-in list creates a database, a second run validates it. Each run is its own process, as
+        // P8 is run: the repository's package hash follows the order of the classes registered in the process.
         [Fact]
         public void CreatesThenValidatesDatabaseWithShippedPlugInList()
         {
@@ -16,9 +29,9 @@ namespace Ixdalin.Tests.Migrator
             var database = Path.Combine(Path.GetTempPath(), "migrator-" + Guid.NewGuid().ToString("N") + ".gartevo");
             try
             {
-                Assert.Equal(0, (int)migrator.EntryPoint.Invoke(null, new object[] { new[] { plugins, database } }));
+                Assert.Equal(0, Run(migrator.Location, plugins, database));
                 Assert.True(new FileInfo(database).Length > 0);
-                Assert.Equal(0, (int)migrator.EntryPoint.Invoke(null, new object[] { new[] { plugins, database } }));
+                Assert.Equal(0, Run(migrator.Location, plugins, database));
             }
             finally
             {

@@ -1,5 +1,5 @@
 // Stand-in for WPF's PresentationFramework (Mono has no WPF): the base types of 087's windows and a list view that
-// filters its source list; the Config Wizard's application (133), run on the dispatcher of WindowsBase.
+// filters its source list, the value converter interfaces; the Config Wizard's application (133), run on the dispatcher of WindowsBase.
 namespace System.Windows
 {
     using System.Windows.Threading;
@@ -103,6 +103,22 @@ namespace System.Windows.Data
     using System.ComponentModel;
     using System.Globalization;
     using System.Linq;
+
+    /// <summary>Converts a bound value (155's converters implement it).</summary>
+    public interface IValueConverter
+    {
+        object Convert(object value, Type targetType, object parameter, CultureInfo culture);
+
+        object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
+    }
+
+    /// <summary>Converts several bound values into one.</summary>
+    public interface IMultiValueConverter
+    {
+        object Convert(object[] values, Type targetType, object parameter, CultureInfo culture);
+
+        object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture);
+    }
 
     /// <summary>A view of a list.</summary>
     public class ListCollectionView : CollectionView
