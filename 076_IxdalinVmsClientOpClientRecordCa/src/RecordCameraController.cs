@@ -10,14 +10,15 @@ using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using CameoService = Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.Infrastructure.ContextMenu;
 using Ixdalin.Vms.Client.OpClient.RecordingService;
 using Ixdalin.Vms.Core;
-using Ixdalin.Vms.Frontend.Api.OCE;
 using Ixdalin.Vms.Frontend.OpClient.ObjectStateTable;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 using Ixdalin.Vms.Shared.UserService;
 using MessageBox = Ixdalin.HostApplication.GuiHost.MessageBox;
+using ICamera = Ixdalin.Cctv.DeviceApi.ICamera;
 
 namespace Ixdalin.Vms.Client.OpClient.RecordCameraController
 {

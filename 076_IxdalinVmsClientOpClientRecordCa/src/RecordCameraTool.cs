@@ -1,5 +1,6 @@
 using Ixdalin.HostApplication.Api;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using CameoService = Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
 
 namespace Ixdalin.Vms.Client.OpClient.RecordCameraController

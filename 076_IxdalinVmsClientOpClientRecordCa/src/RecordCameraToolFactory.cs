@@ -1,7 +1,6 @@
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.HostApplication.GuiHost.Tools;
-using Ixdalin.Vms.Frontend.Api.OCE;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 
 namespace Ixdalin.Vms.Client.OpClient.RecordCameraController
