@@ -17,7 +17,7 @@ namespace Ixdalin.Cctv.DeviceApi
     /// RemoteDevice dev.ConnectV2("http://" + cam.NetworkAddress, account, passwd, "X509", "/LVC");
     /// </code>
     /// </example>
-    public interface ICamera : INetworkDevice
+    public interface ICamera : INetworkDevice, IDisplayable
     {
         /// <summary>Gets the display name of the camera</summary>
         /// <value>Display name</value>
@@ -29,7 +29,7 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <summary>
         /// Instance identifier
         /// </summary>
-        InstanceId InstanceId { get; }
+        new InstanceId InstanceId { get; }
 
         /// <summary>Gets Camera number</summary>
         /// <value>Logical number as integer</value>

@@ -5,7 +5,6 @@ using Ixdalin.HostApplication.Api.StateProvider;
 using Ixdalin.Vms.Client.OpClient.DczKeyboard.Imp.StateProvider;
 using Ixdalin.Vms.Client.OpClient.DczKeyboard.States;
 using Ixdalin.Vms.Client.OpClient.DczKeyboard.StateProvider;
-using Ixdalin.Vms.Client.OpClient.Ptz.PtzController;
 using Ixdalin.Vms.Shared.AnalogMonitor.Services;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 using Ixdalin.Cctv.DeviceApi.DeviceData;

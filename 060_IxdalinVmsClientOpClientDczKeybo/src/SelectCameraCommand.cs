@@ -4,7 +4,6 @@ using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.DczKeyboard.Imp.StateProvider;
 using Ixdalin.Vms.Client.OpClient.DczKeyboard.States;
 using Ixdalin.Vms.Client.OpClient.DczKeyboard.StateProvider;
-using Ixdalin.Vms.Client.OpClient.Ptz.PtzController;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 
