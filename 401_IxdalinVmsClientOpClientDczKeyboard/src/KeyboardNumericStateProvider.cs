@@ -26,3 +26,30 @@ namespace Ixdalin.Vms.Client.OpClient.DczKeyboard.StateProvider
         void ResetNumeric();
     }
 }
+
+namespace Ixdalin.Vms.Client.OpClient.DczKeyboard.StateProvider
+{
+    /// <summary>
+    /// "KeyboardNumericStateProvider" of the wiring: the keyboard puts the number typed in <see cref="Numeric"/>; the
+    /// key pressed before it (<see cref="SetState"/>) says what the number is for.
+    /// </summary>
+    public class KeyboardNumericStateProvider : IKeyboardNumericStateProvider
+    {
+        public event EventHandler StateChanged;
+
+        public KeyboardNumericType KeyboardNumericType { get; private set; }
+
+        public decimal? Numeric { get; set; }
+
+        public void SetState(KeyboardNumericType keyboardNumericType)
+        {
+            KeyboardNumericType = keyboardNumericType;
+            StateChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void ResetNumeric()
+        {
+            Numeric = null;
+        }
+    }
+}
