@@ -82,21 +82,21 @@ namespace Ixdalin.Vms.Config {
             stopBitSelection.Items.Add(1);
             stopBitSelection.Items.Add(2);
             //paritySelection
-            paritySelection.Items.Add(Parity.NONE);
-            paritySelection.Items.Add(Parity.ODD);
-            paritySelection.Items.Add(Parity.EVEN);
+            paritySelection.Items.Add(Parity.None);
+            paritySelection.Items.Add(Parity.Odd);
+            paritySelection.Items.Add(Parity.Even);
             //handshakeSelection
-            handshakeSelection.Items.Add(Handshake.XON_XOFF);
-            handshakeSelection.Items.Add(Handshake.RTS_CTS);
-            handshakeSelection.Items.Add(Handshake.RTS_XON_XOFF);
+            handshakeSelection.Items.Add(Handshake.XonXoff);
+            handshakeSelection.Items.Add(Handshake.Hardware);
+            handshakeSelection.Items.Add(Handshake.HardwareXonXoff);
             //modelSelection
-            modelSelection.Items.Add(AllegiantModel.MODEL_2150);
-            modelSelection.Items.Add(AllegiantModel.MODEL_2250);
-            modelSelection.Items.Add(AllegiantModel.MODEL_2400);
-            modelSelection.Items.Add(AllegiantModel.MODEL_4600);
-            modelSelection.Items.Add(AllegiantModel.MODEL_4900);
-            modelSelection.Items.Add(AllegiantModel.MODEL_5500);
-            modelSelection.Items.Add(AllegiantModel.MODEL_6800);
+            modelSelection.Items.Add(AllegiantModel.LTC8100);
+            modelSelection.Items.Add(AllegiantModel.LTC8200);
+            modelSelection.Items.Add(AllegiantModel.LTC8300);
+            modelSelection.Items.Add(AllegiantModel.LTC8500);
+            modelSelection.Items.Add(AllegiantModel.LTC8600);
+            modelSelection.Items.Add(AllegiantModel.LTC8800);
+            modelSelection.Items.Add(AllegiantModel.LTC8900);
         }
 
         public Guid HelpId {
@@ -136,8 +136,8 @@ namespace Ixdalin.Vms.Config {
             allegEmuDO.BitsPerSecond = 9600;
             allegEmuDO.DataBits = 8;
             allegEmuDO.StopBits = 1;
-            allegEmuDO.Parity = Parity.NONE;
-            allegEmuDO.HandshakeMode = Handshake.XON_XOFF;
+            allegEmuDO.Parity = Parity.None;
+            allegEmuDO.HandshakeMode = Handshake.XonXoff;
             broker.Add(allegEmuDO);
         }
 
@@ -218,19 +218,19 @@ namespace Ixdalin.Vms.Config {
                 modelSelectionGroup.Enabled = false;
                 enableAllegiantEmulation.Checked = false;
             }
-            return EditorActionResult.Accepted;
+            return EditorActionResult.Success;
         }
 
         public EditorActionResult OnDeActivate() {
-            return EditorActionResult.Accepted;
+            return EditorActionResult.Success;
         }
 
         public EditorActionResult OnAccept() {
-            return EditorActionResult.Accepted;
+            return EditorActionResult.Success;
         }
 
         public EditorActionResult OnCancel() {
-            return EditorActionResult.Accepted;
+            return EditorActionResult.Success;
         }
 
         public Control Editor {
@@ -239,8 +239,8 @@ namespace Ixdalin.Vms.Config {
             }
         }
 
-        public EditorActionResult OnAppearanceChanged(Appearance appearance) {
-            return EditorActionResult.Accepted;
+        public EditorActionResult OnAppearanceChanged(Ixdalin.HostApplication.Api.Appearance appearance) {
+            return EditorActionResult.Success;
         }
         #endregion
 

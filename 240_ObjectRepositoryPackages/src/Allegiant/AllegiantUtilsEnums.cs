@@ -74,7 +74,11 @@ namespace ObjectRepository.Packages.Allegiant
         /// <summary>
         /// Hardware
         /// </summary>
-        Hardware
+        Hardware,
+        /// <summary>
+        /// Hardware and software (RTS/CTS with XON/XOFF), offered by the emulation editor (104)
+        /// </summary>
+        HardwareXonXoff
     }
 
     /// <summary>
