@@ -4,16 +4,15 @@ using System.Windows.Forms;
 using System.IO;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.HostApplication.GuiHost;
+using MessageBox = Ixdalin.HostApplication.GuiHost.MessageBox;
 using log4net;
 using ObjectRepository.Vms;
-using Ixdalin.Vms.Config.LogicalNumbers;
 
 using ObjectRepository;
 using ObjectRepository.Packages.Allegiant;
 using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Core.Matrix;
 using Ixdalin.Vms.Core.Allegiant;
-using Ixdalin.Controls.Toolkit.Helper;
 
 namespace Ixdalin.Vms.Config.AllegiantUIControls
 {

@@ -101,6 +101,10 @@ namespace ObjectRepository.Packages.Allegiant
         /// <summary>
         /// Output drives a monitor but is unused - to be avoided
         /// </summary>
-        Unused
+        Unused,
+        /// <summary>
+        /// The usage 98 gives each monitor it imports from the switch
+        /// </summary>
+        AutoMotion
     }
 }
