@@ -74,7 +74,11 @@ namespace ObjectRepository.Packages.Allegiant
         /// <summary>
         /// Hardware
         /// </summary>
-        Hardware
+        Hardware,
+        /// <summary>
+        /// Hardware and software (RTS/CTS with XON/XOFF), offered by the emulation editor (104)
+        /// </summary>
+        HardwareXonXoff
     }
 
     /// <summary>
@@ -97,6 +101,10 @@ namespace ObjectRepository.Packages.Allegiant
         /// <summary>
         /// Output drives a monitor but is unused - to be avoided
         /// </summary>
-        Unused
+        Unused,
+        /// <summary>
+        /// The usage 98 gives each monitor it imports from the switch
+        /// </summary>
+        AutoMotion
     }
 }
