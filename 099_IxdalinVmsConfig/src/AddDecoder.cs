@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Ixdalin.HostApplication;
+using GuiHost = Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Net;
 using Ixdalin.Vms.Config.DeviceFactory;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities;
