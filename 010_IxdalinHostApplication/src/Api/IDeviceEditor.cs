@@ -15,6 +15,12 @@ namespace Ixdalin.HostApplication.Api
         CancelError,
 
         Error,
+
+        Failure,
+
+        Activate,
+
+        Deactivate,
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.HostApplication.Api;
+using Appearance = Ixdalin.HostApplication.Api.Appearance;
 using Ixdalin.HostApplication.Gui;
 using ObjectRepository.Packages.Atm;
 using Infragistics.Win.Misc;
