@@ -64,12 +64,12 @@ namespace Ixdalin.Tests.DczKeyboard
             var yard = CameoServiceTests.CameraObject("Yard");
             broker.Add(gate);
             broker.Add(yard);
-            gate.SetNewLogicalNumber(11);
-            yard.SetNewLogicalNumber(12);
+            gate.SetNewLogicalNumber(4711);
+            yard.SetNewLogicalNumber(4712);
             CameoService.SelectedCameo = space[1];
             var numeric = ServiceProvider.GetObject<KeyboardNumericStateProvider>("KeyboardNumericStateProvider");
             numeric.SetState(KeyboardNumericType.CameraNumber);
-            numeric.Numeric = 12;
+            numeric.Numeric = 4712;
 
             ServiceProvider.GetObject<HostApplication.Api.Command>("DczSelectCameraCommand").Execute();
 
