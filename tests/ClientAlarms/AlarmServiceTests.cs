@@ -94,6 +94,7 @@ namespace Ixdalin.Tests.ClientAlarms
             sink.OnAlarm(new[] { new Alarm { Id = new InstanceId(id.ObjectId, id.ServerId), State = AlarmState.Cleared } });
             Wait(() => service.AlarmCount == 0);
             Assert.Null(service.GetAlarm(id));
+            Wait(() => { lock (received) return received.Count == 2; });
             lock (received) Assert.Equal(new[] { AlarmState.Active, AlarmState.Cleared }, received.ToArray());
         }
 

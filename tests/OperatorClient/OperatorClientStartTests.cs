@@ -26,6 +26,9 @@ namespace Ixdalin.Tests.OperatorClient
             Assert.True(manager.MainServer.IsMainServer);
             Assert.EndsWith(Path.Combine("127.0.0.2", "OpClientConfiguration", "OperatorClient.Elements.gartevo"), manager.MainServer.GetConfigFileFullPath().Replace('\\', Path.DirectorySeparatorChar));
             Assert.False(manager.ExistsMainServerElements());
+
+            // The configuration mode is process-wide: the tests after this one get it as a fresh process has it.
+            Ixdalin.Configuration.ConfigurationMode.SetIpConnection(null);
         }
     }
 }

@@ -24,11 +24,12 @@ namespace Ixdalin.Tests.OperatorClientPlugins
             ComponentWiring.Push();
             string output = Path.GetTempFileName();
             File.Delete(output);
+            // The sub-program stays up a moment: the launch logs its process name, which an exited process no longer has.
             var subProgram = new SubProgram
             {
                 InterpretResourceData = new Dictionary<string, string>
                 {
-                    { "FileName", "/bin/sh" }, { "Arguments", "-c \"echo started > " + output + "\"" }, { "DisplayName", "Shell" }
+                    { "FileName", "/bin/sh" }, { "Arguments", "-c \"echo started > " + output + "; sleep 2\"" }, { "DisplayName", "Shell" }
                 }
             };
 
