@@ -68,7 +68,7 @@ namespace Ixdalin.Vms.ConfigWizard.Pages.LicenseSummary
         public bool ShowClassicalLicenseWizard
         {
             get { return showClassicalLicenseWizard; }
-            set { PropertyChangeExtensions.SetPropertyValue(PropertyChanged, value, () => ShowClassicalLicenseWizard, p => showClassicalLicenseWizard = p); }
+            set { PropertyChangedExtensions.SetPropertyValue(PropertyChanged, value, () => ShowClassicalLicenseWizard, p => showClassicalLicenseWizard = p); }
         }
 
         /// <summary>
@@ -122,8 +122,8 @@ namespace Ixdalin.Vms.ConfigWizard.Pages.LicenseSummary
 
             // The call order fixes the display order: base licenses first, then optional packages,
             // then expansions.
-            FillCertainPackagesCategory<BasePackageViewModel>(ActivePackages, LicenseCategory.BaseLicense);
-            FillCertainPackagesCategory<OptionalPackageViewModel>(ActivePackages, LicenseCategory.Package);
+            FillCertainPackagesCategory<BasePackageViewModel>(ActivePackages, LicenseCategory.Base);
+            FillCertainPackagesCategory<OptionalPackageViewModel>(ActivePackages, LicenseCategory.Optional);
             FillCertainPackagesCategory<ExpansionPackageViewModel>(ActivePackages, LicenseCategory.Expansion);
         }
 

@@ -45,6 +45,7 @@ namespace Ixdalin.Tests.ConfigWizard
                     broker.Transaction.Begin();
                     new UserManagementPackage().Install(broker);
                     ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
+                    new System.Windows.Application();
                     var wiring = GartevoConfigurationManager.GetSection<WiringConfigSection>("WiringDef");
                     var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
                     provider.PushContext(wiring.ObjectDefinitions("Bootstrap", Condition.Allways));
