@@ -42,11 +42,11 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.PlaybackTools
 
         private void Init()
         {
-            Items.Add(RecordingMode.AlarmRecording, Resources.IDS_ALARM);
-            Items.Add(RecordingMode.ContinuousRecording, Resources.IDS_CONTINUOUS);
-            Items.Add(RecordingMode.MotionRecording, Resources.IDS_MOTION);
-            Items.Add(RecordingMode.ProtectedRecording, Resources.IDS_PROTECTED);
-            Items.Add(RecordingMode.VideoLossRecording, Resources.IDS_VIDEOLOSS);
+            Items.Add(RecordingMode.Alarm, Resources.IDS_ALARM);
+            Items.Add(RecordingMode.Continuous, Resources.IDS_CONTINUOUS);
+            Items.Add(RecordingMode.Motion, Resources.IDS_MOTION);
+            Items.Add(RecordingMode.Protected, Resources.IDS_PROTECTED);
+            Items.Add(RecordingMode.VideoLoss, Resources.IDS_VIDEOLOSS);
 
             // Shows the view model's current mode; if no item matches, nothing is selected.
             SelectedItem = Items.Cast<ValueListItem>().FirstOrDefault(item => (RecordingMode)item.DataValue == viewModel.SelectedMode);

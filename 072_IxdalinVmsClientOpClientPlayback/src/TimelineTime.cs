@@ -35,7 +35,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.PlaybackTools
       HostApplication.GuiHost.GuiHost.Application.Appearance.Changed += ApplyAppearance;
     }
 
-    private void ApplyAppearance(Appearance appearance)
+    private void ApplyAppearance(HostApplication.Api.Appearance appearance)
     {
       appearance.ApplyTo(this);
     }

@@ -12,7 +12,9 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService
         /// </summary>
         None,
         Normal,
-        Loss
+        Loss,
+        DigitalAudio,
+        AnalogAudio
     }
 
     /// <summary>

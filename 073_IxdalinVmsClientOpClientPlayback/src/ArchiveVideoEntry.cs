@@ -23,7 +23,15 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService
 
         Motion,
 
-        Loss
+        Loss,
+
+        ScheduledNormal,
+
+        ScheduledEvent,
+
+        ScheduledAlarm,
+
+        ScheduledAdhoc
     }
 
     /// <summary>

@@ -38,6 +38,11 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService
         object CameoContent { get; }
 
         /// <summary>
+        /// Number of markers added to the timeline
+        /// </summary>
+        int MarkerCount { get; }
+
+        /// <summary>
         /// Request the timeline with the list of archive entries with the given parameters from service
         /// </summary>
         /// <param name="startTime"></param>

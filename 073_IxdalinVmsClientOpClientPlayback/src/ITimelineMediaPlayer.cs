@@ -19,7 +19,11 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService
 
         Continuous,
 
-        Protected
+        Protected,
+
+        Bookmarks,
+
+        PosTextual
     }
 
     /// <summary>

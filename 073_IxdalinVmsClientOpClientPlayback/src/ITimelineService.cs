@@ -1,4 +1,5 @@
 using Ixdalin.Frontend.Framework.Common;
+using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video;
 using System;
 using System.ComponentModel;
 
@@ -28,6 +29,26 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService
         /// Gets or sets the selected archive of the timeline
         /// </summary>
         ITimelineArchive SelectedArchive { get; set; }
+
+        /// <summary>
+        /// Returns the archive of the given cameo content, or null
+        /// </summary>
+        ITimelineArchive FindArchive(IDibosArchiveCompatibleCameoContent cameoContent);
+
+        /// <summary>
+        /// Adds an archive for the given cameo content to the timeline; null if it has one already
+        /// </summary>
+        ITimelineArchive CreateArchive(IDibosArchiveCompatibleCameoContent cameoContent);
+
+        /// <summary>
+        /// Removes the archive from the timeline
+        /// </summary>
+        void RemoveArchive(ITimelineArchive archive);
+
+        /// <summary>
+        /// Removes all archives from the timeline
+        /// </summary>
+        void RemoveAllArchives();
 
         /// <summary>
         /// Fires the refresh requested event.

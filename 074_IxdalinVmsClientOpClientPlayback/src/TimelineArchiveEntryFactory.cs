@@ -14,7 +14,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
       // One archive record can produce a video entry, an audio entry, both or none; kinds with no
       // recording are skipped.
       var videoType = GetArchiveVideoEntryType(entry.RecordingType);
-      if (videoType != ArchiveVideoEntryType.NoRecording)
+      if (videoType != ArchiveVideoEntryType.None)
       {
         yield return new ArchiveVideoEntry
         {
@@ -27,7 +27,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
       }
 
       var audioType = GetArchiveAudioEntryType(entry.RecordingType);
-      if (audioType != ArchiveAudioEntryType.NoRecording)
+      if (audioType != ArchiveAudioEntryType.None)
       {
         yield return new ArchiveAudioEntry
         {
@@ -72,7 +72,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
         return ArchiveVideoEntryType.Normal;
       }
 
-      return ArchiveVideoEntryType.NoRecording;
+      return ArchiveVideoEntryType.None;
     }
 
     private ArchiveAudioEntryType GetArchiveAudioEntryType(ArchiveEntryType t)
@@ -88,7 +88,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
         return ArchiveAudioEntryType.AnalogAudio;
       }
 
-      return ArchiveAudioEntryType.NoRecording;
+      return ArchiveAudioEntryType.None;
     }
   }
 }

@@ -337,9 +337,9 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
         {
             switch (mode)
             {
-                case RecordingMode.Any:
+                case RecordingMode.Continuous:
                     return EnumEventType.PlaybackEventTypeAny;
-                case RecordingMode.Md:
+                case RecordingMode.Motion:
                     return EnumEventType.PlaybackEventTypeCamMotion;
                 case RecordingMode.Alarm:
                     return EnumEventType.PlaybackEventTypeCamAlarm;

@@ -100,7 +100,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
                 }
             }
 
-            this.SetProperty(ref this.selectedTime, newSelectedTime);
+            this.SetProperty(ref this.selectedTime, newSelectedTime, nameof(this.SelectedTime));
         }
 
         /// <inheritdoc />

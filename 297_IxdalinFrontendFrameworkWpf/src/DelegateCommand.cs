@@ -32,5 +32,10 @@ namespace Ixdalin.Frontend.Framework.Wpf
         public bool CanExecute(object parameter) => canExecute == null || canExecute();
 
         public void Execute(object parameter) => execute();
+
+        /// <summary>
+        /// Tells the bound controls to ask whether the command can execute.
+        /// </summary>
+        public void RaiseCanExecuteChanged() => CommandManager.InvalidateRequerySuggested();
     }
 }

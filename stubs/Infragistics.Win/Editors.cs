@@ -78,6 +78,12 @@ namespace Infragistics.Win.UltraWinEditors
 
         public event EventHandler ValueChanged;
 
+        public int DropDownListWidth { get { return DropDownWidth; } set { if (value > 0) DropDownWidth = value; } }
+        public bool Nullable { get; set; } = true;
+
+        /// <summary>The selected value list item.</summary>
+        public new ValueListItem SelectedItem { get { return base.SelectedItem as ValueListItem; } set { base.SelectedItem = value; } }
+
         public Appearance Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
         public Appearance ButtonAppearance { get; set; } = new Appearance();
         public Appearance ItemAppearance { get; set; } = new Appearance();
@@ -93,14 +99,14 @@ namespace Infragistics.Win.UltraWinEditors
         /// <summary>The data value of the selected item (or the selected item itself when it is not a value list item).</summary>
         public object Value
         {
-            get { return SelectedItem is ValueListItem item ? item.DataValue : SelectedItem; }
+            get { return base.SelectedItem is ValueListItem item ? item.DataValue : base.SelectedItem; }
             set
             {
                 foreach (var candidate in Items)
                 {
                     if (candidate is ValueListItem item ? Equals(item.DataValue, value) : Equals(candidate, value))
                     {
-                        SelectedItem = candidate;
+                        base.SelectedItem = candidate;
                         return;
                     }
                 }
@@ -177,6 +183,21 @@ namespace Infragistics.Win.UltraWinEditors
 
         public Appearance Appearance { get { return appearance.Value; } set { appearance.Value = value; } }
         public Appearance ButtonAppearance { get; set; } = new Appearance();
+        public UltraWinMaskedEdit.AutoFillDate AutoFillDate { get; set; }
+        public UltraWinMaskedEdit.AutoFillTime AutoFillTime { get; set; }
+        public ButtonDisplayStyle DropDownButtonDisplayStyle { get; set; }
+        public ButtonDisplayStyle SpinButtonDisplayStyle { get; set; }
+        public string MaskInput { get; set; }
+
+        /// <summary>The date and time shown (the picker's value).</summary>
+        public DateTime DateTime { get { return Value; } set { Value = value; } }
+
+        /// <summary>The caret position and selection length in the text being edited (the picker edits field by field: none).</summary>
+        public int SelectionStart { get; set; }
+        public int SelectionLength { get; set; }
+
+        /// <summary>The masked editor: its text is the picker's text.</summary>
+        public EmbeddableEditorBase Editor => new EditorWithMask { CurrentEditTextSource = () => Text };
     }
 
     public class UltraPictureBox : PictureBox
@@ -305,5 +326,16 @@ namespace Infragistics.Win.UltraWinEditors
         public EditorButtonsCollection ButtonsLeft { get; } = new EditorButtonsCollection();
         public EditorButtonsCollection ButtonsRight { get; } = new EditorButtonsCollection();
         public UltraWinScrollBar.ScrollBarLook ScrollBarLook { get; } = new UltraWinScrollBar.ScrollBarLook();
+    }
+
+    /// <summary>Adds a value list item (a data value shown with its text) to an editor's items.</summary>
+    public static class ComboItemsExtensions
+    {
+        public static ValueListItem Add(this ComboBox.ObjectCollection items, object dataValue, string displayText)
+        {
+            var item = new ValueListItem(dataValue, displayText);
+            items.Add(item);
+            return item;
+        }
     }
 }

@@ -199,6 +199,8 @@ namespace Infragistics.Win
         public virtual object Value { get { return null; } }
         public virtual bool IsValid { get { return true; } }
         public virtual bool ExitEditMode(bool forceExit, bool applyChanges) { return true; }
+        public string CurrentEditText => CurrentEditTextSource?.Invoke() ?? string.Empty;
+        internal Func<string> CurrentEditTextSource { get; set; }
     }
 
     public class EditorWithText : EmbeddableEditorBase

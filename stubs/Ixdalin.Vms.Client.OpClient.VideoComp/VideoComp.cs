@@ -3,9 +3,11 @@
 // owns, and the camera position a pane's view is stored or sent as (preset data, PTZ command).
 namespace Ixdalin.Vms.Client.OpClient.VideoComp
 {
-    /// <summary>Stand-in for the native DiBos image decoder of a playback pane; it decodes nothing.</summary>
-    public class ImageDecoderWrapper
+    /// <summary>Stand-in for the native DiBos image decoder of a playback pane; it decodes nothing. Its recordings are
+    /// those of the archive it has open (none, unless put in).</summary>
+    public class ImageDecoderWrapper : Interface.IImagePlaybackControl
     {
+        public System.Collections.Generic.IList<Interface.ArchiveEntry> Recordings { get; } = new System.Collections.Generic.List<Interface.ArchiveEntry>();
     }
 }
 

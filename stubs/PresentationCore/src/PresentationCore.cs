@@ -19,3 +19,17 @@ namespace System.Windows.Media
     {
     }
 }
+
+namespace System.Windows.Input
+{
+    /// <summary>Tells the commands' users to ask again whether the commands can execute.</summary>
+    public static class CommandManager
+    {
+        public static event EventHandler RequerySuggested;
+
+        public static void InvalidateRequerySuggested()
+        {
+            RequerySuggested?.Invoke(null, EventArgs.Empty);
+        }
+    }
+}
