@@ -1,0 +1,18 @@
+using System;
+
+namespace Ixdalin.Vms.Shared.PowerViewer
+{
+    /// <summary>
+    /// Whether the marked page, node or command is shown in a viewer-only (PowerViewer) installation.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
+    public sealed class VisibleInPowerViewerAttribute : Attribute
+    {
+        public VisibleInPowerViewerAttribute(bool isVisible)
+        {
+            IsVisible = isVisible;
+        }
+
+        public bool IsVisible { get; }
+    }
+}
