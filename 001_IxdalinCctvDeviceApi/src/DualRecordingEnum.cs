@@ -45,6 +45,16 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <summary>
         /// The name the VCS device configurator (192) gives ANR: the encoder manages its recording by itself.
         /// </summary>
-        Autarkic = Anr
+        Autarkic = Anr,
+
+        /// <summary>
+        /// The dual recording is active (alarm durations of 091 read it).
+        /// </summary>
+        Active,
+
+        /// <summary>
+        /// The dual recording follows a schedule (alarm cameras of 091 read it).
+        /// </summary>
+        Scheduled
     }
 }

@@ -170,7 +170,7 @@ namespace Ixdalin.Controls.Toolkit
         /// <summary>
         /// Expands the nodes along a path of tags from a root down; gives the node of the last tag.
         /// </summary>
-        public bool TryExpand(object[] path, out GuiTreeNode guiTreeNode)
+        public bool TryExpand(IEnumerable<object> path, out GuiTreeNode guiTreeNode)
         {
             guiTreeNode = null;
             IEnumerable<UltraTreeNode> level = this.tree.Nodes;

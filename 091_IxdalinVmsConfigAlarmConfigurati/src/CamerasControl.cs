@@ -10,7 +10,6 @@ using Ixdalin.PerformanceMonitoring;
 using Ixdalin.PerformanceMonitoring.Timing;
 using ObjectRepository.Packages.EventsAndAlarms;
 using ObjectRepository.Packages.Vms;
-using ObjectRepository.Vms.ObjectRepositoryAccessor;
 using Ixdalin.HostApplication.GuiHost;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinDataSource;
@@ -503,7 +502,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
 			// New (empty) item, cached item => remove from alarm setting and cache; do not serialize an empty item
 			// Existing and changed item => update settings
 			// New item => add to alarm setting and cache
-			var forcedInPanoramicMode = camera.PanoramicMode != PanoramicTypeEnum.Off;
+			var forcedInPanoramicMode = camera.PanoramicMode != PanoramicMode.Off;
 			// A camera whose PanoramicMode is not Off is never removed and always gets an item,
 			// even an empty one.
 			if (emptyItem && alarmCameraItemFromCameraExists && !forcedInPanoramicMode)

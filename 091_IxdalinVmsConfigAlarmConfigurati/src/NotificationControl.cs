@@ -9,6 +9,8 @@ using ObjectRepository.Packages.Smtp;
 using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Permissions;
 using Ixdalin.Vms.Client.ConfigClient.ConfigPermissions;
+using DataObject = ObjectRepository.DataObject;
+using MessageBox = Ixdalin.HostApplication.GuiHost.MessageBox;
 
 namespace Ixdalin.Vms.Config.AlarmConfiguration
 {

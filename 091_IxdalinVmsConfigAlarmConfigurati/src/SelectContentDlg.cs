@@ -20,6 +20,7 @@ using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Trees;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Toolkit;
+using ObjectRepository.Vms;
 
 namespace Ixdalin.Vms.Config.AlarmConfiguration
 {

@@ -67,6 +67,7 @@ namespace Infragistics.Win.UltraWinTree
         public event AfterNodeChangedEventHandler AfterLabelEdit;
 
         public TreeNodesCollection Nodes { get { return nodes; } }
+        public UltraTreeNode TopNode { get { return view.TopNode?.Tag as UltraTreeNode; } }
         public Override Override
         {
             get { return treeOverride; }

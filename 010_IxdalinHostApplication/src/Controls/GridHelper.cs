@@ -96,6 +96,14 @@ namespace Ixdalin.Controls.Toolkit
         }
 
         /// <summary>
+        /// The common setup of a grid whose cells are (allowUpdate) or are not edited in place.
+        /// </summary>
+        public static void Init(UltraGrid grid, bool allowUpdate)
+        {
+            grid.DisplayLayout.Override.AllowUpdate = allowUpdate ? Infragistics.Win.DefaultableBoolean.True : Infragistics.Win.DefaultableBoolean.False;
+        }
+
+        /// <summary>
         /// The layout of the grid's first band: width, position and hidden state of each column.
         /// </summary>
         public static UserPreferences GetUserPreferences(UltraGrid grid)

@@ -13,7 +13,6 @@ using Ixdalin.Controls.Toolkit;
 using ObjectRepository.Packages.EventsAndAlarms;
 // Needed for i18n support
 using Resources = Ixdalin.Vms.Config.AlarmConfiguration.Resources.Resources;
-using Ixdalin.Vms.Filter;
 
 namespace Ixdalin.Vms.Config.AlarmConfiguration.UserControls
 {
