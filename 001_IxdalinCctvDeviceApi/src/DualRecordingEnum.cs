@@ -43,18 +43,19 @@ namespace Ixdalin.Cctv.DeviceApi
         Equal,
 
         /// <summary>
+        /// The name the alarm durations page (091) gives secondary recording: the package's alarm durations
+        /// (GetEventAlarmDurations) count the same cameras.
+        /// </summary>
+        Active = SecondaryRecording,
+
+        /// <summary>
+        /// The name the alarm cameras page (091) gives SchedulePrimary.
+        /// </summary>
+        Scheduled = SchedulePrimary,
+
+        /// <summary>
         /// The name the VCS device configurator (192) gives ANR: the encoder manages its recording by itself.
         /// </summary>
-        Autarkic = Anr,
-
-        /// <summary>
-        /// The dual recording is active (alarm durations of 091 read it).
-        /// </summary>
-        Active,
-
-        /// <summary>
-        /// The dual recording follows a schedule (alarm cameras of 091 read it).
-        /// </summary>
-        Scheduled
+        Autarkic = Anr
     }
 }
