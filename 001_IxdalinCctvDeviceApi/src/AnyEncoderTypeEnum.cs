@@ -27,7 +27,11 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <summary>The encoder as the VCS package names it: an MJPEG camera behind the VSG.</summary>
         Mjpeg = VsgJpeg,
         /// <summary>The encoder as the VCS package names it: an RTSP camera behind the VSG.</summary>
-        Rtsp = VsgRtsp
+        Rtsp = VsgRtsp,
+        /// <summary>The encoder as the live-only extension names it: an MJPEG camera behind the VSG.</summary>
+        AnyVsgJpeg = VsgJpeg,
+        /// <summary>The encoder as the live-only extension names it: an RTSP camera behind the VSG.</summary>
+        AnyVsgRtsp = VsgRtsp
 #pragma warning restore CS0419 // Ungültige XML-Kommentarreferenz in cref-Attribut: 'CVideoSDK.VideoConnect'
     }
 }

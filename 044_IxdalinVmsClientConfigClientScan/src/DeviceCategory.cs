@@ -14,6 +14,10 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan
         Encoder = 6,
         OnvifEncoder = 7,
         Storage = 8,
-        Decoder = 9
+        Decoder = 9,
+        /// <summary>Encoders scanned for the live-only devices, as the live-only extension names them.</summary>
+        AnyEncoder = Encoder,
+        /// <summary>ONVIF encoders scanned for the live-only devices, as the live-only extension names them.</summary>
+        AnyEncoderOnvif = OnvifEncoder
     }
 }

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.HostApplication.Api;
-using Ixdalin.Vms.Config.DeviceTree.Api;
 using Infragistics.Win.UltraWinTabControl;
 using ObjectRepository.Packages.Vcs;
 
@@ -32,14 +31,14 @@ namespace Ixdalin.Vms.Config
         {
             if (objects == null || objects.Count == 0)
             {
-                return EditorActionResult.ActivateFailed;
+                return EditorActionResult.Failure;
             }
 
             // Only the first selected object is shown; any others are ignored.
             AnyCameraDataObject anyCamera = objects[0] as AnyCameraDataObject;
             if (anyCamera == null)
             {
-                return EditorActionResult.ActivateFailed;
+                return EditorActionResult.Failure;
             }
 
             // The camera's encoder decides the layout, so a camera without an AnyEncoderDataObject
@@ -47,7 +46,7 @@ namespace Ixdalin.Vms.Config
             AnyEncoderDataObject anyEncoderDataObject = anyCamera.ParentDevice as AnyEncoderDataObject;
             if (anyEncoderDataObject == null)
             {
-                return EditorActionResult.ActivateFailed;
+                return EditorActionResult.Failure;
             }
 
             // InitializeComponent adds exactly one tab, so index 0 always exists.

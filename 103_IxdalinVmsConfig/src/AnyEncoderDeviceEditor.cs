@@ -7,15 +7,16 @@ using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.Vms.Config.ConfigClient;
 using Ixdalin.Vms.Config.DeviceTree;
-using Ixdalin.Vms.Config.DeviceTree.Api;
 using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.Notifier;
 using ObjectRepository;
 using ObjectRepository.Packages.Vcs;
 using Ixdalin.HostApplication;
+using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.IoC;
 using ObjectRepository.Vms;
+using Appearance = Ixdalin.HostApplication.Api.Appearance;
 
 namespace Ixdalin.Vms.Config
 {
@@ -99,7 +100,7 @@ namespace Ixdalin.Vms.Config
             // Only the first object is shown; any further objects in the list are ignored.
             if (null == objects || 0 == objects.Count)
             {
-                return EditorActionResult.Fail;
+                return EditorActionResult.Failure;
             }
 
             // An object of another type sets the field to null, and the page reports failure.
@@ -107,7 +108,7 @@ namespace Ixdalin.Vms.Config
 
             if (null == anyEncoderDataObject)
             {
-                return EditorActionResult.Fail;
+                return EditorActionResult.Failure;
             }
 
             var tab = tabControl.Tabs[0];

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Ixdalin.Vms.Client.ConfigClient;
-using Ixdalin.Vms.Client.ConfigClient.ConfigSizeChecker;
 using Ixdalin.Vms.Client.ConfigClient.Scan;
 using Ixdalin.Vms.Shared.PowerViewer;
 using log4net;

@@ -12,6 +12,7 @@ using Ixdalin.Vms.Frontend.ConfigClient.Common.Notifier;
 using Ixdalin.Vms.Shared.PowerViewer;
 using ObjectRepository;
 using ObjectRepository.Packages.Vcs;
+using IDeviceEditor = Ixdalin.HostApplication.Api.IDeviceEditor;
 
 namespace Ixdalin.Vms.Config
 {

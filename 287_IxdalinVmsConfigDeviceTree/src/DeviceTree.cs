@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using ObjectRepository;
 
 namespace Ixdalin.Vms.Config.DeviceTree
@@ -45,6 +46,22 @@ namespace Ixdalin.Vms.Config.DeviceTree
 
         /// <summary>The configuration's objects shown under this node.</summary>
         public abstract IList Extent(ObjectBroker broker);
+
+        /// <summary>
+        /// Groups the children that are of the given type by their own type (in order of its name), each group in
+        /// the order the children came in; other children stay ahead of them.
+        /// </summary>
+        protected static void SortChildrenPerType(IList children, Type type)
+        {
+            var ofType = children.Cast<object>().Where(type.IsInstanceOfType).ToList();
+            var sorted = children.Cast<object>().Where(c => !type.IsInstanceOfType(c))
+                .Concat(ofType.OrderBy(c => c.GetType().FullName, StringComparer.Ordinal)).ToList();
+            children.Clear();
+            foreach (var child in sorted)
+            {
+                children.Add(child);
+            }
+        }
     }
 
     /// <summary>

@@ -12,6 +12,8 @@ namespace Ixdalin.Vms.Config
     {
         private readonly Dictionary<Type, IDeviceEditor> editors = new Dictionary<Type, IDeviceEditor>();
 
+        private readonly Dictionary<string, IDeviceEditor> editorsByName = new Dictionary<string, IDeviceEditor>();
+
         private readonly Dictionary<string, string> namedEditors = new Dictionary<string, string>();
 
         public static EditorProviderFactory Instance { get; } = new EditorProviderFactory();
@@ -19,6 +21,12 @@ namespace Ixdalin.Vms.Config
         public void RegisterProvider(Type type, IDeviceEditor editor)
         {
             editors[type] = editor;
+        }
+
+        /// <summary>Registers an editor instance by the node object's full type name.</summary>
+        public void RegisterProvider(string typeName, IDeviceEditor editor)
+        {
+            editorsByName[typeName] = editor;
         }
 
         /// <summary>
@@ -35,7 +43,8 @@ namespace Ixdalin.Vms.Config
         {
             IDeviceEditor editor;
             string editorTypeName;
-            if (!editors.TryGetValue(type, out editor) && namedEditors.TryGetValue(type.FullName, out editorTypeName))
+            if (!editors.TryGetValue(type, out editor) && !editorsByName.TryGetValue(type.FullName, out editor)
+                && namedEditors.TryGetValue(type.FullName, out editorTypeName))
             {
                 editor = (IDeviceEditor)Activator.CreateInstance(Type.GetType(editorTypeName, true));
                 editors[type] = editor;

@@ -39,6 +39,9 @@ namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
         VIDOSNVR = LocalStorageDevice,
         OnvifEncoder = OnvifDevice,
 
+        /// <summary>The address of a generic (Any) encoder, as the live-only extension names it.</summary>
+        NetworkAddress = AutoDetected,
+
         /// <summary>Every kind of device.</summary>
         AllDevices = Encoder | Decoder | Vrm | VrmFailover | StreamingGateway | DvrServer | LocalStorageDevice | Workstation
                      | SnmpTrapManager | DiBosServer | AutoDetected | OnvifDevice | AccessControlLprEntryReader | AccessControlSystemDevice,

@@ -34,7 +34,9 @@ namespace ObjectRepository.Packages.Nvr
         Line = 0,
         Profile = 1,
         Jpeg = 2,
-        Rtsp = 4
+        Rtsp = 4,
+        /// <summary>The mode of an MJPEG camera behind the VSG, as the configuration client names it.</summary>
+        Vsg = Jpeg
     }
 
     /// <summary>

@@ -1,9 +1,7 @@
 using Ixdalin.HostApplication.Api;
 using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;
 using Ixdalin.Vms.Config.DeviceTree;
-using Ixdalin.Vms.Core.IUserAuthenticationService;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Model;
-using Ixdalin.Vms.DataModels.Binding.Extensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

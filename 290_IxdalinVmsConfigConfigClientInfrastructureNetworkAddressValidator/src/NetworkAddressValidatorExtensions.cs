@@ -1,0 +1,25 @@
+using System.Linq;
+
+namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
+{
+    /// <summary>The two questions the editors ask a validator: is the address well formed, is it taken.</summary>
+    public static class NetworkAddressValidatorExtensions
+    {
+        /// <summary>Whether the address is well formed (by the validator's default of allowed addresses).</summary>
+        public static bool IsValid(this INetworkAddressValidator validator, string networkAddress)
+        {
+            return !validator.Validate(networkAddress, AddressTypes.Unspecified,
+                cause => cause == ValidationIssue.IssueCause.InvalidAddress).Any(issue => issue.IsError);
+        }
+
+        /// <summary>
+        /// Whether a configured device of a kind that may not share it already uses the address (a clash that is
+        /// only a warning does not count).
+        /// </summary>
+        public static bool Exist(this INetworkAddressValidator validator, string networkAddress, AddressTypes type)
+        {
+            return validator.Validate(networkAddress, type,
+                cause => cause != ValidationIssue.IssueCause.InvalidAddress).Any(issue => issue.IsError);
+        }
+    }
+}
