@@ -6,6 +6,10 @@ namespace Ixdalin.Vms.Shared.PowerViewer
     /// Whether the marked page, node or command is shown in a viewer-only (PowerViewer) installation.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
+    /// Says whether a page, tree node, option or menu handler is offered in a viewer-only (PowerViewer)
+    /// configuration.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, Inherited = false)]
     public sealed class VisibleInPowerViewerAttribute : Attribute
     {
         public VisibleInPowerViewerAttribute(bool isVisible)
