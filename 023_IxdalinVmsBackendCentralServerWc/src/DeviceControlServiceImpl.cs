@@ -20,6 +20,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService
         private readonly IExportsController exportsController;
         private readonly LogbookController logbookController;
         private readonly GenericController genericController;
+        private readonly IntrusionPanelController intrusionPanelController;
 
         public DeviceControlServiceImpl()
         {
@@ -34,6 +35,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService
             logbookController = new LogbookController(exceptionsProvider, helperProvider, permissionsValidator);
             genericController = new GenericController(exceptionsProvider, helperProvider, permissionsValidator,
                 DeviceControlServiceHost.EventManager, DeviceControlServiceHost.VirtualInputManager, DeviceControlServiceHost.SendManager);
+            intrusionPanelController = new IntrusionPanelController(exceptionsProvider, helperProvider, permissionsValidator, DeviceControlServiceHost.EventManager);
         }
 
         public Version GetVersion()
@@ -100,6 +102,26 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService
         public void SendSms(Guid smsProviderId, string phoneNumberReceiver, string message, AuthorizationContext authContext)
         {
             genericController.SendSms(smsProviderId, phoneNumberReceiver, message, authContext);
+        }
+
+        public void ArmIntrusionPanelArea(Guid areaId, TypeOfArming typeOfArming, AuthorizationContext authContext)
+        {
+            intrusionPanelController.ArmIntrusionPanelArea(areaId, typeOfArming, authContext);
+        }
+
+        public void SilenceBellsForIntrusionPanelArea(Guid areaId, AuthorizationContext authContext)
+        {
+            intrusionPanelController.SilenceBellsForIntrusionPanelArea(areaId, authContext);
+        }
+
+        public void SendCommandToIntrusionPanelDoor(Guid doorId, DoorCommand doorCommand, AuthorizationContext authContext)
+        {
+            intrusionPanelController.SendCommandToIntrusionPanelDoor(doorId, doorCommand, authContext);
+        }
+
+        public void SwitchIntrusionPanelPointsBypassMode(Guid pointId, BypassMode bypassMode, AuthorizationContext authContext)
+        {
+            intrusionPanelController.SwitchIntrusionPanelPointsBypassMode(pointId, bypassMode, authContext);
         }
     }
 }

@@ -110,6 +110,14 @@ namespace Ixdalin.Vms.Server
         public bool InterruptScreenSaver => Directives?.InterruptScreenSaver ?? false;
         public bool AudioIntercom => Directives?.AudioIntercom ?? false;
         public bool OperatorClientAlwaysMaximized => Directives?.MaximizeOpClient ?? false;
+        public bool IntrusionPanelArmAreas => Directives?.IntrusionPanelArmAreas ?? false;
+        public bool IntrusionPanelDisarmAreas => Directives?.IntrusionPanelDisarmAreas ?? false;
+        public bool IntrusionPanelForceArmAreas => Directives?.IntrusionPanelForceArmAreas ?? false;
+        public bool IntrusionPanelSilenceBellsForAreas => Directives?.IntrusionPanelSilenceBellsForAreas ?? false;
+        public bool IntrusionPanelUnlockDoors => Directives?.IntrusionPanelUnlockDoors ?? false;
+        public bool IntrusionPanelSecureAndUnsecureDoors => Directives?.IntrusionPanelSecureAndUnsecureDoors ?? false;
+        public bool IntrusionPanelCycleDoors => Directives?.IntrusionPanelCycleDoors ?? false;
+        public bool IntrusionPanelBypassPoints => Directives?.IntrusionPanelBypassPoints ?? false;
         public bool IsSetReferenceImage => Directives?.SetReferenceImage ?? false;
         public bool SelectAreaForReferenceImage => Directives?.SelectAreaForReferenceImage ?? false;
         public Guid MonitorSetupId => Group?.MonitorSetup?.DataObjectId ?? Guid.Empty;

@@ -60,6 +60,23 @@ namespace Ixdalin.Vms.Shared.UserService
 
         bool OperatorClientAlwaysMaximized { get; }
 
+        bool IntrusionPanelArmAreas { get; }
+
+        bool IntrusionPanelDisarmAreas { get; }
+
+        bool IntrusionPanelForceArmAreas { get; }
+
+        bool IntrusionPanelSilenceBellsForAreas { get; }
+
+        bool IntrusionPanelUnlockDoors { get; }
+
+        bool IntrusionPanelSecureAndUnsecureDoors { get; }
+
+        bool IntrusionPanelCycleDoors { get; }
+
+        bool IntrusionPanelBypassPoints { get; }
+
+
         bool IsSetReferenceImage { get; }
 
         bool SelectAreaForReferenceImage { get; }

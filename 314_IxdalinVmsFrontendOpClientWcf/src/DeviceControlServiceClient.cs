@@ -1,6 +1,8 @@
+using System;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Shared.Communication.Client;
 using Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl;
+using Ixdalin.Vms.Shared.WebServices.Contracts.Shared;
 
 namespace Ixdalin.Vms.Frontend.OpClient.Wcf
 {
@@ -10,6 +12,13 @@ namespace Ixdalin.Vms.Frontend.OpClient.Wcf
     /// </summary>
     public interface IDeviceControlServiceClient
     {
+        void ArmIntrusionPanelArea(Guid areaId, TypeOfArming typeOfArming, AuthorizationContext authContext);
+
+        void SilenceBellsForIntrusionPanelArea(Guid areaId, AuthorizationContext authContext);
+
+        void SendCommandToIntrusionPanelDoor(Guid doorId, DoorCommand doorCommand, AuthorizationContext authContext);
+
+        void SwitchIntrusionPanelPointsBypassMode(Guid pointId, BypassMode bypassMode, AuthorizationContext authContext);
     }
 
     /// <summary>
@@ -20,6 +29,26 @@ namespace Ixdalin.Vms.Frontend.OpClient.Wcf
         public DeviceControlServiceClient(ICentralServerProxyInfo parent, IClient<IDeviceControlService> communicationClient)
             : base(parent, communicationClient)
         {
+        }
+
+        public void ArmIntrusionPanelArea(Guid areaId, TypeOfArming typeOfArming, AuthorizationContext authContext)
+        {
+            Client.Session.CallOperation(service => service.ArmIntrusionPanelArea(areaId, typeOfArming, authContext));
+        }
+
+        public void SilenceBellsForIntrusionPanelArea(Guid areaId, AuthorizationContext authContext)
+        {
+            Client.Session.CallOperation(service => service.SilenceBellsForIntrusionPanelArea(areaId, authContext));
+        }
+
+        public void SendCommandToIntrusionPanelDoor(Guid doorId, DoorCommand doorCommand, AuthorizationContext authContext)
+        {
+            Client.Session.CallOperation(service => service.SendCommandToIntrusionPanelDoor(doorId, doorCommand, authContext));
+        }
+
+        public void SwitchIntrusionPanelPointsBypassMode(Guid pointId, BypassMode bypassMode, AuthorizationContext authContext)
+        {
+            Client.Session.CallOperation(service => service.SwitchIntrusionPanelPointsBypassMode(pointId, bypassMode, authContext));
         }
     }
 }

@@ -69,5 +69,29 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl
         [OperationContract]
         [FaultContract(typeof(DeviceControlFault))]
         void SendSms(Guid smsProviderId, string phoneNumberReceiver, string message, AuthorizationContext authContext);
+
+        [OperationContract]
+        [FaultContract(typeof(InvalidArgumentFault))]
+        [FaultContract(typeof(DeviceControlFault))]
+        [FaultContract(typeof(DataAccess.AuthorizationFault))]
+        void ArmIntrusionPanelArea(Guid areaId, TypeOfArming typeOfArming, AuthorizationContext authContext);
+
+        [OperationContract]
+        [FaultContract(typeof(InvalidArgumentFault))]
+        [FaultContract(typeof(DeviceControlFault))]
+        [FaultContract(typeof(DataAccess.AuthorizationFault))]
+        void SilenceBellsForIntrusionPanelArea(Guid areaId, AuthorizationContext authContext);
+
+        [OperationContract]
+        [FaultContract(typeof(InvalidArgumentFault))]
+        [FaultContract(typeof(DeviceControlFault))]
+        [FaultContract(typeof(DataAccess.AuthorizationFault))]
+        void SendCommandToIntrusionPanelDoor(Guid doorId, DoorCommand doorCommand, AuthorizationContext authContext);
+
+        [OperationContract]
+        [FaultContract(typeof(InvalidArgumentFault))]
+        [FaultContract(typeof(DeviceControlFault))]
+        [FaultContract(typeof(DataAccess.AuthorizationFault))]
+        void SwitchIntrusionPanelPointsBypassMode(Guid pointId, BypassMode bypassMode, AuthorizationContext authContext);
     }
 }

@@ -21,6 +21,8 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.EventsAndStates
         [EnumMember] Digital,
         [EnumMember] Connection,
         [EnumMember] RECORDING_MODE,
+        [EnumMember] Main_IntrusionPanel_Area_State,
+        [EnumMember] Main_IntrusionPanel_Door_State,
     }
 
     /// <summary>
