@@ -1,7 +1,6 @@
 using System;
 
 using Ixdalin.HostApplication.GuiHost;
-using Ixdalin.Vms.Frontend.OpClient.MonitorService;
 using Ixdalin.Vms.Shared.UserService;
 
 namespace Ixdalin.Vms.Client.OpClient.GeneralController

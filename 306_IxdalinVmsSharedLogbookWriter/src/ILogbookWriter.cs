@@ -19,6 +19,12 @@ namespace Ixdalin.Vms.Shared.LogbookWriter
         void RelayClose(RelayItem relay);
         /// <summary>The operator logged on at the server from the given computer.</summary>
         void Logon(Guid serverId, string computerName);
+
+        /// <summary>A camera was called up (shown in a visible pane).</summary>
+        void CallupCamera(CameraItem camera);
+
+        /// <summary>A camera that was shown was closed (replaced or hidden).</summary>
+        void CloseCamera(CameraItem camera);
     }
 
     /// <summary>A camera as the logbook names it: its server and its id.</summary>
@@ -31,8 +37,15 @@ namespace Ixdalin.Vms.Shared.LogbookWriter
             Id = id;
         }
 
+        public CameraItem(Guid serverId, Guid id, string displayName)
+            : this(serverId, id)
+        {
+            DisplayName = displayName;
+        }
+
         public Guid ServerId { get; private set; }
         public Guid Id { get; private set; }
+        public string DisplayName { get; private set; }
     }
 
     [Serializable]

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Ixdalin.HostApplication.GuiHost
@@ -9,10 +11,18 @@ namespace Ixdalin.HostApplication.GuiHost
     {
         /// <summary>Brings the control (on this form) to the front.</summary>
         void SelectControl(Control control);
+
+        /// <summary>Whether the form stays maximized (the user may not restore or resize it).</summary>
+        bool AlwaysMaximized { get; set; }
     }
 
     public static class MonitorService
     {
+        /// <summary>
+        /// The monitor forms that are open.
+        /// </summary>
+        public static IEnumerable<IMonitorForm> MonitorForms => Application.OpenForms.OfType<IMonitorForm>().ToList();
+
         /// <summary>
         /// The monitor form a control is on, or null.
         /// </summary>

@@ -53,8 +53,8 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
 
         /// <summary>
         /// After the log-on's wiring is pushed, makes the objects of the component wiring that work only through the
-        /// events they subscribe to: the connector that takes the servers' alarms into the client's alarm service and the
-        /// alarm list's controllers.
+        /// events they subscribe to: the connector that takes the servers' alarms into the client's alarm service, the
+        /// alarm list's controllers and the general controllers (camera logbook entries, always maximized, camera visibility).
         /// </summary>
         protected override void Authenticated()
         {
@@ -62,6 +62,9 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
             ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
             ServiceProvider.GetObject<object>("AlarmListController");
             ServiceProvider.GetObject<object>("AlarmListAlarmTabController");
+            ServiceProvider.GetObject<object>("CameraAccessLogController");
+            ServiceProvider.GetObject<object>("AlwaysMaximizedHandler");
+            ServiceProvider.GetObject<object>("CameraVisibilityTracker");
         }
 
         /// <summary>
