@@ -26,6 +26,7 @@ namespace Ixdalin.Controls.Toolkit
             this.tree.AfterCheck += this.OnTreeAfterCheck;
             this.tree.AfterLabelEdit += this.OnTreeAfterLabelEdit;
             this.tree.MouseUp += this.OnTreeMouseUp;
+            this.tree.BeforeSelect += this.OnTreeBeforeSelect;
         }
 
         public GuiTree GuiTree
@@ -56,6 +57,11 @@ namespace Ixdalin.Controls.Toolkit
         /// Tells which items the user may rename in the tree.
         /// </summary>
         public AllowLabelEditProvider AllowLabelEditProvider { get; set; }
+
+        /// <summary>
+        /// Tells which items may be selected; all are when not set.
+        /// </summary>
+        public SelectTypeProvider SelectTypeProvider { get; set; }
 
         /// <summary>
         /// Expands a node's parent when the node is added to it.
@@ -420,6 +426,22 @@ namespace Ixdalin.Controls.Toolkit
             if (this.CaptionConsumer != null)
             {
                 this.CaptionConsumer.Caption(e.TreeNode.Tag, e.TreeNode.Text);
+            }
+        }
+
+        private void OnTreeBeforeSelect(object sender, BeforeSelectEventArgs e)
+        {
+            if (this.SelectTypeProvider == null)
+            {
+                return;
+            }
+
+            foreach (UltraTreeNode node in e.NewSelections)
+            {
+                if (this.SelectTypeProvider.SelectType(node.Tag) == SelectType.None)
+                {
+                    e.Cancel = true;
+                }
             }
         }
 

@@ -97,6 +97,25 @@ namespace Ixdalin.Controls.Toolkit
     }
 
     /// <summary>
+    /// How an item (tag) may be selected in a tree.
+    /// </summary>
+    public enum SelectType
+    {
+        None,
+        Single,
+        Multiple
+    }
+
+    /// <summary>
+    /// Tells how an item (tag) may be selected; a node whose item gives <see cref="Toolkit.SelectType.None"/> is not
+    /// selected.
+    /// </summary>
+    public interface SelectTypeProvider
+    {
+        SelectType SelectType(object tag);
+    }
+
+    /// <summary>
     /// Tells whether one item (tag) comes before another.
     /// </summary>
     public interface ComparisonProvider

@@ -35,6 +35,14 @@ namespace Ixdalin.Controls.Toolkit
 			set { node.Tag = value; }
 		}
 
+		/// <summary>
+		/// The captions from the root down to this node, joined by backslashes.
+		/// </summary>
+		public string Path
+		{
+			get { return node.FullPath; }
+		}
+
 		public bool Expanded
 		{
 			get { return node.Expanded; }

@@ -9,6 +9,7 @@ using Ixdalin.HostApplication.Gui;
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.Controls.Toolkit.Extensions;
 using Ixdalin.Vms.Client.ConfigClient.ConfigPermissions;
+using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Views;
 using Ixdalin.Vms.Config.CompoundEvents.Accessor;
 using Ixdalin.Vms.Config.CompoundEvents.Model;
 using ObjectRepository.Packages.EventsAndAlarms;
@@ -21,6 +22,7 @@ using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinTree;
 using Infragistics.Win.UltraWinToolbars;
 using CompoundEventObject = Ixdalin.Vms.Config.CompoundEvents.Model.CompoundEventObject;
+using SelectType = Infragistics.Win.UltraWinTree.SelectType;
 
 namespace Ixdalin.Vms.Config.CompoundEvents
 {

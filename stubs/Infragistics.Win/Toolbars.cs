@@ -43,7 +43,7 @@ namespace Infragistics.Win.UltraWinToolbars
         public bool UseLargeImagesOnToolbar { get; set; }
         public int DesignerFlags { get; set; }
         public ContainerControl DockWithinContainer { get; set; }
-        public string DockWithinContainerBaseType { get; set; }
+        public Type DockWithinContainerBaseType { get; set; }
         public RuntimeCustomizationOptions RuntimeCustomizationOptions { get; set; }
         public int ShowFullMenusDelay { get; set; }
         public MenuAnimationStyle MenuAnimationStyle { get; set; }

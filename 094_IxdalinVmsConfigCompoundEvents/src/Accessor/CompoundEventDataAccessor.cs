@@ -59,12 +59,12 @@ namespace Ixdalin.Vms.Config.CompoundEvents.Accessor
             // Must run before GetEventType so the type map is filled.
             GetEventTypes();
             var result = new CompoundEvent(compoundEventDo.DisplayName,
-                                           (compoundEventDo.Gating == Gating.And
+                                           (compoundEventDo.Gating == Gating.AND
                                                 ? ConditionOperation.And
                                                 : ConditionOperation.Or));
 
             Logger.DebugFormat("read from existing compoundEvent with {0} {1}", result.Name, result.ConditionOp);
-            foreach (var conditionItem in compEventDo.EventConditions)
+            foreach (var conditionItem in compEventDo.EventConditionItems)
             {
                 foreach (var cdo in conditionItem.Devices)
                 {
@@ -78,13 +78,13 @@ namespace Ixdalin.Vms.Config.CompoundEvents.Accessor
                         Logger.DebugFormat("type mapping: {0} to {1}", cdo.GetType().FullName, eventType.FullName);
                         Logger.DebugFormat("add item {0}-{1}-{2}-{3}-{4}",
                             conditionItem.StateName, conditionItem.StateValue, conditionItem.DisplayName,
-                            cdo.DisplayName, (conditionItem.Gating == Gating.And
+                            cdo.DisplayName, (conditionItem.Gating == Gating.AND
                                 ? ObjectOperator.And
                                 : ObjectOperator.Or));
                     }
                     result.AddItem(new CompoundEventItem(conditionItem.StateName, conditionItem.StateValue, conditionItem.DisplayName,
                                                          devId, eventType, cdo.DisplayName),
-                                   conditionItem.Gating == Gating.And ? ObjectOperator.And : ObjectOperator.Or);
+                                   conditionItem.Gating == Gating.AND ? ObjectOperator.And : ObjectOperator.Or);
                 }
             }
 
@@ -156,15 +156,15 @@ namespace Ixdalin.Vms.Config.CompoundEvents.Accessor
         {
             CompoundDeviceDataObject result = null;
             compEventDo.DisplayName = compoundEvent.Name;
-            compEventDo.Gating = (compoundEvent.ConditionOp == ConditionOperation.And) ? Gating.And : Gating.Or;
+            compEventDo.Gating = (compoundEvent.ConditionOp == ConditionOperation.And) ? Gating.AND : Gating.OR;
             // The stored conditions are rebuilt entirely from the model. Any condition removed in
             // the tree disappears here.
-            compEventDo.EventConditions.Clear();
+            compEventDo.EventConditionItems.Clear();
 
             foreach (CompoundEventCondition condition in compoundEvent.GetEventConditions())
             {
                 var conditionItem = new EventConditionItem();
-                conditionItem.Gating = condition.ObjectOp == ObjectOperator.And ? Gating.And : Gating.Or;
+                conditionItem.Gating = condition.ObjectOp == ObjectOperator.And ? Gating.AND : Gating.OR;
                 conditionItem.StateName = condition.StateName;
                 conditionItem.StateValue = condition.StateValue;
                 conditionItem.DisplayName = condition.StatePath;
@@ -181,7 +181,7 @@ namespace Ixdalin.Vms.Config.CompoundEvents.Accessor
                     conditionItem.Devices.Add(dataObj);
                 }
 
-                compEventDo.EventConditions.Add(conditionItem);
+                compEventDo.EventConditionItems.Add(conditionItem);
             }
 
             // A new event creates a compound device that wraps it and adds it to the broker. An

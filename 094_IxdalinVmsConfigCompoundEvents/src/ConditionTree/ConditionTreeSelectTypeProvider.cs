@@ -12,10 +12,10 @@ namespace Ixdalin.Vms.Config.CompoundEvents.ConditionTree
         {
             if (tag is CompoundEventObjectTag)
             {
-                return SelectType.Multiple;
+                return Ixdalin.Controls.Toolkit.SelectType.Multiple;
             }
 
-            return SelectType.None;
+            return Ixdalin.Controls.Toolkit.SelectType.None;
         }
     }
 }
