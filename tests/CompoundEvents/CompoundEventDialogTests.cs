@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Infragistics.Win.UltraWinTree;
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.IoCServiceProvider;
@@ -129,11 +130,14 @@ namespace Ixdalin.Tests.CompoundEvents
                     broker.Add(new RelayDataObject { DisplayName = "Siren" });
                     ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
                     string wiring = Path.Combine(dir, "wiring.xml");
-                    File.WriteAllText(wiring, "<objects><object id=\"ConfigClientServices\" type=\"" + typeof(ConfigClientServices).AssemblyQualifiedName + "\" /></objects>");
+                    // The filter factory and recent list of P4's Bootstrap wiring, beside the test's services.
+                    XDocument shipped = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
+                    new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => ((string)o.Attribute("id")).StartsWith("Filter")),
+                        new XElement("object", new XAttribute("id", "ConfigClientServices"), new XAttribute("type", typeof(ConfigClientServices).AssemblyQualifiedName)))).Save(wiring);
                     ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { wiring });
                     try
                     {
-                        using (var dialog = new CreateCompoundEventDlg(null, null, new FilterFactory(), new List<string>()))
+                        using (var dialog = new CreateCompoundEventDlg(null, null, ServiceProvider.GetObject<IFilterFactory>("FilterFactory"), ServiceProvider.GetObject<IList<string>>("FilterTextBoxRecentList")))
                         {
                             // Modal, as the event page shows it; the job runs once it is shown.
                             Exception failure = null;
