@@ -86,6 +86,10 @@ namespace Ixdalin.Vms.Config.Core
             toolbar.Items.Add(new ToolStripSeparator());
             toolbar.Items.Add(activePage.AcceptTool.Button);
             toolbar.Items.Add(activePage.CancelTool.Button);
+            if (activePage.FilterTextBox.Enabled)
+            {
+                toolbar.Items.Add(new ToolStripControlHost(activePage.FilterTextBox));
+            }
 
             pagePanel.Controls.Clear();
             activePage.Dock = DockStyle.Fill;

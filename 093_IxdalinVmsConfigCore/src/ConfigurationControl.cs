@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using Ixdalin.Controls;
 using Ixdalin.HostApplication.Api;
+using Ixdalin.IoCServiceProvider;
+using Ixdalin.Vms.Filter;
 using ObjectRepository;
 using Appearance = Ixdalin.HostApplication.Api.Appearance;
 
@@ -17,6 +20,7 @@ namespace Ixdalin.Vms.Config.Core
     public class ConfigurationControl : UserControl
     {
         private readonly List<Tool> tools = new List<Tool>();
+        private FilterTextBox filterTextBox;
 
         public ConfigurationControl()
         {
@@ -50,6 +54,34 @@ namespace Ixdalin.Vms.Config.Core
         protected internal Tool AcceptTool { get; private set; }
 
         protected internal Tool CancelTool { get; private set; }
+
+        /// <summary>
+        /// The page's filter box, shown in the toolbar while the page has enabled it.
+        /// </summary>
+        protected internal FilterTextBox FilterTextBox
+        {
+            get
+            {
+                if (filterTextBox == null)
+                {
+                    filterTextBox = new FilterTextBox { Enabled = false, FilterFactory = FilterFactory, RecentList = FilterTextBoxRecentList };
+                }
+                return filterTextBox;
+            }
+        }
+
+        /// <summary>
+        /// The filter factory and the recent texts all filter boxes of the config client share (its wiring).
+        /// </summary>
+        protected IFilterFactory FilterFactory
+        {
+            get { return ServiceProvider.GetObject<IFilterFactory>("FilterFactory"); }
+        }
+
+        protected IList<string> FilterTextBoxRecentList
+        {
+            get { return ServiceProvider.GetObject<IList<string>>("FilterTextBoxRecentList"); }
+        }
 
         /// <summary>
         /// The page's own toolbar buttons, in the order added.
