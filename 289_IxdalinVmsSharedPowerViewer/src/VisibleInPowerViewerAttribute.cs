@@ -3,9 +3,6 @@ using System;
 namespace Ixdalin.Vms.Shared.PowerViewer
 {
     /// <summary>
-    /// Whether the marked page, node or command is shown in a viewer-only (PowerViewer) installation.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
     /// Says whether a page, tree node, option or menu handler is offered in a viewer-only (PowerViewer)
     /// configuration.
     /// </summary>
