@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using Ixdalin.Vms.Shared.SnmpData;
+using Ixdalin.Vms.Snmp.SnmpEngine;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Vms.Shared.Alarms.AlarmInterfaces;
 

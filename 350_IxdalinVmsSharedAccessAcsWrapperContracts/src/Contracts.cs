@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixdalin.Vms.Shared.Access.AcsWrapper.Contracts.Commands;
@@ -85,6 +86,52 @@ namespace Ixdalin.Vms.Shared.Access.AcsWrapper.Contracts.Entities
 
         public string LastName { get; set; }
     }
+
+    /// <summary>An entity of the access control system, by its id.</summary>
+    public abstract class AcsEntity
+    {
+        public string Id { get; set; }
+    }
+
+    /// <summary>The entity tree of an access control system: its controllers.</summary>
+    public class AcsSystem
+    {
+        public List<AcsController> Controllers { get; } = new List<AcsController>();
+    }
+
+    /// <summary>A controller: its relays, inputs and entrances.</summary>
+    public class AcsController : AcsEntity
+    {
+        public List<AcsRelay> Relays { get; } = new List<AcsRelay>();
+
+        public List<AcsInput> Inputs { get; } = new List<AcsInput>();
+
+        public List<AcsEntrance> Entrances { get; } = new List<AcsEntrance>();
+    }
+
+    /// <summary>An entrance: its readers and doors.</summary>
+    public class AcsEntrance : AcsEntity
+    {
+        public List<AcsReader> Readers { get; } = new List<AcsReader>();
+
+        public List<AcsDoor> Doors { get; } = new List<AcsDoor>();
+    }
+
+    public class AcsRelay : AcsEntity
+    {
+    }
+
+    public class AcsInput : AcsEntity
+    {
+    }
+
+    public class AcsReader : AcsEntity
+    {
+    }
+
+    public class AcsDoor : AcsEntity
+    {
+    }
 }
 
 namespace Ixdalin.Vms.Shared.Access.AcsWrapper.Contracts.Services
@@ -101,5 +148,11 @@ namespace Ixdalin.Vms.Shared.Access.AcsWrapper.Contracts.Services
         Task<AcsCredentialHolder> GetCredentialHolderAsync(string credentialId, CancellationToken cancellationToken);
 
         Task<byte[]> GetPhotoAsync(string credentialId, CancellationToken cancellationToken);
+    }
+
+    /// <summary>Reads the entity tree of the access control system.</summary>
+    public interface IAcsEntityService
+    {
+        Task<AcsSystem> GetEntityTreeAsync(CancellationToken cancellationToken);
     }
 }

@@ -37,6 +37,8 @@ namespace Infragistics.Win.UltraWinDataSource
 
         public void ResumeBindingNotifications() { band.Rows.Resume(); }
 
+        public void ResumeBindingNotifications(bool fireResetNotification) { band.Rows.Resume(); }
+
         bool IListSource.ContainsListCollection { get { return false; } }
 
         IList IListSource.GetList() { return band.Rows; }

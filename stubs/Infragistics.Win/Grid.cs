@@ -467,6 +467,14 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        private void OnEditingTextChanged(object sender, EventArgs e)
+        {
+            var current = view.CurrentCell;
+            var cell = current == null || !view.IsCurrentCellInEditMode ? null : ModelCell(current.RowIndex, current.ColumnIndex);
+            if (syncing > 0 || cell == null) return;
+            CellChange?.Invoke(this, new CellEventArgs(cell));
+        }
+
         private void OnViewCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
             if (syncing > 0) return;
@@ -591,6 +599,9 @@ namespace Infragistics.Win.UltraWinGrid
 
         private void OnViewEditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
+            // Each keystroke in a text cell is a cell change (Mono's grid reports no dirty state for typing).
+            e.Control.TextChanged -= OnEditingTextChanged;
+            if (e.Control is TextBox) e.Control.TextChanged += OnEditingTextChanged;
             var combo = e.Control as ComboBox;
             var current = view.CurrentCell;
             var cell = current == null ? null : ModelCell(current.RowIndex, current.ColumnIndex);
@@ -1284,6 +1295,9 @@ namespace Infragistics.Win.UltraWinGrid
             sorted.Clear();
             Resort();
         }
+
+        /// <summary>Sorts the rows again by the sorted columns (after rows were added in bulk).</summary>
+        public void RefreshSort(bool regroup) { Resort(); }
 
         private void Resort()
         {

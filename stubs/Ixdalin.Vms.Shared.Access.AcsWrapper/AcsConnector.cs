@@ -1,7 +1,8 @@
 // Stand-in for the ACS server and its connector. The ACS at an address is a folder (ACS_STANDIN_DIR, default AcsServers
 // beside the program, then the address with ':' and '/' as '_'): its file "user" holds "<name>:<password>", "holders"
 // lines "<credential id>=<first name>;<last name>", "<credential id>.jpg" a holder's photo; commands run on it are
-// appended to its "commands.log".
+// appended to its "commands.log". Its "entities" lines "<kind> <id>" give its entity tree: a controller, then its
+// relays, inputs and entrances; an entrance, then its readers and doors.
 using System;
 using System.IO;
 using System.Linq;
@@ -34,7 +35,7 @@ namespace Ixdalin.Vms.Shared.Access.AcsWrapper
         }
     }
 
-    internal class AcsProxy : ISubsystemProxy, IAcsCommandService, IAcsCredentialHolderService
+    internal class AcsProxy : ISubsystemProxy, IAcsCommandService, IAcsCredentialHolderService, IAcsEntityService
     {
         private readonly string folder;
 
@@ -103,6 +104,32 @@ namespace Ixdalin.Vms.Shared.Access.AcsWrapper
         {
             string photo = Path.Combine(folder, credentialId + ".jpg");
             return Task.FromResult(File.Exists(photo) ? File.ReadAllBytes(photo) : null);
+        }
+
+        public Task<AcsSystem> GetEntityTreeAsync(CancellationToken cancellationToken)
+        {
+            var system = new AcsSystem();
+            string file = Path.Combine(folder, "entities");
+            AcsController controller = null;
+            AcsEntrance entrance = null;
+            foreach (string line in File.Exists(file) ? File.ReadAllLines(file) : new string[0])
+            {
+                string[] parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length < 2)
+                {
+                    continue;
+                }
+                switch (parts[0])
+                {
+                    case "controller": system.Controllers.Add(controller = new AcsController { Id = parts[1] }); break;
+                    case "relay": controller.Relays.Add(new AcsRelay { Id = parts[1] }); break;
+                    case "input": controller.Inputs.Add(new AcsInput { Id = parts[1] }); break;
+                    case "entrance": controller.Entrances.Add(entrance = new AcsEntrance { Id = parts[1] }); break;
+                    case "reader": entrance.Readers.Add(new AcsReader { Id = parts[1] }); break;
+                    case "door": entrance.Doors.Add(new AcsDoor { Id = parts[1] }); break;
+                }
+            }
+            return Task.FromResult(system);
         }
     }
 }

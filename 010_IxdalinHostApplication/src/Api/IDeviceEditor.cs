@@ -18,6 +18,8 @@ namespace Ixdalin.HostApplication.Api
 
         Failure,
 
+        FailTryAgain,
+
         Activate,
 
         Deactivate,

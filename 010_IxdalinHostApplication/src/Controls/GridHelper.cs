@@ -22,6 +22,14 @@ namespace Ixdalin.Controls.Toolkit
         }
 
         /// <summary>
+        /// Sorts the rows of the grid's first band again by its sorted columns (after rows were added in bulk).
+        /// </summary>
+        public static void RefreshSortedColumns(UltraGrid grid)
+        {
+            grid.DisplayLayout.Bands[0].SortedColumns.RefreshSort(false);
+        }
+
+        /// <summary>
         /// The group of the grid's first band with the given key.
         /// </summary>
         public static UltraGridGroup GetGroup(UltraGrid grid, string key)

@@ -4,7 +4,6 @@ using Ixdalin.Vms.Config.AcsExtensions.Forms;
 using Ixdalin.Vms.Config.AcsExtensions.Properties;
 using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;
 using Ixdalin.Vms.Config.DeviceTree;
-using Ixdalin.Vms.Config.DeviceTree.Api;
 using Ixdalin.Vms.Shared.Access.AcsWrapper.Contracts.Entities;
 using Ixdalin.Vms.Shared.PowerViewer;
 using Ixdalin.Vms.Shared.Subsystem.Contracts;

@@ -20,3 +20,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Server.AlarmRecordingMgr")]
 // The tree images (147) map the internal NVR types to their images.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Core.ImageProviders")]
+// The config client's permission service (038) decides the RRAS area by the internal obsolete CallRrasConfiguration.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Client.ConfigClient.ConfigPermissions.Imp")]

@@ -1,7 +1,4 @@
-using System.Collections.Generic;
 using System.Net;
-using Infragistics.Win.UltraWinDataSource;
-using ObjectRepository.Packages.SnmpTrap;
 
 namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Snmp
 {
@@ -18,27 +15,5 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Snmp
         bool EnableSnmpTrapMonitoring(int iScsiDeviceType, IPAddress iScsiNetworkAddress);
 
         bool DisableSnmpTrapMonitoring(IPAddress iScsiNetworkAddress);
-    }
-
-    /// <summary>
-    /// Edits one list of an SNMP trap receiver (its IP ranges or its filter rules) in a grid: one data object a row.
-    /// </summary>
-    public interface ISnmpTrapDeviceEditor<T>
-    {
-        void Activate(SnmpTrapReceiverDeviceDataObject snmpTrapReceiverDeviceDataObject);
-
-        bool ValidateNewValue(string newValue, bool showMessageBox);
-
-        void SetDataObjectValue(T dataObject, string columnKey, object newValue);
-
-        T CreateNewDataObject();
-
-        void RemoveDataObject(T dataObject);
-
-        IEnumerable<T> RetrieveAllDataObjects();
-
-        void InitializeDataRow(T dataObject, UltraDataRow dataRow);
-
-        bool ValidateDataObject(T dataObject, bool showMessageBox);
     }
 }

@@ -1,0 +1,23 @@
+using System.Linq;
+
+namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
+{
+    /// <summary>
+    /// The validator's yes/no questions its callers ask: is an address of an allowed form, and does a configured
+    /// device already use it (an error, not a warning, of <see cref="INetworkAddressValidator.Validate(string, AddressTypes, AllowedNetworkAddressesEnum, System.Predicate{ValidationIssue.IssueCause})"/>).
+    /// </summary>
+    public static class NetworkAddressValidatorExtensions
+    {
+        public static bool IsValid(this INetworkAddressValidator validator, string networkAddress, AllowedNetworkAddressesEnum allowedAddresses)
+        {
+            return !validator.Validate(networkAddress, AddressTypes.Unspecified, allowedAddresses,
+                cause => cause == ValidationIssue.IssueCause.InvalidAddress).Any(issue => issue.IsError);
+        }
+
+        public static bool Exist(this INetworkAddressValidator validator, string networkAddress, AddressTypes type)
+        {
+            return validator.Validate(networkAddress, type,
+                cause => cause == ValidationIssue.IssueCause.UsedByDevice).Any(issue => issue.IsError);
+        }
+    }
+}
