@@ -37,7 +37,7 @@ namespace Ixdalin.Vms.Config.DvrUIControls
         /// <summary>
         /// Returns a concreate context menu implementation.
         /// </summary>
-        public override Menu Menu(object o)
+        public Menu Menu(object o)
         {
             contextMenu = new ContextMenu();
 

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Ixdalin.Controls.Toolkit;
+using Ixdalin.HostApplication.Api;
 using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;
 using ObjectRepository;
 using ObjectRepository.Packages.Dvr;
@@ -28,7 +29,7 @@ namespace Ixdalin.Vms.Config.DvrUIControls
         /// <summary>
         /// Returns a concreate context menu implementation.
         /// </summary>
-        public override Menu Menu(object o)
+        public Menu Menu(object o)
         {
             // The cast throws if Menu is given anything other than a DvrServerDeviceDataObject.
             // The object is kept in a field for the rescan handler, so a later Menu call changes
