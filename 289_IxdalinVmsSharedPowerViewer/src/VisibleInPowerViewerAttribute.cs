@@ -15,5 +15,16 @@ namespace Ixdalin.Vms.Shared.PowerViewer
         }
 
         public bool IsVisible { get; }
+    /// Marks a device tree node type as shown or hidden in a PowerViewer (small system) configuration.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class VisibleInPowerViewerAttribute : Attribute
+    {
+        public VisibleInPowerViewerAttribute(bool visible)
+        {
+            Visible = visible;
+        }
+
+        public bool Visible { get; }
     }
 }
