@@ -27,7 +27,9 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <summary>The encoder as the VCS package names it: an MJPEG camera behind the VSG.</summary>
         Mjpeg = VsgJpeg,
         /// <summary>The encoder as the VCS package names it: an RTSP camera behind the VSG.</summary>
-        Rtsp = VsgRtsp
+        Rtsp = VsgRtsp,
+        /// <summary>The encoder as the device configuration exporter names it: the plain (MPEG2) encoder.</summary>
+        Default = Mpeg2
 #pragma warning restore CS0419 // Ungültige XML-Kommentarreferenz in cref-Attribut: 'CVideoSDK.VideoConnect'
     }
 }

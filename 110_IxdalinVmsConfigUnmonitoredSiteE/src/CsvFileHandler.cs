@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Ixdalin.HostApplication.GuiHost;
+using MessageBox = Ixdalin.HostApplication.GuiHost.MessageBox;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.Extensions;
 using Ixdalin.Vms.Config.UnmonitoredSiteExtensions.Properties;

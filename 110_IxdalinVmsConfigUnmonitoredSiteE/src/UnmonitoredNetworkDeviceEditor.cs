@@ -7,12 +7,12 @@ using System.Text;
 using System.Windows.Forms;
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.HostApplication;
+using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.Infrastructure.ArgumentGuard;
 using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;
 using Ixdalin.Vms.Config.DeviceTree;
 using Ixdalin.Vms.Config.UnmonitoredSiteExtensions.Properties;
-using Ixdalin.Vms.Frontend.ConfigClient.Common.CommonUI;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.Notifier;
 using ObjectRepository.Packages.OtherDevices.UnmonitoredSites;
 

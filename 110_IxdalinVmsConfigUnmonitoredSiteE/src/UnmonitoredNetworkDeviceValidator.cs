@@ -3,7 +3,6 @@ using Ixdalin.Infrastructure.ArgumentGuard;
 using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Config.ConfigClient.Infrastructure.DeviceTree;
 using ObjectRepository.Packages.OtherDevices.UnmonitoredSites;
 using ObjectRepository.Packages.Devices;
 

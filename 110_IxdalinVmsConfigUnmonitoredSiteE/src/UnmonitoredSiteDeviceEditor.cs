@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Ixdalin.Controls.Toolkit;
+using Ixdalin.HostApplication.Api;
 using Ixdalin.Infrastructure.ArgumentGuard;
 using Ixdalin.Vms.Config.Editor;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.Notifier;

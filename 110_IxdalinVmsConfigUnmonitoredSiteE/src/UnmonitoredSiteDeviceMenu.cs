@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.HostApplication.GuiHost;
+using MessageBox = Ixdalin.HostApplication.GuiHost.MessageBox;
 using Ixdalin.Infrastructure.ArgumentGuard;
 using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;
 using Ixdalin.Vms.Config.UnmonitoredSiteExtensions.Properties;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.HostApplication.GuiHost;
+using MessageBox = Ixdalin.HostApplication.GuiHost.MessageBox;
 using Ixdalin.Vms.Config.UnmonitoredSiteExtensions.App;
 using Ixdalin.Vms.Config.UnmonitoredSiteExtensions.Properties;
 using ObjectRepository;

@@ -21,6 +21,12 @@ namespace Ixdalin.HostApplication.Api
         Activate,
 
         Deactivate,
+
+        /// <summary>Success as some editors name it.</summary>
+        Succeeded = Success,
+
+        /// <summary>Error as some editors name it.</summary>
+        Failed = Error,
     }
 
     /// <summary>

@@ -16,3 +16,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Cctv.DeviceApi.Imp")]
 // The tree images (147) map the internal DiBos types to their images.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Core.ImageProviders")]
+// The device configuration exporter (092) lists the DiBos cameras, relays and inputs.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Config.DeviceConfigExporter")]

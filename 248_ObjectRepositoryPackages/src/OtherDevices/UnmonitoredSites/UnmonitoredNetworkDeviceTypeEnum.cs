@@ -23,6 +23,12 @@ namespace ObjectRepository.Packages.OtherDevices.UnmonitoredSites
         /// <summary>
         /// Ixdalin encoder.
         /// </summary>
-        IxdalinEncoder = 2
+        IxdalinEncoder = 2,
+        // The names the unmonitored sites extension (110) uses: the encoder as it names it, and the
+        // connection kinds its network device editor tells apart.
+        IxdalinEncoderDecoder = IxdalinEncoder,
+        VideoJetConnect = 3,
+        Custom = 4,
+        Ssh = 5
     }
 }
