@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Ixdalin.HostApplication.Api;
 using ObjectRepository;
+using ObjectRepository.Vms;
 using Appearance = Ixdalin.HostApplication.Api.Appearance;
 
 namespace Ixdalin.Vms.Config.Core
@@ -20,6 +21,10 @@ namespace Ixdalin.Vms.Config.Core
 
         public ConfigurationControl()
         {
+            ConfigurationControl_Fill_Panel = new Panel { Dock = DockStyle.Fill };
+            FilterTextBox = new TextBox { Dock = DockStyle.Top, Enabled = false };
+            Controls.Add(ConfigurationControl_Fill_Panel);
+            Controls.Add(FilterTextBox);
             AcceptTool = new Tool(Resources.Accept, null, delegate { OnAccept(); });
             CancelTool = new Tool(Resources.Cancel, null, delegate { OnCancel(); });
             SetRepositoryClean();
@@ -47,6 +52,16 @@ namespace Ixdalin.Vms.Config.Core
 
         protected ObjectBroker ObjectBroker { get; set; }
 
+        /// <summary>
+        /// The page's content area, below its filter box.
+        /// </summary>
+        protected Panel ConfigurationControl_Fill_Panel { get; private set; }
+
+        /// <summary>
+        /// The filter box above the page's content; disabled unless the page uses it.
+        /// </summary>
+        protected TextBox FilterTextBox { get; private set; }
+
         protected internal Tool AcceptTool { get; private set; }
 
         protected internal Tool CancelTool { get; private set; }
@@ -64,6 +79,44 @@ namespace Ixdalin.Vms.Config.Core
             Tool tool = new Tool(caption, bmp, clickHandler);
             tools.Add(tool);
             return tool;
+        }
+
+        /// <summary>
+        /// True while the configuration client holds a connection to the central server's repository.
+        /// </summary>
+        protected bool IsServerAvailable()
+        {
+            return ObjectRepositoryAccess.RemoteProvider != null;
+        }
+
+        /// <summary>
+        /// Saves the changes of the configuration to the central server.
+        /// </summary>
+        protected void SubmitRepository()
+        {
+            ObjectRepositoryAccess.Commit();
+        }
+
+        /// <summary>
+        /// Drops the changes made since the last save.
+        /// </summary>
+        protected void RejectRepository()
+        {
+            ObjectRepositoryAccess.Invalidate();
+        }
+
+        /// <summary>
+        /// Hands the edits of the page's view models to the configuration before it is saved; none by default.
+        /// </summary>
+        protected virtual void AcceptChangesOfViewModels()
+        {
+        }
+
+        /// <summary>
+        /// Drops the edits of the page's view models; none by default.
+        /// </summary>
+        protected virtual void RejectChangesOfViewModels()
+        {
         }
 
         protected void SetRepositoryDirty()

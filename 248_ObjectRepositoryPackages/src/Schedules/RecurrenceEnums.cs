@@ -6,6 +6,7 @@ namespace ObjectRepository.Packages.Schedules
     public enum RecurrencePattern
     {
         Day,
+        Daily = Day,
         Week,
         Month,
         Year

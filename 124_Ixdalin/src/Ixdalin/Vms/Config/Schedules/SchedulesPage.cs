@@ -8,7 +8,6 @@ using Ixdalin.Controls.Toolkit;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.Vms.Client.ConfigClient.ConfigPermissions;
 using Ixdalin.Vms.Config.Core;
-using Ixdalin.Vms.Config.Core.GUI;
 using Ixdalin.Vms.Config.Core.ServerInformation;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Permissions;
 using Ixdalin.Vms.Shared.PowerViewer;
@@ -24,6 +23,9 @@ using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.RecordingSettings;
 using ObjectRepository.Packages.Schedules;
 using ObjectRepository.Vms;
+using Appearance = Ixdalin.HostApplication.Api.Appearance;
+using DataObject = ObjectRepository.DataObject;
+using Tool = Ixdalin.Vms.Config.Core.Tool;
 
 namespace Ixdalin.Vms.Config.Schedules
 {
@@ -474,7 +476,7 @@ namespace Ixdalin.Vms.Config.Schedules
                 return;
             }
             TreeNodesCollection col = null;
-            if (lastNode.Tag is RecordingSchedule)
+            if (lastNode.Tag is RecordingScheduleDataObject)
             {
                 col = recordingScheduleTree.Nodes;
             }
