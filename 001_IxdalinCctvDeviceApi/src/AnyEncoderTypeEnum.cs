@@ -31,7 +31,7 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <summary>The encoder as the live-only extension names it: an MJPEG camera behind the VSG.</summary>
         AnyVsgJpeg = VsgJpeg,
         /// <summary>The encoder as the live-only extension names it: an RTSP camera behind the VSG.</summary>
-        AnyVsgRtsp = VsgRtsp
+        AnyVsgRtsp = VsgRtsp,
         /// <summary>The encoder as the device configuration exporter names it: the plain (MPEG2) encoder.</summary>
         Default = Mpeg2
 #pragma warning restore CS0419 // Ungültige XML-Kommentarreferenz in cref-Attribut: 'CVideoSDK.VideoConnect'

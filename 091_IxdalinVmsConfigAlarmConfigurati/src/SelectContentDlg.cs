@@ -432,7 +432,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
                 CaptionProvider = new NamedObjectCaptionProvider(),
                 ChildrenProvider = new ReflectionChildrenProvider(new OrderByComparer()),
                 VisibilityProvider = visibilityProvider,
-                ImageProvider = new LogicalTreeImageProviderAdaper(Core.ImageProviderFactory.CreateDefaultTreeImageProvider()),
+                ImageProvider = new LogicalTreeImageProviderAdaper(Ixdalin.Vms.Core.ImageProviderFactory.CreateDefaultTreeImageProvider()),
             };
 
             // The first LogicalTreeNodeRoot becomes the single root, and Nodes[0] below relies on

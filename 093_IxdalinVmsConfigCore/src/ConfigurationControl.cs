@@ -26,9 +26,7 @@ namespace Ixdalin.Vms.Config.Core
         public ConfigurationControl()
         {
             ConfigurationControl_Fill_Panel = new Panel { Dock = DockStyle.Fill };
-            FilterTextBox = new TextBox { Dock = DockStyle.Top, Enabled = false };
             Controls.Add(ConfigurationControl_Fill_Panel);
-            Controls.Add(FilterTextBox);
             AcceptTool = new Tool(Resources.Accept, null, delegate { OnAccept(); });
             CancelTool = new Tool(Resources.Cancel, null, delegate { OnCancel(); });
             SetRepositoryClean();
@@ -57,14 +55,9 @@ namespace Ixdalin.Vms.Config.Core
         protected ObjectBroker ObjectBroker { get; set; }
 
         /// <summary>
-        /// The page's content area, below its filter box.
+        /// The page's content area.
         /// </summary>
         protected Panel ConfigurationControl_Fill_Panel { get; private set; }
-
-        /// <summary>
-        /// The filter box above the page's content; disabled unless the page uses it.
-        /// </summary>
-        protected TextBox FilterTextBox { get; private set; }
 
         protected internal Tool AcceptTool { get; private set; }
 

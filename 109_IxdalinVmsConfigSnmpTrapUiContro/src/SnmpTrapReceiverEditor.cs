@@ -13,6 +13,7 @@ using ObjectRepository;
 using ObjectRepository.Packages.SnmpTrap;
 using EditorActionResult = Ixdalin.HostApplication.Api.EditorActionResult;
 using DataObject = ObjectRepository.DataObject;
+using SelectType = Infragistics.Win.UltraWinGrid.SelectType;
 
 namespace Ixdalin.Vms.Config.SnmpTrapUiControls
 {

@@ -15,18 +15,5 @@ namespace Ixdalin.Vms.Shared.PowerViewer
         }
 
         public bool IsVisible { get; }
-    /// Marks a device tree node type as shown or hidden in a PowerViewer (small system) configuration.
-    /// Says whether a configuration page or tree node is shown when the configuration is a viewer-only
-    /// (PowerViewer) one.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class VisibleInPowerViewerAttribute : Attribute
-    {
-        public VisibleInPowerViewerAttribute(bool visible)
-        {
-            Visible = visible;
-        }
-
-        public bool Visible { get; }
     }
 }

@@ -3,7 +3,10 @@ using System.Linq;
 
 namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
 {
-    /// <summary>The two questions the editors ask a validator: is the address well formed, is it taken.</summary>
+    /// <summary>
+    /// The validator's yes/no questions its callers ask: is an address of an allowed form, and does a configured
+    /// device already use it (an error, not a warning, of <see cref="INetworkAddressValidator.Validate(string, AddressTypes, AllowedNetworkAddressesEnum, System.Predicate{ValidationIssue.IssueCause})"/>).
+    /// </summary>
     public static class NetworkAddressValidatorExtensions
     {
         /// <summary>Whether the address is well formed (by the validator's default of allowed addresses).</summary>
@@ -13,20 +16,6 @@ namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
                 cause => cause == ValidationIssue.IssueCause.InvalidAddress).Any(issue => issue.IsError);
         }
 
-        /// <summary>
-        /// Whether a configured device of a kind that may not share it already uses the address (a clash that is
-        /// only a warning does not count).
-        /// </summary>
-        public static bool Exist(this INetworkAddressValidator validator, string networkAddress, AddressTypes type)
-        {
-            return validator.Validate(networkAddress, type,
-                cause => cause != ValidationIssue.IssueCause.InvalidAddress).Any(issue => issue.IsError);
-    /// <summary>
-    /// The validator's yes/no questions its callers ask: is an address of an allowed form, and does a configured
-    /// device already use it (an error, not a warning, of <see cref="INetworkAddressValidator.Validate(string, AddressTypes, AllowedNetworkAddressesEnum, System.Predicate{ValidationIssue.IssueCause})"/>).
-    /// </summary>
-    public static class NetworkAddressValidatorExtensions
-    {
         public static bool IsValid(this INetworkAddressValidator validator, string networkAddress, AllowedNetworkAddressesEnum allowedAddresses)
         {
             return !validator.Validate(networkAddress, AddressTypes.Unspecified, allowedAddresses,
@@ -37,8 +26,8 @@ namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
         {
             return validator.Validate(networkAddress, type,
                 cause => cause == ValidationIssue.IssueCause.UsedByDevice).Any(issue => issue.IsError);
-    public static class NetworkAddressValidatorExtensions
-    {
+        }
+
         /// <summary>
         /// True when a configured device of the given kinds already uses the address; each such device is
         /// handed to <paramref name="onEqualAddressFound"/> first, which returns true to pass it over.

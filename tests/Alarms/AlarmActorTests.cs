@@ -83,7 +83,7 @@ namespace Ixdalin.Tests.Alarms
                         manager.AddDevice(gateCamera);
                         manager.AddDevice(logOnlyCamera);
                         manager.AddDevice(unmapped);
-                        var schedules = new Schedules();
+                        var schedules = new EventActors.Schedules();
                         index.InitializeModule();
                         index.Load(broker, schedules);
                         manager.EventRaised += index.Perform;

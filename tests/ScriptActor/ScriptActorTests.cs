@@ -78,7 +78,7 @@ public class ServerScript
             manager.AddDevice(camera);
             var index = ServiceProvider.GetObject<DeviceIndex>("DeviceIndex");
             index.InitializeModule();
-            index.Load(broker, new Schedules());
+            index.Load(broker, new EventActors.Schedules());
             ServiceProvider.GetObject<IEventActor>("ScriptActor").PrepareForPerformingActions();
             manager.EventRaised += index.Perform;
 

@@ -9,21 +9,16 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Notifier
     /// offered to the <see cref="Validate"/> handlers, and only when none refuses it is it set and the change
     /// reported through the <see cref="DataChangedNotifier"/>; a refused text is replaced by the stored value.
     /// Without a getter and setter (before <see cref="Activate"/>, after <see cref="Deactivate"/>) it does nothing.
-    /// Binds a device editor's text box to a property of the edited object: while active, typing reports a
-    /// user change through the DataChangedNotifier, and when the box is validated the text is checked by the
-    /// Validate handlers and, if they accept it, written through the PropertySetter.
     /// </summary>
     public class ValidationNotifier
     {
         private readonly TextBox textBox;
         private readonly DataChangedNotifier dataChangedNotifier;
-        private bool active;
 
         public ValidationNotifier(TextBox textBox, DataChangedNotifier dataChangedNotifier)
         {
             this.textBox = textBox;
             this.dataChangedNotifier = dataChangedNotifier;
-            textBox.TextChanged += OnTextChanged;
             textBox.Validating += OnValidating;
         }
 
@@ -43,27 +38,12 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Notifier
         {
             PropertyGetter = propertyGetter;
             PropertySetter = propertySetter;
-            active = true;
         }
 
         public void Deactivate()
         {
             PropertyGetter = null;
             PropertySetter = null;
-            active = false;
-        }
-
-        private bool Changed
-        {
-            get { return active && textBox.Text != PropertyGetter(); }
-        }
-
-        private void OnTextChanged(object sender, EventArgs e)
-        {
-            if (Changed)
-            {
-                dataChangedNotifier.RaiseDataChanged(textBox, new DataChangedEventArgs(DataChangedAction.UserBased));
-            }
         }
 
         private void OnValidating(object sender, CancelEventArgs e)
@@ -94,25 +74,6 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Notifier
     }
 
     /// <summary>The text to validate; a handler that refuses it sets <see cref="Result"/> to false.</summary>
-            if (!Changed)
-            {
-                return;
-            }
-            var args = new ValidateEventArgs(textBox.Text);
-            Validate?.Invoke(textBox, args);
-            if (!args.Result)
-            {
-                e.Cancel = true;
-                return;
-            }
-            PropertySetter(textBox.Text);
-            dataChangedNotifier.RaiseDataChanged(textBox, new DataChangedEventArgs(DataChangedAction.UpdateTree));
-        }
-    }
-
-    /// <summary>
-    /// The text to check; a handler sets Result to false to refuse it.
-    /// </summary>
     public class ValidateEventArgs : EventArgs
     {
         public ValidateEventArgs(string text)
