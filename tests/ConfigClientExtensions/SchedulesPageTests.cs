@@ -130,7 +130,9 @@ namespace Ixdalin.Tests.ConfigClientExtensions
             string dir = Path.Combine(Path.GetTempPath(), "sch124_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string wiring = Path.Combine(dir, "wiring.xml");
-            File.WriteAllText(wiring, $"<objects><object id='Permissions' type='{typeof(NoRestrictions).FullName}, Ixdalin.Tests'/></objects>");
+            File.WriteAllText(wiring, $"<objects><object id='Permissions' type='{typeof(NoRestrictions).FullName}, Ixdalin.Tests'/>"
+                + "<object id='FilterFactory' type='Ixdalin.Vms.Filter.FilterFactory, Ixdalin.Vms.Filter'/>"
+                + "<object id='FilterTextBoxRecentList' type='System.Collections.Generic.List`1[[System.String]], mscorlib'/></objects>");
             ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
             IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
             RegisterCorePackages.Register();
