@@ -49,6 +49,13 @@ namespace Ixdalin.Controls.Toolkit
         public CheckStateConsumer CheckStateConsumer { get; set; }
 
         /// <summary>
+        /// Gives the nodes' check states; the states it sets are not passed to the check state consumer.
+        /// </summary>
+        public CheckStateProvider CheckStateProvider { get; set; }
+
+        private bool settingCheckState;
+
+        /// <summary>
         /// Tells which items are shown; all are when not set.
         /// </summary>
         public VisibilityProvider VisibilityProvider { get; set; }
@@ -311,6 +318,22 @@ namespace Ixdalin.Controls.Toolkit
                     node.LeftImages.Add(image);
                 }
             }
+            if (this.CheckStateProvider != null)
+            {
+                CheckState checkState = this.CheckStateProvider.CheckState(tag);
+                if (node.CheckedState != checkState)
+                {
+                    this.settingCheckState = true;
+                    try
+                    {
+                        node.CheckedState = checkState;
+                    }
+                    finally
+                    {
+                        this.settingCheckState = false;
+                    }
+                }
+            }
             if (this.ChildrenProvider == null)
             {
                 return;
@@ -415,7 +438,7 @@ namespace Ixdalin.Controls.Toolkit
 
         private void OnTreeAfterCheck(object sender, NodeEventArgs e)
         {
-            if (this.CheckStateConsumer != null)
+            if (this.CheckStateConsumer != null && !this.settingCheckState)
             {
                 this.CheckStateConsumer.CheckState(e.TreeNode.Tag, e.TreeNode.CheckedState);
             }

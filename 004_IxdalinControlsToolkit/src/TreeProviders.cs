@@ -64,6 +64,14 @@ namespace Ixdalin.Controls.Toolkit
     }
 
     /// <summary>
+    /// Gives the check state shown for an item (its tag).
+    /// </summary>
+    public interface CheckStateProvider
+    {
+        CheckState CheckState(object tag);
+    }
+
+    /// <summary>
     /// Gives the children of an item (its tag) in the order they are shown.
     /// </summary>
     public interface ChildrenProvider

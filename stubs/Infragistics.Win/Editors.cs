@@ -152,6 +152,18 @@ namespace Infragistics.Win.UltraWinEditors
         public ShowInkButton ShowInkButton { get; set; }
         public ButtonDisplayStyle SpinButtonDisplayStyle { get; set; }
 
+        /// <summary>The value as an int; DBNull when the editor is Nullable and its text is empty.</summary>
+        public new object Value
+        {
+            get { return Nullable && Text.Trim().Length == 0 ? (object)DBNull.Value : (int)base.Value; }
+            set
+            {
+                if (value == null || value is DBNull) { Text = string.Empty; return; }
+                base.Value = Convert.ToDecimal(value);
+                UpdateEditText();
+            }
+        }
+
         public object MaxValue
         {
             get { return Maximum; }
