@@ -48,16 +48,7 @@ namespace Ixdalin.Tests.AlarmConfiguration
         private static Tuple<bool, int, int> EditAndReopen(bool secondaryRecording, int stored, Action<AlarmDurationsControl> edit)
         {
             Tuple<bool, int, int> result = null;
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { result = Run(secondaryRecording, stored, edit); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => result = Run(secondaryRecording, stored, edit));
             return result;
         }
 

@@ -70,16 +70,7 @@ namespace Ixdalin.Tests.AlarmConfiguration
         private static Tuple<Guid?, bool, bool> EditAndReopen(bool withScript, Action<WorkflowControl, ObjectBroker> edit)
         {
             Tuple<Guid?, bool, bool> result = null;
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { result = Run(withScript, edit); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => result = Run(withScript, edit));
             return result;
         }
 

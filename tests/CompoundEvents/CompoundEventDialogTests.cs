@@ -97,16 +97,7 @@ namespace Ixdalin.Tests.CompoundEvents
 
         private static void Run(Action<CreateCompoundEventDlg, ObjectBroker> job)
         {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { RunOnConfiguration(job); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => RunOnConfiguration(job));
         }
 
         private static void RunOnConfiguration(Action<CreateCompoundEventDlg, ObjectBroker> job)

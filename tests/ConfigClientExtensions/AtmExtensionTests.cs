@@ -27,16 +27,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
         [Fact]
         public void Loaded_extension_gives_the_tree_its_dtp_editor_which_offers_only_the_com_ports_other_dtps_leave_free()
         {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { LoadAndEdit(); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => LoadAndEdit());
         }
 
         private static void LoadAndEdit()

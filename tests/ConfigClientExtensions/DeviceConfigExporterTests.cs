@@ -29,16 +29,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
         [Fact]
         public void Its_command_writes_the_devices_to_the_chosen_file_with_opc_names()
         {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { LoadAndExport(); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => LoadAndExport());
         }
 
         private static void LoadAndExport()

@@ -29,16 +29,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
         [Fact]
         public void Loaded_extensions_give_the_tree_their_editors_and_the_smtp_editor_writes_into_the_server()
         {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { LoadAndEdit(); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => LoadAndEdit());
         }
 
         private static void LoadAndEdit()

@@ -113,16 +113,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
 
         private static void RunOnPage(Action<ConfigurationControl, ObjectBroker> act, Action<ObjectBroker> check)
         {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { Run(act, check); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => Run(act, check));
         }
 
         private static void Run(Action<ConfigurationControl, ObjectBroker> act, Action<ObjectBroker> check)

@@ -37,16 +37,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
         [Fact]
         public void The_dialog_saves_the_port_a_trap_receiver_and_an_unchecked_event_into_the_settings()
         {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { LoadAndEdit(); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => LoadAndEdit());
         }
 
         private static void LoadAndEdit()

@@ -28,16 +28,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
         [Fact]
         public void Loaded_extension_adds_a_trap_receiver_whose_editor_takes_a_sender_address_and_drops_an_invalid_one()
         {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { LoadAddAndEdit(); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => LoadAddAndEdit());
         }
 
         private static void LoadAddAndEdit()

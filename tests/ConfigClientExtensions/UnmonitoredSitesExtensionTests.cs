@@ -32,16 +32,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
         [Fact]
         public void Its_menu_adds_a_site_and_the_site_editor_writes_the_description()
         {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { LoadAddAndEdit(); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => LoadAddAndEdit());
         }
 
         private static void LoadAddAndEdit()

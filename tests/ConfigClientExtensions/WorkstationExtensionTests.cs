@@ -28,16 +28,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
         [Fact]
         public void Loaded_extension_shows_the_workstations_under_its_node_and_its_editor_saves_a_setting()
         {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { LoadAndEdit(); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(() => LoadAndEdit());
         }
 
         private static void LoadAndEdit()

@@ -155,16 +155,7 @@ namespace Ixdalin.Tests.ConfigClientLiveOnly
 
         private static void RunSta(Action test)
         {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { test(); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(failure);
+            Sta.Run(test);
         }
 
         /// <summary>
