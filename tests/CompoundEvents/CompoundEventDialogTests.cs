@@ -73,7 +73,7 @@ namespace Ixdalin.Tests.CompoundEvents
                 Find<ComboBox>(dialog, "filterTextBox1").Text = "";
                 Tick(dialog, "RelayStateId", "RelayOn", "Siren");
                 Find<UltraTree>(dialog, "conditionTree").Nodes[0].Selected = true;
-                ToolStripItem switchTool = Descendants(dialog).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>())
+                ToolStripItem switchTool = ControlTree.Descendants(dialog).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>())
                     .Single(i => i.ToolTipText == "Switch AND/OR");
                 switchTool.PerformClick();
 
@@ -172,11 +172,6 @@ namespace Ixdalin.Tests.CompoundEvents
         private static IEnumerable<UltraTreeNode> All(TreeNodesCollection nodes)
         {
             return nodes.SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
-        }
-
-        private static IEnumerable<Control> Descendants(Control control)
-        {
-            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
         }
 
         /// <summary>

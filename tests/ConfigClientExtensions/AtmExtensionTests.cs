@@ -62,8 +62,8 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                             form.Controls.Add(editor.Editor);
                             form.CreateControl();
                             editor.OnActivate(new[] { dtp });
-                            ComPortComboBox ports = Descendants(editor.Editor).OfType<ComPortComboBox>().Single();
-                            ComboBox combo = Descendants(ports).OfType<ComboBox>().Single();
+                            ComPortComboBox ports = ControlTree.Descendants(editor.Editor).OfType<ComPortComboBox>().Single();
+                            ComboBox combo = ControlTree.Descendants(ports).OfType<ComboBox>().Single();
                             var names = combo.Items.Cast<object>().Select(combo.GetItemText).ToList();
                             Assert.DoesNotContain("COM1", names);
                             Assert.Contains("COM3", names);
@@ -79,18 +79,6 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                 }
             }
             Directory.Delete(dir, true);
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Descendants(child))
-                {
-                    yield return grandChild;
-                }
-            }
         }
     }
 }

@@ -70,11 +70,11 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                         chooseFile = (s, e) =>
                         {
                             Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault();
-                            ComboBox fileName = dialog == null ? null : Descendants(dialog).OfType<ComboBox>().FirstOrDefault(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown);
+                            ComboBox fileName = dialog == null ? null : ControlTree.Descendants(dialog).OfType<ComboBox>().FirstOrDefault(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown);
                             if (fileName == null) return;
                             Application.Idle -= chooseFile;
                             fileName.Text = target;
-                            Descendants(dialog).OfType<Button>().Single(button => button.Text == "Save").PerformClick();
+                            ControlTree.Descendants(dialog).OfType<Button>().Single(button => button.Text == "Save").PerformClick();
                         };
                         Application.Idle += chooseFile;
                         GuiHost.CommandMgr.Execute("ExportBISConfiguration");
@@ -93,18 +93,6 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                 }
             }
             Directory.Delete(dir, true);
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Descendants(child))
-                {
-                    yield return grandChild;
-                }
-            }
         }
     }
 }

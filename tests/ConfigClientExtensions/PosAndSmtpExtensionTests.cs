@@ -67,7 +67,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                         var editor = EditorProviderFactory.Instance.Editor(typeof(SmtpDeviceDataObject));
                         Assert.IsType<SmtpEditor>(editor);
                         editor.OnActivate(new[] { smtp });
-                        TextBox server = Descendants(editor.Editor).OfType<TextBox>().First(box => box.Name == "textBox1");
+                        TextBox server = ControlTree.Descendants(editor.Editor).OfType<TextBox>().First(box => box.Name == "textBox1");
                         Assert.Equal(smtp.SmtpServerName, server.Text);
                         server.Text = "mail.example";
                         editor.OnAccept();
@@ -81,18 +81,6 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                 }
             }
             Directory.Delete(dir, true);
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Descendants(child))
-                {
-                    yield return grandChild;
-                }
-            }
         }
     }
 }

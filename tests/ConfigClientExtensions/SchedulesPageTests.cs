@@ -74,10 +74,10 @@ namespace Ixdalin.Tests.ConfigClientExtensions
         {
             RunOnPage((page, broker) =>
             {
-                var recordingTree = Descendants(page).OfType<Infragistics.Win.UltraWinTree.UltraTree>().Single(t => t.Name == "recordingScheduleTree");
+                var recordingTree = ControlTree.Descendants(page).OfType<Infragistics.Win.UltraWinTree.UltraTree>().Single(t => t.Name == "recordingScheduleTree");
                 recordingTree.Nodes[1].Selected = true;
-                var table = Descendants(page).OfType<ScheduleTabCtrl>().Last();
-                var grid = Descendants(table).OfType<DataGridView>().Single();
+                var table = ControlTree.Descendants(page).OfType<ScheduleTabCtrl>().Last();
+                var grid = ControlTree.Descendants(table).OfType<DataGridView>().Single();
                 Assert.Equal(1, table.Schedule.OrderBy);
                 typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance)
                                     .Invoke(grid, new object[] { new DataGridViewCellEventArgs(10, 0) });
@@ -97,8 +97,8 @@ namespace Ixdalin.Tests.ConfigClientExtensions
         {
             RunOnPage((page, broker) =>
             {
-                var taskTree = Descendants(page).OfType<Infragistics.Win.UltraWinTree.UltraTree>().Single(t => t.Name == "taskScheduleTree");
-                var view = Descendants(taskTree).OfType<TreeView>().Single();
+                var taskTree = ControlTree.Descendants(page).OfType<Infragistics.Win.UltraWinTree.UltraTree>().Single(t => t.Name == "taskScheduleTree");
+                var view = ControlTree.Descendants(taskTree).OfType<TreeView>().Single();
                 var task = broker[typeof(TaskScheduleDataObject)].Cast<TaskScheduleDataObject>().Single(s => !(s is DefaultAlwaysScheduleDataObject));
                 string recordingName = broker[typeof(RecordingScheduleDataObject)].Cast<ScheduleDataObject>().First().DisplayName;
                 EventHandler closeMessage = (s, e) => { foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType() != typeof(Form)).ToList()) form.Close(); };
@@ -171,18 +171,6 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                 }
             }
             Directory.Delete(dir, true);
-        }
-
-        private static IEnumerable<Control> Descendants(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Descendants(child))
-                {
-                    yield return grandChild;
-                }
-            }
         }
     }
 }

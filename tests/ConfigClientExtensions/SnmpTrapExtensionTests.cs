@@ -63,8 +63,8 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                             form.Controls.Add(editor.Editor);
                             form.Show();
                             editor.OnActivate(new[] { receiver });
-                            Descendants(editor.Editor).OfType<UltraButton>().Single(b => b.Name == "btnAddRangeFrom").PerformClick();
-                            var view = Descendants(Descendants(editor.Editor).OfType<UltraGrid>().Single(g => g.Name == "gridIpRanges")).OfType<DataGridView>().Single();
+                            ControlTree.Descendants(editor.Editor).OfType<UltraButton>().Single(b => b.Name == "btnAddRangeFrom").PerformClick();
+                            var view = ControlTree.Descendants(ControlTree.Descendants(editor.Editor).OfType<UltraGrid>().Single(g => g.Name == "gridIpRanges")).OfType<DataGridView>().Single();
                             var range = (SnmpTrapDeviceRangeDataObject)receiver.NetworkAddressList.SnmpTrapDeviceList.Cast<object>().Single();
 
                             view.EditingControl.Text = "10.0.0.5 ; 10.0.0.6";
@@ -81,18 +81,6 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                 }
             }
             Directory.Delete(dir, true);
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in Descendants(child))
-                {
-                    yield return grandChild;
-                }
-            }
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Ixdalin.Tests.ConfigClientLiveOnly
         [Fact]
         public void Added_live_only_device_shows_under_the_node_and_a_changed_name_is_saved()
         {
-            RunSta(() =>
+            Sta.Run(() =>
             {
                 var broker = loaded.Broker;
                 WhenShown(dialog => { Type(dialog, "displayNameTextBox", "Entrance"); Type(dialog, "networkAddressTextBox", "10.0.0.7"); Click(dialog, "okButton"); });
@@ -70,7 +70,7 @@ namespace Ixdalin.Tests.ConfigClientLiveOnly
         [Fact]
         public void Name_the_validator_refuses_shows_its_message_and_saves_nothing()
         {
-            RunSta(() =>
+            Sta.Run(() =>
             {
                 var encoder = AddVsgEncoder(loaded.Broker, "Garage");
                 bool okEnabled = true;
@@ -151,11 +151,6 @@ namespace Ixdalin.Tests.ConfigClientLiveOnly
                 }
             };
             timer.Start();
-        }
-
-        private static void RunSta(Action test)
-        {
-            Sta.Run(test);
         }
 
         /// <summary>
