@@ -8,7 +8,6 @@ using Ixdalin.Cctv.VideoApi.Detection;
 using Ixdalin.Cctv.VideoApi.Device;
 using Ixdalin.Cctv.VideoApi.Utility.Runner;
 using ObjectRepository;
-using ObjectRepository.DomainDataObject;
 using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Nvr;
 using ObjectRepository.Packages.Vcs;

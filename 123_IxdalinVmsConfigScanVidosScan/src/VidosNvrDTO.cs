@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Ixdalin.Cctv.DeviceApi.Config;
 using Ixdalin.Cctv.VideoApi.Device;
-using Ixdalin.Cctv.VideoApi.Exception;
-using Constants = Ixdalin.Cctv.DeviceApi.Config.Constants;
 
 namespace Ixdalin.Vms.Config.Scan.VidosScan {
     /// <summary>

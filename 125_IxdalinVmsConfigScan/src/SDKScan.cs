@@ -34,6 +34,25 @@ namespace Ixdalin.Vms.Config.Scan
 
         #endregion
 
+        #region constructor
+
+        /// <summary>
+        /// A scan reporting the devices the SDK's discovery finds: only VCS devices, encoders of the types the filter
+        /// accepts, each one connected once to learn whether it asks for a password.
+        /// </summary>
+        public SDKScan(IDeviceDataPredicate nvrEncoderFilter, ICapabilitiesReader capabilitiesReader)
+        {
+            this.nvrEncoderFilter = nvrEncoderFilter;
+            this.capabilitiesReader = capabilitiesReader;
+            ipAddress2DeviceInfo = new Hashtable();
+            deviceFinder = new DeviceFinderClass();
+            deviceFinder.DeviceDetected += OnDeviceDetected;
+            deviceConnector = new DeviceConnectorClass();
+            deviceConnector.ConnectResult += OnConnectResult;
+        }
+
+        #endregion
+
         #region event(s)
 
         /// <summary>
@@ -244,9 +263,9 @@ namespace Ixdalin.Vms.Config.Scan
                             }
                             else
                             {
-                                var encoder = new VcsEncoderDevice(deviceInfo.DeviceInfo, canAuthenticate);
-                                if (IsEncoderValid(encoder))
-                                    DeviceDetectedEvent(encoder);
+                                var decoderAsEncoder = new VcsEncoderDevice(deviceInfo.DeviceInfo, canAuthenticate);
+                                if (IsEncoderValid(decoderAsEncoder))
+                                    DeviceDetectedEvent(decoderAsEncoder);
 
                                 DeviceDetectedEvent(new VcsDecoderDevice(deviceInfo.DeviceInfo, canAuthenticate, deviceInfo.Capabilities));
                             }

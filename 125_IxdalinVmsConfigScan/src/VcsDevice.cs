@@ -14,7 +14,7 @@ namespace Ixdalin.Vms.Config.Scan
     /// <summary>
     /// Representation of a Device.
     /// </summary>
-    public abstract class VcsDevice : IVcsDevice, ISDKDevice, IProtectedDevice, IPingable, VideoSDKConnectable, INetworkDevice, INamedObject, ICreatable
+    public abstract class VcsDevice : IVcsDevice, ISDKDevice, IProtectedDevice, IPingable, VideoSDKConnectable, ObjectRepository.Packages.Vms.INetworkDevice, INamedObject, ICreatable
     {
         private string password;
         private string networkAddress;

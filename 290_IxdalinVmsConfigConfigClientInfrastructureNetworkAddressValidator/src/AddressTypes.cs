@@ -39,6 +39,9 @@ namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
         VIDOSNVR = LocalStorageDevice,
         OnvifEncoder = OnvifDevice,
 
+        /// <summary>A VIDOS NVR's own address, as 123's VidosCreator validates it (the scan's VIDOSNVR).</summary>
+        ToplevelByAddress = LocalStorageDevice,
+
         /// <summary>The address of a generic (Any) encoder, as the live-only extension names it.</summary>
         NetworkAddress = AutoDetected,
 

@@ -171,6 +171,48 @@ namespace Ixdalin.Vms.Config.DeviceFactory
         }
 
         /// <summary>
+        /// A new decoder of a classic table type that decodes (125's scan): its type name, one channel per decoder
+        /// channel of the type, named from the given names or like the decoder, and an audio channel when it has audio.
+        /// Null for a type the table does not hold as a decoder.
+        /// </summary>
+        public DecoderDeviceDataObject CreateDecoder(DeviceDescriptor descriptor, string progId, string networkAddress, string displayName, DisplayNames displayNames)
+        {
+            var type = Find(descriptor.HardwareType, descriptor.VariantId);
+            if (type == null || !type.IsDecoder)
+            {
+                return null;
+            }
+            var decoder = new VcsDecoderDeviceDataObject { ProgId = string.IsNullOrEmpty(progId) ? DefaultProgId : progId, VsdkDeviceTypeName = type.VsdkName };
+            var name = string.IsNullOrEmpty(displayName) ? networkAddress : displayName;
+            ChangeDecoder(decoder, name, networkAddress, decoder.UserName, decoder.Password,
+                new DecoderCapabilities(type.Descriptor.HardwareType, type.Name, GetNumberOfDecoderChannels(descriptor), 0, 0,
+                    descriptor.HasAudio ? 1 : 0, 0, descriptor.HasAudio, null, false));
+            foreach (VcsDecoderChannelDataObject channel in decoder.DecoderChannels)
+            {
+                channel.DisplayName = DisplayNames.Get(displayNames?.VideoNames, channel.MonitorNumber - 1, name);
+            }
+            RaiseCreated(decoder);
+            return decoder;
+        }
+
+        /// <summary>A new decoder of a generic (non-classic) type, described by the capabilities read from it.</summary>
+        public VcsDecoderDeviceDataObject CreateGenericDecoder(string networkAddress, string displayName, GenericCapabilities capabilities)
+        {
+            var decoder = new VcsDecoderDeviceDataObject
+            {
+                ProgId = string.IsNullOrEmpty(capabilities.ProgId) ? DefaultProgId : capabilities.ProgId,
+                VsdkDeviceTypeName = capabilities.VsdkDeviceType
+            };
+            ChangeDecoder(decoder, string.IsNullOrEmpty(displayName) ? networkAddress : displayName, networkAddress, decoder.UserName, decoder.Password,
+                new DecoderCapabilities(capabilities.HardwareId, capabilities.VrmDeviceType, capabilities.NumberOfVideoOutputs,
+                    capabilities.NumberOfAlarmInputs, capabilities.NumberOfRelays, capabilities.NumberOfAudioInputs,
+                    capabilities.NumberOfSerialPorts, capabilities.NumberOfAudioInputs > 0, capabilities.SupportedLayouts,
+                    capabilities.SupportsVolumeSetting));
+            RaiseCreated(decoder);
+            return decoder;
+        }
+
+        /// <summary>
         /// Gives a configured decoder new name, address, credentials and the capabilities read from it: its type and
         /// volume setting, one channel per video output (numbered from 1; a new channel is named like the decoder, as
         /// 224's VcsPackage names its first one) supporting the read layouts (a layout kept keeps its configured flag,

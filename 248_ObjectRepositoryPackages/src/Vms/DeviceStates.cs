@@ -29,6 +29,10 @@ namespace ObjectRepository.Packages.Vms
         Unauthorized,
         AccessLocked,
         NotApplicable,
+
+        // A scanned device's (125): it answered without credentials, or asks for them.
+        NotAvailable,
+        MustAuthenticate,
     }
 
     /// <summary>
