@@ -6,6 +6,7 @@ using Ixdalin.HostApplication;
 namespace Ixdalin.Vms.Config
 {
     using Ixdalin.HostApplication.Gui;
+    using Ixdalin.HostApplication.GuiHost;
     using Ixdalin.IoCServiceProvider;
     using Ixdalin.Vms.Client.ConfigClient;
     using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;

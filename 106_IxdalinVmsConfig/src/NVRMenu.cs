@@ -196,8 +196,9 @@ namespace Ixdalin.Vms.Config
                 ServiceProvider.GetObject<IDeviceDataPredicate>("NvrEncoderDeviceTypeFilter"),
                 ServiceProvider.GetObject<IRcppConnection>("AuthRcppConnection"),
                 ServiceProvider.GetObject<IConfigSizeChecker>(),
-                ServiceProvider.GetObject<IDeviceEnumTranslator>("DeviceTypeDataTranslator"), null) == DialogResult.OK)
+                ServiceProvider.GetObject<IDeviceEnumTranslator>("DeviceTypeDataTranslator"), null, out var encoder) == DialogResult.OK)
             {
+                this.nvr.AddEncoder(encoder);
                 MenuProviderFactory.RaiseUpdateEvent();
             }
         }

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using log4net;
 
-using Ixdalin.Config.ConfigClient.Editors;
 
 using ObjectRepository.Packages.Nvr;
 

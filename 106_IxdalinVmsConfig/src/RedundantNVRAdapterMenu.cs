@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.Vms.Config.Resources;
-using Ixdalin.Vms.Config.Resources.Themes;
 
 
 namespace Ixdalin.Vms.Config

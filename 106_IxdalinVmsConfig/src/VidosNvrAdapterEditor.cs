@@ -5,7 +5,6 @@ using ObjectRepository;
 using Ixdalin.Controls.Toolkit;
 
 using Ixdalin.Vms.Config.Resources;
-using Ixdalin.Vms.Config.Resources.Themes;
 
 
 namespace Ixdalin.Vms.Config

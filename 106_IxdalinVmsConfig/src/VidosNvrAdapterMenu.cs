@@ -62,7 +62,7 @@ namespace Ixdalin.Vms.Config
         /// </summary>
         private void OnStartVidosNvrScan(object sender, EventArgs e)
         {
-            this._scanWizard.Show(Client.ConfigClient.Scan.DeviceCategory.Nvr);
+            this._scanWizard.Show(Client.ConfigClient.Scan.DeviceCategory.VidosNvr);
             MenuProviderFactory.RaiseUpdateEvent();
         }
 

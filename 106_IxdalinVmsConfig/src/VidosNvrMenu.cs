@@ -6,7 +6,6 @@ using ObjectRepository.Packages.Nvr;
 
 using Ixdalin.Vms.Config;
 using Ixdalin.Vms.Config.Resources;
-using Ixdalin.Vms.Config.Resources.Themes;
 
 
 namespace Ixdalin.Vms.Config

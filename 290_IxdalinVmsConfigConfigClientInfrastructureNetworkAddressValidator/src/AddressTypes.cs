@@ -39,6 +39,11 @@ namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
         VIDOSNVR = LocalStorageDevice,
         OnvifEncoder = OnvifDevice,
 
+        /// <summary>The NVR menus' names: any device's address (Ip, Lan) and a VIDOS NVR's.</summary>
+        Ip = AllDevices,
+        Lan = AllDevices,
+        Vidos = VIDOSNVR,
+
         /// <summary>The address of a generic (Any) encoder, as the live-only extension names it.</summary>
         NetworkAddress = AutoDetected,
 

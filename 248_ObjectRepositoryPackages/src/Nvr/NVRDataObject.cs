@@ -74,7 +74,7 @@ namespace ObjectRepository.Packages.Nvr
         /// Each storage is cloned, owned by this instance, added here, then removed from the
         /// source; ToArray snapshots the list so removal does not disturb the loop.
         /// </summary>
-        protected NVRDataObject(NVRDataObject nvr)
+        protected internal NVRDataObject(NVRDataObject nvr)
         {
             _DisplayName = nvr.DisplayName;
             NetworkAddress = nvr.NetworkAddress;
@@ -99,7 +99,7 @@ namespace ObjectRepository.Packages.Nvr
         /// Only adds the default drive when no storage exists, so loading an NVR with storages does
         /// not add another.
         /// </summary>
-        protected NVRDataObject()
+        protected internal NVRDataObject()
         {
             if (0 == Storages.Count)
             {
