@@ -1,9 +1,6 @@
-using System;
-using System.Linq;
 using System.Windows.Forms;
-using Ixdalin.VideoSDK.Device;
-using Ixdalin.VideoSDK.GCALib;
 using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;
+using Ixdalin.Vms.Frontend.Shared.Dvr.DvrDeviceScanClient;
 using ObjectRepository;
 using ObjectRepository.Packages.Dvr;
 using MessageBox = Ixdalin.HostApplication.GuiHost.MessageBox;
@@ -11,59 +8,34 @@ using MessageBox = Ixdalin.HostApplication.GuiHost.MessageBox;
 namespace Ixdalin.Vms.Config.DvrUIControls
 {
     /// <summary>
-    /// Scans a DVR over the video SDK while the wait cursor shows, and puts the recorder with its cameras, inputs
-    /// and relays into the repository. A recorder that can't be reached is not added.
+    /// Runs a DVR scan (DvrScanClient) with the wait cursor showing and shows its error, if any.
     /// </summary>
     internal class DvrScanClientProgressBarObserver
     {
         public void Scan(ObjectBroker broker, string displayName, string networkAddress, string userName, string password,
                          bool useHttps, INetworkAddressValidator networkAddressValidator)
         {
-            var dvr = new DvrServerDeviceDataObject();
-            dvr.DisplayName = displayName;
-            dvr.NetworkAddress = networkAddress;
-            dvr.UserName = userName;
-            dvr.UserPassword = password;
-            dvr.UseHttps = useHttps;
-            if (Read(dvr))
-            {
-                broker.Add(dvr);
-            }
+            Run(new DvrScanClient(broker, displayName, networkAddress, userName, password, useHttps,
+                                  new SharedNetworkAddressValidatorAdapter(networkAddressValidator)));
         }
 
         public void Rescan(ObjectBroker broker, DvrServerDeviceDataObject dvr, INetworkAddressValidator networkAddressValidator)
         {
-            Read(dvr);
+            Run(new DvrScanClient(broker, dvr, new SharedNetworkAddressValidatorAdapter(networkAddressValidator)));
         }
 
-        /// <summary>Adds each channel the recorder reports that the data object lacks, by number.</summary>
-        private static bool Read(DvrServerDeviceDataObject dvr)
+        private static void Run(DvrScanClient scanClient)
         {
+            scanClient.ScanFinished += (sender, args) =>
+            {
+                if (args.ScanStatus == ScanStatus.Error)
+                {
+                    MessageBox.ShowError(args.ScanStatusMessage);
+                }
+            };
             Cursor.Current = Cursors.WaitCursor;
-            var url = (dvr.UseHttps ? "https://" : "http://") + dvr.UserName + ":" + dvr.UserPassword + "@" + dvr.NetworkAddress;
-            var proxy = new DeviceConnectorClass().Connect(url, dvr.ProgId);
+            scanClient.Scan();
             Cursor.Current = Cursors.Default;
-            if (proxy.ConnectionState != ConnectResultEnum.creConnected)
-            {
-                MessageBox.ShowError(string.Format("{0}: {1}", dvr.NetworkAddress, proxy.ConnectionState));
-                return false;
-            }
-
-            dvr.ProgId = proxy.Info.ProgID;
-            foreach (var input in proxy.VideoInputs.Where(i => !dvr.Cameras.Any(c => c.VideoInputNumber == i.Number)))
-            {
-                dvr.Cameras.Add(new DvrCameraDataObject(input.Name, input.Number));
-            }
-            foreach (var input in proxy.AlarmInputs.Where(i => !dvr.Inputs.Any(c => c.AlarmInputNumber == i.Number)))
-            {
-                dvr.Inputs.Add(new DvrInputDataObject(input.Name, input.Number));
-            }
-            foreach (var relay in proxy.Relays.Where(i => !dvr.Relays.Any(c => c.RelayNumber == i.Number)))
-            {
-                dvr.Relays.Add(new DvrRelayDataObject(relay.Name, relay.Number, false));
-            }
-            proxy.Disconnect();
-            return true;
         }
     }
 }

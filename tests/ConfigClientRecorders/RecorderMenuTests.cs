@@ -74,6 +74,27 @@ namespace Ixdalin.Tests.ConfigClientRecorders
         }
 
         [Fact]
+        public void A_DVR_that_does_not_answer_is_not_added_and_its_error_is_shown()
+        {
+            Sta.Run(() => WithConfiguration(broker =>
+            {
+                var validator = ServiceProvider.GetObject<INetworkAddressValidatorFactory>().Create(broker);
+                var menu = new DvrServerAdapterMenu(null, ServiceProvider.GetObject<IConfigSizeChecker>(), broker, validator);
+                WhenShown("DvrSettings", dialog =>
+                {
+                    dialog.Controls.Find("tbNetworkAddress", true).Single().Text = "127.0.0.2";
+                    ((Button)dialog.Controls.Find("buttonOk", true).Single()).PerformClick();
+                });
+                bool shown = false;
+                WhenShown("MessageBoxForm", message => { shown = true; message.Close(); });
+                menu.Menu(null).MenuItems.Cast<MenuItem>().Single(i => i.Text == "Add DVR").PerformClick();
+
+                Assert.Empty(broker[typeof(DvrServerDeviceDataObject)].Cast<object>());
+                Assert.True(shown);
+            }));
+        }
+
+        [Fact]
         public void Add_NVR_puts_an_NVR_named_after_its_address_into_the_configuration_once()
         {
             Sta.Run(() => WithConfiguration(broker =>
