@@ -41,6 +41,10 @@ namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
 
         /// <summary>A VIDOS NVR's own address, as 123's VidosCreator validates it (the scan's VIDOSNVR).</summary>
         ToplevelByAddress = LocalStorageDevice,
+        /// <summary>The NVR menus' names: any device's address (Ip, Lan) and a VIDOS NVR's.</summary>
+        Ip = AllDevices,
+        Lan = AllDevices,
+        Vidos = VIDOSNVR,
 
         /// <summary>The address of a generic (Any) encoder, as the live-only extension names it.</summary>
         NetworkAddress = AutoDetected,
