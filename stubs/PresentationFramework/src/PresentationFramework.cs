@@ -229,3 +229,37 @@ namespace System.Windows.Data
         }
     }
 }
+
+namespace Microsoft.Win32
+{
+    using System.IO;
+
+    /// <summary>A dialog of the system (the save-file dialog of 138's finish page).</summary>
+    public abstract class CommonDialog
+    {
+        public abstract bool? ShowDialog();
+    }
+
+    /// <summary>A file dialog: no dialog can be shown here, so it takes the name it proposes (in the current folder,
+    /// with its default extension), as a user accepting it would.</summary>
+    public abstract class FileDialog : CommonDialog
+    {
+        public string Title { get; set; }
+
+        public string FileName { get; set; }
+
+        public string DefaultExt { get; set; }
+
+        public string Filter { get; set; }
+
+        public override bool? ShowDialog()
+        {
+            FileName = Path.GetFullPath(Path.HasExtension(FileName) ? FileName : FileName + DefaultExt);
+            return true;
+        }
+    }
+
+    public class SaveFileDialog : FileDialog
+    {
+    }
+}
