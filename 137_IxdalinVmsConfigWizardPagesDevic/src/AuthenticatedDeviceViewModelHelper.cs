@@ -13,6 +13,7 @@ using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces;
 using log4net;
 
 using ObjectRepository.Packages.Vms;
+using AuthenticationState = Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData.AuthenticationState;
 
 namespace Ixdalin.Vms.ConfigWizard.Pages.DevicePasswords
 {

@@ -26,6 +26,7 @@ namespace Ixdalin.Vms.ConfigWizard.Pages.DevicePasswords
     using System.Windows.Controls;
     using Ixdalin.Vms.Config.DeviceFactory;
     using Ixdalin.Vms.Config.VcsConfigHelper;
+    using IDevice = Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData.IDevice;
 
     /// <summary>
     /// Wizard page that collects passwords for root and configuration devices. It connects with the

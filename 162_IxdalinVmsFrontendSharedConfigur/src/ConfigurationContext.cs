@@ -82,12 +82,15 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi
         public ISystemSettingsManagement SystemSettingsManagement => systemSettingsManagement;
     }
 
-    /// <summary>No member of the system settings management is called in the files.</summary>
+    /// <summary>The system settings of the configuration.</summary>
     internal class SystemSettingsManagement : BaseManagement, ISystemSettingsManagement
     {
         internal SystemSettingsManagement(Registry registry) : base(registry)
         {
         }
+
+        public If.SystemSettings.ISystemSettings GetSystemSettings() =>
+            SystemSettings.SystemSettings.Retriever.Retrieve(ManagementRegistry.Broker[typeof(ObjectRepository.Packages.SystemSettings.SystemSettingsDataObject)].GetFirst<ObjectRepository.Packages.SystemSettings.SystemSettingsDataObject>());
     }
 
     /// <summary>No member of the recording management is called in the files.</summary>

@@ -3,6 +3,13 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces
     /// <summary>The wizard's model as the pages are handed it when they are updated.</summary>
     public interface IMainModel
     {
+        System.Collections.Generic.List<DeviceModel> Devices { get; }
+
+        System.Collections.Generic.KeyValuePair<DeviceData.IDevice, bool> VrmDevice { get; }
+
+        System.Collections.Generic.Dictionary<Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.INetworkDevice, DeviceModel> ConfigurationDevices { get; }
+
+        SystemSettingsModel SystemSettings { get; }
     }
 
     /// <summary>A page that updates itself from the wizard's model (before it is shown).</summary>

@@ -11,10 +11,31 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces
         public Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.UserAccess.IUserGroupRoot UserGroupRoot { get; set; }
 
         /// <summary>The devices the wizard adds to the configuration.</summary>
-        public System.Collections.Generic.List<DeviceData.DeviceModel> Devices { get; } = new System.Collections.Generic.List<DeviceData.DeviceModel>();
+        public System.Collections.Generic.List<DeviceModel> Devices { get; } = new System.Collections.Generic.List<DeviceModel>();
 
         /// <summary>Whether the devices are reached through port mapping (from outside the local network).</summary>
         public bool EnablePortMapping { get; set; }
+
+        /// <summary>The VRM the wizard records with, and whether its credentials are settled (false: the device
+        /// passwords page asks for them).</summary>
+        public System.Collections.Generic.KeyValuePair<DeviceData.IDevice, bool> VrmDevice { get; set; } = new System.Collections.Generic.KeyValuePair<DeviceData.IDevice, bool>(null, true);
+
+        /// <summary>The devices of the configuration, each with the wizard's device for it.</summary>
+        public System.Collections.Generic.Dictionary<Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.INetworkDevice, DeviceModel> ConfigurationDevices { get; } = new System.Collections.Generic.Dictionary<Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.INetworkDevice, DeviceModel>();
+
+        /// <summary>The system settings the wizard makes.</summary>
+        public SystemSettingsModel SystemSettings { get; } = new SystemSettingsModel();
+
+        /// <summary>The system settings as the server had them.</summary>
+        public SystemSettingsModel ServerSystemSettings { get; } = new SystemSettingsModel();
+    }
+
+    /// <summary>The devices' default password and whether it is enforced.</summary>
+    public class SystemSettingsModel
+    {
+        public string DevicesDefaultPassword { get; set; }
+
+        public bool EnforceDefaultPassword { get; set; }
     }
 
     /// <summary>

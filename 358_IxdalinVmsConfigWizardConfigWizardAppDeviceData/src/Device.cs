@@ -20,6 +20,12 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData
         public bool SecureConnection { get; set; }
 
         public AuthenticationState Authenticated { get; set; }
+
+        public bool HasSystemUserName { get; set; }
+
+        public int VideoInputs { get; set; }
+
+        public Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities.GenericCapabilities Capabilities { get; set; }
     }
 
     /// <summary>What the wizard knows of a device it found or was given (type, addresses, driver, names).</summary>

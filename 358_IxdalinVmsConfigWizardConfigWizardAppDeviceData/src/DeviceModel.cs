@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using Ixdalin.Cctv.VideoApi.Device;
-using Ixdalin.Vms.Config.DeviceFactory;
 
 namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData
 {
@@ -17,6 +15,13 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData
         string Password { get; set; }
 
         AuthenticationState Authenticated { get; set; }
+
+        /// <summary>Whether the device's user name is the system's (not the user's to choose).</summary>
+        bool HasSystemUserName { get; }
+
+        int VideoInputs { get; set; }
+
+        Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities.GenericCapabilities Capabilities { get; set; }
     }
 
     /// <summary>Whether the wizard could log on to a device with the credentials it has.</summary>
@@ -27,23 +32,6 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData
         AuthenticationRequired,
         EmptyPassword,
         InitPasswordMode,
-    }
-
-    /// <summary>
-    /// A device the wizard adds to the configuration: the device, its cameras and the names they are given.
-    /// </summary>
-    public class DeviceModel
-    {
-        public DeviceModel(IDevice device)
-        {
-            Device = device;
-        }
-
-        public IDevice Device { get; }
-
-        public List<CameraModel> Cameras { get; } = new List<CameraModel>();
-
-        public DisplayNames DisplayNames { get; set; }
     }
 
     /// <summary>A video input of a device: its index, name and how many of its streams take a recording quality.</summary>

@@ -9,6 +9,12 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Base
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices
 {
     public interface IDevice : Base.IConfigApiItem { }
+
+    /// <summary>A device reached over the network with credentials (the Config Wizard's configuration devices).</summary>
+    public interface INetworkDevice : IDevice
+    {
+        System.Net.NetworkCredential NetworkCredential { get; }
+    }
 }
 
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Allegiant { public interface IAllegiant : IDevice { } }
@@ -68,7 +74,10 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.LogicalTree
 
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If
 {
-    public interface ISystemSettingsManagement { }
+    public interface ISystemSettingsManagement
+    {
+        SystemSettings.ISystemSettings GetSystemSettings();
+    }
 }
 
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Users
