@@ -2,7 +2,7 @@
 // (found by the host of its connection string): a request with a payload stores it as the device's value for
 // (op code, number) and succeeds with a new session id in the header, answering what SetAnswer gave for the op code, if anything; a request without payload answers the stored value, or fails with
 // RcpStatus.ERROR when nothing was written; an unknown host answers RcpStatus.TIMEOUT. Callbacks run on the
-// thread pool as replies from a device do. NetworkScanner.setIpAddress moves the device with the MAC address to the new host. Numbers are big-endian, strings UTF-16BE with a 0 terminator.
+// thread pool as replies from a device do. A write of the service password (0x028B1031, number 3) sets the device's password. NetworkScanner.setIpAddress moves the device with the MAC address to the new host. Numbers are big-endian, strings UTF-16BE with a 0 terminator.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -253,6 +253,9 @@ namespace Vcs.RcpPlus
 
     public class RcpClient
     {
+        // Writing the service level's password (op code 0x028B1031, number 3) changes the device's password.
+        private const OpCode SetPasswordOpCode = (OpCode)0x028B1031;
+
         private readonly string host;
         private readonly string password;
         private readonly ushort number;
@@ -308,6 +311,8 @@ namespace Vcs.RcpPlus
             else if (request.Length > 0)
             {
                 device.SetValue(opCode, number, request);
+                if (opCode == SetPasswordOpCode && number == (ushort)PasswordLevel.service)
+                    device.Password = new RcpInputStream(request).readString();
                 answer = device.GetAnswer(opCode);
                 header.status = (byte)RcpStatus.SUCCESS;
                 header.sessionId = device.NextSessionId();

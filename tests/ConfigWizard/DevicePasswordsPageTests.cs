@@ -15,6 +15,7 @@ using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks;
 using Ixdalin.Vms.ConfigWizard.Pages.DevicePasswords;
 using Ixdalin.Vms.Core;
+using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities;
 using ObjectRepository;
 using ObjectRepository.Packages;
 using ObjectRepository.Packages.Allegiant;
@@ -36,7 +37,8 @@ namespace Ixdalin.Tests.ConfigWizard
         /// page of the wiring, with the wiring's state pinger (as its manager sets it), is updated (as when the
         /// model was filled). Returns the devices it shows ("address/state"), whether the initial password can be
         /// set with an empty, a forbidden and an allowed password, and the first device's state once its password
-        /// is entered.
+        /// is entered; the initial password set through the wiring's password enforcement (the device's password
+        /// afterwards, the page's error message).
         /// </summary>
         public string[] EnterPasswordsOnTheDevicePasswordsPage(string file)
         {
@@ -75,6 +77,7 @@ namespace Ixdalin.Tests.ConfigWizard
 
                     var page = ServiceProvider.GetObject<DevicePasswordsViewModel>("DevicePasswordsViewModel");
                     page.DeviceStatePinger = ServiceProvider.GetObject<ICallbackDeviceStatePinger>("CallbackDeviceStatePinger");
+                    page.DisablePasswordEnforcement = ServiceProvider.GetObject<IDisablePasswordEnforcement>("DisablePasswordEnforcement");
                     page.Update(model);
                     page.Update();
                     var frame = new DispatcherFrame();
@@ -84,10 +87,12 @@ namespace Ixdalin.Tests.ConfigWizard
                     var shown = page.DevicesToDisplay.Select(d => d.IpAddress + "/" + d.Authenticated).ToList();
                     var initial = page.DevicesToDisplay.Single(d => d.Authenticated == AuthenticationState.InitPasswordMode);
                     var ready = new[] { string.Empty, "a/b", "abc" }.Select(p => { initial.Password = p; return page.IsReadyToSetInitPassword.ToString(); }).ToList();
+                    page.SetInitialPasswordsCommand.Execute(null);
+                    var setInitial = initial.Authenticated + "/" + StandInRcpDevices.Find("127.0.0.12").Password + "/" + page.GenericErrorMessage;
                     var first = page.DevicesToDisplay.Single(d => d.IpAddress == "127.0.0.11");
                     first.Password = "secret";
                     SpinWait.SpinUntil(() => first.Authenticated == AuthenticationState.Authenticated, 10000);
-                    return shown.Concat(new[] { string.Join("/", ready), first.Authenticated + "/" + model.Devices[0].Device.Password }).ToArray();
+                    return shown.Concat(new[] { string.Join("/", ready), setInitial, first.Authenticated + "/" + model.Devices[0].Device.Password }).ToArray();
                 }
                 finally
                 {
@@ -103,7 +108,8 @@ namespace Ixdalin.Tests.ConfigWizard
         /// <summary>
         /// The device passwords page of the wizard's ComponentWiring connects the model's devices through the wiring's
         /// RCP+ state pinger: a device refusing the password the model holds asks for one, a device with no password
-        /// yet waits for its initial one, which may be neither empty nor hold a forbidden character (142's rule);
+        /// yet waits for its initial one, which may be neither empty nor hold a forbidden character (142's rule) and
+        /// which the page then sets on the device (RCP+);
         /// entering the device's password authenticates it and keeps the password in the model.
         /// </summary>
         [Fact]
@@ -114,7 +120,7 @@ namespace Ixdalin.Tests.ConfigWizard
 
             string[] shown = domain.EnterPasswordsOnTheDevicePasswordsPage(file);
 
-            Assert.Equal(new[] { "127.0.0.11/AuthenticationRequired", "127.0.0.12/InitPasswordMode", "False/False/True", "Authenticated/secret" }, shown);
+            Assert.Equal(new[] { "127.0.0.11/AuthenticationRequired", "127.0.0.12/InitPasswordMode", "False/False/True", "Authenticated/abc/", "Authenticated/secret" }, shown);
         }
     }
 }
