@@ -9,6 +9,7 @@ using Infragistics.Win.UltraWinEditors;
 using ObjectRepository;
 using ObjectRepository.Packages.UserManagement;
 using ObjectRepository.Vms;
+using DataObject = ObjectRepository.DataObject;
 
 namespace Ixdalin.Vms.Config.UserAccessManagement
 {

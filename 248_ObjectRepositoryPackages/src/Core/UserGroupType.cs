@@ -25,6 +25,7 @@ namespace ObjectRepository.Packages.Core
         GARTEVOUserBank = Multisite,
         MapUserGroup = Multisite,
         MultiSiteUserGroup = Multisite,
+        Server = Multisite,
         RemoteUserGroup = Remote,
         // The admin group is a class (UserGroupAdminDataObject), not a stored kind: no group has this value.
         AdminUserGroup = 6
