@@ -107,5 +107,38 @@ namespace Ixdalin.Tests.UserAccessManagement
                 }
             });
         }
+
+        [Fact]
+        public void AnEnforcedCheckStateRewritesADisagreeingPermissionAndTellsTheModelsSubscribers()
+        {
+            Sta.Run(() =>
+            {
+                using (var storage = new StorageManager(new FileStorage()))
+                {
+                    storage.Open(file);
+                    using (var broker = new ObjectBroker(storage))
+                    {
+                        UserMaker.AddAnna(broker);
+                        broker.Transaction.Begin();
+                        var group = broker[typeof(UserGroupAdminDataObject)].GetFirst<UserGroupAdminDataObject>();
+                        ConfigPermissionsDirectiveObject directive = Helper.GetConfigPermissionsDirectives(broker, group);
+                        directive.ShowOptions = false;
+                        object model = Model(broker, group);
+                        object originator = null;
+                        Action<object, EventArgs> handler = (sender, e) => originator = Call(e, "GetOriginator");
+                        EventInfo changed = model.GetType().GetEvent("ModelDataChanged");
+                        changed.AddEventHandler(model, Delegate.CreateDelegate(changed.EventHandlerType, handler.Target, handler.Method));
+
+                        UltraTreeNode node = Tree(model).Nodes["Commands"].Nodes["Show options"];
+                        node.GetType().GetProperty("EnforcedCheckState", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(node, (CheckState?)CheckState.Checked);
+                        Call(node, "InitializePermissions");
+
+                        Assert.True(directive.ShowOptions);
+                        Assert.True(node.Enabled);
+                        Assert.Same(node, originator);
+                    }
+                }
+            });
+        }
     }
 }
