@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.DirectoryServices.Protocols;
 using System.Windows.Forms;
 using Ixdalin.HostApplication;
+using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Vms.Config.UserAccessManagement.Resources;
 using Ixdalin.Vms.Core;
