@@ -11,7 +11,6 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
     using Ixdalin.PerformanceMonitoring.Timing;
     using Ixdalin.Utilities;
     using Ixdalin.Vms.Client.ConfigClient.ConfigPermissions;
-    using Ixdalin.Vms.Config.Resources;
     using Ixdalin.Vms.Core;
     using Ixdalin.Vms.Core.EventTree;
     using Ixdalin.Vms.Filter;
@@ -19,7 +18,6 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
     using Ixdalin.Vms.Frontend.ConfigClient.SharedControls.MapControl;
     using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.DataAccessor;
     using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.EventsModel;
-    using Ixdalin.Vms.Shared.AlarmDefinitions;
     using Ixdalin.Vms.Shared.PowerViewer;
     using Infragistics.Win;
     using Infragistics.Win.Misc;
@@ -37,7 +35,6 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
     using ObjectRepository.Packages.SystemSettings;
     using ObjectRepository.Packages.Vms;
     using ObjectRepository.Vms.Events;
-    using Res = Ixdalin.Vms.Resources.ConfigClient.AlarmConfiguration.Resources.Resources.Resources;
     /// <summary>
     /// User control for Alarm settings tab of Configuration Client
     /// </summary>
@@ -820,7 +817,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
                 this.pcFillGridStopWatch.Start();
                 FillGrid((EventNode)eventNode);
                 // Rows are added one by one, so the sort is applied again once filling is done.
-                GridHelper.ReSortGrid(ultraGridAlarms);
+                GridHelper.RefreshSortedColumns(ultraGridAlarms);
                 this.pcFillGridStopWatch.Stop();
             }
             else
@@ -1841,7 +1838,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
                 ClearGrid();
                 this.groupBox.Text = GetGroupBoxLabel(currentNodeTreeNode);
                 FillGrid(currentNode);
-                GridHelper.ReSortGrid(ultraGridAlarms);
+                GridHelper.RefreshSortedColumns(ultraGridAlarms);
             }
         }
 

@@ -129,7 +129,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
     /// </summary>
     public IEnumerable<CoreDataObject> GetEventDataConditionItems(EventTypeDataObject eventTypeDo)
     {
-      if (eventTypeDo.EventDataConditionKind == EventDataConditionKindEnum.MotionVideoAnalyticsAlarmType)
+      if (eventTypeDo.EventDataConditionKind == EventDataConditionKindEnum.SubjectGroups)
       {
         // vca event, get all the subject groups
         foreach (SubjectGroupDataObject subjectGroup in broker[typeof(SubjectGroupDataObject)])

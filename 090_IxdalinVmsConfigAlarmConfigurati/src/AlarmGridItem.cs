@@ -122,7 +122,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
       {
         // The clone is taken from the row's current AlarmSetting, which may already hold edits
         // made while it pointed at the default.
-        deviceMapping.AlarmSetting = AlarmSetting.Clone() as AlarmSettingItem;
+        deviceMapping.AlarmSetting = ObjectRepository.DataObject.Clone(AlarmSetting) as AlarmSettingItem;
       }
 
       this.AlarmSetting = deviceMapping.AlarmSetting;

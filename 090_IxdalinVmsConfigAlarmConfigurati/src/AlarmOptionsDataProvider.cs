@@ -33,7 +33,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
       var camsUsedAsTrunklines =
         objectBroker[typeof(AllegiantMonitorDataObject)]
           .Cast<AllegiantMonitorDataObject>()
-          .Where(monitor => monitor.AllegiantOutputUsage == Usage.Used && monitor.AssignedEncoderCamera != null)
+          .Where(monitor => monitor.AllegiantOutputUsage == Usage.Trunk && monitor.AssignedEncoderCamera != null)
           .Select(monitor => monitor.AssignedEncoderCamera).ToList();
 
       foreach (CameraDataObject camera in objectBroker[typeof(CameraDataObject)])

@@ -11,7 +11,7 @@ using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Permissions;
 using Infragistics.Win.UltraWinTabControl;
 using log4net;
 using ObjectRepository.Packages.EventsAndAlarms;
-using Res = Ixdalin.Vms.Config.AlarmConfiguration.Properties.Resources;
+using Res = Ixdalin.Vms.Config.AlarmConfiguration.Resources.Resources;
 #endregion
 
 namespace Ixdalin.Vms.Config.AlarmConfiguration

@@ -2,7 +2,6 @@ using ObjectRepository;
 using ObjectRepository.Packages.Trees;
 using System;
 using Ixdalin.Controls.Toolkit;
-using Ixdalin.Controls.Toolkit.Provider;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Packages.Sequence;
 using ObjectRepository.Packages.EventsAndAlarms;

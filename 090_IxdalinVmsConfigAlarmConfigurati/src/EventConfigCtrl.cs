@@ -1,5 +1,6 @@
 using System;
 using Ixdalin.HostApplication;
+using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.HostApplication.Gui;
 using Infragistics.Win.UltraWinTree;
 using System.ComponentModel;
@@ -20,7 +21,6 @@ using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.DataAccessor;
 using Ixdalin.Vms.Config.AlarmConfiguration.Events;
 using Ixdalin.Vms.Config.CompoundEvents;
 using Ixdalin.Vms.Config.ScriptEditor;
-using Ixdalin.Vms.Filter.Infragistics;
 using Ixdalin.Vms.Filter;
 using ObjectRepository;
 using ObjectRepository.Packages;

@@ -543,6 +543,16 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
             get { return GetString("SearchForEvents"); }
         }        
 
+        public static string MissingEventsPageEventTreeNodes
+        {
+            get { return GetString("MissingEventsPageEventTreeNodes"); }
+        }
+
+        public static string ChangingNodeRequiresSave
+        {
+            get { return GetString("ChangingNodeRequiresSave"); }
+        }
+
         /// <summary>
         /// Title to "select additional data alarm"
         /// </summary>

@@ -173,7 +173,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
             for (var alarmCameoIndex = 0; alarmCameoIndex < MaxCameoCount; ++alarmCameoIndex)
             {
                 var alarmCameo = alarmSetting.GetAlarmCameo(alarmCameoIndex);
-                if (alarmCameo != null && alarmCameo.CameoAction != VideoDeviceAlarmAction.None)
+                if (alarmCameo != null && (VideoDeviceAlarmAction)alarmCameo.CameoAction != VideoDeviceAlarmAction.None)
                 {
                     playbackCameoCount++;
                     currentCameo = alarmCameo;

@@ -6,6 +6,7 @@ using Ixdalin.Controls;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Vms.Filter;
+using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Permissions;
 using ObjectRepository;
 using ObjectRepository.Vms;
 using Appearance = Ixdalin.HostApplication.Api.Appearance;
@@ -107,6 +108,16 @@ namespace Ixdalin.Vms.Config.Core
         }
 
         /// <summary>
+        /// A toolbar button of a permission area: disabled while the area is restricted for the user.
+        /// </summary>
+        protected Tool AddToolbarButton(string caption, Bitmap bmp, EventHandler clickHandler, AreasEnum area)
+        {
+            Tool tool = AddToolbarButton(caption, bmp, clickHandler);
+            tool.Enabled = !ServiceProvider.GetObject<IPermissionsService>().IsRestricted(area);
+            return tool;
+        }
+
+        /// <summary>
         /// True while the configuration client holds a connection to the central server's repository.
         /// </summary>
         protected bool IsServerAvailable()
@@ -142,6 +153,30 @@ namespace Ixdalin.Vms.Config.Core
         /// </summary>
         protected virtual void RejectChangesOfViewModels()
         {
+        }
+
+        /// <summary>
+        /// Asks whether the page's unsaved changes are saved: Yes saves (OnAccept), No drops them (OnCancel), both
+        /// true; Cancel keeps them and gives false. Without changes it asks nothing.
+        /// </summary>
+        protected bool AskAndSaveOrCancel()
+        {
+            if (!AcceptTool.Enabled)
+            {
+                return true;
+            }
+
+            switch (Ixdalin.HostApplication.GuiHost.MessageBox.Show(Resources.SaveChanges, Title, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question))
+            {
+                case DialogResult.Yes:
+                    OnAccept();
+                    return true;
+                case DialogResult.No:
+                    OnCancel();
+                    return true;
+                default:
+                    return false;
+            }
         }
 
         protected void SetRepositoryDirty()

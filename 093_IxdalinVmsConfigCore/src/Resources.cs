@@ -10,6 +10,7 @@ namespace Ixdalin.Vms.Config.Core
     {
         internal const string Accept = "Save";
         internal const string Cancel = "Undo";
+        internal const string SaveChanges = "Save the changes of this page?";
 
         internal static Bitmap ImageNormal { get { return Blank(Color.Gainsboro); } }
         internal static Bitmap ImageNormalHover { get { return Blank(Color.WhiteSmoke); } }

@@ -150,6 +150,7 @@ namespace Ixdalin.Vms.Core.EventTree
                 }
                 map[node] = new List<object>();
                 captions[node] = caption;
+                node.DisplayName = caption;
                 return node;
             }
 

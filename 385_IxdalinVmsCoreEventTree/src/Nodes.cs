@@ -9,6 +9,20 @@ namespace Ixdalin.Vms.Core.EventTree
     /// </summary>
     public abstract class BaseNode
     {
+        /// <summary>The node's caption in the tree.</summary>
+        public string DisplayName { get; internal set; }
+
+        /// <summary>True for the nodes that hold event settings: an event, or a value of a state event.</summary>
+        public virtual bool CanStoreEventSettings
+        {
+            get { return false; }
+        }
+
+        /// <summary>Whether the node is shown on the configuration pages (every node is).</summary>
+        public virtual bool IsConfigurable
+        {
+            get { return true; }
+        }
     }
 
     /// <summary>
@@ -61,6 +75,11 @@ namespace Ixdalin.Vms.Core.EventTree
         }
 
         public EventTypeDataObject EventTypeDO { get; private set; }
+
+        public override bool CanStoreEventSettings
+        {
+            get { return true; }
+        }
     }
 
     /// <summary>
@@ -70,6 +89,12 @@ namespace Ixdalin.Vms.Core.EventTree
     {
         public StateEventNode(EventTypeDataObject eventTypeDO) : base(eventTypeDO)
         {
+        }
+
+        /// <summary>Its state values hold the settings.</summary>
+        public override bool CanStoreEventSettings
+        {
+            get { return false; }
         }
     }
 

@@ -1101,6 +1101,8 @@ namespace Infragistics.Win.UltraWinGrid
 
         public UltraGridGroup(string key) : this(key, 0) { }
 
+        public UltraGridGroup(int id) : this(null, id) { }
+
         public string Key { get; set; }
         internal int Id { get; }
         internal UltraGridBand Band { get; set; }
@@ -1193,6 +1195,8 @@ namespace Infragistics.Win.UltraWinGrid
         public Appearance CellAppearance { get; set; } = new Appearance();
         public AutoCompleteMode AutoCompleteMode { get; set; }
         public IComparer SortComparer { get; set; }
+        public object MinValue { get; set; }
+        public object MaxValue { get; set; }
         public EmbeddableEditorBase Editor { get; set; }
         public ExcludeFromColumnChooser ExcludeFromColumnChooser { get; set; }
         public DefaultableBoolean AllowGroupBy { get; set; }

@@ -23,6 +23,7 @@ namespace Infragistics.Win
         public string Key { get; set; }
         public ValueListItemsCollection ValueListItems { get { return items; } }
         public int ItemCount { get { return items.Count; } }
+        public object GetValue(int index) { return items[index].DataValue; }
         public int SelectedIndex { get; set; } = -1;
 
         public ValueListItem SelectedItem

@@ -16,7 +16,7 @@ namespace Ixdalin.Controls.Toolkit
         /// <summary>
         /// The column of the grid's first band with the given key.
         /// </summary>
-        public static UltraGridColumn GetCol(UltraGrid grid, string key)
+        public static UltraGridColumn GetCol(this UltraGrid grid, string key)
         {
             return grid.DisplayLayout.Bands[0].Columns[key];
         }
@@ -27,6 +27,33 @@ namespace Ixdalin.Controls.Toolkit
         public static void RefreshSortedColumns(UltraGrid grid)
         {
             grid.DisplayLayout.Bands[0].SortedColumns.RefreshSort(false);
+        }
+
+        /// <summary>
+        /// Sorts the column's cells as IP addresses (by their text).
+        /// </summary>
+        public static void SetIpComparer(UltraGrid grid, string key)
+        {
+            GetCol(grid, key).SortComparer = new IpCellComparer();
+        }
+
+        /// <summary>
+        /// Makes the column an integer column with the given range.
+        /// </summary>
+        public static void SetIntCol(UltraGrid grid, string key, int minValue, int maxValue)
+        {
+            var column = GetCol(grid, key);
+            column.MaskInput = new string('n', maxValue.ToString().Length);
+            column.MinValue = minValue;
+            column.MaxValue = maxValue;
+        }
+
+        private sealed class IpCellComparer : System.Collections.IComparer
+        {
+            public int Compare(object x, object y)
+            {
+                return IpAddressStringComparer.Instance.Compare(((UltraGridCell)x).Text, ((UltraGridCell)y).Text);
+            }
         }
 
         /// <summary>

@@ -14,7 +14,6 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration.Events
     using Ixdalin.RuntimeExtension;
     using Ixdalin.Vms.Client.ConfigClient.ConfigPermissions;
     using Ixdalin.Vms.Core.EventTree;
-    using Ixdalin.Vms.Core.ImageProviderFactory;
     using Ixdalin.Vms.Filter;
     using Ixdalin.Vms.Frontend.ConfigClient.Common.Extensions;
     using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Permissions;
@@ -1256,7 +1255,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration.Events
                 .Select(r => ((UltraDataRow)r.ListObject).Tag as EventGridData).ToList();
         }
 
-        private static EventGridData GetEventGridData(UltraGridRow row)
+        private EventGridData GetEventGridData(UltraGridRow row)
         {
             if (row == null)
             {

@@ -18,3 +18,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Core.ImageProviders")]
 // The device configuration exporter (092) lists the DiBos cameras, relays and inputs.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Config.DeviceConfigExporter")]
+// The alarm page (090) lists DiBos cameras as alarm content.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Config.AlarmConfiguration")]

@@ -22,3 +22,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Core.ImageProviders")]
 // The config client's permission service (038) decides the RRAS area by the internal obsolete CallRrasConfiguration.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Client.ConfigClient.ConfigPermissions.Imp")]
+// The alarm page (090) copies the internal DefaultAlarmSettingItem and tells NVR content apart by the internal NVR types.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Config.AlarmConfiguration")]
