@@ -123,11 +123,12 @@ namespace Ixdalin.Controls.Toolkit
         }
     
         /// <summary>
-        /// The common setup of a list grid: its rows are not edited in place.
+        /// The common setup of a grid: its cells are edited in place where their columns allow it (the event and alarm
+        /// pages edit schedules and titles in grids set up so; fixed columns are NoEdit).
         /// </summary>
         public static void Init(UltraGrid grid)
         {
-            grid.DisplayLayout.Override.AllowUpdate = Infragistics.Win.DefaultableBoolean.False;
+            Init(grid, true);
         }
 
         /// <summary>

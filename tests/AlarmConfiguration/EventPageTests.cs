@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Infragistics.Win;
+using Infragistics.Win.UltraWinGrid;
+using Infragistics.Win.UltraWinTree;
+using Ixdalin.IoCServiceProvider;
+using Ixdalin.RuntimeExtension;
+using Ixdalin.Tests.ConfigClientExtensions;
+using Ixdalin.Vms.Config.Core;
+using Ixdalin.Vms.Core;
+using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.EventsModel;
+using Ixdalin.Vms.Shared.Infrastructure.Services;
+using ObjectRepository;
+using ObjectRepository.Packages;
+using ObjectRepository.Packages.EventsAndAlarms;
+using ObjectRepository.Packages.Schedules;
+using ObjectRepository.Packages.Vcs;
+using ObjectRepository.Packages.Vms;
+using ObjectRepository.Storage;
+using ObjectRepository.Storage.FileStorage;
+using ObjectRepository.TypeSystem;
+using ObjectRepository.Vms;
+using Xunit;
+
+namespace Ixdalin.Tests.AlarmConfiguration
+{
+    /// <summary>
+    /// The events page (090) as P4 loads it (its extension in a plug-in list, loaded by the host's plug-in loader): on a
+    /// configuration with a camera motion event, the event's node lists the cameras; an alarm schedule chosen for one
+    /// camera is saved into its event mapping with an alarm setting, which the server's event engine reads.
+    /// </summary>
+    public class EventPageTests
+    {
+        /// <summary>The config client's event manager: the device types the event tree groups the events by.</summary>
+        public class CameraEventManager : NoRestrictions, IEventManager
+        {
+            public IDictionary<string, DeviceTypeRecord> DeviceTypes { get; } = new Dictionary<string, DeviceTypeRecord>
+            {
+                { "Camera", new DeviceTypeRecord(typeof(CameraDataObject), "IdSystemCategory", "Camera") },
+            };
+            public IDevice GetDevice(Guid deviceId) { return null; }
+            public IEnumerable<IDevice> GetAllDevices() { return new IDevice[0]; }
+            public void SendSystemError(string text) { }
+            public void SendSystemWarning(string text) { }
+        }
+
+        [Fact]
+        public void The_motion_event_lists_the_cameras_and_an_alarm_schedule_chosen_for_one_is_saved_into_its_mapping()
+        {
+            Sta.Run(() => Run((page, broker) =>
+            {
+                Invoke(page, "OnActivate", page);
+                var tree = ControlTree.Descendants(page).OfType<UltraTree>().Single(t => t.Name == "ultraTreeEvents");
+                UltraTreeNode motion = All(tree.Nodes).Single(n => n.Text == "Motion");
+                motion.Selected = true;
+                var grid = ControlTree.Descendants(page).OfType<UltraGrid>().Single(g => g.Name == "eventGrid");
+                var rows = grid.Rows.Cast<UltraGridRow>().ToList();
+                Assert.Equal(new[] { "Entrance", "Gate" }, rows.Select(r => r.Cells["DeviceName"].Text).OrderBy(n => n));
+                Assert.All(rows, r => Assert.Equal("Never", r.Cells["AlarmSchedule"].Text));
+
+                // The drop-down's Always entry put into the Gate row's alarm schedule cell, as the grid reports a change
+                // (Mono's grid shows no combo box editor here, so the page's change handler is called as the grid calls it).
+                UltraGridRow gate = rows.Single(r => r.Cells["DeviceName"].Text == "Gate");
+                UltraGridCell cell = gate.Cells["AlarmSchedule"];
+                cell.Value = cell.Column.ValueList.ValueListItems.Cast<ValueListItem>().Select(i => (EventScheduleData)i.DataValue).Single(d => d.Order == EventScheduleOrderEnum.AlwaysFirst);
+                var events = ControlTree.Descendants(page).Single(c => c.GetType().Name == "EventsCtrl");
+                events.GetType().GetMethod("OnCellChange", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(events, new object[] { grid, new CellEventArgs(cell) });
+                Assert.Equal(EventScheduleOrderEnum.AlwaysFirst, ((EventScheduleData)gate.Cells["AlarmSchedule"].Value).Order);
+                Invoke(page, "OnAccept");
+            }, saved =>
+            {
+                var mapping = saved[typeof(DeviceEventMappingDataObject)].Cast<DeviceEventMappingDataObject>().Single();
+                Assert.Equal("Gate", mapping.Device.DisplayName);
+                Assert.Equal("MotionEvent", mapping.EventStateCondition.EventType.MemberName);
+                Assert.IsType<DefaultAlwaysScheduleDataObject>(mapping.EventSetting.AlarmSchedule);
+                Assert.Null(mapping.EventSetting.LogSchedule);
+                Assert.Equal("Motion alarm", mapping.AlarmSetting.Title);
+            }));
+        }
+
+        private static void Invoke(object target, string method, params object[] args)
+        {
+            typeof(ConfigurationControl).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, args.Select(a => typeof(ConfigurationControl)).ToArray(), null)
+                .Invoke(target, args);
+        }
+
+        private static IEnumerable<UltraTreeNode> All(TreeNodesCollection nodes)
+        {
+            return nodes.Cast<UltraTreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
+        }
+
+        private static void Run(Action<ConfigurationControl, ObjectBroker> act, Action<ObjectBroker> check)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ev090_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string wiring = Path.Combine(dir, "wiring.xml");
+            // P4's Bootstrap objects the page uses (application, command manager, filter box), beside the test's services.
+            XDocument shipped = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
+            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => new[] { "GuiApplication", "CommandMgr", "FilterFactory", "FilterTextBoxRecentList" }.Contains((string)o.Attribute("id"))),
+                new XElement("object", new XAttribute("id", "ConfigClientServices"), new XAttribute("type", typeof(CameraEventManager).AssemblyQualifiedName)))).Save(wiring);
+            ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
+            IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
+            RegisterCorePackages.Register();
+            TypeManager.RegisterPackages(typeof(VcsPackage).Assembly);
+            string file = Path.Combine(dir, "elements.gartevo");
+            using (var storage = new StorageManager(new FileStorage()))
+            {
+                storage.Open(file);
+                using (var broker = new ObjectBroker(storage))
+                {
+                    broker.Transaction.Begin();
+                    new SchedulePackage().Install(broker);
+                    var root = new EventTreeRootNodeDataObject { DisplayName = "Events" };
+                    broker.Add(root);
+                    var motion = new EventTypeDataObject { Name = "MotionEvent", MemberName = "MotionEvent", DisplayName = "Motion", DeviceType = "Camera", DeviceDataObject = typeof(CameraDataObject).AssemblyQualifiedName };
+                    root.Children.Add(motion);
+                    var condition = new EventStateConditionDataObject { StateCondition = string.Empty, EventType = motion, DefaultEventSetting = new EventSettingItem(), DefaultAlarmSettingItem = new AlarmSettingItem { Title = "Motion alarm" } };
+                    motion.Children.Add(condition);
+                    var encoder = new AnyEncoderDataObject { DisplayName = "Encoder" };
+                    broker.Add(encoder);
+                    broker.Add(new AnyCameraDataObject(encoder, "Gate") { VideoInputNumber = 1 });
+                    broker.Add(new AnyCameraDataObject(encoder, "Entrance") { VideoInputNumber = 2 });
+                    broker.Transaction.Persist();
+                    ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new StoringAccess(broker, storage).GetTransparentProxy());
+                    try
+                    {
+                        string list = Path.Combine(dir, "ConfigClientPlugins.xml");
+                        File.WriteAllText(list, "<PlugIns><PlugIn Assembly=\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Ixdalin.Vms.Config.AlarmConfiguration.dll") + "\" /></PlugIns>");
+                        var loader = new XmlBatchLoader();
+                        loader.Load(list);
+                        var page = Ixdalin.Vms.Config.Core.EntryPoint.ConfigurationControls.Last(c => c.GetType().Name == "EventConfigCtrl");
+                        using (var form = new Form())
+                        {
+                            form.Controls.Add(page);
+                            form.Show();
+                            act(page, broker);
+                            form.Controls.Remove(page);
+                        }
+                        loader.Unload();
+                    }
+                    finally
+                    {
+                        ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
+                    }
+                }
+            }
+            using (var storage = new StorageManager(new FileStorage()))
+            {
+                storage.Open(file);
+                using (var saved = new ObjectBroker(storage))
+                {
+                    saved.Transaction.Begin();
+                    check(saved);
+                }
+            }
+            Directory.Delete(dir, true);
+        }
+    }
+}
