@@ -24,3 +24,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Client.ConfigClient.ConfigPermissions.Imp")]
 // The NVR editors and menus (106) create and edit the package's internal NVR types.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Config.NvrUIControls")]
+// The alarm page (090) copies the internal DefaultAlarmSettingItem and tells NVR content apart by the internal NVR types.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Config.AlarmConfiguration")]
