@@ -4,7 +4,6 @@ using System.Linq;
 
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.DeviceApi.DeviceData;
-using Ixdalin.Controls.Toolkit.Helper;
 using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Vms.Client.Shared.StreamVisualization.Panoramic;
 using Ixdalin.Vms.Shared.Dome.Services;
@@ -13,7 +12,6 @@ using Ixdalin.Vms.Shared.Dome.Support;
 using Infragistics.Win;
 
 using ObjectRepository;
-using ObjectRepository.Packages.Recording;
 using ObjectRepository.Packages.Vms;
 
 using log4net;

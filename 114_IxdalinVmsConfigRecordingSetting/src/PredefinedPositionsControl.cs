@@ -11,6 +11,7 @@ using Infragistics.Win.UltraWinGrid;
 using log4net;
 using ObjectRepository.Packages;
 using ObjectRepository.Packages.Vms;
+using Appearance = Ixdalin.HostApplication.Api.Appearance;
 
 namespace Ixdalin.Vms.Config.RecordingSettings
 {

@@ -10,7 +10,6 @@ using Ixdalin.Vms.Shared.Dome.Services;
 
 using ObjectRepository;
 using ObjectRepository.Packages.EventsAndAlarms;
-using ObjectRepository.Packages.Recording;
 using ObjectRepository.Packages.Vms;
 
 using log4net;
@@ -219,7 +218,7 @@ namespace Ixdalin.Vms.Config.RecordingSettings
                 {
                     // Alarm items pointing at the old object are collected before it is removed,
                     // so they can be pointed at its replacement.
-                    alarmCameraItems = this.broker[typeof(AlarmCameraItem)].Filter("PredefinedPosition", dataObject).ToArray();
+                    alarmCameraItems = this.broker[typeof(AlarmCameraItem)].Filter("PredefinedPosition", dataObject).ToArray<AlarmCameraItem>();
                     this.domeCamera.PredefinedPositions.Remove(dataObject);
                     this.broker.Remove(dataObject);
                     this.dataModel.Update();

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.HostApplication.GuiHost;
-using Ixdalin.Vms.Config.DomeSettingsUserControls;
 
 namespace Ixdalin.Vms.Config
 {

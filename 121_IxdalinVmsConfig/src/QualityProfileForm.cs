@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using Ixdalin.Cctv.DeviceApi.Interfaces;
 using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Vms.Client.ConfigClient.ConfigPermissions;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Accessor;
@@ -16,6 +15,7 @@ using ObjectRepository;
 
 using IInt = System.Int32;
 using Infragistics.Win;
+using ToolTip = System.Windows.Forms.ToolTip;
 
 namespace Ixdalin.Vms.Config
 {

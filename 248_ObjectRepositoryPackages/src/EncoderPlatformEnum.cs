@@ -87,6 +87,27 @@ namespace ObjectRepository.Packages
         Cpp13CrossbarVcaSdVariant1 = Cpp13And14xHD12MPV2,
         MaxPlatform = Cpp13And14xHD12MPV2,
         // The platform assumed for streams without an encoder of their own (plain H.264; not in the keys).
-        H264 = MaxPlatform + 1
+        H264 = MaxPlatform + 1,
+
+        // The platform names of the quality profile dialog (121): no platform of this data model carries them.
+        NotSet = H264 + 1,
+        AGP = H264 + 2,
+        Unknown = H264 + 3,
+        DNA = H264 + 4,
+        DNA5000 = H264 + 5,
+        DNA5000_50 = H264 + 6,
+        DNA5000_60 = H264 + 7,
+        XFM4 = H264 + 8,
+        Dinion7000 = H264 + 9,
+        Gen2 = H264 + 10,
+        Gen2WiFi = H264 + 11,
+        Dinion8000 = H264 + 12,
+        FlexiDomeXFE = H264 + 13,
+        Barix = H264 + 14,
+        Barix_XF = H264 + 15,
+        Davantix = H264 + 16,
+        DomeCam_Generation4 = H264 + 17,
+        Encoder_Generation5 = H264 + 18,
+        Encoder_Generation5_RTSP = H264 + 19
     }
 }

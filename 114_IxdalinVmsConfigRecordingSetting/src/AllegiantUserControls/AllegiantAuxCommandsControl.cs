@@ -8,9 +8,7 @@ namespace Ixdalin.Vms.Config.RecordingSettings.AllegiantUserControls
     using Ixdalin.Cctv.DeviceApi;
     using Ixdalin.Controls.Toolkit;
     using Ixdalin.HostApplication.Api;
-    using Ixdalin.Vms.Config.RecordingSettings.DomeUserControls;
     using global::Ixdalin.Vms.Config.RecordingSettings;
-    using global::Ixdalin.Vms.Templates.Config.UserControls;
     using global::Infragistics.Win;
     using global::Infragistics.Win.UltraWinDataSource;
     using global::Infragistics.Win.UltraWinGrid;

@@ -7,12 +7,10 @@ using System.Windows.Forms;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.HostApplication.Api;
-using Ixdalin.HostApplication.Core;
-using Ixdalin.Vms.Config.Common;
-using Ixdalin.Vms.Config.RecordingSettings.Common;
 using Infragistics.Win.UltraWinDataSource;
 using Infragistics.Win.UltraWinGrid;
 using ObjectRepository.Packages.Vms;
+using Appearance = Ixdalin.HostApplication.Api.Appearance;
 
 namespace Ixdalin.Vms.Config.RecordingSettings.AllegiantUserControls
 {

@@ -17,6 +17,14 @@ namespace ObjectRepository.Packages.RecordingSettings {
         HighQuality = 2,
         Medium = 3,
         LowBitrate = 4,
-        MinimumBitrate = 5
+        MinimumBitrate = 5,
+
+        // The names of the quality profile dialog (121).
+        bestQualityAtHighBandwidth = 6,
+        channelOptimized = 7,
+        optimalQualityAtHighBandwidth = 8,
+        optimalQualityAtMediumBandwidth = 9,
+        variableBitrate = 10,
+        bestQuality = 11
     }
 }

@@ -13,6 +13,9 @@ namespace ObjectRepository.Packages.RecordingSettings {
         // The display names drop the leading I, so IBP shows as "BP" and IBBP as "BBP".
         IP = 0,
         IBP = 1,
-        IBBP = 2
+        IBBP = 2,
+
+        // The name of the quality profile dialog (121).
+        IPOnly = 3
     }
 }

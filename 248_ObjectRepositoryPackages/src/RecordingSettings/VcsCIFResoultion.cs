@@ -43,5 +43,17 @@ namespace ObjectRepository.Packages.RecordingSettings
         Sd432p = 10,
         Sd240p = 11,
         Sd480p = 12,
+
+        // The resolution names of the quality profile dialog (121); RcppCif has no code for them.
+        NTSC = 13,
+        PAL = 14,
+        AT200_2 = 15,
+        HALF_D1 = 16,
+        D1 = 17,
+        CIF_4 = 18,
+        W_QCIF = 19,
+        W_CIF = 20,
+        CIF_18 = 21,
+        VGA = 22,
     }
 }

@@ -1,0 +1,13 @@
+using Ixdalin.Cctv.DeviceApi.DeviceData;
+
+namespace Ixdalin.Vms.Shared.Dome.Services
+{
+    /// <summary>Moves a dome camera to its presets, stores presets and calls aux commands without waiting for the camera;
+    /// the caller passes itself as the requester.</summary>
+    public interface IPTZHandler
+    {
+        void MoveToSavedPosAsynchronously(ICameraDeviceData camera, int posNr, object requester);
+        void SavePositionAsynchronously(ICameraDeviceData camera, int posNr, object requester);
+        void CallCommandAsynchronously(ICameraDeviceData camera, int commandNr, object requester);
+    }
+}
