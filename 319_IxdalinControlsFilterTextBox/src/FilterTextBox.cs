@@ -20,6 +20,22 @@ namespace Ixdalin.Controls
             MaxRecentEntries = 10;
         }
 
+        /// <summary>
+        /// Dialogs' designers give the box a transparent background (096); the box keeps its own then, since Mono's
+        /// ComboBox passes its color on to its text box, which takes no transparent color.
+        /// </summary>
+        public override System.Drawing.Color BackColor
+        {
+            get { return base.BackColor; }
+            set
+            {
+                if (value.A == 255)
+                {
+                    base.BackColor = value;
+                }
+            }
+        }
+
         public event EventHandler<FilterChangedEventArgs> FilterChanged;
 
         [Browsable(false)]

@@ -1061,7 +1061,8 @@ namespace Infragistics.Win.UltraWinGrid
             foreach (UltraGridColumn column in newColumns) Add(column);
         }
 
-        public IEnumerator GetEnumerator() { return columns.GetEnumerator(); }
+        public List<UltraGridColumn>.Enumerator GetEnumerator() { return columns.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return columns.GetEnumerator(); }
     }
 
     public class GroupsCollection : IEnumerable

@@ -16,7 +16,7 @@ namespace Ixdalin.Controls.Toolkit
         /// <summary>
         /// The column of the grid's first band with the given key.
         /// </summary>
-        public static UltraGridColumn GetCol(UltraGrid grid, string key)
+        public static UltraGridColumn GetCol(this UltraGrid grid, string key)
         {
             return grid.DisplayLayout.Bands[0].Columns[key];
         }
@@ -90,7 +90,7 @@ namespace Ixdalin.Controls.Toolkit
         /// <summary>
         /// Styles the grid with the given appearance.
         /// </summary>
-        public static void SetAppearance(UltraGrid grid, Appearance appearance)
+        public static void SetAppearance(this UltraGrid grid, Appearance appearance)
         {
             appearance.ApplyTo(grid);
         }
@@ -106,7 +106,7 @@ namespace Ixdalin.Controls.Toolkit
         /// <summary>
         /// The common setup of a grid whose cells are (allowUpdate) or are not edited in place.
         /// </summary>
-        public static void Init(UltraGrid grid, bool allowUpdate)
+        public static void Init(this UltraGrid grid, bool allowUpdate)
         {
             grid.DisplayLayout.Override.AllowUpdate = allowUpdate ? Infragistics.Win.DefaultableBoolean.True : Infragistics.Win.DefaultableBoolean.False;
         }
