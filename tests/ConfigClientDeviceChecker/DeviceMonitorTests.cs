@@ -35,7 +35,7 @@ namespace Ixdalin.Tests.ConfigClientDeviceChecker
         private ServerInformationServiceMgr information;
         private ConfigActivationServiceHost activation;
 
-        public void Start(string file)
+        public void Start(string file, bool withActivationService)
         {
             RegisterCorePackages.Register();
             TypeManager.RegisterPackages(typeof(VcsPackage).Assembly);
@@ -50,14 +50,17 @@ namespace Ixdalin.Tests.ConfigClientDeviceChecker
             information = new ServerInformationServiceMgr(broker, new ObjectRepositorySettingsProvider(broker), new Dictionary<string, string>());
             information.InitializeModule();
             information.StartModule(StartContext.Startup);
-            activation = new ConfigActivationServiceHost(broker, new VcsDeviceFactory());
-            activation.StartModule(StartContext.Startup);
+            if (withActivationService)
+            {
+                activation = new ConfigActivationServiceHost(broker, new VcsDeviceFactory());
+                activation.StartModule(StartContext.Startup);
+            }
         }
 
         public void Stop()
         {
-            activation.StopModule(StartContext.Destruct);
-            activation.ShutdownModule();
+            activation?.StopModule(StartContext.Destruct);
+            activation?.ShutdownModule();
             information.ShutdownModule();
             broker.Dispose();
             storage.Dispose();
@@ -66,7 +69,8 @@ namespace Ixdalin.Tests.ConfigClientDeviceChecker
 
     /// <summary>
     /// P4's side: P4's wiring (Bootstrap.xml), the device monitor (096) in a plug-in list loaded by the host's loader
-    /// and its command "DeviceMonitor" run through P4's command manager; the dialog's rows once the states came in.
+    /// and its command "DeviceMonitor" run through P4's command manager; the dialog's rows once the states came in, then
+    /// its labels.
     /// </summary>
     public class DeviceMonitorRun : MarshalByRefObject
     {
@@ -84,6 +88,8 @@ namespace Ixdalin.Tests.ConfigClientDeviceChecker
                 new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => ids.Contains((string)o.Attribute("id"))))).Save(wiring);
                 ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
                 ConfigurationMode.SetIpConnection("127.0.0.1");
+                // P4's GUI thread, which already shows its main window, posts through Windows Forms' context.
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 
                 string list = Path.Combine(dir, "ConfigClientPlugins.xml");
                 File.WriteAllText(list, "<PlugIns><PlugIn Assembly=\"" + typeof(IDeviceCheckerViewModel).Assembly.Location + "\" /></PlugIns>");
@@ -96,10 +102,12 @@ namespace Ixdalin.Tests.ConfigClientDeviceChecker
                 {
                     Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault();
                     var grid = dialog == null ? null : ControlTree.Descendants(dialog).OfType<UltraGrid>().FirstOrDefault();
-                    if (grid == null || (grid.Rows.Count < 2 && DateTime.Now < end)) return;
+                    // The count label is written once the states came in (or the read failed).
+                    var labels = grid == null ? new string[0] : ControlTree.Descendants(dialog).OfType<Label>().Select(l => l.Text).Where(t => t.Length > 0).ToArray();
+                    if (grid == null || (labels.Length == 0 && DateTime.Now < end)) return;
                     Application.Idle -= read;
                     rows = grid.Rows.Cast<UltraGridRow>().Select(r => (ISingleCheckedDeviceViewModel)r.ListObject)
-                        .OrderBy(d => d.DisplayName).Select(d => d.NetworkAddress + " " + d.DisplayName + " " + d.State).ToArray();
+                        .OrderBy(d => d.DisplayName).Select(d => d.NetworkAddress + " " + d.DisplayName + " " + d.State).Concat(labels).ToArray();
                     dialog.Close();
                 };
                 Application.Idle += read;
@@ -125,8 +133,19 @@ namespace Ixdalin.Tests.ConfigClientDeviceChecker
         [Fact]
         public void Its_command_lists_the_configurations_devices_with_their_states_from_P1()
         {
+            Assert.Equal(new[] { "192.0.2.41:0 Entrance Unknown", "192.0.2.42:0 Yard Unreachable", "2 devices" }, RunAgainstP1(true));
+        }
+
+        [Fact]
+        public void Without_the_activation_service_the_dialog_says_the_states_could_not_be_read()
+        {
+            Assert.Equal(new[] { "The device states could not be read from the server." }, RunAgainstP1(false));
+        }
+
+        private string[] RunAgainstP1(bool withActivationService)
+        {
             var server = P1Domain.Create<DeviceCheckerServer>();
-            server.Start(file);
+            server.Start(file, withActivationService);
             try
             {
                 string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
@@ -137,9 +156,9 @@ namespace Ixdalin.Tests.ConfigClientDeviceChecker
                 };
                 AppDomain p4 = AppDomain.CreateDomain("P4-DeviceMonitor", null, setup);
                 var run = (DeviceMonitorRun)p4.CreateInstanceAndUnwrap(typeof(DeviceMonitorRun).Assembly.FullName, typeof(DeviceMonitorRun).FullName);
-
-                Assert.Equal(new[] { "192.0.2.41:0 Entrance Unknown", "192.0.2.42:0 Yard Unreachable" }, run.Run());
+                string[] shown = run.Run();
                 AppDomain.Unload(p4);
+                return shown;
             }
             finally
             {
