@@ -117,7 +117,7 @@ namespace Ixdalin.Controls.Toolkit
         /// <summary>
         /// Styles the grid with the given appearance.
         /// </summary>
-        public static void SetAppearance(UltraGrid grid, Appearance appearance)
+        public static void SetAppearance(this UltraGrid grid, Appearance appearance)
         {
             appearance.ApplyTo(grid);
         }
@@ -134,7 +134,7 @@ namespace Ixdalin.Controls.Toolkit
         /// <summary>
         /// The common setup of a grid whose cells are (allowUpdate) or are not edited in place.
         /// </summary>
-        public static void Init(UltraGrid grid, bool allowUpdate)
+        public static void Init(this UltraGrid grid, bool allowUpdate)
         {
             grid.DisplayLayout.Override.AllowUpdate = allowUpdate ? Infragistics.Win.DefaultableBoolean.True : Infragistics.Win.DefaultableBoolean.False;
         }
