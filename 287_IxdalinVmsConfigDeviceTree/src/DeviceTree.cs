@@ -12,8 +12,8 @@ namespace Ixdalin.Vms.Config.DeviceTree
     /// </summary>
     public class DeviceTree
     {
-        /// <summary>The root node; null until the device tree page makes it.</summary>
-        public static DeviceTreeNode Root { get; set; }
+        /// <summary>The root node, under which the extensions add their nodes and which the device tree page shows.</summary>
+        public static DeviceTreeNode Root { get; set; } = new DeviceTreeStructureNode("Devices", null);
     }
 
     /// <summary>

@@ -7,7 +7,6 @@ using Ixdalin.IoCServiceProvider;
 using Ixdalin.RuntimeExtension;
 using Ixdalin.Tests.DataAccess;
 using Ixdalin.Vms.Config;
-using Ixdalin.Vms.Config.DeviceStatePinger;
 using Ixdalin.Vms.Config.DeviceTree;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.View;
 using ObjectRepository;
@@ -176,11 +175,9 @@ namespace Ixdalin.Tests.ConfigClientLiveOnly
                 new SystemSettingsPackage().Install(Broker);
                 ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(Broker).GetTransparentProxy());
 
-                string pinger = Path.Combine(Dir, "Pinger.xml");
-                File.WriteAllText(pinger, "<objects><object id=\"DeviceTreeDeviceStatePinger\" type=\"" + typeof(NoPinger).AssemblyQualifiedName + "\" /></objects>");
                 ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[]
                 {
-                    "file:///" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Wiring", "ConfigClient", "Bootstrap.xml"), "file:///" + pinger
+                    "file:///" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Wiring", "ConfigClient", "Bootstrap.xml")
                 });
                 DeviceTree.Root = new DeviceTreeStructureNode("Devices", null);
                 string list = Path.Combine(Dir, "ConfigClientPlugins.xml");
@@ -208,14 +205,6 @@ namespace Ixdalin.Tests.ConfigClientLiveOnly
                 Broker.Dispose();
                 Storage.Dispose();
                 Directory.Delete(Dir, true);
-            }
-        }
-
-        /// <summary>The device state pinger the extension resolves; the test's devices are not pinged.</summary>
-        public class NoPinger : IDeviceStatePinger
-        {
-            public void PingDevice(DeviceData deviceData)
-            {
             }
         }
     }

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Threading;
 using Ixdalin.Vms.Client.ConfigClient.RcpPlus.RcppConnector;
 using Ixdalin.Vms.Client.ConfigClient.RcpPlus.RcppConnector.Imp;
+using Ixdalin.Vms.Config.DeviceStatePinger;
 using Ixdalin.Vms.Config.IdlePinger;
 using Ixdalin.Vms.Config.IdlePinger.Imp;
 using Ixdalin.Vms.Frontend.Shared.RcppCapabilities;
@@ -92,6 +93,27 @@ namespace Ixdalin.Tests.ConfigClientRcpPlus
             Assert.Equal(State.Connected, device.State);
             Assert.Equal(AuthenticationState.Authorized, device.CanAuthenticate);
             Assert.Equal(2, changes); // Unaccessible before the first round's result, then Connected
+        }
+
+        [Fact]
+        public void Device_tree_pinger_gives_a_device_the_state_and_authentication_the_rcp_ping_provider_finds()
+        {
+            StandInRcpDevices.Add("tree-refused.test").Password = "other";
+            var device = new Device { NetworkAddress = "tree-refused.test", Password = "pw" };
+            var provider = new RCPPingProvider(CreateConnection(new StandInRcppConnectionManager()), 50);
+            var pinger = new DeviceTreeDeviceStatePinger(provider);
+            provider.StartAsyncPing();
+
+            var watch = Stopwatch.StartNew();
+            do
+            {
+                Thread.Sleep(50);
+                pinger.PingDevice(new DeviceData(device));
+            } while (device.State != State.Connected && watch.ElapsedMilliseconds < 5000);
+            provider.StopAsyncPing();
+
+            Assert.Equal(State.Connected, device.State);
+            Assert.Equal(AuthenticationState.Unauthorized, device.CanAuthenticate);
         }
 
         [Fact]
