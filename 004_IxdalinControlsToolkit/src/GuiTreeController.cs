@@ -1,9 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinTree;
+using Ixdalin.Controls.Toolkit.FilterProvider;
 
 namespace Ixdalin.Controls.Toolkit
 {
@@ -69,6 +71,21 @@ namespace Ixdalin.Controls.Toolkit
         /// Tells which items may be selected; all are when not set.
         /// </summary>
         public SelectTypeProvider SelectTypeProvider { get; set; }
+
+        /// <summary>
+        /// Gives a text shown after an item's caption (e.g. the filter's match count); none when not set.
+        /// </summary>
+        public CaptionSuffixProvider CaptionSuffixProvider { get; set; }
+
+        /// <summary>
+        /// Tells whether a name the user typed for an item is taken; all are when not set.
+        /// </summary>
+        public LabelEditValidationProvider LabelEditValidationProvider { get; set; }
+
+        /// <summary>
+        /// Which of the nodes an update adds are selected when <see cref="AutoSelectNewNodes"/> is set.
+        /// </summary>
+        public AutoSelectNewNodesMode AutoSelectNewNodesMode { get; set; }
 
         /// <summary>
         /// Expands a node's parent when the node is added to it.
@@ -145,6 +162,17 @@ namespace Ixdalin.Controls.Toolkit
         }
 
         /// <summary>
+        /// Renews the nodes of the items (tags) and all nodes below them.
+        /// </summary>
+        public void UpdateRecursive(params object[] tags)
+        {
+            foreach (object tag in tags)
+            {
+                this.UpdateRecursive(tag);
+            }
+        }
+
+        /// <summary>
         /// Renews the caption, image and children of the node of an item (its tag), not the nodes further below.
         /// </summary>
         public void UpdateLocal(object tag)
@@ -165,6 +193,25 @@ namespace Ixdalin.Controls.Toolkit
                 return new GuiTreeNode(this.guiTree, node);
             }
             return null;
+        }
+
+        /// <summary>
+        /// The node reached by the path of items (tags) from a root down; null when it is not shown.
+        /// </summary>
+        public GuiTreeNode FindNode(object[] tagPath)
+        {
+            TreeNodesCollection nodes = this.tree.Nodes;
+            UltraTreeNode found = null;
+            foreach (object tag in tagPath)
+            {
+                found = nodes.FirstOrDefault(n => Equals(n.Tag, tag));
+                if (found == null)
+                {
+                    return null;
+                }
+                nodes = found.Nodes;
+            }
+            return found == null ? null : new GuiTreeNode(this.guiTree, found);
         }
 
         /// <summary>
@@ -301,6 +348,10 @@ namespace Ixdalin.Controls.Toolkit
         {
             object tag = node.Tag;
             string caption = this.CaptionProvider != null ? this.CaptionProvider.Caption(tag) : Convert.ToString(tag);
+            if (this.CaptionSuffixProvider != null)
+            {
+                caption += this.CaptionSuffixProvider.CaptionSuffix(tag);
+            }
             if (node.Text != caption)
             {
                 node.Text = caption;
@@ -446,6 +497,11 @@ namespace Ixdalin.Controls.Toolkit
 
         private void OnTreeAfterLabelEdit(object sender, NodeEventArgs e)
         {
+            if (this.LabelEditValidationProvider != null && !this.LabelEditValidationProvider.IsValid(e.TreeNode.Tag, e.TreeNode.Text))
+            {
+                this.UpdateNode(e.TreeNode, false, false);
+                return;
+            }
             if (this.CaptionConsumer != null)
             {
                 this.CaptionConsumer.Caption(e.TreeNode.Tag, e.TreeNode.Text);

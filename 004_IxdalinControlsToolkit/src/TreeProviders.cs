@@ -139,3 +139,23 @@ namespace Ixdalin.Controls.Toolkit
         event EventHandler<EventArgs> ImagesChanged;
     }
 }
+
+namespace Ixdalin.Controls.Toolkit
+{
+    /// <summary>
+    /// Tells whether a name the user typed for an item (its tag) in the tree is taken.
+    /// </summary>
+    public interface LabelEditValidationProvider
+    {
+        bool IsValid(object tag, string caption);
+    }
+
+    /// <summary>
+    /// Which of the nodes an update adds are selected.
+    /// </summary>
+    public enum AutoSelectNewNodesMode
+    {
+        NewlyAdded,
+        FirstNotVisibleOrNewlyAdded
+    }
+}

@@ -107,6 +107,54 @@ namespace Ixdalin.Vms.Config.Core
         }
 
         /// <summary>
+        /// Adds a toolbar button that belongs to a permission area of the page (the area is not checked here).
+        /// </summary>
+        protected Tool AddToolbarButton(string caption, Bitmap bmp, EventHandler clickHandler, Enum area)
+        {
+            return AddToolbarButton(caption, bmp, clickHandler);
+        }
+
+        /// <summary>
+        /// Adds a toolbar button of a permission area, shown in the given style.
+        /// </summary>
+        protected Tool AddToolbarButton(string caption, Bitmap bmp, EventHandler clickHandler, Enum area, ToolStyle style)
+        {
+            Tool tool = AddToolbarButton(caption, bmp, clickHandler, area);
+            tool.Button.DisplayStyle = style.DisplayStyle == DisplayStyle.Image && bmp != null ? ToolStripItemDisplayStyle.Image : style.DisplayStyle == DisplayStyle.Text ? ToolStripItemDisplayStyle.Text : ToolStripItemDisplayStyle.ImageAndText;
+            return tool;
+        }
+
+        /// <summary>
+        /// The control an editor of the page shows in place of the page's filter box; null while the filter box is shown.
+        /// </summary>
+        protected internal Control FilterTextBoxToolControl { get; private set; }
+
+        protected void SetFilterTextBoxToolControl(Control control)
+        {
+            FilterTextBoxToolControl = control;
+        }
+
+        protected void ResetFilterTextBoxControl()
+        {
+            FilterTextBoxToolControl = null;
+        }
+
+        /// <summary>
+        /// Enables Accept and Cancel while the configuration holds changes that are not saved, disables them otherwise.
+        /// </summary>
+        protected void UpdateRepositoryDirty()
+        {
+            if (ObjectBroker != null && ObjectBroker.Transaction.IsDirty)
+            {
+                SetRepositoryDirty();
+            }
+            else
+            {
+                SetRepositoryClean();
+            }
+        }
+
+        /// <summary>
         /// True while the configuration client holds a connection to the central server's repository.
         /// </summary>
         protected bool IsServerAvailable()

@@ -29,4 +29,23 @@ namespace Ixdalin.Vms.Config.Core
 
         public Shortcut Shortcut { get; set; }
     }
+
+    /// <summary>How a toolbar button is shown.</summary>
+    public enum DisplayStyle
+    {
+        ImageAndText,
+        Image,
+        Text
+    }
+
+    /// <summary>The look of a toolbar button.</summary>
+    public class ToolStyle
+    {
+        public ToolStyle(DisplayStyle displayStyle)
+        {
+            DisplayStyle = displayStyle;
+        }
+
+        public DisplayStyle DisplayStyle { get; private set; }
+    }
 }

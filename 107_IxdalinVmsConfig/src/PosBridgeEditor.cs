@@ -26,6 +26,9 @@ namespace Ixdalin.Vms.Config
 
         public Control Editor => this;
 
+        /// <summary>No help page of its own.</summary>
+        public System.Guid HelpId => System.Guid.Empty;
+
         public EditorActionResult OnActivate(IList objects)
         {
             posBridge = null;

@@ -34,6 +34,9 @@ namespace Ixdalin.UIModules.ConfigClient.AnalogMonitorGroupEditor
             Controls.Add(useRecordingForLive);
         }
 
+        /// <summary>No help page of its own.</summary>
+        public System.Guid HelpId => System.Guid.Empty;
+
         public Control Editor
         {
             get { return this; }
@@ -95,6 +98,9 @@ namespace Ixdalin.UIModules.ConfigClient.AnalogMonitorGroupEditor
             Controls.Add(new Label { Text = Resources.StreamNr, Dock = DockStyle.Top });
             Controls.Add(useDirectIscsiReplay);
         }
+
+        /// <summary>No help page of its own.</summary>
+        public System.Guid HelpId => System.Guid.Empty;
 
         public Control Editor
         {

@@ -14,7 +14,7 @@ namespace ObjectRepository.Packages.Dibos
     /// DiBos specific camera data object
     /// </summary>
     [DataClass(typeof(DiBosPackage))]
-    internal class DiBosCameraDataObject : CameraDataObject, INetworkDevice, IDibosCamera
+    public class DiBosCameraDataObject : CameraDataObject, INetworkDevice, IDibosCamera
     {
         /// <summary>
         /// Default constructor

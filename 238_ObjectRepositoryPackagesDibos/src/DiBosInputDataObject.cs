@@ -12,7 +12,7 @@ namespace ObjectRepository.Packages.Dibos
     /// DiBos specific input data object
     /// </summary>
     [DataClass(typeof(DiBosPackage))]
-    internal class DiBosInputDataObject : InputDataObject, INetworkDevice
+    public class DiBosInputDataObject : InputDataObject, INetworkDevice
     {
         /// <summary>
         /// A relay or input owned by anything other than a DiBos server makes this cast throw.

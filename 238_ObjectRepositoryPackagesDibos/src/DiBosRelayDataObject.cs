@@ -12,7 +12,7 @@ namespace ObjectRepository.Packages.Dibos
     /// DiBos specific relay data object
     /// </summary>
     [DataClass(typeof(DiBosPackage))]
-    internal class DiBosRelayDataObject : RelayDataObject, INetworkDevice
+    public class DiBosRelayDataObject : RelayDataObject, INetworkDevice
     {
         public DiBosServerDeviceDataObject DiBosServer => (DiBosServerDeviceDataObject)Owner;
 

@@ -22,7 +22,7 @@ namespace ObjectRepository.Packages.Dibos
     /// DiBos specific RecorderDataObject
     /// </summary>
     [DataClass(typeof(DiBosPackage))]
-    internal class DiBosServerDeviceDataObject : RecorderDataObject, IConfigurableRecorder, IRecorder, INetworkDevice, IConfigurableEncoder, IEncoder, IConfigurableNetworkDevice, IMappableNetworkDevice, IDibosDevice, IDibosServerDevice
+    public class DiBosServerDeviceDataObject : RecorderDataObject, IConfigurableRecorder, IRecorder, INetworkDevice, IConfigurableEncoder, IEncoder, IConfigurableNetworkDevice, IMappableNetworkDevice, IDibosDevice, IDibosServerDevice
     {
         /// <summary>
         /// Static maximum allowed recorders by TState server: 50

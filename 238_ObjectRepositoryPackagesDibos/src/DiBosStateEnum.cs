@@ -10,6 +10,9 @@ namespace ObjectRepository.Packages.Dibos
         /// </summary>
         Unknown = 0,
         Ok,
-        Warn
+        Warn,
+
+        /// <summary>Warn as the device tree page names it (too many DiBos systems connected through DCOM).</summary>
+        DcomDibosWarning = Warn
     }
 }

@@ -14,6 +14,9 @@ namespace Ixdalin.Vms.Config.DeviceTree
     {
         /// <summary>The root node, under which the extensions add their nodes and which the device tree page shows.</summary>
         public static DeviceTreeNode Root { get; set; } = new DeviceTreeStructureNode("Devices", null);
+
+        /// <summary>Raised when the state of an object shown in the tree changed, so its node is drawn anew.</summary>
+        public static event Action<DataObject> OnNodeStateChanged;
     }
 
     /// <summary>

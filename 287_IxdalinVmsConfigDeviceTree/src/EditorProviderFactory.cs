@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Ixdalin.Vms.Config.DeviceTree.Api;
 using Ixdalin.HostApplication.Api;
 
 namespace Ixdalin.Vms.Config
@@ -50,6 +52,50 @@ namespace Ixdalin.Vms.Config
                 editors[type] = editor;
             }
             return editor;
+        }
+
+        private IEnumerable<IDeviceEditor> Editors
+        {
+            get { return editors.Values.Concat(editorsByName.Values).Distinct(); }
+        }
+
+        /// <summary>The editors made so far that filter their content with the filter box.</summary>
+        public IEnumerable<IFilterableDeviceEditor> FilterableDeviceEditors
+        {
+            get { return Editors.OfType<IFilterableDeviceEditor>(); }
+        }
+
+        /// <summary>Every editor made so far accepts its changes.</summary>
+        public void AcceptChanges()
+        {
+            foreach (IDeviceEditor editor in Editors.ToList())
+            {
+                editor.OnAccept();
+            }
+        }
+
+        /// <summary>Every editor made so far drops its changes.</summary>
+        public void RejectChanges()
+        {
+            foreach (IDeviceEditor editor in Editors.ToList())
+            {
+                editor.OnCancel();
+            }
+        }
+
+        /// <summary>Whether the editor is shown, i.e. its control is placed in the page.</summary>
+        public bool IsEditorActivated(IDeviceEditor editor)
+        {
+            return editor.Editor != null && editor.Editor.Parent != null;
+        }
+
+        /// <summary>Every editor made so far follows the client's appearance.</summary>
+        public void AppearanceChange(Appearance appearance)
+        {
+            foreach (IDeviceEditor editor in Editors.ToList())
+            {
+                editor.OnAppearanceChanged(appearance);
+            }
         }
     }
 }

@@ -29,6 +29,9 @@ namespace Ixdalin.HostApplication.Api
 
         /// <summary>Error as some editors name it.</summary>
         Failed = Error,
+
+        /// <summary>Failure as the device tree page names it.</summary>
+        ActionFailed = Failure,
     }
 
     /// <summary>
@@ -49,5 +52,8 @@ namespace Ixdalin.HostApplication.Api
         EditorActionResult OnCancel();
 
         EditorActionResult OnAppearanceChanged(Appearance appearance);
+
+        /// <summary>The help page shown for the editor.</summary>
+        System.Guid HelpId { get; }
     }
 }

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Ixdalin.Cctv.DeviceApi;
-using Ixdalin.Controls.FilterTextBox;
+using Ixdalin.Controls;
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.Controls.Toolkit.DragAndDrop;
 using Ixdalin.Controls.Toolkit.DragAndDrop.UltraTree;
@@ -32,7 +32,6 @@ using Ixdalin.Vms.Config.TooltipProvider;
 using Ixdalin.Vms.Config.TreeNodeEditing;
 using Ixdalin.Vms.Config.VcsConfigHelper;
 using Ixdalin.Vms.Config.VcsConfigHelper.Editor;
-using Ixdalin.Vms.Config.VcsConfigurator.ViewModel;
 using Ixdalin.Vms.Filter;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.Devices;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.RefreshStates;
@@ -70,6 +69,8 @@ using Url = Ixdalin.Utilities.Url;
 using DataObject = ObjectRepository.DataObject;
 using Tool = Ixdalin.Vms.Config.Core.Tool;
 using Appearance = Ixdalin.HostApplication.Api.Appearance;
+using SelectType = Infragistics.Win.UltraWinTree.SelectType;
+using INetworkDevice = ObjectRepository.Packages.Vms.INetworkDevice;
 using Ixdalin.Vms.Config.VcsConfigurator.View;
 using Ixdalin.Vms.Config.VcsConfigurator;
 using CheckSoftwareVersionResultEnum = Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities.CheckSoftwareVersionResultEnum;
@@ -77,12 +78,8 @@ using ConnectionArg = Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabiliti
 using ICheckSoftwareVersion = Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities.ICheckSoftwareVersion;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If;
-using Ixdalin.Vms.Config.Client.Core.GeneralFunctions.Interfaces;
-using Ixdalin.Vms.Config.Editor.GeneralFunctions;
 using Infragistics.Shared.Controls;
-using Ixdalin.Vms.Shared.Infrastructure.Remoting.FrontendSideTransportation.RemotingServices.ConfigurationApi.Discovery;
 using Infragistics.Win.Misc;
-using Ixdalin.Cctv.DeviceApi.DeviceTypeClassification;
 
 namespace Ixdalin.Vms.Config.DeviceTreePage
 {

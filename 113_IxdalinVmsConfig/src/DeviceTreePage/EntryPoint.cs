@@ -69,7 +69,7 @@ namespace Ixdalin.Vms.Config.DeviceTreePage
             var vrmVersionChecker = Ixdalin.IoCServiceProvider.ServiceProvider.GetObject<IVrmVersionChecker>
                 ("VrmVersionChecker");
             var treeNodeEditInfoProvider = Ixdalin.IoCServiceProvider.ServiceProvider.GetObject<ITreeNodeEditInfoProvider>
-               (nameof(TreeNodeEditingForPowerViewer));
+               ("TreeNodeEditingForPowerViewer");
             ObjectBroker objectBroker = Ixdalin.IoCServiceProvider.ServiceProvider.GetObject<ObjectBroker>
                 ("LatestBroker");
             // Whether this is a power viewer configuration is decided once, from the LatestBroker,
@@ -85,7 +85,7 @@ namespace Ixdalin.Vms.Config.DeviceTreePage
             IServiceStatePinger serviceStatePinger = Ixdalin.IoCServiceProvider.ServiceProvider.GetObject<IServiceStatePinger>
                 (nameof(DeviceTreeServiceStatePinger));
             var snmpTrapConfigProvider = Ixdalin.IoCServiceProvider.ServiceProvider.GetObject<ISnmpTrapConfigurationProvider>
-                (nameof(SnmpTrapConfigurationProvider));
+                ("SnmpTrapConfigurationProvider");
             // deviceTreePage is assigned only here, so RegisterConfigControls yields an array
             // holding null until OnLoad has run.
             deviceTreePage = new DeviceTreeConfigurationPage(

@@ -139,3 +139,22 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities
         void RetrieveDeviceDataAsynchronously(ConnectionArg connectionArg, Action<RetrieveResult, GenericCapabilities> callback);
     }
 }
+
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities
+{
+    /// <summary>What a software version check of a device found.</summary>
+    public enum CheckSoftwareVersionResultEnum
+    {
+        CorrectSoftwareVersion,
+        WrongSoftwareVersion
+    }
+
+    /// <summary>
+    /// Checks the software version of devices (e.g. a video streaming gateway) reached with the given connections.
+    /// </summary>
+    public interface ICheckSoftwareVersion
+    {
+        /// <summary>The result and the version read; versionUndetermined is set when no version could be read.</summary>
+        System.Tuple<CheckSoftwareVersionResultEnum, string> Check(ConnectionArg[] connectionArgs, int timeoutMsec, out bool versionUndetermined);
+    }
+}

@@ -29,6 +29,8 @@ namespace ObjectRepository.Packages.Vms
         Unauthorized,
         AccessLocked,
         NotApplicable,
+        Authenticated,
+        NotAuthenticated,
     }
 
     /// <summary>
