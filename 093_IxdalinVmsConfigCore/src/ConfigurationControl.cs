@@ -52,7 +52,16 @@ namespace Ixdalin.Vms.Config.Core
             get { return Guid.Empty; }
         }
 
-        protected ObjectBroker ObjectBroker { get; set; }
+        private ObjectBroker objectBroker;
+
+        /// <summary>
+        /// The configuration the page edits: the logged-on configuration unless the page sets another.
+        /// </summary>
+        protected ObjectBroker ObjectBroker
+        {
+            get { return objectBroker ?? ObjectRepositoryAccess.Latest; }
+            set { objectBroker = value; }
+        }
 
         /// <summary>
         /// The page's content area.

@@ -51,35 +51,42 @@ namespace Ixdalin.Vms.Config
                 editor = (IDeviceEditor)Activator.CreateInstance(Type.GetType(editorTypeName, true));
                 editors[type] = editor;
             }
+            if (editor != null)
+            {
+                shownEditors.Add(editor);
+            }
             return editor;
         }
 
+        private readonly HashSet<IDeviceEditor> shownEditors = new HashSet<IDeviceEditor>();
+
+        /// <summary>The editors handed out for a node so far.</summary>
         private IEnumerable<IDeviceEditor> Editors
         {
-            get { return editors.Values.Concat(editorsByName.Values).Distinct(); }
+            get { return shownEditors; }
         }
 
-        /// <summary>The editors made so far that filter their content with the filter box.</summary>
+        /// <summary>The editors handed out so far that filter their content with the filter box.</summary>
         public IEnumerable<IFilterableDeviceEditor> FilterableDeviceEditors
         {
             get { return Editors.OfType<IFilterableDeviceEditor>(); }
         }
 
-        /// <summary>Every editor made so far accepts its changes.</summary>
+        /// <summary>Every editor handed out so far that tracks its changes accepts them.</summary>
         public void AcceptChanges()
         {
-            foreach (IDeviceEditor editor in Editors.ToList())
+            foreach (var editor in Editors.OfType<System.ComponentModel.IChangeTracking>().Where(e => e.IsChanged).ToList())
             {
-                editor.OnAccept();
+                editor.AcceptChanges();
             }
         }
 
-        /// <summary>Every editor made so far drops its changes.</summary>
+        /// <summary>Every editor handed out so far that can revert its changes drops them.</summary>
         public void RejectChanges()
         {
-            foreach (IDeviceEditor editor in Editors.ToList())
+            foreach (var editor in Editors.OfType<System.ComponentModel.IRevertibleChangeTracking>().Where(e => e.IsChanged).ToList())
             {
-                editor.OnCancel();
+                editor.RejectChanges();
             }
         }
 
@@ -89,7 +96,7 @@ namespace Ixdalin.Vms.Config
             return editor.Editor != null && editor.Editor.Parent != null;
         }
 
-        /// <summary>Every editor made so far follows the client's appearance.</summary>
+        /// <summary>Every editor handed out so far follows the client's appearance.</summary>
         public void AppearanceChange(Appearance appearance)
         {
             foreach (IDeviceEditor editor in Editors.ToList())

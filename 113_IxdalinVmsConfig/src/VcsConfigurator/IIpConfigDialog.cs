@@ -20,3 +20,17 @@ namespace Ixdalin.Vms.Config.VcsConfigurator.View
         IIpConfigDialog Create(ObjectBroker broker, VcsConfigDialogMode mode);
     }
 }
+
+namespace Ixdalin.Vms.Config.VcsConfigurator.View
+{
+    /// <summary>
+    /// The factory of the VCS configuration dialogs; the dialogs (132) are not in the build, so none can be made.
+    /// </summary>
+    public class IpConfigDialogFactory : IIpConfigDialogFactory
+    {
+        public IIpConfigDialog Create(ObjectBroker broker, VcsConfigDialogMode mode)
+        {
+            throw new System.NotSupportedException("The VCS configuration dialogs (132) are not in the build.");
+        }
+    }
+}

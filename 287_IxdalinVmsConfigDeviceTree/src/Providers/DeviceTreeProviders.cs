@@ -10,7 +10,7 @@ using Ixdalin.Controls.Toolkit.FilterProvider;
 using Ixdalin.Vms.Config.TreeNodeEditing;
 using Ixdalin.Vms.Filter;
 using ObjectRepository;
-using ObjectRepository.Packages.Core;
+using Ixdalin.Vms.Shared.Infrastructure.Services;
 
 namespace Ixdalin.Vms.Config.DeviceTree
 {
@@ -156,7 +156,7 @@ namespace Ixdalin.Vms.Config.DeviceTree
 
         private bool Matches(object tag)
         {
-            var named = tag as NamedObject;
+            var named = tag as INamedObject;
             return this.filter != null && named != null && this.filter.Match(new FilterValue(named.DisplayName, ValueDescriptor.StringValue));
         }
     }
@@ -193,7 +193,7 @@ namespace Ixdalin.Vms.Config.DeviceTree
             {
                 return node.DisplayName;
             }
-            var named = tag as NamedObject;
+            var named = tag as INamedObject;
             return named != null ? named.DisplayName : Convert.ToString(tag);
         }
     }
@@ -226,7 +226,7 @@ namespace Ixdalin.Vms.Config.DeviceTree
 
         public void Caption(object tag, string caption)
         {
-            var named = tag as NamedObject;
+            var named = tag as INamedObject;
             if (named == null || named.DisplayName == caption)
             {
                 return;
@@ -251,7 +251,7 @@ namespace Ixdalin.Vms.Config.DeviceTree
 
         public bool Allow(object tag)
         {
-            return this.allow && tag is NamedObject && (this.treeNodeEditInfoProvider == null || this.treeNodeEditInfoProvider.CanBeRenamed(tag));
+            return this.allow && tag is INamedObject && (this.treeNodeEditInfoProvider == null || this.treeNodeEditInfoProvider.CanBeRenamed(tag));
         }
     }
 
