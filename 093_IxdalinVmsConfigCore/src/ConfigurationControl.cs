@@ -53,7 +53,16 @@ namespace Ixdalin.Vms.Config.Core
             get { return Guid.Empty; }
         }
 
-        protected ObjectBroker ObjectBroker { get; set; }
+        private ObjectBroker objectBroker;
+
+        /// <summary>
+        /// The configuration the page edits: the logged-on configuration unless the page sets another.
+        /// </summary>
+        protected ObjectBroker ObjectBroker
+        {
+            get { return objectBroker ?? ObjectRepositoryAccess.Latest; }
+            set { objectBroker = value; }
+        }
 
         /// <summary>
         /// The page's content area.
@@ -115,6 +124,46 @@ namespace Ixdalin.Vms.Config.Core
             Tool tool = AddToolbarButton(caption, bmp, clickHandler);
             tool.Enabled = !ServiceProvider.GetObject<IPermissionsService>().IsRestricted(area);
             return tool;
+        }
+
+        /// <summary>
+        /// Adds a toolbar button of a permission area, shown in the given style.
+        /// </summary>
+        protected Tool AddToolbarButton(string caption, Bitmap bmp, EventHandler clickHandler, AreasEnum area, ToolStyle style)
+        {
+            Tool tool = AddToolbarButton(caption, bmp, clickHandler, area);
+            tool.Button.DisplayStyle = style.DisplayStyle == DisplayStyle.Image && bmp != null ? ToolStripItemDisplayStyle.Image : style.DisplayStyle == DisplayStyle.Text ? ToolStripItemDisplayStyle.Text : ToolStripItemDisplayStyle.ImageAndText;
+            return tool;
+        }
+
+        /// <summary>
+        /// The control an editor of the page shows in place of the page's filter box; null while the filter box is shown.
+        /// </summary>
+        protected internal Control FilterTextBoxToolControl { get; private set; }
+
+        protected void SetFilterTextBoxToolControl(Control control)
+        {
+            FilterTextBoxToolControl = control;
+        }
+
+        protected void ResetFilterTextBoxControl()
+        {
+            FilterTextBoxToolControl = null;
+        }
+
+        /// <summary>
+        /// Enables Accept and Cancel while the configuration holds changes that are not saved, disables them otherwise.
+        /// </summary>
+        protected void UpdateRepositoryDirty()
+        {
+            if (ObjectBroker != null && ObjectBroker.Transaction.IsDirty)
+            {
+                SetRepositoryDirty();
+            }
+            else
+            {
+                SetRepositoryClean();
+            }
         }
 
         /// <summary>

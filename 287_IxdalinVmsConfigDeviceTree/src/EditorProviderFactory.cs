@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Ixdalin.Vms.Config.DeviceTree.Api;
 using Ixdalin.HostApplication.Api;
 
 namespace Ixdalin.Vms.Config
@@ -49,7 +51,58 @@ namespace Ixdalin.Vms.Config
                 editor = (IDeviceEditor)Activator.CreateInstance(Type.GetType(editorTypeName, true));
                 editors[type] = editor;
             }
+            if (editor != null)
+            {
+                shownEditors.Add(editor);
+            }
             return editor;
+        }
+
+        private readonly HashSet<IDeviceEditor> shownEditors = new HashSet<IDeviceEditor>();
+
+        /// <summary>The editors handed out for a node so far.</summary>
+        private IEnumerable<IDeviceEditor> Editors
+        {
+            get { return shownEditors; }
+        }
+
+        /// <summary>The editors handed out so far that filter their content with the filter box.</summary>
+        public IEnumerable<IFilterableDeviceEditor> FilterableDeviceEditors
+        {
+            get { return Editors.OfType<IFilterableDeviceEditor>(); }
+        }
+
+        /// <summary>Every editor handed out so far that tracks its changes accepts them.</summary>
+        public void AcceptChanges()
+        {
+            foreach (var editor in Editors.OfType<System.ComponentModel.IChangeTracking>().Where(e => e.IsChanged).ToList())
+            {
+                editor.AcceptChanges();
+            }
+        }
+
+        /// <summary>Every editor handed out so far that can revert its changes drops them.</summary>
+        public void RejectChanges()
+        {
+            foreach (var editor in Editors.OfType<System.ComponentModel.IRevertibleChangeTracking>().Where(e => e.IsChanged).ToList())
+            {
+                editor.RejectChanges();
+            }
+        }
+
+        /// <summary>Whether the editor is shown, i.e. its control is placed in the page.</summary>
+        public bool IsEditorActivated(IDeviceEditor editor)
+        {
+            return editor.Editor != null && editor.Editor.Parent != null;
+        }
+
+        /// <summary>Every editor handed out so far follows the client's appearance.</summary>
+        public void AppearanceChange(Appearance appearance)
+        {
+            foreach (IDeviceEditor editor in Editors.ToList())
+            {
+                editor.OnAppearanceChanged(appearance);
+            }
         }
     }
 }

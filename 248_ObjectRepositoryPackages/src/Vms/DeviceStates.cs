@@ -33,6 +33,8 @@ namespace ObjectRepository.Packages.Vms
         // A scanned device's (125): it answered without credentials, or asks for them.
         NotAvailable,
         MustAuthenticate,
+        Authenticated,
+        NotAuthenticated,
     }
 
     /// <summary>
