@@ -31,6 +31,15 @@ namespace Ixdalin.Vms.Config.Core
                 pages.Add(key, ctrl);
                 tabPanel.Controls.Add(new ConfigTabUltraButton(key, ctrl, OnTabClick));
             }
+        }
+
+        /// <summary>
+        /// Shows the first page once the window is made, so the page is loaded (its own OnLoad has run) before it is
+        /// activated.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
             if (tabPanel.Controls.Count > 0)
             {
                 SelectTab((ConfigTabUltraButton)tabPanel.Controls[0]);

@@ -71,6 +71,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.Application
                 return false;
             }
 
+            ConfigClientSessionContext.LoginName = arguments["user"];
             Log.InfoFormat("'{0}' logged on at {1}.", arguments["user"], server);
             return true;
         }

@@ -56,7 +56,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
             XDocument shipped = XDocument.Load(Path.Combine(bin, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
             string wiring = Path.Combine(dir, "wiring.xml");
             new XDocument(new XElement("objects",
-                shipped.Root.Elements("object").Where(o => (string)o.Attribute("id") != "GuiApplication"),
+                shipped.Root.Elements("object").Where(o => !new[] { "GuiApplication", "PermissionsService" }.Contains((string)o.Attribute("id"))),
                 new XElement("object", new XAttribute("id", "GuiApplication"), new XAttribute("type", typeof(TestGuiApplication).FullName + ", Ixdalin.Tests")),
                 new XElement("object", new XAttribute("id", "Permissions"), new XAttribute("type", typeof(NoRestrictions).FullName + ", Ixdalin.Tests")))).Save(wiring);
             ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });

@@ -1,34 +1,31 @@
 using System;
-using System.Collections;
 using System.IO;
+using System.Reflection;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.Authentication;
 using Ixdalin.Vms.Client.ConfigClient.ConfigPermissions.Imp;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Permissions;
-using Ixdalin.Vms.Core;
 using ObjectRepository;
 using ObjectRepository.Packages.UserManagement;
 using ObjectRepository.Storage;
 using ObjectRepository.Storage.FileStorage;
-using ObjectRepository.Types;
 using Xunit;
 
 namespace Ixdalin.Tests.ConfigClientPermissions
 {
     /// <summary>
-    /// The config client's permission service (038) on a configuration whose logged-on user's group (from the session
-    /// context, as the server's user authentication fills it) has a config permissions directive.
+    /// The config client's permission service (038) on a configuration whose logged-on user's group has a config
+    /// permissions directive: the group comes from P4's session context (340), found by the login name P4 logged on with.
     /// </summary>
     public class PermissionsServiceTests
     {
-        /// <summary>The session of a user of the group <see cref="Group"/>.</summary>
-        public sealed class GroupSession : ISessionContextAccessor
+        /// <summary>P4's session context on the test's configuration (P4's wiring gives it the logged-on configuration).</summary>
+        public sealed class Session : Ixdalin.Vms.Client.ConfigClient.Application.ConfigClientSessionContext
         {
-            public static ObjectId Group;
+            public static ObjectBroker Broker;
 
-            public Hashtable GetSessionContext()
+            public Session() : base(Broker)
             {
-                return new Hashtable { { "PermissionGroupId", Group } };
             }
         }
 
@@ -38,8 +35,9 @@ namespace Ixdalin.Tests.ConfigClientPermissions
             string dir = Path.Combine(Path.GetTempPath(), "perm038_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string wiring = Path.Combine(dir, "wiring.xml");
-            File.WriteAllText(wiring, "<objects><object id=\"Session\" type=\"" + typeof(GroupSession).AssemblyQualifiedName + "\" /></objects>");
+            File.WriteAllText(wiring, "<objects><object id=\"Session\" type=\"" + typeof(Session).AssemblyQualifiedName + "\" /></objects>");
             ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
+            typeof(Session).BaseType.GetProperty("LoginName", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "anna");
             using (var storage = new StorageManager(new FileStorage()))
             {
                 storage.Open(Path.Combine(dir, "elements.gartevo"));
@@ -47,8 +45,8 @@ namespace Ixdalin.Tests.ConfigClientPermissions
                 {
                     UserMaker.AddAnna(broker);
                     broker.Transaction.Begin();
+                    Session.Broker = broker;
                     var group = broker[typeof(UserGroupAdminDataObject)].GetFirst<UserGroupAdminDataObject>();
-                    GroupSession.Group = DataObject.GetObjectId(group);
                     var directive = broker[typeof(ConfigPermissionsDirectiveObject)].Filter("Target", group).GetFirst<ConfigPermissionsDirectiveObject>();
                     Assert.False(new PermissionsService(broker).IsRestricted(AreasEnum.IpPasswordArea));
                     directive.Initialize(false);

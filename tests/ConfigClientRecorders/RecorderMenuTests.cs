@@ -118,12 +118,6 @@ namespace Ixdalin.Tests.ConfigClientRecorders
             }));
         }
 
-        /// <summary>P4's wiring defines no size checker (no part has one): this one never warns.</summary>
-        public class NoSizeWarning : IConfigSizeChecker
-        {
-            public bool ShowWarningBeforeAddDevice() => true;
-        }
-
         private class RecordingEditor : Ixdalin.HostApplication.Api.IDeviceEditor
         {
             public object Activated;
@@ -159,8 +153,7 @@ namespace Ixdalin.Tests.ConfigClientRecorders
             string wiring = Path.Combine(dir, "wiring.xml");
             new XDocument(new XElement("objects",
                 shipped.Root.Elements("object").Where(o => (string)o.Attribute("id") != "GuiApplication"),
-                new XElement("object", new XAttribute("id", "GuiApplication"), new XAttribute("type", typeof(TestGuiApplication).FullName + ", Ixdalin.Tests")),
-                new XElement("object", new XAttribute("id", "ConfigSizeChecker"), new XAttribute("type", typeof(NoSizeWarning).FullName + ", Ixdalin.Tests")))).Save(wiring);
+                new XElement("object", new XAttribute("id", "GuiApplication"), new XAttribute("type", typeof(TestGuiApplication).FullName + ", Ixdalin.Tests")))).Save(wiring);
             ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
 
             IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
