@@ -238,25 +238,23 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
         public IRecorder GetRecorder(ICamera camera, BvipPlaybackMode accessMode, Guid permissionGroupId)
         {
             IRecorder rec;
-            // None, Direct and Export use the primary recorder. Failover and EventPlayback use the
-            // secondary VRM. The two LocalStorage modes use the failover of the primary or the
+            // PrimaryRecorder (this version's None, Direct and Export) uses the primary recorder.
+            // SecondaryRecorder (Failover and EventPlayback) uses the secondary VRM. Failover and
+            // Failover2 (the two LocalStorage modes) use the failover of the primary or the
             // secondary recorder. Any other mode gives null.
             switch (accessMode)
             {
-                case BvipPlaybackMode.None:
-                case BvipPlaybackMode.Direct:
-                case BvipPlaybackMode.Export:
+                case BvipPlaybackMode.PrimaryRecorder:
                     rec = GetRecorder(camera);
                     break;
-                case BvipPlaybackMode.Failover:
-                case BvipPlaybackMode.EventPlayback:
+                case BvipPlaybackMode.SecondaryRecorder:
                     rec = this.GetRecorders(camera).OfType<SecondaryVrmDataObject>().FirstOrDefault();
                     break;
-                case BvipPlaybackMode.LocalStorage:
+                case BvipPlaybackMode.Failover:
                     IRecorder recFile = GetRecorder(camera);
                     rec = recFile != null ? recFile.GetFailover() : null;
                     break;
-                case BvipPlaybackMode.FailoverLocalStorage:
+                case BvipPlaybackMode.Failover2:
                     IRecorder recFailover = this.GetRecorders(camera).OfType<SecondaryVrmDataObject>().FirstOrDefault();
                     rec = recFailover != null ? recFailover.GetFailover() : null;
                     break;

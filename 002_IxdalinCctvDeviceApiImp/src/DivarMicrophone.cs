@@ -37,7 +37,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
         /// <summary>Provides type information for the camera the Divar audio device belongs to.</summary>
         ICameraType IMicrophone.Type
         {
-            get { return dvrCameraDataObject.Type; }
+            get { return ((ICamera)dvrCameraDataObject).Type; }
         }
 
         /// <summary>Provides the video input number of the camera the Divar audio device belongs to.</summary>

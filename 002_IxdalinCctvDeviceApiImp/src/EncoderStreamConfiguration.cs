@@ -191,7 +191,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
             // if the workstation configuration overrides the camera setting, take the streamnr from the profile
             if (this.WorkstationOverridesCameraAndRecording())
             {
-                streamNumber = this.workstationProfileProvider.LocalWorkstation.LiveStreamNumber;
+                streamNumber = this.workstationProfileProvider.LocalWorkstation.LiveStream;
             }
             else
             {
@@ -301,7 +301,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
             // Without a profile provider (the non-UI constructors) the camera setting is never
             // overridden.
             return this.workstationProfileProvider != null &&
-                   this.workstationProfileProvider.LocalWorkstation.OverrideCameraStreamConfiguration;
+                   this.workstationProfileProvider.LocalWorkstation.OverrideStreamConfiguration;
         }
 
         private bool IsUseStreamOneFlagOnCameraSet(VcsCameraDataObject camera)
@@ -322,7 +322,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
         {
             return recordingSettingItem.PreeventQuality is RecordingQualityPredefinedDataObject &&
                    ((RecordingQualityPredefinedDataObject)recordingSettingItem.PreeventQuality).QualityType ==
-                     DefaultRecordingQuality.First;
+                     DefaultRecordingQuality.Stream1;
         }
 
         private bool ScheduleIsActive(RecordingSettingsDataItem recordingSettingItem)
@@ -355,7 +355,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
 
                     if (videoStreamSetting != null && videoStreamSetting.Profile != VcsVideoCodecProfileNew.VcsCodecNone)
                     {
-                        var resolution = videoStreamSetting.Resolution(videoStreamSetting.Profile);
+                        var resolution = videoStreamSetting.Resolution();
                         
                         if(resolution != null && (!resolution.IsUnknown))
                         {
