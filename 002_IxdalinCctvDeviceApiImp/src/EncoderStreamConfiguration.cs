@@ -287,9 +287,9 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
 
             switch (cameraDataObject.LiveStream)
             {
-                case LiveStreamEnum.LiveStreamOne:
+                case LiveStreamEnum.Stream1:
                     return ENCODER_STREAM_ONE;
-                case LiveStreamEnum.LiveStreamTwo:
+                case LiveStreamEnum.Stream2:
                     return ENCODER_STREAM_TWO;
                 default:
                     return ENCODER_STREAM_ONE;

@@ -10,6 +10,7 @@ using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using ObjectRepository;
 using ObjectRepository.Packages;
 using ObjectRepository.Packages.Nvr;
+using ObjectRepository.Packages.RecordingSettings;
 using ObjectRepository.Packages.Vcs;
 using ObjectRepository.Storage;
 using ObjectRepository.Storage.FileStorage;
@@ -107,6 +108,19 @@ namespace Ixdalin.Tests.DeviceApi
             Assert.Same(secondary, service.GetRecorder(camera));
             Assert.False(service.HasRecorder(camera, BvipPlaybackMode.Failover2));
             Assert.False(service.HasRecorder(Camera(Add(new VrmDataObject("127.0.0.1", "VRM 1")), null), BvipPlaybackMode.Failover));
+        }
+
+        [Fact]
+        public void ALiveCameraSetToStreamTwoIsShownAndPreAlarmRecordedFromStreamTwoUnlessItsEncoderHasOneStream()
+        {
+            var encoder = Add(new VcsEncoderDeviceDataObject { NumEncoderStreams = 2 });
+            var camera = Add(new VcsCameraDataObject(encoder) { LiveStream = LiveStreamEnum.Stream2 });
+            IEncoderStreamConfiguration streams = service.EncoderStreamConfiguration;
+
+            Assert.Equal(2, streams.WorkstationLiveEncoderNumber(camera).StreamNumber);
+            Assert.Equal(2, streams.PreAlarmEncoderNumber(camera));
+            encoder.NumEncoderStreams = 1;
+            Assert.Equal(1, streams.WorkstationLiveEncoderNumber(camera).StreamNumber);
         }
     }
 }
