@@ -103,9 +103,11 @@ namespace Ixdalin.Controls.Toolkit
         public bool AdjustSelection { get; set; }
 
         /// <summary>
-        /// When set, a right click only selects the node; the owner shows the menu with <see cref="ShowContextMenu"/>.
+        /// When set, a right click on another node only selects it; the owner shows the menu with <see cref="ShowContextMenu"/>.
         /// </summary>
         public bool DeferContextMenu { get; set; }
+
+        private bool contextMenuPending;
 
         /// <summary>
         /// Creates a node for an item (its tag), with its caption, image and children.
@@ -296,11 +298,13 @@ namespace Ixdalin.Controls.Toolkit
         }
 
         /// <summary>
-        /// Shows the menu the menu provider gives for the selected node, at the mouse position.
+        /// After a right click, shows the menu the menu provider gives for the selected node, at the mouse position.
         /// </summary>
         public void ShowContextMenu()
         {
-            if (this.MenuProvider == null || this.tree.SelectedNodes.Count == 0)
+            bool pending = this.contextMenuPending;
+            this.contextMenuPending = false;
+            if (!pending || this.MenuProvider == null || this.tree.SelectedNodes.Count == 0)
             {
                 return;
             }
@@ -535,11 +539,12 @@ namespace Ixdalin.Controls.Toolkit
             {
                 return;
             }
+            this.contextMenuPending = true;
             if (!node.Selected)
             {
                 this.SelectSingleNode(node.Tag);
             }
-            if (!this.DeferContextMenu)
+            if (!this.DeferContextMenu || this.contextMenuPending)
             {
                 this.ShowContextMenu();
             }

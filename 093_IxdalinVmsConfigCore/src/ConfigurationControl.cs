@@ -243,6 +243,19 @@ namespace Ixdalin.Vms.Config.Core
         internal void Activate(ConfigurationControl lastActiveConfig)
         {
             OnActivate(lastActiveConfig);
+            System.Windows.Forms.Application.Idle += OnApplicationIdle;
+        }
+
+        /// <summary>
+        /// Changes the page's extensions make to the configuration (a device added by a menu, a node renamed)
+        /// enable Accept and Cancel once the GUI is idle.
+        /// </summary>
+        private void OnApplicationIdle(object sender, EventArgs e)
+        {
+            if (!AcceptTool.Enabled && ObjectBroker != null && ObjectBroker.Transaction.IsDirty)
+            {
+                SetRepositoryDirty();
+            }
         }
 
         /// <summary>
@@ -255,6 +268,7 @@ namespace Ixdalin.Vms.Config.Core
                 return false;
             }
             OnDeActivate();
+            System.Windows.Forms.Application.Idle -= OnApplicationIdle;
             return true;
         }
 

@@ -29,7 +29,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
     public class DeviceTreePageTests
     {
         [Fact]
-        public void The_tree_shows_the_configurations_sites_and_a_rename_in_it_is_saved()
+        public void The_tree_shows_the_configurations_sites_and_a_rename_in_it_enables_save_and_is_saved()
         {
             Sta.Run(() => Run((page, tree) =>
             {
@@ -44,6 +44,10 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                 typeof(TreeView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance)
                                 .Invoke(view, new object[] { new NodeLabelEditEventArgs(view.Nodes[0].Nodes[0].Nodes[0], "Pier") });
                 Assert.Equal("Pier", harbour.Text);
+                var save = (Tool)typeof(ConfigurationControl).GetProperty("AcceptTool", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+                Assert.False(save.Enabled);
+                System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
+                Assert.True(save.Enabled);
                 typeof(ConfigurationControl).GetMethod("OnAccept", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, null);
             }, saved => Assert.Equal("Pier", saved[typeof(UnmonitoredSiteDataObject)].Cast<UnmonitoredSiteDataObject>().Single().DisplayName)));
         }

@@ -113,7 +113,6 @@ namespace Ixdalin.HostApplication.ApiHost
             }
 
             this.status = ApplicationStatus.Starting;
-            this.Starting?.Invoke(this, EventArgs.Empty);
 
             if (this.SupervisorProxy.IsActive)
             {
@@ -162,9 +161,9 @@ namespace Ixdalin.HostApplication.ApiHost
         }
 
         /// <summary>
-        /// Loads the application under the progress indicator and reports it started; the indicator
-        /// stays up for the caller to stop, unless the load fails. False when a stop was requested
-        /// meanwhile (e.g. a cancelled login).
+        /// Loads the application under the progress indicator, raises Starting (the extensions loaded
+        /// meanwhile subscribe to it) and reports it started; the indicator stays up for the caller to
+        /// stop, unless the load fails. False when a stop was requested meanwhile (e.g. a cancelled login).
         /// </summary>
         protected virtual bool Start()
         {
@@ -186,6 +185,7 @@ namespace Ixdalin.HostApplication.ApiHost
                 return false;
             }
 
+            this.Starting?.Invoke(this, EventArgs.Empty);
             this.status = ApplicationStatus.Started;
             this.Started?.Invoke(this, EventArgs.Empty);
             return true;
