@@ -73,6 +73,16 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video
         /// <summary>
         /// Unknown source type.
         /// </summary>
-        Unknown
+        Unknown,
+
+        /// <summary>
+        /// Played from the recorder the workstation reaches itself (062's DiBos playback).
+        /// </summary>
+        PlaybackLocal,
+
+        /// <summary>
+        /// The source a playback stream has before one is set.
+        /// </summary>
+        DefaultSource
     }
 }

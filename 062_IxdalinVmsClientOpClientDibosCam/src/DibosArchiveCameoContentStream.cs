@@ -1,9 +1,7 @@
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.VideoApi;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video;
-using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video.Interface;
 using Ixdalin.Vms.Client.OpClient.Dibos.IArchiveContainer;
-using Ixdalin.Vms.Client.OpClient.VideoComp.ImageDecoder.Control;
 using Ixdalin.Vms.Core.DibosManager;
 using interop.dbserver;
 using log4net;

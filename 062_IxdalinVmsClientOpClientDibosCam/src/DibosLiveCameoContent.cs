@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Ixdalin.Cctv.DeviceApi;
-using Ixdalin.IoCServiceProvider.CommonServices;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables;

@@ -3,6 +3,7 @@ using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables;
 using Ixdalin.Vms.Client.OpClient.ImageService;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
+using ICameoDisplayable = Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables.ICameoDisplayable;
 
 namespace Ixdalin.Vms.Client.OpClient.Dibos.CameoContent
 {

@@ -8,6 +8,17 @@ namespace Ixdalin.Vms.Client.OpClient.VideoComp
     public class ImageDecoderWrapper : Interface.IImagePlaybackControl
     {
         public System.Collections.Generic.IList<Interface.ArchiveEntry> Recordings { get; } = new System.Collections.Generic.List<Interface.ArchiveEntry>();
+
+        /// <summary>The archive (a DiBos IArchive) the decoder has open; null when closed.</summary>
+        public object Archive { get; private set; }
+
+        public object ArchiveInfo { get; private set; }
+
+        public void InitArchive(object archive, object archiveInfo)
+        {
+            Archive = archive;
+            ArchiveInfo = archiveInfo;
+        }
     }
 }
 
