@@ -6,6 +6,7 @@ using interop.connectionserver;
 using interop.dbserver;
 using interop.DomeCameraUnit;
 using interop.jobserver;
+using Ixdalin.Vms.Client.OpClient.Audio.AudioMgr;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.OperatorClientPlugins;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
@@ -110,6 +111,7 @@ namespace Ixdalin.Tests.DibosContent
             Assert.True(((DibosCameoContent)liveContent).IsAvailable);
             Assert.Equal("Entrance", liveContent.DisplayName);
             Assert.Equal(picture, ((ImageDecoderControl)liveContent.Control).ImageTimeStamp);
+            Assert.True(ServiceProvider.GetObject<IAudioControlFactory>("DibosLiveAudioControlFactory").WorksWith(liveContent));
 
             // Switched to playback: the live content goes, the playback service shows the camera's archive.
             liveContent.TearDown(null);
