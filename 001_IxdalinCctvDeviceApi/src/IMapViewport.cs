@@ -1,3 +1,5 @@
+using System.Device.Location;
+
 namespace Ixdalin.Cctv.DeviceApi
 {
     /// <summary>
@@ -5,5 +7,10 @@ namespace Ixdalin.Cctv.DeviceApi
     /// </summary>
     public interface IMapViewport
     {
+        GeoCoordinate Center { get; }
+
+        double CartesianWidth { get; }
+
+        double Altitude { get; }
     }
 }

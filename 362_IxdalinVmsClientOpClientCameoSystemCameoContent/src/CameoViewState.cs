@@ -73,6 +73,9 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent
         /// <param name="WPmille">remaining part of window width in permille</param>
         /// <param name="zoomBasePar">used base for exponential zoom</param>
         /// <returns>zoom step</returns>
+        /// <summary>The content's own view data (a map keeps its viewport here as JSON).</summary>
+        public string ComplementaryData { get; set; }
+
         public static Int32 GetZoomStep(UInt16 WPmille, Double zoomBasePar)
         {
             // Rounds the base-zoomBasePar logarithm of 1000/WPmille to the nearest step, e.g. W

@@ -9,6 +9,8 @@ using Ixdalin.Vms.Client.OpClient.Maps.MapCameoContent.Wpf;
 using Ixdalin.Vms.Client.Shared.StreamVisualization;
 using Ixdalin.Vms.Frontend.Shared.Controls.MapControl;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
+using ICameoDisplayable = Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables.ICameoDisplayable;
+using IActionProviderService = Ixdalin.Vms.Shared.IActionProviderService;
 using Newtonsoft.Json;
 using ObjectRepository.Packages.Devices;
 using System;

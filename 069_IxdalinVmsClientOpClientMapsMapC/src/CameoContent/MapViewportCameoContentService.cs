@@ -7,6 +7,8 @@ using Ixdalin.Vms.Client.OpClient.Maps.MapCameoContent.Wpf;
 using Ixdalin.Vms.Client.OpClient.UserOptions;
 using Ixdalin.Vms.Frontend.Shared.Controls.MapControl;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
+using ICameoDisplayable = Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables.ICameoDisplayable;
+using IActionProviderService = Ixdalin.Vms.Shared.IActionProviderService;
 using Ixdalin.Vms.Shared.UserService;
 
 namespace Ixdalin.Vms.Client.OpClient.Maps.MapCameoContent.CameoContent

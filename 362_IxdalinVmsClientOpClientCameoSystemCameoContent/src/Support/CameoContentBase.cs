@@ -46,6 +46,21 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Support
             return false;
         }
 
+        public virtual bool NeedsDoubleClick(Point p)
+        {
+            return false;
+        }
+
+        public virtual bool NeedsFocus(Point p)
+        {
+            return true;
+        }
+
+        public virtual bool NeedsSelection(Point p)
+        {
+            return true;
+        }
+
         protected abstract void SetUpContent(Control control);
 
         protected abstract void TearDownContent(ICameoContent newContent);

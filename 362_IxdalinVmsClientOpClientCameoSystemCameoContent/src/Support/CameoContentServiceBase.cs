@@ -10,7 +10,11 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Support
     {
         public abstract bool WorksWith(ICameoDisplayable displayable);
 
-        public abstract ICameoContentStream CreateStream(ICameoDisplayable displayable);
+        /// <summary>A content without a stream of its own (a map) has none.</summary>
+        public virtual ICameoContentStream CreateStream(ICameoDisplayable displayable)
+        {
+            return null;
+        }
 
         public abstract ICameoContent CreateContent(ICameoDisplayable displayable);
 

@@ -9,6 +9,31 @@ namespace System.Windows
         public object DataContext { get; set; }
     }
 
+    /// <summary>The four edge widths of a frame (164's map bounds keep their margin in one).</summary>
+    public struct Thickness
+    {
+        public Thickness(double uniformLength)
+            : this(uniformLength, uniformLength, uniformLength, uniformLength)
+        {
+        }
+
+        public Thickness(double left, double top, double right, double bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public double Left { get; set; }
+
+        public double Top { get; set; }
+
+        public double Right { get; set; }
+
+        public double Bottom { get; set; }
+    }
+
     public enum SizeToContent
     {
         Manual,

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Device.Location;
+using Ixdalin.Cctv.DeviceApi;
+using Ixdalin.IoCServiceProvider;
+using Ixdalin.Tests.CameoSequences;
+using Ixdalin.Tests.CameoSystem;
+using Ixdalin.Tests.ClientAlarms;
+using Ixdalin.Tests.DataAccess;
+using Ixdalin.Tests.OperatorClientPlugins;
+using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
+using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Support;
+using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using Ixdalin.Vms.Client.OpClient.Maps.MapCameoContent;
+using Ixdalin.Vms.Client.OpClient.Maps.MapCameoContent.Wpf;
+using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
+using Ixdalin.Vms.Frontend.Shared.Controls.MapControl;
+using ObjectRepository;
+using ObjectRepository.Packages;
+using ObjectRepository.Packages.Devices;
+using ObjectRepository.Packages.Maps;
+using ObjectRepository.Storage;
+using ObjectRepository.Storage.FileStorage;
+using ObjectRepository.Vms;
+using Xunit;
+
+namespace Ixdalin.Tests.Maps
+{
+    /// <summary>What the log-on's wiring would give the map panes (no part holds a live content factory or an aspect ratio option).</summary>
+    public static class MapLogOnObjects
+    {
+        public static Vms.Shared.UserService.IUserPermissions Permissions => Answers<Vms.Shared.UserService.IUserPermissions>.With(new Dictionary<string, object>());
+
+        public static ICameoContentFactory LiveContent => Answers<ICameoContentFactory>.With(new Dictionary<string, object>());
+
+        public static Vms.Client.OpClient.UserOptions.IAspectRatioUserOption AspectRatio => Answers<Vms.Client.OpClient.UserOptions.IAspectRatioUserOption>.With(new Dictionary<string, object>());
+    }
+
+    /// <summary>Map panes (069) as the operator client's ComponentWiring (243's Maps.xml) makes them.</summary>
+    public class MapViewportTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "maps-" + Guid.NewGuid().ToString("N"));
+        private readonly IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
+        private readonly StorageManager storage = new StorageManager(new FileStorage());
+        private readonly ObjectBroker broker;
+        private readonly Space space;
+
+        public MapViewportTests()
+        {
+            Directory.CreateDirectory(dir);
+            RegisterCorePackages.Register();
+            storage.Open(Path.Combine(dir, "elements.gartevo"));
+            broker = new ObjectBroker(storage);
+            broker.Transaction.Begin();
+            ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
+            string logOn = Path.Combine(dir, "logon.xml");
+            string type = typeof(MapLogOnObjects).FullName + ", Ixdalin.Tests";
+            File.WriteAllText(logOn, $"<objects><object id='GuiApplication' type='{typeof(TestGuiApplication).FullName}, Ixdalin.Tests'/>" +
+                $"<object id='UserPermissions' type='{type}' factory-method='Permissions'/>" +
+                $"<object id='LiveCameoContentFactory' type='{type}' factory-method='LiveContent'/>" +
+                $"<object id='AspectRatioUserOption' type='{type}' factory-method='AspectRatio'/></objects>");
+            var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
+            var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
+            var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
+            provider.PushContext(new[] { logOn });
+            provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
+            provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
+            var mapService = ServiceProvider.GetObject<CameoContentServiceBase>("MapViewportCameoContentService");
+            space = new Space(2, 1, d => mapService.WorksWith(d) ? mapService.CreateContent(d) : CameoServiceTests.VideoContent(d));
+            CameoService.RegisterCameoSpace(space, 1);
+        }
+
+        public void Dispose()
+        {
+            CameoService.SelectedCameo = null;
+            CameoService.UnregisterCameoSpace(space);
+            ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
+            broker.Dispose();
+            storage.Dispose();
+            Directory.Delete(dir, true);
+        }
+
+        private MapViewportCameoViewModel OpenMap(GeoCoordinate center)
+        {
+            var viewport = new MapViewportDataObject { Center = center, CartesianWidth = 0.001, Altitude = 0 };
+            broker.Add(viewport);
+            space[0].Displayable = ServiceProvider.GetObject<ICameoDisplayableProxyFactory>("CameoDisplayableProxyFactory").CreateCameoDisplayable(viewport);
+            Assert.IsAssignableFrom<IMapViewportCameoContent>(space[0].Content);
+            return (MapViewportCameoViewModel)space[0].Content.GetType().GetField("viewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(space[0].Content);
+        }
+
+        [Fact]
+        public void ADoubleClickOnACameraOfAnOpenedMapShowsTheCameraInTheSelectedPane()
+        {
+            var gate = CameoServiceTests.CameraObject("Gate");
+            broker.Add(gate);
+            broker.Add(new GeoInformationCameraDataObject { Device = gate, Latitude = 48.1, Longitude = 11.5, Azimuth = 90, ViewAngle = 60, ViewLength = 30 });
+            MapViewportCameoViewModel map = OpenMap(new GeoCoordinate(48.1, 11.5));
+            CameoService.SelectedCameo = space[1];
+
+            HotspotViewModel camera = map.Hotspots.Single();
+            map.HotspotDoubleClickCommand.Execute(camera);
+
+            Assert.Equal("Gate", camera.Name);
+            Assert.Same(gate, space[1].Displayable.Extract<ICamera>());
+        }
+
+        [Fact]
+        public void APaneKeepsTheMapsViewportOnceLaidOutAndRestoresASavedOne()
+        {
+            MapViewportCameoViewModel map = OpenMap(new GeoCoordinate(48.1, 11.5));
+            var state = (ICameoContentPersistentViewState)space[0].Content;
+            Assert.Null(state.CameoViewState);
+
+            map.MapCore.SetRenderSize(new System.Windows.Size(400, 300));
+            CameoViewState saved = state.CameoViewState;
+            map.SetViewport(new GeoCoordinate(10, 20), 0.5, 0, true);
+            state.CameoViewState = saved;
+
+            Assert.Equal(48.1, map.MapCore.ViewportState.Center.Latitude, 6);
+            Assert.Equal(0.001, map.MapCore.ViewportState.CartesianWidth, 9);
+            state.CameoViewState = new CameoViewState { ComplementaryData = "{\"CartesianWidth\":\"NaN\"}" };
+            Assert.Equal(48.1, map.MapCore.ViewportState.Center.Latitude, 6);
+        }
+
+        [Fact]
+        public void ACameraConeThatCrossesNorthContainsPointsOnBothSides()
+        {
+            var camera = new HotspotViewModel(null, new GeoLocation(0, 0), 0, 350, 40, 1000);
+
+            Assert.True(camera.Contains(new GeoLocation(0.005, 0.0005)));
+            Assert.True(camera.Contains(new GeoLocation(0.005, -0.0005)));
+            Assert.False(camera.Contains(new GeoLocation(0.0005, 0.005)));
+            Assert.False(camera.Contains(new GeoLocation(0.05, 0)));
+        }
+    }
+}
