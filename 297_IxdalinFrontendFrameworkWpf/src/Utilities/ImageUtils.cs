@@ -9,17 +9,25 @@ namespace Ixdalin.Frontend.Framework.Wpf.Utilities
     public static class ImageUtils
     {
         /// <summary>
-        /// Decodes an encoded image (PNG, JPEG, ...) into a frozen bitmap that any thread may use.
+        /// Decodes an encoded image (PNG, JPEG, ...) into a frozen bitmap that any thread may use; data that is no image
+        /// gives an ImageUtilsException.
         /// </summary>
         public static BitmapImage CreateBitmapImage(byte[] data)
         {
             var image = new BitmapImage();
-            using (var stream = new MemoryStream(data))
+            try
             {
-                image.BeginInit();
-                image.CacheOption = BitmapCacheOption.OnLoad;
-                image.StreamSource = stream;
-                image.EndInit();
+                using (var stream = new MemoryStream(data))
+                {
+                    image.BeginInit();
+                    image.CacheOption = BitmapCacheOption.OnLoad;
+                    image.StreamSource = stream;
+                    image.EndInit();
+                }
+            }
+            catch (System.Exception e) when (e is System.NotSupportedException || e is System.IO.IOException || e is System.FormatException || e is System.ArgumentException)
+            {
+                throw new ImageUtilsException("The data is no image that can be decoded.", e);
             }
             image.Freeze();
             return image;
