@@ -194,6 +194,17 @@ namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer
     /// <summary>Builds the calls with their RCP+ payloads (numbers big-endian, strings as RCP+ strings).</summary>
     public class RcpCallFactory : IRcpCallFactory
     {
+        /// <summary>Allows disconnecting the RCP+ clients (around a password change, after which open clients would
+        /// hold the old password).</summary>
+        public void EnableDisconnectOfRcpClients(bool enable)
+        {
+        }
+
+        /// <summary>Each call opens its own client (<see cref="SequencerCall"/>), so no client stays connected.</summary>
+        public void DisconnectAllRcpClients()
+        {
+        }
+
         public ISequencerCall CreateSetConfAudioOutputLevel(ushort line, uint level)
         {
             var payload = new RcpOutputStream();

@@ -76,6 +76,8 @@ namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer
         ISequencerCall CreateSetDisconnect(uint sessionId, object userData);
         ISequencerCall CreateSetRemotePassword(byte userLevel, string password, object userData);
         ISequencerCall CreateGetConfActiveConnectionList(RcpResponseCallback callback, object userData);
+        void EnableDisconnectOfRcpClients(bool enable);
+        void DisconnectAllRcpClients();
     }
 
     /// <summary>Opens sessions to devices and gives the factory of their calls.</summary>

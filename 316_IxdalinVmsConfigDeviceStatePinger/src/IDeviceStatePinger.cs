@@ -13,7 +13,7 @@ namespace Ixdalin.Vms.Config.DeviceStatePinger
     }
 
     /// <summary>A device to ping.</summary>
-    public class DeviceData
+    public partial class DeviceData
     {
         public DeviceData(IPingable device)
         {

@@ -1198,6 +1198,7 @@ namespace Infragistics.Win.UltraWinGrid
         public IComparer SortComparer { get; set; }
         public object MinValue { get; set; }
         public object MaxValue { get; set; }
+        public char PasswordChar { get; set; }
         public EmbeddableEditorBase Editor { get; set; }
         public ExcludeFromColumnChooser ExcludeFromColumnChooser { get; set; }
         public DefaultableBoolean AllowGroupBy { get; set; }

@@ -38,6 +38,15 @@ namespace Ixdalin.Controls.Toolkit
         }
 
         /// <summary>
+        /// Shows the column's passwords masked or in clear text. The forbidden characters and their message are for
+        /// typing into the cells, which the callers' password columns do not allow (NoEdit).
+        /// </summary>
+        public static void SetPasswordWithForbiddenChars(UltraGrid grid, string key, bool hidePassword, string forbiddenCharacters, string message)
+        {
+            GetCol(grid, key).PasswordChar = hidePassword ? '*' : '\0';
+        }
+
+        /// <summary>
         /// Makes the column an integer column with the given range.
         /// </summary>
         public static void SetIntCol(UltraGrid grid, string key, int minValue, int maxValue)

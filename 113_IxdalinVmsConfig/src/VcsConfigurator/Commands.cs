@@ -20,23 +20,3 @@ namespace Ixdalin.Vms.Config.InitialScan
         }
     }
 }
-
-namespace Ixdalin.Vms.Config.VcsConfigurator.DefaultPassword
-{
-    /// <summary>
-    /// The host command that opens the default password dialog; the dialog's part (132) is not in the build, so
-    /// running the command fails.
-    /// </summary>
-    public class DefaultPasswordCommand : ICommand
-    {
-        public string Name
-        {
-            get { return "DefaultPassword"; }
-        }
-
-        public void Execute()
-        {
-            throw new NotSupportedException("The default password dialog (132) is not in the build.");
-        }
-    }
-}

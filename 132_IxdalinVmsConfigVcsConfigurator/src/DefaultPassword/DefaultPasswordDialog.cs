@@ -1067,7 +1067,7 @@ namespace Ixdalin.Vms.Config.VcsConfigurator.DefaultPassword
                 { PasswordDeviceClassEnum.Encoder, Resource.EncoderAssigned_24 },
                 { PasswordDeviceClassEnum.Decoder, Resource.Decoder_24 },
                 { PasswordDeviceClassEnum.Vrm, Resource.VRM_24 },
-                { PasswordDeviceClassEnum.Vsg, Resource.StreamingGateway_24 },
+                { PasswordDeviceClassEnum.StreamingGateway, Resource.StreamingGateway_24 },
                 { PasswordStateEnum.Connecting, Resource.Sandglass_24 },
                 { PasswordStateEnum.PasswordProtected, Resource.PasswordProtected_24 },
                 { PasswordStateEnum.Unprotected, Resource.Unprotected_24 },

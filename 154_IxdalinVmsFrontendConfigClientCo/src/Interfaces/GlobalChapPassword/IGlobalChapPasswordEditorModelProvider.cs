@@ -6,16 +6,20 @@ using Ixdalin.Frontend.Framework.Wpf;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Validator;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Models.GlobalChapPassword;
 
-namespace Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.GlobalChapPassword
+namespace Ixdalin.Vms.Frontend.ConfigClient.Common.If.Models.GlobalChapPassword
 {
-    /// <summary>Reads the dialog's model from the configuration and saves it back.</summary>
+    /// <summary>Reads the dialog's model from the configuration and saves it back (in the models' namespace, the
+    /// one all its callers name: 132's provider names no other).</summary>
     public interface IGlobalChapPasswordEditorModelProvider
     {
         GlobalChapPasswordEditorModel Model { get; }
 
         void Save(GlobalChapPasswordEditorModel model);
     }
+}
 
+namespace Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.GlobalChapPassword
+{
     /// <summary>Sets the CHAP password on the devices, reporting each device's status as it goes.</summary>
     public interface IChapPasswordService
     {

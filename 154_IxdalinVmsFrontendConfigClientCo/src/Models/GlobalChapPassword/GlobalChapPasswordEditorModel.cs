@@ -59,7 +59,14 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.If.Models.GlobalChapPassword
         Success,
         NotSupported,
         Error,
-        Canceled
+        Canceled,
+
+        // The names 132's CHAP password setters give the same states.
+        UpdateSuccess = Success,
+        UpdateSkip = AlreadySet,
+        AlreadyUpdated = AlreadySet,
+        UpdateFailed = Error,
+        Failed = Error
     }
 
     /// <summary>The kinds of device that hold a CHAP password, as the model provider and the setters name them.</summary>
