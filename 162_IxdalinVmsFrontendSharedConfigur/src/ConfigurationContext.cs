@@ -20,6 +20,7 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi
         private UserAccessManagement userAccessManagement;
         private SystemSettingsManagement systemSettingsManagement;
         private RecordingManagement recordingManagement;
+        private Devices.DeviceManagement deviceManagement;
 
         public ConfigurationContext()
         {
@@ -44,6 +45,7 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi
             userAccessManagement = new UserAccessManagement(registry);
             systemSettingsManagement = new SystemSettingsManagement(registry);
             recordingManagement = new RecordingManagement(registry);
+            deviceManagement = new Devices.DeviceManagement(registry);
         }
 
         public bool IsOpen()
@@ -57,6 +59,7 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi
             userAccessManagement = null;
             systemSettingsManagement = null;
             recordingManagement = null;
+            deviceManagement = null;
         }
 
         /// <summary>
@@ -67,9 +70,9 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi
             ObjectRepositoryAccess.Commit();
         }
 
-        // The device, event/alarm and logical tree management of the configuration API are in no file (the device
-        // factory they create devices with is not in the build).
-        public IDeviceManagement DeviceManagement { get { throw new NotImplementedException("The configuration API's device management is not in the build."); } }
+        // The event/alarm and logical tree management of the configuration API are in no file (the device factory they
+        // create devices with is not in the build); the device management reads the configuration's devices.
+        public IDeviceManagement DeviceManagement => deviceManagement;
 
         public IEventAlarmManagement EventAlarmManagement { get { throw new NotImplementedException("The configuration API's event and alarm management is not in the build."); } }
 

@@ -19,5 +19,11 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces
         public List<CameraModel> Cameras { get; } = new List<CameraModel>();
 
         public DisplayNames DisplayNames { get; set; }
+
+        /// <summary>The device's user password (its service password is the device's own).</summary>
+        public string UserPassword { get; set; }
+
+        /// <summary>The device's live password.</summary>
+        public string LivePassword { get; set; }
     }
 }

@@ -51,6 +51,7 @@ namespace Ixdalin.Tests.ConfigWizard
                 var broker = new ObjectBroker(storage);
                 broker.Transaction.Begin();
                 new UserManagementPackage().Install(broker);
+                new global::ObjectRepository.Packages.SystemSettings.SystemSettingsPackage().Install(broker);
                 ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
                 try
                 {
@@ -78,11 +79,16 @@ namespace Ixdalin.Tests.ConfigWizard
                     var page = ServiceProvider.GetObject<DevicePasswordsViewModel>("DevicePasswordsViewModel");
                     page.DeviceStatePinger = ServiceProvider.GetObject<ICallbackDeviceStatePinger>("CallbackDeviceStatePinger");
                     page.DisablePasswordEnforcement = ServiceProvider.GetObject<IDisablePasswordEnforcement>("DisablePasswordEnforcement");
+                    var filled = new ManualResetEvent(false);
+                    ServiceProvider.GetObject<ExecutableTask>("FillModelWithConfigurationDevicesTask").Done += (s, e) => filled.Set();
                     page.Update(model);
-                    page.Update();
-                    var frame = new DispatcherFrame();
-                    Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
-                    Dispatcher.PushFrame(frame);
+                    DateTime end = DateTime.Now.AddSeconds(15);
+                    while (!(filled.WaitOne(50) && page.DevicesToDisplay.Count == 2) && DateTime.Now < end)
+                    {
+                        var frame = new DispatcherFrame();
+                        Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+                        Dispatcher.PushFrame(frame);
+                    }
 
                     var shown = page.DevicesToDisplay.Select(d => d.IpAddress + "/" + d.Authenticated).ToList();
                     var initial = page.DevicesToDisplay.Single(d => d.Authenticated == AuthenticationState.InitPasswordMode);

@@ -46,6 +46,7 @@ namespace Ixdalin.Tests.ConfigWizard
                 var broker = new ObjectBroker(storage);
                 broker.Transaction.Begin();
                 new UserManagementPackage().Install(broker);
+                new global::ObjectRepository.Packages.SystemSettings.SystemSettingsPackage().Install(broker);
                 ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
                 try
                 {

@@ -44,6 +44,7 @@ namespace Ixdalin.Tests.ConfigWizard
                 {
                     broker.Transaction.Begin();
                     new UserManagementPackage().Install(broker);
+                    new global::ObjectRepository.Packages.SystemSettings.SystemSettingsPackage().Install(broker);
                     ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
                     new System.Windows.Application();
                     var wiring = GartevoConfigurationManager.GetSection<WiringConfigSection>("WiringDef");
@@ -124,6 +125,7 @@ namespace Ixdalin.Tests.ConfigWizard
                 {
                     broker.Transaction.Begin();
                     new UserManagementPackage().Install(broker);
+                    new global::ObjectRepository.Packages.SystemSettings.SystemSettingsPackage().Install(broker);
                     var guards = new UserGroupDataObject();
                     Helper.InitUserGroup(broker, "Guards", guards);
                     broker[typeof(UserGroupRootDataObject)].GetFirst<UserGroupRootDataObject>().UserGroups.Add(guards);

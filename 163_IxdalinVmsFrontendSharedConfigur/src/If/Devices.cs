@@ -15,15 +15,72 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices
     {
         System.Net.NetworkCredential NetworkCredential { get; }
     }
+
+    /// <summary>A device with a user password (besides its service credentials).</summary>
+    public interface IUserPasswordDevice
+    {
+        string UserPassword { get; }
+    }
+
+    /// <summary>A device with a live password.</summary>
+    public interface ILivePasswordDevice
+    {
+        string LivePassword { get; }
+    }
+}
+
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.StreamingGateway
+{
+    public interface IStreamingGateway : INetworkDevice, IUserPasswordDevice, ILivePasswordDevice
+    {
+        int DeviceType { get; }
+        string VsdkDeviceTypeName { get; }
+        string NetworkAddress { get; }
+        string ProgId { get; }
+        string DisplayName { get; }
+        bool SupportsHttps { get; }
+        bool HasAudio { get; }
+    }
 }
 
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Allegiant { public interface IAllegiant : IDevice { } }
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.AnalogMonitorGroup { public interface IAnalogMonitorGroup : IDevice { } }
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Cameras { public interface ICamera : IDevice { } }
-namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Decoder { public interface IDecoder : IDevice { } }
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Decoder
+{
+    public interface IDecoder : INetworkDevice, IUserPasswordDevice
+    {
+        int DeviceType { get; }
+        string VsdkDeviceTypeName { get; }
+        string NetworkAddress { get; }
+        string ProgId { get; }
+        string DisplayName { get; }
+        bool HasAudio { get; }
+    }
+}
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Dibos { public interface IDibosServer : IDevice { } }
-namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Dvr { public interface IDvrServer : IDevice { } }
-namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Encoder { public interface IEncoder : IDevice { } }
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Dvr
+{
+    public interface IDvrServer : INetworkDevice
+    {
+        string DeviceType { get; }
+        string NetworkAddress { get; }
+        string ProgId { get; }
+        string DisplayName { get; }
+    }
+}
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Encoder
+{
+    public interface IEncoder : INetworkDevice
+    {
+        string Prog { get; }
+        int DeviceType { get; }
+        string VsdkDeviceTypeName { get; }
+        string NetworkAddress { get; }
+        string DisplayName { get; }
+        bool HasAudio { get; }
+    }
+}
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Network
 {
     public interface IPortMapping : Base.IConfigApiItem { }
@@ -47,7 +104,17 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.OtherDevices
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Vrm
 {
     public interface IBaseVrm : IDevice { }
-    public interface IVrm : IBaseVrm { }
+    public interface IVrm : IBaseVrm
+    {
+        System.Collections.Generic.IEnumerable<IVrmPool> Pools { get; }
+    }
+
+    /// <summary>A pool of a VRM (numbered from 1) and the streaming gateways it records.</summary>
+    public interface IVrmPool : IDevice
+    {
+        int Number { get; }
+        System.Collections.Generic.IEnumerable<StreamingGateway.IStreamingGateway> StreamingGateways { get; }
+    }
 }
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.Workstation { public interface IWorkstation : IDevice { } }
 
