@@ -19,6 +19,12 @@ namespace Ixdalin.Vms.Frontend.Shared.PortAllocation
 
         public int Max { get; set; }
 
+        /// <summary>True when the two ranges share at least one port.</summary>
+        public bool Overlaps(PortRange other)
+        {
+            return Min <= other.Max && other.Min <= Max;
+        }
+
         /// <summary>
         /// Parses a list like "1000-1010,2000-2010" (a single port like "3000" is a range of one port) and gives the
         /// lowest and highest port of all ranges. Throws a <see cref="FormatException"/> for an entry that is not a

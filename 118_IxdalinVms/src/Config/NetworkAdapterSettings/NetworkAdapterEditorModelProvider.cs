@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using Ixdalin.Infrastructure.ArgumentGuard;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Models.NetworkAdapter;
-using Ixdalin.Vms.Frontend.Shared.NewObjectRepository;
 using ObjectRepository;
 using ObjectRepository.Packages.SystemSettings;
 

@@ -2,12 +2,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using ObjectRepository;
-using ObjectRepository.Packages.Edge;
-using ObjectRepository.Packages.Security;
 using Ixdalin.Net;
 using Ixdalin.Vms.Frontend.Shared.PortAllocation;
 using Ixdalin.Vms.Config.Core.ServerInformation;
-using Ixdalin.Vms.DataModels;
 
 namespace Ixdalin.Vms.Config.NetworkSettings
 {

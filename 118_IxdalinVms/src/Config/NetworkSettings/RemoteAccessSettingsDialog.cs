@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Ixdalin.Configuration;
 using Ixdalin.HostApplication;
+using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Net;
 using Ixdalin.Vms.Config.Resources;
 using Ixdalin.Vms.Frontend.Shared.PortAllocation;

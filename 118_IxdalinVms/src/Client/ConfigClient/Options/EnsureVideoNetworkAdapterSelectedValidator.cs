@@ -94,7 +94,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.Options
                     if (!result)
                     {
                         var adapterIdMatchesButNotIpAddress = configurationMatches.Any(x => x.matchesConfiguredNetworkAdapterId && !x.matchesConfiguredNetworkAdapterIpAddress);
-                        var message = adapterIdMatchesButNotIpAddress ? Resources.ConfirmSelectVideoNetworkAdapter : Resources.SelectVideoNetworkAdapter;
+                        var message = adapterIdMatchesButNotIpAddress ? Ixdalin.Vms.Config.Resources.Resources.ConfirmSelectVideoNetworkAdapter : Ixdalin.Vms.Config.Resources.Resources.SelectVideoNetworkAdapter;
 
                         uiMessageService.ShowInformation(message);
 
@@ -102,7 +102,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.Options
                 }
                 else if (adapterConfigurationDataList.Count > 1)
                 {
-                    uiMessageService.ShowInformation(Resources.SelectVideoNetworkAdapter);
+                    uiMessageService.ShowInformation(Ixdalin.Vms.Config.Resources.Resources.SelectVideoNetworkAdapter);
                 }
 
             }
