@@ -5,10 +5,10 @@ using System.ComponentModel;
 namespace Ixdalin.Vms.DataModels.Collections
 {
     /// <summary>
-    /// A list that tells its bindings when items are added or removed, also several at once.
+    /// A list that reports its changes and takes several items at once.
     /// </summary>
     public interface IObservableCollection<T> : IList<T>, INotifyCollectionChanged, INotifyPropertyChanged
     {
-        void RemoveRange(IEnumerable<T> items);
+        void AddRange(IEnumerable<T> items);
     }
 }
