@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Infragistics.Win;
 using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinEditors;
+using Appearance = Infragistics.Win.Appearance;
 
 namespace Ixdalin.Vms.Config
 {
@@ -33,7 +34,7 @@ namespace Ixdalin.Vms.Config
             {
                 // Preselect the first pool in sorted order, so pressing OK without choosing still
                 // returns a pool whenever at least one is available.
-                newPoolComboBox.SelectedItem = newPoolComboBox.Items[0];
+                newPoolComboBox.SelectedItem = (ValueListItem)newPoolComboBox.Items[0];
             }
         }
 

@@ -49,6 +49,10 @@ namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
         /// <summary>The address of a generic (Any) encoder, as the live-only extension names it.</summary>
         NetworkAddress = AutoDetected,
 
+        /// <summary>The failover VRM dialog's names (111): a typed host and a scanned URL's authority, of any device.</summary>
+        Host = AllDevices,
+        Address = AllDevices,
+
         /// <summary>Every kind of device.</summary>
         AllDevices = Encoder | Decoder | Vrm | VrmFailover | StreamingGateway | DvrServer | LocalStorageDevice | Workstation
                      | SnmpTrapManager | DiBosServer | AutoDetected | OnvifDevice | AccessControlLprEntryReader | AccessControlSystemDevice,

@@ -106,6 +106,19 @@ namespace Ixdalin.Controls.Toolkit
         }
 
         /// <summary>
+        /// Makes the row the only selected (and the active) row; null clears the selection.
+        /// </summary>
+        public static void SetSelectedRow(UltraGrid grid, UltraGridRow row)
+        {
+            grid.Selected.Rows.Clear();
+            if (row != null)
+            {
+                grid.Selected.Rows.Add(row);
+            }
+            grid.ActiveRow = row;
+        }
+
+        /// <summary>
         /// Ends the editing of the active cell and writes the edited values to the data source.
         /// </summary>
         public static void EndEditing(UltraGrid grid)
