@@ -72,6 +72,8 @@ namespace Ixdalin.Vms.Client.ConfigClient.Application
             }
 
             ConfigClientSessionContext.LoginName = arguments["user"];
+            // The extensions log on at the server's other services with these (102's scan service factory).
+            AuthenticationData = new Ixdalin.HostApplication.ApiHost.AuthenticationData { new System.Net.NetworkCredential(arguments["user"], arguments["password"] ?? string.Empty) };
             Log.InfoFormat("'{0}' logged on at {1}.", arguments["user"], server);
             return true;
         }

@@ -6,19 +6,15 @@ using Ixdalin.Vms.Config.IntrusionPanelExtensions;
 using Ixdalin.HostApplication.ApiHost;
 using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.IoCServiceProvider;
-using Ixdalin.Vms.Shared.WcfSecurity;
-using Ixdalin.Vms.Shared.WebServices.Contracts.DnsNameLookup;
 using Ixdalin.Vms.Shared.WebServices.Contracts.IntrusionPanelScan;
-using Ixdalin.Vms.Shared.WebServices.Contracts.Utilities;
 using ObjectRepository;
 using ObjectRepository.Packages.OtherDevices.IntrusionPanel;
 using ObjectRepository.Vms;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.Vms.Config.IntrusionPanelExtensions.Resources;
-using Ixdalin.Vms.Shared.WebServices.Contracts.IntrusionPanel;
 using Ixdalin.Controls.Toolkit;
 using System.Windows.Forms;
-using ObjectRepository.Packages.OtherDevices.IntrusionPanel.Interfaces;
+using Message = Ixdalin.RuntimeExtension.Message;
 
 
 namespace Ixdalin.Vms.Config.IntrusionPanelExtensions.App
