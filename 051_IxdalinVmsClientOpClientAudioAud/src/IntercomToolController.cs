@@ -46,7 +46,7 @@ namespace Ixdalin.Vms.Client.OpClient.Audio.AudioIntercom
 
 		private void IntercomButton_Switched(object sender, IntercomEventArgs e)
 		{
-			intercomControl.Enabled = e.State == IntercomState.Enabled;
+			intercomControl.Enabled = e.State == IntercomState.On;
 		}
 
 		/// <summary>

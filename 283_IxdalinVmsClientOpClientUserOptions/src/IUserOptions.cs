@@ -14,5 +14,10 @@ namespace Ixdalin.Vms.Client.OpClient.UserOptions
 
         /// <summary>Seconds each camera of a sequence made from dropped cameras (or a folder) is shown.</summary>
         int SequencingDwellTime { get; }
+
+        /// <summary>The audio intercom talks both ways at once (full duplex) rather than muting the camera while talking.</summary>
+        bool AudioIntercomUseFullDuplex { get; }
+
+        event EventHandler AudioIntercomUseFullDuplexChanged;
     }
 }

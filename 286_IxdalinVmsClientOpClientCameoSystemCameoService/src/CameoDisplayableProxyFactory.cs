@@ -40,6 +40,8 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService
 
             public StreamSelector LiveStreamNumber { get; set; }
 
+            public StreamingProtocol StreamingProtocol { get; set; }
+
             public T Extract<T>() where T : class => device as T;
         }
     }

@@ -89,5 +89,6 @@ namespace Ixdalin.Tests.CameoSystem
         public T Extract<T>() where T : class => camera as T;
         public bool TranscodedEnabled { get; set; }
         public StreamSelector LiveStreamNumber { get; set; }
+        public StreamingProtocol StreamingProtocol { get; set; }
     }
 }

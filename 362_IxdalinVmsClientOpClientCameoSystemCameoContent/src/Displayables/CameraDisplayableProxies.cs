@@ -42,6 +42,9 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables
 
     /// <summary>Kept by the proxy; null until a stream is chosen for the pane (the workstation's stream is shown).</summary>
     public StreamSelector LiveStreamNumber { get; set; }
+
+    /// <summary>Kept by the proxy; Auto (the configured protocol) until one is chosen for the pane.</summary>
+    public StreamingProtocol StreamingProtocol { get; set; } = StreamingProtocol.Auto;
   }
 
   /// <summary>
@@ -63,5 +66,8 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables
 
     /// <summary>The live stream chosen for the pane; null for the workstation's configured stream.</summary>
     StreamSelector LiveStreamNumber { get; set; }
+
+    /// <summary>The streaming protocol chosen for the pane.</summary>
+    StreamingProtocol StreamingProtocol { get; set; }
   }
 }
