@@ -1,4 +1,3 @@
-using ObjectRepository.Interface.RecordingSettings;
 using ObjectRepository.Packages.RecordingSettings;
 using System;
 
