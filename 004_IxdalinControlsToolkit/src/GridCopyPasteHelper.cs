@@ -18,6 +18,7 @@ namespace Ixdalin.Controls.Toolkit
         private readonly HashSet<string> included = new HashSet<string>();
         private readonly HashSet<string> excluded = new HashSet<string>();
         private readonly Dictionary<string, ICellDataConverter> converters = new Dictionary<string, ICellDataConverter>();
+        private readonly Dictionary<string, ICellTextConverter> textConverters = new Dictionary<string, ICellTextConverter>();
         private string identityColumn;
         private Dictionary<string, object> copied;
 
@@ -43,6 +44,16 @@ namespace Ixdalin.Controls.Toolkit
         public void SetIdentityColumn(string key)
         {
             this.identityColumn = key;
+        }
+
+        public void SetIdentityColumn(UltraGridColumn column) => SetIdentityColumn(column.Key);
+
+        public void ExcludeColumn(UltraGridColumn column) => ExcludeColumn(column.Key);
+
+        /// <summary>The column's cells are put on the clipboard as the converter's text (e.g. a check box as "on"/"off").</summary>
+        public void SetCellTextConverter(UltraGridColumn column, ICellTextConverter converter)
+        {
+            this.textConverters[column.Key] = converter;
         }
 
         public void SetCellDataConverter(string key, ICellDataConverter converter)
@@ -78,6 +89,12 @@ namespace Ixdalin.Controls.Toolkit
                 var cell = row.Cells[column];
                 ICellDataConverter converter;
                 this.copied[column.Key] = this.converters.TryGetValue(column.Key, out converter) ? converter.GetCellData(cell) : cell.Value;
+            }
+
+            string rowText = string.Join("\t", this.CopiedColumns().Select(c => this.textConverters.TryGetValue(c.Key, out var text) ? text.GetText(row.Cells[c]) : row.Cells[c].Text));
+            if (rowText.Length > 0)
+            {
+                Clipboard.SetText(rowText);
             }
         }
 

@@ -8,7 +8,7 @@ namespace Ixdalin.Vms.Config
 {
     internal class AudioSortComparer : IComparer<AudioData>
     {
-        readonly StringBasedIPAndDNSNameComparer ipComparer = new StringBasedIPAndDNSNameComparer();
+        readonly IComparer<string> ipComparer = Ixdalin.Controls.Toolkit.IpAddressStringComparer.Instance;
 
         /// <summary>
         /// Entries at the same network address are ordered by display name with an ordinal

@@ -20,7 +20,7 @@ using log4net;
 using ObjectRepository.Packages.RecordingSettings;
 using ObjectRepository.Packages.Vcs;
 
-using Resource = Ixdalin.Vms.Config.Resources.Resource;
+using Resource = Ixdalin.Vms.Config.Resource;
 
 namespace Ixdalin.Vms.Config
 {

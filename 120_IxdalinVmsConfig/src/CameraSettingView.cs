@@ -1,6 +1,5 @@
 using Ixdalin.Controls.Toolkit;
 using Ixdalin.Controls.Toolkit.UltraGridTools;
-using Ixdalin.Controls.Toolkit.UltraGridTools.ColumnSelection;
 using Ixdalin.Controls.Toolkit.UltraGridTools.DropDownEditors;
 using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Utilities;

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using Ixdalin.Vms.Config.Core;
 using Ixdalin.Vms.Filter;
-using Ixdalin.Vms.Config.Client.Core;
 
 namespace Ixdalin.Vms.Config
 {

@@ -1,19 +1,9 @@
 using System;
 using System.Linq;
-using Ixdalin.Vms.Frontend.Localization;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.ConfigChanges;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model.ScheduleData;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model.ScheduleData.Camera;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Validation.Validator;
-using Ixdalin.Vms.Shared.Core;
-using Ixdalin.Vms.Shared.Infrastructure.Services.CommandManager;
-using Ixdalin.Vms.Shared.SharedInterfaces.DialogServices;
-using Ixdalin.Vms.Shared.SharedInterfaces.HostApplicationExtensions;
 using log4net;
 using ObjectRepository;
 using ObjectRepository.Packages.Core;
-using ObjectRepository.Packages.Customizations;
 using ObjectRepository.Packages.Nrv;
 using ObjectRepository.Packages.Nvr;
 using ObjectRepository.Packages.RecordingSettings;
@@ -175,8 +165,8 @@ namespace Ixdalin.Vms.Config
             // grid is loaded.
             foreach (RecordingSettingsDataItem recordingsetting in GetSchedule(id).RecordingSettings.OrderBy(x => x.Camera.DisplayName))
             {
-                ICamera camera = recordingsetting.Camera;
-                IEncoder encoder = recordingsetting.Camera.Encoder;
+                var camera = recordingsetting.Camera;
+                var encoder = recordingsetting.Camera.Encoder;
                 // Redundant cameras and cameras under excluded parents are skipped entirely and
                 // are not counted.
                 if (!(camera is IRedundantDevice) && !IsParentExcluded(camera, excludedParentTypes))

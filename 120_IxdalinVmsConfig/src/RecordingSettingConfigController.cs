@@ -22,6 +22,7 @@ using Infragistics.Win.UltraWinGrid;
 using log4net;
 
 using ObjectRepository;
+using DataObject = ObjectRepository.DataObject;
 using ObjectRepository.Packages.Allegiant;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Packages.RecordingSettings;

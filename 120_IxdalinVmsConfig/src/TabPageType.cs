@@ -20,6 +20,7 @@ namespace Ixdalin.Vms.Config
         LiveOnlyCamera,
         LocalStorageRecording,
         OnvifCamera,
-        DvrCamera
+        DvrCamera,
+        CameraObserver
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Ixdalin.Cctv.DeviceApi.DeviceData;
 
 namespace Ixdalin.Vms.Shared.Dome.Services
@@ -9,5 +10,10 @@ namespace Ixdalin.Vms.Shared.Dome.Services
         void MoveToSavedPosAsynchronously(ICameraDeviceData camera, int posNr, object requester);
         void SavePositionAsynchronously(ICameraDeviceData camera, int posNr, object requester);
         void CallCommandAsynchronously(ICameraDeviceData camera, int commandNr, object requester);
+        void FocusAsynchronously(ICameraDeviceData camera, int focus, object requester);
+        void IrisAsynchronously(ICameraDeviceData camera, int iris, object requester);
+        void CompletePTZActionAsynchronously(ICameraDeviceData camera, object requester, DomeActionType action);
+        event EventHandler<ActionCompletedEventArgs> FocusCompleted;
+        event EventHandler<ActionCompletedEventArgs> IrisCompleted;
     }
 }

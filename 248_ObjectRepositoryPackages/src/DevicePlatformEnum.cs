@@ -32,6 +32,8 @@ namespace ObjectRepository.Packages
         Cpp8 = 8,
         Cpp9 = 15,
         Cpp11 = 16,
+        // The VideoJet platform the recording settings page (120) tells apart (its number is not known here).
+        VJ = 17,
         Other = 255
     }
 }

@@ -81,6 +81,8 @@ namespace ObjectRepository.Packages
         // IxdalinMaxiDomeSingle to EvidLeon; Cpp10Dual1 is the last one before CPP13 (presets of the older
         // bitrate tables up to it); Cpp13CrossbarVcaSdVariant1 and MaxPlatform are the last one.
         Undefined = None,
+        // The platform of the NVR recording qualities as the recording settings page (120) lists them: no encoder platform.
+        Hardware = None,
         IxdalinMaxiDomeSingle = Cpp3SDV2,
         EvidLeon = Cpp13And14xHD12MPV2,
         Cpp10Dual1 = Cpp73HD12MPV2,

@@ -18,7 +18,7 @@ namespace Ixdalin.Vms.Config.DeviceFactory
     /// and no codec pairs of its own. A type not in the table is a generic (non-classic) device, described by the
     /// capabilities read from it.
     /// </summary>
-    public class VcsDeviceFactory : ICapabilitiesDefaultDataProvider
+    public partial class VcsDeviceFactory : ICapabilitiesDefaultDataProvider
     {
         private const int NewEncoderStreams = 2;
         private const int NewEncoderCodec = 65537;

@@ -16,6 +16,21 @@ namespace Infragistics.Win.UltraWinTabControl
     public enum TabOrientation { Default, TopLeft, TopRight, BottomLeft, BottomRight, LeftTop, LeftBottom, RightTop, RightBottom }
     public enum TextOrientation { Default, Horizontal, Vertical, Horizontal90, Vertical270 }
 
+    /// <summary>Stand-in for the library's resource texts looked up by IDS_ key (the dome tool tips the callers ask for);
+    /// another key gives null.</summary>
+    public static class Resources
+    {
+        private static readonly System.Collections.Generic.Dictionary<string, string> Texts = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "IDS_ToolGotoPos", "Go to position" },
+            { "IDS_ToolSavePos", "Save position" },
+            { "IDS_ToolExecCommand", "Execute command" },
+            { "IDS_ToolSaveCommand", "Save command" }
+        };
+
+        public static string GetString(string key) => Texts.TryGetValue(key, out string text) ? text : null;
+    }
+
     public class UltraTabControl : TabControl, ISupportInitialize
     {
         private readonly UltraTabsCollection tabs;

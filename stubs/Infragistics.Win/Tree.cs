@@ -11,6 +11,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinTree
 {
+    public enum ParentAutoSizeMode { Default, None, ToParentHeight, ToParentWidth }
     public enum NodeStyle { Default, Standard, CheckBox, CheckBoxTriState, OptionButton }
     public enum SelectType { Default, None, Single, Extended, ExtendedAutoDrag, SingleAutoDrag }
     public enum ShowEditorButtons { Default, Always, ActiveAndMouseOver, Never }
@@ -46,7 +47,7 @@ namespace Infragistics.Win.UltraWinTree
 
         public UltraTree()
         {
-            view = new TreeView { BorderStyle = BorderStyle.None, HideSelection = false };
+            view = new TreeView { BorderStyle = System.Windows.Forms.BorderStyle.None, HideSelection = false };
             Host(view);
             nodes = new TreeNodesCollection(this, null);
             view.BeforeSelect += OnViewBeforeSelect;
@@ -67,6 +68,19 @@ namespace Infragistics.Win.UltraWinTree
         public event AfterNodeChangedEventHandler AfterLabelEdit;
 
         public TreeNodesCollection Nodes { get { return nodes; } }
+
+        public UIElementBorderStyle BorderStyle { get; set; }
+
+        /// <summary>How a drop-down form holding the tree sizes itself to it.</summary>
+        public ParentAutoSizeMode ParentFormAutoSizeMode { get; set; }
+
+        /// <summary>The size that shows all expanded nodes (the tree view's node bounds).</summary>
+        public System.Drawing.Size CalculateRequiredSize()
+        {
+            var size = new System.Drawing.Size(100, 20);
+            nodes.ForEachNode(n => { var b = n.ViewNode.Bounds; size = new System.Drawing.Size(Math.Max(size.Width, b.Right), Math.Max(size.Height, b.Bottom)); });
+            return size;
+        }
         public UltraTreeNode TopNode { get { return view.TopNode?.Tag as UltraTreeNode; } }
         public Override Override
         {

@@ -76,7 +76,7 @@ namespace Infragistics.Win
         public override string ToString() { return DisplayText; }
     }
 
-    public class ValueListItemsCollection : IEnumerable
+    public class ValueListItemsCollection : IEnumerable<ValueListItem>
     {
         private readonly List<ValueListItem> items = new List<ValueListItem>();
         private readonly ValueList owner;
@@ -110,6 +110,13 @@ namespace Infragistics.Win
         {
             items.AddRange(newItems);
             Sort();
+        }
+
+        public ValueListItem Insert(int index, object dataValue, string displayText)
+        {
+            var item = new ValueListItem(dataValue, displayText);
+            Insert(index, item);
+            return item;
         }
 
         public void Insert(int index, ValueListItem item)
@@ -168,7 +175,8 @@ namespace Infragistics.Win
             Changed?.Invoke(owner, EventArgs.Empty);
         }
 
-        public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
+        public IEnumerator<ValueListItem> GetEnumerator() { return items.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
     }
 
     public enum ConversionDirection { EditorToOwner, OwnerToEditor, DisplayToEditor, EditorToDisplay }

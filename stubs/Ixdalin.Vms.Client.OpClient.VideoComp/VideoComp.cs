@@ -5,7 +5,7 @@ namespace Ixdalin.Vms.Client.OpClient.VideoComp
 {
     /// <summary>Stand-in for the native DiBos image decoder of a playback pane; it decodes nothing. Its recordings are
     /// those of the archive it has open (none, unless put in).</summary>
-    public class ImageDecoderWrapper : Interface.IImagePlaybackControl
+    public partial class ImageDecoderWrapper : Interface.IImagePlaybackControl
     {
         public System.Collections.Generic.IList<Interface.ArchiveEntry> Recordings { get; } = new System.Collections.Generic.List<Interface.ArchiveEntry>();
     }
@@ -44,5 +44,43 @@ namespace Ixdalin.Vms.Client.OpClient.VideoComp.Interface
         public float value1;
         public float value2;
         public float value3;
+    }
+}
+
+namespace Ixdalin.Vms.Client.OpClient.VideoComp
+{
+    /// <summary>Stand-in for the native decoder's mouse-up event data (its field names as the decoder gives them).</summary>
+    public class MouseUpEventArg : System.EventArgs
+    {
+        public int x;
+        public int y;
+        public int button;
+    }
+
+    /// <summary>Stand-in for the native decoder's notice that a panoramic (dewarping) mode can be chosen.</summary>
+    public class PanoramaModeAvailableEventArg : System.EventArgs
+    {
+    }
+
+    public delegate void MouseUpEventHandler(object sender, MouseUpEventArg e);
+
+    /// <summary>The live decoding half of the stand-in decoder: it takes the live stream and shows nothing.</summary>
+    public partial class ImageDecoderWrapper
+    {
+        public event MouseUpEventHandler MouseUpEvent;
+
+        public event System.EventHandler<PanoramaModeAvailableEventArg> PanoramaModeAvailable;
+
+        /// <summary>The live stream the decoder was given (the stand-in decodes nothing).</summary>
+        public object LiveStream { get; private set; }
+
+        public void InitAsVsdkLiveDecCtl(string cameraName, object stream, bool isFixAspectRatioQvga, bool isPanoramic, Interface.CameraPosition lastPresetPosition)
+        {
+            LiveStream = stream;
+        }
+
+        internal void RaiseMouseUp(MouseUpEventArg e) => MouseUpEvent?.Invoke(this, e);
+
+        internal void RaisePanoramaModeAvailable() => PanoramaModeAvailable?.Invoke(this, new PanoramaModeAvailableEventArg());
     }
 }

@@ -27,6 +27,11 @@ namespace Ixdalin.Tests.RecordingSettings
             public void MoveToSavedPosAsynchronously(ICameraDeviceData camera, int posNr, object requester) => Calls.Add("move " + posNr);
             public void SavePositionAsynchronously(ICameraDeviceData camera, int posNr, object requester) => Calls.Add("save " + posNr);
             public void CallCommandAsynchronously(ICameraDeviceData camera, int commandNr, object requester) => Calls.Add("aux " + commandNr);
+            public void FocusAsynchronously(ICameraDeviceData camera, int focus, object requester) { }
+            public void IrisAsynchronously(ICameraDeviceData camera, int iris, object requester) { }
+            public void CompletePTZActionAsynchronously(ICameraDeviceData camera, object requester, DomeActionType action) { }
+            public event EventHandler<ActionCompletedEventArgs> FocusCompleted { add { } remove { } }
+            public event EventHandler<ActionCompletedEventArgs> IrisCompleted { add { } remove { } }
         }
 
         private static VcsCameraDataObject Camera(ObjectBroker broker) => broker[typeof(VcsCameraDataObject)].Cast<VcsCameraDataObject>().Single();

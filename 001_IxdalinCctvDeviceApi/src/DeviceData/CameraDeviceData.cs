@@ -164,16 +164,16 @@ namespace Ixdalin.Cctv.DeviceApi.DeviceData
         private IDeviceWithAuxCommands AuxCommandsProvider { get; }
 
         /// <summary>Gets the name of the camera.</summary>
-        public string DisplayName { get; }
+        public string DisplayName { get; set; }
 
         /// <summary>Gets the network address of the camera.</summary>
-        public string NetworkAddress { get; }
+        public string NetworkAddress { get; set; }
 
         /// <summary>Gets the service/user/administration credentials of the device.</summary>
-        public NetworkCredential Credentials { get; }
+        public NetworkCredential Credentials { get; set; }
 
         /// <summary>Gets the user level connection string.</summary>
-        public string ConnectionString { get; }
+        public string ConnectionString { get; set; }
 
         /// <summary>Gets the ID of the device.</summary>
         public Guid ID { get; }
@@ -185,7 +185,7 @@ namespace Ixdalin.Cctv.DeviceApi.DeviceData
         public int LogicalNumber { get; }
 
         /// <summary>Gets the input number of the camera.</summary>
-        public Int32 InputNumber { get; }
+        public Int32 InputNumber { get; set; }
 
         /// <summary>Gets the ID of the live stream.</summary>
         public Int32 CurrentLiveStream { get; }
@@ -194,66 +194,66 @@ namespace Ixdalin.Cctv.DeviceApi.DeviceData
         public Int32 ConfiguredStream { get; }
 
         /// <summary>Gets a value indicating whether if the camera has a dome.</summary>
-        public bool IsDome { get; }
+        public bool IsDome { get; set; }
 
         /// <summary>Gets the dome control protocol if the camera has a dome.</summary>
-        public string DomeProtocol { get; }
+        public string DomeProtocol { get; set; }
 
         /// <summary>Gets the port that can handle dome control commands.</summary>
-        public Int32 DomePort { get; }
+        public Int32 DomePort { get; set; }
 
         /// <summary>Gets the network address of the dome, if the camera is a attached dome camera.</summary>
-        public Int32 DomeAddress { get; }
+        public Int32 DomeAddress { get; set; }
 
         /// <summary>Gets the dome lease time in seconds. The aux functions IRIS_CLOSE, IRIS_OPEN, FOCUS_NEAR and FOCUS_FAR will automatically stop after more than the specified
         ///          time without any &quot;keep-alive&quot; command.</summary>
-        public int DomeLeaseTimeSeconds { get; }
+        public int DomeLeaseTimeSeconds { get; set; }
 
         /// <summary>Gets a value indicating whether the camera supports ROI.</summary>
-        public bool IsRoiEnabled { get; }
+        public bool IsRoiEnabled { get; set; }
 
         /// <summary>Gets a value indicating whether a panoramic lense is connected to camera.</summary>
-        public bool IsPanoramic { get; }
+        public bool IsPanoramic { get; set; }
 
         /// <summary>Gets the program ID.</summary>
-        public string ProgId { get; }
+        public string ProgId { get; set; }
 
         /// <summary>Gets the protocol.</summary>
-        public string Protocol { get; }
+        public string Protocol { get; set; }
 
         /// <summary>Gets a value indicating whether the camera supports UDP encryption.</summary>
-        public bool SupportsUDPEncryption { get; }
+        public bool SupportsUDPEncryption { get; set; }
 
         /// <summary>Gets a value indicating whether the camera type is LiveVideo compatible.</summary>
-        public bool IsVideoApiCompatible { get; }
+        public bool IsVideoApiCompatible { get; set; }
 
         /// <summary>Gets a value indicating whether the camera type is VSDK compatible.</summary>
-        public bool IsVideoSdkCompatible { get; }
+        public bool IsVideoSdkCompatible { get; set; }
 
         /// <summary>Gets a value indicating whether this instance is a Onvif camera.</summary>
-        public bool IsOnvifCamera { get; }
+        public bool IsOnvifCamera { get; set; }
 
         /// <summary>Gets a value indicating whether this instance is a Allegiant camera.</summary>
-        public bool IsAllegiantCamera { get; }
+        public bool IsAllegiantCamera { get; set; }
 
         /// <summary>Gets or sets a value indicating whether this instance is a DiBos camera.</summary>
         public bool IsDibosCamera { get; set; }
 
         /// <summary>Gets a value indicating whether it is possible to get a recorder for the camera.</summary>
-        public bool IsRecordingCamera { get; }
+        public bool IsRecordingCamera { get; set; }
 
         /// <summary>
         /// The device type of the camera that can be used by dynamicDecoder to find a decoderlayer
         /// </summary>
-        public string DeviceType { get; }
+        public string DeviceType { get; set; }
 
         /// <summary>
         /// Protocol used for communination
         /// </summary>
-        public StreamingProtocol StreamingProtocol { get; }
+        public StreamingProtocol StreamingProtocol { get; set; }
 
         /// <summary>Gets the proxy attached camera device data.</summary>
-        public IProxyAttachedCameraDeviceData ProxyAttachedCameraData { get; }
+        public IProxyAttachedCameraDeviceData ProxyAttachedCameraData { get; set; }
 
         /// <summary>
         /// Gets the predefined positions
@@ -280,6 +280,11 @@ namespace Ixdalin.Cctv.DeviceApi.DeviceData
 
                 return this.predefinedPositionsDictionary;
             }
+
+            set
+            {
+                this.predefinedPositionsDictionary = value;
+            }
         }
 
         /// <summary>
@@ -300,6 +305,11 @@ namespace Ixdalin.Cctv.DeviceApi.DeviceData
 
                 return this.auxCommandsDictionary;
             }
+
+            set
+            {
+                this.auxCommandsDictionary = value;
+            }
         }
 
         /// <summary>
@@ -318,6 +328,11 @@ namespace Ixdalin.Cctv.DeviceApi.DeviceData
                 }
 
                 return this.auxCommandsCollection;
+            }
+
+            set
+            {
+                this.auxCommandsCollection = value;
             }
         }
 

@@ -25,6 +25,7 @@ using Infragistics.Win.UltraWinTabControl;
 using Infragistics.Win.UltraWinTabs;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
+using Resources = Ixdalin.HostApplication.Gui.Resources;
 
 namespace Ixdalin.HostApplication.Api
 {

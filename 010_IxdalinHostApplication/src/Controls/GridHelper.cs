@@ -42,7 +42,11 @@ namespace Ixdalin.Controls.Toolkit
         /// </summary>
         public static void SetIntCol(UltraGrid grid, string key, int minValue, int maxValue)
         {
-            var column = GetCol(grid, key);
+            SetIntCol(GetCol(grid, key), minValue, maxValue);
+        }
+
+        public static void SetIntCol(UltraGridColumn column, int minValue, int maxValue)
+        {
             column.MaskInput = new string('n', maxValue.ToString().Length);
             column.MinValue = minValue;
             column.MaxValue = maxValue;

@@ -2,12 +2,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model;
 using ObjectRepository.Packages.RecordingSettings;
-using ObjectRepository.Vms.ObjectRepositoryAccessor;
-using ObjectRepository.Vms.ObjectRepositoryAccessor.Access;
-using ObjectRepository.Vms.ObjectRepositoryAccessor.AccessNotifier;
 using System.ComponentModel;
 using Ixdalin.IoCServiceProvider;
-using Ixdalin.Vms.Config.Client.Core;
 using Ixdalin.Vms.Config.DeviceFactory;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi;
 

@@ -16,6 +16,7 @@ namespace Ixdalin.Vms.Config.OnvifSetting
     using ObjectRepository.Packages.Vms;
     using Appearance = Infragistics.Win.Appearance;
     using AutoCompleteMode = Infragistics.Win.AutoCompleteMode;
+    using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
 
     /// <summary>
     /// Grid view for network cameras, with a Camera, an Audio and a Live Video group. The audio and

@@ -6,7 +6,6 @@ using Ixdalin.Vms.Client.OpClient.VideoComp;
 using Ixdalin.Vms.Client.Shared.StreamVisualization;
 using Ixdalin.Vms.Client.Shared.StreamVisualization.Panoramic;
 using Ixdalin.Vms.Config;
-using Ixdalin.Vms.Config.RecordingSettingForms;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model;
 using Ixdalin.Vms.Frontend.Shared.DomeProtocolProvider;
 using ObjectRepository;

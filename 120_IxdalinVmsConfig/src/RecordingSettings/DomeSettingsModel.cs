@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Ixdalin.Vms.Client.Shared.StreamVisualization;
-using Ixdalin.Vms.Config.DomeSettingsUserControls;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model;
 using Ixdalin.Vms.Shared.Dome.Services;

@@ -13,6 +13,7 @@ using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.RuntimeExtension;
 using Ixdalin.RuntimeExtension.Attributes;
+using Message = Ixdalin.RuntimeExtension.Message;
 using Ixdalin.Vms.Config.Controls;
 using Ixdalin.Vms.Config.Core;
 using Ixdalin.Vms.Config.DeviceTree.Api;
@@ -22,7 +23,6 @@ using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Accessor;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model;
 using Ixdalin.Vms.Frontend.Shared.DomeProtocolProvider;
-using ObjectRepository.Vms.ObjectRepositoryAccessor;
 
 namespace Ixdalin.Vms.Config.RecordingSettings
 {

@@ -7,6 +7,7 @@ using ObjectRepository.Packages;
 using ObjectRepository.Packages.RecordingSettings;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Vms;
+using ValueList = Infragistics.Win.ValueList;
 
 namespace Ixdalin.Vms.Config.RecordingSettings
 {

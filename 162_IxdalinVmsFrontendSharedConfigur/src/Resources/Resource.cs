@@ -25,6 +25,10 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.Resources
 
         public static string CODEC_H264MainLowLatency => ResourceManager.GetString(nameof(CODEC_H264MainLowLatency));
 
+        public static string OnvifProfileAutomatic => ResourceManager.GetString(nameof(OnvifProfileAutomatic));
+
+        public static string OnvifProfileBrowse => ResourceManager.GetString(nameof(OnvifProfileBrowse));
+
         public static string CODEC_Unknown => ResourceManager.GetString(nameof(CODEC_Unknown));
     }
 }

@@ -36,7 +36,11 @@ namespace ObjectRepository.Packages.Nvr
         Jpeg = 2,
         Rtsp = 4,
         /// <summary>The mode of an MJPEG camera behind the VSG, as the configuration client names it.</summary>
-        Vsg = Jpeg
+        Vsg = Jpeg,
+        /// <summary>The modes as the recording settings page (120) names them: through the VRM (line), direct with ONVIF profiles.</summary>
+        Vrm = Line,
+        Direct = Profile,
+        Onvif = Profile
     }
 
     /// <summary>

@@ -26,3 +26,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Config.NvrUIControls")]
 // The alarm page (090) copies the internal DefaultAlarmSettingItem and tells NVR content apart by the internal NVR types.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Config.AlarmConfiguration")]
+// The recording settings page (120) lists the cameras of the internal NVR types.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Config.RecordingSettings")]

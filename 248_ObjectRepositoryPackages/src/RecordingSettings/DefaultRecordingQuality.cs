@@ -51,5 +51,7 @@ namespace ObjectRepository.Packages.RecordingSettings {
         // Stream1 = recorded with the quality of stream 1.
         None = 32,
         Stream1 = 33,
+        /// <summary>"Recording quality" as the recording settings page (120) names it: the alarm quality that keeps the recording's.</summary>
+        UseRecordingQuality = RecordingQuality,
     }
 }

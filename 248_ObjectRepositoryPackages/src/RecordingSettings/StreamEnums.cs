@@ -42,8 +42,8 @@ namespace ObjectRepository.Packages.RecordingSettings
         StreamTwo,
         IFrame,
         IntPanic,
-        PRIMARY,
-        SECONDARY,
-        ALARM,
+        PRIMARY = Stream1,
+        SECONDARY = Stream2,
+        ALARM = 17,
     }
 }

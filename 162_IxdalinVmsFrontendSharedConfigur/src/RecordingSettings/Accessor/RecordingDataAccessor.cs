@@ -22,12 +22,6 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Accesso
         public ObjectBroker Broker { get; private set; }
     }
 
-    /// <summary>Holds the recording settings page's current model (shared by its setting models and controller).</summary>
-    public class RecordingModelAccessor
-    {
-        public RecordingDataModel Model { get; set; }
-    }
-
     /// <summary>A quality profile is in use when a camera or a scheduled setting of the model, or the configuration, uses it.</summary>
     public class CombinedQualityChecker : IQualityChecker
     {
@@ -206,6 +200,33 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Accesso
             if (camera != null)
             {
                 camera.Comment = comment;
+            }
+        }
+
+        /// <summary>A camera that is no longer a dome (or gets another protocol) loses its aux commands.</summary>
+        public void DeleteAuxCommands(Guid cameraId, bool isDome)
+        {
+            var camera = GetCameraDataObject(cameraId);
+            if (camera != null)
+            {
+                camera.AuxCommands.Clear();
+            }
+        }
+
+        /// <summary>The aux commands of a camera's new ONVIF profile, numbered from 1.</summary>
+        public void UpdateAuxCommands(Guid cameraId, IEnumerable<string> auxCommands)
+        {
+            var camera = GetCameraDataObject(cameraId);
+            if (camera == null)
+            {
+                return;
+            }
+
+            camera.AuxCommands.Clear();
+            int number = 1;
+            foreach (string command in auxCommands ?? new string[0])
+            {
+                camera.AuxCommands.Add(new AuxCommandDataObject { Number = number++, Name = command });
             }
         }
 

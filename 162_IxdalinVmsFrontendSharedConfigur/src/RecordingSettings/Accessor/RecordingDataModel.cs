@@ -100,6 +100,12 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Accesso
 
         public int MaxAllowedQualities() => MaxQualitiesPerEncoder;
 
+        /// <summary>The encoder families the cameras belong to, with their number of cameras (the scheduled settings dialog shows a family's plans).</summary>
+        public Dictionary<EncoderType, int> GetDeviceFamilyUsage()
+        {
+            return cameras.Where(c => c.Encoder?.EncoderType != null).GroupBy(c => c.Encoder.EncoderType).ToDictionary(g => g.Key, g => g.Count());
+        }
+
         /// <summary>
         /// The distinct profiles the camera's encoder would hold if the camera recorded by the given scheduled
         /// settings: every camera's stream qualities and the qualities its settings record with.
@@ -142,7 +148,7 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Accesso
         }
 
         /// <summary>The profiles the camera's encoder holds now (the stream's new profile is checked against them).</summary>
-        public List<QualityId> GetEncoderQualities(CameraData camera, int stream)
+        public List<QualityId> GetEncoderQualities(CameraData camera, RecordingStreamEnum stream)
         {
             return GetEncoderQualities(camera, camera.ScheduledSetting, camera.ScheduledSettingSecondary);
         }
@@ -204,8 +210,6 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Accesso
             {
                 case CameraPageSelection.All:
                     return true;
-                case CameraPageSelection.LocalStorageAndVrmCameras:
-                    return camera.SelectionType == CameraPageSelection.Local || camera.SelectionType == CameraPageSelection.Vrm;
                 default:
                     return camera.SelectionType == selection;
             }

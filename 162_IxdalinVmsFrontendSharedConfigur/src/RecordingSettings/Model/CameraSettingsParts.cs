@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using Ixdalin.Cctv.DeviceApi;
+using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.Resources;
 using ObjectRepository.Packages.RecordingSettings;
 
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model
@@ -13,6 +16,19 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model
         public int PtzAddress { get; set; }
 
         public string Protocol { get; set; }
+
+        public int LeaseTime { get; set; }
+
+        /// <summary>Whether the dome may be wired to the encoder's serial ports, and how many it has.</summary>
+        public bool AllowComPorts { get; set; }
+
+        public int NumberOfPorts { get; set; }
+
+        public Dictionary<int, string> AuxCommandsDictionary { get; } = new Dictionary<int, string>();
+
+        public List<IAuxCommand> AuxCommandsCollection { get; } = new List<IAuxCommand>();
+
+        public Dictionary<int, string> PredefinedPositionsDictionary { get; } = new Dictionary<int, string>();
     }
 
     /// <summary>A camera's place in the logical tree.</summary>
@@ -33,9 +49,11 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model
     /// <summary>The proxy camera (of a streaming gateway) a camera is attached to.</summary>
     public class AttachedProxyData
     {
-        public Guid ProxyDataObjectId { get; set; }
+        public CameraData ProxyCameraData { get; set; }
 
-        public string ProxyName { get; set; }
+        public bool IsOnvifCamera { get; set; }
+
+        public bool IsBvipCamera { get; set; }
     }
 
     /// <summary>The stream a camera shows live.</summary>
@@ -43,6 +61,11 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model
     {
         public LiveStreamData()
             : this(LiveStreamEnum.Stream1, string.Empty)
+        {
+        }
+
+        public LiveStreamData(LiveStreamEnum stream)
+            : this(stream, stream.ToString())
         {
         }
 
@@ -63,24 +86,53 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model
         public override string ToString() => DisplayName;
     }
 
+    /// <summary>A profile entry of the ONVIF profile lists: a camera's profile, "automatic" or the "browse..." action.</summary>
+    public enum OnvifProfileDataEnum
+    {
+        Normal,
+        Automatic,
+        Browse
+    }
+
     /// <summary>An ONVIF media profile of a camera (its token and name).</summary>
-    public class OnvifProfileData : IHasDisplayName, IComparable<OnvifProfileData>
+    public class OnvifProfileData : IHasDisplayName
     {
         public OnvifProfileData(string profileToken, string displayName)
         {
             ProfileToken = profileToken;
             DisplayName = displayName;
+            TokenKind = OnvifProfileDataEnum.Normal;
+            AuxCommands = new List<string>();
         }
+
+        public OnvifProfileData(OnvifProfileDataEnum tokenKind)
+            : this(null, tokenKind == OnvifProfileDataEnum.Browse ? Resource.OnvifProfileBrowse : Resource.OnvifProfileAutomatic)
+        {
+            TokenKind = tokenKind;
+        }
+
+        public OnvifProfileDataEnum TokenKind { get; private set; }
 
         public string ProfileToken { get; private set; }
 
         public string DisplayName { get; private set; }
 
-        public int CompareTo(OnvifProfileData other) => string.Compare(DisplayName, other?.DisplayName, StringComparison.CurrentCulture);
+        public bool IsMulticast { get; set; }
 
-        public override bool Equals(object obj) => obj is OnvifProfileData other && other.ProfileToken == ProfileToken;
+        public IEnumerable<string> AuxCommands { get; set; }
 
-        public override int GetHashCode() => ProfileToken?.GetHashCode() ?? 0;
+        /// <summary>Automatic first, then the profiles by name, browse last.</summary>
+        public static int CompareTo(OnvifProfileData a, OnvifProfileData b)
+        {
+            int kind = Order(a.TokenKind).CompareTo(Order(b.TokenKind));
+            return kind != 0 ? kind : string.Compare(a.DisplayName, b.DisplayName, StringComparison.CurrentCulture);
+        }
+
+        private static int Order(OnvifProfileDataEnum kind) => kind == OnvifProfileDataEnum.Automatic ? 0 : kind == OnvifProfileDataEnum.Normal ? 1 : 2;
+
+        public override bool Equals(object obj) => obj is OnvifProfileData other && other.TokenKind == TokenKind && other.ProfileToken == ProfileToken;
+
+        public override int GetHashCode() => ProfileToken?.GetHashCode() ?? (int)TokenKind;
 
         public override string ToString() => DisplayName;
     }

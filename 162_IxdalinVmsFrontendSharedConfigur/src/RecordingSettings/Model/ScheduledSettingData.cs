@@ -15,7 +15,10 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model
             DisplayName = schedule.DisplayName;
             OrderBy = schedule.OrderBy;
             DisplayColor = schedule.DisplayColor;
+            HasTimeIntervals = schedule.HasTimeIntervals();
         }
+
+        public bool HasTimeIntervals { get; private set; }
 
         public Guid DataObjectId { get; private set; }
 
