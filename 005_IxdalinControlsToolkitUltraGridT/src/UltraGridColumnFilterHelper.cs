@@ -56,11 +56,11 @@ namespace Ixdalin.Controls.Toolkit.UltraGridTools
             ColumnFilterChanged?.Invoke(this, new ColumnFilterChangedEventArgs(columnKey));
         }
 
+        /// <summary>Clears the column filters (the page clears its own filter itself; AllFiltersCleared is the menu's).</summary>
         public void ClearAllFilters()
         {
             filters.Clear();
             Apply();
-            AllFiltersCleared?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Filters again after the rows changed.</summary>
@@ -87,7 +87,11 @@ namespace Ixdalin.Controls.Toolkit.UltraGridTools
 
             if (IsFiltered || isGloballyFiltered())
             {
-                menu.MenuItems.Add(new MenuItem(Text("ClearAllFilters"), (s, e) => ClearAllFilters()));
+                menu.MenuItems.Add(new MenuItem(Text("ClearAllFilters"), (s, e) =>
+                {
+                    ClearAllFilters();
+                    AllFiltersCleared?.Invoke(this, EventArgs.Empty);
+                }));
             }
 
             return menu;
