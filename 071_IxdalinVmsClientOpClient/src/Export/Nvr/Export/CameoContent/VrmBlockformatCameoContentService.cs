@@ -7,6 +7,7 @@ using Ixdalin.Vms.Client.OpClient.Nvr.Content;
 using Ixdalin.Vms.Client.OpClient.Nvr.Export.Content;
 using Ixdalin.Vms.Shared.BvipArchiveAccess;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
+using ICameoDisplayable = Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables.ICameoDisplayable;
 
 namespace Ixdalin.Vms.Client.OpClient.Export.Nvr.Export.CameoContent
 {
