@@ -15,7 +15,7 @@ namespace Ixdalin.Cctv.VideoApi.Imp
     {
         public IDisposable GetConnected(ConnectingData connectingData, ConnectionFeedback connectionFeedback)
         {
-            connectionFeedback.Failed?.Invoke(this, new ConnectionFailedEventArgs(ConnectionFailedReason.ConnectionTargetNotReachable));
+            connectionFeedback.Failed?.Invoke(this, new ConnectionFailedEventArgs(ConnectionFailedReason.ConnectionTargetNotReachable, connectingData));
             return new Pending();
         }
 

@@ -80,12 +80,16 @@ namespace Ixdalin.Cctv.VideoApi.Device
 
     public class ConnectionFailedEventArgs : EventArgs
     {
-        public ConnectionFailedEventArgs(ConnectionFailedReason reason)
+        public ConnectionFailedEventArgs(ConnectionFailedReason reason, ConnectingData connectingData = null)
         {
             Reason = reason;
+            ConnectingData = connectingData;
         }
 
         public ConnectionFailedReason Reason { get; }
+
+        /// <summary>The connection that failed (120 logs its connection string).</summary>
+        public ConnectingData ConnectingData { get; }
     }
 
     /// <summary>Finds a connected device's component of a number by its skill.</summary>

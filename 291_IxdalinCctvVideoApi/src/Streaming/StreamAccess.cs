@@ -43,10 +43,14 @@ namespace Ixdalin.Cctv.VideoApi.Streaming
     {
     }
 
+    /// <summary>The encoder stream a stream is taken from (084 names them One/Two, 120 Primary/Secondary/TertiaryStream).</summary>
     public enum EncoderNumber
     {
         One = 1,
         Two = 2,
+        PrimaryStream = One,
+        SecondaryStream = Two,
+        TertiaryStream = 3,
     }
 
     public interface IStreamStyleDataFactory
