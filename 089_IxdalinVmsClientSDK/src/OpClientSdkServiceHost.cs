@@ -15,7 +15,6 @@ namespace Ixdalin.Vms.ClientSDK
     using Ixdalin.Vms.Shared.WcfServiceHost;
     using ObjectRepository;
     using Ixdalin.Vms.Client.OpClient.Playback.TimelineService;
-    using Ixdalin.Vms.Shared.WebServices.Contracts.Server;
 
     /// <summary>
     /// Implementation of IServiceHostMgr.

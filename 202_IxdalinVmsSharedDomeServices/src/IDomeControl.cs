@@ -20,7 +20,7 @@ namespace Ixdalin.Vms.Shared.Dome.Services
     }
 
     /// <summary>The dome service of one kind of camera (DiBos, VideoSDK, ...).</summary>
-    public abstract class AbstractDomeService
+    public abstract class AbstractDomeService : IDomeService
     {
         protected readonly IUserPermissions permissions;
 

@@ -25,6 +25,9 @@ namespace Ixdalin.Vms.Shared.LogbookWriter
 
         /// <summary>A camera that was shown was closed (replaced or hidden).</summary>
         void CloseCamera(CameraItem camera);
+
+        /// <summary>The operator ran the scriptlet (its server, its id, its method "Class.Function").</summary>
+        void ExecuteScript(Guid serverId, Guid scriptletId, string scriptName);
     }
 
     /// <summary>A camera as the logbook names it: its server and its id.</summary>

@@ -32,6 +32,7 @@ namespace Ixdalin.Tests.OpClientGeneral
         public void RelayOpen(RelayItem relay) { }
         public void RelayClose(RelayItem relay) { }
         public void Logon(Guid serverId, string computerName) { }
+        public void ExecuteScript(Guid serverId, Guid scriptletId, string scriptName) { }
     }
 
     /// <summary>The camera logbook entries of the general controller (064) as 243's ComponentWiring (General.xml) makes it.</summary>

@@ -31,6 +31,7 @@ namespace Ixdalin.Tests.OpClientTools
         public bool SetDeviceState<T>(InstanceId instanceId, T value, Func<T, TypedState> toState) { Switched = ((OnOffState)toState(value).StateValue).Value; return true; }
         public void PtzAction(CameraItem camera, string securityContext) { }
         public void Logon(Guid serverId, string computerName) { }
+        public void ExecuteScript(Guid serverId, Guid scriptletId, string scriptName) { }
         public void CallupCamera(CameraItem camera) { }
         public void CloseCamera(CameraItem camera) { }
         public void RelayOpen(RelayItem relay) { Logged = "open"; Done.Set(); }

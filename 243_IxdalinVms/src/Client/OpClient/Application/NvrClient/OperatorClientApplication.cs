@@ -54,7 +54,8 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
         /// <summary>
         /// After the log-on's wiring is pushed, makes the objects of the component wiring that work only through the
         /// events they subscribe to: the connector that takes the servers' alarms into the client's alarm service, the
-        /// alarm list's controllers and the general controllers (camera logbook entries, always maximized, camera visibility).
+        /// alarm list's controllers, the general controllers (camera logbook entries, always maximized, camera visibility)
+        /// and the runner of the workstation's startup scriptlet.
         /// </summary>
         protected override void Authenticated()
         {
@@ -65,6 +66,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
             ServiceProvider.GetObject<object>("CameraAccessLogController");
             ServiceProvider.GetObject<object>("AlwaysMaximizedHandler");
             ServiceProvider.GetObject<object>("CameraVisibilityTracker");
+            ServiceProvider.GetObject<object>("ExecuteScriptOnAppStarted");
         }
 
         /// <summary>
