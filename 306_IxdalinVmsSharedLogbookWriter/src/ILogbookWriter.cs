@@ -28,6 +28,9 @@ namespace Ixdalin.Vms.Shared.LogbookWriter
 
         /// <summary>The operator ran the scriptlet (its server, its id, its method "Class.Function").</summary>
         void ExecuteScript(Guid serverId, Guid scriptletId, string scriptName);
+
+        /// <summary>The operator changed the camera's reference image (the text says how).</summary>
+        void SetReferenceImage(CameraItem camera, string text);
     }
 
     /// <summary>A camera as the logbook names it: its server and its id.</summary>

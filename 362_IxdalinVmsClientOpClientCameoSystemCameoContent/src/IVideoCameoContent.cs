@@ -5,9 +5,12 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent
 
     using Ixdalin.Cctv.DeviceApi;
 
-    /// <summary>A video stream connected to a video content.</summary>
-    public interface IVideoCameoContentStream : ICameoContentStream
+    /// <summary>A video stream connected to a video content: it reports its streams once they are open, or why none is.</summary>
+    public interface IVideoCameoContentStream : ICameoContentStream, IDisposable
     {
+        event EventHandler<StreamAvailableEventArgs> Available;
+
+        event EventHandler<StreamNotAvailableEventArgs> NotAvailable;
     }
 
     /// <summary>A content showing the video of a camera.</summary>

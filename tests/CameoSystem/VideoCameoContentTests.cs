@@ -56,7 +56,12 @@ namespace Ixdalin.Tests.CameoSystem
             public ICameoContent CreateCameoContent(ICameoDisplayable d) => new Content(d.Extract<ICamera>(), d, zoom);
         }
 
-        private class Stream : IVideoCameoContentStream { }
+        private class Stream : IVideoCameoContentStream
+        {
+            public event EventHandler<StreamAvailableEventArgs> Available { add { } remove { } }
+            public event EventHandler<StreamNotAvailableEventArgs> NotAvailable { add { } remove { } }
+            public void Dispose() { }
+        }
 
         private static VcsCameraDataObject Camera(LiveStreamEnum liveStream)
         {

@@ -33,6 +33,7 @@ namespace Ixdalin.Tests.OpClientGeneral
         public void RelayClose(RelayItem relay) { }
         public void Logon(Guid serverId, string computerName) { }
         public void ExecuteScript(Guid serverId, Guid scriptletId, string scriptName) { }
+        public void SetReferenceImage(CameraItem camera, string text) { }
     }
 
     /// <summary>The camera logbook entries of the general controller (064) as 243's ComponentWiring (General.xml) makes it.</summary>

@@ -32,6 +32,7 @@ namespace Ixdalin.Tests.OpClientTools
         public void PtzAction(CameraItem camera, string securityContext) { }
         public void Logon(Guid serverId, string computerName) { }
         public void ExecuteScript(Guid serverId, Guid scriptletId, string scriptName) { }
+        public void SetReferenceImage(CameraItem camera, string text) { }
         public void CallupCamera(CameraItem camera) { }
         public void CloseCamera(CameraItem camera) { }
         public void RelayOpen(RelayItem relay) { Logged = "open"; Done.Set(); }

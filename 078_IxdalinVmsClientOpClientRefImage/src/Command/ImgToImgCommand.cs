@@ -1,7 +1,6 @@
 using System;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.VideoApi.Utility;
-using Ixdalin.Controls.Toolkit.Provider;
 using Ixdalin.HostApplication.Api.Commands;
 using Ixdalin.Infrastructure.ArgumentGuard;
 using Ixdalin.Vms.Client.OpClient.RefImage.Content;

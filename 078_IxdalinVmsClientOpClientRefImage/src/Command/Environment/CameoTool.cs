@@ -1,5 +1,4 @@
 using Ixdalin.Cctv.DeviceApi;
-using Ixdalin.Cctv.ObjectRepository.Api;
 using Ixdalin.Cctv.VideoApi.Utility;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.HostApplication.Gui.Tools;

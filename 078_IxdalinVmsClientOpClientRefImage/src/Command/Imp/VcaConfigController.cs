@@ -1,6 +1,5 @@
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Vms.Client.OpClient.RefImage.Content;
-using Ixdalin.Vms.Client.OpClient.RefImage.Tools;
 using Ixdalin.Vms.Client.OpClient.RefImage.View;
 
 namespace Ixdalin.Vms.Client.OpClient.RefImage.Command.Imp

@@ -142,13 +142,13 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.View.Imp
             // A parent device that is not an encoder counts as Unknown and yields false. The test
             // lists exclusions, so any platform value other than Unknown, CPP4, CPP4Ultra and CPP5
             // selects the CPP6/7 wording.
-            var platform = (vcsCamera.ParentDevice as VcsEncoderDeviceDataObject)?.Platform ?? DevicePlatformEnum.Unknown;
+            var platform = (vcsCamera.ParentDevice as VcsEncoderDeviceDataObject)?.Platform ?? DevicePlatformEnum.None;
 
             //Check if platform is CPP6, CPP7
-            return (platform != DevicePlatformEnum.Unknown
-                    && platform != DevicePlatformEnum.CPP4
-                    && platform != DevicePlatformEnum.CPP4Ultra
-                    && platform != DevicePlatformEnum.CPP5);
+            return (platform != DevicePlatformEnum.None
+                    && platform != DevicePlatformEnum.Cpp4
+                    && platform != DevicePlatformEnum.CppEnc
+                    && platform != DevicePlatformEnum.Cpp5);
         }
         #endregion
 

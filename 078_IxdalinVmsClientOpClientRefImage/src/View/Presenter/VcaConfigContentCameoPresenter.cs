@@ -53,7 +53,7 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.View.Presenter {
         } else if (state == VcaConfigStates.vcaConfigPluginAttached) {
           // Unsubscribes first, so further state changes from this config do nothing.
           UnSubscribeVcaConfigurationStateChanged(source);
-          source.DisplayMode = this.mode;
+          source.DisplayMode = (VcaDisplayModes)this.mode;
           VcaConfigData configData = new VcaConfigDataClass();
           configData.Buffer = content;
           source.Configuration = configData;

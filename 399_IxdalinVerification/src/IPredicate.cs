@@ -1,0 +1,8 @@
+namespace Ixdalin.Verification
+{
+    /// <summary>A condition on an object (a camera, a pane, ...).</summary>
+    public interface IPredicate<T>
+    {
+        bool Evaluate(T context);
+    }
+}
