@@ -140,7 +140,7 @@ namespace Ixdalin.Tests.ReferenceImage
                     {
                         timer.Stop();
                         shown = target?.Image.Size ?? Size.Empty;
-                        foreach (Form form in Application.OpenForms.Cast<Form>().ToArray()) form.Close();
+                        foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToArray()) form.Close();
                     }
                 };
                 timer.Start();
