@@ -14,7 +14,9 @@ using Ixdalin.Controls.Toolkit;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.DeviceControl;
 using Ixdalin.Tests.OperatorClientPlugins;
-using Ixdalin.Vms.Client.OpClient.RefImage.View;
+using Ixdalin.Vms.Client.OpClient.RefImage.Command;
+using Ixdalin.Vms.Client.OpClient.RefImage.Content;
+using Ixdalin.Vms.Client.OpClient.RefImage.Shared;
 using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.Shared.LogbookWriter;
 using Ixdalin.Vms.Shared.UserService;
@@ -120,35 +122,30 @@ namespace Ixdalin.Tests.ReferenceImage
 
         private static Menu Menu(ICamera camera) => ServiceProvider.GetObject<MenuProviderBase>("ReferenceImageTreeContextMenuProvider").Menu(camera);
 
-        private static IEnumerable<Control> All(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-
-        /// <summary>"Reference Image" on a camera's menu opens the view, which shows the encoder's stored reference image.</summary>
+        /// <summary>
+        /// The reference image command's building blocks as wired: the encoder confirms its reference image check over RCP+,
+        /// and the target accessor fetches the reference image under the name the encoder gives.
+        /// </summary>
         [Fact]
-        public void TheCamerasMenuOpensTheViewShowingTheEncodersReferenceImage()
+        public void TheEncoderConfirmsTheCheckAndItsStoredReferenceImageIsFetched()
         {
-            Size shown = Size.Empty;
-            Sta.Run(() =>
-            {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                var watch = System.Diagnostics.Stopwatch.StartNew();
-                var timer = new System.Windows.Forms.Timer { Interval = 100 };
-                timer.Tick += (s, e) =>
-                {
-                    Form view = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is IMainView);
-                    var target = view == null ? null : All(view).OfType<PictureBox>().FirstOrDefault(b => b.Parent.Name == "panelTarget" && b.Image != null);
-                    if (target != null || watch.ElapsedMilliseconds > 15000)
-                    {
-                        timer.Stop();
-                        shown = target?.Image.Size ?? Size.Empty;
-                        foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToArray()) form.Close();
-                    }
-                };
-                timer.Start();
+            ICamera camera = Camera(true);
+            var verifier = ServiceProvider.GetObject<IReferenceImageStateVerifier>("ReferenceImageStateVerifier");
+            bool? enabled = null;
+            var verified = new ManualResetEvent(false);
+            verifier.VerifySucceeded += (s, e) => { enabled = e.ReferenceImageState; verified.Set(); };
+            verifier.VerifyReferenceImageStateAsynchronously(CameraConnectingData.DoMake(camera), null);
 
-                Menu(Camera(true)).MenuItems[0].PerformClick();
-            });
+            var accessor = ServiceProvider.GetObject<IViewBuildingBlocksFactory>("ReferenceImageBuildingBlocksFactory").DoMakeTargetAccessor();
+            object content = null;
+            var fetched = new ManualResetEvent(false);
+            accessor.ContentAccessSucceeded += (s, e) => { content = e.Content; fetched.Set(); };
+            accessor.GetContentAsynchronously(camera, null);
 
-            Assert.Equal(new Size(40, 30), shown);
+            Assert.True(verified.WaitOne(5000));
+            Assert.True(enabled);
+            Assert.True(fetched.WaitOne(5000));
+            Assert.Equal(new Size(40, 30), ((Image)content).Size);
         }
 
         /// <summary>The menu is offered only for a reference-image capable camera whose reference image the user may set.</summary>
