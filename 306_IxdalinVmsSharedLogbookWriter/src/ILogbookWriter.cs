@@ -25,6 +25,12 @@ namespace Ixdalin.Vms.Shared.LogbookWriter
 
         /// <summary>A camera that was shown was closed (replaced or hidden).</summary>
         void CloseCamera(CameraItem camera);
+
+        /// <summary>The operator ran the scriptlet (its server, its id, its method "Class.Function").</summary>
+        void ExecuteScript(Guid serverId, Guid scriptletId, string scriptName);
+
+        /// <summary>The operator changed the camera's reference image (the text says how).</summary>
+        void SetReferenceImage(CameraItem camera, string text);
     }
 
     /// <summary>A camera as the logbook names it: its server and its id.</summary>
