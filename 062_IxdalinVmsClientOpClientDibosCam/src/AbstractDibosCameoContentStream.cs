@@ -37,6 +37,12 @@ namespace Ixdalin.Vms.Client.OpClient.Dibos.CameoContent
 
         public DibosStreamAvailability Availability { get; protected set; } = DibosStreamAvailability.Unknown;
 
+#pragma warning disable CS0067 // a DiBos stream's availability is read from Availability by its content; nothing raises these
+        public event EventHandler<StreamAvailableEventArgs> Available;
+
+        public event EventHandler<StreamNotAvailableEventArgs> NotAvailable;
+#pragma warning restore CS0067
+
         protected object SyncRoot { get; } = new object();
 
         protected bool IsDisposed { get; private set; }
