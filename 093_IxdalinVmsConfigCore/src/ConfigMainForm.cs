@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using ObjectRepository.Vms;
 
 namespace Ixdalin.Vms.Config.Core
 {
     /// <summary>
     /// The configuration client's main window: one tab button per published page, the active
-    /// page's toolbar with Save and Undo, and the active page below.
+    /// page's toolbar with Save and Undo, the Activate button, and the active page below.
     /// </summary>
     public class ConfigMainForm : Form
     {
@@ -16,6 +17,7 @@ namespace Ixdalin.Vms.Config.Core
         private readonly Dictionary<string, ConfigurationControl> pages = new Dictionary<string, ConfigurationControl>();
         private ConfigurationControl activePage;
         private ConfigTabUltraButton activeButton;
+        private readonly Tool activateTool;
 
         public ConfigMainForm(string title, IEnumerable<ConfigurationControl> configurationControls)
         {
@@ -25,6 +27,7 @@ namespace Ixdalin.Vms.Config.Core
             Controls.Add(pagePanel);
             Controls.Add(toolbar);
             Controls.Add(tabPanel);
+            activateTool = new Tool(Resources.Activate, null, delegate { ActivateConfiguration(); });
             foreach (ConfigurationControl ctrl in configurationControls)
             {
                 string key = pages.Count.ToString();
@@ -54,9 +57,32 @@ namespace Ixdalin.Vms.Config.Core
             get { return activePage; }
         }
 
+        /// <summary>
+        /// Saves the active page's changes as the page asks (RequestSaveData), makes the saved configuration the
+        /// current one under the logged-on user and tells every page. False when the page's changes were kept unsaved.
+        /// </summary>
+        public bool ActivateConfiguration()
+        {
+            if (activePage != null && !activePage.RequestSaveData())
+            {
+                return false;
+            }
+            string user = ObjectRepositoryAccess.RepositoryService.Username;
+            ObjectRepositoryAccess.SetCurrentConfig(user, ObjectRepositoryAccess.RemoteVersion);
+            ObjectRepositoryAccess.ResetActivationRequest(user);
+            foreach (ConfigurationControl page in pages.Values)
+            {
+                page.ConfigActivationFinished();
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The window closes once the active page's changes are saved or dropped as the page asks and the page lets go.
+        /// </summary>
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            if (activePage != null && !activePage.DeActivate(true))
+            if (activePage != null && (!activePage.RequestSaveData() || !activePage.DeActivate(true)))
             {
                 e.Cancel = true;
             }
@@ -95,6 +121,7 @@ namespace Ixdalin.Vms.Config.Core
             toolbar.Items.Add(new ToolStripSeparator());
             toolbar.Items.Add(activePage.AcceptTool.Button);
             toolbar.Items.Add(activePage.CancelTool.Button);
+            toolbar.Items.Add(activateTool.Button);
             if (activePage.FilterTextBox.Enabled)
             {
                 toolbar.Items.Add(new ToolStripControlHost(activePage.FilterTextBox));

@@ -313,11 +313,11 @@ namespace Ixdalin.Vms.Config.Core
         }
 
         /// <summary>
-        /// Asks the page to save its pending changes; false when they were not saved.
+        /// Asks the page to save its pending changes (AskAndSaveOrCancel); false when they were kept unsaved.
         /// </summary>
         public virtual bool RequestSaveData()
         {
-            return true;
+            return AskAndSaveOrCancel();
         }
     }
 }

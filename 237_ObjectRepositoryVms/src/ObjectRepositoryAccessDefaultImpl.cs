@@ -209,7 +209,7 @@ namespace ObjectRepository.Vms
 		
 		public void BackupAndEncryptDatabase()
 		{
-            if (localDatabaseManager.StorageManager.ConnectionString == string.Empty)
+            if (localDatabaseManager == null || localDatabaseManager.StorageManager.ConnectionString == string.Empty)
             {
                 return;
             }
