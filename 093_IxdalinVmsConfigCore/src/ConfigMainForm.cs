@@ -18,6 +18,7 @@ namespace Ixdalin.Vms.Config.Core
         private ConfigurationControl activePage;
         private ConfigTabUltraButton activeButton;
         private readonly Tool activateTool;
+        private readonly HashSet<ConfigurationControl> loadedPages = new HashSet<ConfigurationControl>();
 
         public ConfigMainForm(string title, IEnumerable<ConfigurationControl> configurationControls)
         {
@@ -59,7 +60,8 @@ namespace Ixdalin.Vms.Config.Core
 
         /// <summary>
         /// Saves the active page's changes as the page asks (RequestSaveData), makes the saved configuration the
-        /// current one under the logged-on user and tells every page. False when the page's changes were kept unsaved.
+        /// current one under the logged-on user and tells every page that has been shown (a page sets itself up when it
+        /// is loaded, e.g. 090's event tree). False when the page's changes were kept unsaved.
         /// </summary>
         public bool ActivateConfiguration()
         {
@@ -72,7 +74,10 @@ namespace Ixdalin.Vms.Config.Core
             ObjectRepositoryAccess.ResetActivationRequest(user);
             foreach (ConfigurationControl page in pages.Values)
             {
-                page.ConfigActivationFinished();
+                if (loadedPages.Contains(page))
+                {
+                    page.ConfigActivationFinished();
+                }
             }
             return true;
         }
@@ -130,6 +135,7 @@ namespace Ixdalin.Vms.Config.Core
             pagePanel.Controls.Clear();
             activePage.Dock = DockStyle.Fill;
             pagePanel.Controls.Add(activePage);
+            loadedPages.Add(activePage);
             activePage.Activate(lastPage);
         }
     }

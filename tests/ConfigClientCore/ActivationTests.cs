@@ -32,7 +32,7 @@ namespace Ixdalin.Tests.ConfigClientCore
         }
 
         [Fact]
-        public void Activate_makes_the_saved_configuration_current_under_the_user_and_tells_every_page()
+        public void Activate_makes_the_saved_configuration_current_under_the_user_and_tells_each_page_shown()
         {
             Run((form, pages) =>
             {
@@ -44,7 +44,7 @@ namespace Ixdalin.Tests.ConfigClientCore
                 Assert.Equal(saved, CurrentConfig(c => c.Version));
                 Assert.NotEqual(before, CurrentConfig(c => c.ActivationId));
                 Assert.Equal("anna", CurrentConfig(c => c.User));
-                Assert.Equal(new[] { 1, 1 }, pages.Select(p => p.Told));
+                Assert.Equal(new[] { 1, 0 }, pages.Select(p => p.Told));
                 Assert.Equal("Harbour", ObjectRepositoryAccess.Current[typeof(UnmonitoredSiteDataObject)].Cast<UnmonitoredSiteDataObject>().Single().DisplayName);
             });
         }
