@@ -22,6 +22,10 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
                 case Core.AuthApplicationType.OperatorClient:
                     return AuthApplicationType.OperatorClient;
                 case Core.AuthApplicationType.ManagementClient:
+                // The configuration client (153's service clients) and the wizard (134) are management clients;
+                // the service contract has no type of their own.
+                case Core.AuthApplicationType.ConfigClient:
+                case Core.AuthApplicationType.ConfigWizard:
                     return AuthApplicationType.ManagementClient;
                 case Core.AuthApplicationType.InternalService:
                     return AuthApplicationType.InternalService;
