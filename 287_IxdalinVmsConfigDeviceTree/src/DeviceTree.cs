@@ -12,8 +12,12 @@ namespace Ixdalin.Vms.Config.DeviceTree
     /// </summary>
     public class DeviceTree
     {
-        /// <summary>The root node, under which the extensions add their nodes and which the device tree page shows.</summary>
-        public static DeviceTreeNode Root { get; set; } = new DeviceTreeStructureNode("Devices", null);
+        /// <summary>
+        /// The root node, under which the extensions add their nodes and which the device tree page shows; it shows the
+        /// intrusion panels' root object, on which 102 hangs its editor and menu.
+        /// </summary>
+        public static DeviceTreeNode Root { get; set; } = new DeviceTreeStructureNode("Devices", null,
+            new[] { typeof(ObjectRepository.Packages.OtherDevices.IntrusionPanel.IntrusionPanelDevicesRootDataObject) });
 
         /// <summary>Raised when the state of an object shown in the tree changed, so its node is drawn anew.</summary>
         public static event Action<DataObject> OnNodeStateChanged;

@@ -101,7 +101,9 @@ namespace Ixdalin.Tests.ConfigClientIntrusionPanel
                         var loader = new XmlBatchLoader();
                         loader.Load(list);
 
-                        var root = broker.GetFirst<IntrusionPanelDevicesRootDataObject>();
+                        // The root object as P4's device tree page gets it: among the children of the tree's root.
+                        var root = new Ixdalin.Vms.Config.DeviceTree.DeviceTreeChildrenProvider(broker)
+                            .Children(Ixdalin.Vms.Config.DeviceTree.DeviceTree.Root).OfType<IntrusionPanelDevicesRootDataObject>().Single();
                         WhenShown("AddIntrusionPanelDialog", dialog =>
                         {
                             Find<TextBox>(dialog, "networkAddressTextBox").Text = "127.0.0.1";
