@@ -73,7 +73,7 @@ namespace Ixdalin.Tests.WcfServices
             }
         }
 
-        [Fact(Skip = "Open fault: the relay test hangs the test host under Mono since the seventh stop (README)")]
+        [Fact]
         public void TheRelayStoresAUsersFileThatTheServiceReadsBackAndPassesTheServicesFaultOn()
         {
             string userId = Guid.NewGuid().ToString();

@@ -118,6 +118,11 @@ namespace System.Windows.Controls
     public class Image : FrameworkElement
     {
     }
+
+    // Base type of 069's map viewport control.
+    public class UserControl : ContentControl
+    {
+    }
 }
 
 namespace System.Windows.Data
