@@ -5,13 +5,14 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService
 
     using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
     using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables;
+    using Ixdalin.Vms.Client.Shared.StreamVisualization;
     using Ixdalin.Vms.Client.Shared.StreamVisualization.Panoramic;
 
     /// <summary>
     /// One image pane of a cameo space: it shows the content made for its displayable, carries the pane's tools
     /// (close, maximize, playback, audio, recording, sequence, additional data) and the state image of its content.
     /// </summary>
-    public interface ICameo
+    public interface ICameo : IVisualContainer
     {
         Guid ID { get; }
 
@@ -50,9 +51,6 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService
         ICameoTool SequenceTool { get; }
 
         ICameoTool AdditionalDataTool { get; }
-
-        /// <summary>Converts a point in screen coordinates into the pane's coordinates.</summary>
-        Point GetPointToClient(Point point);
 
         /// <summary>Closes the content: the pane becomes empty.</summary>
         void Close();

@@ -17,6 +17,9 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent
     {
         /// <summary>The object drawn at a point in the pane's coordinates, if any.</summary>
         bool TryGetObjectAtPosition(Point location, out InstanceId objectId);
+
+        /// <summary>The device drawn at a point in the pane's coordinates, if any.</summary>
+        bool TryGetDeviceAtPosition(Point location, out InstanceId deviceId);
     }
 
     public static class CameoContentExtensions

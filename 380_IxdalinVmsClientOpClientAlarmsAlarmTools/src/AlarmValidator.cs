@@ -1,4 +1,5 @@
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
+using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
 
 namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmTools
 {
@@ -15,6 +16,19 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmTools
         public static bool HasInstantPlaybackCameo(IAlarmItem alarm)
         {
             return false;
+        }
+
+        /// <summary>An active alarm with no state change under way may be accepted (the server's rule).</summary>
+        public static bool CanAcceptSelected(IAlarmItem alarm, IAlarmStateController alarmStateController)
+        {
+            return alarm.State == AlarmState.Active && !alarmStateController.IsPendingStateChange(alarm);
+        }
+
+        /// <summary>An active, accepted or in-workflow alarm with no state change under way may be cleared (the server's rule).</summary>
+        public static bool CanClearSelected(IAlarmItem alarm, IAlarmStateController alarmStateController)
+        {
+            return (alarm.State == AlarmState.Active || alarm.State == AlarmState.Accepted || alarm.State == AlarmState.Workflow)
+                && !alarmStateController.IsPendingStateChange(alarm);
         }
     }
 }

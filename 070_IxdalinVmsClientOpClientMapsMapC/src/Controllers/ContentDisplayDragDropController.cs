@@ -5,7 +5,6 @@ using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContentContainer;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.DragAndDrop.DragAndDropFormats;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Infrastructure.Services.VMServices;
 using ObjectRepository.Packages.Documents;
 using ObjectRepository.Packages.Maps;
 using System;

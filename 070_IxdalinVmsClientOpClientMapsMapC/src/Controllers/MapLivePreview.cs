@@ -8,8 +8,8 @@ using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.UnifiedCameoContent;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.UserOptions;
 using Ixdalin.Vms.Client.Shared.StreamVisualization.Panoramic;
-using Ixdalin.Vms.Frontend.OpClient.Communication.Shared.ViewModel;
 using Ixdalin.Vms.Shared.UserService;
+using DeviceData = Ixdalin.Cctv.DeviceApi.DeviceData;
 
 namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.Controllers
 {

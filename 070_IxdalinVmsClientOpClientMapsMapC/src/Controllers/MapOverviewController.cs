@@ -1,7 +1,6 @@
 using System;
 using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
-using Ixdalin.Vms.Client.OpClient.StructuralTree.Support.StructuralTreeLocation;
 
 namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.Controllers
 {

@@ -117,7 +117,7 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.MenuProviders
         {
             foreach (var alarm in AlarmsToAccept())
             {
-                await alarmStateChangeService.TryChangeStateAsync(alarm, AlarmState.Acknowledged);
+                await alarmStateChangeService.TryChangeStateAsync(alarm, AlarmState.Accepted);
             }
         }
 

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace Ixdalin.Vms.Client.OpClient.Maps.MapCameoContent
+namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent
 {
     /// <summary>
     /// A map viewport shown in a pane: tells the object (displayable) of the hotspot at a screen point.
