@@ -5,11 +5,13 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Ixdalin.Cctv.DeviceApi;
+using Ixdalin.HostApplication.Api;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.CameoSystem;
 using Ixdalin.Tests.OperatorClientPlugins;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
+using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContentContainer;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.Infrastructure.ContextMenu;
@@ -118,6 +120,20 @@ namespace Ixdalin.Tests.Maps
             menu.MenuItems[0].PerformClick();
 
             Assert.Equal(1, map.Resets);
+        }
+
+        [Fact]
+        public void AMapOpenedInTheMapDisplayIsClosedByItsCloseMenu()
+        {
+            var display = (ContentDisplay)ServiceProvider.GetObject<IControlFactory>("OptionalMapControlFactory").Create(null);
+            var shown = new ClassicMap(null, null);
+            display.CameoContent = shown;
+            Assert.Same(shown.Control, display.Controls.Cast<Control>().Single());
+
+            ServiceProvider.GetObject<IContextMenuProvider>("CloseMapMenuProvider").Menu(new Click(display, new Point(5, 5))).MenuItems[0].PerformClick();
+
+            Assert.Null(display.CameoContent);
+            Assert.Empty(display.Controls);
         }
     }
 }
