@@ -18,6 +18,12 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video
         /// <summary>
         /// User selects an object to be tracked
         /// </summary>
-        ObjectTracker
+        ObjectTracker,
+
+        /// <summary>The renderer's name of <see cref="PTZ"/> (084).</summary>
+        Pan = PTZ,
+
+        /// <summary>The renderer's name of <see cref="ObjectTracker"/> (084).</summary>
+        RubberBandZoom = ObjectTracker
     }
 }

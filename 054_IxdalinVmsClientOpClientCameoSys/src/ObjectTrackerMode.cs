@@ -20,6 +20,15 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video
         /// <summary>
         /// User has to select objects
         /// </summary>
-        User
+        User,
+
+        /// <summary>The renderer's name of <see cref="Off"/> (084).</summary>
+        Disabled = Off,
+
+        /// <summary>The renderer's name of <see cref="Auto"/> (084).</summary>
+        Preview = Auto,
+
+        /// <summary>The renderer's name of <see cref="User"/> (084).</summary>
+        Track = User
     }
 }

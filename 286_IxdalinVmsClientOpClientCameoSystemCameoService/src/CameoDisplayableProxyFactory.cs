@@ -42,6 +42,10 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService
 
             public StreamingProtocol StreamingProtocol { get; set; }
 
+            public bool VcaOverlaysVisible { get; set; }
+
+            public bool DisplayIvaRulesOverlaysVisible { get; set; }
+
             public T Extract<T>() where T : class => device as T;
         }
     }

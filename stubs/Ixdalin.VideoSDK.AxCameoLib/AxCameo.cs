@@ -27,6 +27,8 @@ namespace Ixdalin.VideoSDK.AxCameoLib
         public bool SnapVideoToWindow { get; set; }
         public OverlayModeEnum OverlayMode { get; set; }
         public bool KeepAspectRatio { get; set; }
+        public ClickModeEnum ClickMode { get; set; }
+        public ObjectTracker ObjectTracker { get; } = new ObjectTracker();
 
         /// <summary>The camera view while a stream is set, otherwise null.</summary>
         public View View { get { return view; } }

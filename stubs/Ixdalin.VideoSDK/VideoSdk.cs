@@ -148,6 +148,11 @@ namespace Ixdalin.VideoSDK.CameoLib
         Track,
     }
 
+    /// <summary>An object the renderer's object tracker follows.</summary>
+    public interface IObject
+    {
+    }
+
     /// <summary>Events of a renderer's object tracker.</summary>
     public interface _IObjectTrackerEvents
     {

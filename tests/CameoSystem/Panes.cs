@@ -90,5 +90,7 @@ namespace Ixdalin.Tests.CameoSystem
         public bool TranscodedEnabled { get; set; }
         public StreamSelector LiveStreamNumber { get; set; }
         public StreamingProtocol StreamingProtocol { get; set; }
+        public bool VcaOverlaysVisible { get; set; }
+        public bool DisplayIvaRulesOverlaysVisible { get; set; }
     }
 }

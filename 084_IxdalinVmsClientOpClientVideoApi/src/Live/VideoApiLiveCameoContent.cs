@@ -185,6 +185,21 @@ namespace Ixdalin.Vms.Client.OpClient.VideoApi.Live
         }
 
         /// <summary>
+        /// Presents the stream suited to the pane now and stops the one presented before.
+        /// </summary>
+        protected override void Activate()
+        {
+            IStreamPresenter presenter = GetAppropriateStreamPresenter();
+            if (presenter == lastActivatedStreamPresenter)
+            {
+                return;
+            }
+            lastActivatedStreamPresenter?.Deactivate();
+            presenter?.Activate();
+            lastActivatedStreamPresenter = presenter;
+        }
+
+        /// <summary>
         /// Returns null when neither stream is present, and the only stream when just one is
         /// present. When both are present, it takes the lower-resolution stream as long as it still
         /// exceeds minVideoDpi at the current display, and otherwise the higher one.

@@ -1,5 +1,7 @@
 using System;
 using Ixdalin.Cctv.DeviceApi;
+using Ixdalin.Utilities;
+using DeviceData = Ixdalin.Cctv.DeviceApi.DeviceData;
 using Ixdalin.Cctv.VideoApi;
 using Ixdalin.Cctv.VideoApi.Device;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;

@@ -27,6 +27,23 @@ namespace Ixdalin.Cctv.VideoApi.StreamPresentation
     {
     }
 
+    /// <summary>The events of no presenter (before a stream is presented).</summary>
+    public class NullPresenterEventProvider : IStreamPresenterEventProvider
+    {
+    }
+
+    /// <summary>The volume of a presented audio stream, 0 to 100.</summary>
+    public interface IVolumeControl
+    {
+        uint Volume { get; set; }
+    }
+
+    /// <summary>Gives the volume control of an audio stream's presenter.</summary>
+    public interface IVolumeControlManager
+    {
+        IVolumeControl GetVolumeControl(IStreamPresenter streamPresenter);
+    }
+
     /// <summary>A presenter that can draw the content analysis overlays (Enabled) and the configured rules (ConfigEnabled).</summary>
     public interface IStreamPresenterVcaDisplayMode
     {

@@ -45,6 +45,12 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables
 
     /// <summary>Kept by the proxy; Auto (the configured protocol) until one is chosen for the pane.</summary>
     public StreamingProtocol StreamingProtocol { get; set; } = StreamingProtocol.Auto;
+
+    /// <summary>Kept by the proxy: the pane's content analysis overlays.</summary>
+    public bool VcaOverlaysVisible { get; set; }
+
+    /// <summary>Kept by the proxy: the pane's overlay of the configured analysis rules.</summary>
+    public bool DisplayIvaRulesOverlaysVisible { get; set; }
   }
 
   /// <summary>
@@ -69,5 +75,11 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables
 
     /// <summary>The streaming protocol chosen for the pane.</summary>
     StreamingProtocol StreamingProtocol { get; set; }
+
+    /// <summary>The pane shows the content analysis overlays.</summary>
+    bool VcaOverlaysVisible { get; set; }
+
+    /// <summary>The pane shows the configured analysis rules.</summary>
+    bool DisplayIvaRulesOverlaysVisible { get; set; }
   }
 }

@@ -1,6 +1,7 @@
 namespace Ixdalin.Vms.Shared.VideoApi.Support
 {
     using Ixdalin.Cctv.DeviceApi;
+    using Ixdalin.Cctv.DeviceApi.DeviceData;
     using Ixdalin.Cctv.VideoApi.Device;
 
     /// <summary>
@@ -13,6 +14,15 @@ namespace Ixdalin.Vms.Shared.VideoApi.Support
         {
             INetworkDevice device = (INetworkDevice)speaker;
             return new ConnectingData(device.NetworkAddress, string.Empty, device.Credentials, null);
+        }
+
+        /// <summary>
+        /// A camera is reached at its own address, with its protocol, credentials, device type and streaming protocol,
+        /// through the device layer its prog id names.
+        /// </summary>
+        public ConnectingData Create(ICameraDeviceData camera, string progId, ISpecificCameraUrl specificCameraUrl)
+        {
+            return new ConnectingData(camera.NetworkAddress, camera.Protocol, camera.Credentials, camera.DeviceType, progId, camera.StreamingProtocol);
         }
     }
 }
