@@ -13,6 +13,7 @@ using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Support;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using Ixdalin.Vms.Client.OpClient.Ptz.DigitalZoomService;
 using Ixdalin.Vms.Client.OpClient.VideoApi;
 using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
@@ -130,6 +131,25 @@ namespace Ixdalin.Tests.VideoApi
             ((IDisposable)stream).Dispose();
             Assert.Null(renderer.VideoStream);
             Assert.False(((VideoApiCameoContentBase)content).IsAvailable);
+        }
+
+        [Fact]
+        public void ZoomingInOnALivePaneZoomsTheRenderersPictureByOneStepAroundItsCentre()
+        {
+            ICameoContent content = Show(Camera(Device), out ICameoContentStream stream);
+            var renderer = (AxCameo)content.Control;
+            var zoomService = ServiceProvider.GetObject<IDigitalZoomService>("VideoApiDigitalZoomService");
+
+            Assert.True(zoomService.WorksWith(content));
+            zoomService.DigitalZoom(content).IncreaseDigitalZoom();
+
+            var zoom = (Ixdalin.VideoSDK.ZoomView)renderer.View.Zoom;
+            Assert.True(zoomService.DigitalZoomActivated(content));
+            Assert.Equal(1.35, zoom.Factor, 2);
+            Assert.Equal(0.5, zoom.X, 2);
+            Assert.IsType<StandInStream>(renderer.VideoStream);
+            content.TearDown(null);
+            ((IDisposable)stream).Dispose();
         }
 
         [Fact]
