@@ -9,6 +9,7 @@ using Ixdalin.Vms.Client.OpClient.CameoSequences;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using CameoService = Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.UserOptions;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Shared.Dome.Services;

@@ -1,4 +1,5 @@
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using CameoService = Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Shared.Keyboard;
 
 namespace Ixdalin.Vms.Client.OpClient.Keyboard

@@ -1,6 +1,7 @@
 using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Disclaimer;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using CameoService = Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.Infrastructure.UIStatemachine;
 using Ixdalin.Vms.Client.OpClient.UserEvents;
 using Ixdalin.Vms.Frontend.OpClient.Communication;

@@ -4,7 +4,6 @@ using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Vms.Client.OpClient.UserOptions;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
-using Ixdalin.Vms.Shared.Infrastructure.Services.VMServices;
 using Ixdalin.Vms.Shared.Keyboard;
 using Ixdalin.Vms.Shared.Keyboard.DisplayGraphic;
 using Ixdalin.Vms.Shared.Keyboard.Services;

@@ -17,7 +17,7 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
         public bool IsPlaying
         {
             // Any state other than Paused counts as playing. Setting true always plays forward.
-            get { return sequence.State != SequenceState.Paused; }
+            get { return sequence.State != SequenceState.Pause; }
             set
             {
                 if (value)

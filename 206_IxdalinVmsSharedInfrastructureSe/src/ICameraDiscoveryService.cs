@@ -8,5 +8,9 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Services
         ICamera FindCamera(int logicalNumber);
 
         ICamera FindCameraByMultisSiteLogicalNumber(int multisiteLogicalNumber);
+
+        int GetLogicalNumber(ICamera camera);
+
+        int GetMultisiteLogicalNumber(ICamera camera);
     }
 }

@@ -29,5 +29,16 @@ namespace ObjectRepository.Vms
         {
             throw new NotSupportedException("multisite logical numbers");
         }
+
+        /// <summary>The camera's logical number; 0 for no camera (an empty pane).</summary>
+        public int GetLogicalNumber(ICamera camera)
+        {
+            return camera == null ? 0 : camera.Number;
+        }
+
+        public int GetMultisiteLogicalNumber(ICamera camera)
+        {
+            throw new NotSupportedException("multisite logical numbers");
+        }
     }
 }

@@ -4,9 +4,12 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService
     using System.Drawing;
 
     /// <summary>A window (image window of a monitor) holding image panes.</summary>
-    public interface ICameoSpace
+    public interface ICameoSpace : ICameoIndex
     {
         IEnumerable<ICameo> Cameos { get; }
+
+        /// <summary>The panes show their bars (title and tools).</summary>
+        bool ShowBars { get; set; }
 
         /// <summary>The pane at a point in the space's client coordinates, or null.</summary>
         ICameo GetCameoAtPoint(Point point);
@@ -35,8 +38,6 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService
         int MaxIndex { get; }
 
         int GranularityLevel { get; set; }
-
-        bool ShowBars { get; set; }
 
         /// <summary>The pane at a zero-based index (MinIndex..MaxIndex), or null.</summary>
         ICameo GetCameo(int index);

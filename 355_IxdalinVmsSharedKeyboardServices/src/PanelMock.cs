@@ -53,6 +53,12 @@ namespace Ixdalin.Vms.Shared.Keyboard.Services
             Close();
         }
 
+        /// <summary>The panel holds one mode: switching on leaves it and closes the panel, as switching back does.</summary>
+        public void SwitchNext()
+        {
+            SwitchPrev();
+        }
+
         /// <summary>Presses a soft key, as its button does.</summary>
         public void Press(KeyboardKey key)
         {

@@ -29,7 +29,6 @@ namespace Ixdalin.Tests.CameoSequences
         public int MinIndex => 0;
         public int MaxIndex => Controls.Count - 1;
         public int GranularityLevel { get; set; }
-        public bool ShowBars { get; set; }
         public ICameo GetCameo(int index) => this[index];
     }
 

@@ -77,6 +77,9 @@ namespace Ixdalin.Tests.CameoSystem
         public IEnumerable<ICameo> Cameos => Controls.OfType<ICameo>();
         public Pane this[int index] => (Pane)Controls[index];
         public ICameo GetCameoAtPoint(Point point) => Controls.OfType<Pane>().FirstOrDefault(p => p.Bounds.Contains(point));
+        public bool ShowBars { get; set; }
+        public int GetIndex(ICameo cameo) => Controls.IndexOf((Control)cameo);
+        public event EventHandler IndexChanged { add { } remove { } }
     }
 
     /// <summary>A camera shown in a pane.</summary>

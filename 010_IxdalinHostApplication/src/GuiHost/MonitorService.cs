@@ -14,6 +14,13 @@ namespace Ixdalin.HostApplication.GuiHost
 
         /// <summary>Whether the form stays maximized (the user may not restore or resize it).</summary>
         bool AlwaysMaximized { get; set; }
+
+        bool IsFullscreen { get; }
+
+        /// <summary>Shows the control over the whole screen.</summary>
+        void EnterFullscreen(Control control);
+
+        void LeaveFullscreen();
     }
 
     public static class MonitorService

@@ -6,6 +6,8 @@ namespace Ixdalin.Cctv.VideoApi.Streaming
     public enum PlaybackSpeed
     {
         Normal = 0,
+        /// <summary>Stands still (no power of two: two to its value is 0).</summary>
+        Pause = int.MinValue,
     }
 
     /// <summary>
