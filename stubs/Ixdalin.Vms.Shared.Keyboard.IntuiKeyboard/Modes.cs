@@ -323,7 +323,7 @@ namespace Ixdalin.Vms.Shared.Keyboard
 
         public bool SelectMonitor(int groupNr, int monitorNr)
         {
-            monitor = monitors.FindAnalogMonitor(monitorNr);
+            monitor = monitors == null ? null : monitors.FindAnalogMonitor(monitorNr);
             switcher.EnterSelectionMode();
             return monitor != null;
         }

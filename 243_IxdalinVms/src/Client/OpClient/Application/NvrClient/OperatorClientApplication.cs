@@ -11,6 +11,7 @@ using Ixdalin.Vms.Client.Shared.Authentication;
 using Ixdalin.Vms.Client.Shared.ClientFoundation;
 using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Frontend.OpClient.ServerManagement;
+using Ixdalin.Vms.Shared.Keyboard;
 
 namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
 {
@@ -55,7 +56,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
         /// After the log-on's wiring is pushed, makes the objects of the component wiring that work only through the
         /// events they subscribe to: the connector that takes the servers' alarms into the client's alarm service, the
         /// alarm list's controllers, the general controllers (camera logbook entries, always maximized, camera visibility),
-        /// the audio intercom's and the runner of the workstation's startup scriptlet.
+        /// the audio intercom's and the runner of the workstation's startup scriptlet; and starts the workstation's keyboard.
         /// </summary>
         protected override void Authenticated()
         {
@@ -68,6 +69,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
             ServiceProvider.GetObject<object>("CameraVisibilityTracker");
             ServiceProvider.GetObject<object>("IntercomToolController");
             ServiceProvider.GetObject<object>("ExecuteScriptOnAppStarted");
+            ServiceProvider.GetObject<IKeyboardPlugIn>("KeyboardPlugIn").Start();
         }
 
         /// <summary>

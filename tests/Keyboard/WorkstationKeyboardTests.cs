@@ -1,0 +1,118 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using Ixdalin.Cctv.DeviceApi;
+using Ixdalin.Cctv.DeviceApi.DeviceData;
+using Ixdalin.IoCServiceProvider;
+using Ixdalin.Tests.CameoSequences;
+using Ixdalin.Tests.CameoSystem;
+using Ixdalin.Tests.DataAccess;
+using Ixdalin.Tests.OperatorClientPlugins;
+using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using Ixdalin.Vms.Client.OpClient.UserOptions;
+using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
+using Ixdalin.Vms.Shared.Dome.Services;
+using Ixdalin.Vms.Shared.Keyboard;
+using Ixdalin.Vms.Shared.Keyboard.IntuiKeyboard;
+using Ixdalin.Vms.Shared.Keyboard.IntuiKeyboard.Workstation;
+using Ixdalin.Vms.Shared.UserService;
+using ObjectRepository;
+using ObjectRepository.Packages;
+using ObjectRepository.Packages.Core;
+using ObjectRepository.Packages.Vms;
+using ObjectRepository.Storage;
+using ObjectRepository.Storage.FileStorage;
+using ObjectRepository.Vms;
+using Xunit;
+
+namespace Ixdalin.Tests.Keyboard
+{
+    /// <summary>This workstation with an IntuiKey keyboard on port 0 (COM1), the keyboard's options, and no domes.</summary>
+    public sealed class Workstation : IWorkstationProfileProvider, INonGraphicalUserOptions, IDomeService
+    {
+        public static WorkstationDataObject Local;
+        public WorkstationDataObject LocalWorkstation => Local;
+        public int KeyboardDefaultServerLogicalNumber { get; set; }
+        public bool AutomaticKeyboardPtzModeOnDomeSelection => true;
+        public bool WorksWith(ICameraDeviceData camera) => false;
+    }
+
+    /// <summary>The workstation keyboard (067) as the operator client's ComponentWiring (243's Keyboard.xml) starts it.
+    /// Mono names no serial port COM1: the test's folder holds COM1 as a link to the machine's first serial port.</summary>
+    public class WorkstationKeyboardTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "intuikey-" + Guid.NewGuid().ToString("N"));
+        private readonly string cwd = Environment.CurrentDirectory;
+        private readonly IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
+        private readonly StorageManager storage = new StorageManager(new FileStorage());
+        private readonly ObjectBroker broker;
+        private readonly IndexedSpace space = new IndexedSpace(2, 1);
+
+        public WorkstationKeyboardTests()
+        {
+            Directory.CreateDirectory(dir);
+            Process.Start("ln", $"-s {SerialPort.GetPortNames().First(File.Exists)} {Path.Combine(dir, "COM1")}").WaitForExit();
+            RegisterCorePackages.Register();
+            storage.Open(Path.Combine(dir, "elements.gartevo"));
+            broker = new ObjectBroker(storage);
+            broker.Transaction.Begin();
+            ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
+            Workstation.Local = new WorkstationDataObject("Desk") { Keyboard = new IntuiKeyDataObject(new SerialPortDataObject("COM1")) };
+            string bootstrap = Path.Combine(dir, "bootstrap.xml"), local = Path.Combine(dir, "local.xml");
+            File.WriteAllText(bootstrap, $"<objects><object id='GuiApplication' type='{typeof(TestGuiApplication).FullName}, Ixdalin.Tests'/></objects>");
+            File.WriteAllText(local, "<objects><object id='UserOptions' type='Ixdalin.Tests.Keyboard.Workstation, Ixdalin.Tests'/>" +
+                "<object id='WorkstationProfileProvider' type='Ixdalin.Tests.Keyboard.Workstation, Ixdalin.Tests'/>" +
+                "<object id='RMDS' type='Ixdalin.Tests.Keyboard.Workstation, Ixdalin.Tests'/><object id='Tree' type='Ixdalin.Tests.Keyboard.Tree, Ixdalin.Tests'/>" +
+                "<object id='Actions' type='Ixdalin.Vms.OpClient.Keyboard.LogicalTreeMode.ModeImp.LogicalTreeModeActionProviderServiceFactory, Ixdalin.Vms.OpClient.Keyboard.LogicalTreeMode'><constructor-arg ref='Tree'/><constructor-arg ref='Tree'/></object></objects>");
+            var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
+            var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
+            var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
+            provider.PushContext(new[] { bootstrap });
+            provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
+            provider.PushContext(new[] { local });
+            provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
+            CameoService.RegisterCameoSpace(space, 1);
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = cwd;
+            CameoService.SelectedCameo = null;
+            CameoService.UnregisterCameoSpace(space);
+            ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
+            broker.Dispose();
+            storage.Dispose();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ACameraNumberTypedOnTheKeyboardShowsThatCameraInTheSelectedPane()
+        {
+            var gate = CameoServiceTests.CameraObject("Gate");
+            var yard = CameoServiceTests.CameraObject("Yard");
+            broker.Add(gate);
+            broker.Add(yard);
+            gate.SetNewLogicalNumber(4711);
+            yard.SetNewLogicalNumber(4712);
+            var proxies = ServiceProvider.GetObject<ICameoDisplayableProxyFactory>("CameoDisplayableProxyFactory");
+            space[0].Displayable = proxies.CreateCameoDisplayable(gate);
+            space[1].Displayable = proxies.CreateCameoDisplayable(gate);
+            Environment.CurrentDirectory = dir;
+            var plugIn = ServiceProvider.GetObject<IKeyboardPlugIn>("KeyboardPlugIn");
+            plugIn.Start();
+            var keyboard = IntuiWorkstationKeyboard.Attached.Single();
+            CameoService.SelectedCameo = space[1];
+
+            foreach (var key in new[] { IntuiKey.Digit4, IntuiKey.Digit7, IntuiKey.Digit1, IntuiKey.Digit2, IntuiKey.Camera })
+                keyboard.Press(key);
+
+            Assert.Same(yard, space[1].Displayable.Extract<ICamera>());
+            Assert.Same(gate, space[0].Displayable.Extract<ICamera>());
+            Assert.Equal(new[] { 1, 2, 4712 }, new[] { keyboard.MonitorGroupNr, keyboard.MonitorNr, keyboard.LogicalNr });
+            plugIn.Stop();
+            Assert.Empty(IntuiWorkstationKeyboard.Attached);
+        }
+    }
+}
