@@ -19,6 +19,7 @@ using Ixdalin.Vms.Shared.Vcs.RcpCallSequencer;
 using Ixdalin.Vms.Shared.Vcs.VcsRcpWrapper;
 using ObjectRepository.Packages.Vcs;
 using ObjectRepository.Packages.VideoSDK;
+using ConnectionState = Ixdalin.Vms.Shared.VcsServices.ConnectionState;
 
 namespace Ixdalin.Vms.Shared.Keyboard
 {

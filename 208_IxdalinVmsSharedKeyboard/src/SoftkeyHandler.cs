@@ -71,7 +71,7 @@ namespace Ixdalin.Vms.Shared.Keyboard
         /// </summary>
         private IRecordingCtrl GetRecordingCtrl()
         {
-            var camera = ServiceProvider.GetObject<IEventManager>().GetDevice(selection.Current.CameraId.ServerId, selection.Current.CameraId.ObjectId) as ICamera;
+            var camera = ServiceProvider.GetObject<IEventManager>().GetDevice(selection.Current.CameraId.ObjectId) as ICamera;
             return camera != null ? camera.GetRecordingCtrl() : null;
         }
 

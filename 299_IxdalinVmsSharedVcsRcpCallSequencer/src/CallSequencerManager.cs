@@ -20,6 +20,9 @@ namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer
         public const uint ConfDecoderLayout = 0x0a8b;
         public const uint ConfOsdAccess = 0x0a22;
         public const uint ConfRemotePassword = 0x0038;
+        // The serial port calls' op codes are the RCP+ stand-in's own numbers: no file gives them.
+        public const uint ConfSerialPortAppVal = 0x0b0e;
+        public const uint ConfTransparentData = 0x0b0f;
     }
 
     /// <summary>Opens sessions that send their calls to a device over RCP+.</summary>
@@ -32,6 +35,19 @@ namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer
             string scheme = string.IsNullOrEmpty(protocol) ? "rcpp" : protocol;
             return new SequencerSession($"{scheme}://{userName}:{password}@{ipAddress}");
         }
+
+        /// <summary>A session to the device of the connection string ([scheme://][user:password@]host).</summary>
+        public ISequencerSession CreateSession(string connectionUri)
+        {
+            return new SequencerSession(connectionUri);
+        }
+
+        public IRcpMessageManager CreateCallbackMessageManager(string connectionUri)
+        {
+            return new RcpMessageManager(connectionUri);
+        }
+
+        public ISequencerMessageFactory SequencerMessageFactory { get; } = new SequencerMessageFactory();
     }
 
     /// <summary>One RCP+ request: op code, number (line, channel), payload, the session it addresses and the value
@@ -277,6 +293,22 @@ namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer
         public ISequencerCall CreateGetConfActiveConnectionList(RcpResponseCallback callback, object userData)
         {
             return Read(SequencerOpCodes.ConfActiveConnectionList, 0, () => new VcsActiveConnectionList(), callback, userData);
+        }
+
+        /// <summary>Sets which application uses a serial port of the device (255: transparent data).</summary>
+        public ISequencerCall CreateSetSerialPortAppVal(ushort port, byte application)
+        {
+            var payload = new RcpOutputStream();
+            payload.writeOctet(application);
+            return new SequencerCall(SequencerOpCodes.ConfSerialPortAppVal, port, payload, null);
+        }
+
+        /// <summary>Writes bytes to a serial port of the device that is in transparent data mode.</summary>
+        public ISequencerCall CreateSetTransparentData(ushort port, VcsDecoderKeyboardMessage message)
+        {
+            var payload = new RcpOutputStream();
+            payload.write(message.Data, 0, message.Count);
+            return new SequencerCall(SequencerOpCodes.ConfTransparentData, port, payload, null);
         }
 
         private static ISequencerCall Read(uint opCode, ushort number, Func<IRcpInputStreamAssignable> createResponse, RcpResponseCallback callback, object userData)

@@ -76,6 +76,8 @@ namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer
         ISequencerCall CreateSetDisconnect(uint sessionId, object userData);
         ISequencerCall CreateSetRemotePassword(byte userLevel, string password, object userData);
         ISequencerCall CreateGetConfActiveConnectionList(RcpResponseCallback callback, object userData);
+        ISequencerCall CreateSetSerialPortAppVal(ushort port, byte application);
+        ISequencerCall CreateSetTransparentData(ushort port, VcsDecoderKeyboardMessage message);
         void EnableDisconnectOfRcpClients(bool enable);
         void DisconnectAllRcpClients();
     }
@@ -85,6 +87,9 @@ namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer
     {
         IRcpCallFactory RcpCallFactory { get; }
         ISequencerSession CreateSession(string protocol, string ipAddress, string userName, string password);
+        ISequencerSession CreateSession(string connectionUri);
+        IRcpMessageManager CreateCallbackMessageManager(string connectionUri);
+        ISequencerMessageFactory SequencerMessageFactory { get; }
     }
 }
 

@@ -21,10 +21,52 @@ namespace Ixdalin.Vms.Shared.Keyboard.IntuiKeyboard
         void Write(byte[] data, int count);
     }
 
-    /// <summary>The keyboard's commands. Their bytes are not known: each is empty, so writing one sends nothing.</summary>
-    public static class KeyboardMsg
+    /// <summary>A message from the keyboard: here a key press given to it. The commands' bytes are not known: each
+    /// is empty, so writing one sends nothing.</summary>
+    public sealed class KeyboardMsg
     {
         public static readonly byte[] ExitTerminalMode = new byte[0];
+        public static readonly byte[] NoOperationR = new byte[0];
+
+        public KeyboardMsg(IntuiKey key)
+        {
+            Key = key;
+        }
+
+        public IntuiKey Key { get; private set; }
+        public bool IsHandshake { get { return false; } }
+        public bool IsNullKeyboardKey { get { return false; } }
+        public bool IsResponse { get { return false; } }
+        public bool IsKeyboardEvent { get { return true; } }
+    }
+
+    /// <summary>Takes the keyboard's messages out of the bytes its serial port received. The framing of the messages
+    /// is not known, so none is taken: the bytes are kept and GetNextMessage gives null.</summary>
+    public class KeyboardMsgParser
+    {
+        private readonly List<byte> received = new List<byte>();
+
+        public string Id { get; set; }
+
+        public void AddNewData(byte[] data)
+        {
+            received.AddRange(data);
+        }
+
+        public KeyboardMsg GetNextMessage()
+        {
+            return null;
+        }
+    }
+
+    /// <summary>Gets the keyboard's messages.</summary>
+    public interface IIntuiKeyboardDriver
+    {
+        /// <summary>The security context the key presses are handled under (the login's).</summary>
+        string SecurityContext { get; set; }
+
+        void OnResponse(KeyboardMsg msg);
+        void OnKeyboardEvent(KeyboardMsg msg);
     }
 
     /// <summary>The keys of the keyboard besides the soft keys.</summary>
@@ -180,6 +222,113 @@ namespace Ixdalin.Vms.Shared.Keyboard.IntuiKeyboard
         public virtual void Dispose()
         {
             readNumber = null;
+        }
+    }
+}
+
+namespace Ixdalin.Vms.Shared.Keyboard.IntuiKeyboard.Server
+{
+    using Ixdalin.Vms.Service.Service.Shared.Services;
+    using Ixdalin.Vms.Shared.Keyboard.IntuiKeyboard.Display;
+
+    /// <summary>Writes to the keyboard through the decoder; once disabled it writes nothing.</summary>
+    public class ServerMsgSender
+    {
+        private readonly IWriteConnection connection;
+        private bool disabled;
+
+        public ServerMsgSender(IWriteConnection connection, int responseTimeoutMilliSecs, string id)
+        {
+            this.connection = connection;
+        }
+
+        /// <summary>Raised when a write fails (the connection reports it).</summary>
+        public event EventHandler SendError { add { } remove { } }
+
+        public void Send(byte[] data)
+        {
+            if (!disabled)
+                connection.Write(data, data.Length);
+        }
+
+        public void Disable()
+        {
+            disabled = true;
+        }
+    }
+
+    /// <summary>Hands the keyboard's key presses to the server keyboard under its login's security context.</summary>
+    public class KeyboardDriver : IIntuiKeyboardDriver
+    {
+        private readonly ILocalThreadSecurity threadSecurity;
+
+        public KeyboardDriver(ServerMsgSender sender, string id, ILocalThreadSecurity threadSecurity)
+        {
+            this.threadSecurity = threadSecurity;
+        }
+
+        public string SecurityContext { get; set; }
+
+        internal IntuiServerKeyboard Keyboard { get; set; }
+
+        public void OnResponse(KeyboardMsg msg)
+        {
+        }
+
+        public void OnKeyboardEvent(KeyboardMsg msg)
+        {
+            if (!string.IsNullOrEmpty(SecurityContext))
+                threadSecurity.SetCurrentThreadSecurityContext(SecurityContext);
+            if (Keyboard != null)
+                Keyboard.Press(msg.Key);
+        }
+    }
+
+    /// <summary>The keyboard on a decoder's serial port: a user logs in on it (Login) before its keys work.</summary>
+    public sealed class IntuiServerKeyboard : IntuiKeyboardBase
+    {
+        private readonly Func<string, string, bool> onLogin;
+        private readonly Action<string> onLogoff;
+        private string user;
+
+        public IntuiServerKeyboard(DisplayHandler display, IIntuiKeyboardDriver driver, Func<string, string, bool> onLogin,
+            Action<string> onLogoff, int inputTimeout, string id)
+        {
+            this.onLogin = onLogin;
+            this.onLogoff = onLogoff;
+            ((KeyboardDriver)driver).Keyboard = this;
+        }
+
+        public bool Login(string userName, string password)
+        {
+            if (!onLogin(userName, password))
+                return false;
+            user = userName;
+            return true;
+        }
+
+        public override void Logout()
+        {
+            base.Logout();
+            onLogoff(user);
+            user = null;
+        }
+
+        protected override void OnActivity(bool joystick)
+        {
+        }
+    }
+}
+
+namespace Ixdalin.Vms.Shared.Keyboard.IntuiKeyboard.Display
+{
+    using Ixdalin.Vms.Shared.Keyboard.IntuiKeyboard.Server;
+
+    /// <summary>The keyboard's display as the server draws it through the sender.</summary>
+    public class DisplayHandler
+    {
+        public DisplayHandler(ServerMsgSender sender)
+        {
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Threading;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Utilities;
+using Ixdalin.Vms.Service.Service.Shared.Services;
 using Ixdalin.Vms.Shared.AnalogMonitor.Services;
 using Ixdalin.Vms.Shared.Dome.Services;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
@@ -305,8 +306,10 @@ namespace Ixdalin.Vms.Shared.Keyboard
         private IAnalogMonitor monitor;
         private ICamera camera;
 
+        private IPTZHandler ptzHandler;
+
         public AnalogMonitorSelection(IKeyboard keyboard, IJoystickModeSwitcher switcher, PTZHandlerDispatcher dispatcher,
-            IAnalogMonitorService monitorService, ICameraDiscoveryService cameraFinder)
+            IAnalogMonitorService monitorService, ICameraDiscoveryService cameraFinder, ILocalThreadSecurity threadSecurity = null)
         {
             this.switcher = switcher;
             monitors = monitorService;
@@ -314,6 +317,17 @@ namespace Ixdalin.Vms.Shared.Keyboard
         }
 
         public void Enter() { }
+
+        /// <summary>The handler that steers the domes of this login.</summary>
+        public void SetPtzHandler(IPTZHandler handler)
+        {
+            ptzHandler = handler;
+        }
+
+        public void Clear()
+        {
+            Leave();
+        }
 
         public void Leave()
         {
@@ -359,6 +373,7 @@ namespace Ixdalin.Vms.Shared.Keyboard
             SequencePlayPause = Blank(), SequenceForward = Blank(), CloseImagePane = Blank(), ToggleInstantPlayback = Blank(),
             ToggleManualRecording = Blank(), ToggleAudio = Blank(), SwitchToNextPage = Blank(), UserEvent1 = Blank(),
             UserEvent2 = Blank(), UserEvent3 = Blank(), UserEvent4 = Blank(), ToggleImagePaneBars = Blank(),
-            SetDefaultServer = Blank(), ToggleFullscreen = Blank();
+            SetDefaultServer = Blank(), ToggleFullscreen = Blank(), StartManualRecording = Blank(),
+            StopManualRecording = Blank(), Logoff = Blank();
     }
 }

@@ -19,6 +19,12 @@ namespace Ixdalin.Vms.Core
             AdditionalData = additionalData;
         }
 
+        /// <summary>A recording started by hand (no event): the alarm and what started it (e.g. "Keyboard").</summary>
+        public AlarmData(Guid alarmId, object eventData)
+            : this(alarmId, Guid.Empty, Guid.Empty, eventData, null)
+        {
+        }
+
         public Guid AlarmId { get; }
 
         public Guid EventTypeId { get; }
