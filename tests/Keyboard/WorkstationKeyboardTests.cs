@@ -111,6 +111,12 @@ namespace Ixdalin.Tests.Keyboard
             Assert.Same(yard, space[1].Displayable.Extract<ICamera>());
             Assert.Same(gate, space[0].Displayable.Extract<ICamera>());
             Assert.Equal(new[] { 1, 2, 4712 }, new[] { keyboard.MonitorGroupNr, keyboard.MonitorNr, keyboard.LogicalNr });
+
+            // A number no camera has leaves the pane as it is, and the keyboard signals the error.
+            foreach (var key in new[] { IntuiKey.Digit9, IntuiKey.Digit9, IntuiKey.Camera })
+                keyboard.Press(key);
+            Assert.Same(yard, space[1].Displayable.Extract<ICamera>());
+            Assert.Equal(1, keyboard.Errors);
             plugIn.Stop();
             Assert.Empty(IntuiWorkstationKeyboard.Attached);
         }
