@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.IO.Ports;
 using System.Linq;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.DeviceApi.DeviceData;
@@ -40,7 +39,7 @@ namespace Ixdalin.Tests.Keyboard
     }
 
     /// <summary>The workstation keyboard (067) as the operator client's ComponentWiring (243's Keyboard.xml) starts it.
-    /// Mono names no serial port COM1: the test's folder holds COM1 as a link to the machine's first serial port.</summary>
+    /// Mono names no serial port COM1: the test's folder holds COM1 as a device node of the machine's first serial line (ttyS0).</summary>
     public class WorkstationKeyboardTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "intuikey-" + Guid.NewGuid().ToString("N"));
@@ -53,7 +52,7 @@ namespace Ixdalin.Tests.Keyboard
         public WorkstationKeyboardTests()
         {
             Directory.CreateDirectory(dir);
-            Process.Start("ln", $"-s {SerialPort.GetPortNames().First(File.Exists)} {Path.Combine(dir, "COM1")}").WaitForExit();
+            Process.Start("mknod", $"{Path.Combine(dir, "COM1")} c 4 64").WaitForExit();
             RegisterCorePackages.Register();
             storage.Open(Path.Combine(dir, "elements.gartevo"));
             broker = new ObjectBroker(storage);
