@@ -10,6 +10,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
     using Ixdalin.Vms.Shared.Communication.WcfClient;
     using Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess;
     using Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl;
+    using Ixdalin.Vms.Shared.WebServices.Contracts.EventsAndStates;
     using Ixdalin.Vms.Shared.WebServices.Contracts.FileTransfer;
     using Ixdalin.Vms.Shared.WebServices.Contracts.ServerInformation;
     using Ixdalin.Vms.Shared.WebServices.Contracts.VersionInformation;
@@ -89,6 +90,8 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
             {
                 CreateDeviceStateControllerClient(serverProxy),
                 CreateDeviceControlClient(serverProxy),
+                new LogbookWriterClient(serverProxy, WcfClientFactory.CreateAuthenticatedWcfClient<IDeviceControlService>(
+                    serverProxy.CredentialProvider, "DeviceControlClientEndPoint", serverProxy.ServerNameForConnection, serverProxy.GetVmsServicePortMapping())),
             };
         }
 
@@ -110,7 +113,8 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
 
         public DeviceStateControllerClient CreateDeviceStateControllerClient(ICentralServerProxy serverProxy)
         {
-            return new DeviceStateControllerClient();
+            return new DeviceStateControllerClient(serverProxy, WcfClientFactory.CreateAuthenticatedWcfClient<IEventsAndStates>(
+                serverProxy.CredentialProvider, "EventsAndStatesClientEndPoint", serverProxy.ServerNameForConnection, serverProxy.GetVmsServicePortMapping()));
         }
 
         public DeviceControlServiceClient CreateDeviceControlClient(ICentralServerProxy serverProxy)

@@ -62,9 +62,9 @@ namespace Ixdalin.Vms.Server
     public class SessionUserPermissions : IUserPermissions
     {
         private readonly ISessionContextAccessor sessions;
-        private readonly ObjectBroker broker;
+        private readonly IObjectBroker broker;
 
-        public SessionUserPermissions(ISessionContextAccessor sessions, ObjectBroker broker)
+        public SessionUserPermissions(ISessionContextAccessor sessions, IObjectBroker broker)
         {
             this.sessions = sessions;
             this.broker = broker;

@@ -12,5 +12,9 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.EventsAndStates
     {
         [OperationContract]
         void SetState(Guid deviceId, TypedState state);
+
+        /// <summary>The device's current state of the given type (a relay's Digital state).</summary>
+        [OperationContract]
+        TypedState GetState(Guid deviceId, StateEventType stateType);
     }
 }
