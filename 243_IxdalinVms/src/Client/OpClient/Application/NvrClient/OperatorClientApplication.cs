@@ -55,7 +55,8 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
         /// After the log-on's wiring is pushed, makes the objects of the component wiring that work only through the
         /// events they subscribe to: the connector that takes the servers' alarms into the client's alarm service, the
         /// alarm list's controllers, the general controllers (camera logbook entries, always maximized, camera visibility),
-        /// the audio intercom's and the runner of the workstation's startup scriptlet.
+        /// the audio intercom's, the runner of the workstation's startup scriptlet, the alarm sound and screen saver break
+        /// controllers and the loader of the operator's options.
         /// </summary>
         protected override void Authenticated()
         {
@@ -68,6 +69,9 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
             ServiceProvider.GetObject<object>("CameraVisibilityTracker");
             ServiceProvider.GetObject<object>("IntercomToolController");
             ServiceProvider.GetObject<object>("ExecuteScriptOnAppStarted");
+            ServiceProvider.GetObject<object>("AlarmAudioController");
+            ServiceProvider.GetObject<object>("AlarmBreakController");
+            ServiceProvider.GetObject<object>("UserOptionsLoader");
         }
 
         /// <summary>
