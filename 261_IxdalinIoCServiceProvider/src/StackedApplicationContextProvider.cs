@@ -26,7 +26,7 @@ namespace Ixdalin.IoCServiceProvider
         /// <summary>
         /// Reads all the given definition files (file URIs as WiringConfigSection.ObjectDefinitions
         /// yields them, or paths) into one new context on top of the stack. Nothing is pushed when
-        /// a file is missing or wrong. Objects are created on first lookup.
+        /// a file is missing or wrong. Objects are created on first lookup, those marked lazy-init="false" at once.
         /// </summary>
         public void PushContext(IEnumerable<string> objectDefinitions)
         {
@@ -37,12 +37,17 @@ namespace Ixdalin.IoCServiceProvider
                 definitions.AddRange(ObjectDefinitionReader.Read(source));
             }
 
+            WiringContext context;
             lock (syncRoot)
             {
-                top = new WiringContext(top, definitions, sources, syncRoot);
+                top = context = new WiringContext(top, definitions, sources, syncRoot);
             }
 
             Logger.InfoFormat("Pushed wiring context with {0} object definition(s) from: {1}", definitions.Count, string.Join(", ", sources));
+            foreach (ObjectDefinition definition in definitions.Where(d => !d.LazyInit && d.Singleton))
+            {
+                context.Create(definition);
+            }
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Net;
 using System.Threading;
+using Application = System.Windows.Application;
 using Ixdalin.HostApplication.Api.Support;
 using Ixdalin.HostApplication.ApiHost;
 using Ixdalin.Utilities;
@@ -11,7 +12,8 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.AuthenticationDataProviders
 {
     /// <summary>
     /// Hands the wizard's user to the silent log-on at the central server of the setting "CentralServer", once that
-    /// server is alive. The user is read from the settings "ConfigWizardUserName" and "ConfigWizardPassword".
+    /// server is alive. The user is read from the settings "ConfigWizardUserName" and "ConfigWizardPassword", so the
+    /// data is available as soon as the wizard's application is up (its first activation, on the UI thread).
     /// </summary>
     public abstract class ConfigWizardSilentAuthenticationDataProvider : IAuthenticationDataProvider
     {
@@ -32,6 +34,16 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.AuthenticationDataProviders
             this.cancelInformer = cancelInformer;
             authenticationData.Add(new NetworkCredential(ConfigReader.GetString("ConfigWizardUserName", string.Empty),
                 ConfigReader.GetString("ConfigWizardPassword", string.Empty)));
+            if (Application.Current != null)
+            {
+                Application.Current.Activated += OnApplicationActivated;
+            }
+        }
+
+        private void OnApplicationActivated(object sender, EventArgs e)
+        {
+            ((Application)sender).Activated -= OnApplicationActivated;
+            AuthenticationDataAvailable?.Invoke(this, new CancelEventArgs());
         }
 
         public event EventHandler<CancelEventArgs> AuthenticationDataAvailable;

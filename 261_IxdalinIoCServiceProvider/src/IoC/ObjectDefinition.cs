@@ -21,6 +21,12 @@ namespace Ixdalin.IoC
         public bool Singleton = true;
 
         /// <summary>
+        /// lazy-init="false": the singleton is created as soon as its context is pushed (an object that only
+        /// subscribes to others and that nothing looks up).
+        /// </summary>
+        public bool LazyInit = true;
+
+        /// <summary>
         /// Static method or property of the type that returns the object instead of a constructor.
         /// </summary>
         public string FactoryMethod;

@@ -100,6 +100,12 @@ namespace Ixdalin.IoC
                 definition.Singleton = XmlConvert.ToBoolean(singleton);
             }
 
+            string lazyInit = Attribute(element, "lazy-init");
+            if (lazyInit != null)
+            {
+                definition.LazyInit = XmlConvert.ToBoolean(lazyInit);
+            }
+
             string autowire = Attribute(element, "autowire");
             if (autowire != null && autowire != "no")
             {

@@ -81,8 +81,11 @@ namespace System.Windows
             frame.Continue = false;
         }
 
+        public event EventHandler Activated;
+
         protected virtual void OnActivated(EventArgs e)
         {
+            Activated?.Invoke(this, e);
         }
     }
 }
