@@ -93,7 +93,16 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi
         }
 
         public If.SystemSettings.ISystemSettings GetSystemSettings() =>
-            SystemSettings.SystemSettings.Retriever.Retrieve(ManagementRegistry.Broker[typeof(ObjectRepository.Packages.SystemSettings.SystemSettingsDataObject)].GetFirst<ObjectRepository.Packages.SystemSettings.SystemSettingsDataObject>());
+            SystemSettings.SystemSettings.Retriever.Retrieve(SystemSettingsDataObject);
+
+        /// <summary>Sets whether the devices' default password is enforced, in the repository (committed by Save).</summary>
+        public void SetEnforceDefaultPassword(bool enforceDefaultPassword) => SystemSettingsDataObject.EnforceDefaultPassword = enforceDefaultPassword;
+
+        /// <summary>Sets the devices' default password, in the repository (committed by Save).</summary>
+        public void SetDefaultPassword(string defaultPassword) => SystemSettingsDataObject.DefaultPassword = defaultPassword;
+
+        private ObjectRepository.Packages.SystemSettings.SystemSettingsDataObject SystemSettingsDataObject =>
+            ManagementRegistry.Broker[typeof(ObjectRepository.Packages.SystemSettings.SystemSettingsDataObject)].GetFirst<ObjectRepository.Packages.SystemSettings.SystemSettingsDataObject>();
     }
 
     /// <summary>No member of the recording management is called in the files.</summary>

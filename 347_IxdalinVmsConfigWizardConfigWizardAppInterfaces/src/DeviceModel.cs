@@ -25,5 +25,15 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces
 
         /// <summary>The device's live password.</summary>
         public string LivePassword { get; set; }
+
+        /// <summary>The device's service password (the device's own).</summary>
+        public string Password { get { return Device.Password; } set { Device.Password = value; } }
+
+        public string UserName => Device.UserName;
+
+        public string IpAddress => Device.DeviceDescriptor.IpAddress;
+
+        /// <summary>The protocol the device is reached with: RCP+ (the device passwords page's for all but DIVAR and ONVIF).</summary>
+        public string Protocol => "rcpp";
     }
 }

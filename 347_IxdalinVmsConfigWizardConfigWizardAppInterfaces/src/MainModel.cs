@@ -23,6 +23,10 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces
         /// <summary>The devices of the configuration, each with the wizard's device for it.</summary>
         public System.Collections.Generic.Dictionary<Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.INetworkDevice, DeviceModel> ConfigurationDevices { get; } = new System.Collections.Generic.Dictionary<Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices.INetworkDevice, DeviceModel>();
 
+        /// <summary>The wizard's devices that have no (service) password.</summary>
+        public System.Collections.Generic.IEnumerable<DeviceModel> PasswordNotProtectedDevices =>
+            System.Linq.Enumerable.Where(Devices, device => string.IsNullOrEmpty(device.Password));
+
         /// <summary>The system settings the wizard makes.</summary>
         public SystemSettingsModel SystemSettings { get; } = new SystemSettingsModel();
 

@@ -21,5 +21,9 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData
     public static class ScanDeviceTypeEnum
     {
         public const string Unknown = "Unknown";
+
+        public const string VrmStorage = "VrmStorage";
+
+        public const string StreamingGateway = "StreamingGateway";
     }
 }

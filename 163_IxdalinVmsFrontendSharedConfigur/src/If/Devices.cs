@@ -144,6 +144,10 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If
     public interface ISystemSettingsManagement
     {
         SystemSettings.ISystemSettings GetSystemSettings();
+
+        void SetEnforceDefaultPassword(bool enforceDefaultPassword);
+
+        void SetDefaultPassword(string defaultPassword);
     }
 }
 
