@@ -127,7 +127,41 @@ namespace Infragistics.Win.UltraWinTabControl
             {
                 syncing--;
             }
+            CreateTabPageControls();
             ShowSharedControls();
+        }
+
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            CreateTabPageControls();
+        }
+
+        /// <summary>
+        /// Creates the pages of all tabs, hidden ones too, once the control is created (as Infragistics' control does, so
+        /// the controls on them run their Load), not only when a page is first shown as the TabControl does.
+        /// </summary>
+        private void CreateTabPageControls()
+        {
+            var pages = tabs.Select(t => t.TabPage).Where(p => !p.Created).ToList();
+            if (!Created || pages.Count == 0) return;
+            syncing++;
+            try
+            {
+                var selected = base.SelectedTab;
+                foreach (var page in pages)
+                {
+                    var hidden = !TabPages.Contains(page);
+                    if (hidden) TabPages.Add(page);
+                    base.SelectedTab = page;
+                    if (hidden) TabPages.Remove(page);
+                }
+                if (selected != null && TabPages.Contains(selected)) base.SelectedTab = selected;
+            }
+            finally
+            {
+                syncing--;
+            }
         }
 
         private void ShowSharedControls()

@@ -32,23 +32,11 @@ namespace Ixdalin.Tests.AlarmConfiguration
     /// <summary>
     /// The events page (090) as P4 loads it (its extension in a plug-in list, loaded by the host's plug-in loader): on a
     /// configuration with a camera motion event, the event's node lists the cameras; an alarm schedule chosen for one
-    /// camera is saved into its event mapping with an alarm setting, which the server's event engine reads.
+    /// camera is saved into its event mapping with an alarm setting, which the server's event engine reads. The event tree
+    /// groups the events by P4's event manager (the device types the configuration's event types name).
     /// </summary>
     public class EventPageTests
     {
-        /// <summary>The config client's event manager: the device types the event tree groups the events by.</summary>
-        public class CameraEventManager : NoRestrictions, IEventManager
-        {
-            public IDictionary<string, DeviceTypeRecord> DeviceTypes { get; } = new Dictionary<string, DeviceTypeRecord>
-            {
-                { "Camera", new DeviceTypeRecord(typeof(CameraDataObject), "IdSystemCategory", "Camera") },
-            };
-            public IDevice GetDevice(Guid deviceId) { return null; }
-            public IEnumerable<IDevice> GetAllDevices() { return new IDevice[0]; }
-            public void SendSystemError(string text) { }
-            public void SendSystemWarning(string text) { }
-        }
-
         [Fact]
         public void The_motion_event_lists_the_cameras_and_an_alarm_schedule_chosen_for_one_is_saved_into_its_mapping()
         {
@@ -101,8 +89,8 @@ namespace Ixdalin.Tests.AlarmConfiguration
             string wiring = Path.Combine(dir, "wiring.xml");
             // P4's Bootstrap objects the page uses (application, command manager, filter box), beside the test's services.
             XDocument shipped = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
-            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => new[] { "GuiApplication", "CommandMgr", "FilterFactory", "FilterTextBoxRecentList" }.Contains((string)o.Attribute("id"))),
-                new XElement("object", new XAttribute("id", "ConfigClientServices"), new XAttribute("type", typeof(CameraEventManager).AssemblyQualifiedName)))).Save(wiring);
+            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => new[] { "GuiApplication", "CommandMgr", "FilterFactory", "FilterTextBoxRecentList", "LatestBroker", "EventManager" }.Contains((string)o.Attribute("id"))),
+                new XElement("object", new XAttribute("id", "Permissions"), new XAttribute("type", typeof(NoRestrictions).AssemblyQualifiedName)))).Save(wiring);
             ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
             IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
             RegisterCorePackages.Register();

@@ -7,7 +7,8 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model
     public enum CameraPageSelection
     {
         None = 0,
-        All,
+        // The page's camera model without a recorder type (120's encoder model) lists every camera on the All tab.
+        All = None,
         AllCameras = All,
         LocalStorageAndVrmCameras = All,
         Nvr,
