@@ -114,6 +114,11 @@ namespace Ixdalin.Vms.Config.Core
             activePage = pages[(string)button.Tag];
             button.SetActiveAppearance(activePage);
 
+            // The page is shown first: pages add their toolbar buttons when they load (090's events page).
+            pagePanel.Controls.Clear();
+            activePage.Dock = DockStyle.Fill;
+            pagePanel.Controls.Add(activePage);
+            loadedPages.Add(activePage);
             toolbar.Items.Clear();
             foreach (Tool tool in activePage.Tools)
             {
@@ -132,10 +137,6 @@ namespace Ixdalin.Vms.Config.Core
                 toolbar.Items.Add(new ToolStripControlHost(activePage.FilterTextBox));
             }
 
-            pagePanel.Controls.Clear();
-            activePage.Dock = DockStyle.Fill;
-            pagePanel.Controls.Add(activePage);
-            loadedPages.Add(activePage);
             activePage.Activate(lastPage);
         }
     }

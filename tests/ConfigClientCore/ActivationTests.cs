@@ -29,6 +29,17 @@ namespace Ixdalin.Tests.ConfigClientCore
             protected override void OnCancel() { RejectRepository(); SetRepositoryClean(); }
             public override void ConfigActivationFinished() { Told++; }
             public void Changed() { UpdateRepositoryDirty(); }
+            // Like 090's events page, the page adds its toolbar buttons when it loads.
+            protected override void OnLoad(EventArgs e) { base.OnLoad(e); AddToolbarButton("Create compound event", null, (s, a) => { }); }
+        }
+
+        [Fact]
+        public void The_buttons_a_page_adds_when_it_loads_are_in_the_toolbar_when_it_is_first_shown()
+        {
+            Run((form, pages) =>
+            {
+                Assert.Contains("Create compound event", ControlTree.Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Select(i => i.Text));
+            });
         }
 
         [Fact]
