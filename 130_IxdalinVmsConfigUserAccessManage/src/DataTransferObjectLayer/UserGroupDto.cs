@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using ObjectRepository.Packages.UserManagement;
 
 namespace Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer
@@ -5,6 +7,8 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer
     /// <summary>A user group with the permission directives its models edit.</summary>
     internal class UserGroupDto : BaseDataTransferObject
     {
+        private readonly List<ServerAccessDto> serverAccessList = new List<ServerAccessDto>();
+
         internal UserGroupDto(UserGroupBaseDataObject userGroup, ConfigPermissionsDirectiveDto configPermissionsDirective)
         {
             UserGroup = userGroup;
@@ -19,5 +23,31 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer
         }
 
         public ConfigPermissionsDirectiveDto ConfigPermissionsDirective { get; private set; }
+
+        /// <summary>The group's stored server accesses (IUserGroupDAO.RetrieveServerAccessList).</summary>
+        public IEnumerable<ServerAccessDto> ServerAccessList
+        {
+            get { return serverAccessList; }
+        }
+
+        public event EventHandler<DTOChangedEventArgs> ServerAccessListChanged;
+
+        internal void SetServerAccessList(IEnumerable<ServerAccessDto> serverAccesses)
+        {
+            serverAccessList.Clear();
+            serverAccessList.AddRange(serverAccesses);
+            EventHandler<DTOChangedEventArgs> handler = ServerAccessListChanged;
+            if (handler != null)
+            {
+                handler(this, new DTOChangedEventArgs());
+            }
+        }
+
+        /// <summary>A new access of the group to a server it has none for yet; the group's list takes it only when saved.</summary>
+        public bool TryCreateTransientServerAccess(ServerDto server, out ServerAccessDto serverAccess)
+        {
+            serverAccess = new ServerAccessDto(server, new ServerAccessDataObject { Server = server.Server }, true);
+            return true;
+        }
     }
 }

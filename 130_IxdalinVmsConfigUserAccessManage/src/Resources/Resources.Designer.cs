@@ -501,5 +501,9 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.Resources {
         internal static string UserGroups {
             get { return ResourceManager.GetString("UserGroups", resourceCulture); }
         }
+
+        internal static string USERGROUP_NAME_NOT_UNIQUE {
+            get { return ResourceManager.GetString("USERGROUP_NAME_NOT_UNIQUE", resourceCulture); }
+        }
     }
 }

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Ixdalin.Vms.Config.UserAccessManagement.UserAccessControlMainTab;
 using Ixdalin.Vms.Config.UserAccessManagement.Interfaces;
-using Ixdalin.Controls.Toolkit.Provider;
 using ObjectRepository.Packages.UserManagement;
 using Infragistics.Win.Misc;
 using Ixdalin.Vms.Config.UserAccessManagement.Common;

@@ -17,9 +17,6 @@ using ObjectRepository.Packages.EventsAndAlarms;
 using ObjectRepository.Packages.UserManagement;
 
 using log4net;
-using Ixdalin.Vms.Frontend.ConfigClient.Common.PropertyMetadata;
-using Ixdalin.Vms.Presentation.Services.Client.Service.LocalConfigServices.LicenseService;
-using Toolset=ObjectRepository.Toolset;
 
 namespace Ixdalin.Vms.Config.UserAccessManagement.UserAccessControlMainTab
 {

@@ -28,6 +28,11 @@ namespace ObjectRepository.Packages.Core
         Server = Multisite,
         RemoteUserGroup = Remote,
         // The admin group is a class (UserGroupAdminDataObject), not a stored kind: no group has this value.
-        AdminUserGroup = 6
+        AdminUserGroup = 6,
+        // The kinds of group 130's user access pages are shown for (UserGroupTabHelper): device and operating
+        // permissions (local groups), operating permissions only (remote), device permissions only (Multisite).
+        Device = 7,
+        Client = 8,
+        Configuration = 9
     }
 }
