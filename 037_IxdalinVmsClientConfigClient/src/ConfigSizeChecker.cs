@@ -13,6 +13,13 @@ namespace Ixdalin.Vms.Client.ConfigClient
             return true;
         }
 
+        /// <summary>The warning before adding the given number of devices (045's scan wizard): none applies.</summary>
+        public bool GetWarningBeforeAddMessage(int numberOfDevices, out string message)
+        {
+            message = null;
+            return false;
+        }
+
         public void EnableWarnings()
         {
             WarningsEnabled = true;

@@ -21,5 +21,21 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan
         AuthenticationState,
         ChannelsAssignedOnStreamingGateway,
         VrmSubmodelType,
+        OnvifCapabilities,
+        Vrm_Port,
+        Vrm_SecureConnectionPort,
+        /// <summary>The scan wizard's (045) names of the keys above.</summary>
+        Authentication = AuthenticationState,
+        Capabilities = Capabilites,
+        DeviceCapabilities = Capabilites,
+        VariantListId = Capabilites,
+        ConnectionResult = CapabilitesReadResult,
+        ChannelData = VBrickChannelData,
+        VBrickDecoderChannels = VBrickChannelData,
+        InternalSoftWareVersion = VrmVersion,
+        NumVideoInputs = NumberOfVideoInputs,
+        Registration_ProductSubType = VrmSubmodelType,
+        Vrm_Type = VrmType,
+        UrlPath = Url,
     }
 }

@@ -6,6 +6,10 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan
     public enum VrmType
     {
         Primary = 0,
-        Secondary = 1
+        Secondary = 1,
+        /// <summary>The scan wizard's (045) names: a master is the primary VRM, a slave the secondary; None is no VRM.</summary>
+        Master = Primary,
+        Slave = Secondary,
+        None = 2
     }
 }

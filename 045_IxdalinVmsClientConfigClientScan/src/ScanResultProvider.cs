@@ -7,7 +7,6 @@ using Ixdalin.Cctv.VideoApi.Detection;
 using Ixdalin.Cctv.VideoApi.Device;
 using Ixdalin.Vms.Client.ConfigClient.Scan.Augmentation;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities;
-using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Security;
 
 using log4net;
 

@@ -14,6 +14,10 @@ namespace Ixdalin.Vms.Config.Scan.VidosScan {
         /// <summary>
         /// Rescan
         /// </summary>
-        Rescan
+        Rescan,
+        /// <summary>
+        /// An investigation over HTTP (045's VIDOS NVR adapter)
+        /// </summary>
+        Http
     }
 }

@@ -6,6 +6,7 @@ using Ixdalin.Vms.ConfigWizard.ValidationRules;
 using Ixdalin.Vms.ConfigWizard.ValidationRules.CharsProviders;
 using Ixdalin.Vms.ConfigWizard.ViewModelSupport;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices;
+using AuthenticationState = Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData.AuthenticationState;
 
 namespace Ixdalin.Vms.ConfigWizard.Pages.DevicePasswords
 {

@@ -17,6 +17,7 @@ namespace Ixdalin.Vms.ConfigWizard.Pages.DevicePasswords
     using Ixdalin.Vms.ConfigWizard.ViewModelSupport;
     using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities;
     using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices;
+    using AuthenticationState = Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData.AuthenticationState;
     using System.Runtime.CompilerServices;
     using Ixdalin.Vms.Client.ConfigClient.RcpPlus.RcppConnector;
     using Ixdalin.Vms.Config.DeviceStatePinger;

@@ -18,6 +18,16 @@ namespace ObjectRepository.Packages.Onvif
 		/// <summary>
 		/// Profile S will be used.
 		/// </summary>
-		ProfileS
+		ProfileS,
+
+		/// <summary>
+		/// The profiles registered on the native gateway are used (045's scan).
+		/// </summary>
+		UseRegistered,
+
+		/// <summary>
+		/// The default profile usage (045's scan).
+		/// </summary>
+		Default
 	}
 }

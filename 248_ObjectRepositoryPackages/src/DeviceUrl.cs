@@ -33,6 +33,11 @@ namespace ObjectRepository.Packages
     /// A null string leaves every part null. Any other string is matched leniently, and a part
     /// missing from it stays null rather than empty.
     /// </summary>
+    /// <summary>An empty URL whose parts are set one by one (045's scan).</summary>
+    public DeviceUrl()
+    {
+    }
+
     public DeviceUrl(string s)
     {
       if (s != null)

@@ -195,6 +195,26 @@ namespace Ixdalin.Vms.Config.DeviceFactory
             return decoder;
         }
 
+        /// <summary>A new BVIP encoder of a table type as the scan wizard (045) makes it; null for a type the table does
+        /// not hold.</summary>
+        public EncoderDeviceDataObject CreateBvipEncoder(string networkAddress, string displayName, int deviceType, bool hasAudio, int variantId,
+            string url, GenericCapabilities capabilities, int numVideoInputs)
+        {
+            return CreateEncoder(new DeviceDescriptor(deviceType, hasAudio, variantId), new DeviceFactoryParam { IpAddress = networkAddress, DisplayName = displayName });
+        }
+
+        /// <summary>A new decoder as the scan wizard (045) makes it: of its table type, or described by the capabilities
+        /// read from it when the table does not hold the type.</summary>
+        public DecoderDeviceDataObject CreateDecoder(string networkAddress, string displayName, DeviceDescriptor descriptor, GenericCapabilities capabilities)
+        {
+            if (capabilities != null && !IsKnownType(descriptor.HardwareType, descriptor.HasAudio, descriptor.VariantId))
+            {
+                return CreateGenericDecoder(networkAddress, displayName, capabilities);
+            }
+
+            return CreateDecoder(descriptor, null, networkAddress, displayName, null);
+        }
+
         /// <summary>A new decoder of a generic (non-classic) type, described by the capabilities read from it.</summary>
         public VcsDecoderDeviceDataObject CreateGenericDecoder(string networkAddress, string displayName, GenericCapabilities capabilities)
         {

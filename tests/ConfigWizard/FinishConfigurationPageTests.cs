@@ -9,6 +9,7 @@ using Ixdalin.Tests.DataAccess;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData;
+using DeviceData = Ixdalin.Vms.ConfigWizard.ConfigWizardApp.DeviceData.DeviceData;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Interfaces;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks;
 using Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks.TaskExecutionResults;

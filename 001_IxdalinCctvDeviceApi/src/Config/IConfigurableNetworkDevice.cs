@@ -5,5 +5,9 @@ namespace Ixdalin.Cctv.DeviceApi.Config
     /// </summary>
     public interface IConfigurableNetworkDevice
     {
+        /// <summary>The device's address and credentials, as the scan wizard (045) writes them.</summary>
+        string NetworkAddress { get; set; }
+
+        System.Net.NetworkCredential Credentials { get; set; }
     }
 }

@@ -15,7 +15,6 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.RepositoryAdapter
 	using Ixdalin.Vms.Config.DeviceFactory;
 	using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.Capabilities;
 	using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.DeviceFactory;
-	using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.Matrix;
 	using log4net;
 	using ObjectRepository;
 	using ObjectRepository.Packages.Core;

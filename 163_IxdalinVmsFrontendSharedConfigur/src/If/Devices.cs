@@ -154,3 +154,13 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Users
         UserAccess.IUserGroupRoot UserGroupRoot { get; }
     }
 }
+
+namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Devices
+{
+    /// <summary>Whether a read from a device was let through with the given credentials (045's ONVIF reads).</summary>
+    public enum AuthenticationState
+    {
+        Unknown,
+        Ok
+    }
+}

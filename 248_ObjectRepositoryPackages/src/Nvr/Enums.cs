@@ -40,7 +40,9 @@ namespace ObjectRepository.Packages.Nvr
         /// <summary>The modes as the recording settings page (120) names them: through the VRM (line), direct with ONVIF profiles.</summary>
         Vrm = Line,
         Direct = Profile,
-        Onvif = Profile
+        Onvif = Profile,
+        /// <summary>A VCS encoder's audio and video through the gateway, as the scan wizard (045) names it (the unused 3).</summary>
+        Audio_Video = 3
     }
 
     /// <summary>

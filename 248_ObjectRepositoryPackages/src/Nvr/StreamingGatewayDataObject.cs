@@ -29,7 +29,7 @@ namespace ObjectRepository.Packages.Nvr
     /// </summary>
     [AuditTrailClass(DomainCategory.Devices, "DeviceType_Vsg")]
     [DataClass(typeof(NvrPackage))]
-    public abstract class StreamingGatewayDataObject : CompositeDeviceDataObject, IConfigurableEncoder, IMappableNetworkDevice, ICredentialProperties, IVcsDeviceWithParentVrm
+    public abstract class StreamingGatewayDataObject : CompositeDeviceDataObject, IConfigurableEncoder, IMappableNetworkDevice, ICredentialProperties, IVcsDeviceWithParentVrm, Vms.INetworkDevice
     {
         private const string DefaultProtocol = "rcpp";
 

@@ -28,7 +28,7 @@ namespace ObjectRepository.Packages.Nvr
     /// storages or failover.
     /// </summary>
     [DataClass(typeof(NvrPackage))]
-    public class VidosNvrDataObject : DeviceDataObject, INamedObject, IConfigurableRecorder, Composite, IMappableNetworkDevice
+    public class VidosNvrDataObject : DeviceDataObject, INamedObject, IConfigurableRecorder, Composite, IMappableNetworkDevice, Vms.INetworkDevice
     {
         [Child]
         [DataMember(typeof(EncoderDeviceDataObject), Binding.Composite)]

@@ -12,7 +12,7 @@ namespace ObjectRepository.Packages.Nvr
     /// </summary>
     [DataClass(typeof(NvrPackage))]
     [InstanceLimit(1)] 
-    internal class VidosNvrNodeDataObject : DeviceDataObject, INamedObject
+    public class VidosNvrNodeDataObject : DeviceDataObject, INamedObject
     {
         [Child]
         [DataMember(typeof(VidosNvrDataObject), Binding.Composite)]

@@ -35,6 +35,9 @@ namespace ObjectRepository.Packages.Vms
         MustAuthenticate,
         Authenticated,
         NotAuthenticated,
+
+        // An encoder added by a scan that still waits for its first password (045).
+        PasswordPending,
     }
 
     /// <summary>

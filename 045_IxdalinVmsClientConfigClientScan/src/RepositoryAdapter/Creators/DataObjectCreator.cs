@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.DeviceApi.Config;
-using Ixdalin.Cctv.DeviceApi.SourceModelEnums;
 using Ixdalin.Vms.Client.ConfigClient.Scan.Augmentation;
 using Ixdalin.Vms.Client.ConfigClient.Scan.Model;
 using Ixdalin.Vms.Config.DeviceFactory;

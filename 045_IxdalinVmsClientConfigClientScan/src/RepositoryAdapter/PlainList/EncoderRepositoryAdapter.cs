@@ -15,6 +15,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.RepositoryAdapter.PlainList
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
+    using AuthenticationState = Ixdalin.Vms.Client.ConfigClient.Scan.ViewModel.AuthenticateDevices.AuthenticationState;
 
     /// <summary>
     ///  Adapter which creates encoder devices and headless cameras
@@ -68,9 +69,28 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.RepositoryAdapter.PlainList
             this.passwordEnforcement = passwordEnforcement;
         }
 
+        /// <summary>
+        /// The line-scan adapter for a target that holds encoders directly (the live-only devices' structure: each new
+        /// encoder is added under it); null for any other target, which takes the VRM scan.
+        /// </summary>
+        public static EncoderRepositoryAdapter CreateForTarget(
+            DataObject target,
+            IObjectBroker broker,
+            Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities.IDisablePasswordEnforcement passwordEnforcement,
+            Config.ConfigClient.Infrastructure.NetworkAddressValidator.INetworkAddressValidatorFactory networkAddressValidatorFactory)
+        {
+            var liveOnly = target as LiveOnlyStructureDataObject;
+            if (liveOnly == null)
+            {
+                return null;
+            }
+
+            return new EncoderRepositoryAdapter(broker, encoder => liveOnly.AddLiveOnlyDevice(encoder), passwordEnforcement, networkAddressValidatorFactory);
+        }
+
         protected override EncoderDeviceDataObject CreateDataObjectRaw(IAssignedDevice device, IProgressIndicator progress)
         {
-            return DataObjectCreator.CreateEncoderDataObject(this.Broker, device);
+            return (EncoderDeviceDataObject)DataObjectCreator.CreateEncoderDataObject(this.Broker, device);
         }
 
         protected override void AddObject(EncoderDeviceDataObject device)

@@ -16,6 +16,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.RepositoryAdapter.PlainList
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
+    using INetworkDevice = ObjectRepository.Packages.Vms.INetworkDevice;
 
     /// <summary>
     /// Adapter to create plainlist objects.

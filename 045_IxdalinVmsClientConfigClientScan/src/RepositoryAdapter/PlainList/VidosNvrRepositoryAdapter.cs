@@ -55,7 +55,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.RepositoryAdapter.PlainList
         {
             // Both numeric arguments are passed as zero and the extra reference as null; the
             // device supplies only address, name, type, audio support and URL.
-            return DataObjectCreator.CreateBvipEncoderDataObject(d.IpAddress, d.DisplayName, d.DeviceTypeId, d.SupportsAudio, 0, d.Url, null, 0);
+            return (EncoderDeviceDataObject)DataObjectCreator.CreateBvipEncoderDataObject(d.IpAddress, d.DisplayName, d.DeviceTypeId, d.SupportsAudio, 0, d.Url, null, 0);
         }
 
         protected override VidosNvrDataObject CreateDataObjectRaw(IAssignedDevice device, IProgressIndicator progress)

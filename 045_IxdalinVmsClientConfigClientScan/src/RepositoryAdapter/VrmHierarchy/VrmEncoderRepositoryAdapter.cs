@@ -13,8 +13,8 @@ using Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.Capabilities;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities;
 using log4net;
+using AuthenticationState = Ixdalin.Vms.Client.ConfigClient.Scan.ViewModel.AuthenticateDevices.AuthenticationState;
 using ObjectRepository;
-using ObjectRepository.DataObjects;
 using ObjectRepository.Packages.Nvr;
 using ObjectRepository.Packages.Vms;
 
@@ -55,7 +55,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.RepositoryAdapter.VrmHierarchy
 
         protected override EncoderDeviceDataObject CreateDataObjectRaw(IAssignedDevice device, IProgressIndicator progress)
         {
-            return DataObjectCreator.CreateEncoderDataObject(Broker, device);
+            return (EncoderDeviceDataObject)DataObjectCreator.CreateEncoderDataObject(Broker, device);
         }
 
         protected override IDeviceContainerAdapter<EncoderDeviceDataObject> CreateDeviceContainerAdapter(object containerDO)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using INetworkDevice = ObjectRepository.Packages.Vms.INetworkDevice;
 
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.Cctv.VideoApi.Device;
