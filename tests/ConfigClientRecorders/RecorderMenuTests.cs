@@ -131,7 +131,7 @@ namespace Ixdalin.Tests.ConfigClientRecorders
         }
 
         /// <summary>Runs the action on the first open form of the type name once the message loop is idle.</summary>
-        private static void WhenShown(string formType, Action<Form> action)
+        internal static void WhenShown(string formType, Action<Form> action)
         {
             EventHandler handler = null;
             handler = (s, e) =>
@@ -144,7 +144,7 @@ namespace Ixdalin.Tests.ConfigClientRecorders
             Application.Idle += handler;
         }
 
-        private static void WithConfiguration(Action<ObjectBroker> test)
+        internal static void WithConfiguration(Action<ObjectBroker> test)
         {
             string dir = Path.Combine(Path.GetTempPath(), "rec_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);

@@ -10,16 +10,19 @@ using Ixdalin.Controls.Toolkit.FilterProvider;
 using Ixdalin.Vms.Config.TreeNodeEditing;
 using Ixdalin.Vms.Filter;
 using ObjectRepository;
+using ObjectRepository.Toolkit;
 using Ixdalin.Vms.Shared.Infrastructure.Services;
 
 namespace Ixdalin.Vms.Config.DeviceTree
 {
     /// <summary>
-    /// The children of the device tree: a node's own nodes, then the configuration's objects it shows.
+    /// The children of the device tree: a node's own nodes, then the configuration's objects it shows; an object's
+    /// children are those its data class marks as [Child] (a DVR's cameras, a panel's areas).
     /// </summary>
     public class DeviceTreeChildrenProvider : ChildrenProvider
     {
         private readonly ObjectBroker broker;
+        private readonly ReflectionChildrenProvider objectChildren = new ReflectionChildrenProvider();
 
         public DeviceTreeChildrenProvider(ObjectBroker broker)
         {
@@ -31,7 +34,7 @@ namespace Ixdalin.Vms.Config.DeviceTree
             var node = parent as DeviceTreeNode;
             if (node == null)
             {
-                return new object[0];
+                return parent == null ? new object[0] : this.objectChildren.Children(parent);
             }
             var children = new ArrayList();
             children.AddRange(node.Nodes.ToList());
