@@ -140,6 +140,28 @@ namespace Ixdalin.VideoSDK.Device
     {
         private static readonly Dictionary<string, StandInDevice> devices = new Dictionary<string, StandInDevice>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>
+        /// A program run (not a test) gets its devices from the description files "*.device" in VIDEOSDK_STANDIN_DIR:
+        /// lines "Address=", "Name=", "ProgID=", "Password=" and "Cameras=", "Inputs=", "Relays=" (names, comma-separated).
+        /// </summary>
+        static StandInDevices()
+        {
+            string dir = Environment.GetEnvironmentVariable("VIDEOSDK_STANDIN_DIR");
+            if (dir == null || !System.IO.Directory.Exists(dir)) return;
+            foreach (string file in System.IO.Directory.GetFiles(dir, "*.device"))
+            {
+                var read = System.IO.File.ReadAllLines(file).Where(l => l.Contains("="))
+                    .ToDictionary(l => l.Substring(0, l.IndexOf('=')).Trim(), l => l.Substring(l.IndexOf('=') + 1).Trim());
+                Func<string, string[]> names = key => read.ContainsKey(key) ? read[key].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+                var device = Add(new DeviceInfo { IPAddress = read["Address"], Name = read["Name"], ProgID = read["ProgID"] });
+                device.Password = read.ContainsKey("Password") ? read["Password"] : string.Empty;
+                string[] cameras = names("Cameras"), inputs = names("Inputs"), relays = names("Relays");
+                for (int i = 0; i < cameras.Length; i++) device.VideoInputs.Add(new VideoInput(i + 1, cameras[i].Trim()));
+                for (int i = 0; i < inputs.Length; i++) device.AlarmInputs.Add(new AlarmInput(i + 1, inputs[i].Trim()));
+                for (int i = 0; i < relays.Length; i++) device.Relays.Add(new Relay(i + 1, relays[i].Trim()));
+            }
+        }
+
         public static StandInDevice Add(DeviceInfo info)
         {
             var device = new StandInDevice(info);
