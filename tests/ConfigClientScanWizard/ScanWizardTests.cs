@@ -125,10 +125,11 @@ namespace Ixdalin.Tests.ConfigClientScanWizard
             }
         }
 
+        /// <summary>The menu item of this test's loaded extensions: an earlier test's loaded 103 registered its menus too.</summary>
         private static MenuItem Item(object nodeObject, string text)
         {
             Menu menu = ((Ixdalin.Controls.Toolkit.MenuProvider)MenuProviderFactory.MenuProvider).Menu(nodeObject);
-            return menu.MenuItems.Cast<MenuItem>().Single(item => item.Text == text);
+            return menu.MenuItems.Cast<MenuItem>().Last(item => item.Text == text);
         }
 
         private static void Click(Form dialog, string button)
