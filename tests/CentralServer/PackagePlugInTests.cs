@@ -17,16 +17,22 @@ namespace Ixdalin.Tests.CentralServer
 
         public void Dispose() => File.Delete(file);
 
-        [Fact]
-        public void DataPackagesOfTheServerPlugInListAreInstalledIntoTheConfiguration()
+        /// <summary>
+        /// Loads the data packages of P1's plug-in list as the server loads them (the repository access itself,
+        /// which opens the server's database on load, is left out).
+        /// </summary>
+        internal static void LoadListedPackages()
         {
-            // The data packages of P1's plug-in list, loaded as the server loads them (the repository access itself,
-            // which opens the server's database on load, is left out).
             var loader = new XmlBatchLoader();
             string list = Path.Combine(Path.GetDirectoryName(typeof(PackagePlugInTests).Assembly.Location), "CentralServerPlugins.xml");
             foreach (string plugIn in loader.LoadPlugInList(list).Where(p => Path.GetFileName(p).StartsWith("ObjectRepository.Packages")))
                 loader.LoadPlugIn(plugIn);
+        }
 
+        [Fact]
+        public void DataPackagesOfTheServerPlugInListAreInstalledIntoTheConfiguration()
+        {
+            LoadListedPackages();
             var storageManager = new StorageManager(new FileStorage(FileStorageAccessEnum.DirectFileAccess, null));
             storageManager.Open(file);
             using (var broker = new ObjectBroker(storageManager))
