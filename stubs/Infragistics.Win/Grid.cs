@@ -31,6 +31,7 @@ namespace Infragistics.Win.UltraWinGrid
         private int syncing;
         private UltraGridRow lastActiveRow;
         private UltraGridCell lastActiveCell;
+        private bool editorShown;
 
         public UltraGrid()
         {
@@ -432,6 +433,10 @@ namespace Infragistics.Win.UltraWinGrid
             var cell = ModelCell(e.RowIndex, e.ColumnIndex);
             if (cell == null) return;
             var newValue = view.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
+            // Mono's combo cell commits the picked item's display text: the value is the item's data value.
+            var picked = newValue is string text && view.Rows[e.RowIndex].Cells[e.ColumnIndex] is DataGridViewComboBoxCell
+                ? cell.ValueListResolved?.ValueListItems.Cast<ValueListItem>().FirstOrDefault(i => i.DisplayText == text) : null;
+            if (picked != null) newValue = picked.DataValue;
             var before = new BeforeCellUpdateEventArgs(cell, newValue);
             BeforeCellUpdate?.Invoke(this, before);
             if (before.Cancel)
@@ -478,6 +483,7 @@ namespace Infragistics.Win.UltraWinGrid
         private void OnViewCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
             if (syncing > 0) return;
+            editorShown = false;
             var args = new CancelEventArgs();
             BeforeEnterEditMode?.Invoke(this, args);
             e.Cancel = args.Cancel;
@@ -616,6 +622,7 @@ namespace Infragistics.Win.UltraWinGrid
                 {
                     cell.FillItems(viewCell);
                     combo.DataSource = viewCell.DataSource;
+                    combo.SelectedItem = combo.Items.Cast<ValueListItem>().FirstOrDefault(i => Equals(i.DataValue, cell.Value));
                 }
                 finally
                 {
@@ -626,13 +633,20 @@ namespace Infragistics.Win.UltraWinGrid
             combo.DropDownClosed += OnEditingComboClosed;
             combo.SelectedIndexChanged -= OnEditingComboSelectedIndexChanged;
             combo.SelectedIndexChanged += OnEditingComboSelectedIndexChanged;
+            editorShown = true;
         }
 
-        /// <summary>Tells the cell's value list which of its items the user picked.</summary>
+        /// <summary>Tells the cell's value list which of its items the user picked; picking another item is a cell change
+        /// (Mono's combo editing control reports no dirty state), committed at once as for any combo cell.</summary>
         private void OnEditingComboSelectedIndexChanged(object sender, EventArgs e)
         {
-            var list = ActiveCell?.ValueListResolved;
-            if (list != null) list.SelectedItem = (sender as ComboBox)?.SelectedItem as ValueListItem;
+            var cell = ActiveCell;
+            var list = cell?.ValueListResolved;
+            var item = (sender as ComboBox)?.SelectedItem as ValueListItem;
+            if (list != null) list.SelectedItem = item;
+            if (syncing > 0 || !editorShown || cell == null || item == null || !view.IsCurrentCellInEditMode || Equals(item.DataValue, cell.Value)) return;
+            CellChange?.Invoke(this, new CellEventArgs(cell));
+            view.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
 
         private void OnEditingComboClosed(object sender, EventArgs e)

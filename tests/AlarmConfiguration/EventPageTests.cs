@@ -51,13 +51,15 @@ namespace Ixdalin.Tests.AlarmConfiguration
                 Assert.Equal(new[] { "Entrance", "Gate" }, rows.Select(r => r.Cells["DeviceName"].Text).OrderBy(n => n));
                 Assert.All(rows, r => Assert.Equal("Never", r.Cells["AlarmSchedule"].Text));
 
-                // The drop-down's Always entry put into the Gate row's alarm schedule cell, as the grid reports a change
-                // (Mono's grid shows no combo box editor here, so the page's change handler is called as the grid calls it).
+                // The Gate row's alarm schedule cell put in edit mode and the drop-down's Always entry picked, as a user does
+                // (the grid's binding context made first, as P4 has it by then: Mono makes it on first use and ends the edit).
                 UltraGridRow gate = rows.Single(r => r.Cells["DeviceName"].Text == "Gate");
                 UltraGridCell cell = gate.Cells["AlarmSchedule"];
-                cell.Value = cell.Column.ValueList.ValueListItems.Cast<ValueListItem>().Select(i => (EventScheduleData)i.DataValue).Single(d => d.Order == EventScheduleOrderEnum.AlwaysFirst);
-                var events = ControlTree.Descendants(page).Single(c => c.GetType().Name == "EventsCtrl");
-                events.GetType().GetMethod("OnCellChange", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(events, new object[] { grid, new CellEventArgs(cell) });
+                Assert.NotNull(grid.BindingContext);
+                grid.ActiveCell = cell;
+                grid.PerformAction(UltraGridAction.EnterEditMode);
+                var combo = ControlTree.Descendants(grid).OfType<ComboBox>().Single(c => c.Visible);
+                combo.SelectedItem = combo.Items.Cast<ValueListItem>().Single(i => ((EventScheduleData)i.DataValue).Order == EventScheduleOrderEnum.AlwaysFirst);
                 Assert.Equal(EventScheduleOrderEnum.AlwaysFirst, ((EventScheduleData)gate.Cells["AlarmSchedule"].Value).Order);
                 Invoke(page, "OnAccept");
             }, saved =>
