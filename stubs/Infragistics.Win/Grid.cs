@@ -637,7 +637,7 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         /// <summary>Tells the cell's value list which of its items the user picked; picking another item is a cell change
-        /// (Mono's combo editing control reports no dirty state), committed at once as for any combo cell.</summary>
+        /// (Mono's combo editing control reports no dirty state), its data value committed at once as for any combo cell.</summary>
         private void OnEditingComboSelectedIndexChanged(object sender, EventArgs e)
         {
             var cell = ActiveCell;
@@ -646,7 +646,7 @@ namespace Infragistics.Win.UltraWinGrid
             if (list != null) list.SelectedItem = item;
             if (syncing > 0 || !editorShown || cell == null || item == null || !view.IsCurrentCellInEditMode || Equals(item.DataValue, cell.Value)) return;
             CellChange?.Invoke(this, new CellEventArgs(cell));
-            view.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            view.CurrentCell.Value = item.DataValue;
         }
 
         private void OnEditingComboClosed(object sender, EventArgs e)
