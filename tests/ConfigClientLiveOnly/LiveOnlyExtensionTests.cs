@@ -180,6 +180,9 @@ namespace Ixdalin.Tests.ConfigClientLiveOnly
                     "file:///" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Wiring", "ConfigClient", "Bootstrap.xml")
                 });
                 DeviceTree.Root = new DeviceTreeStructureNode("Devices", null);
+                // 103 leaves its menus registered when unloaded (as its code says): drop those an earlier test's loading left.
+                MenuProviderFactory.MenuProvider.Remove(typeof(LiveOnlyStructureNode));
+                MenuProviderFactory.MenuProvider.Remove(typeof(AnyEncoderDataObject));
                 string list = Path.Combine(Dir, "ConfigClientPlugins.xml");
                 File.WriteAllText(list, "<PlugIns><PlugIn Assembly=\"" + typeof(LiveOnlyEntryPoint).Assembly.Location + "\" /></PlugIns>");
                 loader.Load(list);

@@ -57,6 +57,9 @@ namespace Ixdalin.Tests.ConfigClientScanWizard
                 "file:///" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Wiring", "ConfigClient", "Bootstrap.xml")
             });
             DeviceTree.Root = new DeviceTreeStructureNode("Devices", null);
+            // 103 leaves its menus registered when unloaded (as its code says): drop those an earlier test's loading left.
+            MenuProviderFactory.MenuProvider.Remove(typeof(LiveOnlyStructureNode));
+            MenuProviderFactory.MenuProvider.Remove(typeof(AnyEncoderDataObject));
             string list = Path.Combine(dir, "ConfigClientPlugins.xml");
             // 045 holds no entry point (P4's loader logs that and goes on): the live-only extension resolves its wizard
             // from the wiring.
@@ -125,11 +128,10 @@ namespace Ixdalin.Tests.ConfigClientScanWizard
             }
         }
 
-        /// <summary>The menu item of this test's loaded extensions: an earlier test's loaded 103 registered its menus too.</summary>
         private static MenuItem Item(object nodeObject, string text)
         {
             Menu menu = ((Ixdalin.Controls.Toolkit.MenuProvider)MenuProviderFactory.MenuProvider).Menu(nodeObject);
-            return menu.MenuItems.Cast<MenuItem>().Last(item => item.Text == text);
+            return menu.MenuItems.Cast<MenuItem>().Single(item => item.Text == text);
         }
 
         private static void Click(Form dialog, string button)
