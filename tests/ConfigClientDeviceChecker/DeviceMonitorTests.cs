@@ -157,7 +157,7 @@ namespace Ixdalin.Tests.ConfigClientDeviceChecker
                 AppDomain p4 = AppDomain.CreateDomain("P4-DeviceMonitor", null, setup);
                 var run = (DeviceMonitorRun)p4.CreateInstanceAndUnwrap(typeof(DeviceMonitorRun).Assembly.FullName, typeof(DeviceMonitorRun).FullName);
                 string[] shown = run.Run();
-                AppDomain.Unload(p4);
+                X11.Unload(p4);
                 return shown;
             }
             finally

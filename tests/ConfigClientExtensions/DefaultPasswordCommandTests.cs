@@ -39,7 +39,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
             AppDomain p4 = AppDomain.CreateDomain("P4-DefaultPassword", null, setup);
             var run = (DefaultPasswordRun)p4.CreateInstanceAndUnwrap(typeof(DefaultPasswordRun).Assembly.FullName, typeof(DefaultPasswordRun).FullName);
             string[] shown = run.Run(dir, file);
-            AppDomain.Unload(p4);
+            X11.Unload(p4);
 
             Assert.Equal("1 succeeded, 0 failed, 0 unreachable, 0 not responding.", shown[0]);
             Assert.Equal(new[] { "Gate 127.0.0.21 PasswordProtected Dflt-pass1" }, shown.Skip(1));

@@ -188,7 +188,7 @@ namespace Ixdalin.Tests.ConfigClientIntrusionPanel
                 var setup = new AppDomainSetup { ApplicationBase = baseDirectory, ConfigurationFile = Path.Combine(baseDirectory, "ConfigClientDeviceChecker", "ConfigClient.exe.config") };
                 AppDomain p4 = AppDomain.CreateDomain("P4-IntrusionPanel", null, setup);
                 saved = ((PanelExtensionRun)p4.CreateInstanceAndUnwrap(typeof(PanelExtensionRun).Assembly.FullName, typeof(PanelExtensionRun).FullName)).Run(dir);
-                AppDomain.Unload(p4);
+                X11.Unload(p4);
             }
             finally
             {
