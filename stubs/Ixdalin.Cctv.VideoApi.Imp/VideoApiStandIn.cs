@@ -49,6 +49,8 @@ namespace Ixdalin.Cctv.VideoApi.Imp
         public string Device { get; }
 
         public int Number { get; }
+
+        public IDeviceProxy Owner { get; internal set; }
     }
 
     /// <summary>A live stream of a stand-in video input, opened in a style.</summary>
@@ -137,9 +139,10 @@ namespace Ixdalin.Cctv.VideoApi.Imp
 
         private class Device : IDeviceProxy
         {
-            public Device(IDeviceComponent[] components)
+            public Device(StandInVideoInput[] components)
             {
                 Components = components;
+                foreach (var input in components) input.Owner = this;
             }
 
             public IDeviceData DeviceData => null;

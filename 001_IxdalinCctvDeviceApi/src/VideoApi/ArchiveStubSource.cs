@@ -1,5 +1,7 @@
 namespace Ixdalin.Cctv.VideoApi.Device.Stub
 {
+    using Ixdalin.Cctv.VideoApi.Device;
+
     /// <summary>
     /// The source of an exported archive (archive stub): the device that created the archive.
     /// </summary>
@@ -9,6 +11,20 @@ namespace Ixdalin.Cctv.VideoApi.Device.Stub
         {
             ArchiveCreator = archiveCreator;
         }
+
+        /// <summary>A recorded camera's source: the recorder's connection, the camera's input and the VRM's connection (null without VRM).</summary>
+        public ArchiveStubSource(ConnectingData connectingData, int inputNumber, ConnectingData vrmData)
+        {
+            ConnectingData = connectingData;
+            InputNumber = inputNumber;
+            VrmData = vrmData;
+        }
+
+        public ConnectingData ConnectingData { get; private set; }
+
+        public int InputNumber { get; private set; }
+
+        public ConnectingData VrmData { get; private set; }
 
         /// <summary>Gets the device that recorded the archive.</summary>
         public ArchiveCreator ArchiveCreator { get; private set; }

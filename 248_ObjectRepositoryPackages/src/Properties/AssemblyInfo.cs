@@ -28,3 +28,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Config.AlarmConfiguration")]
 // The recording settings page (120) lists the cameras of the internal NVR types.
 [assembly: InternalsVisibleTo("Ixdalin.Vms.Config.RecordingSettings")]
+// The forensic search (157) offers only licence-free methods by the workstation's internal obsolete EnableForensicSearch.
+[assembly: InternalsVisibleTo("Ixdalin.Vms.Frontend.OpClient.ForensicSearch")]

@@ -16,6 +16,9 @@ namespace Ixdalin.Cctv.VideoApi.Device
     public interface IDeviceComponent
     {
         int Number { get; }
+
+        /// <summary>The device the component belongs to.</summary>
+        IDeviceProxy Owner { get; }
     }
 
     /// <summary>Connects to a device and reports the proxy (or the failure) to the feedback; disposing the result stops a pending attempt.</summary>
