@@ -99,6 +99,12 @@ namespace Ixdalin.Cctv.VideoApi.Imp
         public IEnumerable<IDeviceComponent> Components => new IDeviceComponent[0];
     }
 
+    /// <summary>The stand-in's recorders know a camera as it is configured.</summary>
+    public class CameraAdapter : Ixdalin.Cctv.VideoApi.Shared.ICameraAdapter
+    {
+        public ICamera AdaptCamera(ICamera camera, IRecorder recorder) => camera;
+    }
+
     public class ArchiveStubAccessorFactory : IArchiveStubAccessorFactory
     {
         public IArchiveStubAccessor DoMake() => new ArchiveStubAccessor();

@@ -25,6 +25,7 @@ using Ixdalin.Vms.Frontend.OpClient.ForensicSearch.ResultDisplay;
 using ObjectRepository;
 using ObjectRepository.Packages;
 using ObjectRepository.Packages.Core;
+using ObjectRepository.Packages.Nvr;
 using ObjectRepository.Packages.Vcs;
 using ObjectRepository.Storage;
 using ObjectRepository.Storage.FileStorage;
@@ -148,6 +149,38 @@ namespace Ixdalin.Tests.ForensicSearch
             Assert.Equal(new[] { Ten.AddMinutes(10), Ten.AddHours(1) }, hits.Select(h => h.EndTimeUtc));
             Assert.All(hits, h => Assert.Equal(content.Camera.InstanceId, h.CameraId));
             Assert.Equal(100, progress.Last());
+        }
+
+        [Fact]
+        public void AVrmCamerasPaneFindsItsArchiveThroughItsRecorderAndIsSearchedThere()
+        {
+            var vrm = new VrmDataObject(Device, "VRM 1");
+            broker.Add(vrm);
+            var encoder = new VcsEncoderDeviceDataObject { PrimaryParent = vrm };
+            broker.Add(encoder);
+            var camera = new VcsCameraDataObject(encoder) { DisplayName = "Gate", VideoInputNumber = 1 };
+            broker.Add(camera);
+            var content = (IPlaybackVideoCameoContent)new PaneOf(camera).GetTransparentProxy();
+
+            var config = Call("SearchConfigAsync", content, Range(Ten, Ten.AddHours(1)), CancellationToken.None);
+            var hits = (IEnumerable<ForensicSearchResult>)Call("SearchContentAsync", config, content, 70u, new byte[] { 2 }, Get<object>(config, "TimeRange"), (Action<int>)(p => { }), CancellationToken.None);
+
+            var hit = Assert.Single(hits);
+            Assert.Equal(Ten.AddMinutes(20), hit.StartTimeUtc);
+            Assert.Equal(((ICamera)camera).InstanceId, hit.CameraId);
+        }
+
+        /// <summary>A playback pane showing a configured camera, without archive access of its own.</summary>
+        private sealed class PaneOf : RealProxy
+        {
+            private readonly ICamera camera;
+
+            public PaneOf(ICamera camera) : base(typeof(IPlaybackVideoCameoContent)) { this.camera = camera; }
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(call.MethodName == "get_Camera" ? camera : null, null, 0, call.LogicalCallContext, call);
+            }
         }
 
         [Fact]
