@@ -16,12 +16,15 @@ using Ixdalin.Cctv.VideoApi.Streaming;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.DataAccess;
 using Ixdalin.Tests.DeviceApi;
+using Ixdalin.Tests.DeviceControl;
 using Ixdalin.Tests.OperatorClientPlugins;
 using Ixdalin.Tests.VideoApi;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video;
 using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
+using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.ForensicSearch.ResultDisplay;
+using Ixdalin.Vms.Frontend.OpClient.ServerManagement;
 using ObjectRepository;
 using ObjectRepository.Packages;
 using ObjectRepository.Packages.Core;
@@ -180,6 +183,41 @@ namespace Ixdalin.Tests.ForensicSearch
             {
                 var call = (IMethodCallMessage)msg;
                 return new ReturnMessage(call.MethodName == "get_Camera" ? camera : null, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Theory]
+        [InlineData(false, false, new uint[] { 80 })]
+        [InlineData(true, false, new uint[] { 81, 80 })]
+        [InlineData(false, true, new uint[] { 81, 80 })]
+        public void AWorkstationWithoutForensicSearchIsOfferedOnlyLicenceFreeMethodsUnlessItIsAPowerViewer(bool forensicSearch, bool powerViewer, uint[] offered)
+        {
+            VcaMethodService.Install(8, 80, "Motion", 5, false);
+            VcaMethodService.Install(8, 81, "Motion Pro", 9, true);
+            StandInArchives.Add(Device, 3, new StandInRecording(Ten, Ten.AddMinutes(5), 8, new byte[] { 8 }, new byte[] { 1 }));
+            typeof(WorkstationDataObject).GetProperty("EnableForensicSearch", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(VideoLogOn.Workstation, forensicSearch);
+            var settings = (global::ObjectRepository.Packages.SystemSettings.SystemSettingsDataObject)Activator.CreateInstance(typeof(global::ObjectRepository.Packages.SystemSettings.SystemSettingsDataObject), true);
+            settings.IsPowerViewerInstallationMode = powerViewer;
+            broker.Add(settings);
+            var server = (CentralServerManager)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(CentralServerManager));
+            typeof(CentralServerManager).GetField("_mainServer", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(server,
+                Answering.Of<ICentralServerProxy>(new Dictionary<string, Func<object[], object>> { ["GetClient"] = a => broker }));
+            var dependencies = ServiceProvider.GetObject<object>("ForensicSearchDependencies");
+            dependencies.GetType().GetProperty("CentralServerManager").SetValue(dependencies, server);
+            try
+            {
+                ArchiveDescriptor descriptor = null;
+                var stubs = ServiceProvider.GetObject<IArchiveStubAccessorFactory>("ArchiveStubAccessorFactory").DoMake();
+                stubs.AccessSucceeded += (s, e) => descriptor = e.ArchiveStub.Desc;
+                stubs.StartGetArchiveStub(new ArchiveStubSource(new ConnectingData(Device, "rtsp", "Encoder"), 3, null), null, default(BvipPlaybackMode));
+                var content = (IPlaybackVideoCameoContent)new PlaybackContent(new ArchiveAccessData(null, descriptor.SourceComponent, 3, descriptor.ArchiveOwnerLocator)).GetTransparentProxy();
+
+                var methods = Get<IEnumerable<MethodData>>(Call("SearchConfigAsync", content, Range(Ten, Ten.AddHours(1)), CancellationToken.None), "Methods");
+                Assert.Equal(offered, methods.Select(m => m.Id));
+            }
+            finally
+            {
+                StandInArchives.Remove(Device, 3);
             }
         }
 
