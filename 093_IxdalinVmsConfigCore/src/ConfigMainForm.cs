@@ -19,6 +19,7 @@ namespace Ixdalin.Vms.Config.Core
         private ConfigTabUltraButton activeButton;
         private readonly Tool activateTool;
         private readonly HashSet<ConfigurationControl> loadedPages = new HashSet<ConfigurationControl>();
+        private readonly ToolStripDropDownButton commandsButton = new ToolStripDropDownButton(Resources.Tools);
 
         public ConfigMainForm(string title, IEnumerable<ConfigurationControl> configurationControls)
         {
@@ -29,6 +30,7 @@ namespace Ixdalin.Vms.Config.Core
             Controls.Add(toolbar);
             Controls.Add(tabPanel);
             activateTool = new Tool(Resources.Activate, null, delegate { ActivateConfiguration(); });
+            commandsButton.DropDownOpening += delegate { FillCommands(); };
             foreach (ConfigurationControl ctrl in configurationControls)
             {
                 string key = pages.Count.ToString();
@@ -94,6 +96,19 @@ namespace Ixdalin.Vms.Config.Core
             base.OnFormClosing(e);
         }
 
+        /// <summary>
+        /// Lists the commands the extensions registered with the host (e.g. 092's "ExportBISConfiguration"); a click runs one.
+        /// </summary>
+        private void FillCommands()
+        {
+            commandsButton.DropDownItems.Clear();
+            foreach (Ixdalin.HostApplication.Api.ICommand command in (System.Collections.IEnumerable)Ixdalin.HostApplication.GuiHost.GuiHost.CommandMgr)
+            {
+                Ixdalin.HostApplication.Api.ICommand cmd = command;
+                commandsButton.DropDownItems.Add(cmd.Name, null, delegate { cmd.Execute(); });
+            }
+        }
+
         private void OnTabClick(object sender, EventArgs e)
         {
             ConfigTabUltraButton button = (ConfigTabUltraButton)sender;
@@ -132,6 +147,7 @@ namespace Ixdalin.Vms.Config.Core
             toolbar.Items.Add(activePage.AcceptTool.Button);
             toolbar.Items.Add(activePage.CancelTool.Button);
             toolbar.Items.Add(activateTool.Button);
+            toolbar.Items.Add(commandsButton);
             if (activePage.FilterTextBox.Enabled)
             {
                 toolbar.Items.Add(new ToolStripControlHost(activePage.FilterTextBox));

@@ -11,6 +11,7 @@ namespace Ixdalin.Vms.Config.Core
         internal const string Accept = "Save";
         internal const string Cancel = "Undo";
         internal const string Activate = "Activate";
+        internal const string Tools = "Tools";
         internal const string SaveChanges = "Save the changes of this page?";
         internal const string TimeZoneWarning = "The server's time zone ({0}) differs from this computer's: times are shown in the server's time zone.";
 

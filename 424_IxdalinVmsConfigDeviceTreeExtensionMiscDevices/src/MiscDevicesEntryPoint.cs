@@ -38,6 +38,7 @@ namespace Ixdalin.Vms.Config
                 DeviceTree.DeviceTree.Root.AddNode(new AllegiantStructureNode());
                 DeviceTree.DeviceTree.Root.AddNode(new PosAndAtmMainStructureNode());
                 DeviceTree.DeviceTree.Root.AddNode(new CommunicationStructureNode());
+                DeviceTree.DeviceTree.Root.AddNode(new Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Snmp.RMonAndSnmpNode(MiscDevices.Resources.RMonAndSnmpNodeName, null));
             }
 
             var networkAddressValidator = ServiceProvider.GetObject<INetworkAddressValidator>("NetworkAddressValidator");

@@ -13,5 +13,6 @@ namespace Ixdalin.Vms.Config.MiscDevices
         internal static string CommunicationNodeName { get { return rm.GetString("CommunicationNodeName"); } }
         internal static string DvrNodeName { get { return rm.GetString("DvrNodeName"); } }
         internal static string AllegiantNodeName { get { return rm.GetString("AllegiantNodeName"); } }
+        internal static string RMonAndSnmpNodeName { get { return rm.GetString("RMonAndSnmpNodeName"); } }
     }
 }

@@ -22,7 +22,8 @@ namespace Ixdalin.Tests.ConfigClientExtensions
 {
     /// <summary>
     /// The device configuration exporter (092) as P4 loads it: named in a plug-in list, loaded by the host's plug-in
-    /// loader, its command run through P4's command manager (Bootstrap wiring); the configuration is the test's broker.
+    /// loader, its command run from P4's main window (Tools) through P4's command manager (Bootstrap wiring), with the data
+    /// packages of P4's plug-in list; the configuration is the test's broker.
     /// </summary>
     public class DeviceConfigExporterTests
     {
@@ -39,15 +40,20 @@ namespace Ixdalin.Tests.ConfigClientExtensions
             string bin = AppDomain.CurrentDomain.BaseDirectory;
             XDocument shipped = XDocument.Load(Path.Combine(bin, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
             string wiring = Path.Combine(dir, "wiring.xml");
-            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => (string)o.Attribute("id") == "CommandMgr"),
+            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => (string)o.Attribute("id") == "CommandMgr" || (string)o.Attribute("id") == "FilterFactory" || ((string)o.Attribute("id")).StartsWith("FilterT")),
                 new XElement("object", new XAttribute("id", "GuiApplication"), new XAttribute("type", typeof(TestGuiApplication).FullName + ", Ixdalin.Tests")))).Save(wiring);
             ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
 
             IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
             RegisterCorePackages.Register();
-            foreach (string package in new[] { "VirtualInputs", "Adam", "Vcs", "Dibos", "Allegiant", "Dvr", "Onvif" })
+            // The data packages of P4's plug-in list register their classes, as P4 loads them (the export reads the classes of all).
+            foreach (XElement plugIn in XDocument.Load(Path.Combine(bin, "..", "..", "..", "..", "340_ConfigClient", "ConfigClientPlugins.xml")).Root.Elements("PlugIn"))
             {
-                TypeManager.RegisterPackages(System.Reflection.Assembly.Load("ObjectRepository.Packages." + package));
+                string assembly = (string)plugIn.Attribute("Assembly");
+                if (assembly.StartsWith("ObjectRepository.Packages"))
+                {
+                    TypeManager.RegisterPackages(System.Reflection.Assembly.LoadFrom(Path.Combine(bin, assembly)));
+                }
             }
             using (var storage = new StorageManager(new FileStorage()))
             {
@@ -77,7 +83,14 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                             ControlTree.Descendants(dialog).OfType<Button>().Single(button => button.Text == "Save").PerformClick();
                         };
                         Application.Idle += chooseFile;
-                        GuiHost.CommandMgr.Execute("ExportBISConfiguration");
+                        // Run from P4's main window: its Tools button lists the commands the extensions registered.
+                        using (var form = new Ixdalin.Vms.Config.Core.ConfigMainForm("ConfigClient", new[] { new Ixdalin.Vms.Config.Core.ConfigurationControl() }))
+                        {
+                            form.Show();
+                            ToolStripDropDownButton tools = ControlTree.Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripDropDownButton>()).Single(b => b.Text == "Tools");
+                            tools.ShowDropDown();
+                            tools.DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "ExportBISConfiguration").PerformClick();
+                        }
 
                         XElement exported = XDocument.Load(target).Root;
                         XNamespace gartevo = "file:///S3K/GARTEVOOpcServer";

@@ -32,6 +32,8 @@ namespace Ixdalin.Tests.ConfigClientRecorders
                 Assert.Contains("Add Allegiant...", Items(DeviceTree.Root.Nodes.OfType<AllegiantStructureNode>().Single()));
                 Assert.Contains("Add DVR", Items(DeviceTree.Root.Nodes.OfType<DvrStructureNode>().Single()));
                 Assert.Single(DeviceTree.Root.Nodes.OfType<CommunicationStructureNode>());
+                // 109 hangs its "add SNMP trap receiver" menu on this node.
+                Assert.Single(DeviceTree.Root.Nodes.OfType<Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Snmp.RMonAndSnmpNode>());
 
                 Click(posAndAtm, "Add DTP");
                 Assert.Equal("DTP (COM1)", children.Children(posAndAtm).Cast<DtpDataObject>().Single().DisplayName);
