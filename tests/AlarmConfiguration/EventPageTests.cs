@@ -86,69 +86,21 @@ namespace Ixdalin.Tests.AlarmConfiguration
 
         private static void Run(Action<ConfigurationControl, ObjectBroker> act, Action<ObjectBroker> check)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "ev090_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string wiring = Path.Combine(dir, "wiring.xml");
-            // P4's Bootstrap objects the page uses (application, command manager, filter box), beside the test's services.
-            XDocument shipped = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
-            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => new[] { "GuiApplication", "CommandMgr", "FilterFactory", "FilterTextBoxRecentList", "LatestBroker", "EventManager" }.Contains((string)o.Attribute("id"))),
-                new XElement("object", new XAttribute("id", "Permissions"), new XAttribute("type", typeof(NoRestrictions).AssemblyQualifiedName)))).Save(wiring);
-            ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
-            IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
-            RegisterCorePackages.Register();
-            TypeManager.RegisterPackages(typeof(VcsPackage).Assembly);
-            string file = Path.Combine(dir, "elements.gartevo");
-            using (var storage = new StorageManager(new FileStorage()))
+            // P4's Bootstrap objects the page uses (application, command manager, filter box, event manager).
+            ExtensionPage.Run("Ixdalin.Vms.Config.AlarmConfiguration.dll", "EventConfigCtrl", new[] { "GuiApplication", "CommandMgr", "FilterFactory", "FilterTextBoxRecentList", "LatestBroker", "EventManager" }, broker =>
             {
-                storage.Open(file);
-                using (var broker = new ObjectBroker(storage))
-                {
-                    broker.Transaction.Begin();
-                    new SchedulePackage().Install(broker);
-                    var root = new EventTreeRootNodeDataObject { DisplayName = "Events" };
-                    broker.Add(root);
-                    var motion = new EventTypeDataObject { Name = "MotionEvent", MemberName = "MotionEvent", DisplayName = "Motion", DeviceType = "Camera", DeviceDataObject = typeof(CameraDataObject).AssemblyQualifiedName };
-                    root.Children.Add(motion);
-                    var condition = new EventStateConditionDataObject { StateCondition = string.Empty, EventType = motion, DefaultEventSetting = new EventSettingItem(), DefaultAlarmSettingItem = new AlarmSettingItem { Title = "Motion alarm" } };
-                    motion.Children.Add(condition);
-                    var encoder = new AnyEncoderDataObject { DisplayName = "Encoder" };
-                    broker.Add(encoder);
-                    broker.Add(new AnyCameraDataObject(encoder, "Gate") { VideoInputNumber = 1 });
-                    broker.Add(new AnyCameraDataObject(encoder, "Entrance") { VideoInputNumber = 2 });
-                    broker.Transaction.Persist();
-                    ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new StoringAccess(broker, storage).GetTransparentProxy());
-                    try
-                    {
-                        string list = Path.Combine(dir, "ConfigClientPlugins.xml");
-                        File.WriteAllText(list, "<PlugIns><PlugIn Assembly=\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Ixdalin.Vms.Config.AlarmConfiguration.dll") + "\" /></PlugIns>");
-                        var loader = new XmlBatchLoader();
-                        loader.Load(list);
-                        var page = Ixdalin.Vms.Config.Core.EntryPoint.ConfigurationControls.Last(c => c.GetType().Name == "EventConfigCtrl");
-                        using (var form = new Form())
-                        {
-                            form.Controls.Add(page);
-                            form.Show();
-                            act(page, broker);
-                            form.Controls.Remove(page);
-                        }
-                        loader.Unload();
-                    }
-                    finally
-                    {
-                        ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
-                    }
-                }
-            }
-            using (var storage = new StorageManager(new FileStorage()))
-            {
-                storage.Open(file);
-                using (var saved = new ObjectBroker(storage))
-                {
-                    saved.Transaction.Begin();
-                    check(saved);
-                }
-            }
-            Directory.Delete(dir, true);
+                new SchedulePackage().Install(broker);
+                var root = new EventTreeRootNodeDataObject { DisplayName = "Events" };
+                broker.Add(root);
+                var motion = new EventTypeDataObject { Name = "MotionEvent", MemberName = "MotionEvent", DisplayName = "Motion", DeviceType = "Camera", DeviceDataObject = typeof(CameraDataObject).AssemblyQualifiedName };
+                root.Children.Add(motion);
+                var condition = new EventStateConditionDataObject { StateCondition = string.Empty, EventType = motion, DefaultEventSetting = new EventSettingItem(), DefaultAlarmSettingItem = new AlarmSettingItem { Title = "Motion alarm" } };
+                motion.Children.Add(condition);
+                var encoder = new AnyEncoderDataObject { DisplayName = "Encoder" };
+                broker.Add(encoder);
+                broker.Add(new AnyCameraDataObject(encoder, "Gate") { VideoInputNumber = 1 });
+                broker.Add(new AnyCameraDataObject(encoder, "Entrance") { VideoInputNumber = 2 });
+            }, act, check);
         }
     }
 }

@@ -118,59 +118,12 @@ namespace Ixdalin.Tests.ConfigClientExtensions
 
         private static void Run(Action<ConfigurationControl, ObjectBroker> act, Action<ObjectBroker> check)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "sch124_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string wiring = Path.Combine(dir, "wiring.xml");
-            File.WriteAllText(wiring, $"<objects><object id='Permissions' type='{typeof(NoRestrictions).FullName}, Ixdalin.Tests'/>"
-                + "<object id='FilterFactory' type='Ixdalin.Vms.Filter.FilterFactory, Ixdalin.Vms.Filter'/>"
-                + "<object id='FilterTextBoxRecentList' type='System.Collections.Generic.List`1[[System.String]], mscorlib'/></objects>");
-            ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
-            IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
-            RegisterCorePackages.Register();
-            string file = Path.Combine(dir, "elements.gartevo");
-            using (var storage = new StorageManager(new FileStorage()))
+            ExtensionPage.Run("Ixdalin.Vms.Config.Schedules.dll", "SchedulesPage", new[] { "FilterFactory", "FilterTextBoxRecentList" }, broker =>
             {
-                storage.Open(file);
-                using (var broker = new ObjectBroker(storage))
-                {
-                    broker.Transaction.Begin();
-                    new SchedulePackage().Install(broker);
-                    RecordingSettingsPackage.CreateDefaultRecordingSchedules(broker);
-                    broker.Add(new TaskScheduleDataObject { DisplayName = "Task", OrderBy = 1 });
-                    broker.Transaction.Persist();
-                    ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new StoringAccess(broker, storage).GetTransparentProxy());
-                    try
-                    {
-                        string list = Path.Combine(dir, "ConfigClientPlugins.xml");
-                        File.WriteAllText(list, "<PlugIns><PlugIn Assembly=\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Ixdalin.Vms.Config.Schedules.dll") + "\" /></PlugIns>");
-                        var loader = new XmlBatchLoader();
-                        loader.Load(list);
-                        var page = Ixdalin.Vms.Config.Core.EntryPoint.ConfigurationControls.Last(c => c.GetType().Name == "SchedulesPage");
-                        using (var form = new Form())
-                        {
-                            form.Controls.Add(page);
-                            form.Show();
-                            act(page, broker);
-                            form.Controls.Remove(page);
-                        }
-                        loader.Unload();
-                    }
-                    finally
-                    {
-                        ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
-                    }
-                }
-            }
-            using (var storage = new StorageManager(new FileStorage()))
-            {
-                storage.Open(file);
-                using (var saved = new ObjectBroker(storage))
-                {
-                    saved.Transaction.Begin();
-                    check(saved);
-                }
-            }
-            Directory.Delete(dir, true);
+                new SchedulePackage().Install(broker);
+                RecordingSettingsPackage.CreateDefaultRecordingSchedules(broker);
+                broker.Add(new TaskScheduleDataObject { DisplayName = "Task", OrderBy = 1 });
+            }, act, check);
         }
     }
 }

@@ -91,72 +91,24 @@ namespace Ixdalin.Tests.RecordingSettings
 
         private static void Run(Action<ConfigurationControl> act, Action<ObjectBroker> check)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "rec120_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string wiring = Path.Combine(dir, "wiring.xml");
-            // P4's Bootstrap objects the page resolves, beside permission services that restrict nothing.
-            XDocument shipped = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
+            // P4's Bootstrap objects the page resolves.
             string[] ids = { "GuiApplication", "CommandMgr", "FilterFactory", "FilterTextBoxRecentList", "DomeProtocolProvider", "DomeProtocolProviderOnvif", "OnvifVideoProfilesDataCache",
                 "RcppConnectionManagerFactory", "CapabilitiesReaderEncoder", "ModernInWinPTZController", "VisualizationDataProvider", "VisualContentController", "VisualContentProvider" };
-            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => ids.Contains((string)o.Attribute("id"))),
-                new XElement("object", new XAttribute("id", "Permissions"), new XAttribute("type", typeof(NoRestrictions).AssemblyQualifiedName)))).Save(wiring);
-            ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
-            IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
-            RegisterCorePackages.Register();
-            TypeManager.RegisterPackages(typeof(VcsPackage).Assembly);
-            string file = Path.Combine(dir, "elements.gartevo");
-            using (var storage = new StorageManager(new FileStorage()))
+            ExtensionPage.Run("Ixdalin.Vms.Config.RecordingSettings.dll", "RecordingSettingConfigControl", ids, broker =>
             {
-                storage.Open(file);
-                using (var broker = new ObjectBroker(storage))
-                {
-                    broker.Transaction.Begin();
-                    var schedule = new RecordingScheduleDataObject { DisplayName = "Day", DisplayColor = System.Drawing.Color.Yellow };
-                    broker.Add(schedule);
-                    RecordingQualityProxyDataObject q1 = Profile(broker, "Q1"), q2 = Profile(broker, "Q2");
-                    var liveOnly = new LiveOnlyStructureDataObject { DisplayName = "Encoders/Decoders" };
-                    broker.Add(liveOnly);
-                    var encoder = new VcsEncoderDeviceDataObject { DisplayName = "Enc", EncoderFamily = ChipSet.VipX };
-                    broker.Add(encoder);
-                    liveOnly.AddLiveOnlyDevice(encoder);
-                    var camera = new VcsCameraDataObject(encoder) { DisplayName = "Gate", Stream1Quality = (RecordingQualityDataObject)q1.Qualities.First() };
-                    broker.Add(camera);
-                    camera.ScheduledRecordingSet = Set(broker, "Standard", schedule, q1);
-                    Set(broker, "Night", schedule, q2);
-                    broker.Transaction.Persist();
-                    ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new StoringAccess(broker, storage).GetTransparentProxy());
-                    try
-                    {
-                        string list = Path.Combine(dir, "ConfigClientPlugins.xml");
-                        File.WriteAllText(list, "<PlugIns><PlugIn Assembly=\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Ixdalin.Vms.Config.RecordingSettings.dll") + "\" /></PlugIns>");
-                        var loader = new XmlBatchLoader();
-                        loader.Load(list);
-                        var page = Ixdalin.Vms.Config.Core.EntryPoint.ConfigurationControls.Last(c => c.GetType().Name == "RecordingSettingConfigControl");
-                        using (var form = new Form())
-                        {
-                            form.Controls.Add(page);
-                            form.Show();
-                            act(page);
-                            form.Controls.Remove(page);
-                        }
-                        loader.Unload();
-                    }
-                    finally
-                    {
-                        ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
-                    }
-                }
-            }
-            using (var storage = new StorageManager(new FileStorage()))
-            {
-                storage.Open(file);
-                using (var saved = new ObjectBroker(storage))
-                {
-                    saved.Transaction.Begin();
-                    check(saved);
-                }
-            }
-            Directory.Delete(dir, true);
+                var schedule = new RecordingScheduleDataObject { DisplayName = "Day", DisplayColor = System.Drawing.Color.Yellow };
+                broker.Add(schedule);
+                RecordingQualityProxyDataObject q1 = Profile(broker, "Q1"), q2 = Profile(broker, "Q2");
+                var liveOnly = new LiveOnlyStructureDataObject { DisplayName = "Encoders/Decoders" };
+                broker.Add(liveOnly);
+                var encoder = new VcsEncoderDeviceDataObject { DisplayName = "Enc", EncoderFamily = ChipSet.VipX };
+                broker.Add(encoder);
+                liveOnly.AddLiveOnlyDevice(encoder);
+                var camera = new VcsCameraDataObject(encoder) { DisplayName = "Gate", Stream1Quality = (RecordingQualityDataObject)q1.Qualities.First() };
+                broker.Add(camera);
+                camera.ScheduledRecordingSet = Set(broker, "Standard", schedule, q1);
+                Set(broker, "Night", schedule, q2);
+            }, (page, broker) => act(page), check);
         }
     }
 }
