@@ -23,13 +23,13 @@ namespace Ixdalin.Tests.ConfigWizard
 {
     /// <summary>
     /// P1's side: its repository access on its configuration file ("Database"), the user authentication and the file
-    /// transfer service as P1 wires them (217's wiring, 213's endpoints).
+    /// transfer service (or the services named) as P1 wires them (217's wiring, 213's endpoints).
     /// </summary>
     public class FileTransferServer : MarshalByRefObject
     {
         private IStartCoordinator coordinator;
 
-        public void Start(string file)
+        public void Start(string file, string services = "UserAuthenticationService;FileTransferServiceHost")
         {
             using (var storage = new StorageManager(new FileStorage()))
             {
@@ -42,7 +42,7 @@ namespace Ixdalin.Tests.ConfigWizard
 
             var wiring = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Wiring", "CentralServer.xml"));
             wiring.Root.Elements().First(e => (string)e.Attribute("id") == "StartCoordinator").Element("constructor-arg")
-                .SetAttributeValue("value", "UserAuthenticationService;FileTransferServiceHost");
+                .SetAttributeValue("value", services);
             wiring.Save(file + ".xml");
             ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { file + ".xml" });
             coordinator = ServiceProvider.GetObject<IStartCoordinator>();
