@@ -20,20 +20,21 @@ namespace Ixdalin.Tests.OperatorClient
 {
     /// <summary>
     /// What the log-on's wiring would give the alarm list: the user's permissions, the alarm configuration, the server's
-    /// alarm state controller (which records the changes asked of it) and the server manager with the main server.
+    /// alarm state controller (which records the changes asked of it) and the server manager with the main server (and,
+    /// for the context menu manager's other providers, its device state client and the user's group and VRM credentials).
     /// </summary>
     public class LogOnObjects : IAlarmStateController
     {
         public static readonly List<Tuple<IAlarmItem, AlarmState>> Requested = new List<Tuple<IAlarmItem, AlarmState>>();
 
-        public static Vms.Shared.UserService.IUserPermissions Permissions => Answers<Vms.Shared.UserService.IUserPermissions>.With(
-            new Dictionary<string, object> { { "AlarmDisplay", true }, { "AlarmProcessing", true } });
+        public static Vms.Shared.UserService.IUserPermissions Permissions => Tests.DeviceControl.Answering.Of<Vms.Shared.UserService.IUserPermissions>(
+            new Dictionary<string, Func<object[], object>> { ["get_AlarmDisplay"] = a => true, ["get_AlarmProcessing"] = a => true });
 
         public static readonly Guid ServerId = Guid.NewGuid();
 
         /// <summary>The server manager once the log-on has connected the main server.</summary>
         public static Vms.Frontend.OpClient.Communication.ICentralServerManager Servers => Answers<Vms.Frontend.OpClient.Communication.ICentralServerManager>.With(
-            new Dictionary<string, object> { { "GetServerDisplayName", "Server 1" } });
+            new Dictionary<string, object> { { "GetServerDisplayName", "Server 1" }, { "GetMultisiteClient", new OpClientIntrusionPanel.StateReports() } });
 
         public static IAlarmConfigurationProvider AlarmConfiguration => Answers<IAlarmConfigurationProvider>.With(
             new Dictionary<string, object> { { "IsAutoPopupAlarm", false }, { "GetResourceDisplayname", "" } });
@@ -122,6 +123,8 @@ namespace Ixdalin.Tests.OperatorClient
                     $"<object id='UserPermissions' type='{Type<LogOnObjects>()}' factory-method='Permissions'/>" +
                     $"<object id='AlarmConfigurationProvider' type='{Type<LogOnObjects>()}' factory-method='AlarmConfiguration'/>" +
                     $"<object id='ServerAlarmStateController' type='{Type<LogOnObjects>()}'/>" +
+                    $"<object id='PermissionGroupProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
+                    $"<object id='VrmNetworkCredentialProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
                     $"<object id='CentralServerManager' type='{Type<LogOnObjects>()}' factory-method='Servers'/></objects>");
                 var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
                 var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");

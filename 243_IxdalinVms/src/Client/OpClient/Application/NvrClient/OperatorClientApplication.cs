@@ -57,7 +57,8 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
         /// events they subscribe to: the connector that takes the servers' alarms into the client's alarm service, the
         /// alarm list's controllers, the general controllers (camera logbook entries, always maximized, camera visibility),
         /// the audio intercom's, the runner of the workstation's startup scriptlet, the alarm sound and screen saver break
-        /// controllers and the loader of the operator's options; and starts the workstation's keyboard.
+        /// controllers, the loader of the operator's options and the cameo sequence controller; and starts the
+        /// workstation's keyboard.
         /// </summary>
         protected override void Authenticated()
         {
@@ -73,6 +74,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.NvrClient
             ServiceProvider.GetObject<object>("AlarmAudioController");
             ServiceProvider.GetObject<object>("AlarmBreakController");
             ServiceProvider.GetObject<object>("UserOptionsLoader");
+            ServiceProvider.GetObject<object>("CameoSequenceController");
             ServiceProvider.GetObject<IKeyboardPlugIn>("KeyboardPlugIn").Start();
         }
 
