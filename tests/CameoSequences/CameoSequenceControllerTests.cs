@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Ixdalin.HostApplication.Api;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.CameoSystem;
 using Ixdalin.Tests.ClientAlarms;
@@ -12,7 +14,10 @@ using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.OpClient.CameoSequences;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.DragAndDrop.DragAndDropFormats;
+using Ixdalin.Vms.Client.OpClient.Infrastructure.ContextMenu;
+using Ixdalin.Vms.Client.OpClient.StructuralTree.Support;
 using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
+using Ixdalin.Vms.Frontend.Shared.StructuralTree;
 using Ixdalin.Vms.Shared.Sequences;
 using ObjectRepository;
 using ObjectRepository.Packages;
@@ -85,6 +90,32 @@ namespace Ixdalin.Tests.CameoSequences
                 .Invoke(space, new object[] { new DragEventArgs(data, 0, x, y, DragDropEffects.Copy, DragDropEffects.Copy) });
         }
 
+        /// <summary>A folder of the logical tree under the mouse, with a camera node per camera.</summary>
+        private class Folder : Control, IStructuralTree, IStructuralTreeNode, IContext
+        {
+            private class Node : IStructuralTreeNode
+            {
+                public string DisplayName => ((StreamingGatewayCameraDataObject)LinkedObject).DisplayName;
+                public object LinkedObject { get; set; }
+                public Guid LinkedObjectId => ((StreamingGatewayCameraDataObject)LinkedObject).Id;
+                public Guid LinkedObjectServerId => Guid.Empty;
+                public bool IsFolder => false;
+                public IList<IStructuralTreeNode> Nodes { get; } = new List<IStructuralTreeNode>();
+            }
+
+            public Folder(params StreamingGatewayCameraDataObject[] cameras) { Nodes = cameras.Select(c => (IStructuralTreeNode)new Node { LinkedObject = c }).ToList(); }
+            public StructuralTreeType StructuralTreeType => StructuralTreeType.Logical;
+            public IStructuralTreeNode NodeUnderCursor => this;
+            public string DisplayName => "Entrances";
+            public object LinkedObject => null;
+            public Guid LinkedObjectId => Guid.Empty;
+            public Guid LinkedObjectServerId => Guid.Empty;
+            public bool IsFolder => true;
+            public IList<IStructuralTreeNode> Nodes { get; }
+            public Control Control => this;
+            public System.Drawing.Point Point => System.Drawing.Point.Empty;
+        }
+
         private static string Shown(ICameo pane) => pane.Content?.CameoDisplayable.DisplayName;
 
         [Fact]
@@ -103,6 +134,33 @@ namespace Ixdalin.Tests.CameoSequences
             finally
             {
                 sequence.Dispose();
+            }
+        }
+
+        /// <summary>The tree's "Show as Sequence" on a folder runs its cameras in the selected live pane, each for the operator's dwell time.</summary>
+        [Fact]
+        public void ShowAsSequenceOnAFolderRunsItsCamerasInTheSelectedPane()
+        {
+            var gate = new StreamingGatewayCameraDataObject { DisplayName = "Gate" };
+            var yard = new StreamingGatewayCameraDataObject { DisplayName = "Yard" };
+            broker.Add(gate);
+            broker.Add(yard);
+            ServiceProvider.GetObject<Vms.Client.OpClient.UserOptions.Imp.UserOptions>("UserOptions").UserPreferences.OfTypeInt()["SequencingDwellTime"] = 25;
+            CameoService.SelectedCameo = space[0];
+            try
+            {
+                var menu = ServiceProvider.GetObject<IContextMenuProvider>("ShowAsAutomatedSequenceContextMenuProvider").Menu(new Folder(gate, yard));
+                menu.MenuItems[0].PerformClick();
+
+                ISequence sequence = ServiceProvider.GetObject<ICameoSequenceDiscoveryService>("CameoSequenceDiscoveryService").Find(space[0]);
+                Assert.Equal("Entrances", sequence.Name);
+                Assert.Equal("Gate", Shown(space[0]));
+                Assert.Equal(new[] { 25, 25 }, sequence.SequenceSteps.Select(s => s.DwellTime));
+                sequence.Dispose();
+            }
+            finally
+            {
+                CameoService.SelectedCameo = null;
             }
         }
 
