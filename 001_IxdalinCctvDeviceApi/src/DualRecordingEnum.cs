@@ -56,6 +56,11 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <summary>
         /// The name the VCS device configurator (192) gives ANR: the encoder manages its recording by itself.
         /// </summary>
-        Autarkic = Anr
+        Autarkic = Anr,
+
+        /// <summary>
+        /// The name the alarm report (122) gives secondary recording: its alarm cameras record with deviating durations.
+        /// </summary>
+        SecondRecordingAlarm = SecondaryRecording
     }
 }

@@ -3,8 +3,14 @@ using ObjectRepository.Packages.RecordingSettings;
 namespace Ixdalin.Vms.Config
 {
     /// <summary>A resolution in the profile's resolution list; items of the same resolution are equal.</summary>
-    internal class SdResolutionItem
+    public class SdResolutionItem
     {
+        /// <summary>The text a profile's resolution (its CIF value) is shown with, as in the profile's resolution list.</summary>
+        public static string GetResolutionDescription(int cif)
+        {
+            return new SdResolutionItem((VcsCIFResolution)cif).ToString();
+        }
+
         public SdResolutionItem(VcsCIFResolution resolution)
         {
             Resolution = resolution;

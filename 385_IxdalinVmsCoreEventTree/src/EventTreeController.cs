@@ -83,7 +83,7 @@ namespace Ixdalin.Vms.Core.EventTree
             return true;
         }
 
-        private class ChildrenSource : ChildrenProvider, CaptionProvider
+        internal class ChildrenSource : ChildrenProvider, CaptionProvider
         {
             private Dictionary<object, List<object>> map = new Dictionary<object, List<object>>();
             private Dictionary<object, string> captions = new Dictionary<object, string>();
@@ -96,13 +96,13 @@ namespace Ixdalin.Vms.Core.EventTree
 
             public string Signature { get; private set; }
 
-            public void Read(EventTreeRootNodeDataObject rootDo, IDictionary<string, DeviceTypeRecord> deviceTypes)
+            public void Read(EventTreeRootNodeDataObject rootDo, IDictionary<string, DeviceTypeRecord> deviceTypes, RootNode root = null)
             {
                 if (rootDo == null)
                 {
                     return;
                 }
-                Root = new RootNode(rootDo);
+                Root = root ?? new RootNode(rootDo);
                 Add(null, Root, rootDo.DisplayName);
                 var eventTypes = rootDo.Children.OfType<EventTypeDataObject>().ToList();
                 Signature = string.Join(";", deviceTypes.Keys.OrderBy(k => k)) + "|" + string.Join(";", eventTypes.Select(e => e.Id).OrderBy(i => i));
@@ -147,6 +147,7 @@ namespace Ixdalin.Vms.Core.EventTree
                 if (parent != null)
                 {
                     map[parent].Add(node);
+                    ((BaseNode)parent).AddChild(node);
                 }
                 map[node] = new List<object>();
                 captions[node] = caption;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using ObjectRepository;
 using ObjectRepository.Packages.EventsAndAlarms;
 
@@ -9,6 +10,24 @@ namespace Ixdalin.Vms.Core.EventTree
     /// </summary>
     public abstract class BaseNode
     {
+        private readonly List<BaseNode> children = new List<BaseNode>();
+
+        /// <summary>The node's children in the tree (the reports walk them).</summary>
+        public BaseNode[] Children
+        {
+            get { return children.ToArray(); }
+        }
+
+        public int ChildCount
+        {
+            get { return children.Count; }
+        }
+
+        internal void AddChild(BaseNode child)
+        {
+            children.Add(child);
+        }
+
         /// <summary>The node's caption in the tree.</summary>
         public string DisplayName { get; internal set; }
 
@@ -36,6 +55,12 @@ namespace Ixdalin.Vms.Core.EventTree
         }
 
         public DataObject DataObject { get; private set; }
+
+        /// <summary>Reads the tree below this root as the builder's device types give it.</summary>
+        public void BuildTree(EventTreeBuilder builder)
+        {
+            builder.Build(this);
+        }
     }
 
     /// <summary>

@@ -13,6 +13,7 @@ using Ixdalin.Vms.Config.Reporting.Resources;
 using Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.Permissions;
 using Infragistics.Win.UltraWinTabControl;
 using log4net;
+using GuiHost = Ixdalin.HostApplication.GuiHost;
 
 namespace Ixdalin.Vms.Config.Reporting.Display
 {

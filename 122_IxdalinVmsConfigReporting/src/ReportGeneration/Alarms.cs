@@ -10,7 +10,6 @@ using Ixdalin.Vms.Config.Tools;
 using Ixdalin.Vms.Core.EventTree;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.DataAccessor;
 using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.EventsModel;
-using Ixdalin.Vms.Shared.Core;
 using ObjectRepository;
 using ObjectRepository.Packages.Allegiant;
 using ObjectRepository.Packages.Core;

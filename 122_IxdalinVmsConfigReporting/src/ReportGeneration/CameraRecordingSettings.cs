@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using Ixdalin.Vms.Config.RecordingSettingConfig;
 using Ixdalin.Vms.Config.Reporting.Comparers;
 using Ixdalin.Vms.Config.Reporting.Resources;
 using Ixdalin.Vms.Config.Tools;
@@ -24,7 +23,7 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration
         {
             List<IEnumerable<string>> data = new List<IEnumerable<string>>();
 
-            RecordingDataModel model = new RecordingDataAccessor(new RecordingDataProvider(parameters.CurrentBroker)).GetModel();
+            RecordingDataModel model = new RecordingDataAccessor(new RecordingDataProvider((ObjectBroker)parameters.CurrentBroker)).GetModel();
             // Whether any camera has PTZ data decides if port 9999 counts as a PTZ port (see
             // IsPtz).
             bool allegiantConfigured = model.HasCameraData(CameraPageSelection.Ptz);

@@ -25,9 +25,9 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration
 
             foreach (CompoundEventDataObject compoundEvent in parameters.CurrentBroker[typeof(CompoundEventDataObject)])
             {
-                if (compoundEvent.EventConditions.Count > maxConditionsNumber)
+                if (compoundEvent.EventConditionItems.Count > maxConditionsNumber)
                 {
-                    maxConditionsNumber = compoundEvent.EventConditions.Count;
+                    maxConditionsNumber = compoundEvent.EventConditionItems.Count;
                 }
 
                 GenerateConditionsRow(compoundEvent, rows.Add);
@@ -63,7 +63,7 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration
         {
             var eventData = new List<string> { compoundEvent.DisplayName };
 
-            foreach (var ecItem in compoundEvent.EventConditions)
+            foreach (var ecItem in compoundEvent.EventConditionItems)
             {
                 // The event name is already at index 0, so a count above 1 means at least one
                 // condition has already been written and an operator is needed in front of the

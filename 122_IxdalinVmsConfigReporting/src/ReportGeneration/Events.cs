@@ -77,7 +77,7 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration
         {
             var reportProgressNotifier = parameters.ReportProgressNotifier;
 
-            this.eventDataProvider = new EventDataObjectProvider(parameters.CurrentBroker, new EventDataObjectFilter(parameters.CurrentBroker));
+            this.eventDataProvider = new EventDataObjectProvider((ObjectRepository.ObjectBroker)parameters.CurrentBroker, new EventDataObjectFilter(parameters.CurrentBroker));
             this.dataAccessor = new EventDataAccessor(this.eventDataProvider, this.eventDataProvider);
             this.debounceDataAccessor = new DebounceDataAccessor(this.eventDataProvider);
 

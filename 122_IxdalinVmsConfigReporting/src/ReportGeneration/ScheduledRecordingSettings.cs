@@ -24,7 +24,7 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration {
     public ReportData Generate(ReportParameters parameters)
     {
       var rows = new List<IEnumerable<string>>();
-      RecordingDataModel recordingModel = new RecordingDataAccessor(new RecordingDataProvider(parameters.CurrentBroker)).GetModel();
+      RecordingDataModel recordingModel = new RecordingDataAccessor(new RecordingDataProvider((ObjectRepository.ObjectBroker)parameters.CurrentBroker)).GetModel();
       List<ScheduledSettingData> scheduledSettings = recordingModel.GetClonedScheduledSettingsData();
       DeviceFamilyProperties deviceFamilyUsage = recordingModel.GetDeviceFamilyUsage();
       List<ScheduleData> schedulesData = recordingModel.GetSchedulesData();

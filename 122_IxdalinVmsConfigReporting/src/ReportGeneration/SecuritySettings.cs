@@ -22,7 +22,7 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration {
     /// One row per user group. The cells are listed in the same order as ColumnNames.
     /// </summary>
     public ReportData Generate(ReportParameters parameters) {
-      var groupRows = GetGroups(parameters.CurrentBroker)
+      var groupRows = GetGroups((ObjectRepository.ObjectBroker)parameters.CurrentBroker)
                       .Select(group => new {
                                              group, 
                                              securitySettings = group.SecuritySettings

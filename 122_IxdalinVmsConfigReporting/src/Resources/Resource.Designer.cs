@@ -43,6 +43,7 @@ namespace Ixdalin.Vms.Config.Reporting.Resources
         internal static string ColNameAlarmsAmg => ResourceManager.GetString("ColNameAlarmsAmg", Culture);
         internal static string ColNameAlarmsAudioFile => ResourceManager.GetString("ColNameAlarmsAudioFile", Culture);
         internal static string ColNameAlarmsAutoClear => ResourceManager.GetString("ColNameAlarmsAutoClear", Culture);
+        internal static string ColNameAlarmsАggregate => ResourceManager.GetString("ColNameAlarmsАggregate", Culture);
         internal static string ColNameAlarmsAutoClearEvent => ResourceManager.GetString("ColNameAlarmsAutoClearEvent", Culture);
         internal static string ColNameAlarmsBlinkHotspot => ResourceManager.GetString("ColNameAlarmsBlinkHotspot", Culture);
         internal static string ColNameAlarmsCamera => ResourceManager.GetString("ColNameAlarmsCamera", Culture);

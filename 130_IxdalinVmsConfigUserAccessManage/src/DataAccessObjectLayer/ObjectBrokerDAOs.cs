@@ -27,6 +27,12 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.DataAccessObjectLayer
             this.broker = broker;
         }
 
+        /// <summary>Over one configuration (P4's wiring: the reports' model provider on the logged-on configuration).</summary>
+        internal ObjectBrokerDAOProvider(ObjectBroker broker)
+            : this(() => broker)
+        {
+        }
+
         public T GetDAO<T>()
         {
             object dao;

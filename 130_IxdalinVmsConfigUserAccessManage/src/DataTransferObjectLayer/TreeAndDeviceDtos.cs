@@ -15,16 +15,37 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer
     {
         private readonly List<LogicalTreeNodeDto> children = new List<LogicalTreeNodeDto>();
 
-        internal LogicalTreeNodeDto(LogicalTreeNode node)
+        internal LogicalTreeNodeDto(LogicalTreeNode node, LogicalTreeNodeDto parent = null)
         {
             Node = node;
+            Parent = parent;
             foreach (LogicalTreeNode child in node.Children)
             {
-                children.Add(new LogicalTreeNodeDto(child));
+                children.Add(new LogicalTreeNodeDto(child, this));
             }
         }
 
         public LogicalTreeNode Node { get; private set; }
+
+        public LogicalTreeNodeDto Parent { get; private set; }
+
+        public string DisplayName
+        {
+            get { return Node.DisplayName; }
+        }
+
+        public object LinkedObject
+        {
+            get { return Node.LinkedObject; }
+        }
+
+        /// <summary>True (and the camera) when the node stands for a camera.</summary>
+        public bool TryGetLinkedObjectAsCamera(out CameraDto camera)
+        {
+            var cameraDataObject = Node.LinkedObject as CameraDataObject;
+            camera = cameraDataObject != null ? new CameraDto(cameraDataObject) : null;
+            return camera != null;
+        }
 
         public ICollection<LogicalTreeNodeDto> Children
         {
@@ -39,6 +60,36 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer
             : base(root)
         {
         }
+    }
+
+    /// <summary>A camera of the logical tree.</summary>
+    internal class CameraDto : BaseDataTransferObject
+    {
+        internal CameraDto(CameraDataObject camera)
+        {
+            Camera = camera;
+        }
+
+        public CameraDataObject Camera { get; private set; }
+
+        public string DisplayName
+        {
+            get { return Camera.DisplayName; }
+        }
+    }
+
+    /// <summary>A group's permissions on one camera: its directive, or (transient) the group's default camera permission.</summary>
+    internal class CameraDirectiveDto : BaseDataTransferObject
+    {
+        internal CameraDirectiveDto(ICameraPermission permission, bool isTransient)
+        {
+            Permission = permission;
+            IsTransient = isTransient;
+        }
+
+        public ICameraPermission Permission { get; private set; }
+
+        public bool IsTransient { get; private set; }
     }
 
     /// <summary>An event type: its id and the device type whose devices raise it (IEventTypeDAO).</summary>
@@ -82,6 +133,11 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer
         }
 
         public DecoderChannelDataObject Channel { get; private set; }
+
+        public string DisplayName
+        {
+            get { return Channel.DisplayName; }
+        }
     }
 
     /// <summary>An analog monitor group (IAnalogMonitorGroupDAO).</summary>
@@ -93,6 +149,11 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer
         }
 
         public AnalogMonitorGroupDataObject Group { get; private set; }
+
+        public string DisplayName
+        {
+            get { return Group.DisplayName; }
+        }
     }
 
     /// <summary>A server of the server list (IServerDAO); equal for the same server, as the server access model keys by it.</summary>

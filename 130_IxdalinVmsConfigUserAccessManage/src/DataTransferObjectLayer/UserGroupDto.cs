@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using ObjectRepository.Packages.Vms;
 using ObjectRepository.Packages.UserManagement;
 
 namespace Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer
@@ -41,6 +43,26 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer
             {
                 handler(this, new DTOChangedEventArgs());
             }
+        }
+
+        /// <summary>The group's access to a node of the logical tree.</summary>
+        public bool HasAuthorization(LogicalTreeNodeDto logicalTreeNode)
+        {
+            return UserGroup.HasAuthorization(logicalTreeNode.Node);
+        }
+
+        /// <summary>The group's stored permissions on the camera (its camera directive), if it has one.</summary>
+        public bool TryGetCameraDirective(CameraDto camera, out CameraDirectiveDto cameraDirective)
+        {
+            var directive = UserGroup.CameraPermissions.Cast<CameraDataDirectiveObject>().FirstOrDefault(d => Equals(d.Target, camera.Camera));
+            cameraDirective = directive != null ? new CameraDirectiveDto(directive, false) : null;
+            return cameraDirective != null;
+        }
+
+        /// <summary>The permissions a camera without a directive of its own has: the group's default camera permission.</summary>
+        public CameraDirectiveDto CreateTransientCameraDirective(CameraDto camera)
+        {
+            return new CameraDirectiveDto(UserGroup.DefaultCameraPermission, true);
         }
 
         /// <summary>A new access of the group to a server it has none for yet; the group's list takes it only when saved.</summary>

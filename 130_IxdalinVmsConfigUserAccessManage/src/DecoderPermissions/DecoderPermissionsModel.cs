@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer;
 using Ixdalin.Vms.Config.UserAccessManagement.Interfaces;
 using Ixdalin.Vms.Config.UserAccessManagement.UserAccessControlMainTab;
@@ -7,6 +8,13 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.DecoderPermissions
 {
     internal interface IDecoderPermissionsModel : IUserAccessModel
     {
+        IEnumerable<AnalogMonitorGroupDto> AllAnalogMonitorGroups { get; }
+
+        IEnumerable<DecoderChannelDto> AssignedDecoderChannels(AnalogMonitorGroupDto analogMonitorGroup);
+
+        IEnumerable<DecoderChannelDto> UnAssignedDecoderChannels();
+
+        bool HasAuthorization(DecoderChannelDto decoderChannel);
     }
 
     internal interface IDecoderPermissionsModelFilter
@@ -31,6 +39,28 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.DecoderPermissions
         internal ICollection<DecoderChannelDto> DecoderChannels { get; private set; }
 
         internal ICollection<AnalogMonitorGroupDto> AnalogMonitorGroups { get; private set; }
+
+        public IEnumerable<AnalogMonitorGroupDto> AllAnalogMonitorGroups
+        {
+            get { return AnalogMonitorGroups; }
+        }
+
+        /// <summary>The decoder channels of the monitor group.</summary>
+        public IEnumerable<DecoderChannelDto> AssignedDecoderChannels(AnalogMonitorGroupDto analogMonitorGroup)
+        {
+            return DecoderChannels.Where(channel => analogMonitorGroup.Group.Decoders.Contains(channel.Channel));
+        }
+
+        /// <summary>The decoder channels of no monitor group.</summary>
+        public IEnumerable<DecoderChannelDto> UnAssignedDecoderChannels()
+        {
+            return DecoderChannels.Where(channel => !AnalogMonitorGroups.Any(group => group.Group.Decoders.Contains(channel.Channel)));
+        }
+
+        public bool HasAuthorization(DecoderChannelDto decoderChannel)
+        {
+            return userGroup.UserGroup.HasAuthorization(decoderChannel.Channel);
+        }
 
         public override string ToString()
         {

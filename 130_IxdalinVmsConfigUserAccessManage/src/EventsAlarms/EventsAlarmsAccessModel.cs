@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using ObjectRepository.Packages.Core;
 using Ixdalin.Vms.Config.UserAccessManagement.DataTransferObjectLayer;
 using Ixdalin.Vms.Config.UserAccessManagement.Interfaces;
 using Ixdalin.Vms.Config.UserAccessManagement.UserAccessControlMainTab;
@@ -10,6 +12,25 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.EventsAlarms
         UserGroupDto UserGroup { get; }
 
         EventTypeDto EventType { get; }
+
+        IEnumerable<EventsAlarmsAccessModelRow> Rows { get; }
+    }
+
+    /// <summary>A device of the event type, with whether the group gets its events.</summary>
+    internal class EventsAlarmsAccessModelRow
+    {
+        internal EventsAlarmsAccessModelRow(CoreDto device, UserGroupDto userGroup, EventTypeDto eventType)
+        {
+            DisplayName = device.Device.ToString();
+            IsRedundantDevice = device.Device is IRedundantDevice;
+            Authorized = userGroup.UserGroup.EventPermissions.IsAuthorized(eventType.EventType, device.Device as CoreDataObject);
+        }
+
+        public string DisplayName { get; private set; }
+
+        public bool IsRedundantDevice { get; private set; }
+
+        public bool Authorized { get; private set; }
     }
 
     internal interface IEventsAlarmsAccessModelFilter
@@ -39,6 +60,11 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.EventsAlarms
         public EventTypeDto EventType { get; private set; }
 
         internal ICollection<CoreDto> Devices { get; private set; }
+
+        public IEnumerable<EventsAlarmsAccessModelRow> Rows
+        {
+            get { return Devices.Select(device => new EventsAlarmsAccessModelRow(device, userGroup, EventType)); }
+        }
 
         public override string ToString()
         {

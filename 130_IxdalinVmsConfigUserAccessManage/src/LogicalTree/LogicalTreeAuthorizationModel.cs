@@ -7,6 +7,9 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.LogicalTree
 {
     internal interface ILogicalTreeAuthorizationModel : IUserAccessModel
     {
+        UserGroupDto UserGroup { get; }
+
+        LogicalTreeNodeRootDto LogicalTreeNodeRoot { get; }
     }
 
     internal interface ILogicalTreeAuthorizationModelFilter
@@ -28,6 +31,16 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.LogicalTree
         }
 
         internal LogicalTreeNodeRootDto Root { get; private set; }
+
+        public UserGroupDto UserGroup
+        {
+            get { return userGroup; }
+        }
+
+        public LogicalTreeNodeRootDto LogicalTreeNodeRoot
+        {
+            get { return Root; }
+        }
 
         public override string ToString()
         {

@@ -8,6 +8,7 @@ using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.EventsAndAlarms;
 using ObjectRepository.Packages.Schedules;
+using ObjectRepository.Packages.SystemSettings;
 using ObjectRepository.Packages.Vms;
 
 namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.DataAccessor
@@ -54,6 +55,13 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.DataAccessor
         public ObjectBroker Broker
         {
             get { return this.broker; }
+        }
+
+        /// <summary>The map shows event states when the system's advanced state display is event based (or blinks hierarchically).</summary>
+        public bool IsEventStateOnMapActivated()
+        {
+            var settings = this.broker[typeof(SystemSettingsDataObject)].GetFirst<SystemSettingsDataObject>();
+            return settings != null && settings.AdvancedStateDisplayMode >= AdvancedStateDisplayMode.EventBasedDisplay;
         }
 
         public int GetCameraCount()
@@ -356,7 +364,7 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.DataAccessor
                 int number = 0;
                 foreach (var camera in mapping.AlarmSetting.AlarmCameraSettings)
                 {
-                    items.Add(new AdditionalDataItem { CameraNumber = ++number, AdditionalDataRecording = camera.Recording });
+                    items.Add(new AdditionalDataItem { CameraNumber = ++number, CameraName = camera.Camera?.DisplayName, AdditionalDataRecording = camera.Recording });
                 }
             }
 
@@ -467,6 +475,14 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.DataAccessor
         public void SetDebounceTime(EventTypeDataObject eventType, int debounceTime)
         {
             eventType.DebounceTime = debounceTime;
+        }
+
+        /// <summary>The event type's debounce time and priority set, with the devices whose own debounce items differ from them.</summary>
+        public DebounceModel GetDebounceModel(EventTypeDataObject eventType, string displayName)
+        {
+            var specialDevices = this.provider.Broker[typeof(SpecialDebounceItemDataObject)].Cast<SpecialDebounceItemDataObject>()
+                .Where(d => d.Device != null && Equals(d.EventType, eventType));
+            return new DebounceModel(eventType, specialDevices);
         }
     }
 }

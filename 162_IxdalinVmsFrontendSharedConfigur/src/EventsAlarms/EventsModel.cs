@@ -15,7 +15,10 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.EventsModel
     {
         AlwaysFirst,
         NeverSecond,
-        Default
+        Default,
+
+        /// <summary>The name the reports (122) give Never: the event raises no alarm.</summary>
+        Disabled = NeverSecond
     }
 
     /// <summary>A schedule choice of the event grid: a schedule of the configuration, the Always schedule, or Never (no schedule).</summary>
@@ -33,6 +36,8 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.EventsModel
         public ScheduleDataObject DataObjectId { get; private set; }
 
         public string Name { get; private set; }
+
+        public string DisplayName => this.Name;
 
         public EventScheduleOrderEnum Order { get; private set; }
 
@@ -74,6 +79,8 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.EventsModel
 
         public string Name { get; private set; }
 
+        public string DisplayName => this.Name;
+
         public static int CompareForSort(EventScriptData a, EventScriptData b)
         {
             if ((a.DataObjectId == null) != (b.DataObjectId == null))
@@ -110,6 +117,8 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.EventsModel
         }
 
         public CoreDataObject DataObjectId { get; private set; }
+
+        public string DisplayName => this.ToString();
 
         public override string ToString()
         {
@@ -293,6 +302,8 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.EventsAlarms.EventsModel
     public class AdditionalDataItem
     {
         public int CameraNumber { get; set; }
+
+        public string CameraName { get; set; }
 
         public bool AdditionalDataRecording { get; set; }
 

@@ -33,6 +33,13 @@ namespace ObjectRepository.Packages.Core
         // permissions (local groups), operating permissions only (remote), device permissions only (Multisite).
         Device = 7,
         Client = 8,
-        Configuration = 9
+        Configuration = 9,
+        // The names the reports (122) give: a standard (local) group, a company (enterprise) group, and kinds no
+        // stored group has (the reports' filters on them keep every group).
+        Normal = Local,
+        CompanyUserGroup = Multisite,
+        OperatorClient = 10,
+        System = 11,
+        ConfigurationClientAll = 12
     }
 }

@@ -53,5 +53,7 @@ namespace ObjectRepository.Packages.RecordingSettings {
         Stream1 = 33,
         /// <summary>"Recording quality" as the recording settings page (120) names it: the alarm quality that keeps the recording's.</summary>
         UseRecordingQuality = RecordingQuality,
+        /// <summary>The same entry as the quality report (122) names it: the alarm's quality choice, left out of the report.</summary>
+        Alarm = RecordingQuality,
     }
 }

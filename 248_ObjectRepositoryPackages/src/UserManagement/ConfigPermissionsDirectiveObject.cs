@@ -362,7 +362,7 @@ namespace ObjectRepository.Packages.UserManagement
 		/// attribute.
 		/// </summary>
 		[DataMember(IsObsolete = true)]
-		internal bool CallRrasConfiguration
+		public bool CallRrasConfiguration
 		{
 			get { return (bool)base[MethodInfo.GetCurrentMethod()]; }
 			set { base[MethodInfo.GetCurrentMethod()] = value; }

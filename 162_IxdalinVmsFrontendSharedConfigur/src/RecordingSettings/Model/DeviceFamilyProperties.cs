@@ -20,5 +20,19 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.RecordingSettings.Model
         public bool IsArmHdInUse { get; set; }
 
         public bool IsVsgInUse { get; set; }
+
+        /// <summary>
+        /// The families in use, from the model's cameras per family (RecordingDataModel.GetDeviceFamilyUsage).
+        /// </summary>
+        public static implicit operator DeviceFamilyProperties(System.Collections.Generic.Dictionary<EncoderType, int> usage)
+        {
+            return new DeviceFamilyProperties
+            {
+                IsVipxInUse = usage.ContainsKey(new EncoderType(EncoderTypeEnum.Vipx)),
+                IsArmInUse = usage.ContainsKey(new EncoderType(EncoderTypeEnum.Arm)),
+                IsArmHdInUse = usage.ContainsKey(new EncoderType(EncoderTypeEnum.ArmHd)),
+                IsVsgInUse = usage.ContainsKey(new EncoderType(EncoderTypeEnum.Vsg))
+            };
+        }
     }
 }
