@@ -142,7 +142,8 @@ namespace Ixdalin.VideoSDK.Device
 
         /// <summary>
         /// A program run (not a test) gets its devices from the description files "*.device" in VIDEOSDK_STANDIN_DIR:
-        /// lines "Address=", "Name=", "ProgID=", "Password=" and "Cameras=", "Inputs=", "Relays=" (names, comma-separated).
+        /// lines "Address=", "Name=", "ProgID=", "Password=", "Cameras=", "Inputs=", "Relays=" (names, comma-separated) and the
+        /// discovery answer's "Type=" (number, 0x for hex), "SubType=" (ENCODER, DECODER, ...) and "URL=".
         /// </summary>
         static StandInDevices()
         {
@@ -153,7 +154,9 @@ namespace Ixdalin.VideoSDK.Device
                 var read = System.IO.File.ReadAllLines(file).Where(l => l.Contains("="))
                     .ToDictionary(l => l.Substring(0, l.IndexOf('=')).Trim(), l => l.Substring(l.IndexOf('=') + 1).Trim());
                 Func<string, string[]> names = key => read.ContainsKey(key) ? read[key].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
-                var device = Add(new DeviceInfo { IPAddress = read["Address"], Name = read["Name"], ProgID = read["ProgID"] });
+                var device = Add(new DeviceInfo { IPAddress = read["Address"], Name = read["Name"], ProgID = read["ProgID"], URL = read.ContainsKey("URL") ? read["URL"] : null,
+                    Type = read.ContainsKey("Type") ? (DeviceTypeEnum)Convert.ToInt32(read["Type"], read["Type"].StartsWith("0x") ? 16 : 10) : DeviceTypeEnum.NoDevice,
+                    SubType = read.ContainsKey("SubType") ? (DeviceSubtypeEnum)Enum.Parse(typeof(DeviceSubtypeEnum), read["SubType"]) : default(DeviceSubtypeEnum) });
                 device.Password = read.ContainsKey("Password") ? read["Password"] : string.Empty;
                 string[] cameras = names("Cameras"), inputs = names("Inputs"), relays = names("Relays");
                 for (int i = 0; i < cameras.Length; i++) device.VideoInputs.Add(new VideoInput(i + 1, cameras[i].Trim()));

@@ -44,6 +44,8 @@ namespace Ixdalin.Tests.RecordingSettings
                 UltraGrid grid = ControlTree.Descendants(tabs.ActiveTab.TabPage).OfType<UltraGrid>().First();
                 UltraGridRow gate = grid.Rows.Cast<UltraGridRow>().Single();
                 Assert.Equal("Gate", gate.Cells["Camera"].Text);
+                // The page's grids are clicked into edit mode (GridHelper.Init(grid, false) left them read-only before).
+                Assert.Equal(Infragistics.Win.DefaultableBoolean.True, grid.DisplayLayout.Override.AllowUpdate);
 
                 // The drop-down values put into the row's cells, then the view's after-update handler called as the grid calls it.
                 var view = tabs.ActiveTab.TabPage.Controls[0];

@@ -158,11 +158,13 @@ namespace Ixdalin.Controls.Toolkit
         }
 
         /// <summary>
-        /// The common setup of a grid whose cells are (allowUpdate) or are not edited in place.
+        /// The common setup of a grid whose cells are edited in place (each column's activation says which). What the
+        /// flag chooses is in no file: the grids that pass false (120's camera, ONVIF and NVR grids, clicked into edit
+        /// mode) edit their cells as well.
         /// </summary>
-        public static void Init(this UltraGrid grid, bool allowUpdate)
+        public static void Init(this UltraGrid grid, bool flag)
         {
-            grid.DisplayLayout.Override.AllowUpdate = allowUpdate ? Infragistics.Win.DefaultableBoolean.True : Infragistics.Win.DefaultableBoolean.False;
+            grid.DisplayLayout.Override.AllowUpdate = Infragistics.Win.DefaultableBoolean.True;
         }
 
         /// <summary>
