@@ -21,6 +21,12 @@ namespace Ixdalin.Tests.ServiceRestarter
             Process.Start("chmod", "+x " + exe).WaitForExit();
             using (Process service = Process.Start(exe, "60"))
             {
+                // Until the child has run exec it bears the test host's name, which the kill path would look for.
+                for (int i = 0; i < 100 && File.ReadAllText("/proc/" + service.Id + "/comm").Trim() != "killpathsvc"; i++)
+                {
+                    System.Threading.Thread.Sleep(50);
+                }
+
                 File.WriteAllText(Path.Combine(dir, "killpathsvc.service"), "name=KillPathSvc\ndisplay_name=Kill Path Service\nstatus=3\nstop_hangs=1\n");
                 File.WriteAllText(Path.Combine(dir, "killpathsvc.pid"), service.Id.ToString());
                 string before = Environment.GetEnvironmentVariable("SCM_STANDIN_DIR");
