@@ -83,7 +83,7 @@ namespace Ixdalin.Tests.ConfigClientDeviceChecker
                 Directory.CreateDirectory(dir);
                 string bin = AppDomain.CurrentDomain.BaseDirectory;
                 XDocument shipped = XDocument.Load(Path.Combine(bin, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
-                var ids = new[] { "GuiApplication", "CommandMgr", "FilterFactory", "FilterTextBoxRecentList", "ServerInformationClient" };
+                var ids = new[] { "GuiApplication", "CommandMgr", "RrasConfigurationCommand", "LatestBroker", "FilterFactory", "FilterTextBoxRecentList", "ServerInformationClient" };
                 string wiring = Path.Combine(dir, "wiring.xml");
                 new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => ids.Contains((string)o.Attribute("id"))))).Save(wiring);
                 ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });

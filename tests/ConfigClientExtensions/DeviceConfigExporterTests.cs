@@ -40,7 +40,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
             string bin = AppDomain.CurrentDomain.BaseDirectory;
             XDocument shipped = XDocument.Load(Path.Combine(bin, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
             string wiring = Path.Combine(dir, "wiring.xml");
-            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => (string)o.Attribute("id") == "CommandMgr" || (string)o.Attribute("id") == "FilterFactory" || ((string)o.Attribute("id")).StartsWith("FilterT")),
+            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => new[] { "CommandMgr", "RrasConfigurationCommand", "LatestBroker" }.Contains((string)o.Attribute("id")) || (string)o.Attribute("id") == "FilterFactory" || ((string)o.Attribute("id")).StartsWith("FilterT")),
                 new XElement("object", new XAttribute("id", "GuiApplication"), new XAttribute("type", typeof(TestGuiApplication).FullName + ", Ixdalin.Tests")))).Save(wiring);
             ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
 

@@ -46,7 +46,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
             Directory.CreateDirectory(dir);
             XDocument shipped = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
             string wiring = Path.Combine(dir, "wiring.xml");
-            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => (string)o.Attribute("id") == "CommandMgr"),
+            new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => new[] { "CommandMgr", "RrasConfigurationCommand", "LatestBroker" }.Contains((string)o.Attribute("id"))),
                 new XElement("object", new XAttribute("id", "GuiApplication"), new XAttribute("type", typeof(TestGuiApplication).FullName + ", Ixdalin.Tests")),
                 new XElement("object", new XAttribute("id", "ConfigClientServices"), new XAttribute("type", typeof(CompoundEventDialogTests.ConfigClientServices).AssemblyQualifiedName)))).Save(wiring);
             ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });

@@ -86,6 +86,23 @@ namespace Ixdalin.Tests.NetworkSettings
             }));
         }
 
+        [Fact]
+        public void The_RRAS_command_joined_in_P4s_wiring_opens_its_dialog_on_the_local_machine()
+        {
+            // 119 has no entry point: its command reaches P4's command manager through the Bootstrap wiring.
+            bool shown = false;
+            Sta.Run(() => InConfiguration(broker =>
+            {
+                InDialog("RrasConfigurationDialog", dialog =>
+                {
+                    shown = true;
+                    Assert.Contains(dialog.Controls.OfType<ComboBox>(), c => c.Text == "localhost");
+                    dialog.Close();
+                }, () => GuiHost.CommandMgr.Execute("RRAS Configuration"), byType: true);
+            }));
+            Assert.True(shown);
+        }
+
         private static void InConfiguration(Action<ObjectBroker> test)
         {
             string dir = Path.Combine(Path.GetTempPath(), "ras118_" + Guid.NewGuid().ToString("N"));

@@ -33,7 +33,7 @@ namespace Ixdalin.Tests.UserAccessManagement
                 Directory.CreateDirectory(dir);
                 XDocument shipped = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "340_ConfigClient", "Wiring", "ConfigClient", "Bootstrap.xml"));
                 string wiring = Path.Combine(dir, "wiring.xml");
-                new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => new[] { "CommandMgr", "LatestBroker", "UserAuthenticationLdap" }.Contains((string)o.Attribute("id"))),
+                new XDocument(new XElement("objects", shipped.Root.Elements("object").Where(o => new[] { "CommandMgr", "RrasConfigurationCommand", "LatestBroker", "UserAuthenticationLdap" }.Contains((string)o.Attribute("id"))),
                     new XElement("object", new XAttribute("id", "GuiApplication"), new XAttribute("type", typeof(TestGuiApplication).FullName + ", Ixdalin.Tests")))).Save(wiring);
                 ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + wiring });
 
