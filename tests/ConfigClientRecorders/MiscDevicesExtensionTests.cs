@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Ixdalin.RuntimeExtension;
 using Ixdalin.VideoSDK.Device;
 using Ixdalin.Vms.Config;
+using Ixdalin.Vms.Config.AllegiantUIControls;
 using Ixdalin.Vms.Config.DeviceTree;
 using ObjectRepository.Packages.Allegiant;
 using ObjectRepository.Packages.Atm;
@@ -77,8 +78,94 @@ namespace Ixdalin.Tests.ConfigClientRecorders
             })));
         }
 
+        [Fact]
+        public void Add_Allegiant_puts_the_switch_with_the_cameras_and_monitors_of_its_configuration_file_into_the_configuration()
+        {
+            Sta.Run(() => RecorderMenuTests.WithConfiguration(broker => Loaded(loader =>
+            {
+                AddAllegiant("camera 1 3 1 Lobby\ncamera 2 4 0\nmonitor 1 1 Wall\n");
+
+                var matrix = broker[typeof(AllegiantDataObject)].Cast<AllegiantDataObject>().Single();
+                Assert.Equal("switch.alg", matrix.AllegiantResource.DisplayName);
+                var cameras = matrix.Cameras.Cast<AllegiantCameraDataObject>().OrderBy(c => c.Number).ToList();
+                Assert.Equal(new[] { "Lobby", "Camera 2" }, cameras.Select(c => c.DisplayName));
+                Assert.Equal(new[] { 3, 4 }, cameras.Select(c => c.PhysicalNumber));
+                Assert.True(cameras[0].IsDomeCamera);
+                Assert.Equal("Wall", matrix.Outputs.Cast<AllegiantMonitorDataObject>().Single().DisplayName);
+                Assert.False(Menu(DeviceTree.Root.Nodes.OfType<AllegiantStructureNode>().Single()).MenuItems.Cast<MenuItem>().Last().Enabled);
+            })));
+        }
+
+        [Fact]
+        public void A_switch_camera_whose_number_is_taken_gets_it_when_the_duplicates_dialog_switches_them()
+        {
+            Sta.Run(() => RecorderMenuTests.WithConfiguration(broker => Loaded(loader =>
+            {
+                var existing = new AllegiantCameraDataObject();
+                broker.Add(existing);
+                existing.SetNewLogicalNumber(7);
+                RecorderMenuTests.WhenShown("HandleDuplicateLogicalNumbers", dialog =>
+                {
+                    dialog.Controls.OfType<CheckedListBox>().Single().SetItemChecked(0, true);
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                });
+                AddAllegiant("camera 7 1 0 Gate\n");
+
+                var camera = broker[typeof(AllegiantDataObject)].Cast<AllegiantDataObject>().Single().Cameras.Cast<AllegiantCameraDataObject>().Single();
+                Assert.Equal(7, camera.Number);
+                Assert.NotEqual(7, existing.Number);
+            })));
+        }
+
+        /// <summary>Clicks Add Allegiant... and picks a switch configuration file of these lines in the file dialog.</summary>
+        private static void AddAllegiant(string lines)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "alg_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "switch.alg");
+            File.WriteAllText(file, lines);
+            string message = null;
+            EventHandler idle = (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    var controls = All(form).ToList();
+                    if (form.GetType().Name == "DialogForm")
+                    {
+                        controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                        controls.OfType<Button>().First(b => b.Text.Contains("Open")).PerformClick();
+                    }
+                    else if (form.GetType().Name == "MessageBoxForm")
+                    {
+                        message = string.Join(" ", controls.Select(c => c.Text));
+                        form.Close();
+                    }
+                }
+            };
+            Application.Idle += idle;
+            try
+            {
+                Click(DeviceTree.Root.Nodes.OfType<AllegiantStructureNode>().Single(), "Add Allegiant...");
+                Assert.Null(message);
+            }
+            finally
+            {
+                Application.Idle -= idle;
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
         private static void Loaded(Action<XmlBatchLoader> test)
         {
+            // 098's menu takes the logged-on configuration once (static fields, as P4 loads it): here each test's own.
+            var statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            typeof(AllegiantAdapterMenu).GetField("broker", statics).SetValue(null, global::ObjectRepository.Vms.ObjectRepositoryAccess.Latest);
+            typeof(AllegiantAdapterMenu).GetField("logicalNumberService", statics).SetValue(null, new LogicalNumbers());
             TypeManager.RegisterPackages(typeof(AtmPackage).Assembly);
             TypeManager.RegisterPackages(typeof(PosBridgePackages).Assembly);
             TypeManager.RegisterPackages(typeof(AllegiantPackage).Assembly);
