@@ -87,7 +87,7 @@ namespace Ixdalin.Tests.AlarmConfiguration
         private static void Run(Action<ConfigurationControl, ObjectBroker> act, Action<ObjectBroker> check)
         {
             // P4's Bootstrap objects the page uses (application, command manager, filter box, event manager).
-            ExtensionPage.Run("Ixdalin.Vms.Config.AlarmConfiguration.dll", "EventConfigCtrl", new[] { "GuiApplication", "CommandMgr", "FilterFactory", "FilterTextBoxRecentList", "LatestBroker", "EventManager" }, broker =>
+            ExtensionPage.Run("Ixdalin.Vms.Config.AlarmConfiguration.dll", "EventConfigCtrl", new[] { "GuiApplication", "CommandMgr", "RrasConfigurationCommand", "FilterFactory", "FilterTextBoxRecentList", "LatestBroker", "EventManager" }, broker =>
             {
                 new SchedulePackage().Install(broker);
                 var root = new EventTreeRootNodeDataObject { DisplayName = "Events" };

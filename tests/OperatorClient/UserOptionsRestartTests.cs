@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.HostApplication.GuiHost;
@@ -52,14 +53,26 @@ namespace Ixdalin.Tests.OperatorClient
         [Fact]
         public void AChangedDwellTimeIsKeptAfterARestart()
         {
-            GuiApplication first = Start();
-            var options = ServiceProvider.GetObject<UserOptions>("UserOptions");
-            Assert.Equal(10, options.SequencingDwellTime);
-            options.UserPreferences.OfTypeInt()["SequencingDwellTime"] = 25;
-            Stop(first);
+            GuiApplication first = Start(), second = null;
+            try
+            {
+                var options = ServiceProvider.GetObject<UserOptions>("UserOptions");
+                Assert.Equal(10, options.SequencingDwellTime);
+                options.UserPreferences.OfTypeInt()["SequencingDwellTime"] = 25;
+                Stop(first);
 
-            Start();
-            Assert.Equal(25, ServiceProvider.GetObject<IUserOptions>("UserOptions").SequencingDwellTime);
+                second = Start();
+                Assert.Equal(25, ServiceProvider.GetObject<IUserOptions>("UserOptions").SequencingDwellTime);
+            }
+            finally
+            {
+                // The applications' thread exception handlers would restart them from a later test's window.
+                foreach (GuiApplication application in new[] { first, second }.Where(a => a != null))
+                {
+                    System.Windows.Forms.Application.ThreadException -= (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(
+                        typeof(System.Threading.ThreadExceptionEventHandler), application, typeof(GuiApplication).GetMethod("OnThreadException", BindingFlags.Instance | BindingFlags.NonPublic));
+                }
+            }
         }
     }
 }

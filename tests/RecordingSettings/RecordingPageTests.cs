@@ -94,7 +94,7 @@ namespace Ixdalin.Tests.RecordingSettings
         private static void Run(Action<ConfigurationControl> act, Action<ObjectBroker> check)
         {
             // P4's Bootstrap objects the page resolves.
-            string[] ids = { "GuiApplication", "CommandMgr", "FilterFactory", "FilterTextBoxRecentList", "DomeProtocolProvider", "DomeProtocolProviderOnvif", "OnvifVideoProfilesDataCache",
+            string[] ids = { "GuiApplication", "CommandMgr", "RrasConfigurationCommand", "LatestBroker", "FilterFactory", "FilterTextBoxRecentList", "DomeProtocolProvider", "DomeProtocolProviderOnvif", "OnvifVideoProfilesDataCache",
                 "RcppConnectionManagerFactory", "CapabilitiesReaderEncoder", "ModernInWinPTZController", "VisualizationDataProvider", "VisualContentController", "VisualContentProvider" };
             ExtensionPage.Run("Ixdalin.Vms.Config.RecordingSettings.dll", "RecordingSettingConfigControl", ids, broker =>
             {

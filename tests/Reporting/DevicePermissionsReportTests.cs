@@ -34,7 +34,7 @@ namespace Ixdalin.Tests.Reporting
     /// </summary>
     public class DevicePermissionsReportTests
     {
-        private static readonly string[] WiredIds = { "CommandMgr", "LatestBroker", "CurrentBroker", "EventManager", "ServerInformationClient", "UserAuthenticationService",
+        private static readonly string[] WiredIds = { "CommandMgr", "RrasConfigurationCommand", "LatestBroker", "CurrentBroker", "EventManager", "ServerInformationClient", "UserAuthenticationService",
             "UserReportingFilterProvider", "UserReportingDAOProvider", "UserReportingModelProvider", "UserReportingDataProvider" };
 
         /// <summary>The test's configuration as P4's repository access gives it; a report reads a broker of its own (CreateTemporaryLatest).</summary>
