@@ -259,7 +259,7 @@ namespace Ixdalin.HostApplication.ApiHost
             else
             {
                 string arguments = string.Join(" ", this.Commandline.Select(a => "\"" + a + "\""));
-                RestarterApi.Restarter.RestartCurrentProcess(message, arguments);
+                Process.Start(Process.GetCurrentProcess().MainModule.FileName, arguments);
             }
 
             this.Stop();

@@ -28,15 +28,7 @@ namespace Ixdalin.HostApplication.RestarterApi
         public static void RestartCurrentProcess(string message, string args)
         {
             Logger.InfoFormat("Restarting the current process ({0}) with arguments: {1}", message, args);
-            string program = Process.GetCurrentProcess().MainModule.FileName;
-            string assembly = System.Reflection.Assembly.GetEntryAssembly()?.Location;
-            // Under Mono the process is the runtime, which takes the program's assembly before its arguments.
-            if (!string.IsNullOrEmpty(assembly) && !string.Equals(program, assembly, System.StringComparison.OrdinalIgnoreCase))
-            {
-                args = "\"" + assembly + "\" " + args;
-            }
-
-            Process.Start(program, args ?? string.Empty);
+            Process.Start(Process.GetCurrentProcess().MainModule.FileName, args ?? string.Empty);
         }
     }
 }
