@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Security.Cryptography;
 using Ixdalin.Infrastructure.ArgumentGuard;
+using Ixdalin.Vms.Shared.Cryptography;
 using log4net;
 using ObjectRepository;
 using ObjectRepository.Packages.Core;
@@ -11,6 +13,9 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
     public static class AuthenticationHelper
     {
         private static readonly ILog Logger = LogManager.GetLogger(typeof(AuthenticationHelper));
+
+        /// <summary>The user management package's hash engine (PBKDF2 with SHA-256), as its users' hash strings are made.</summary>
+        internal static readonly IHashEngine HashEngine = HashEngineFactory.Create(new HashParametersInput("PBKDF2", HashAlgorithmName.SHA256));
 
         public static bool TryLdapAuthenticate(UserCredentials credentials, IObjectBroker broker, IUserAuthenticationLdap ldap, out UserGroupDataObject foundUserGroup)
         {
@@ -173,7 +178,7 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
                 }
                 bool userMustChangePasswordAtNextLogon = userProfile.UserMustChangePasswordAtNextLogon;
                 DateTime dateTimeUtcOfLastPasswordChange = userProfile.DateTimeUtcOfLastPasswordChange;
-                bool flag = PasswordMatches(credentials.Password, userProfile.PasswordMD5.ToArray());
+                bool flag = PasswordMatches(credentials.Password, userProfile);
                 authenticationResult = (flag ? AuthenticationResult.Success : AuthenticationResult.WrongPassword);
                 UserGroupBaseDataObject userGroupBaseDataObject = userDataObject.UserGroup as UserGroupBaseDataObject;
                 SecuritySettingsDataObject securitySettings = userGroupBaseDataObject.SecuritySettings;
@@ -277,6 +282,20 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
         private static bool PasswordMatches(string password, byte[] passwordMd5)
         {
             return PasswordUtility.ComparePasswordMd5(password, passwordMd5);
+        }
+
+        /// <summary>
+        /// Compares the password with the profile's MD5 hash; a profile that holds a hash string and no MD5 hash (the
+        /// packages' users) is compared with that hash string through the package's hash engine.
+        /// </summary>
+        public static bool PasswordMatches(string password, IUserProfileCacheEntry userProfile)
+        {
+            if (userProfile.PasswordMD5 == null && userProfile.PasswordHashString != null)
+            {
+                return password != null && HashEngine.Compare(password, userProfile.PasswordHashString) != PasswordComparisonResult.Different;
+            }
+
+            return PasswordMatches(password, userProfile.PasswordMD5.ToArray());
         }
 
         public static AuthenticationResult PerformSingleAuthenticate(AuthenticationMode authenticationMode, UserCredentials credentials, IObjectBroker broker, IUserProfileCache userProfileCache, IUserAuthenticationLdap userAuthenticationLdap, out UserDataObject user, out CoreDataUserGroup userGroup, out bool isLdapUser)

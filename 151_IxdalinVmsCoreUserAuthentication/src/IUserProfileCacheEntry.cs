@@ -16,6 +16,9 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
 
         IEnumerable<byte> PasswordMD5 { get; }
 
+        /// <summary>The password's hash string (262's hash engine), where the profile holds no MD5 hash.</summary>
+        string PasswordHashString { get; }
+
         short WrongPasswordCounter { get; }
 
         bool AccountEnabled { get; }

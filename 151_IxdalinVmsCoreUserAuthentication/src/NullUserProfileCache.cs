@@ -14,6 +14,7 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
             public bool UserMustChangePasswordAtNextLogon { get; set; }
             public DateTime DateTimeUtcOfLastPasswordChange { get; set; }
             public IEnumerable<byte> PasswordMD5 { get; set; }
+            public string PasswordHashString { get; set; }
             public short WrongPasswordCounter { get; set; }
             public bool AccountEnabled { get; set; }
         }
@@ -38,6 +39,7 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
                     AccountEnabled = objectById.IsAccountEnabledNow,
                     DateTimeUtcOfLastPasswordChange = objectById.DateTimeUtcOfLastPasswordChange,
                     PasswordMD5 = objectById.MD5Hash,
+                    PasswordHashString = objectById.PasswordHashString,
                     UserMustChangePasswordAtNextLogon = objectById.UserMustChangePasswordAtNextLogon,
                     WrongPasswordCounter = objectById.WrongPasswordCounter
                 };

@@ -1241,7 +1241,7 @@ namespace Ixdalin.Vms.Server
                             return ChangePasswordResult.AccountIsDisabled;
                         }
 
-                        if (!PasswordUtility.ComparePasswordMd5(oldPassword, userProfileEntry.PasswordMD5.ToArray()))
+                        if (!AuthenticationHelper.PasswordMatches(oldPassword, userProfileEntry))
                         {
                             var result = ChangePasswordResult.WrongOldPassword;
 

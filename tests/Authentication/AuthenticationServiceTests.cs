@@ -9,6 +9,7 @@ using System.ServiceModel.Channels;
 using System.Xml.Linq;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.WcfServices;
+using Ixdalin.Vms.Server;
 using Ixdalin.Vms.Service.Shared.Infrastructure.Services;
 using Ixdalin.Vms.Shared.WebServices.Contracts;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AuthenticationService;
@@ -26,14 +27,19 @@ namespace Ixdalin.Tests.Authentication
     internal class RepositoryAccess : RealProxy
     {
         private readonly ObjectBroker broker;
+        private readonly Database database;
 
-        public RepositoryAccess(ObjectBroker broker) : base(typeof(IObjectRepositoryAccess)) { this.broker = broker; }
+        public RepositoryAccess(ObjectBroker broker, Database database = null) : base(typeof(IObjectRepositoryAccess))
+        {
+            this.broker = broker;
+            this.database = database;
+        }
 
         public override IMessage Invoke(IMessage msg)
         {
             var call = (IMethodCallMessage)msg;
             var type = ((MethodInfo)call.MethodBase).ReturnType;
-            object result = type == typeof(ObjectBroker) ? broker : type == typeof(Database) ? new Database(new FileStorage()) : null;
+            object result = type == typeof(ObjectBroker) ? broker : type == typeof(Database) ? database ?? new Database(new FileStorage()) : null;
             return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
         }
     }
@@ -45,7 +51,26 @@ namespace Ixdalin.Tests.Authentication
         /// its coordinator cut to these two) and P1's endpoint (213's app.config), then logs on over net.tcp with the
         /// given passwords; returns each result and, for a log-on, the session's user name.
         /// </summary>
-        public string[] Run(string file, string[] passwords)
+        public string[] Run(string file, string[] passwords) => Run(file, () => passwords.Select(password => LogOn("anna", password)).ToArray());
+
+        /// <summary>
+        /// A new system's first log-on: the package's Admin (a hash string, an empty password to be changed) logs on
+        /// with the empty and a wrong password, changes the empty password through P1's user authentication (188's
+        /// sessionless change, as the clients' change-password dialogs reach it), then logs on with the new one and
+        /// the empty one again.
+        /// </summary>
+        public string[] RunFirstLogOn(string file, string newPassword) => Run(file, () =>
+        {
+            var changePassword = ServiceProvider.GetObject<ISessionlessChangePassword>("UserAuthenticationService");
+            return new[]
+            {
+                LogOn("Admin", string.Empty), LogOn("Admin", "Wrong-1"), changePassword.ChangePassword("Admin", "Wrong-1", newPassword).ToString(),
+                changePassword.ChangePassword("Admin", string.Empty, "admin").ToString(),
+                changePassword.ChangePassword("Admin", string.Empty, newPassword).ToString(), LogOn("Admin", newPassword), LogOn("Admin", string.Empty)
+            };
+        });
+
+        private static string[] Run(string file, Func<string[]> logOns)
         {
             using (var storage = new StorageManager(new FileStorage()))
             {
@@ -55,7 +80,7 @@ namespace Ixdalin.Tests.Authentication
                     UserMaker.AddAnna(broker);
                     // The latest broker stays in a transaction, as 237's repository access keeps it.
                     broker.Transaction.Begin();
-                    ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new RepositoryAccess(broker).GetTransparentProxy());
+                    ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new RepositoryAccess(broker, new Database(storage)).GetTransparentProxy());
                     var wiring = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Wiring", "CentralServer.xml"));
                     wiring.Root.Elements().First(e => (string)e.Attribute("id") == "StartCoordinator").Element("constructor-arg")
                         .SetAttributeValue("value", "UserAuthenticationService;AuthenticationServiceHost");
@@ -68,7 +93,7 @@ namespace Ixdalin.Tests.Authentication
                     coordinator.PerformStartup();
                     try
                     {
-                        return passwords.Select(LogOn).ToArray();
+                        return logOns();
                     }
                     finally
                     {
@@ -79,11 +104,11 @@ namespace Ixdalin.Tests.Authentication
             }
         }
 
-        private static string LogOn(string password)
+        private static string LogOn(string userName, string password)
         {
             var binding = new CustomBinding(new UserNameLogonBindingElement(), new BinaryMessageEncodingBindingElement(), new TcpTransportBindingElement());
             var factory = new ChannelFactory<IAuthenticationService>(binding, new EndpointAddress("net.tcp://127.0.0.1:5390/AuthenticationService"));
-            factory.SetClientCredentials(AuthApplicationType.ManagementClient, new UserCredentials { Name = "anna", Password = password });
+            factory.SetClientCredentials(AuthApplicationType.ManagementClient, new UserCredentials { Name = userName, Password = password });
             IAuthenticationService channel = factory.CreateChannel();
             ICommunicationObject communicationObject = channel.GetCommunicationObject();
             AuthenticationResult result = ClientCredentialsHelper.Authenticate(communicationObject, communicationObject.Open);
@@ -108,6 +133,14 @@ namespace Ixdalin.Tests.Authentication
             string[] results = P1Domain.Create<AuthenticationRun>().Run(file, new[] { UserMaker.Password, "Wrong-1" });
 
             Assert.Equal(new[] { "Success anna", "AccessDenied" }, results);
+        }
+
+        [Fact]
+        public void ANewSystemsAdminChangesItsEmptyPasswordAndLogsOnWithTheNewOne()
+        {
+            string[] results = P1Domain.Create<AuthenticationRun>().RunFirstLogOn(file, "Admin-Pass-1");
+
+            Assert.Equal(new[] { "UserMustChangePassword", "AccessDenied", "WrongOldPassword", "NewPasswordTooShort", "Ok", "Success Admin", "AccessDenied" }, results);
         }
     }
 }
