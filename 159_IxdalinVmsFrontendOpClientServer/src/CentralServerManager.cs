@@ -2374,7 +2374,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
 
             // Stored credentials are replaced only after the server confirmed the change, so a
             // failed change leaves the old password in use.
-            if (result == ChangePasswordResult.Succeeded)
+            if (result == ChangePasswordResult.Success)
             {
                 UserCredentials userCredential;
                 var fourEyesCredentials = _mainServer.CredentialProvider.Credentials as FourEyesUserCredentials;

@@ -8,6 +8,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
     using Ixdalin.Vms.Frontend.OpClient.StateService;
     using Ixdalin.Vms.Frontend.OpClient.Wcf;
     using Ixdalin.Vms.Shared.Communication.WcfClient;
+    using Ixdalin.Vms.Shared.WebServices.Contracts.ChangePasswordService;
     using Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess;
     using Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl;
     using Ixdalin.Vms.Shared.WebServices.Contracts.EventsAndStates;
@@ -134,10 +135,11 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
             return new List<ISingleSiteClient>(UpgradeMainServerToSingleSiteServer(serverProxy));
         }
 
-        /// <summary>No change-password client is built yet; the callers treat a missing one as not supported.</summary>
+        /// <summary>The change-password service needs no logon: the log-on may have been refused because the password must change.</summary>
         public IChangePasswordClient CreateClientForChangeUserPasswordViaWcf(ICentralServerProxy serverProxy)
         {
-            return null;
+            return new ChangePasswordClient(serverProxy, WcfClientFactory.CreateWcfClient<IChangePasswordService>(
+                "ChangePasswordClientEndPoint", serverProxy.ServerNameForConnection, serverProxy.GetVmsServicePortMapping()));
         }
 
         public FileTransferClientService CreateFileTransferSingleSiteClient(ICentralServerProxy serverProxy)

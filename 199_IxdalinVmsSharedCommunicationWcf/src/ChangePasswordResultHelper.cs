@@ -5,7 +5,8 @@ using ChangePasswordService = Ixdalin.Vms.Shared.WebServices.Contracts.ChangePas
 namespace Ixdalin.Vms.Shared.Communication.WcfClient
 {
     /// <summary>
-    /// Maps service password-change results to core results; any value without a case becomes
+    /// Maps service password-change results to the core results the change-password dialogs show a
+    /// message for (087's ChangePasswordStatusToErrorNotifier); any value without a case becomes
     /// Unknown.
     /// </summary>
     public static class ChangePasswordResultHelper
@@ -19,21 +20,21 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
                 case ChangePasswordService.ChangePasswordResult.Success:
                     return ChangePasswordResult.Success;
                 case ChangePasswordService.ChangePasswordResult.PasswordTooShort:
-                    return ChangePasswordResult.PasswordTooShort;
+                    return ChangePasswordResult.NewPasswordTooShort;
                 case ChangePasswordService.ChangePasswordResult.PasswordAlreadyInHistory:
-                    return ChangePasswordResult.PasswordAlreadyInHistory;
+                    return ChangePasswordResult.NewPasswordSameAsOld;
                 case ChangePasswordService.ChangePasswordResult.PasswordTooShortForIPhone:
-                    return ChangePasswordResult.PasswordTooShortForIPhone;
+                    return ChangePasswordResult.NewPasswordTooShort;
                 case ChangePasswordService.ChangePasswordResult.PasswordTooFewDigits:
-                    return ChangePasswordResult.PasswordTooFewDigits;
+                    return ChangePasswordResult.NewPasswordComplexityCheckFailed;
                 case ChangePasswordService.ChangePasswordResult.PasswordTooFewUppercase:
-                    return ChangePasswordResult.PasswordTooFewUppercase;
+                    return ChangePasswordResult.NewPasswordComplexityCheckFailed;
                 case ChangePasswordService.ChangePasswordResult.PasswordTooFewLowercase:
-                    return ChangePasswordResult.PasswordTooFewLowercase;
+                    return ChangePasswordResult.NewPasswordComplexityCheckFailed;
                 case ChangePasswordService.ChangePasswordResult.PasswordTooFewSpecialCharacters:
-                    return ChangePasswordResult.PasswordTooFewSpecialCharacters;
+                    return ChangePasswordResult.NewPasswordComplexityCheckFailed;
                 case ChangePasswordService.ChangePasswordResult.WrongOldPassword:
-                    return ChangePasswordResult.WrongOldPassword;
+                    return ChangePasswordResult.CurrentPasswordIncorrect;
                 case ChangePasswordService.ChangePasswordResult.PasswordContainsUserName:
                     return ChangePasswordResult.PasswordContainsUserName;
                 default:

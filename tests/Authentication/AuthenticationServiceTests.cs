@@ -70,7 +70,7 @@ namespace Ixdalin.Tests.Authentication
             };
         });
 
-        private static string[] Run(string file, Func<string[]> logOns)
+        protected static string[] Run(string file, Func<string[]> logOns, string services = "UserAuthenticationService;AuthenticationServiceHost")
         {
             using (var storage = new StorageManager(new FileStorage()))
             {
@@ -83,7 +83,7 @@ namespace Ixdalin.Tests.Authentication
                     ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new RepositoryAccess(broker, new Database(storage)).GetTransparentProxy());
                     var wiring = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Wiring", "CentralServer.xml"));
                     wiring.Root.Elements().First(e => (string)e.Attribute("id") == "StartCoordinator").Element("constructor-arg")
-                        .SetAttributeValue("value", "UserAuthenticationService;AuthenticationServiceHost");
+                        .SetAttributeValue("value", services);
                     string wiringFile = file + ".xml";
                     wiring.Save(wiringFile);
                     ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { wiringFile });
@@ -104,7 +104,7 @@ namespace Ixdalin.Tests.Authentication
             }
         }
 
-        private static string LogOn(string userName, string password)
+        protected static string LogOn(string userName, string password)
         {
             var binding = new CustomBinding(new UserNameLogonBindingElement(), new BinaryMessageEncodingBindingElement(), new TcpTransportBindingElement());
             var factory = new ChannelFactory<IAuthenticationService>(binding, new EndpointAddress("net.tcp://127.0.0.1:5390/AuthenticationService"));

@@ -18,6 +18,9 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.ChangePassword {
             : base(guiApplication, applicationType, centralServerManager, null) {
             InitializeComponent();
             Init();
+            // OK's result is HandleOkPressed's alone: Mono closes a modal form as soon as the button sets its
+            // DialogResult, so a refused password closed the dialog (Cancel) before its message could show.
+            btnOK.DialogResult = DialogResult.None;
 
             SetTopStatus(Resources.ChangePwdInitial, null);
         }
@@ -43,7 +46,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.ChangePassword {
                 // NetworkCredential with an empty user name only converts each plain text into the
                 // SecurePassword the server call takes.
                 var status = centralServerManager.ValidateAndChangePasswordOfUser(userName, oldPassword.SecurePassword, newPassword.SecurePassword);
-                if (status == ChangePasswordResult.None) {
+                if (status == ChangePasswordResult.Success) {
                     return DialogResult.OK;
                 }
                 
@@ -51,7 +54,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.ChangePassword {
 
                 // Old-password errors clear the old field. Rejections of the new password clear
                 // both new fields. Any other error keeps the input and focuses the new password.
-                if (status == ChangePasswordResult.InvalidCredentials ||
+                if (status == ChangePasswordResult.CurrentPasswordIncorrect ||
                     status == ChangePasswordResult.InvalidInput) {
                     textBoxOldPassword.Clear();
                     textBoxOldPassword.Focus();
