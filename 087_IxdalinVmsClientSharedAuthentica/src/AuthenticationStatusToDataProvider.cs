@@ -127,6 +127,16 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
                 new KeyValuePair<Image, string>(
                     Resources.Resources.OtherAuthenticationError,
                     Resources.Resources.BottomStatusText_NoLogonPermission));
+            // The log-on at the main server (314's data access client) gives the server's refusal under these names; the
+            // server refuses a wrong password, a licence refusal and other reasons alike as AccessDenied.
+            resultToImageString.Add(
+                AuthenticationResult.AccessDenied,
+                new KeyValuePair<Image, string>(Resources.Resources.OtherAuthenticationError,
+                                                Resources.Resources.BotoomStatusText_OtherAuthenticationError));
+            resultToImageString.Add(
+                AuthenticationResult.UserMustChangePassword,
+                new KeyValuePair<Image, string>(Resources.Resources.WrongPassword,
+                                                Resources.Resources.BottomStatusText_UserMustChangePassword));
         }
 
         #endregion

@@ -988,8 +988,8 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
         /// </summary>
         private void RefreshServerState()
         {
-            // Unknown and Offline are left as they are, so AddClients and poller changes do not
-            // move such a proxy. Only a monitored connection change, which calls
+            // A new proxy (Initializing), Unknown and Offline are left as they are, so AddClients and
+            // poller changes do not move such a proxy. Only a monitored connection change, which calls
             // RefreshServerStateAtRunningTime directly, can change it.
             switch (serverConnectionState)
             {
@@ -1009,6 +1009,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
                     RefreshServerStateAtRunningTime();
                     break;
 
+                case ServerConnectionState.Initializing:
                 case ServerConnectionState.Unknown:
                     break;
 

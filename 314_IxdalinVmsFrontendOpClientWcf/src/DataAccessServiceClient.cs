@@ -1,6 +1,7 @@
 using System;
 using System.Security.Authentication;
 using System.ServiceModel;
+using System.ServiceModel.Security;
 using Ixdalin.Vms.Core;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Shared.Communication.Client;
@@ -15,8 +16,9 @@ namespace Ixdalin.Vms.Frontend.OpClient.Wcf
     /// <summary>
     /// Client of the server's data access service. Opening its session with the user's
     /// credentials is the logon at the server: the server refuses the channel with the reason
-    /// (InvalidCredentialException for wrong credentials, AuthenticationException naming any
-    /// other result), and an accepted session tells who is logged on.
+    /// (InvalidCredentialException for wrong credentials, the MessageSecurityException around the
+    /// server's fault for AccessDenied, AuthenticationException naming any other result), and an
+    /// accepted session tells who is logged on.
     /// </summary>
     public sealed class DataAccessServiceClient : SingleSiteClient<IDataAccessService, IDataAccessServiceClient>, IDataAccessServiceClient
     {
@@ -50,6 +52,11 @@ namespace Ixdalin.Vms.Frontend.OpClient.Wcf
                 return Enum.TryParse(reason, out serviceResult)
                     ? serviceResult.ConvertToCoreAuthenticationResult()
                     : AuthenticationResult.AccessDenied;
+            }
+            catch (MessageSecurityException e)
+            {
+                Logger.InfoFormat("{0}: logon refused: {1}", Parent.ServerName, e.InnerException?.Message ?? e.Message);
+                return ClientCredentialsHelper.GetAuthenticationResult(e).ConvertToCoreAuthenticationResult();
             }
             catch (Exception e) when (e is CommunicationException || e is TimeoutException || e is ObjectDisposedException)
             {

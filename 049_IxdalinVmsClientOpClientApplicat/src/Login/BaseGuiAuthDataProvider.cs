@@ -259,7 +259,8 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
             // 
             // btnOK
             // 
-            btnOK.DialogResult = DialogResult.OK;
+            // No DialogResult of its own: HandleOkPressed's result closes the dialog or keeps it open (under Mono a
+            // button's DialogResult closes a modal form before its Click handler runs).
             resources.ApplyResources(btnOK, "btnOK");
             btnOK.Name = "btnOK";
             btnOK.Click += OnOkButtonClick;

@@ -191,8 +191,14 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
                 return;
             }
 
-            // The entry is not selectable in the list. Thats why we have to restore it seperately.
+            // The entry is not selectable in the list. Thats why we have to restore it seperately. Before any
+            // connection was stored (first start) it is the main server the application connects to.
             var lastUsedOnsiteConnection = ConnectionLoginData.OnsiteConnectionLoginData.GetConnection();
+            if (EventItemEntry.Empty.Equals(lastUsedOnsiteConnection))
+            {
+                lastUsedOnsiteConnection = new EventItemEntry(centralServerManager.MainServerName);
+            }
+
             ConfigurationMode.SetIpConnection(lastUsedOnsiteConnection.AdditionalData);
 
             var eventGuiList = cbxOnsiteConnections;

@@ -6,19 +6,25 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
     using System.Threading.Tasks;
     using Ixdalin.Vms.Client.Shared.Authentication;
     using Ixdalin.Vms.Frontend.OpClient.Communication;
+    using Ixdalin.Vms.Frontend.OpClient.Wcf;
+    using Ixdalin.Vms.Shared.Communication.WcfClient;
+    using Ixdalin.Vms.Shared.WebServices.Contracts.VersionInformation;
 
     /// <summary>
-    /// The server answers when its version service tells its version within the timeout (milliseconds).
+    /// The server answers when its version service tells its version within the timeout (milliseconds). The check
+    /// runs before the log-on, while the server's proxy holds no clients yet: it asks through a version client of its
+    /// own, made as the proxy factory makes the proxy's.
     /// </summary>
     public class OpClientServerConnectionVerifier : IServerConnectionVerifier
     {
         private readonly int timeout;
-        private readonly ICentralServerProxy serverProxy;
+        private readonly IVersionInformationService versionInformationClient;
 
         public OpClientServerConnectionVerifier(int timeout, ICentralServerProxy serverProxy, bool isMainServer)
         {
             this.timeout = timeout;
-            this.serverProxy = serverProxy;
+            versionInformationClient = new VersionInformationServiceClient(serverProxy, WcfClientFactory.CreateWcfClient<IVersionInformationService>(
+                "VersionInformationClientEndPoint", serverProxy.ServerNameForConnection, serverProxy.GetVmsServicePortMapping()));
             IsMainServer = isMainServer;
         }
 
@@ -30,8 +36,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
             {
                 try
                 {
-                    Version version;
-                    return serverProxy.TryGetServerVersion(out version);
+                    return versionInformationClient.GetServerVersion() != null;
                 }
                 catch (Exception e) when (e is CommunicationException || e is SocketException || e is TimeoutException)
                 {
