@@ -18,9 +18,6 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.ChangePassword {
             : base(guiApplication, applicationType, centralServerManager, null) {
             InitializeComponent();
             Init();
-            // OK's result is HandleOkPressed's alone: Mono closes a modal form as soon as the button sets its
-            // DialogResult, so a refused password closed the dialog (Cancel) before its message could show.
-            btnOK.DialogResult = DialogResult.None;
 
             SetTopStatus(Resources.ChangePwdInitial, null);
         }
