@@ -1,7 +1,8 @@
 // Stand-in for the Infragistics control suite: the smaller controls, each built on the Windows Forms control that does
 // the same work - UltraProgressBar on ProgressBar, UltraActivityIndicator on a marquee ProgressBar, UltraListView on
 // ListView, UltraFormattedLinkLabel on LinkLabel, UltraCalendarCombo on DateTimePicker, UltraCombo on ComboBox,
-// UltraToolTipManager on ToolTip - plus the dock manager's settings and panes and the scroll bar look.
+// UltraToolTipManager on ToolTip - plus the dock manager (its areas and panes built in the host control) and the
+// scroll bar look.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -328,16 +329,46 @@ namespace Infragistics.Win.UltraWinDock
         public Appearance SelectedTabAppearance { get; set; } = new Appearance();
     }
 
-    /// <summary>The dock manager's settings; the panes keep the control, size and text they are given.</summary>
+    /// <summary>
+    /// The dock manager's settings and docked areas. Once its host control has a handle, the areas are built in it:
+    /// an area fills the host (FillContainer) or docks at its side, a group shows its panes as tabs (TabGroup),
+    /// side by side (HorizontalSplit) or one above the other (VerticalSplit) in their sizes, the last one taking
+    /// the rest, and each control pane's control fills a DockableWindow, hidden while the pane is closed.
+    /// </summary>
     public class UltraDockManager : Component, ISupportInitialize
     {
+        private Control hostControl;
+
         public WindowStyle WindowStyle { get; set; }
         public UIElementButtonStyle CaptionButtonStyle { get; set; }
         public DefaultableBoolean ShowMenuButton { get; set; }
         public UltraWinTabs.TabStyle UnpinnedTabStyle { get; set; }
         public UIElementBorderStyle BorderStyleUnpinnedTabArea { get; set; }
         public DockAreaLayoutStyle LayoutStyle { get; set; }
-        public Control HostControl { get; set; }
+
+        public Control HostControl
+        {
+            get { return hostControl; }
+            set
+            {
+                hostControl = value;
+                EventHandler build = null;
+                build = (sender, e) =>
+                {
+                    hostControl.HandleCreated -= build;
+                    foreach (DockAreaPane area in DockAreas)
+                    {
+                        Control built = Build(area);
+                        built.Dock = LayoutStyle == DockAreaLayoutStyle.FillContainer ? DockStyle.Fill
+                            : (DockStyle)Enum.Parse(typeof(DockStyle), area.DockedLocation.ToString().Replace("Docked", string.Empty));
+                        hostControl.Controls.Add(built);
+                        // Docking runs from the back: the filling area last.
+                        built.BringToFront();
+                    }
+                };
+                hostControl.HandleCreated += build;
+            }
+        }
         public Size ImageSizeTab { get; set; }
         public bool UseDefaultContextMenus { get; set; }
         public DockablePaneSettings DefaultPaneSettings { get; } = new DockablePaneSettings();
@@ -346,6 +377,52 @@ namespace Infragistics.Win.UltraWinDock
         public void BeginInit() { }
 
         public void EndInit() { }
+
+        private static Control Build(DockablePaneBase pane)
+        {
+            var controlPane = pane as DockableControlPane;
+            if (controlPane != null)
+            {
+                var window = new DockableWindow { Pane = controlPane, Text = pane.Text, Visible = !controlPane.Closed };
+                controlPane.Window = window;
+                if (controlPane.Control != null)
+                {
+                    controlPane.Control.Dock = DockStyle.Fill;
+                    window.Controls.Add(controlPane.Control);
+                }
+
+                return window;
+            }
+
+            var group = (DockableGroupPane)pane;
+            if (group.ChildPaneStyle == ChildPaneStyle.TabGroup || group.ChildPaneStyle == ChildPaneStyle.SlidingGroup)
+            {
+                var tabs = new TabControl();
+                foreach (DockablePaneBase child in group.Panes)
+                {
+                    var page = new TabPage(child.Text);
+                    Control built = Build(child);
+                    built.Dock = DockStyle.Fill;
+                    page.Controls.Add(built);
+                    tabs.TabPages.Add(page);
+                }
+
+                return tabs;
+            }
+
+            var panel = new Panel();
+            foreach (DockablePaneBase child in group.Panes)
+            {
+                Control built = Build(child);
+                built.Size = child.Size;
+                built.Dock = child == group.Panes[group.Panes.Count - 1] ? DockStyle.Fill
+                    : group.ChildPaneStyle == ChildPaneStyle.HorizontalSplit ? DockStyle.Left : DockStyle.Top;
+                panel.Controls.Add(built);
+                built.BringToFront();
+            }
+
+            return panel;
+        }
     }
 
     public abstract class DockablePaneBase
@@ -367,7 +444,7 @@ namespace Infragistics.Win.UltraWinDock
         public Control Control { get; set; }
         public string ToolTipTab { get; set; }
 
-        /// <summary>Whether the pane is closed; a closed pane's control is hidden.</summary>
+        /// <summary>Whether the pane is closed; a closed pane's control (and window, once built) is hidden.</summary>
         public bool Closed
         {
             get { return closed; }
@@ -375,8 +452,11 @@ namespace Infragistics.Win.UltraWinDock
             {
                 closed = value;
                 if (Control != null) Control.Visible = !value;
+                if (Window != null) Window.Visible = !value;
             }
         }
+
+        internal DockableWindow Window { get; set; }
 
         private bool closed;
     }
