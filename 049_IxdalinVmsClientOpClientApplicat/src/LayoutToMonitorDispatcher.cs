@@ -11,8 +11,9 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
 
     /// <summary>
     /// Puts the configured layouts on the machine's monitors (numbered from 1): each monitor takes one layout,
-    /// and each assigned monitor gets a full-screen form of its layout, with the application's toolbar, added to
-    /// the application.
+    /// and each assigned monitor gets a full-screen form of its layout (its panes and the controls the control
+    /// manager makes for them; a control that asks for a context gets the monitor's number), with the application's
+    /// toolbar, added to the application.
     /// </summary>
     public class LayoutToMonitorDispatcher
     {
@@ -61,6 +62,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
 
         public void CreateForms()
         {
+            var layoutMgrFactory = new LayoutMgrFactory(guiApplication, controlManager, isPowerViewerConfiguration);
             foreach (var assignment in layoutOfMonitor)
             {
                 var form = new IxdalinForm
@@ -70,6 +72,11 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
                     Bounds = Screen.AllScreens[assignment.Key - 1].Bounds,
                     Icon = guiApplication.Icon,
                 };
+                using (var layout = layoutProvider[assignment.Value].CreateReader())
+                {
+                    layoutMgrFactory.Create(form, layout, assignment.Key);
+                }
+
                 toolbarFactory?.Create(form, isPowerViewerConfiguration);
                 guiApplication.AddForm(form);
             }

@@ -67,8 +67,8 @@ namespace Ixdalin.HostApplication.Gui
 
         /// <summary>
         /// This reads the Type, ActiveImage, IdleImage and DisplayName attributes of the current
-        /// element. A missing or empty Type throws ArgumentException. An unregistered type returns
-        /// the pane without a control.
+        /// element. A missing or empty Type throws ArgumentException. An unregistered type, or one
+        /// whose factory can't make its control, returns the pane without a control.
         /// </summary>
         internal static DockableControlPane CreateDockableControlPane(IStandardAttributes             attribute,
                                                                       System.Xml.XmlReader            xmlReader,
@@ -107,9 +107,18 @@ namespace Ixdalin.HostApplication.Gui
             {
                 // The context is passed only when the attribute requires it; otherwise the control
                 // gets null.
-                var control = controlMgr.Make(xmlReader["Type"],
+                Control control;
+                try
+                {
+                    control = controlMgr.Make(xmlReader["Type"],
                                               attribute.Name,
                                               attribute.ContextRequired ? context : null);
+                }
+                catch (ControlMgr.ControlCreationException)
+                {
+                    // The factory can't make its control (e.g. the user may not see it): the pane stays empty.
+                    return dockableControlPane;
+                }
 
                 dockableControlPane.Control = control;
 

@@ -1,3 +1,5 @@
+using System.Xml;
+
 namespace Ixdalin.HostApplication.Gui.Layout
 {
     /// <summary>
@@ -8,5 +10,8 @@ namespace Ixdalin.HostApplication.Gui.Layout
     {
         bool IsControlCapable { get; }
         bool IsAlarmCapable { get; }
+
+        /// <summary>A reader of the layout's XML, which <see cref="LayoutMgrFactory"/> builds a window from.</summary>
+        XmlReader CreateReader();
     }
 }
