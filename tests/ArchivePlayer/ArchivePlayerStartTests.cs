@@ -96,5 +96,34 @@ namespace Ixdalin.Tests.ArchivePlayer
 
             Assert.Equal(new[] { "archive" }, names);
         }
+
+        /// <summary>
+        /// After the log-on (behind the licence) the player's wired loader, called as the application does when it is
+        /// ready to add its forms, gives monitor 1 a full-screen form of the player's layout "Control" with its toolbar.
+        /// </summary>
+        [Fact]
+        public void ThePlayersLoaderGivesMonitorOneAFullScreenFormOfItsControlLayout()
+        {
+            PushPlayerWiring("Bootstrap", "Authentication", "ComponentWiring");
+            var application = (GuiApplication)ServiceProvider.GetObject<IGuiApplication>();
+            try
+            {
+                typeof(GuiApplication).GetMethod("OnReadyToAddForms", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(application, null);
+                using (Form form = ((IGuiApplication)application).Forms().Single())
+                {
+                    form.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    OperatorClient.ApplicationUITests.Screenshot("archive-player");
+
+                    Assert.Equal("Archive Player - Control", form.Text);
+                    Assert.Equal(Screen.PrimaryScreen.Bounds, form.Bounds);
+                    Assert.Equal(new[] { "TabControl", "Toolbar" }, form.Controls.Cast<Control>().Select(c => c.GetType().Name).OrderBy(n => n));
+                }
+            }
+            finally
+            {
+                OperatorClient.UserOptionsRestartTests.Unhook(application);
+            }
+        }
     }
 }

@@ -21,20 +21,62 @@ namespace Ixdalin.Tests.OperatorClient
     /// <summary>
     /// What the log-on's wiring would give the alarm list: the user's permissions, the alarm configuration, the server's
     /// alarm state controller (which records the changes asked of it) and the server manager with the main server (and,
-    /// for the context menu manager's other providers, its device state client and the user's group and VRM credentials).
+    /// for the context menu manager's other providers, its device state client and the user's group and VRM credentials);
+    /// the main server's configuration and the user's monitor setup where a test gives them.
     /// </summary>
     public class LogOnObjects : IAlarmStateController
     {
         public static readonly List<Tuple<IAlarmItem, AlarmState>> Requested = new List<Tuple<IAlarmItem, AlarmState>>();
 
+        public static global::ObjectRepository.IObjectBroker Configuration;
+
+        public static Guid MonitorSetupId;
+
         public static Vms.Shared.UserService.IUserPermissions Permissions => Tests.DeviceControl.Answering.Of<Vms.Shared.UserService.IUserPermissions>(
-            new Dictionary<string, Func<object[], object>> { ["get_AlarmDisplay"] = a => true, ["get_AlarmProcessing"] = a => true });
+            new Dictionary<string, Func<object[], object>> { ["get_AlarmDisplay"] = a => true, ["get_AlarmProcessing"] = a => true, ["get_MonitorSetupId"] = a => MonitorSetupId });
 
         public static readonly Guid ServerId = Guid.NewGuid();
 
         /// <summary>The server manager once the log-on has connected the main server.</summary>
         public static Vms.Frontend.OpClient.Communication.ICentralServerManager Servers => Answers<Vms.Frontend.OpClient.Communication.ICentralServerManager>.With(
-            new Dictionary<string, object> { { "GetServerDisplayName", "Server 1" }, { "GetMultisiteClient", new OpClientIntrusionPanel.StateReports() } });
+            new Dictionary<string, object>
+            {
+                { "GetServerDisplayName", "Server 1" }, { "GetMultisiteClient", new OpClientIntrusionPanel.StateReports() }, { "MainServerId", Guid.Empty },
+                { "MainServer", Tests.DeviceControl.Answering.Of<Vms.Frontend.OpClient.Communication.ICentralServerProxy>(new Dictionary<string, Func<object[], object>>
+                    { ["GetClient"] = a => Configuration, ["get_ServerDisplayName"] = a => "Server 1" }) },
+            });
+
+        private static string Type<T>() => typeof(T).FullName + ", " + typeof(T).Assembly.GetName().Name;
+
+        /// <summary>243's wiring pushed as the application does after a log-on, with these objects as the log-on's.</summary>
+        public static void Push<TApplication>()
+        {
+            string logOn = Path.Combine(Path.GetTempPath(), "logon-" + Guid.NewGuid() + ".xml");
+            File.WriteAllText(logOn, "<objects>" +
+                $"<object id='GuiApplication' type='{Type<TApplication>()}'/>" +
+                $"<object id='UserPermissions' type='{Type<LogOnObjects>()}' factory-method='Permissions'/>" +
+                $"<object id='AlarmConfigurationProvider' type='{Type<LogOnObjects>()}' factory-method='AlarmConfiguration'/>" +
+                $"<object id='ServerAlarmStateController' type='{Type<LogOnObjects>()}'/>" +
+                $"<object id='PermissionGroupProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
+                $"<object id='VrmNetworkCredentialProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
+                $"<object id='CentralServerManager' type='{Type<LogOnObjects>()}' factory-method='Servers'/></objects>");
+            var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
+            var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
+            var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
+            provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
+            provider.PushContext(new[] { logOn });
+            provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
+            File.Delete(logOn);
+        }
+
+        /// <summary>What the alarm connector hands on from a server's pull client.</summary>
+        public static IAlarmItem Raise(object connector, AlarmState state, InstanceId id)
+        {
+            var alarm = new Alarm { Id = id ?? new InstanceId(Guid.NewGuid(), ServerId), State = state, TriggeringEventTimeUtc = DateTime.UtcNow };
+            connector.GetType().GetMethod("OnAlarmRaised", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(connector, new object[] { new List<IAlarmItem> { alarm } });
+            return alarm;
+        }
 
         public static IAlarmConfigurationProvider AlarmConfiguration => Answers<IAlarmConfigurationProvider>.With(
             new Dictionary<string, object> { { "IsAutoPopupAlarm", false }, { "GetResourceDisplayname", "" } });
@@ -60,8 +102,6 @@ namespace Ixdalin.Tests.OperatorClient
     /// </summary>
     public class AlarmListWiringTests
     {
-        private static string Type<T>() => typeof(T).FullName + ", " + typeof(T).Assembly.GetName().Name;
-
         [Fact]
         public void AnAlarmShowsInTheAlarmListAndADoubleClickOpensIt()
         {
@@ -117,22 +157,7 @@ namespace Ixdalin.Tests.OperatorClient
 
             public Client()
             {
-                string logOn = Path.Combine(Path.GetTempPath(), "logon-" + Guid.NewGuid() + ".xml");
-                File.WriteAllText(logOn, "<objects>" +
-                    $"<object id='GuiApplication' type='{Type<TestApplication>()}'/>" +
-                    $"<object id='UserPermissions' type='{Type<LogOnObjects>()}' factory-method='Permissions'/>" +
-                    $"<object id='AlarmConfigurationProvider' type='{Type<LogOnObjects>()}' factory-method='AlarmConfiguration'/>" +
-                    $"<object id='ServerAlarmStateController' type='{Type<LogOnObjects>()}'/>" +
-                    $"<object id='PermissionGroupProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
-                    $"<object id='VrmNetworkCredentialProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
-                    $"<object id='CentralServerManager' type='{Type<LogOnObjects>()}' factory-method='Servers'/></objects>");
-                var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
-                var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
-                var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
-                provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
-                provider.PushContext(new[] { logOn });
-                provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
-                File.Delete(logOn);
+                LogOnObjects.Push<TestApplication>();
 
                 // As OperatorClientApplication.Authenticated does.
                 connector = ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
@@ -157,20 +182,13 @@ namespace Ixdalin.Tests.OperatorClient
 
             public List<string> Cells() => Grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)).ToList();
 
-            /// <summary>What the connector hands on from a server's pull client.</summary>
-            public Alarm Raise(AlarmState state, InstanceId id)
-            {
-                var alarm = new Alarm { Id = id ?? new InstanceId(Guid.NewGuid(), LogOnObjects.ServerId), State = state, TriggeringEventTimeUtc = DateTime.UtcNow };
-                connector.GetType().GetMethod("OnAlarmRaised", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(connector, new object[] { new List<IAlarmItem> { alarm } });
-                return alarm;
-            }
+            public IAlarmItem Raise(AlarmState state, InstanceId id) => LogOnObjects.Raise(connector, state, id);
         }
 
-        private static IEnumerable<Control> All(Control control) =>
+        internal static IEnumerable<Control> All(Control control) =>
             new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(All));
 
-        private static void Pump(Func<bool> done)
+        internal static void Pump(Func<bool> done)
         {
             for (int i = 0; i < 100 && !done(); i++)
             {

@@ -66,13 +66,16 @@ namespace Ixdalin.Tests.OperatorClient
             }
             finally
             {
-                // The applications' thread exception handlers would restart them from a later test's window.
                 foreach (GuiApplication application in new[] { first, second }.Where(a => a != null))
                 {
-                    System.Windows.Forms.Application.ThreadException -= (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(
-                        typeof(System.Threading.ThreadExceptionEventHandler), application, typeof(GuiApplication).GetMethod("OnThreadException", BindingFlags.Instance | BindingFlags.NonPublic));
+                    Unhook(application);
                 }
             }
         }
+
+        /// <summary>Takes away the application's thread exception handler, which would restart it from a later test's window.</summary>
+        internal static void Unhook(GuiApplication application) =>
+            System.Windows.Forms.Application.ThreadException -= (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(
+                typeof(System.Threading.ThreadExceptionEventHandler), application, typeof(GuiApplication).GetMethod("OnThreadException", BindingFlags.Instance | BindingFlags.NonPublic));
     }
 }
