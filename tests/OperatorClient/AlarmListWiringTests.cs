@@ -32,8 +32,10 @@ namespace Ixdalin.Tests.OperatorClient
 
         public static Guid MonitorSetupId;
 
+        public static bool AlarmDisplay = true;
+
         public static Vms.Shared.UserService.IUserPermissions Permissions => Tests.DeviceControl.Answering.Of<Vms.Shared.UserService.IUserPermissions>(
-            new Dictionary<string, Func<object[], object>> { ["get_AlarmDisplay"] = a => true, ["get_AlarmProcessing"] = a => true, ["get_MonitorSetupId"] = a => MonitorSetupId });
+            new Dictionary<string, Func<object[], object>> { ["get_AlarmDisplay"] = a => AlarmDisplay, ["get_AlarmProcessing"] = a => true, ["get_MonitorSetupId"] = a => MonitorSetupId });
 
         public static readonly Guid ServerId = Guid.NewGuid();
 

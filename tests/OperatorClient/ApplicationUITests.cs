@@ -40,6 +40,7 @@ namespace Ixdalin.Tests.OperatorClient
         public void Dispose()
         {
             LogOnObjects.Configuration = null;
+            LogOnObjects.AlarmDisplay = true;
             storage.Dispose();
         }
 
@@ -59,10 +60,13 @@ namespace Ixdalin.Tests.OperatorClient
             }
         }
 
-        [Fact]
-        public void TheControlMonitorsFormHoldsTheAlarmListAndMapDisplayOfThePlugIns()
+        /// <summary>
+        /// 243's wiring pushed as the application does after a log-on, on a configuration with the user group's monitor
+        /// setup as the configuration client makes it; the objects made as OperatorClientApplication.Authenticated does,
+        /// then its forms loaded as its OnReadyToAddForms does. Gives the control monitor's form and the alarm connector.
+        /// </summary>
+        private Form LoadForms(out object connector)
         {
-            // The main server's configuration: the user group's monitor setup as the configuration client makes it.
             RegisterCorePackages.Register();
             storage.Open(string.Empty);
             var configuration = new ObjectBroker(storage);
@@ -74,17 +78,23 @@ namespace Ixdalin.Tests.OperatorClient
             LogOnObjects.MonitorSetupId = monitorSetup.DataObjectId;
             LogOnObjects.Push<FormsApplication>();
 
-            // As OperatorClientApplication.Authenticated, OnReadyToAddForms and the start do.
-            object connector = ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
+            connector = ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
             ServiceProvider.GetObject<object>("AlarmListController");
             ServiceProvider.GetObject<object>("AlarmListAlarmTabController");
             ServiceProvider.GetObject<IApplicationUILoader>("ApplicationUILoader").Load();
-            var application = (FormsApplication)ServiceProvider.GetObject<IGuiApplication>("GuiApplication");
-            Form form = application.Forms().Single();
-            form.Show();
-            application.Start();
-            try
+            return ((FormsApplication)ServiceProvider.GetObject<IGuiApplication>("GuiApplication")).Forms().Single();
+        }
+
+        private static Dictionary<string, string> PaneControls(Form form) =>
+            AlarmListWiringTests.All(form).Where(c => c.Parent is Infragistics.Win.UltraWinDock.DockableWindow).ToDictionary(c => c.Name, c => c.GetType().Name);
+
+        [Fact]
+        public void TheControlMonitorsFormHoldsTheAlarmListAndMapDisplayOfThePlugIns()
+        {
+            using (Form form = LoadForms(out object connector))
             {
+                form.Show();
+                ServiceProvider.GetObject<FormsApplication>().Start();
                 LogOnObjects.Raise(connector, AlarmState.New, null);
                 var grid = AlarmListWiringTests.All(form).OfType<DataGridView>().Single();
                 AlarmListWiringTests.Pump(() => grid.Rows.Count > 0);
@@ -92,15 +102,21 @@ namespace Ixdalin.Tests.OperatorClient
 
                 Assert.Equal("OperatorClient - Control", form.Text);
                 Assert.Equal(Screen.PrimaryScreen.Bounds, form.Bounds);
-                var made = AlarmListWiringTests.All(form).Where(c => c.Parent is Infragistics.Win.UltraWinDock.DockableWindow)
-                    .ToDictionary(c => c.Name, c => c.GetType().Name);
-                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay", ["AlarmList"] = "AlarmList" }, made);
+                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay", ["AlarmList"] = "AlarmList" }, PaneControls(form));
                 Assert.Contains(grid, AlarmListWiringTests.All(ServiceProvider.GetObject<IControlFactory>("AlarmListControlFactory").Create(null)));
                 Assert.Contains("Door", grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)));
             }
-            finally
+        }
+
+        /// <summary>A user without the alarm display permission gets the form without the alarm list (its factory refuses).</summary>
+        [Fact]
+        public void WithoutTheAlarmDisplayPermissionTheFormOpensWithoutTheAlarmList()
+        {
+            LogOnObjects.AlarmDisplay = false;
+            using (Form form = LoadForms(out _))
             {
-                form.Dispose();
+                form.Show();
+                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay" }, PaneControls(form));
             }
         }
     }
