@@ -43,15 +43,15 @@ namespace Ixdalin.Tests.OperatorClient
         public static Vms.Frontend.OpClient.Communication.ICentralServerManager Servers => Answers<Vms.Frontend.OpClient.Communication.ICentralServerManager>.With(
             new Dictionary<string, object>
             {
-                { "GetServerDisplayName", "Server 1" }, { "GetMultisiteClient", new OpClientIntrusionPanel.StateReports() }, { "MainServerId", Guid.Empty },
+                { "GetServerDisplayName", "Server 1" }, { "GetMultisiteClient", new OpClientIntrusionPanel.StateReports() }, { "MainServerId", Guid.Empty }, { "TryGetServer", null },
                 { "MainServer", Tests.DeviceControl.Answering.Of<Vms.Frontend.OpClient.Communication.ICentralServerProxy>(new Dictionary<string, Func<object[], object>>
                     { ["GetClient"] = a => Configuration, ["get_ServerDisplayName"] = a => "Server 1" }) },
             });
 
         private static string Type<T>() => typeof(T).FullName + ", " + typeof(T).Assembly.GetName().Name;
 
-        /// <summary>243's wiring pushed as the application does after a log-on, with these objects as the log-on's.</summary>
-        public static void Push<TApplication>()
+        /// <summary>243's wiring pushed as the application does after a log-on, with these objects (and any others given) as the log-on's.</summary>
+        public static void Push<TApplication>(string otherLogOnObjects = "")
         {
             string logOn = Path.Combine(Path.GetTempPath(), "logon-" + Guid.NewGuid() + ".xml");
             File.WriteAllText(logOn, "<objects>" +
@@ -61,7 +61,7 @@ namespace Ixdalin.Tests.OperatorClient
                 $"<object id='ServerAlarmStateController' type='{Type<LogOnObjects>()}'/>" +
                 $"<object id='PermissionGroupProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
                 $"<object id='VrmNetworkCredentialProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
-                $"<object id='CentralServerManager' type='{Type<LogOnObjects>()}' factory-method='Servers'/></objects>");
+                $"<object id='CentralServerManager' type='{Type<LogOnObjects>()}' factory-method='Servers'/>{otherLogOnObjects}</objects>");
             var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
             var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
             var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();

@@ -3,18 +3,33 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using Ixdalin.Cctv.DeviceApi;
+using Ixdalin.Cctv.VideoApi.Imp;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.IoCServiceProvider;
+using Ixdalin.Tests.DataAccess;
 using Ixdalin.Tests.OperatorClientPlugins;
+using Ixdalin.Tests.VideoApi;
+using Ixdalin.Utilities;
+using Ixdalin.VideoSDK.AxCameoLib;
 using Ixdalin.Vms.Client.OpClient.Application.ClientSupport;
+using Ixdalin.Vms.Client.OpClient.CameoSequences;
+using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
+using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using Ixdalin.Vms.Client.OpClient.DragAndDrop.DragAndDropFormats;
+using Ixdalin.Vms.Client.OpClient.VideoApi;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
 using ObjectRepository;
 using ObjectRepository.Packages;
+using ObjectRepository.Packages.Core;
 using ObjectRepository.Packages.UserManagement;
+using ObjectRepository.Packages.Vcs;
 using ObjectRepository.Storage;
 using ObjectRepository.Storage.FileStorage;
+using ObjectRepository.Vms;
 using Xunit;
 
 namespace Ixdalin.Tests.OperatorClient
@@ -35,12 +50,15 @@ namespace Ixdalin.Tests.OperatorClient
     /// </summary>
     public class ApplicationUITests : IDisposable
     {
+        private readonly IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
         private readonly StorageManager storage = new StorageManager(new FileStorage());
+        private ObjectBroker configuration;
 
         public void Dispose()
         {
             LogOnObjects.Configuration = null;
             LogOnObjects.AlarmDisplay = true;
+            ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
             storage.Dispose();
         }
 
@@ -62,31 +80,42 @@ namespace Ixdalin.Tests.OperatorClient
 
         /// <summary>
         /// 243's wiring pushed as the application does after a log-on, on a configuration with the user group's monitor
-        /// setup as the configuration client makes it; the objects made as OperatorClientApplication.Authenticated does,
-        /// then its forms loaded as its OnReadyToAddForms does. Gives the control monitor's form and the alarm connector.
+        /// setup as the configuration client makes it (the server's configuration, also as the components' object broker);
+        /// the objects made as OperatorClientApplication.Authenticated does, then its forms loaded as its OnReadyToAddForms
+        /// does. Gives the control monitor's form and the alarm connector.
         /// </summary>
-        private Form LoadForms(out object connector)
+        private Form LoadForms(out object connector, string otherLogOnObjects = "")
         {
             RegisterCorePackages.Register();
             storage.Open(string.Empty);
-            var configuration = new ObjectBroker(storage);
+            configuration = new ObjectBroker(storage);
             configuration.Transaction.Begin();
             var monitorSetup = new MonitorSetupDataObject();
             Helper.SetDefaultLayout(monitorSetup);
             configuration.Add(monitorSetup);
+            ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(configuration).GetTransparentProxy());
             LogOnObjects.Configuration = configuration;
             LogOnObjects.MonitorSetupId = monitorSetup.DataObjectId;
-            LogOnObjects.Push<FormsApplication>();
+            LogOnObjects.Push<FormsApplication>(otherLogOnObjects);
 
             connector = ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
             ServiceProvider.GetObject<object>("AlarmListController");
             ServiceProvider.GetObject<object>("AlarmListAlarmTabController");
+            ServiceProvider.GetObject<object>("CameoSequenceController");
             ServiceProvider.GetObject<IApplicationUILoader>("ApplicationUILoader").Load();
             return ((FormsApplication)ServiceProvider.GetObject<IGuiApplication>("GuiApplication")).Forms().Single();
         }
 
         private static Dictionary<string, string> PaneControls(Form form) =>
             AlarmListWiringTests.All(form).Where(c => c.Parent is Infragistics.Win.UltraWinDock.DockableWindow).ToDictionary(c => c.Name, c => c.GetType().Name);
+
+        /// <summary>Drops the devices on the control at the point on the screen, as the logical tree's drag does.</summary>
+        private static void Drop(Control target, System.Drawing.Point screenPoint, params InstanceId[] devices)
+        {
+            var data = new System.Windows.Forms.DataObject(typeof(MultiDeviceDragAndDropFormat).FullName, new MultiDeviceDragAndDropFormat(devices));
+            typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(target, new object[] { new DragEventArgs(data, 0, screenPoint.X, screenPoint.Y, DragDropEffects.Copy, DragDropEffects.Copy) });
+        }
 
         [Fact]
         public void TheControlMonitorsFormHoldsTheAlarmListAndMapDisplayOfThePlugIns()
@@ -102,9 +131,78 @@ namespace Ixdalin.Tests.OperatorClient
 
                 Assert.Equal("OperatorClient - Control", form.Text);
                 Assert.Equal(Screen.PrimaryScreen.Bounds, form.Bounds);
-                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay", ["AlarmList"] = "AlarmList" }, PaneControls(form));
+                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay", ["ImagePanes"] = "CameoSpacePanel", ["AlarmList"] = "AlarmList" }, PaneControls(form));
                 Assert.Contains(grid, AlarmListWiringTests.All(ServiceProvider.GetObject<IControlFactory>("AlarmListControlFactory").Create(null)));
                 Assert.Contains("Door", grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)));
+            }
+        }
+
+        /// <summary>
+        /// A camera of the Video API stand-in's device dropped (as the tree drags it) on the second image pane of the
+        /// control monitor's form shows its live stream there: 053's controller runs it in the pane, which gets its content
+        /// from the live content factory (084's Video API service). A camera no content service works with (a VCS camera:
+        /// none is wired) leaves its pane empty. The pane's close tool empties it, closes the stream and ends the run.
+        /// </summary>
+        [Fact]
+        public void ACameraDroppedOnAnImagePaneShowsItsLiveStreamInIt()
+        {
+            const string Device = "127.0.0.1";
+            global::ObjectRepository.TypeSystem.TypeManager.RegisterPackages(typeof(VcsPackage).Assembly);
+            StandInDevices.Add(Device, 1);
+            VideoLogOn.Workstation = new WorkstationDataObject("Desk") { CameraDefaultProtocol = StreamingProtocol.Rtsp };
+            try
+            {
+                using (Form form = LoadForms(out _, $"<object id='WorkstationProfileProvider' type='{typeof(VideoLogOn).FullName}, Ixdalin.Tests' factory-method='WorkstationProfileProvider'/>"))
+                {
+                    var encoder = new AnyEncoderDataObject { NetworkAddress = Device };
+                    var lobby = new AnyCameraDataObject(encoder, "Lobby") { VideoInputNumber = 1 };
+                    var vcsEncoder = new VcsEncoderDeviceDataObject();
+                    var gate = new VcsCameraDataObject(vcsEncoder) { DisplayName = "Gate" };
+                    foreach (var configured in new global::ObjectRepository.DataObject[] { encoder, lobby, vcsEncoder, gate, VideoLogOn.Workstation })
+                    {
+                        configuration.Add(configured);
+                    }
+
+                    form.Show();
+                    ServiceProvider.GetObject<FormsApplication>().Start();
+                    var space = (Control)AlarmListWiringTests.All(form).Single(c => c.Name == "ImagePanes");
+                    var panes = (IFlexibleCameoSpace)space;
+                    var discovery = ServiceProvider.GetObject<ICameoSequenceDiscoveryService>("CameoSequenceDiscoveryService");
+                    try
+                    {
+                        var pane = (Control)panes.GetCameo(1);
+                        Drop(space, pane.PointToScreen(new System.Drawing.Point(pane.Width / 2, pane.Height / 2)), new InstanceId(lobby.Id, Guid.Empty));
+                        Drop(space, ((Control)panes.GetCameo(0)).PointToScreen(new System.Drawing.Point(10, 10)), new InstanceId(gate.Id, Guid.Empty));
+                        Screenshot("image-pane");
+                        ICameoContent content = panes.GetCameo(1).Content;
+                        var renderer = Assert.IsType<AxCameo>(content.Control);
+                        var shown = Assert.IsType<StandInStream>(renderer.VideoStream);
+
+                        Assert.Same(panes, CameoService.GetCameoSpaceFromMonitor(1));
+                        Assert.Equal("Lobby", content.DisplayName);
+                        Assert.True(((VideoApiCameoContentBase)content).IsAvailable);
+                        Assert.Equal(Device, shown.Input.Device);
+                        Assert.Equal(1, shown.Input.Number);
+                        Assert.Same(pane, renderer.Parent);
+                        Assert.True(renderer.Visible);
+                        Assert.Equal("Gate", panes.GetCameo(0).Content.CameoDisplayable.DisplayName);
+                        Assert.All(new[] { 0, 2, 3 }, i => Assert.IsAssignableFrom<IDefaultCameoContent>(panes.GetCameo(i).Content));
+
+                        panes.GetCameo(1).CloseTool.OnClick();
+
+                        Assert.IsAssignableFrom<IDefaultCameoContent>(panes.GetCameo(1).Content);
+                        Assert.Null(renderer.VideoStream);
+                        Assert.Null(discovery.Find(panes.GetCameo(1)));
+                    }
+                    finally
+                    {
+                        discovery.FindAll().ToList().ForEach(sequence => sequence.Dispose());
+                    }
+                }
+            }
+            finally
+            {
+                StandInDevices.Remove(Device);
             }
         }
 
@@ -116,7 +214,7 @@ namespace Ixdalin.Tests.OperatorClient
             using (Form form = LoadForms(out _))
             {
                 form.Show();
-                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay" }, PaneControls(form));
+                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay", ["ImagePanes"] = "CameoSpacePanel" }, PaneControls(form));
             }
         }
     }
