@@ -11,7 +11,7 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService
         /// <summary>The panes show their bars (title and tools).</summary>
         bool ShowBars { get; set; }
 
-        /// <summary>The pane at a point in the space's client coordinates, or null.</summary>
+        /// <summary>The pane at a point in screen coordinates (as a drag's events over the space give it), or null.</summary>
         ICameo GetCameoAtPoint(Point point);
     }
 
