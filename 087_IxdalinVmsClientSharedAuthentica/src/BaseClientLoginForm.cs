@@ -300,10 +300,11 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
             GetAuthenticationDataFromUi();
 
             // Copied to a local so the null check and the call use the same handler list. With no
-            // subscriber the dialog keeps its default handling and monitoring goes on.
+            // subscriber the dialog closes with OK.
             EventHandler<CancelEventArgs> localEvent = AuthenticationDataAvailable;
             if (localEvent == null)
             {
+                DialogResult = DialogResult.OK;
                 return;
             }
 
@@ -331,6 +332,10 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
                     ResetLogin();
                     uiUpdateTimer.Start();
                     serverStateMonitor.StartMonitoring();
+                }
+                else
+                {
+                    DialogResult = DialogResult.OK;
                 }
             }
             finally

@@ -247,7 +247,8 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
             // btnOK
             // 
             resources.ApplyResources(this.btnOK, "btnOK");
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
+            // No DialogResult: the derived form's click handler sets OK once the entries are accepted (Mono closes a
+            // modal form as soon as OK is set, even if the handler sets None again).
             this.btnOK.Name = "btnOK";
             // 
             // applicationLoginTagUserControl

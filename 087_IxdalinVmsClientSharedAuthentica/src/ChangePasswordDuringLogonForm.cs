@@ -57,9 +57,6 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
                 return;
             }
 
-            // This is set before the event is raised. A cancelling subscriber puts it back to
-            // None, which keeps the dialog open.
-            DialogResult = DialogResult.OK;
             // With no subscriber, matching entries are accepted without any further check.
             if (ChangePasswordDataAvailable != null)
             {
@@ -87,6 +84,7 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
             // afterwards.
             PasswordChanged = true;
             changedPasswords.Add(new ChangedPassword(UserName, NewPassword));
+            DialogResult = DialogResult.OK;
             Close();
         }
 

@@ -4,7 +4,9 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Ixdalin.HostApplication.Api;
+using Ixdalin.HostApplication.Api.Support;
 using Ixdalin.HostApplication.Gui;
+using Ixdalin.Vms.Client.Shared.Authentication;
 using Ixdalin.Vms.Client.Shared.ClientFoundation;
 using Ixdalin.Vms.Config.Core;
 using Ixdalin.Configuration;
@@ -35,23 +37,34 @@ namespace Ixdalin.Vms.Client.ConfigClient.Application
         /// <summary>
         /// Logs on against the central server named by the setting "CentralServer": the user's
         /// credentials go to the repository service, whose channel logs on when it opens. The
-        /// credentials come from the command line (/user: /password:, the silent mode).
+        /// credentials come from the command line (/user: /password:, the silent mode), else from
+        /// the log-on dialog (ConfigClientAuthentifier).
         /// </summary>
         protected override bool Authenticate()
         {
+            string server = ConfigurationManager.AppSettings["CentralServer"];
+            ConfigurationMode.SetIpConnection(server);
             if (!IsSilentAuthenticationRequired())
             {
-                Log.Error("No user given: start with /user:<name> /password:<password>.");
-                return false;
+                var authentifier = new ConfigClientAuthentifier(server, (user, password) => LogOn(user, password, server));
+                using (var loginForm = new ConfigClientLoginForm(this, authentifier))
+                using (var changePasswordForm = new ChangePasswordDuringLogonForm(((Ixdalin.HostApplication.ApiHost.IApplication)this).Name, LoginImage, ApplicationOverlayImage, Icon))
+                {
+                    changePasswordForm.ChangePasswordDataAvailable += authentifier.OnChangePasswordDataAvailable;
+                    return ((IAuthentifier)authentifier).Authenticate(loginForm, changePasswordForm);
+                }
             }
 
             var arguments = new CmdLineArguments(((Ixdalin.HostApplication.ApiHost.Application)(object)GuiHost.Application).CommandlineWithCredentials.ToArray());
-            string server = ConfigurationManager.AppSettings["CentralServer"];
-            ConfigurationMode.SetIpConnection(server);
+            return LogOn(arguments["user"], arguments["password"] ?? string.Empty, server);
+        }
+
+        private bool LogOn(string user, string password, string server)
+        {
             var repositoryService = ObjectRepositoryAccess.RepositoryService;
             // Over WCF the configuration client logs on as the management client (199's
             // AuthenticationTypeConverter admits no other client type of this kind).
-            repositoryService.SetCredentials(arguments["user"], arguments["password"] ?? string.Empty, server, AuthApplicationType.ManagementClient);
+            repositoryService.SetCredentials(user, password, server, AuthApplicationType.ManagementClient);
             bool loggedOn;
             try
             {
@@ -67,14 +80,14 @@ namespace Ixdalin.Vms.Client.ConfigClient.Application
             if (!loggedOn)
             {
                 repositoryService.DisposeClient();
-                Log.ErrorFormat("Log-on of '{0}' at {1} refused.", arguments["user"], server);
+                Log.ErrorFormat("Log-on of '{0}' at {1} refused.", user, server);
                 return false;
             }
 
-            ConfigClientSessionContext.LoginName = arguments["user"];
+            ConfigClientSessionContext.LoginName = user;
             // The extensions log on at the server's other services with these (102's scan service factory).
-            AuthenticationData = new Ixdalin.HostApplication.ApiHost.AuthenticationData { new System.Net.NetworkCredential(arguments["user"], arguments["password"] ?? string.Empty) };
-            Log.InfoFormat("'{0}' logged on at {1}.", arguments["user"], server);
+            AuthenticationData = new Ixdalin.HostApplication.ApiHost.AuthenticationData { new System.Net.NetworkCredential(user, password) };
+            Log.InfoFormat("'{0}' logged on at {1}.", user, server);
             return true;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for WPF's PresentationFramework (Mono has no WPF): the base types of 087's windows and a list view that
-// filters its source list, the value converter interfaces; the Config Wizard's application (133), run on the dispatcher of WindowsBase.
+// filters its source list, the value converter interfaces and attribute; the Config Wizard's application (133), run on the dispatcher of WindowsBase.
 namespace System.Windows
 {
     using System.Windows.Threading;
@@ -136,6 +136,21 @@ namespace System.Windows.Data
     using System.ComponentModel;
     using System.Globalization;
     using System.Linq;
+
+    /// <summary>Names the types a value converter converts between (155's converters carry it).</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class ValueConversionAttribute : Attribute
+    {
+        public ValueConversionAttribute(Type sourceType, Type targetType)
+        {
+            SourceType = sourceType;
+            TargetType = targetType;
+        }
+
+        public Type SourceType { get; }
+
+        public Type TargetType { get; }
+    }
 
     /// <summary>Converts a bound value (155's converters implement it).</summary>
     public interface IValueConverter
