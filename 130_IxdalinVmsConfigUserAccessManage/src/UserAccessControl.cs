@@ -24,6 +24,10 @@ namespace Ixdalin.Vms.Config.UserAccessManagement
     internal class UserAccessControl : ConfigurationControl, IUserGroupValidator, ISelectionAccessor
     {
         private const string NewUserName = "New User";
+        private const string UserPasswordCaption = "Password...";
+
+        /// <summary>The hash engine the user management package hashes a user's password with.</summary>
+        private static readonly IHashEngine HashEngine = HashEngineFactory.Create(new HashParametersInput(keyDerivationFunction: "PBKDF2", hashAlgorithmName: HashAlgorithmName.SHA256));
 
         private readonly UltraTree userTree = new UltraTree { Dock = DockStyle.Left, Width = 260, HideSelection = false };
         private readonly UserGroupTabControl userGroupTabControl = new UserGroupTabControl { Dock = DockStyle.Fill };
@@ -52,6 +56,7 @@ namespace Ixdalin.Vms.Config.UserAccessManagement
 
             AddToolbarButton(UserGroupTypeUtility.DialogTitleNewUserGroup(UserGroupType.Local, false), null, OnNewUserGroup);
             AddToolbarButton(NewUserName, null, OnNewUser);
+            AddToolbarButton(UserPasswordCaption, null, OnUserPassword);
         }
 
         protected override string Title
@@ -71,15 +76,19 @@ namespace Ixdalin.Vms.Config.UserAccessManagement
         {
             get
             {
-                UltraTreeNode node = userTree.SelectedNodes.Count > 0 ? userTree.SelectedNodes[0] : userTree.ActiveNode;
-                if (node == null)
+                if (SelectedNode == null)
                 {
                     return null;
                 }
 
-                var user = node.Tag as UserDataObject;
-                return user != null ? user.UserGroup as UserGroupBaseDataObject : node.Tag as UserGroupBaseDataObject;
+                var user = SelectedNode.Tag as UserDataObject;
+                return user != null ? user.UserGroup as UserGroupBaseDataObject : SelectedNode.Tag as UserGroupBaseDataObject;
             }
+        }
+
+        private UltraTreeNode SelectedNode
+        {
+            get { return userTree.SelectedNodes.Count > 0 ? userTree.SelectedNodes[0] : userTree.ActiveNode; }
         }
 
         #endregion
@@ -195,12 +204,39 @@ namespace Ixdalin.Vms.Config.UserAccessManagement
                 return;
             }
 
-            IHashEngine hashEngine = HashEngineFactory.Create(new HashParametersInput(keyDerivationFunction: "PBKDF2", hashAlgorithmName: HashAlgorithmName.SHA256));
             string loginName = UniqueName(NewUserName, name => ObjectBroker[typeof(UserDataObject)].Cast<UserDataObject>().Any(user => user.LoginName == name));
-            UserDataObject newUser = Helper.CreateAndAddUser(loginName, userGroup, hashEngine, string.Empty);
+            UserDataObject newUser = Helper.CreateAndAddUser(loginName, userGroup, HashEngine, string.Empty);
             FillTree();
             Select(newUser);
             SetRepositoryDirty();
+        }
+
+        /// <summary>
+        /// Gives the selected user the password of the dialog, stored as the user management package stores the admin's:
+        /// its hash string, the account enabled (the package makes a user of a group that checks password complexity
+        /// without a password and disabled). The user still changes it at the first logon, as the package makes users.
+        /// </summary>
+        private void OnUserPassword(object sender, EventArgs e)
+        {
+            var user = SelectedNode == null ? null : SelectedNode.Tag as UserDataObject;
+            if (user == null)
+            {
+                return;
+            }
+
+            using (var dialog = new SelectPasswordDialog(user.LoginName))
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+
+                user.UserProfile.SetPasswordHashString(HashEngine.Hash(dialog.Password));
+                user.UserProfile.MD5Hash = null;
+                user.UserProfile.WrongPasswordCounter = 0;
+                user.UserProfile.ResetAccountEnabledState(true);
+                SetRepositoryDirty();
+            }
         }
 
         private void OnAfterLabelEdit(object sender, NodeEventArgs e)
