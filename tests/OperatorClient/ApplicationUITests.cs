@@ -131,7 +131,7 @@ namespace Ixdalin.Tests.OperatorClient
 
                 Assert.Equal("OperatorClient - Control", form.Text);
                 Assert.Equal(Screen.PrimaryScreen.Bounds, form.Bounds);
-                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay", ["ImagePanes"] = "CameoSpacePanel", ["AlarmList"] = "AlarmList" }, PaneControls(form));
+                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay", ["ImagePanes"] = "CameoSpacePanel", ["Timeline"] = "TimelineAdapterPanel", ["AlarmList"] = "AlarmList" }, PaneControls(form));
                 Assert.Contains(grid, AlarmListWiringTests.All(ServiceProvider.GetObject<IControlFactory>("AlarmListControlFactory").Create(null)));
                 Assert.Contains("Door", grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)));
             }
@@ -214,7 +214,7 @@ namespace Ixdalin.Tests.OperatorClient
             using (Form form = LoadForms(out _))
             {
                 form.Show();
-                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay", ["ImagePanes"] = "CameoSpacePanel" }, PaneControls(form));
+                Assert.Equal(new Dictionary<string, string> { ["MapDisplay"] = "OptionalMapContentDisplay", ["ImagePanes"] = "CameoSpacePanel", ["Timeline"] = "TimelineAdapterPanel" }, PaneControls(form));
             }
         }
     }

@@ -1,4 +1,5 @@
-// Stand-in for WPF's PresentationCore (Mono has no WPF): the visual base types and the visibility of an element.
+// Stand-in for WPF's PresentationCore (Mono has no WPF): the visual base types, the visibility of an element and the
+// right mouse button's handler that 331's timeline view overrides.
 namespace System.Windows
 {
     public enum Visibility : byte
@@ -10,6 +11,11 @@ namespace System.Windows
 
     public class UIElement : Media.Visual
     {
+        public Visibility Visibility { get; set; }
+
+        protected virtual void OnMouseRightButtonUp(Input.MouseButtonEventArgs e)
+        {
+        }
     }
 }
 
@@ -22,6 +28,11 @@ namespace System.Windows.Media
 
 namespace System.Windows.Input
 {
+    /// <summary>A mouse button's event (no stand-in raises one).</summary>
+    public class MouseButtonEventArgs : EventArgs
+    {
+    }
+
     /// <summary>Tells the commands' users to ask again whether the commands can execute.</summary>
     public static class CommandManager
     {
