@@ -37,6 +37,8 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
                     return ChangePasswordResult.CurrentPasswordIncorrect;
                 case ChangePasswordService.ChangePasswordResult.PasswordContainsUserName:
                     return ChangePasswordResult.PasswordContainsUserName;
+                case ChangePasswordService.ChangePasswordResult.PasswordNotComplexEnough:
+                    return ChangePasswordResult.NewPasswordComplexityCheckFailed;
                 default:
                     return ChangePasswordResult.Unknown;
             }

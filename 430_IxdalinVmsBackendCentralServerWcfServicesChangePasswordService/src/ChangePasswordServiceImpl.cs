@@ -23,6 +23,8 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.ChangePasswordService
                     return ChangePasswordResult.PasswordTooShort;
                 case Core.ChangePasswordResult.NewPasswordUsedTooRecently:
                     return ChangePasswordResult.PasswordAlreadyInHistory;
+                case Core.ChangePasswordResult.NewPasswordTooWeak:
+                    return ChangePasswordResult.PasswordNotComplexEnough;
                 default:
                     return ChangePasswordResult.Unknown;
             }

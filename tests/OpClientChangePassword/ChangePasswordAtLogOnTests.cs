@@ -54,6 +54,7 @@ namespace Ixdalin.Tests.OpClientChangePassword
             {
                 "The old password is wrong. (old password cleared)",
                 "The new password is too short.",
+                "The new password is not complex enough.",
                 "changed Admin/Admin-Pass-1",
                 "Success Admin",
                 "AccessDenied",
@@ -66,7 +67,8 @@ namespace Ixdalin.Tests.OpClientChangePassword
     {
         public string[] Run(string file, ChangePasswordDialogRun dialog) => Run(file, () =>
         {
-            string[] shown = dialog.Run("Admin", new[] { "wrong", "Admin-Pass-1" }, new[] { string.Empty, "short" }, new[] { string.Empty, "Admin-Pass-1" });
+            string[] shown = dialog.Run("Admin", new[] { "wrong", "Admin-Pass-1" }, new[] { string.Empty, "short" }, new[] { string.Empty, "adminpass1" },
+                new[] { string.Empty, "Admin-Pass-1" });
             string[] changed = shown.Last().Split(' ', '/');
             return shown.Concat(new[] { LogOn(changed[1], changed[2]), LogOn("Admin", string.Empty) }).ToArray();
         }, "UserAuthenticationService;AuthenticationServiceHost;ChangePasswordServiceHost");

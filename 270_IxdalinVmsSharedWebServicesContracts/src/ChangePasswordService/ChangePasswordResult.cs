@@ -19,5 +19,6 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.ChangePasswordService
         [EnumMember] PasswordTooFewSpecialCharacters,
         [EnumMember] WrongOldPassword,
         [EnumMember] PasswordContainsUserName,
+        [EnumMember] PasswordNotComplexEnough,
     }
 }
