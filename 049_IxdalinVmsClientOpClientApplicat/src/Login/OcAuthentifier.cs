@@ -171,7 +171,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
         /// </summary>
         private bool UserMustChagePassword(AuthenticationResult logonResult)
         {
-            return !isCanceled && (logonResult == AuthenticationResult.PasswordChangeOptional || logonResult == AuthenticationResult.PasswordChangeForced);
+            return !isCanceled && (logonResult == AuthenticationResult.PasswordChangeOptional || logonResult == AuthenticationResult.UserMustChangePassword);
         }
 
         /// <summary>Start the authentication of the given authentication data.</summary>

@@ -507,7 +507,8 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
                 || logonResult == AuthenticationResult.DomainUserAndAccepted
                 || logonResult == AuthenticationResult.DomainUserAndRejected
                 || logonResult == AuthenticationResult.DomainUserAndRuleViolation
-                || logonResult == AuthenticationResult.FourAeyesOptional)
+                || logonResult == AuthenticationResult.FourAeyesOptional
+                || logonResult == AuthenticationResult.UserMustChangePassword)
             {
                 return true;
             }
