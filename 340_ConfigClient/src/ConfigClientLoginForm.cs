@@ -21,10 +21,16 @@ namespace Ixdalin.Vms.Client.ConfigClient.Application
 
         /// <summary>
         /// The server answers when a channel to its server information service (endpoint "ServerInformationService")
-        /// opens.
+        /// opens. The endpoint's settings are read once with the dialog, on its thread: Mono's configuration is not safe
+        /// to read for the first time from the monitor's thread while the dialog's OK reads it for its own channel.
         /// </summary>
         private class ServerConnectionVerifier : IServerConnectionVerifier
         {
+            public ServerConnectionVerifier()
+            {
+                WcfClientFactory.CreateServerChannelFactory<IServerInformationService>("ServerInformationService", ConfigurationMode.RemoteIp, null).Abort();
+            }
+
             public bool IsServerReachable()
             {
                 using (var client = WcfClientFactory.CreateWcfClient<IServerInformationService>("ServerInformationService", ConfigurationMode.RemoteIp))
