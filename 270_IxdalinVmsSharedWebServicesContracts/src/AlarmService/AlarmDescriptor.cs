@@ -19,6 +19,19 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService
         [DataMember]
         public int Priority { get; set; }
 
+        [DataMember]
+        public int ColorArgb { get; set; }
+
+        [DataMember]
+        public bool IsRecordOnly { get; set; }
+
+        /// <summary>The sound the alarm plays (a resource of the configuration); empty when none.</summary>
+        [DataMember]
+        public Guid MediaResourceId { get; set; }
+
+        [DataMember]
+        public Guid WorkflowDocumentId { get; set; }
+
         /// <summary>
         /// The event (type and, for a state event, the state name) that raises the alarm.
         /// </summary>

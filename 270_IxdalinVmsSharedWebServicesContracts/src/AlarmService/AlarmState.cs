@@ -31,5 +31,11 @@ namespace Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService
         [EnumMember] Success = 0,
         [EnumMember] Failure,
         [EnumMember] TriggeringEventStateLasts,
+        /// <summary>The server holds no alarm with that id.</summary>
+        [EnumMember] NotFound,
+        /// <summary>Another session holds the alarm.</summary>
+        [EnumMember] NotOwned,
+        /// <summary>The server's state rules do not allow the change from the alarm's state.</summary>
+        [EnumMember] TransitionFailure,
     }
 }
