@@ -1,6 +1,7 @@
 using System;
 using Ixdalin.ActiveDispatcherQueue;
 using Ixdalin.Vms.Client.Services.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Ixdalin.Vms.Shared.FileResourceMgr;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;

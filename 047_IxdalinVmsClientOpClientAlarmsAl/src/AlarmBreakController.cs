@@ -1,6 +1,7 @@
 using Ixdalin.HostApplication.ApiHost;
 using Ixdalin.Infrastructure.ArgumentGuard;
 using Ixdalin.Vms.Client.Services.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Ixdalin.Vms.Core.ScreenSaverController;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;

@@ -6,6 +6,7 @@ using Ixdalin.Infrastructure.ArgumentGuard;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl;
 using Ixdalin.Vms.Client.Services.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
 

@@ -24,6 +24,7 @@ using Ixdalin.Vms.Shared.RemoteInterfaces.SharedEnums;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
 using Ixdalin.Vms.Shared.WebServices.Contracts.EventsAndStates;
 using Ixdalin.Vms.Client.Services.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Ixdalin.Controls.Toolkit;
 
 using log4net;

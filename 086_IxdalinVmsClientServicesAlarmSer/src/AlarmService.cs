@@ -10,6 +10,7 @@ using Ixdalin.Utilities;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Client.Services.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
 using log4net;
 

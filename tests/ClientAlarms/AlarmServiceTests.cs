@@ -7,6 +7,7 @@ using Ixdalin.HostApplication.ApiHost;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.Services.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;

@@ -6,6 +6,7 @@ using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.ClientAlarms;
 using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.Services.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
 using Xunit;

@@ -13,6 +13,7 @@ using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContentContainer;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.Infrastructure.ContextMenu;
 using Ixdalin.Vms.Client.Services.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.UserService;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
