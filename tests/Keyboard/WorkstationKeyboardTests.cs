@@ -2,8 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Ixdalin.Cctv.DeviceApi;
-using Ixdalin.Cctv.DeviceApi.DeviceData;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.CameoSequences;
 using Ixdalin.Tests.CameoSystem;
@@ -12,7 +12,7 @@ using Ixdalin.Tests.OperatorClientPlugins;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.UserOptions;
 using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
-using Ixdalin.Vms.Shared.Dome.Services;
+using Ixdalin.Vms.Client.Shared.PtzController;
 using Ixdalin.Vms.Shared.Keyboard;
 using Ixdalin.Vms.Shared.Keyboard.IntuiKeyboard;
 using Ixdalin.Vms.Shared.Keyboard.IntuiKeyboard.Workstation;
@@ -28,14 +28,16 @@ using Xunit;
 
 namespace Ixdalin.Tests.Keyboard
 {
-    /// <summary>This workstation with an IntuiKey keyboard on port 0 (COM1), the keyboard's options, and no domes.</summary>
-    public sealed class Workstation : IWorkstationProfileProvider, INonGraphicalUserOptions, IDomeService
+    /// <summary>This workstation with an IntuiKey keyboard on port 0 (COM1), the keyboard's options, and the log-on's
+    /// permissions of a user allowed the PTZ of every camera.</summary>
+    public sealed class Workstation : IWorkstationProfileProvider, INonGraphicalUserOptions
     {
         public static WorkstationDataObject Local;
         public WorkstationDataObject LocalWorkstation => Local;
         public int KeyboardDefaultServerLogicalNumber { get; set; }
         public bool AutomaticKeyboardPtzModeOnDomeSelection => true;
-        public bool WorksWith(ICameraDeviceData camera) => false;
+        public static IUserPermissions Permissions => Tests.DeviceControl.Answering.Of<IUserPermissions>(
+            new System.Collections.Generic.Dictionary<string, Func<object[], object>> { ["PTZ"] = a => true });
     }
 
     /// <summary>The workstation keyboard (067) as the operator client's ComponentWiring (243's Keyboard.xml) starts it.
@@ -63,7 +65,7 @@ namespace Ixdalin.Tests.Keyboard
             File.WriteAllText(bootstrap, $"<objects><object id='GuiApplication' type='{typeof(TestGuiApplication).FullName}, Ixdalin.Tests'/></objects>");
             File.WriteAllText(local, "<objects><object id='UserOptions' type='Ixdalin.Tests.Keyboard.Workstation, Ixdalin.Tests'/>" +
                 "<object id='WorkstationProfileProvider' type='Ixdalin.Tests.Keyboard.Workstation, Ixdalin.Tests'/>" +
-                "<object id='RMDS' type='Ixdalin.Tests.Keyboard.Workstation, Ixdalin.Tests'/><object id='Tree' type='Ixdalin.Tests.Keyboard.Tree, Ixdalin.Tests'/>" +
+                "<object id='UserPermissions' type='Ixdalin.Tests.Keyboard.Workstation, Ixdalin.Tests' factory-method='Permissions'/><object id='Tree' type='Ixdalin.Tests.Keyboard.Tree, Ixdalin.Tests'/>" +
                 "<object id='Actions' type='Ixdalin.Vms.OpClient.Keyboard.LogicalTreeMode.ModeImp.LogicalTreeModeActionProviderServiceFactory, Ixdalin.Vms.OpClient.Keyboard.LogicalTreeMode'><constructor-arg ref='Tree'/><constructor-arg ref='Tree'/></object></objects>");
             var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
             var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
@@ -118,6 +120,45 @@ namespace Ixdalin.Tests.Keyboard
             Assert.Equal(1, keyboard.Errors);
             plugIn.Stop();
             Assert.Empty(IntuiWorkstationKeyboard.Attached);
+        }
+
+        /// <summary>A DiBos camera of a station's recorder, a dome or a fixed one.</summary>
+        private static ICamera DibosCamera(bool dome)
+        {
+            Assembly package = Assembly.Load("ObjectRepository.Packages.Dibos");
+            global::ObjectRepository.TypeSystem.TypeManager.RegisterPackages(package);
+            object recorder = Activator.CreateInstance(package.GetType("ObjectRepository.Packages.Dibos.DiBosServerDeviceDataObject"), true);
+            var camera = (CameraDataObject)Activator.CreateInstance(package.GetType("ObjectRepository.Packages.Dibos.DiBosCameraDataObject"), true);
+            camera.DisplayName = dome ? "Dome" : "Door";
+            camera.IsDomeCamera = dome;
+            object cameras = recorder.GetType().GetProperty("Cameras").GetValue(recorder, null);
+            cameras.GetType().GetMethod("Add").Invoke(cameras, new object[] { camera });
+            return (ICamera)camera;
+        }
+
+        /// <summary>The PTZ controller the keyboard's joystick moves (none unless it is in the PTZ mode).</summary>
+        private static object PtzController(IntuiWorkstationKeyboard keyboard)
+        {
+            var modes = (JoystickModeController)typeof(IntuiKeyboardBase).GetProperty("JoystickModes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keyboard);
+            return modes.Current is PtzMode ? typeof(PtzMode).GetField("controller", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(modes.Current) : null;
+        }
+
+        [Fact]
+        public void ADibosDomeInTheSelectedPaneGetsItsDomeControllerThroughTheClientsDomeServiceAFixedCameraNone()
+        {
+            var proxies = ServiceProvider.GetObject<ICameoDisplayableProxyFactory>("CameoDisplayableProxyFactory");
+            space[0].Displayable = proxies.CreateCameoDisplayable(DibosCamera(true));
+            space[1].Displayable = proxies.CreateCameoDisplayable(DibosCamera(false));
+            Environment.CurrentDirectory = dir;
+            var plugIn = ServiceProvider.GetObject<IKeyboardPlugIn>("KeyboardPlugIn");
+            plugIn.Start();
+            var keyboard = IntuiWorkstationKeyboard.Attached.Single();
+
+            CameoService.SelectedCameo = space[0];
+            Assert.IsType<DomeController>(PtzController(keyboard));
+            CameoService.SelectedCameo = space[1];
+            Assert.Null(PtzController(keyboard));
+            plugIn.Stop();
         }
     }
 }

@@ -70,7 +70,7 @@ namespace Ixdalin.Cctv.DeviceApi.DeviceData
                                         camera is IRecordingCamera,
                                         camera.Type?.DeviceType,
                                         camera.Type?.StreamingProtocol ?? StreamingProtocol.NotSpecified,
-                                        ProxyAttachedCameraDeviceData.FromAttachedCamera(camera.ProxyAttachedCamera));
+                                        ProxyAttachedCameraDeviceData.FromAttachedCamera(camera.ProxyAttachedCamera)) { IsDibosCamera = camera is IDibosCamera };
         }
     }
 }
