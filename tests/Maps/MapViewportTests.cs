@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -10,13 +9,12 @@ using Ixdalin.Tests.CameoSequences;
 using Ixdalin.Tests.CameoSystem;
 using Ixdalin.Tests.ClientAlarms;
 using Ixdalin.Tests.DataAccess;
+using Ixdalin.Tests.OperatorClient;
 using Ixdalin.Tests.OperatorClientPlugins;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
-using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Support;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.Maps.MapCameoContent;
 using Ixdalin.Vms.Client.OpClient.Maps.MapCameoContent.Wpf;
-using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.Frontend.Shared.Controls.MapControl;
 using ObjectRepository;
 using ObjectRepository.Packages;
@@ -29,17 +27,11 @@ using Xunit;
 
 namespace Ixdalin.Tests.Maps
 {
-    /// <summary>What the log-on's wiring would give the map panes (no part holds a live content factory or an aspect ratio option).</summary>
-    public static class MapLogOnObjects
-    {
-        public static Vms.Shared.UserService.IUserPermissions Permissions => Answers<Vms.Shared.UserService.IUserPermissions>.With(new Dictionary<string, object>());
-
-        public static ICameoContentFactory LiveContent => Answers<ICameoContentFactory>.With(new Dictionary<string, object>());
-
-        public static Vms.Client.OpClient.UserOptions.IAspectRatioUserOption AspectRatio => Answers<Vms.Client.OpClient.UserOptions.IAspectRatioUserOption>.With(new Dictionary<string, object>());
-    }
-
-    /// <summary>Map panes (069) as the operator client's ComponentWiring (243's Maps.xml) makes them.</summary>
+    /// <summary>
+    /// Map panes (069) as the operator client's ComponentWiring (243's Maps.xml) makes them: a pane gets its content
+    /// from the wiring's live content factory, as the control monitor's panes do (a camera that none of its services
+    /// works with, a VCS one, gets a stand-in video content).
+    /// </summary>
     public class MapViewportTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "maps-" + Guid.NewGuid().ToString("N"));
@@ -56,20 +48,10 @@ namespace Ixdalin.Tests.Maps
             broker = new ObjectBroker(storage);
             broker.Transaction.Begin();
             ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
-            string logOn = Path.Combine(dir, "logon.xml");
-            string type = typeof(MapLogOnObjects).FullName + ", Ixdalin.Tests";
-            File.WriteAllText(logOn, $"<objects><object id='GuiApplication' type='{typeof(TestGuiApplication).FullName}, Ixdalin.Tests'/>" +
-                $"<object id='UserPermissions' type='{type}' factory-method='Permissions'/>" +
-                $"<object id='LiveCameoContentFactory' type='{type}' factory-method='LiveContent'/>" +
-                $"<object id='AspectRatioUserOption' type='{type}' factory-method='AspectRatio'/></objects>");
-            var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
-            var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
-            var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
-            provider.PushContext(new[] { logOn });
-            provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
-            provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
-            var mapService = ServiceProvider.GetObject<CameoContentServiceBase>("MapViewportCameoContentService");
-            space = new Space(2, 1, d => mapService.WorksWith(d) ? mapService.CreateContent(d) : CameoServiceTests.VideoContent(d));
+            LogOnObjects.Configuration = broker;
+            LogOnObjects.Push<TestGuiApplication>();
+            var liveContent = ServiceProvider.GetObject<ICameoContentFactory>("LiveCameoContentFactory");
+            space = new Space(2, 1, d => liveContent.CreateCameoContent(d) ?? CameoServiceTests.VideoContent(d));
             CameoService.RegisterCameoSpace(space, 1);
         }
 
@@ -77,6 +59,7 @@ namespace Ixdalin.Tests.Maps
         {
             CameoService.SelectedCameo = null;
             CameoService.UnregisterCameoSpace(space);
+            LogOnObjects.Configuration = null;
             ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
             broker.Dispose();
             storage.Dispose();
