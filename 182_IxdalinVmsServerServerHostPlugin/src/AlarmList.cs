@@ -21,7 +21,7 @@ namespace Ixdalin.Vms.Server.ServerHostPlugins.AlarmService.Impl
     /// locks on the dictionary itself, and every state change is written to the alarm loggers and
     /// then pushed to the listeners.
     /// </summary>
-    class AlarmList : IAlarmProvider, IAlarmStateChangeService, IPerformanceItemUser, IAlarmList, IStartAware
+    class AlarmList : IAlarmProvider, IAlarmStateChangeService, IAlarmCommentPublisher, IPerformanceItemUser, IAlarmList, IStartAware
     {
         #region members
 
@@ -273,6 +273,22 @@ namespace Ixdalin.Vms.Server.ServerHostPlugins.AlarmService.Impl
 
             return result;
         }
+
+        #region IAlarmCommentPublisher Members
+
+        /// <summary>
+        /// Sets the comment of the listed alarm with the same id; an alarm that is not in the list is not changed.
+        /// </summary>
+        public void PublishComment(IAlarm alarm, string comment, UserInfo userInfo)
+        {
+            alarm = mapToLocalAlarm(alarm);
+            if (alarm != null)
+            {
+                ((Alarm) alarm).Comment = comment;
+            }
+        }
+
+        #endregion
 
         private IAlarm mapToLocalAlarm(IAlarm alarm)
         {

@@ -8,7 +8,7 @@ using Ixdalin.Vms.Core;
 
 namespace Ixdalin.Vms.Server.ServerHostPlugins.ServerAlarmDispatcher
 {
-    class RemotingAlarmStateChangeService : MarshalByRefObject, IAlarmStateChangeService, ICheckingAlarmCommentPublisher
+    public class RemotingAlarmStateChangeService : MarshalByRefObject, IAlarmStateChangeService, ICheckingAlarmCommentPublisher
     {
         private static readonly ILog Logger = LogManager.GetLogger(typeof(RemotingAlarmStateChangeService));
 
