@@ -30,7 +30,6 @@ namespace Ixdalin.Tests.AudioIntercom
             File.WriteAllText(logOn, "<objects>" +
                 $"<object id='GuiApplication' type='{Type<TestApplication>()}'/>" +
                 $"<object id='PermissionGroupProvider' type='{Type<LogOn>()}' factory-method='Instance'/>" +
-                $"<object id='VrmNetworkCredentialProvider' type='{Type<LogOn>()}' factory-method='Instance'/>" +
                 $"<object id='UserPermissions' type='{Type<AudioIntercomWiringTests>()}' factory-method='Permissions'/>" +
                 $"<object id='UserOptions' type='{Type<AudioIntercomWiringTests>()}' factory-method='Options'/></objects>");
             var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };

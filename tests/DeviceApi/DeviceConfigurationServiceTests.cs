@@ -10,6 +10,7 @@ using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using ObjectRepository;
 using ObjectRepository.Packages;
 using ObjectRepository.Packages.Nvr;
+using ObjectRepository.Packages.UserManagement;
 using ObjectRepository.Packages.RecordingSettings;
 using ObjectRepository.Packages.Vcs;
 using ObjectRepository.Storage;
@@ -19,14 +20,12 @@ using Xunit;
 
 namespace Ixdalin.Tests.DeviceApi
 {
-    /// <summary>What the log-on's wiring gives: the user's group and the VRM credentials of each group.</summary>
-    public class LogOn : IPermissionGroupProvider, IVrmNetworkCredentialProvider
+    /// <summary>What the log-on gives: the user's group.</summary>
+    public class LogOn : IPermissionGroupProvider
     {
         public static readonly Guid Group = Guid.NewGuid();
         public static LogOn Instance { get; } = new LogOn();
         public Guid GetPermissionGroupIdForLoggedOnUser() => Group;
-        public NetworkCredential GetVrmNetworkCredentialForUserGroup(IRecorder recorder, Guid userGroupId) =>
-            new NetworkCredential(userGroupId == Group ? "operators" : "other", "pw-" + recorder.NetworkAddress);
     }
 
     /// <summary>The device API (002) as 243's ComponentWiring (DeviceApi.xml) makes it, on a configuration with VRMs.</summary>
@@ -42,6 +41,7 @@ namespace Ixdalin.Tests.DeviceApi
         {
             Directory.CreateDirectory(dir);
             global::ObjectRepository.TypeSystem.TypeManager.RegisterPackages(typeof(VcsPackage).Assembly);
+            global::ObjectRepository.TypeSystem.TypeManager.RegisterPackages(typeof(global::ObjectRepository.Packages.Allegiant.AllegiantPackage).Assembly);
             RegisterCorePackages.Register();
             storage.Open(Path.Combine(dir, "elements.gartevo"));
             broker = new ObjectBroker(storage);
@@ -50,8 +50,7 @@ namespace Ixdalin.Tests.DeviceApi
 
             string bootstrap = Path.Combine(Path.GetTempPath(), "bootstrap-" + Guid.NewGuid() + ".xml");
             File.WriteAllText(bootstrap, $"<objects><object id='GuiApplication' type='{typeof(TestGuiApplication).FullName}, Ixdalin.Tests'/>"
-                + $"<object id='PermissionGroupProvider' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='Instance'/>"
-                + $"<object id='VrmNetworkCredentialProvider' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='Instance'/></objects>");
+                + $"<object id='PermissionGroupProvider' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='Instance'/></objects>");
             var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
             var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
             var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
@@ -85,7 +84,7 @@ namespace Ixdalin.Tests.DeviceApi
         }
 
         [Fact]
-        public void APlaybackCameraIsPlayedFromItsVrmWithTheCredentialsOfTheLoggedOnUsersGroupAndItsSecondaryVrmFollows()
+        public void APlaybackCameraIsPlayedFromItsVrmWithTheAccountOfTheLoggedOnUsersGroupAndItsSecondaryVrmFollows()
         {
             var primary = Add(new VrmDataObject("127.0.0.1", "VRM 1"));
             var secondary = Add(new SecondaryVrmDataObject("127.0.0.2", "VRM 2"));
@@ -94,9 +93,31 @@ namespace Ixdalin.Tests.DeviceApi
             Assert.Equal(new IRecorder[] { primary, secondary }, service.GetRecorders(camera).ToArray());
             IRecorder recorder = service.GetRecorder(camera, BvipPlaybackMode.PrimaryRecorder);
             Assert.Equal(((IRecorder)primary).ID, recorder.ID);
-            Assert.Equal("operators", ((INetworkDevice)recorder).Credentials.UserName);
-            Assert.Equal("pw-127.0.0.1", ((INetworkDevice)recorder).Credentials.Password);
+            Assert.Equal(primary.RestrictedUserCredentials.UserName, recorder.Credentials.UserName);
+            Assert.Equal(primary.RestrictedUserCredentials.Password, recorder.Credentials.Password);
             Assert.Equal(((IRecorder)secondary).ID, service.GetRecorder(camera, BvipPlaybackMode.SecondaryRecorder).ID);
+        }
+
+        [Fact]
+        public void AGroupThatMayRestrictVideoReachesAVrmWithItsUnrestrictedAccountAnotherWithItsRestrictedOne()
+        {
+            var vrm = Add(new VrmDataObject("127.0.0.1", "VRM 1") { UserName = "srvadmin", Password = "own" });
+            ICamera camera = Camera(vrm, null);
+            UserGroupDataObject guards = Group("Guards"), operators = Group("Operators");
+            Helper.GetUserGroupDirectives(broker, guards).UnrestrictVideo = true;
+            NetworkCredential Account(UserGroupDataObject group) => service.GetRecorder(camera, BvipPlaybackMode.PrimaryRecorder, group.DataObjectId).Credentials;
+
+            Assert.Equal(vrm.UnrestrictedUserCredentials.UserName + ":" + vrm.PasswordForUnrestrictedUser, Account(guards).UserName + ":" + Account(guards).Password);
+            Assert.Equal(vrm.RestrictedUserCredentials.UserName + ":" + vrm.PasswordForRestrictedUser, Account(operators).UserName + ":" + Account(operators).Password);
+            vrm.NeedsLogonWithStandardCredentials = true;
+            Assert.Equal("srvadmin:own", Account(guards).UserName + ":" + Account(guards).Password);
+        }
+
+        private UserGroupDataObject Group(string name)
+        {
+            var group = Add(new UserGroupDataObject());
+            Helper.InitUserGroup(broker, name, group);
+            return group;
         }
 
         [Fact]

@@ -72,7 +72,6 @@ namespace Ixdalin.Tests.ForensicSearch
             string logOn = typeof(VideoLogOn).FullName + ", Ixdalin.Tests";
             File.WriteAllText(bootstrap, $"<objects><object id='GuiApplication' type='{typeof(TestGuiApplication).FullName}, Ixdalin.Tests'/>"
                 + $"<object id='PermissionGroupProvider' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='Instance'/>"
-                + $"<object id='VrmNetworkCredentialProvider' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='Instance'/>"
                 + $"<object id='CentralServerManager' type='{typeof(ForensicSearchTests).FullName}, Ixdalin.Tests' factory-method='NoServer'/>"
                 + $"<object id='WorkstationProfileProvider' type='{logOn}' factory-method='WorkstationProfileProvider'/></objects>");
             var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };

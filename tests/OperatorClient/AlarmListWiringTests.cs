@@ -60,7 +60,6 @@ namespace Ixdalin.Tests.OperatorClient
                 $"<object id='AlarmConfigurationProvider' type='{Type<LogOnObjects>()}' factory-method='AlarmConfiguration'/>" +
                 $"<object id='ServerAlarmStateController' type='{Type<LogOnObjects>()}'/>" +
                 $"<object id='PermissionGroupProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
-                $"<object id='VrmNetworkCredentialProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
                 $"<object id='CentralServerManager' type='{Type<LogOnObjects>()}' factory-method='Servers'/>{otherLogOnObjects}</objects>");
             var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
             var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
