@@ -4,6 +4,7 @@ using Ixdalin.Vms.Client.Services.AlarmService;
 using Ixdalin.Vms.Core.ScreenSaverController;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using ObjectRepository;
 
 namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmBreakScreenSaver

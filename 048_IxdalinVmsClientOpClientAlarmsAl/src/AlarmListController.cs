@@ -22,6 +22,7 @@ using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.RemoteInterfaces.SharedEnums;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Ixdalin.Vms.Shared.WebServices.Contracts.EventsAndStates;
 using Ixdalin.Vms.Client.Services.AlarmService;
 using Ixdalin.Controls.Toolkit;

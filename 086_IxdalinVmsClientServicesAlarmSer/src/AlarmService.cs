@@ -11,6 +11,7 @@ using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Client.Services.AlarmService;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using log4net;
 
 namespace Ixdalin.Vms.Client.Services.AlarmServiceImp

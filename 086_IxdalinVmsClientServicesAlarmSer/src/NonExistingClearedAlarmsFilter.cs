@@ -3,6 +3,7 @@ using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.Services.AlarmService;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using log4net;
 
 namespace Ixdalin.Vms.Client.Services.AlarmServiceImp

@@ -7,7 +7,10 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
     using Ixdalin.Vms.Frontend.OpClient.Remoting.SingleSiteClient;
     using Ixdalin.Vms.Frontend.OpClient.StateService;
     using Ixdalin.Vms.Frontend.OpClient.Wcf;
+    using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
+    using Ixdalin.Vms.Frontend.OpClient.Wcf.CentralServerServices.Alarms;
     using Ixdalin.Vms.Shared.Communication.WcfClient;
+    using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
     using Ixdalin.Vms.Shared.WebServices.Contracts.ChangePasswordService;
     using Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess;
     using Ixdalin.Vms.Shared.WebServices.Contracts.DeviceControl;
@@ -93,6 +96,10 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
                 CreateDeviceControlClient(serverProxy),
                 new LogbookWriterClient(serverProxy, WcfClientFactory.CreateAuthenticatedWcfClient<IDeviceControlService>(
                     serverProxy.CredentialProvider, "DeviceControlClientEndPoint", serverProxy.ServerNameForConnection, serverProxy.GetVmsServicePortMapping())),
+                new AlarmPullClient(serverProxy, WcfClientFactory.CreateAuthenticatedWcfClient<IAlarmService>(
+                    serverProxy.CredentialProvider, "AlarmClientEndPoint", serverProxy.ServerNameForConnection, serverProxy.GetVmsServicePortMapping())),
+                new AlarmStateControllerClient(serverProxy, WcfClientFactory.CreateAuthenticatedWcfClient<IAlarmService>(
+                    serverProxy.CredentialProvider, "AlarmClientEndPoint", serverProxy.ServerNameForConnection, serverProxy.GetVmsServicePortMapping())),
             };
         }
 

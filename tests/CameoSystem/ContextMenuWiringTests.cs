@@ -62,7 +62,6 @@ namespace Ixdalin.Tests.CameoSystem
                 $"<object id='UserPermissions' type='{Type<ContextMenuWiringTests>()}' factory-method='Permissions'/>" +
                 $"<object id='PermissionGroupProvider' type='{Type<LogOn>()}' factory-method='Instance'/>" +
                 $"<object id='VrmNetworkCredentialProvider' type='{Type<LogOn>()}' factory-method='Instance'/>" +
-                $"<object id='ServerAlarmStateController' type='{Type<LogOnObjects>()}'/>" +
                 "<object id='CentralServerManager' type='Ixdalin.Tests.OpClientIntrusionPanel.LogOn, Ixdalin.Tests' factory-method='CentralServerManager'/></objects>");
             var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
             var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");

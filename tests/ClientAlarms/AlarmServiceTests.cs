@@ -10,6 +10,7 @@ using Ixdalin.Vms.Client.Services.AlarmService;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Xunit;
 
 namespace Ixdalin.Tests.ClientAlarms

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.IoCServiceProvider;
@@ -15,18 +14,20 @@ using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
 using Xunit;
+using IServerAlarmService = Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService.IAlarmService;
 
 namespace Ixdalin.Tests.OperatorClient
 {
     /// <summary>
-    /// What the log-on's wiring would give the alarm list: the user's permissions, the alarm configuration, the server's
-    /// alarm state controller (which records the changes asked of it) and the server manager with the main server (and,
-    /// for the context menu manager's other providers, its device state client and the user's group and VRM credentials);
-    /// the main server's configuration and the user's monitor setup where a test gives them.
+    /// What the log-on's wiring would give the alarm list: the user's permissions, the alarm configuration and the server
+    /// manager with the main server (and, for the context menu manager's other providers, its device state client and the
+    /// user's group and VRM credentials); the main server's configuration and the user's monitor setup where a test gives
+    /// them. The main server's alarm state client, as the manager links it to "ServerAlarmStateController", reaches an
+    /// alarm service that records the state changes asked of it.
     /// </summary>
-    public class LogOnObjects : IAlarmStateController
+    public class LogOnObjects
     {
-        public static readonly List<Tuple<IAlarmItem, AlarmState>> Requested = new List<Tuple<IAlarmItem, AlarmState>>();
+        public static readonly List<Tuple<Guid, AlarmState>> Requested = new List<Tuple<Guid, AlarmState>>();
 
         public static global::ObjectRepository.IObjectBroker Configuration;
 
@@ -58,7 +59,6 @@ namespace Ixdalin.Tests.OperatorClient
                 $"<object id='GuiApplication' type='{Type<TApplication>()}'/>" +
                 $"<object id='UserPermissions' type='{Type<LogOnObjects>()}' factory-method='Permissions'/>" +
                 $"<object id='AlarmConfigurationProvider' type='{Type<LogOnObjects>()}' factory-method='AlarmConfiguration'/>" +
-                $"<object id='ServerAlarmStateController' type='{Type<LogOnObjects>()}'/>" +
                 $"<object id='PermissionGroupProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
                 $"<object id='VrmNetworkCredentialProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
                 $"<object id='CentralServerManager' type='{Type<LogOnObjects>()}' factory-method='Servers'/>{otherLogOnObjects}</objects>");
@@ -69,6 +69,13 @@ namespace Ixdalin.Tests.OperatorClient
             provider.PushContext(new[] { logOn });
             provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
             File.Delete(logOn);
+
+            var server = Tests.DeviceControl.Answering.Of<Vms.Frontend.OpClient.Communication.ICentralServerProxyInfo>(new Dictionary<string, Func<object[], object>> { ["get_ServerId"] = a => ServerId });
+            var alarmService = Tests.DeviceControl.Answering.Of<IServerAlarmService>(new Dictionary<string, Func<object[], object>>
+                { ["ChangeState"] = a => { lock (Requested) Requested.Add(Tuple.Create((Guid)a[0], (AlarmState)a[1])); return ChangeStateResult.Success; } });
+            var session = Tests.DeviceControl.Answering.Of<Vms.Shared.Communication.Client.ISession<IServerAlarmService>>(new Dictionary<string, Func<object[], object>> { ["CallOperation"] = a => ((Delegate)a[0]).DynamicInvoke(alarmService) });
+            ServiceProvider.GetObject<Vms.Frontend.OpClient.Communication.IMultisiteClient>("ServerAlarmStateController").AddSingleSiteClient(server, new AlarmStateControllerClient(server,
+                Tests.DeviceControl.Answering.Of<Vms.Shared.Communication.Client.IClient<IServerAlarmService>>(new Dictionary<string, Func<object[], object>> { ["get_Session"] = a => session })));
         }
 
         /// <summary>What the alarm connector hands on from a server's pull client.</summary>
@@ -82,20 +89,6 @@ namespace Ixdalin.Tests.OperatorClient
 
         public static IAlarmConfigurationProvider AlarmConfiguration => Answers<IAlarmConfigurationProvider>.With(
             new Dictionary<string, object> { { "IsAutoPopupAlarm", false }, { "GetResourceDisplayname", "" } });
-
-        public Task<ChangeStateResult> TryChangeStateAsync(IAlarmItem alarmToChange, AlarmState requestedState) => ChangeStateAsync(alarmToChange, requestedState);
-
-        public Task<ChangeStateResult> ChangeStateAsync(IAlarmItem alarmToChange, AlarmState requestedState)
-        {
-            lock (Requested) Requested.Add(Tuple.Create(alarmToChange, requestedState));
-            return Task.FromResult(ChangeStateResult.Success);
-        }
-
-        public void ResetAlarmStates() { }
-
-        public bool TryResetAlarmStates(Guid serverId, TimeSpan timeout) => true;
-
-        public bool IsPendingStateChange(IAlarmItem alarm) => false;
     }
 
     /// <summary>
@@ -117,10 +110,10 @@ namespace Ixdalin.Tests.OperatorClient
 
             typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(client.Grid, new object[] { new DataGridViewCellEventArgs(client.Grid.Columns.Cast<DataGridViewColumn>().First(c => c.Visible).Index, 0) });
-            Pump(() => LogOnObjects.Requested.Any(r => r.Item1 == alarm));
+            Pump(() => LogOnObjects.Requested.Any(r => r.Item1 == alarm.Id.ObjectId));
             client.Form.Dispose();
 
-            Assert.Equal(AlarmState.SecondPage, LogOnObjects.Requested.Single(r => r.Item1 == alarm).Item2);
+            Assert.Equal(AlarmState.SecondPage, LogOnObjects.Requested.Single(r => r.Item1 == alarm.Id.ObjectId).Item2);
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using Ixdalin.Utilities;
 using Ixdalin.Vms.Client.Services.AlarmService;
 using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 using Xunit;
 
 namespace Ixdalin.Tests.OperatorClient

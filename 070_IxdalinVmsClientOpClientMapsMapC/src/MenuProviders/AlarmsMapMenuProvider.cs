@@ -16,6 +16,7 @@ using Ixdalin.Vms.Client.Services.AlarmService;
 using Ixdalin.Vms.Frontend.OpClient.Wcf.Alarms;
 using Ixdalin.Vms.Shared.UserService;
 using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
+using IAlarmService = Ixdalin.Vms.Client.Services.AlarmService.IAlarmService;
 
 namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.MenuProviders
 {
