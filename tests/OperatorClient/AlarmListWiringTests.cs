@@ -45,6 +45,7 @@ namespace Ixdalin.Tests.OperatorClient
             new Dictionary<string, object>
             {
                 { "GetServerDisplayName", "Server 1" }, { "GetMultisiteClient", new OpClientIntrusionPanel.StateReports() }, { "MainServerId", Guid.Empty }, { "TryGetServer", null },
+                { "AllServersWithAvailableConfig", AlarmServers },
                 { "MainServer", Tests.DeviceControl.Answering.Of<Vms.Frontend.OpClient.Communication.ICentralServerProxy>(new Dictionary<string, Func<object[], object>>
                     { ["GetClient"] = a => Configuration, ["get_ServerDisplayName"] = a => "Server 1" }) },
             });
@@ -70,12 +71,33 @@ namespace Ixdalin.Tests.OperatorClient
             provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
             File.Delete(logOn);
 
-            var server = Tests.DeviceControl.Answering.Of<Vms.Frontend.OpClient.Communication.ICentralServerProxyInfo>(new Dictionary<string, Func<object[], object>> { ["get_ServerId"] = a => ServerId });
-            var alarmService = Tests.DeviceControl.Answering.Of<IServerAlarmService>(new Dictionary<string, Func<object[], object>>
-                { ["ChangeState"] = a => { lock (Requested) Requested.Add(Tuple.Create((Guid)a[0], (AlarmState)a[1])); return ChangeStateResult.Success; } });
-            var session = Tests.DeviceControl.Answering.Of<Vms.Shared.Communication.Client.ISession<IServerAlarmService>>(new Dictionary<string, Func<object[], object>> { ["CallOperation"] = a => ((Delegate)a[0]).DynamicInvoke(alarmService) });
-            ServiceProvider.GetObject<Vms.Frontend.OpClient.Communication.IMultisiteClient>("ServerAlarmStateController").AddSingleSiteClient(server, new AlarmStateControllerClient(server,
-                Tests.DeviceControl.Answering.Of<Vms.Shared.Communication.Client.IClient<IServerAlarmService>>(new Dictionary<string, Func<object[], object>> { ["get_Session"] = a => session })));
+            // The main server's state controller, as the server manager links it after the log-on.
+            ServiceProvider.GetObject<Vms.Frontend.OpClient.Communication.IMultisiteClient>("ServerAlarmStateController").AddSingleSiteClient(Server, new AlarmStateControllerClient(Server, AlarmClient()));
+        }
+
+        /// <summary>
+        /// The main server's alarm service: one that records the state changes asked of it (or, end to end, the hop to
+        /// P1's); its clients call it in-process.
+        /// </summary>
+        public static IServerAlarmService AlarmService = Recording;
+
+        public static IServerAlarmService Recording => Tests.DeviceControl.Answering.Of<IServerAlarmService>(new Dictionary<string, Func<object[], object>>
+            { ["ChangeState"] = a => { lock (Requested) Requested.Add(Tuple.Create((Guid)a[0], (AlarmState)a[1])); return ChangeStateResult.Success; } });
+
+        /// <summary>The servers whose alarm pull clients the client's connector subscribes to (none unless a test gives them).</summary>
+        public static readonly List<Vms.Frontend.OpClient.Communication.ICentralServerProxy> AlarmServers = new List<Vms.Frontend.OpClient.Communication.ICentralServerProxy>();
+
+        public static Vms.Frontend.OpClient.Communication.ICentralServerProxyInfo Server => Tests.DeviceControl.Answering.Of<Vms.Frontend.OpClient.Communication.ICentralServerProxyInfo>(
+            new Dictionary<string, Func<object[], object>> { ["get_ServerId"] = a => ServerId, ["get_ServerName"] = a => "Server 1" });
+
+        public static Vms.Shared.Communication.Client.IClient<IServerAlarmService> AlarmClient()
+        {
+            var session = Tests.DeviceControl.Answering.Of<Vms.Shared.Communication.Client.ISession<IServerAlarmService>>(new Dictionary<string, Func<object[], object>>
+            {
+                ["CallOperation"] = a => ((Delegate)a[0]).DynamicInvoke(AlarmService),
+                ["TryCallOperation"] = a => { ((Delegate)a[0]).DynamicInvoke(AlarmService); return true; },
+            });
+            return Tests.DeviceControl.Answering.Of<Vms.Shared.Communication.Client.IClient<IServerAlarmService>>(new Dictionary<string, Func<object[], object>> { ["get_Session"] = a => session });
         }
 
         /// <summary>What the alarm connector hands on from a server's pull client.</summary>
