@@ -30,6 +30,11 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoSpace
             BackColor = Color.Black;
             GranularityLevel = granularityLevel;
             CameoService.CameoService.RegisterCameoSpace(this, monitorNr);
+            // The application starts with a pane selected (the audio output and the tools follow the selected pane).
+            if (CameoService.CameoService.SelectedCameo == null)
+            {
+                CameoService.CameoService.SelectedCameo = cameos[0];
+            }
         }
 
         public event EventHandler IndexChanged;

@@ -18,16 +18,19 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmTools
             return false;
         }
 
-        /// <summary>An active alarm with no state change under way may be accepted (the server's rule).</summary>
+        /// <summary>
+        /// An alarm that nobody handles (the server's Active, which reaches the client as New) with no state change
+        /// under way may be accepted (the server's rule).
+        /// </summary>
         public static bool CanAcceptSelected(IAlarmItem alarm, IAlarmStateController alarmStateController)
         {
-            return alarm.State == AlarmState.Active && !alarmStateController.IsPendingStateChange(alarm);
+            return alarm.State == AlarmState.New && !alarmStateController.IsPendingStateChange(alarm);
         }
 
-        /// <summary>An active, accepted or in-workflow alarm with no state change under way may be cleared (the server's rule).</summary>
+        /// <summary>A new, accepted or in-workflow alarm with no state change under way may be cleared (the server's rule).</summary>
         public static bool CanClearSelected(IAlarmItem alarm, IAlarmStateController alarmStateController)
         {
-            return (alarm.State == AlarmState.Active || alarm.State == AlarmState.Accepted || alarm.State == AlarmState.Workflow)
+            return (alarm.State == AlarmState.New || alarm.State == AlarmState.Accepted || alarm.State == AlarmState.Workflow)
                 && !alarmStateController.IsPendingStateChange(alarm);
         }
     }

@@ -131,10 +131,10 @@ namespace Ixdalin.Tests.OperatorClient
 
             typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(client.Grid, new object[] { new DataGridViewCellEventArgs(client.Grid.Columns.Cast<DataGridViewColumn>().First(c => c.Visible).Index, 0) });
-            Pump(() => LogOnObjects.Requested.Any(r => r.Item1 == alarm.Id.ObjectId));
+            Pump(() => { lock (LogOnObjects.Requested) return LogOnObjects.Requested.Any(r => r.Item1 == alarm.Id.ObjectId); });
             client.Form.Dispose();
 
-            Assert.Equal(AlarmState.SecondPage, LogOnObjects.Requested.Single(r => r.Item1 == alarm.Id.ObjectId).Item2);
+            lock (LogOnObjects.Requested) Assert.Equal(AlarmState.SecondPage, LogOnObjects.Requested.Single(r => r.Item1 == alarm.Id.ObjectId).Item2);
         }
 
         /// <summary>

@@ -247,6 +247,7 @@ namespace Ixdalin.Tests.OperatorClient
         {
             IAlarmItem alarm = Raise();
             Assert.Equal(new object[] { "Motion at the gate", AlarmState.New }, new object[] { alarm.Descriptor.Title, alarm.State });
+            Assert.True(Vms.Client.OpClient.Alarms.AlarmTools.AlarmValidator.CanAcceptSelected(alarm, controller));
 
             Assert.Equal(ChangeStateResult.Success, Change(alarm, AlarmState.Accepted));
             AlarmListWiringTests.Pump(() => alarm.State == AlarmState.Accepted);
