@@ -52,16 +52,22 @@ namespace Ixdalin.Tests.OperatorClient
 
         private static string Type<T>() => typeof(T).FullName + ", " + typeof(T).Assembly.GetName().Name;
 
-        /// <summary>243's wiring pushed as the application does after a log-on, with these objects (and any others given) as the log-on's.</summary>
-        public static void Push<TApplication>(string otherLogOnObjects = "")
+        /// <summary>A wiring file of the objects the log-on gives (and any others given).</summary>
+        public static string LogOn(string otherLogOnObjects)
         {
             string logOn = Path.Combine(Path.GetTempPath(), "logon-" + Guid.NewGuid() + ".xml");
             File.WriteAllText(logOn, "<objects>" +
-                $"<object id='GuiApplication' type='{Type<TApplication>()}'/>" +
                 $"<object id='UserPermissions' type='{Type<LogOnObjects>()}' factory-method='Permissions'/>" +
-                $"<object id='AlarmConfigurationProvider' type='{Type<LogOnObjects>()}' factory-method='AlarmConfiguration'/>" +
                 $"<object id='PermissionGroupProvider' type='{Type<DeviceApi.LogOn>()}' factory-method='Instance'/>" +
                 $"<object id='CentralServerManager' type='{Type<LogOnObjects>()}' factory-method='Servers'/>{otherLogOnObjects}</objects>");
+            return logOn;
+        }
+
+        /// <summary>243's wiring pushed as the application does after a log-on, with these objects (and any others given) as the log-on's.</summary>
+        public static void Push<TApplication>(string otherLogOnObjects = "")
+        {
+            string logOn = LogOn($"<object id='GuiApplication' type='{Type<TApplication>()}'/>" +
+                $"<object id='AlarmConfigurationProvider' type='{Type<LogOnObjects>()}' factory-method='AlarmConfiguration'/>{otherLogOnObjects}");
             var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
             var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
             var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();

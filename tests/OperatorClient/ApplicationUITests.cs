@@ -206,6 +206,44 @@ namespace Ixdalin.Tests.OperatorClient
             }
         }
 
+        /// <summary>
+        /// P2's own application (Bootstrap's OperatorClientApplication) behind the refused log-on, with the log-on's objects
+        /// and this computer's workstation: its Authenticated pushes the component wiring and makes its controllers (each
+        /// object they ask for by name comes from 243's wiring), and its OnReadyToAddForms makes the control monitor's form.
+        /// </summary>
+        [Fact]
+        public void AfterTheLogOnTheApplicationMakesItsControllersAndTheControlMonitorsForm()
+        {
+            RegisterCorePackages.Register();
+            storage.Open(string.Empty);
+            configuration = new ObjectBroker(storage);
+            configuration.Transaction.Begin();
+            var monitorSetup = new MonitorSetupDataObject();
+            Helper.SetDefaultLayout(monitorSetup);
+            configuration.Add(monitorSetup);
+            configuration.Add(VideoLogOn.Workstation = new WorkstationDataObject("Desk"));
+            ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(configuration).GetTransparentProxy());
+            LogOnObjects.Configuration = configuration;
+            LogOnObjects.MonitorSetupId = monitorSetup.DataObjectId;
+            GartevoConfigurationManager.AddConfiguration(@"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config");
+            var section = GartevoConfigurationManager.GetSection<Vms.Client.Shared.ClientFoundation.ConfigSection.WiringConfigSection>("WiringDef");
+            var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
+            provider.PushContext(section.ObjectDefinitions("Bootstrap", Vms.Client.Shared.ClientFoundation.ConfigSection.Condition.Allways));
+            provider.PushContext(section.ObjectDefinitions("Authentication", Vms.Client.Shared.ClientFoundation.ConfigSection.Condition.Allways));
+            provider.PushContext(new[] { LogOnObjects.LogOn($"<object id='WorkstationProfileProvider' type='{typeof(VideoLogOn).FullName}, Ixdalin.Tests' factory-method='WorkstationProfileProvider'/>") });
+            var application = ServiceProvider.GetObject<IGuiApplication>("GuiApplication");
+
+            foreach (string step in new[] { "Authenticated", "OnReadyToAddForms" })
+            {
+                application.GetType().GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(application, null);
+            }
+
+            using (Form form = application.Forms().Single())
+            {
+                Assert.EndsWith(" - Control", form.Text);
+            }
+        }
+
         /// <summary>A user without the alarm display permission gets the form without the alarm list (its factory refuses).</summary>
         [Fact]
         public void WithoutTheAlarmDisplayPermissionTheFormOpensWithoutTheAlarmList()
