@@ -153,6 +153,8 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSystem.CameoSpace
 
                 content.TearDown(null);
                 (content as IVideoCameoContent)?.Stream?.Dispose();
+                // The torn-down content keeps or disposes its view (a map's host goes back to its pool).
+                Controls.Remove(view);
             }
 
             base.Dispose(disposing);

@@ -3,6 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Device.Location;
+using System.Windows.Forms;
+using System.Windows.Forms.Integration;
+using Ixdalin.HostApplication.GuiHost;
 using Ixdalin.Cctv.DeviceApi;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.CameoSequences;
@@ -11,6 +14,7 @@ using Ixdalin.Tests.ClientAlarms;
 using Ixdalin.Tests.DataAccess;
 using Ixdalin.Tests.OperatorClient;
 using Ixdalin.Tests.OperatorClientPlugins;
+using Ixdalin.Vms.Client.OpClient.Application.ClientSupport;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
 using Ixdalin.Vms.Client.OpClient.Maps.MapCameoContent;
@@ -20,6 +24,7 @@ using ObjectRepository;
 using ObjectRepository.Packages;
 using ObjectRepository.Packages.Devices;
 using ObjectRepository.Packages.Maps;
+using ObjectRepository.Packages.UserManagement;
 using ObjectRepository.Storage;
 using ObjectRepository.Storage.FileStorage;
 using ObjectRepository.Vms;
@@ -28,9 +33,9 @@ using Xunit;
 namespace Ixdalin.Tests.Maps
 {
     /// <summary>
-    /// Map panes (069) as the operator client's ComponentWiring (243's Maps.xml) makes them: a pane gets its content
-    /// from the wiring's live content factory, as the control monitor's panes do (a camera that none of its services
-    /// works with, a VCS one, gets a stand-in video content).
+    /// Map panes (069) in the image panes of the control monitor's form as 243's wiring makes it after a log-on
+    /// (ApplicationUI.xml, Maps.xml): a map put into a pane gets the map's content from the live content factory, whose
+    /// view in the pane hosts the map viewport control (on the WPF stand-ins, which draw nothing).
     /// </summary>
     public class MapViewportTests : IDisposable
     {
@@ -38,7 +43,8 @@ namespace Ixdalin.Tests.Maps
         private readonly IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
         private readonly StorageManager storage = new StorageManager(new FileStorage());
         private readonly ObjectBroker broker;
-        private readonly Space space;
+        private readonly Form form;
+        private readonly IFlexibleCameoSpace panes;
 
         public MapViewportTests()
         {
@@ -48,17 +54,22 @@ namespace Ixdalin.Tests.Maps
             broker = new ObjectBroker(storage);
             broker.Transaction.Begin();
             ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(broker).GetTransparentProxy());
+            var monitorSetup = new MonitorSetupDataObject();
+            Helper.SetDefaultLayout(monitorSetup);
+            broker.Add(monitorSetup);
             LogOnObjects.Configuration = broker;
-            LogOnObjects.Push<TestGuiApplication>();
-            var liveContent = ServiceProvider.GetObject<ICameoContentFactory>("LiveCameoContentFactory");
-            space = new Space(2, 1, d => liveContent.CreateCameoContent(d) ?? CameoServiceTests.VideoContent(d));
-            CameoService.RegisterCameoSpace(space, 1);
+            LogOnObjects.MonitorSetupId = monitorSetup.DataObjectId;
+            LogOnObjects.Push<FormsApplication>();
+            ServiceProvider.GetObject<IApplicationUILoader>("ApplicationUILoader").Load();
+            form = ((FormsApplication)ServiceProvider.GetObject<IGuiApplication>("GuiApplication")).Forms().Single();
+            form.Show();
+            panes = (IFlexibleCameoSpace)AlarmListWiringTests.All(form).Single(c => c.Name == "ImagePanes");
         }
 
         public void Dispose()
         {
             CameoService.SelectedCameo = null;
-            CameoService.UnregisterCameoSpace(space);
+            form.Dispose();
             LogOnObjects.Configuration = null;
             ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
             broker.Dispose();
@@ -68,11 +79,15 @@ namespace Ixdalin.Tests.Maps
 
         private MapViewportCameoViewModel OpenMap(GeoCoordinate center)
         {
-            var viewport = new MapViewportDataObject { Center = center, CartesianWidth = 0.001, Altitude = 0 };
+            var viewport = new MapViewportDataObject { DisplayName = "Site", Center = center, CartesianWidth = 0.001, Altitude = 0 };
             broker.Add(viewport);
-            space[0].Displayable = ServiceProvider.GetObject<ICameoDisplayableProxyFactory>("CameoDisplayableProxyFactory").CreateCameoDisplayable(viewport);
-            Assert.IsAssignableFrom<IMapViewportCameoContent>(space[0].Content);
-            return (MapViewportCameoViewModel)space[0].Content.GetType().GetField("viewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(space[0].Content);
+            panes.GetCameo(0).Displayable = ServiceProvider.GetObject<ICameoDisplayableProxyFactory>("CameoDisplayableProxyFactory").CreateCameoDisplayable(viewport);
+            ICameoContent content = panes.GetCameo(0).Content;
+            Assert.IsAssignableFrom<IMapViewportCameoContent>(content);
+            Assert.IsType<MapViewportControl>(Assert.IsAssignableFrom<ElementHost>(content.Control).Child);
+            Assert.Same(panes.GetCameo(0), content.Control.Parent);
+            ApplicationUITests.Screenshot("map-pane");
+            return (MapViewportCameoViewModel)content.GetType().GetField("viewModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(content);
         }
 
         [Fact]
@@ -82,20 +97,20 @@ namespace Ixdalin.Tests.Maps
             broker.Add(gate);
             broker.Add(new GeoInformationCameraDataObject { Device = gate, Latitude = 48.1, Longitude = 11.5, Azimuth = 90, ViewAngle = 60, ViewLength = 30 });
             MapViewportCameoViewModel map = OpenMap(new GeoCoordinate(48.1, 11.5));
-            CameoService.SelectedCameo = space[1];
+            CameoService.SelectedCameo = panes.GetCameo(1);
 
             HotspotViewModel camera = map.Hotspots.Single();
             map.HotspotDoubleClickCommand.Execute(camera);
 
             Assert.Equal("Gate", camera.Name);
-            Assert.Same(gate, space[1].Displayable.Extract<ICamera>());
+            Assert.Same(gate, panes.GetCameo(1).Displayable.Extract<ICamera>());
         }
 
         [Fact]
         public void APaneKeepsTheMapsViewportOnceLaidOutAndRestoresASavedOne()
         {
             MapViewportCameoViewModel map = OpenMap(new GeoCoordinate(48.1, 11.5));
-            var state = (ICameoContentPersistentViewState)space[0].Content;
+            var state = (ICameoContentPersistentViewState)panes.GetCameo(0).Content;
             Assert.Null(state.CameoViewState);
 
             map.MapCore.SetRenderSize(new System.Windows.Size(400, 300));

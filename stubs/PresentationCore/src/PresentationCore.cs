@@ -1,5 +1,6 @@
 // Stand-in for WPF's PresentationCore (Mono has no WPF): the visual base types, the visibility of an element and the
-// right mouse button's handler that 331's timeline view overrides.
+// right mouse button's handler that 331's timeline view overrides; the render transform and hit test flag of an element
+// (164's map layers). Nothing is laid out or drawn.
 namespace System.Windows
 {
     public enum Visibility : byte
@@ -12,6 +13,10 @@ namespace System.Windows
     public class UIElement : Media.Visual
     {
         public Visibility Visibility { get; set; }
+
+        public bool IsHitTestVisible { get; set; } = true;
+
+        public Media.Transform RenderTransform { get; set; }
 
         protected virtual void OnMouseRightButtonUp(Input.MouseButtonEventArgs e)
         {

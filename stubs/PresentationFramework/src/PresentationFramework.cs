@@ -1,5 +1,6 @@
 // Stand-in for WPF's PresentationFramework (Mono has no WPF): the base types of 087's windows and a list view that
 // filters its source list, the value converter interfaces and attribute; the Config Wizard's application (133), run on the dispatcher of WindowsBase.
+// Panels keep their children (069's map viewport control, 164's map layers); nothing is laid out or drawn.
 namespace System.Windows
 {
     using System.Windows.Threading;
@@ -7,6 +8,12 @@ namespace System.Windows
     public class FrameworkElement : UIElement
     {
         public object DataContext { get; set; }
+
+        // Not raised: the view of a map (069) would then set its layers' dependency properties to null (no tile source,
+        // no viewport before a layout), which Mono's WindowsBase refuses (DependencyObject.SetValue: ArgumentException).
+        public event DependencyPropertyChangedEventHandler DataContextChanged;
+
+        public event SizeChangedEventHandler SizeChanged;
     }
 
     /// <summary>The four edge widths of a frame (164's map bounds keep their margin in one).</summary>
@@ -109,9 +116,10 @@ namespace System.Windows.Controls
     {
     }
 
-    // Base types of 164's map control, so its types load.
+    // Base types of 164's map control, so its types load; a panel keeps its children.
     public abstract class Panel : FrameworkElement
     {
+        public UIElementCollection Children { get; } = new UIElementCollection();
     }
 
     public class Canvas : Panel
