@@ -151,7 +151,7 @@ namespace Ixdalin.Tests.OpClientLogOn
             }
             finally
             {
-                AppDomain.Unload(p2);
+                X11.Unload(p2);
             }
         }
 

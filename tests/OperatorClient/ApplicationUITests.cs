@@ -86,6 +86,20 @@ namespace Ixdalin.Tests.OperatorClient
         /// </summary>
         private Form LoadForms(out object connector, string otherLogOnObjects = "")
         {
+            Configure();
+            LogOnObjects.Push<FormsApplication>(otherLogOnObjects);
+
+            connector = ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
+            ServiceProvider.GetObject<object>("AlarmListController");
+            ServiceProvider.GetObject<object>("AlarmListAlarmTabController");
+            ServiceProvider.GetObject<object>("CameoSequenceController");
+            ServiceProvider.GetObject<IApplicationUILoader>("ApplicationUILoader").Load();
+            return ((FormsApplication)ServiceProvider.GetObject<IGuiApplication>("GuiApplication")).Forms().Single();
+        }
+
+        /// <summary>The main server's configuration with the user group's monitor setup, as the log-on leaves it.</summary>
+        private void Configure()
+        {
             RegisterCorePackages.Register();
             storage.Open(string.Empty);
             configuration = new ObjectBroker(storage);
@@ -96,14 +110,6 @@ namespace Ixdalin.Tests.OperatorClient
             ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(configuration).GetTransparentProxy());
             LogOnObjects.Configuration = configuration;
             LogOnObjects.MonitorSetupId = monitorSetup.DataObjectId;
-            LogOnObjects.Push<FormsApplication>(otherLogOnObjects);
-
-            connector = ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
-            ServiceProvider.GetObject<object>("AlarmListController");
-            ServiceProvider.GetObject<object>("AlarmListAlarmTabController");
-            ServiceProvider.GetObject<object>("CameoSequenceController");
-            ServiceProvider.GetObject<IApplicationUILoader>("ApplicationUILoader").Load();
-            return ((FormsApplication)ServiceProvider.GetObject<IGuiApplication>("GuiApplication")).Forms().Single();
         }
 
         private static Dictionary<string, string> PaneControls(Form form) =>
@@ -214,17 +220,8 @@ namespace Ixdalin.Tests.OperatorClient
         [Fact]
         public void AfterTheLogOnTheApplicationMakesItsControllersAndTheControlMonitorsForm()
         {
-            RegisterCorePackages.Register();
-            storage.Open(string.Empty);
-            configuration = new ObjectBroker(storage);
-            configuration.Transaction.Begin();
-            var monitorSetup = new MonitorSetupDataObject();
-            Helper.SetDefaultLayout(monitorSetup);
-            configuration.Add(monitorSetup);
+            Configure();
             configuration.Add(VideoLogOn.Workstation = new WorkstationDataObject("Desk"));
-            ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation((IObjectRepositoryAccess)new BrokerAccess(configuration).GetTransparentProxy());
-            LogOnObjects.Configuration = configuration;
-            LogOnObjects.MonitorSetupId = monitorSetup.DataObjectId;
             GartevoConfigurationManager.AddConfiguration(@"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config");
             var section = GartevoConfigurationManager.GetSection<Vms.Client.Shared.ClientFoundation.ConfigSection.WiringConfigSection>("WiringDef");
             var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
@@ -232,15 +229,21 @@ namespace Ixdalin.Tests.OperatorClient
             provider.PushContext(section.ObjectDefinitions("Authentication", Vms.Client.Shared.ClientFoundation.ConfigSection.Condition.Allways));
             provider.PushContext(new[] { LogOnObjects.LogOn($"<object id='WorkstationProfileProvider' type='{typeof(VideoLogOn).FullName}, Ixdalin.Tests' factory-method='WorkstationProfileProvider'/>") });
             var application = ServiceProvider.GetObject<IGuiApplication>("GuiApplication");
-
-            foreach (string step in new[] { "Authenticated", "OnReadyToAddForms" })
+            try
             {
-                application.GetType().GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(application, null);
+                foreach (string step in new[] { "Authenticated", "OnReadyToAddForms" })
+                {
+                    application.GetType().GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(application, null);
+                }
+
+                using (Form form = application.Forms().Single())
+                {
+                    Assert.EndsWith(" - Control", form.Text);
+                }
             }
-
-            using (Form form = application.Forms().Single())
+            finally
             {
-                Assert.EndsWith(" - Control", form.Text);
+                UserOptionsRestartTests.Unhook((GuiApplication)application);
             }
         }
 

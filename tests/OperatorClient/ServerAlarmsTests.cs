@@ -54,8 +54,14 @@ namespace Ixdalin.Tests.OperatorClient
         private readonly IStartCoordinator coordinator;
         private readonly UserAuthenticationServiceBase authentication;
         private readonly MotionDevice gate;
+        private readonly IObjectRepositoryAccess originalAccess = ObjectRepositoryAccess.ObjectRepositoryAccessImpl;
 
-        public P1Alarms()
+        public P1Alarms() : this(false)
+        {
+        }
+
+        /// <param name="forceWorkflow">Whether the alarm's setting forces the workflow before the alarm is cleared.</param>
+        public P1Alarms(bool forceWorkflow)
         {
             storage.Open(file);
             broker = new ObjectBroker(storage);
@@ -69,7 +75,7 @@ namespace Ixdalin.Tests.OperatorClient
             broker.Add(condition);
             var device = new RelayDataObject { DisplayName = "Gate" };
             broker.Add(device);
-            broker.Add(new DeviceEventMappingDataObject { Device = device, EventStateCondition = condition, EventSetting = new EventSettingItem { AlarmSchedule = always }, AlarmSetting = new AlarmSettingItem { Title = "Motion at the gate" } });
+            broker.Add(new DeviceEventMappingDataObject { Device = device, EventStateCondition = condition, EventSetting = new EventSettingItem { AlarmSchedule = always }, AlarmSetting = new AlarmSettingItem { Title = "Motion at the gate", ForceWorkflow = forceWorkflow } });
             broker.Transaction.Commit();
             broker.Transaction.Begin();
 
@@ -94,7 +100,9 @@ namespace Ixdalin.Tests.OperatorClient
 
         public void Dispose()
         {
+            authentication.LocalThreadSecurity.RemoveCurrentThreadSecurityContext();
             coordinator.PerformShutdown();
+            ObjectRepositoryAccess.OverrideObjectRepositoryAccessImplementation(originalAccess);
             broker.Dispose();
             storage.Dispose();
             File.Delete(file);
@@ -106,22 +114,31 @@ namespace Ixdalin.Tests.OperatorClient
         /// <summary>The alarm's state in P1's alarm list; empty once it has left the list.</summary>
         public string State(Guid alarmId) => ServiceProvider.GetObject<IAlarmProvider>("AlarmList")[alarmId]?.State.ToString() ?? string.Empty;
 
-        /// <summary>A call of the session's alarm service (made at the session's first call, once anna is authenticated).</summary>
-        public string Call(string session, string operation, string[] arguments)
+        /// <summary>The session of the calling thread, as 034's session context initializer sets it for a WCF call.</summary>
+        public void In(string session) => authentication.LocalThreadSecurity.SetCurrentThreadSecurityContext(session);
+
+        /// <summary>The session's alarm service, in the session (made at its first call, once anna is authenticated).</summary>
+        public AlarmServiceImpl Session(string session)
         {
-            authentication.LocalThreadSecurity.SetCurrentThreadSecurityContext(session);
-            try
+            In(session);
+            lock (sessions)
             {
-                AlarmServiceImpl service;
-                lock (sessions)
+                if (!sessions.TryGetValue(session, out AlarmServiceImpl service))
                 {
-                    if (!sessions.TryGetValue(session, out service))
-                    {
-                        Assert.Equal(AuthenticationResult.Ok, authentication.Authenticate(new PasswordUserCredentials("anna", UserMaker.Password), AuthApplicationType.ManagementClient));
-                        sessions.Add(session, service = new AlarmServiceImpl(session));
-                    }
+                    Assert.Equal(AuthenticationResult.Ok, authentication.Authenticate(new PasswordUserCredentials("anna", UserMaker.Password), AuthApplicationType.ManagementClient));
+                    sessions.Add(session, service = new AlarmServiceImpl(session));
                 }
 
+                return service;
+            }
+        }
+
+        /// <summary>A call of the session's alarm service.</summary>
+        public string Call(string session, string operation, string[] arguments)
+        {
+            try
+            {
+                AlarmServiceImpl service = Session(session);
                 MethodInfo method = typeof(IAlarmService).GetMethod(operation);
                 object result = method.Invoke(service, method.GetParameters().Select((parameter, i) => Read(parameter.ParameterType, arguments[i])).ToArray());
                 return method.ReturnType == typeof(void) ? null : Write(result);
@@ -168,7 +185,7 @@ namespace Ixdalin.Tests.OperatorClient
         public void Dispose()
         {
             P1.Dispose();
-            AppDomain.Unload(domain);
+            X11.Unload(domain);
         }
     }
 
