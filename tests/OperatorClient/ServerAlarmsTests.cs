@@ -252,9 +252,13 @@ namespace Ixdalin.Tests.OperatorClient
             return alarms.Alarms.Single(a => a.TriggeringEventTimeUtc >= raised);
         }
 
+        /// <summary>
+        /// Asked off the test's thread: under Mono an await goes on through the Windows Forms synchronization context of
+        /// the first thread that made one, which an earlier test's thread may have made and nobody pumps.
+        /// </summary>
         private ChangeStateResult Change(IAlarmItem alarm, AlarmState state)
         {
-            Task<ChangeStateResult> change = controller.TryChangeStateAsync(alarm, state);
+            Task<ChangeStateResult> change = Task.Run(() => controller.TryChangeStateAsync(alarm, state));
             AlarmListWiringTests.Pump(() => change.IsCompleted);
             return change.Result;
         }
