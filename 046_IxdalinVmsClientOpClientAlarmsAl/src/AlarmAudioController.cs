@@ -173,7 +173,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmAudio
             IAlarmItem result = null;
             foreach (IAlarmItem alarm in alarmService.Alarms)
             {
-                if (alarm.State != AlarmState.NotAccepted)
+                if (alarm.State != AlarmState.New)
                     continue;
 
                 if (HasAudio(alarm))
@@ -243,7 +243,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmAudio
                 AlarmRemoved(alarm);
                 return;
             }
-            if (alarm.State == AlarmState.NotAccepted)
+            if (alarm.State == AlarmState.New)
             {
                 AlarmAdded(alarm);
             }

@@ -13,7 +13,7 @@ using Ixdalin.Vms.Shared.WebServices.Contracts.AlarmService;
 namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl
 {
     /// <summary>
-    /// Tracks which alarms are in the Alarm state and turns tab blinking on while at least one
+    /// Tracks which alarms are in the New state and turns tab blinking on while at least one
     /// exists.
     /// </summary>
     internal class AlarmListAlarmTabController
@@ -59,7 +59,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl
         {
             foreach (IAlarmItem alarm in this.alarmService.Alarms)
             {
-                if (alarm.State == AlarmState.Alarm)
+                if (alarm.State == AlarmState.New)
                 {
                     activeAlarms.Add(alarm.Id, true);
                 }
@@ -80,7 +80,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl
         }
 
         /// <summary>
-        /// Adds the id on the Alarm state and removes it on any other state, so repeated events for
+        /// Adds the id on the New state and removes it on any other state, so repeated events for
         /// the same alarm are harmless.
         /// </summary>
         private void AlarmServiceAlarm(IAlarmItem alarm)
@@ -90,7 +90,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl
                 return;
             }
 
-            if (alarm.State == AlarmState.Alarm)
+            if (alarm.State == AlarmState.New)
             {
                 if (!this.activeAlarms.ContainsKey(alarm.Id))
                 {

@@ -346,8 +346,8 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl
                 alarmStateDisplayName = string.Format(Resource.AlarmStateWithAdditionalInformation, alarmStateDisplayName, videoVerificationStateString);
             }
 
-            // The last argument is true only while the alarm is in the Alarm state.
-            alarmListControlProvider.AlarmListControl.UpdateRow(alarm.Id, alarmStateDisplayName, alarm.State == AlarmState.Alarm);
+            // The last argument is true only while the alarm is in the New state.
+            alarmListControlProvider.AlarmListControl.UpdateRow(alarm.Id, alarmStateDisplayName, alarm.State == AlarmState.New);
         }
 
         private void RemoveAlarm(IAlarmItem alarm)

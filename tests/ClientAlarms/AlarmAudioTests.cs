@@ -99,7 +99,7 @@ namespace Ixdalin.Tests.ClientAlarms
 
             object controller = ServiceProvider.GetObject<object>("AlarmAudioController");
             ServiceProvider.GetObject<TestApplication>().Start();
-            var alarm = new Alarm { Id = new InstanceId(Guid.NewGuid(), Guid.NewGuid()), State = AlarmState.NotAccepted, TriggeringEventTimeUtc = DateTime.UtcNow };
+            var alarm = new Alarm { Id = new InstanceId(Guid.NewGuid(), Guid.NewGuid()), State = AlarmState.New, TriggeringEventTimeUtc = DateTime.UtcNow };
             alarm.Descriptor.MediaResourceId = Guid.NewGuid();
             ServiceProvider.GetObject<IRemotingAlarmSinkOpCl>().OnAlarm(new[] { alarm });
 

@@ -120,7 +120,8 @@ namespace Ixdalin.Tests.OperatorClient
 
     /// <summary>
     /// The operator client's alarm list (048) in 243's component wiring: an alarm from the alarm service shows in the list
-    /// with its event's name from the event type registry (149), and a double click opens it through the state controller.
+    /// with its event's name from the event type registry (149), a new one blinks the list's tab, and a double click opens it
+    /// through the state controller.
     /// </summary>
     public class AlarmListWiringTests
     {
@@ -134,6 +135,9 @@ namespace Ixdalin.Tests.OperatorClient
             var shown = client.Cells();
             Assert.Contains("Door", shown);
             Assert.Contains("Input", shown);
+            // A new alarm blinks the alarm list's tab.
+            Pump(() => client.Pane.Settings.TabAppearance.BackColor == System.Drawing.Color.Red);
+            Assert.Equal(System.Drawing.Color.Red, client.Pane.Settings.TabAppearance.BackColor);
 
             typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(client.Grid, new object[] { new DataGridViewCellEventArgs(client.Grid.Columns.Cast<DataGridViewColumn>().First(c => c.Visible).Index, 0) });

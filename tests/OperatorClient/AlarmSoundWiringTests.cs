@@ -67,9 +67,9 @@ namespace Ixdalin.Tests.OperatorClient
 
             object controller = ServiceProvider.GetObject<object>("AlarmAudioController");
             ServiceProvider.GetObject<TestApplication>().Start();
-            var alarm = new Alarm { Id = new InstanceId(Guid.NewGuid(), sound.ServerId), State = AlarmState.NotAccepted, TriggeringEventTimeUtc = DateTime.UtcNow };
+            var alarm = new Alarm { Id = new InstanceId(Guid.NewGuid(), sound.ServerId), State = AlarmState.New, TriggeringEventTimeUtc = DateTime.UtcNow };
             alarm.Descriptor.MediaResourceId = sound.Id;
-            // An alarm this client is in charge of, as the alarm processing hands it on after its filters.
+            // A new alarm (New, as a server hands one that nobody handles), as the alarm processing hands it on after its filters.
             object processor = ServiceProvider.GetObject<object>("PackageAlarmsProcessor");
             processor.GetType().GetMethod("OnAlarm").Invoke(processor, new object[] { new List<Vms.Frontend.OpClient.Wcf.Alarms.IAlarmItem> { alarm } });
 
