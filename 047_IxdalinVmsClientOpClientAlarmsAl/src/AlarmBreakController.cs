@@ -10,7 +10,7 @@ using ObjectRepository;
 namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmBreakScreenSaver
 {
     /// <summary>
-    /// Ends a running screen saver whenever an alarm becomes active, so the operator sees it; this
+    /// Ends a running screen saver whenever a new alarm arrives, so the operator sees it; this
     /// only happens when the alarm configuration allows it.
     /// </summary>
     public class AlarmBreakController
@@ -48,8 +48,8 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmBreakScreenSaver
 
         private static void alarmService_Alarm(IAlarmItem alarm)
         {
-            // Only active alarms interrupt; any other state is ignored.
-            if (alarm.State != AlarmState.Active)
+            // Only new alarms interrupt; any other state is ignored.
+            if (alarm.State != AlarmState.New)
             {
                 return;
             }

@@ -96,6 +96,9 @@ namespace Ixdalin.Tests.CameoSequences
             var operand = ServiceProvider.GetObject<ICameoSequenceOperandFactory>("CameoSequenceOperandFactory").Create(space[1]);
             ISequence sequence = Load(Sequence("Tour", 1, new[] { "Gate" }, new[] { "Yard" }), operand);
             var discovery = ServiceProvider.GetObject<ICameoSequenceDiscoveryService>("CameoSequenceDiscoveryService");
+            // With no window handle the dwell timer's step runs on the timer's thread; it has ended once it is announced.
+            var stepped = new ManualResetEventSlim();
+            sequence.SequenceStepChanged += (sender, e) => stepped.Set();
             try
             {
                 ServiceProvider.GetObject<ICameoSequenceService>("CameoSequenceService").StartSequencing(sequence, operand, true);
@@ -105,10 +108,7 @@ namespace Ixdalin.Tests.CameoSequences
                 Assert.Equal("Tour", space[1].InfoText);
                 Assert.Equal(CameoToolState.Started, space[1].SequenceTool.State);
                 var watch = Stopwatch.StartNew();
-                while (Shown(space[1]) == "Gate" && watch.ElapsedMilliseconds < 4000)
-                {
-                    Thread.Sleep(50);
-                }
+                Assert.True(stepped.Wait(4000));
                 Assert.Equal("Yard", Shown(space[1]));
                 Assert.InRange(watch.ElapsedMilliseconds, 700, 2500);
                 Assert.Null(space[0].Content);

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.Tests.ClientAlarms;
@@ -35,8 +36,12 @@ namespace Ixdalin.Tests.OperatorClient
 
         public static bool AlarmDisplay = true;
 
+        /// <summary>Whether the user's group interrupts the screen saver at an alarm.</summary>
+        public static bool InterruptScreenSaver;
+
         public static Vms.Shared.UserService.IUserPermissions Permissions => Tests.DeviceControl.Answering.Of<Vms.Shared.UserService.IUserPermissions>(
-            new Dictionary<string, Func<object[], object>> { ["get_AlarmDisplay"] = a => AlarmDisplay, ["get_AlarmProcessing"] = a => true, ["get_MonitorSetupId"] = a => MonitorSetupId });
+            new Dictionary<string, Func<object[], object>> { ["get_AlarmDisplay"] = a => AlarmDisplay, ["get_AlarmProcessing"] = a => true, ["get_MonitorSetupId"] = a => MonitorSetupId,
+                ["get_InterruptScreenSaver"] = a => InterruptScreenSaver });
 
         public static readonly Guid ServerId = Guid.NewGuid();
 
@@ -63,13 +68,19 @@ namespace Ixdalin.Tests.OperatorClient
             return logOn;
         }
 
-        /// <summary>243's wiring pushed as the application does after a log-on, with these objects (and any others given) as the log-on's.</summary>
-        public static void Push<TApplication>(string otherLogOnObjects = "")
+        /// <summary>
+        /// 243's wiring pushed as the application does after a log-on, with these objects (and any others given) as the
+        /// log-on's; the alarm configuration is the answer below, or Authentication.xml's (086) on the log-on's user permissions.
+        /// </summary>
+        public static void Push<TApplication>(string otherLogOnObjects = "", bool wiredAlarmConfiguration = false)
         {
-            string logOn = LogOn($"<object id='GuiApplication' type='{Type<TApplication>()}'/>" +
-                $"<object id='AlarmConfigurationProvider' type='{Type<LogOnObjects>()}' factory-method='AlarmConfiguration'/>{otherLogOnObjects}");
             var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
             var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
+            string alarmConfiguration = wiredAlarmConfiguration
+                ? XDocument.Load(section.ObjectDefinitions("Authentication", Condition.Allways).Single(f => f.EndsWith("Authentication.xml"))).Root.Elements()
+                    .Single(e => (string)e.Attribute("id") == "AlarmConfigurationProvider").ToString()
+                : $"<object id='AlarmConfigurationProvider' type='{Type<LogOnObjects>()}' factory-method='AlarmConfiguration'/>";
+            string logOn = LogOn($"<object id='GuiApplication' type='{Type<TApplication>()}'/>{alarmConfiguration}{otherLogOnObjects}");
             var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
             provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
             provider.PushContext(new[] { logOn });

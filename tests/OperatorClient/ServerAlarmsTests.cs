@@ -214,15 +214,15 @@ namespace Ixdalin.Tests.OperatorClient
     /// <summary>
     /// P1's alarms in the operator client as 243's wiring makes it after a log-on: 086's connector subscribes to the main
     /// server's alarm pull client and hands the alarms to the client alarm service; "AlarmStateController" changes their
-    /// states through "ServerAlarmStateController". The main server's alarm clients (314) reach P1's alarm service over
-    /// the hop.
+    /// states through "ServerAlarmStateController"; 047's screen saver break ends the screen saver (stubs/user32) where the
+    /// user's group says so. The main server's alarm clients (314) reach P1's alarm service over the hop.
     /// </summary>
     public class ServerAlarmsTests : IClassFixture<P1AlarmsDomain>, IDisposable
     {
         private readonly P1Alarms p1;
         private readonly AlarmPullClient pullClient;
-        private readonly IClientAlarmService alarms;
-        private readonly IAlarmStateController controller;
+        private IClientAlarmService alarms;
+        private IAlarmStateController controller;
 
         public ServerAlarmsTests(P1AlarmsDomain domain)
         {
@@ -230,11 +230,6 @@ namespace Ixdalin.Tests.OperatorClient
             LogOnObjects.AlarmService = (IAlarmService)new AlarmServiceHop(p1).GetTransparentProxy();
             pullClient = new AlarmPullClient(LogOnObjects.Server, LogOnObjects.AlarmClient());
             LogOnObjects.AlarmServers.Add(Tests.DeviceControl.Answering.Of<ICentralServerProxy>(new Dictionary<string, Func<object[], object>> { ["GetClient"] = a => pullClient }));
-            LogOnObjects.Push<TestApplication>();
-            ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
-            alarms = ServiceProvider.GetObject<IClientAlarmService>("AlarmService");
-            controller = ServiceProvider.GetObject<IAlarmStateController>("AlarmStateController");
-            ((TestApplication)ServiceProvider.GetObject<IApplication>("GuiApplication")).Start();
         }
 
         public void Dispose()
@@ -242,6 +237,19 @@ namespace Ixdalin.Tests.OperatorClient
             pullClient.Dispose();
             LogOnObjects.AlarmServers.Clear();
             LogOnObjects.AlarmService = LogOnObjects.Recording;
+            LogOnObjects.InterruptScreenSaver = false;
+        }
+
+        /// <summary>The log-on of a user whose group does or does not interrupt the screen saver, then the application's start.</summary>
+        private void LogOn(bool interruptScreenSaver = false)
+        {
+            LogOnObjects.InterruptScreenSaver = interruptScreenSaver;
+            LogOnObjects.Push<TestApplication>(wiredAlarmConfiguration: true);
+            ServiceProvider.GetObject<object>("ServerAlarmPullConnector");
+            alarms = ServiceProvider.GetObject<IClientAlarmService>("AlarmService");
+            controller = ServiceProvider.GetObject<IAlarmStateController>("AlarmStateController");
+            ServiceProvider.GetObject<object>("AlarmBreakController");
+            ((TestApplication)ServiceProvider.GetObject<IApplication>("GuiApplication")).Start();
         }
 
         private IAlarmItem Raise()
@@ -266,6 +274,7 @@ namespace Ixdalin.Tests.OperatorClient
         [Fact]
         public void AnAlarmOfP1ArrivesInTheClientsAlarmServiceAndItsAcceptAndClearShowOnBothSides()
         {
+            LogOn();
             IAlarmItem alarm = Raise();
             Assert.Equal(new object[] { "Motion at the gate", AlarmState.New }, new object[] { alarm.Descriptor.Title, alarm.State });
             Assert.True(Vms.Client.OpClient.Alarms.AlarmTools.AlarmValidator.CanAcceptSelected(alarm, controller));
@@ -283,10 +292,44 @@ namespace Ixdalin.Tests.OperatorClient
         [Fact]
         public void ClearingAnAlarmNotAcceptedComesBackWithP1sRefusal()
         {
+            LogOn();
             IAlarmItem alarm = Raise();
 
             Assert.Equal(ChangeStateResult.NotOwned, Change(alarm, AlarmState.Cleared));
             Assert.Equal(new[] { "Active", "New" }, new[] { p1.State(alarm.Id.ObjectId), alarms.GetAlarm(alarm.Id)?.State.ToString() });
+        }
+
+        /// <summary>
+        /// A new alarm ends the running screen saver of the user32 stand-in where the user's group interrupts the screen
+        /// saver; where it does not, the screen saver keeps running.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ANewAlarmEndsTheScreenSaverOnlyWhereTheUsersGroupInterruptsIt(bool interruptScreenSaver)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "user32-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Environment.SetEnvironmentVariable("USER32_STANDIN_DIR", dir);
+            try
+            {
+                LogOn(interruptScreenSaver);
+                File.WriteAllText(Path.Combine(dir, "screensaver"), "running=1\nsecure=1\n");
+                // Handed the alarm after the break, which the application's start subscribed first.
+                bool handed = false;
+                alarms.Alarm += a => handed = true;
+
+                Raise();
+                AlarmListWiringTests.Pump(() => handed);
+
+                Assert.True(handed);
+                Assert.Equal(interruptScreenSaver ? "running=0" : "running=1", File.ReadAllLines(Path.Combine(dir, "screensaver"))[0]);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("USER32_STANDIN_DIR", null);
+                Directory.Delete(dir, true);
+            }
         }
     }
 }
