@@ -16,14 +16,14 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <param name="failoverDevice">The failover device.</param>
         public FailoverRecorderWrapper(IRecorder recorder, INetworkDevice failoverDevice)
         {
-            // Only the address comes from the failover device. ID, instance id, credentials and
-            // type are copied from the recorder once, here, so later changes to either object do
-            // not show. A null argument fails here with a NullReferenceException.
+            // The address and credentials come from the failover device; ID, instance id and
+            // type come from the recorder. All are copied once, here, so later changes to either
+            // object do not show. A null argument fails here with a NullReferenceException.
             OperatingRecorder = recorder;
             NetworkAddress = failoverDevice.NetworkAddress;
             InstanceId = recorder.InstanceId;
             ID = recorder.ID;
-            Credentials = recorder.Credentials;
+            Credentials = failoverDevice.Credentials;
             Type = recorder.Type;
         }
 
