@@ -92,7 +92,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
                     }
                 }
                 // Null here means "not a camera type this service handles", which GetRecorder
-                // would hit as a null reference on FirstOrDefault.
+                // treats as no recorder.
                 if (recorders.Count == 0)
                 {
                     return null;
@@ -157,7 +157,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
         /// </summary>
         public IRecorder GetRecorder(ICamera camera)
         {
-            return this.GetRecorders(camera).FirstOrDefault();
+            return (this.GetRecorders(camera) ?? Enumerable.Empty<IRecorder>()).FirstOrDefault();
         }
 
         private static IRecorder CreateRecorder(ICamera camera)
@@ -248,14 +248,14 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
                     rec = GetRecorder(camera);
                     break;
                 case BvipPlaybackMode.SecondaryRecorder:
-                    rec = this.GetRecorders(camera).OfType<SecondaryVrmDataObject>().FirstOrDefault();
+                    rec = (this.GetRecorders(camera) ?? Enumerable.Empty<IRecorder>()).OfType<SecondaryVrmDataObject>().FirstOrDefault();
                     break;
                 case BvipPlaybackMode.Failover:
                     IRecorder recFile = GetRecorder(camera);
                     rec = recFile != null ? recFile.GetFailover() : null;
                     break;
                 case BvipPlaybackMode.Failover2:
-                    IRecorder recFailover = this.GetRecorders(camera).OfType<SecondaryVrmDataObject>().FirstOrDefault();
+                    IRecorder recFailover = (this.GetRecorders(camera) ?? Enumerable.Empty<IRecorder>()).OfType<SecondaryVrmDataObject>().FirstOrDefault();
                     rec = recFailover != null ? recFailover.GetFailover() : null;
                     break;
                 default:
