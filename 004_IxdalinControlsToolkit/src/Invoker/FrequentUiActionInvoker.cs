@@ -49,10 +49,16 @@ namespace Ixdalin.Controls.Toolkit.Invoker
             actionPending = true;
             context.Post(delegate
                              {
-                                 action();
-                                 // This reset is skipped if the action throws, and then no later
-                                 // trigger will ever post again.
-                                 actionPending = false;
+                                 try
+                                 {
+                                     action();
+                                 }
+                                 finally
+                                 {
+                                     // This reset also runs if the action throws, so later
+                                     // triggers can post again.
+                                     actionPending = false;
+                                 }
                              }, null);
         }
     }
