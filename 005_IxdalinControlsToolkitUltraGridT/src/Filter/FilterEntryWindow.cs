@@ -48,7 +48,7 @@ namespace Ixdalin.Controls.Toolkit.UltraGridTools.Filter
             }
 
             var graphics = e.Graphics;
-            var clipRectangle = e.ClipRectangle;
+            var clipRectangle = this.ClientRectangle;
             var pageWidth = 20;
 
             // The notch height is the combo box's top offset minus its bottom margin. With the
