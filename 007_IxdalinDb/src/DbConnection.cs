@@ -225,10 +225,10 @@ namespace Ixdalin.Db
                 {
                     s = reader.ReadLine();
                     // A null line means end of input and flushes the last batch; any trimmed line
-                    // starting with GO, case-insensitive, ends a batch, including lines such as
-                    // "GOTO" or "GO 5".
+                    // that is GO, case-insensitive, alone or followed by whitespace or a comment,
+                    // ends a batch, including lines such as "GO 5".
                     if (s == null
-                        || s.Trim().ToUpper().StartsWith("GO")) // command separator
+                        || IsBatchSeparator(s)) // command separator
                     {
                         if (sb.Length > 0) // only execute something
                         {
@@ -512,6 +512,13 @@ namespace Ixdalin.Db
             SqlCommand command = connection.CreateCommand();
             command.CommandTimeout = DefaultCommandTimeoutSeconds;
             return command;
+        }
+
+        private static bool IsBatchSeparator(string line)
+        {
+            string t = line.Trim().ToUpper();
+            return t == "GO"
+                || (t.StartsWith("GO") && (char.IsWhiteSpace(t[2]) || t.Substring(2).StartsWith("--")));
         }
         private static readonly ILog logger = LogManager.GetLogger(typeof(DbConnection));
     }
