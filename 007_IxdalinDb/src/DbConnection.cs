@@ -235,7 +235,7 @@ namespace Ixdalin.Db
                             // Each batch is passed through string.Format, so literal braces in the
                             // script must be doubled ({{ and }}) or formatting throws a
                             // FormatException that is not caught here.
-                            sql = string.Format(sb.ToString(), args);
+                            sql = string.Format(System.Globalization.CultureInfo.InvariantCulture, sb.ToString(), args);
                             Command.CommandText = sql;
                             Trace.Verbose("Sql", Command.CommandText);
                             Command.ExecuteNonQuery();

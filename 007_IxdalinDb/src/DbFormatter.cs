@@ -54,9 +54,12 @@ namespace Ixdalin.Db
                 return;
             }
 
-            // Anything else uses StringBuilder's default formatting, which follows the current
-            // culture, e.g. a double may be written with a comma.
-            sb.Append(o);
+            // Formattable values are written with the invariant culture, e.g. a double always uses
+            // a period; anything else uses StringBuilder's default formatting.
+            if (o is IFormattable f)
+                sb.Append(f.ToString(null, System.Globalization.CultureInfo.InvariantCulture));
+            else
+                sb.Append(o);
         }
 
         public static string ToSql(string s)
