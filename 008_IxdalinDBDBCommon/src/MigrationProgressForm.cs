@@ -81,7 +81,7 @@ namespace Ixdalin.DB.DBCommon
                     // cancelled.
                     if (worker.CancellationPending == true)
                     {
-                        // Once set, the completed handler reports UserExit whatever e.Result
+                        // While set, the completed handler reports UserExit whatever e.Result
                         // holds, because it checks Cancelled first.
                         e.Cancel = true;                        
                         this.dbSchema.CancelLogbookMigrate();
@@ -135,6 +135,7 @@ namespace Ixdalin.DB.DBCommon
                     }
                     catch
                     {
+                        e.Cancel = false;
                         e.Result = MigrationResult.Error;
                         return;
                     }
@@ -149,6 +150,7 @@ namespace Ixdalin.DB.DBCommon
             {
                 // Failures in the start or state calls end here, so e.Error stays null and the
                 // result is Error.
+                e.Cancel = false;
                 e.Result = MigrationResult.Error;
             }
 
