@@ -281,7 +281,7 @@ namespace Ixdalin.HostApplication.Api
 
 				this.allowedTypes.AddRange(allowedTypes.Except(this.allowedTypes));
 			}
-			this.throwException = false;
+			this.throwException = throwException;
 		}
 
 		/// <remarks>At serializing the data it usually is binded to the wrong type because the serializer
