@@ -659,8 +659,8 @@ public class UltraIxdalinForm : IxdalinForm
       // we don't do anything in the designer
       if (DesignMode == false)
       {
-        // only create single container if requested and more than one control was added to the form
-        reparentControls |= this.Controls.Count > 1;
+        // only create single container if requested or the form does not hold exactly one control
+        reparentControls |= this.Controls.Count != 1;
 
         // we have to use System.Windows.Forms.ContainerControl here because most of UltraForm's layouting eigenheiten get in the way
         container = reparentControls ? new ContainerControl() : Controls[0];
@@ -678,7 +678,11 @@ public class UltraIxdalinForm : IxdalinForm
         }
         // add buttons to the form
         AddButtonsToForm();
-        ApplyAppearance(GuiHost.GuiHost.Application.Appearance);
+        Api.Appearance appearance = GuiHost.GuiHost.Application?.Appearance;
+        if (appearance != null)
+        {
+          ApplyAppearance(appearance);
+        }
         ResumeLayout();
       }
     }
