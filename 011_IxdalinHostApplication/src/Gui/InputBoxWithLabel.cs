@@ -35,9 +35,10 @@ namespace Ixdalin.HostApplication.Gui
         public DialogResult Show(IWin32Window owner, string title, string label, Image image, string defaultInputText, bool allowBlank)
         {
             form.Title = title;
-            // A null default is shown as empty text.
-            form.InputText = defaultInputText ?? string.Empty;
             form.AllowBlank = allowBlank;
+            // A null default is shown as empty text.
+            form.InputText = (defaultInputText ?? string.Empty) + " ";
+            form.InputText = defaultInputText ?? string.Empty;
             form.Label = label;
             form.Image = image;
 
