@@ -243,6 +243,7 @@ namespace Ixdalin.HostApplication.Gui
             // The filter is registered for the whole application thread, so it sees key-down
             // messages for any window on that thread.
             Application.AddMessageFilter(this);
+            FormClosed += (s, args) => Application.RemoveMessageFilter(this);
         }
 
         private void NetworkAddressForm_Activated(object sender, EventArgs e)
