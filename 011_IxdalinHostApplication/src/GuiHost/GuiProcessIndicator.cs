@@ -237,6 +237,7 @@ resources.ApplyResources(this.progressLabel, "progressLabel");
         {
             // Show() raises OnLoad on the first show only, and OnLoad resets the bar. Later Start
             // calls just show the window again.
+            closeDisabled = true;
             Show();
         }
 
@@ -376,9 +377,9 @@ resources.ApplyResources(this.progressLabel, "progressLabel");
                 return;
             }
 
-            // The flag must be cleared before Close(), or the Closing handler cancels the close.
+            // The flag is cleared so the window may close again; Hide() keeps it usable for a later Start.
             closeDisabled = false;
-            Close();
+            Hide();
         }
 
         private void CustomizeAppearance(Appearance appearance)
