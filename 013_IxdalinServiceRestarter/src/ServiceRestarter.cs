@@ -41,6 +41,7 @@ namespace Ixdalin.ServiceRestarter
             catch (Exception e)
             {
                 logger.ErrorFormat("Error on restart: {0}.", e);
+                restarterHelper.DoExit(ServiceRestarterErrorCodes.ShutdownImpossible);
             }
         }
 
