@@ -17,12 +17,31 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         private ArrayList m_aEventSinkHelpers;
         
         /// <summary>
-        /// C# does not allow calling Finalize directly, so it is reached through reflection.
-        /// GC.SuppressFinalize afterwards stops the collector from running it a second time.
+        /// Unadvises every attached sink helper and releases the shared connection point.
+        /// GC.SuppressFinalize afterwards follows the usual dispose pattern.
         /// </summary>
         public void Dispose()
         {
-            typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+            Monitor.Enter(this);
+            try
+            {
+                if (this.m_ConnectionPoint != null)
+                {
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int index = 0; index < count; index++)
+                    {
+                        _IArchiveWriterEvents_SinkHelper helper = (_IArchiveWriterEvents_SinkHelper)this.m_aEventSinkHelpers[index];
+                        this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
             GC.SuppressFinalize(this);
         }
 

@@ -132,9 +132,31 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 		}
 
 		
+		/// <summary>
+		/// Unadvises every attached sink and releases the connection point.
+		/// </summary>
 		public void Dispose()
 		{
-			typeof(object).GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, null);
+			global::System.Threading.Monitor.Enter(this);
+			try
+			{
+				if (m_ConnectionPoint != null)
+				{
+					int count = m_aEventSinkHelpers.Count;
+					for (int index = 0; index < count; index++)
+					{
+						_IOpenLiveStreamEvents_SinkHelper sinkHelper = (_IOpenLiveStreamEvents_SinkHelper)m_aEventSinkHelpers[index];
+						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+					}
+					Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
+			finally
+			{
+				global::System.Threading.Monitor.Exit(this);
+			}
 			global::System.GC.SuppressFinalize(this);
 		}
 	}
