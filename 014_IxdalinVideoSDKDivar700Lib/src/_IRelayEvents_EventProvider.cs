@@ -16,12 +16,29 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         private ArrayList m_aEventSinkHelpers;
         
         /// <summary>
-        /// Reflection is used because C# does not allow calling Finalize directly. SuppressFinalize
-        /// prevents the collector from running it again.
+        /// Unadvises every remaining sink and releases the connection point. SuppressFinalize
+        /// keeps the collector from finalizing the object.
         /// </summary>
         public void Dispose()
         {
-            typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+            Monitor.Enter(this);
+            try
+            {
+                if (this.m_ConnectionPoint != null)
+                {
+                    foreach (_IRelayEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                    {
+                        this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
             GC.SuppressFinalize(this);
         }
 
