@@ -520,6 +520,34 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 		}
 
 		
+		~_ISearchSessionEvents_EventProvider()
+		{
+			global::System.Threading.Monitor.Enter(this);
+			try
+			{
+				if (m_ConnectionPoint != null)
+				{
+					int count = m_aEventSinkHelpers.Count;
+					for (int index = 0; index < count; index++)
+					{
+						_ISearchSessionEvents_SinkHelper sinkHelper = (_ISearchSessionEvents_SinkHelper)m_aEventSinkHelpers[index];
+						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+					}
+					Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
+			catch (Exception)
+			{
+			}
+			finally
+			{
+				global::System.Threading.Monitor.Exit(this);
+			}
+		}
+
+		
 		public void Dispose()
 		{
 			typeof(object).GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, null);
