@@ -16,12 +16,33 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         private ArrayList m_aEventSinkHelpers;
         
         /// <summary>
-        /// C# cannot call Finalize directly, so reflection does. SuppressFinalize avoids a second
-        /// run by the collector.
+        /// Unadvises every attached sink and releases the connection point. SuppressFinalize avoids
+        /// a second run by the collector.
         /// </summary>
         public void Dispose()
         {
-            typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+            Monitor.Enter(this);
+            try
+            {
+                if (this.m_ConnectionPoint != null)
+                {
+                    if (this.m_aEventSinkHelpers != null)
+                    {
+                        for (int index = 0; index < this.m_aEventSinkHelpers.Count; index++)
+                        {
+                            _IVideoInputStateEvents_SinkHelper helper = (_IVideoInputStateEvents_SinkHelper)this.m_aEventSinkHelpers[index];
+                            this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                        }
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
             GC.SuppressFinalize(this);
         }
 
