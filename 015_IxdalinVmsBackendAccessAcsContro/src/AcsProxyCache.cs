@@ -47,7 +47,7 @@ namespace Ixdalin.Vms.Backend.Access.AcsControlProxy.Imp
       }
 
       // The connect runs outside the lock, so two concurrent callers for the same uncached server
-      // may both connect. The later one replaces the earlier one in the cache below.
+      // may both connect. The later one is disposed below and the cached proxy is returned instead.
       if (proxy == null)
       {
         string acsServerAddress = null;
@@ -75,16 +75,18 @@ namespace Ixdalin.Vms.Backend.Access.AcsControlProxy.Imp
               ISubsystemProxy oldProxy;
               if (this.connections.TryGetValue(acsServerId, out oldProxy))
               {
-                // The handler is detached before disposing, so the old proxy's state change cannot
-                // remove the new entry under the same id.
-                oldProxy.ConnectionStateChangeEvent -= this.AcsProxyConnectionStateChanged;
-                oldProxy.Dispose();
+                // Another caller cached a proxy for this id meanwhile. The cached proxy may be in use,
+                // so it is kept and returned, and the newly connected one is disposed.
+                proxy.Dispose();
+                proxy = oldProxy;
               }
-
-              this.connections[acsServerId] = proxy;
-              // The handler is attached after the entry is stored, so a disconnect event always
-              // finds the entry to remove.
-              proxy.ConnectionStateChangeEvent += this.AcsProxyConnectionStateChanged;
+              else
+              {
+                this.connections[acsServerId] = proxy;
+                // The handler is attached after the entry is stored, so a disconnect event always
+                // finds the entry to remove.
+                proxy.ConnectionStateChangeEvent += this.AcsProxyConnectionStateChanged;
+              }
             }
           }
           else
