@@ -38,7 +38,7 @@ namespace Ixdalin.Vms.Backend.Access.AcsControlProxy.Imp
         if (!this.tasksForData.TryGetValue(id, out originalTask))
         {
           // The result is added to the cache inside the continuation, before callers see it. A
-          // faulted retrieval rethrows through mainTask.Result, so nothing is cached and awaiting
+          // faulted retrieval rethrows through mainTask's awaiter, so nothing is cached and awaiting
           // callers get the fault.
           originalTask = retrieveMethod(id).ContinueWith(this.AddResultToDataProc, id);
           this.tasksForData.Add(id, originalTask);
@@ -60,7 +60,7 @@ namespace Ixdalin.Vms.Backend.Access.AcsControlProxy.Imp
     private TData AddResultToDataProc(Task<TData> mainTask, object idAsObj)
     {
       var id = (TId)idAsObj;
-      var result = mainTask.Result;
+      var result = mainTask.GetAwaiter().GetResult();
 
       lock (this.dataSynchronizer)
       {
