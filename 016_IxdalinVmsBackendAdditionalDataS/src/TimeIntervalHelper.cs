@@ -63,7 +63,7 @@ namespace Ixdalin.Vms.Backend.AdditionalData.SearchAdapter
                 return y.StartTimeUtc.Value <= x.EndTimeUtc.Value;
             }
 
-            if (!y.StartTimeUtc.HasValue)
+            if (!x.EndTimeUtc.HasValue || !y.StartTimeUtc.HasValue)
             {
                 return true;
             }
