@@ -36,6 +36,11 @@ namespace Ixdalin.Vms.Backend.AdditionalData.SearchAdapter
         /// </summary>
         private readonly HashSet<Guid> failedCameras = new HashSet<Guid>();
 
+        /// <summary>
+        /// Tasks that failed, each counted once. Accessed under failedCameras.
+        /// </summary>
+        private readonly HashSet<VsdkRecordingSearchTask> failedTasks = new HashSet<VsdkRecordingSearchTask>();
+
         // --------------------------------------------------------------
         // Public:
         // --------------------------------------------------------------
@@ -62,6 +67,7 @@ namespace Ixdalin.Vms.Backend.AdditionalData.SearchAdapter
             lock (failedCameras)
             {
                 failedCameras.Clear();
+                failedTasks.Clear();
             }
 
             Guid result;
@@ -231,6 +237,11 @@ namespace Ixdalin.Vms.Backend.AdditionalData.SearchAdapter
                 {
                     failedCameras.Add(searchTask.CameraId);
                 }
+
+                if (searchTask.EncounteredErrors)
+                {
+                    failedTasks.Add(searchTask);
+                }
             }
 
 
@@ -259,19 +270,20 @@ namespace Ixdalin.Vms.Backend.AdditionalData.SearchAdapter
                 else
                 {
                     int failedCameraCount = 0;
+                    int failedTaskCount = 0;
                     lock (failedCameras)
                     {
                         failedCameraCount = failedCameras.Count;
+                        failedTaskCount = failedTasks.Count;
                         if (failedCameras.Count > 0)
                         {
                             CurrentSearchJob.AddSearchFailures(failedCameras.ToArray());
                         }
                     }
 
-                    // Error only when every finished task failed. This compares cameras with
-                    // tasks, so with several recorders per camera a fully failed search can still
-                    // come out as Completed.
-                    SetSearchJobState((failedCameraCount == numberOfFinishedTasks) ? SearchState.Error : SearchState.Completed);
+                    // Error only when every finished task failed. This compares failed tasks with
+                    // finished tasks.
+                    SetSearchJobState((failedTaskCount == numberOfFinishedTasks) ? SearchState.Error : SearchState.Completed);
                 }
             }
         }
@@ -315,6 +327,8 @@ namespace Ixdalin.Vms.Backend.AdditionalData.SearchAdapter
                 {
                     failedCameras.Add(cameraId);
                 }
+
+                failedTasks.Add(searchTask);
             }
             SetTaskFinished((VsdkRecordingSearchTask)sender, false);
         }

@@ -21,9 +21,10 @@ namespace Ixdalin.Tests.AdditionalDataSearch
     {
         /// <summary>
         /// Records one additional-data item on a stand-in recorder, starts the search adapter from P1's wiring
-        /// (RecordingSearchWebService) and searches the camera's recording through its WCF service.
+        /// (RecordingSearchWebService) and searches the camera's recording through its WCF service, on the given
+        /// recorder connections (by default the stand-in recorder's).
         /// </summary>
-        public string Run(string address)
+        public string Run(string address, string[] recorderUris = null)
         {
             var recorder = StandInDevices.Add(new Ixdalin.VideoSDK.Device.DeviceInfo { IPAddress = "127.0.0.1", Name = "VRM" });
             recorder.MediaDatabase.Tracks.Add(new Track { TrackID = 1, Name = "Camera 1", SourceURL = "rcpp://127.0.0.2", SourceID = 1 });
@@ -50,7 +51,7 @@ namespace Ixdalin.Tests.AdditionalDataSearch
                         new RecordingInfo
                         {
                             Camera = Guid.NewGuid(), CameraNetworkAddress = "127.0.0.2", CameraNumber = 1,
-                            RecorderConnectionUri = new[] { "rcpp://127.0.0.1" },
+                            RecorderConnectionUri = recorderUris ?? new[] { "rcpp://127.0.0.1" },
                             TimeIntervalsUtc = new[] { new SearchInterval { StartTimeUtc = DateTime.UtcNow.AddHours(-1), EndTimeUtc = DateTime.UtcNow } },
                         },
                     },
@@ -96,6 +97,32 @@ namespace Ixdalin.Tests.AdditionalDataSearch
                 var run = (RecordingSearchRun)domain.CreateInstanceAndUnwrap(typeof(RecordingSearchRun).Assembly.FullName, typeof(RecordingSearchRun).FullName);
 
                 Assert.Equal("Completed Plate:Data1=AB-123", run.Run(Address));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(config);
+            }
+        }
+
+        [Fact]
+        public void ASearchWhoseCameraCannotBeReachedOnAnyOfItsRecordersEndsInError()
+        {
+            const string Address = "net.tcp://127.0.0.1:31453/AdditionalDataRecordingSearchService";
+            string config = Path.Combine(Path.GetTempPath(), "h24-search-" + Guid.NewGuid().ToString("N") + ".config");
+            File.WriteAllText(config, "<configuration><system.serviceModel><bindings><netTcpBinding><binding name=\"Local\"><security mode=\"None\" /></binding></netTcpBinding></bindings><behaviors><serviceBehaviors><behavior name=\"Local\" /></serviceBehaviors></behaviors><services>"
+                + "<service name=\"Ixdalin.Vms.Backend.AdditionalData.SearchAdapter.RecordingSearchService\" behaviorConfiguration=\"Local\"><endpoint address=\"" + Address
+                + "\" binding=\"netTcpBinding\" bindingConfiguration=\"Local\" contract=\"Ixdalin.Vms.Backend.Shared.AdapterWebInterface.IAdditionalDataRecordingSearchService\" />"
+                + "</service></services></system.serviceModel></configuration>");
+            var setup = AppDomain.CurrentDomain.SetupInformation;
+            setup.ConfigurationFile = config;
+            var domain = AppDomain.CreateDomain("P1-AdditionalDataSearch", null, setup);
+            try
+            {
+                var run = (RecordingSearchRun)domain.CreateInstanceAndUnwrap(typeof(RecordingSearchRun).Assembly.FullName, typeof(RecordingSearchRun).FullName);
+
+                // Two recorders of one camera, neither of them answering: both search tasks fail.
+                Assert.Equal("Error ", run.Run(Address, new[] { "rcpp://127.0.0.3", "rcpp://127.0.0.4" }));
             }
             finally
             {
