@@ -238,6 +238,13 @@ namespace Ixdalin.Vms.Backend.AdditionalData.SearchAdapter
                         this.recorderIpAddress ?? "<null>", this.cameraNetworkAddress ?? "<null>", this.cameraNumber);
                 }
 
+                DeviceProxy previousProxy = this.deviceProxy;
+                this.deviceProxy = null;
+                if (previousProxy != null)
+                {
+                    previousProxy.Disconnect();
+                }
+
                 this.deviceConnector = new DeviceConnectorClass();
                 this.deviceProxy = this.deviceConnector.Connect(this.recorderConnectionUri, string.Empty);
 
@@ -250,6 +257,10 @@ namespace Ixdalin.Vms.Backend.AdditionalData.SearchAdapter
 
                 Logger.WarnFormat("Establishing a VSDK connection to recorder with ip '{0}' failed (connection state = '{1}')",
                     this.recorderIpAddress ?? "<null>", this.deviceProxy.ConnectionState);
+
+                DeviceProxy failedProxy = this.deviceProxy;
+                this.deviceProxy = null;
+                failedProxy.Disconnect();
             }
             catch (Exception ex)
             {
