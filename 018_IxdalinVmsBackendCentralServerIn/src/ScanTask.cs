@@ -92,8 +92,13 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
                 // points are skipped.
                 FillKeypadPoints(panelAreaPoints, requestPanelCapacitiesResponse.NumberOfKeypads);
 
-                // On cancellation inside a Fill method, control still reaches here and the later
-                // line marks the scan Completed over Cancelled with partial lists.
+                // On cancellation inside a Fill method, the scan stops here, so partial lists are
+                // not stored and the Cancelled state is kept.
+                if (ScanWasCanceled())
+                {
+                    return;
+                }
+
                 ScanTaskInfo.ScanResult.Areas = panelAreas;
                 ScanTaskInfo.ScanResult.Points = panelAreaPoints;
                 ScanTaskInfo.ScanResult.Outputs = panelOutputs;
@@ -292,7 +297,13 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
                         StoreOutputToCollection(panelOutputs, outputItem.Output, outputItem.Name);
                     }
 
-                    firstOutputNumber = requestOutputFormat2Response.Items.Max(o => o.Output);
+                    var highestOutput = requestOutputFormat2Response.Items.Max(o => o.Output);
+                    if (highestOutput <= firstOutputNumber)
+                    {
+                        break;
+                    }
+
+                    firstOutputNumber = highestOutput;
                 }
                 else
                 {
