@@ -123,8 +123,8 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.AlarmService.Cache
             {
                 totalCount = alarmDescriptors.Count;
                 // The to index is exclusive. Example: from 10, to 20 returns up to 10 items. The
-                // query is lazy and is enumerated after the lock is released.
-                return alarmDescriptors.Skip(from).Take(to - from);
+                // page is copied while the lock is held.
+                return alarmDescriptors.Skip(from).Take(to - from).ToList();
             }
         }
 
