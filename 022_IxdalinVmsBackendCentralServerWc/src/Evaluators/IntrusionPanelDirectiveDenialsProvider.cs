@@ -38,7 +38,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
         {
             var permissions = new List<bool>(base.Permissions(entity, userGroup));
             // Uses the first UserGroupDirectiveObject among the group's directive objects.
-            // Operation flags are added only when one exists.
+            // Without one, every operation flag is added as not permitted.
             var userGroupPermissions = userGroup.DirectiveObjects.FirstOrDefault(dirObj => dirObj is UserGroupDirectiveObject) as UserGroupDirectiveObject;
             if (userGroupPermissions != null)
             {
@@ -48,6 +48,10 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                 {
                     permissions.Add(GetPermission(directive, userGroupPermissions));
                 }
+            }
+            else
+            {
+                permissions.AddRange(additionalDirectives.Select(directive => false));
             }
 
             return permissions.ToArray();
