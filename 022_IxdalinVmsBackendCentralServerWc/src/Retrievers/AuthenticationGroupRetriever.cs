@@ -140,11 +140,10 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
                 return;
             }
 
-            // The dictionaries are assigned before the broker is read. If the read throws, the
-            // cache stays non-null and partly filled until Invalidate is called, and a later call
-            // will not retry.
-            id2DataContract = new Dictionary<Guid, AuthenticationGroup>();
-            id2DataObject = new Dictionary<Guid, UserGroupBaseDataObject>();
+            // The dictionaries are built locally and assigned only after the broker read completes,
+            // so if the read throws the cache stays unfilled and a later call retries.
+            var contractMap = new Dictionary<Guid, AuthenticationGroup>();
+            var dataObjectMap = new Dictionary<Guid, UserGroupBaseDataObject>();
 
             using (broker.Transaction.Begin())
             {
@@ -163,10 +162,13 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
 
                     // Dictionary.Add throws if the broker returns the same DataObjectId twice, so
                     // ids are expected to be unique.
-                    id2DataContract.Add(group.DataObjectId, authGrp);
-                    id2DataObject.Add(group.DataObjectId, group);
+                    contractMap.Add(group.DataObjectId, authGrp);
+                    dataObjectMap.Add(group.DataObjectId, group);
                 }
             }
+
+            id2DataObject = dataObjectMap;
+            id2DataContract = contractMap;
         }
 
         #region Client directives creation
