@@ -86,10 +86,10 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             var ipAddress = device.NetworkAddress;
             var maxCountStreams = device.NumberOfLines;
 
-            // Keyed by input number; a channel with no proxy camera gets key 0, but cam.ID is then
-            // read on null and throws, which skips the whole gateway. Two channels with the same
-            // input number make ToDictionary throw as well.
+            // Keyed by input number; a channel with no proxy camera is left out of the mapping.
+            // Two channels with the same input number make ToDictionary throw.
             var vsgCameraMapping = device.StreamingGatewayChannels.Select(c => (ICamera)c.ProxyCamera)
+                                                                  .Where(cam => cam != null)
                                                                   .ToDictionary(cam => cam != null ? cam.InputNumber : 0,
                                                                                 cam => cam.ID);
             
