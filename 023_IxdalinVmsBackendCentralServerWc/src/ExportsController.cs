@@ -63,8 +63,9 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
                     exportSetting.AuthContext);
             }
 
-            if (PermissionsValidator.GetPermittedCameraIds(permittedCameraIds, exportSetting.AuthContext,
-                    Directive.ReportAccess).ToArray().Length == 0)
+            permittedCameraIds = PermissionsValidator.GetPermittedCameraIds(permittedCameraIds, exportSetting.AuthContext,
+                    Directive.ReportAccess).ToArray();
+            if (permittedCameraIds.Length == 0)
             {
                 throw ExceptionsProvider.GetAuthorizationException(
                     $"User ('{userName}') has no permission. Export is denied for all cameras.", exportSetting.AuthContext);
@@ -80,7 +81,9 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
 
             try
             {
-                return archiveExporter.ExportRecordings(ConvertExportSettingToExportParameters(exportSetting), null, null);
+                var exportParameters = ConvertExportSettingToExportParameters(exportSetting);
+                exportParameters.CamerasAndRanges = CreateExportCameraAndRanges(permittedCameraIds, exportSetting.StartUtc, exportSetting.EndUtc);
+                return archiveExporter.ExportRecordings(exportParameters, null, null);
             }
             catch (ArgumentException ae)
             {
