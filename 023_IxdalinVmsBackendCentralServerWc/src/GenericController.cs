@@ -51,6 +51,11 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
                 throw ExceptionsProvider.GetInvalidArgumentException("cameraEntityId", $"Specified camera entity ID ('{cameraEntityId}') does not exist or is not a camera entity.");
             }
 
+            if (!PermissionsValidator.ValidateEntityPermission(cameraEntityId, (int)EntityType.Camera, authContext, Directive.Owner))
+            {
+                throw ExceptionsProvider.GetEntityAccessException("Device does not exist or caller lacks device permissions", authContext);
+            }
+
             var externalData = new System.Collections.Generic.Dictionary<string, object>();
             for (var i = 0; i < dataStrings.Length; i++)
             {

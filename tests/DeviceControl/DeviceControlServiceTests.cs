@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -13,6 +14,9 @@ using ObjectRepository;
 using ObjectRepository.Packages.Devices;
 using Xunit;
 using AuthorizationFault = Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.AuthorizationFault;
+using Entity = Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.Entity;
+using EntityType = Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess.EntityType;
+using IDevice = Ixdalin.Vms.Shared.Infrastructure.Services.IDevice;
 using Export = Ixdalin.Vms.Shared.Export;
 
 namespace Ixdalin.Tests.DeviceControl
@@ -59,6 +63,18 @@ namespace Ixdalin.Tests.DeviceControl
                 listener.Stop();
                 return port;
             }
+        }
+
+        /// <summary>
+        /// A camera device taking the data events sent to it.
+        /// </summary>
+        private class DataCamera : IDevice, IExternalDataEvent
+        {
+            public readonly List<string> Received = new List<string>();
+            public Guid Id { get; } = Guid.NewGuid();
+            public string Name => "Camera";
+            public string QualifiedTypeName => GetType().FullName;
+            public void SendExternalDataEvent(string applicationId, DateTime dateTimeUtc, Dictionary<string, object> externalData) => Received.AddRange(externalData.Select(d => d.Key + "=" + d.Value));
         }
 
         private IDeviceControlService Service()
@@ -132,6 +148,43 @@ namespace Ixdalin.Tests.DeviceControl
 
             setting.CameraIds = new[] { Guid.NewGuid() };
             Assert.Throws<FaultException<InvalidArgumentFault>>(() => service.EstimateExportSize(setting));
+        }
+
+        [Fact]
+        public void DataIsSentOnlyToACameraTheUserGroupSees()
+        {
+            DataCamera seen = new DataCamera(), unseen = new DataCamera();
+            devices.All.AddRange(new IDevice[] { seen, unseen });
+            session.Entities = new[] { new Entity { Id = seen.Id, EntityType = (int)EntityType.Camera } };
+            IDeviceControlService service = Service();
+
+            service.SendCameraData(seen.Id, "Lpr", DateTime.UtcNow, new[] { "B-XY 123" }, null);
+            Assert.Throws<FaultException<EntityAccessFault>>(() => service.SendCameraData(unseen.Id, "Lpr", DateTime.UtcNow, new[] { "B-XY 123" }, null));
+
+            Assert.Equal(new[] { "Data1=B-XY 123" }, seen.Received);
+            Assert.Empty(unseen.Received);
+        }
+
+        [Fact]
+        public void AnExportTakesOnlyTheRequestedCamerasTheUserGroupSees()
+        {
+            session.Directives[0].ExportVideo = true;
+            var unseen = new DeviceDataObject();
+            session.Entities = new[] { new Entity { Id = camera.Id, EntityType = (int)EntityType.Camera } };
+            var exported = new List<Export.ExportParameters>();
+            var broker = Answering.Of<IObjectBroker>(new Dictionary<string, Func<object[], object>>
+            {
+                ["GetObjectById"] = a => new[] { camera, unseen }.FirstOrDefault(c => c.Id == (Guid)a[0])
+            });
+            new Host(session, broker, devices, Answering.Of<Export.IArchiveExporter>(new Dictionary<string, Func<object[], object>>
+            {
+                ["ExportRecordings"] = a => { exported.Add((Export.ExportParameters)a[0]); return Guid.NewGuid(); }
+            }));
+            var start = new DateTime(2026, 1, 1, 8, 0, 0, DateTimeKind.Utc);
+
+            new DeviceControlServiceImpl().CameraExport(new ExportSetting { CameraIds = new[] { camera.Id, unseen.Id }, StartUtc = start, EndUtc = start.AddMinutes(2) });
+
+            Assert.Equal(new[] { camera.Id }, exported.Single().CamerasAndRanges.Select(c => c.Camera.Id));
         }
     }
 }
