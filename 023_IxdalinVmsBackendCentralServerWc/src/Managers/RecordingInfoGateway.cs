@@ -668,6 +668,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
         private IEnumerable<ServerSdkRecordingInfo> ReadRecordingsInfo(SearchCriteria searchCriteria)
         {
             var result = new List<ServerSdkRecordingInfo>();
+            SqlCeDataReader reader = null;
             using (var cmd = new SqlCeCommand(SelectStmts[0], DatabaseConnection))
             {
                 try
@@ -719,7 +720,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
                         cmd.Parameters["@UserName"].Value = searchCriteria.UserName;
                     }
 
-                    var reader = cmd.ExecuteReader();
+                    reader = cmd.ExecuteReader();
                     while (reader.Read())
                     {
                         // Stops reading once the batch limit from GetDataFromDb is reached. A
@@ -757,6 +758,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
 
                         string ids = string.Join(",", listIds.ToArray());
                         cmd.CommandText = string.Format(SelectStmts[3], ids);
+                        reader.Dispose();
                         reader = cmd.ExecuteReader();
                         while (reader.Read())
                         {
@@ -795,6 +797,13 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
                 {
                     Logger.ErrorFormat("Get recording information failed: {0} ", ex);
                     throw;
+                }
+                finally
+                {
+                    if (reader != null)
+                    {
+                        reader.Dispose();
+                    }
                 }
             }
 
