@@ -57,7 +57,7 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter.Rest
             {
                 // The client IP becomes the identity name and every authenticated caller gets the
                 // Camera role.
-                var claimsIdentity = new ClaimsIdentity(AuthenticationType, ipAddress, CameraRole);
+                var claimsIdentity = new ClaimsIdentity(new[] { new Claim(ClaimTypes.Name, ipAddress), new Claim(ClaimTypes.Role, CameraRole) }, AuthenticationType);
                 Request.User = new ClaimsPrincipal(claimsIdentity);
                 return new AuthenticationTicket(claimsIdentity, new AuthenticationProperties());
             }
