@@ -14,7 +14,7 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
 {
     /// <summary>
     /// A new instance is created for every call, so all per-call state lives in the host's static
-    /// managers; the mutable fields here are not shared between calls.
+    /// managers; apart from the static polling settings, the mutable fields here are not shared between calls.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class TattileAdapterService : IDeviceProxyProvider
@@ -32,7 +32,7 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
         private readonly object syncObject = new object();
 
         // Settings.
-        private EventPollingParams eventPollingParameters =
+        private static volatile EventPollingParams eventPollingParameters =
             new EventPollingParams { MinWaitTimeInMs = 0, MaxWaitTimeInMs = 1000, EventLimitToReturn = 0, MaxEventsToBufferPerDevice = 10 };
 
         // Result of the current event polling operation.
