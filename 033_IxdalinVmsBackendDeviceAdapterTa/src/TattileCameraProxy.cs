@@ -36,6 +36,7 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
         private readonly IVrcClient vrcClient;
         private readonly SystemThreadingTimer connectionCheckTimer;
         private CancellationTokenSource ctsStop;
+        private readonly object checkLock = new object();
         private AdapterWebInterface.ConnectionStateValue connectionState;
 
         private bool disposed;
@@ -85,64 +86,67 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
         /// </summary>
         private void OnConnectionCheck(object state)
         {
-            try
+            lock (checkLock)
             {
-                // ctsStop is always assigned in Connect before the timer is first armed. After
-                // Disconnect cancels it, a pending check returns here without re-arming, so the
-                // loop ends.
-                if (ctsStop.IsCancellationRequested)
+                try
                 {
-                    return;
-                }
-
-                // Only probe with Nop when both the client and our own state agree we are
-                // connected. If Nop throws, the catch marks the link Disconnected and the next
-                // check reopens and logs in again.
-                if (vrcClient.IsConnected
-                    && ConnectionState == AdapterWebInterface.ConnectionStateValue.Connected)
-                {
-                    vrcClient.Nop();
-                    ConnectionState = AdapterWebInterface.ConnectionStateValue.Connected;
-                }
-                else if (vrcClient.Open())
-                {
-                    var loginResult = vrcClient.Login(Username, Password);
-                    if (loginResult == LoginResultEnum.Unauthorized)
+                    // ctsStop is always assigned in Connect before the timer is first armed. After
+                    // Disconnect cancels it, a pending check returns here without re-arming, so the
+                    // loop ends.
+                    if (ctsStop.IsCancellationRequested)
                     {
-                        ConnectionState = AdapterWebInterface.ConnectionStateValue.InvalidCredentials;
-                        DeviceProxyInfo.Result = AdapterWebInterface.CreateDeviceProxyResult.NotAuthorized;
-                        // Retry sooner, with the credentials delay, and return early so the code
-                        // below does not overwrite NotAuthorized with NotSuccessfull.
-                        connectionCheckTimer.Change(UnauthorizedAccessRetryDelay, Timeout.Infinite);
                         return;
                     }
-                    ConnectionState = AdapterWebInterface.ConnectionStateValue.Connected;
+
+                    // Only probe with Nop when both the client and our own state agree we are
+                    // connected. If Nop throws, the catch marks the link Disconnected and the next
+                    // check reopens and logs in again.
+                    if (vrcClient.IsConnected
+                        && ConnectionState == AdapterWebInterface.ConnectionStateValue.Connected)
+                    {
+                        vrcClient.Nop();
+                        ConnectionState = AdapterWebInterface.ConnectionStateValue.Connected;
+                    }
+                    else if (vrcClient.Open())
+                    {
+                        var loginResult = vrcClient.Login(Username, Password);
+                        if (loginResult == LoginResultEnum.Unauthorized)
+                        {
+                            ConnectionState = AdapterWebInterface.ConnectionStateValue.InvalidCredentials;
+                            DeviceProxyInfo.Result = AdapterWebInterface.CreateDeviceProxyResult.NotAuthorized;
+                            // Retry sooner, with the credentials delay, and return early so the code
+                            // below does not overwrite NotAuthorized with NotSuccessfull.
+                            connectionCheckTimer.Change(UnauthorizedAccessRetryDelay, Timeout.Infinite);
+                            return;
+                        }
+                        ConnectionState = AdapterWebInterface.ConnectionStateValue.Connected;
+                    }
+                    else
+                    {
+                        ConnectionState = AdapterWebInterface.ConnectionStateValue.Disconnected;
+                    }
                 }
-                else
+                catch (Exception ex) when (!ExceptionHandler.IsCritical(ex))
                 {
+                    // AccumulateTrace is keyed by connection string with a one-minute window. The
+                    // error is written only when it returns false, and the accumulated count is
+                    // appended to the message.
+                    if (!TraceAccumulator.AccumulateTrace(ConnectionString, TimeSpan.FromMinutes(1), out var occuredTimes))
+                    {
+                        var memTraceInfo = occuredTimes > 0 ? $" (occured {occuredTimes} times since last trace)" : string.Empty;
+                        Logger.ErrorFormat("Failed during periodic connection check for camera '{0}''{1}'.", ConnectionString, memTraceInfo);
+                    }
+
                     ConnectionState = AdapterWebInterface.ConnectionStateValue.Disconnected;
                 }
-            }
-            catch (Exception ex) when (!ExceptionHandler.IsCritical(ex))
-            {
-                // AccumulateTrace is keyed by connection string with a one-minute window. The
-                // error is written only when it returns false, and the accumulated count is
-                // appended to the message.
-                if (!TraceAccumulator.AccumulateTrace(ConnectionString, TimeSpan.FromMinutes(1), out var occuredTimes))
-                {
-                    var memTraceInfo = occuredTimes > 0 ? $" (occured {occuredTimes} times since last trace)" : string.Empty;
-                    Logger.ErrorFormat("Failed during periodic connection check for camera '{0}''{1}'.", ConnectionString, memTraceInfo);
-                }
 
-                ConnectionState = AdapterWebInterface.ConnectionStateValue.Disconnected;
+                // Every path that reaches here, including the catch, recomputes Result from the state.
+                // Only the unauthorized path above skips it.
+                DeviceProxyInfo.Result = ConnectionState == AdapterWebInterface.ConnectionStateValue.Connected ?
+                    AdapterWebInterface.CreateDeviceProxyResult.Successfull : AdapterWebInterface.CreateDeviceProxyResult.NotSuccessfull;
+                
+                connectionCheckTimer.Change(ConnectionCheckDelay, Timeout.Infinite);
             }
-
-            // Every path that reaches here, including the catch, recomputes Result from the state.
-            // Only the unauthorized path above skips it.
-            DeviceProxyInfo.Result = ConnectionState == AdapterWebInterface.ConnectionStateValue.Connected ?
-                AdapterWebInterface.CreateDeviceProxyResult.Successfull : AdapterWebInterface.CreateDeviceProxyResult.NotSuccessfull;
-            
-            connectionCheckTimer.Change(ConnectionCheckDelay, Timeout.Infinite);
         }
 
         public delegate void ConnectionStateChangedHandler(object sender, ProxyConnectionStateEventArgs state);
@@ -243,24 +247,27 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
 
         public void Disconnect()
         {
-            try
+            lock (checkLock)
             {
-                // Cancel first so that a check firing after this point exits instead of reopening
-                // the link.
-                ctsStop?.Cancel();
-                // Stops the timer. The state changes only if the client was still connected.
-                connectionCheckTimer.Change(-1, Timeout.Infinite);
-
-                if (vrcClient.IsConnected)
+                try
                 {
-                    vrcClient.Close();
-                    ConnectionState = AdapterWebInterface.ConnectionStateValue.Disconnected;
-                    DeviceProxyInfo.Result = AdapterWebInterface.CreateDeviceProxyResult.NotSuccessfull;
+                    // Cancel first so that a check firing after this point exits instead of reopening
+                    // the link.
+                    ctsStop?.Cancel();
+                    // Stops the timer. The state changes only if the client was still connected.
+                    connectionCheckTimer.Change(-1, Timeout.Infinite);
+
+                    if (vrcClient.IsConnected)
+                    {
+                        vrcClient.Close();
+                        ConnectionState = AdapterWebInterface.ConnectionStateValue.Disconnected;
+                        DeviceProxyInfo.Result = AdapterWebInterface.CreateDeviceProxyResult.NotSuccessfull;
+                    }
                 }
-            }
-            catch (Exception ex) when (!ExceptionHandler.IsCritical(ex))
-            {
-                Logger.ErrorFormat("Failed during disconnection process from camera '{0}'", ConnectionString);
+                catch (Exception ex) when (!ExceptionHandler.IsCritical(ex))
+                {
+                    Logger.ErrorFormat("Failed during disconnection process from camera '{0}'", ConnectionString);
+                }
             }
         }
 
