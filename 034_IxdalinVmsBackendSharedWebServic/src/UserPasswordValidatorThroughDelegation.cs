@@ -96,12 +96,15 @@ namespace Ixdalin.Vms.Backend.Shared.WebServiceFramework
 
                     if (authenticationResult == AuthenticationResult.Success)
                     {
+                        // Stays UnknownFail if reading the session info throws.
+                        authenticationResult = AuthenticationResult.UnknownFail;
                         var authenticatedSessionInfo = serviceClient.GetAuthenticatedSessionInfo();
                         firstUserGroupId = authenticatedSessionInfo.FirstUserGroupId;
                         permissionGroupId = authenticatedSessionInfo.PermissionGroupId;
                         userProfileId = authenticatedSessionInfo.UserProfileId;
                         isLdapUser = authenticatedSessionInfo.IsLdapUser;
                         isAdminUser = authenticatedSessionInfo.IsAdminUser;
+                        authenticationResult = AuthenticationResult.Success;
 
                         // The channel is closed only on success; on failure it is left to the
                         // factory's disposal.
