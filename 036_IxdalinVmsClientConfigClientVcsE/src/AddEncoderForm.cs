@@ -223,6 +223,8 @@ namespace Ixdalin.Vms.Client.ConfigClient.VcsEncoder
                 this.NetworkAddress = this.networkTextBox.Text;
                 this.EncoderType = ((ComboBoxItem)this.encoderComboBox.SelectedItem).DeviceDescriptor;
                 this.DisplayName = this.encoderComboBox.SelectedItem.ToString();
+                this.Capabilities = null;
+                this.SoftwareVersion = null;
             }
 
             // SoftwareVersion is copied only when Capabilities is set.
