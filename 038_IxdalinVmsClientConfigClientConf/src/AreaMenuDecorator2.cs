@@ -31,9 +31,9 @@ namespace Ixdalin.Vms.Client.ConfigClient.ConfigPermissions.Imp
             this.defaultArea = defaultArea;
             menuProvider2 = menuProvider;
             this.permissionsService = permissionsService;
-            // With a fixed default area, the provider always yields NONE, so only the default area
+            // With a fixed default area, the provider always yields the default area, so only the default area
             // decides restrictions.
-            areaProvider = (object _) => AreasEnum.NONE;
+            areaProvider = (object _) => defaultArea;
         }
 
         public AreaMenuDecorator2(RestrictedAreaProvider areaProvider, MenuProvider2 menuProvider, IPermissionsService permissionsService)
