@@ -63,10 +63,8 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.RepositoryAdapter.Creators
 			   }
 
 			   // The cast fails if the factory returns another type. A null result from an unknown
-			   // codec reaches UpdateAuthenticationState as null.
-			   var vcsEncoder = (VcsEncoderDeviceDataObject) ValueTransfer.UpdateCredentials(
-				   ValueTransfer.UpdateAuthenticationState(
-					   CreateBvipEncoderDataObject(
+			   // codec is returned as null.
+			   var bvipEncoder = CreateBvipEncoderDataObject(
 						   device.NetworkAddress,
 						   device.DisplayName,
 						   device.DeviceType.Id,
@@ -75,7 +73,14 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.RepositoryAdapter.Creators
 						   device.ExtraData.Get<String>(DeviceProperty.UrlPath),
 						   capabilities,
 						   device.ExtraData.Get<int>(DeviceProperty.NumVideoInputs)
-						   ), device),
+						   );
+			   if (bvipEncoder == null)
+			   {
+				   return null;
+			   }
+
+			   var vcsEncoder = (VcsEncoderDeviceDataObject) ValueTransfer.UpdateCredentials(
+				   ValueTransfer.UpdateAuthenticationState(bvipEncoder, device),
 				   device);
 
 			   if (vcsEncoder.CanAuthenticate == AuthenticationState.PasswordPending)
