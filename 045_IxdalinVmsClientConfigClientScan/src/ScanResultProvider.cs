@@ -181,7 +181,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan
                         variantId = generalCapabilities.VariantId;
                     }
                 }
-                var scannedDevice = new ScannedDeviceData(deviceData, categorizedDeviceFilter.Category, GetDeviceTypeString(deviceData, variantId), additionalData);
+                var scannedDevice = new ScannedDeviceData(deviceData, categorizedDeviceFilter?.Category ?? deviceCategory, GetDeviceTypeString(deviceData, variantId), additionalData);
                 deviceBuffer.Add(scannedDevice);
             }
 
