@@ -205,8 +205,16 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.Simulation
                AddToTarget (chunkOfDevices.ToArray());
                chunkOfDevices.Clear();
 
-               if (abort.WaitOne (bulkInterval))
+               try
                {
+                  if (abort.WaitOne (bulkInterval))
+                  {
+                     return;
+                  }
+               }
+               catch (ObjectDisposedException)
+               {
+                  // Disposed before the wait began: treat as aborted.
                   return;
                }
             }
