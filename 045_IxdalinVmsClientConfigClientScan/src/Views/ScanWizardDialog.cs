@@ -256,8 +256,8 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.Views
         private void OnCancelButtonClick(object sender, EventArgs e)
         {
             // Cancel is disabled at once so repeated clicks cannot raise a second cancel while the
-            // first is handled. If the view model keeps the dialog open, the button stays
-            // disabled.
+            // first is handled. If the view model keeps the dialog open, the button is enabled
+            // again.
             cancelButton.Enabled = false;
             var args = new FinishWizardEventArgs(this, true, DialogResult.Cancel);
             viewModel.InvokeCancel(args);
@@ -265,6 +265,10 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.Views
             {
                 this.DialogResult = args.DialogResult;
                 Close();
+            }
+            else
+            {
+                cancelButton.Enabled = true;
             }
         }
         
