@@ -213,8 +213,8 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmAudio
         }
 
         /// <summary>
-        /// Stops only when the removed alarm is the one playing. Other pending alarms are not
-        /// started until the next refresh.
+        /// Stops only when the removed alarm is the one playing, then refreshes so another pending
+        /// alarm can start.
         /// </summary>
         private void AlarmRemoved(IAlarmItem alarm)
         {
@@ -226,6 +226,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmAudio
             {
                 cmdExecutor.Enqueue(new AudioStopCmd(audioPlayer));
                 currentlyPlaying = null;
+                RefreshAudio();
             }
         }
 
