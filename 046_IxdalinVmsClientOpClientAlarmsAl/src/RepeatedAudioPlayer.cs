@@ -26,6 +26,8 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmAudio
 
         private string currentAudioPath;
 
+        private volatile bool stopped;
+
         #endregion
 
         #region Constructors
@@ -58,6 +60,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmAudio
             try
             {
                 mutex.WaitOne();
+                stopped = false;
                 PlayAudio();
             }
             finally
@@ -73,13 +76,22 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmAudio
         public override void Stop()
         {
             StopTimer();
-            if (CurrentAudio == null)
+            try
             {
-                return;
+                mutex.WaitOne();
+                stopped = true;
+                if (CurrentAudio == null)
+                {
+                    return;
+                }
+                // CurrentAudio is kept after stopping, so Resume can read its Duration and the timer
+                // can replay it.
+                CurrentAudio.Stop();
             }
-            // CurrentAudio is kept after stopping, so Resume can read its Duration and the timer
-            // can replay it.
-            CurrentAudio.Stop();
+            finally
+            {
+                mutex.ReleaseMutex();
+            }
         }
 
         public override void Resume()
@@ -88,6 +100,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmAudio
             {
                 return;
             }
+            stopped = false;
             StartTimer(CurrentAudio.Duration);
         }
 
@@ -112,6 +125,10 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmAudio
             try
             {
                 mutex.WaitOne();
+                if (stopped)
+                {
+                    return;
+                }
                 PlayAudio();
             }
             finally
