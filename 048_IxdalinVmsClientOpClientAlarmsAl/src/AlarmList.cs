@@ -749,7 +749,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl
         public void Stop()
         {
             blinkingProvider.Dispose();
-            alarmBlinker.Dispose();
+            alarmBlinker?.Dispose();
             shuttingDown = true;
         }
 
