@@ -223,7 +223,10 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl
                     var alarmItem = alarmService.GetAlarm(entry.AlarmId);
 
                     // GetAlarm may return null if the alarm left the service in between.
-                    UpdateAlarm(alarmItem);
+                    if (alarmItem != null)
+                    {
+                        UpdateAlarm(alarmItem);
+                    }
                 }
             }
         }
