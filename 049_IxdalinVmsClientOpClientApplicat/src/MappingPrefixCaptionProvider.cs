@@ -42,7 +42,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
                     return string.Empty; // no prefix in local mode
                 }
 
-                return string.Format(server.ServerDisplayName);
+                return string.Format("{0}", server.ServerDisplayName);
             }
 
             return string.Empty;
