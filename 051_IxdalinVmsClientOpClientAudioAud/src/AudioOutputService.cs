@@ -35,6 +35,8 @@ namespace Ixdalin.Vms.Client.OpClient.Audio.AudioIntercom
 
 		private IDeviceComponent audioOutput;
 
+		private int connectionRequest;
+
 		public event EventHandler SelectedOutputChanged;
 
 		public IDeviceComponent SelectedAudioOutput => audioOutput;
@@ -121,6 +123,7 @@ namespace Ixdalin.Vms.Client.OpClient.Audio.AudioIntercom
 		/// </summary>
 		private void UpdateAudioOutput()
 		{
+			connectionRequest++;
 			ResetProxy();
 			ResetOutput();
 			ISpeaker speaker = GetSpeaker(CameoService.SelectedCameo);
@@ -150,7 +153,8 @@ namespace Ixdalin.Vms.Client.OpClient.Audio.AudioIntercom
 		private void ConnectToSpeaker(ISpeaker speaker)
 		{
 			logger.DebugFormat("Trying to connect speaker for selected cameo");
-			ConnectionFeedback connectionFeedback = new ConnectionFeedback(ConnectionSucceeded, ConnectionFailed);
+			int request = connectionRequest;
+			ConnectionFeedback connectionFeedback = new ConnectionFeedback((s, a) => { if (request == connectionRequest) ConnectionSucceeded(s, a); }, ConnectionFailed);
 			deviceProxyConnector.GetConnected(connectionDataFactory.Create(speaker), connectionFeedback);
 		}
 
