@@ -155,6 +155,7 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSequences.Controller
             {
                 return;
             }
+            sequence = CameoSequenceService.CutSequenceIfExceeds(sequence, op);
             StartSequencing(sequence, op);
         }
 
