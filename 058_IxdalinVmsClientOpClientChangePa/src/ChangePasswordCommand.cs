@@ -122,7 +122,7 @@ namespace Ixdalin.Vms.Client.OpClient.ChangePassword
                 // The first directive that targets the user's group decides whether password
                 // change is permitted.
                 UserGroupDirectiveObject directiveObject = (UserGroupDirectiveObject)objectBroker[typeof(UserGroupDirectiveObject)].Filter("Target", usergroupObject).GetFirst();
-                return directiveObject.ChangePassword;
+                return directiveObject != null && directiveObject.ChangePassword;
             }
         }
 
