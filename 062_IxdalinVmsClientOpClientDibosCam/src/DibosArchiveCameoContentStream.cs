@@ -288,6 +288,7 @@ namespace Ixdalin.Vms.Client.OpClient.Dibos.CameoContent
             // Check Valitity of the Event
             if (descriptor == null) return;
             if (desc.NetworkAddress != descriptor.NetworkAddress) return;
+            if (Availability == DibosStreamAvailability.Disposed) return;
             // A repeated NotAvailable is dropped so listeners are not told twice.
             if (Availability == DibosStreamAvailability.NotAvailable) return;
 
@@ -300,6 +301,8 @@ namespace Ixdalin.Vms.Client.OpClient.Dibos.CameoContent
             // Access Members
             lock (SyncRoot)
             {
+                if (Availability == DibosStreamAvailability.Disposed) return;
+
                 // Update State
                 Availability = DibosStreamAvailability.NotAvailable;
 

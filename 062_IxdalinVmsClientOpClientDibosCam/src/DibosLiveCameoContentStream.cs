@@ -239,6 +239,10 @@ namespace Ixdalin.Vms.Client.OpClient.Dibos.CameoContent
 
             lock (SyncRoot)
             {
+                if (Availability == DibosStreamAvailability.Disposed)
+                {
+                    return;
+                }
                 Availability = DibosStreamAvailability.NotAvailable;
                 if (liveItem != null)
                 {
