@@ -178,6 +178,7 @@ namespace Ixdalin.Vms.Client.OpClient.Dibos.Dibos80.Audio
       /// </summary>
       public override void DisableAudioAsynchronously()
       {
+         audioCtrl = null;
          DisableAudio();
       }
    } // class DibosLiveAudioControl() 
