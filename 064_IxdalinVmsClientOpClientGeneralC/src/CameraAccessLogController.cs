@@ -29,8 +29,10 @@ namespace Ixdalin.Vms.Client.OpClient.GeneralController
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void ApplicationFormsAdded(object? sender, EventArgs e)
         {
-            // Runs on every FormsAdded event without unsubscribing, so each further event adds
-            // another handler and each camera change is then logged once more.
+            // Runs on every FormsAdded event; the handlers are removed first so that each
+            // camera change is logged only once.
+            CameoService.CameoContentChanged -= CameoServiceCameoContentChanged;
+            CameoService.CameoViewableChanged -= CameoServiceCameoViewableChanged;
             CameoService.CameoContentChanged += CameoServiceCameoContentChanged;
             CameoService.CameoViewableChanged += CameoServiceCameoViewableChanged;
         }

@@ -29,8 +29,8 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.Controllers
         private ContentDisplayDragDropController(IGuiApplication application, ICameoContentFactory cameoContentFactory, IObjectDiscoveryService objectDiscoveryService, IControlMgr controlMgr,
             ICameoDisplayableProxyFactory cameoDisplayableProxyFactory)
         {
-            // Displays exist only after forms are added, so handlers are attached then. If this
-            // event fires more than once, displays already hooked receive duplicate handlers.
+            // Displays exist only after forms are added, so handlers are attached then; they are
+            // removed first, so a display already hooked gets them only once.
             application.FormsAdded += Application_FormsAdded;
             
             this.application = application;
@@ -45,6 +45,8 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.Controllers
             var containers = controlMgr.FindControlsByType(typeof (ContentDisplay));
             foreach (var control in containers)
             {
+                control.DragDrop -= OnDragDrop;
+                control.DragOver -= OnDragOver;
                 control.DragDrop += OnDragDrop;
                 control.DragOver += OnDragOver;
             }

@@ -31,6 +31,7 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.Controllers
             {
                 return;
             }
+            selectedMapcameoContentService.SelectedMapCameoContentChanged -= Instance_SelectedMapCameoContentChanged;
             selectedMapcameoContentService.SelectedMapCameoContentChanged += Instance_SelectedMapCameoContentChanged;
         }
 
