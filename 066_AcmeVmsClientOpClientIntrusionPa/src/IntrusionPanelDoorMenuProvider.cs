@@ -52,7 +52,7 @@ namespace Ixdalin.Vms.Client.OpClient.IntrusionPanelController
             // for an unrecorded door, yields no menu.
             if (currentDoorState == IntrusionPanelDoorStateValue.LockedAndSecured)
             {
-                AddMenuItem(menu, Resources.Resources.DoorSecure, () => panelController.DoorSecure(door), secureAndUnsecureAllowed, isSendCommandToIntrusionPanelMethodSupported);
+                AddMenuItem(menu, Resources.Resources.DoorUnsecure, () => panelController.DoorUnsecure(door), secureAndUnsecureAllowed, isSendCommandToIntrusionPanelMethodSupported);
                 AddMenuItem(menu, Resources.Resources.DoorUnlock, () => panelController.DoorUnlock(door), unlockDoorAllowed, isSendCommandToIntrusionPanelMethodSupported);
                 AddMenuItem(menu, Resources.Resources.DoorCycle, () => panelController.DoorCycle(door), cycleDoorAllowed, isSendCommandToIntrusionPanelMethodSupported);
             }
@@ -70,7 +70,7 @@ namespace Ixdalin.Vms.Client.OpClient.IntrusionPanelController
             }
             else if (currentDoorState == IntrusionPanelDoorStateValue.LockedAndUnsecured)
             {
-                AddMenuItem(menu, Resources.Resources.DoorUnsecure, () => panelController.DoorUnsecure(door), secureAndUnsecureAllowed, isSendCommandToIntrusionPanelMethodSupported);
+                AddMenuItem(menu, Resources.Resources.DoorSecure, () => panelController.DoorSecure(door), secureAndUnsecureAllowed, isSendCommandToIntrusionPanelMethodSupported);
                 
                 AddMenuItem(menu, Resources.Resources.DoorUnlock, () => panelController.DoorUnlock(door), unlockDoorAllowed, false);
 
