@@ -78,6 +78,9 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
 
         public void Stop()
         {
+            if (keyboard == null)
+                return;
+
             keyboard.Dispose();
             keyboard = null;
         }
