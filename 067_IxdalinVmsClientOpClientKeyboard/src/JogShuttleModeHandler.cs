@@ -87,8 +87,11 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
             // Repeated zeros at rest are not sent, so only the first return to rest pauses
             // playback. This keeps speeds set by IncSpeed or DecSpeed from being overwritten.
             if (!(speed == 0 && lastSpeed == 0))
+            {
+                var controller = jogShuttleController;
                 GuiHost.BeginInvoke(
-                    () => jogShuttleController.Speed = speed);
+                    () => controller.Speed = speed);
+            }
 
             lastSpeed = speed;
             adc.SetPan(pan);
