@@ -109,7 +109,7 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
 
         public bool IsOpen
         {
-            get { return serialPort.IsOpen; }
+            get { return serialPort != null && serialPort.IsOpen; }
         }
 
         public void Dispose()
