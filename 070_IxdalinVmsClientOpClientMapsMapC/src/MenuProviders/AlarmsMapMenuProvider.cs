@@ -97,7 +97,8 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.MenuProviders
         {
             // An alarm belongs to the device when its triggering device id and server id together
             // match deviceId.
-            return alarmService.Alarms.Where(alarm => deviceId == new InstanceId(alarm.Descriptor.TriggeringDeviceId, alarm.Id.ServerId));
+            var id = deviceId;
+            return alarmService.Alarms.Where(alarm => id == new InstanceId(alarm.Descriptor.TriggeringDeviceId, alarm.Id.ServerId));
         }
 
         private IEnumerable<IAlarmItem> AlarmsToAccept()
