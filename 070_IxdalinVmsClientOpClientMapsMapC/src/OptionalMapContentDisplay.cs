@@ -74,7 +74,7 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers
             if (multisiteStatusProvider.IsMultisiteEnabled)
             {
                 // Show map if at least one server is connected
-                State = false;
+                State = centralServerManager.AllServersWithAvailableConfig.ToArray().Any(GetServerVisibility);
                 centralServerManager.AnyServerConnectionStateChanged += OnAnyServerConnectionStateChanged;
                 return;
             }
