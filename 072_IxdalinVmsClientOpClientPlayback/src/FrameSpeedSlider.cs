@@ -18,6 +18,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.PlaybackTools
     private readonly IMediaPlayer mediaPlayer;
     private readonly ExtendedRectangleWDC dragController;
     private readonly System.Timers.Timer timer;
+    private readonly IGuiApplication application;
 
     private const double Min = -100.0;
     private const double Max = 100.0;
@@ -30,6 +31,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.PlaybackTools
     public FrameSpeedSlider(IMediaPlayer mediaPlayer, IGuiApplication application)
     {
       this.mediaPlayer = mediaPlayer;
+      this.application = application;
 
       var xml = new XmlDocument();
       xml.Load(new StringReader(Resources.ScratcherXml));
@@ -120,6 +122,22 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.PlaybackTools
     {
       base.OnWidgetDragMove(widget);
       speed = Convert.ToInt32(dragController.ValueX);
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing)
+      {
+        timer.Stop();
+        timer.Elapsed -= timer_Elapsed;
+        timer.Dispose();
+        if (mediaPlayer != null)
+        {
+          mediaPlayer.PlayerStateChanged -= mediaPlayer_PlayerStateChanged;
+        }
+        application.Appearance.Changed -= Appearance_Changed;
+      }
+      base.Dispose(disposing);
     }
 
     private void Appearance_Changed(HostApplication.Api.Appearance appearance)
