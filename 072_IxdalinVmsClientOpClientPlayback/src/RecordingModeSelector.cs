@@ -53,14 +53,29 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.PlaybackTools
 
             // Any view model property change re-checks the enabled state, which follows whether
             // archives exist.
-            viewModel.PropertyChanged += (sender, args) => UpdateEnabledState();
+            viewModel.PropertyChanged += OnViewModelPropertyChanged;
 
+            UpdateEnabledState();
+        }
+
+        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs args)
+        {
             UpdateEnabledState();
         }
 
         private void OnAppearanceChanged(HostApplication.Api.Appearance appearance)
         {
             appearance.ApplyTo(this);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                GuiHost.Application.Appearance.Changed -= OnAppearanceChanged;
+                viewModel.PropertyChanged -= OnViewModelPropertyChanged;
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnSelectionChanged(EventArgs args)
