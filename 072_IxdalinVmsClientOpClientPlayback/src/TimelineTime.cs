@@ -89,6 +89,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.PlaybackTools
       if (disposing)
       {
         timeZoneService.SelectedTimeZoneChanged -= OnSelectedTimeZoneChanged;
+        HostApplication.GuiHost.GuiHost.Application.Appearance.Changed -= ApplyAppearance;
       }
       base.Dispose(disposing);  
     }
