@@ -17,6 +17,8 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
   {
     private const string ArchiveHeaderWidthKey = "ArchiveHeaderWidth";
     private readonly TimelineViewModel timelineViewModel;
+    private readonly IContextMenuProviderMgr contextMenuProviderMgr;
+    private readonly ITimeZoneService timeZoneService;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="TimelineAdapterPanel" /> class.
@@ -27,6 +29,8 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
     public TimelineAdapterPanel(TimelineViewModel timelineViewModel, IContextMenuProviderMgr contextMenuProviderMgr, ITimeZoneService timeZoneService)
     {
       this.timelineViewModel = timelineViewModel;
+      this.contextMenuProviderMgr = contextMenuProviderMgr;
+      this.timeZoneService = timeZoneService;
       // The WPF timeline starts hidden; visibility is driven by this panel's VisibleChanged so the
       // hosted view tracks the WinForms panel.
       Controls.Add(new StyleableElementHost
@@ -40,11 +44,10 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
       });
       Dock = DockStyle.Fill;
       // Register RMB action.
-      timelineViewModel.RightClick += (sender, args) => { contextMenuProviderMgr.Trigger(this, Control.MousePosition); };
-      // Applies the current time zone now and follows later changes; the handler is never
-      // detached.
+      timelineViewModel.RightClick += OnRightClick;
+      // Applies the current time zone now and follows later changes until the panel is disposed.
       timelineViewModel.ViewTimeZone = timeZoneService.SelectedTimeZone;
-      timeZoneService.SelectedTimeZoneChanged += (sender, args) => { this.timelineViewModel.ViewTimeZone = args.CurrentTimeZone; };
+      timeZoneService.SelectedTimeZoneChanged += OnSelectedTimeZoneChanged;
       VisibleChanged += (sender, args) =>
       {
         // Looks the host up by type because it is not stored in a field; if it is not found,
@@ -55,6 +58,28 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
           stylableElementHost.Child.Visibility = Visible ? Visibility.Visible : Visibility.Hidden;
         }
       };
+    }
+
+    private void OnRightClick(object sender, System.EventArgs args)
+    {
+      contextMenuProviderMgr.Trigger(this, Control.MousePosition);
+    }
+
+    private void OnSelectedTimeZoneChanged(object sender, TimeZoneChangedEventArgs args)
+    {
+      timelineViewModel.ViewTimeZone = args.CurrentTimeZone;
+    }
+
+    /// <inheritdoc />
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing)
+      {
+        timelineViewModel.RightClick -= OnRightClick;
+        timeZoneService.SelectedTimeZoneChanged -= OnSelectedTimeZoneChanged;
+      }
+
+      base.Dispose(disposing);
     }
 
     /// <inheritdoc />
