@@ -240,6 +240,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
 
             this.archives.Clear();
             this.nativeTimelineServiceBridge.RemoveAllPlaybackControls();
+            this.SelectedArchive = null;
         }
         #endregion
 
