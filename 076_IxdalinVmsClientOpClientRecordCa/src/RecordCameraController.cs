@@ -159,17 +159,22 @@ namespace Ixdalin.Vms.Client.OpClient.RecordCameraController
 
         /// <summary>
         /// The pane's own state decides the direction: Stopped starts, Started or Disabled stops,
-        /// and the action targets the selected pane rather than the clicked one.
+        /// and the action targets the clicked pane's camera.
         /// </summary>
         private void OnRecording(ICameo cameo)
         {
+           ICamera camera = cameo.Content?.CameoDisplayable.Extract<ICamera>();
+           if (camera == null)
+           {
+               return;
+           }
            if ((cameo.RecordingTool.State == CameoToolState.Stopped))
            {
-               StartRecordingOfSelectedCameo();
+               StartRecording(camera);
            }
            else
            {
-               StopRecordingOfSelectedCameo();
+               StopRecording(camera);
            }
 
         }
@@ -351,9 +356,8 @@ namespace Ixdalin.Vms.Client.OpClient.RecordCameraController
                 MessageBox.Show(Resources.IDS_NOCAMEO_SELECTED_MESSAGEBOX);
                 return;
             }
-            // Assumes the selected pane has content; an empty selected pane fails here rather than
-            // showing a message.
-            ICamera camera = cameo.Content.CameoDisplayable.Extract<ICamera>();
+            // An empty selected pane is treated like a pane that shows no camera.
+            ICamera camera = cameo.Content?.CameoDisplayable.Extract<ICamera>();
             if (camera == null)
             {
                 MessageBox.Show(Resources.IDS_NOTACAMERA_MESSAGEBOX);
@@ -431,7 +435,7 @@ namespace Ixdalin.Vms.Client.OpClient.RecordCameraController
                 MessageBox.Show(Resources.IDS_NOCAMEO_SELECTED_MESSAGEBOX);
                 return;
             }
-            ICamera camera = cameo.Content.CameoDisplayable.Extract<ICamera>();
+            ICamera camera = cameo.Content?.CameoDisplayable.Extract<ICamera>();
             if (camera == null)
             {
                 MessageBox.Show(Resources.IDS_NOTACAMERA_MESSAGEBOX);

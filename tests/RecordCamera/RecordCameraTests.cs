@@ -12,6 +12,7 @@ using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Displayables;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoContent.Video;
 using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoService;
+using Ixdalin.Vms.Client.OpClient.CameoSystem.CameoSpace;
 using Ixdalin.Vms.Client.OpClient.RecordingService;
 using Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection;
 using Ixdalin.Vms.Frontend.OpClient.Communication;
@@ -93,6 +94,40 @@ namespace Ixdalin.Tests.RecordCamera
             tool.Execute();
             for (int i = 0; i < 100 && recorder.Recording != null; i++) Thread.Sleep(20);
             Assert.Null(recorder.Recording);
+        }
+
+        /// <summary>
+        /// The record button of a pane of the wiring's image panes (056) that is not the selected pane records the camera
+        /// of the pane clicked, not the selected pane's.
+        /// </summary>
+        [Fact]
+        public void ThePaneRecordButtonRecordsTheClickedPanesCameraNotTheSelectedPanes()
+        {
+            string bootstrap = Path.Combine(Path.GetTempPath(), "bootstrap-" + Guid.NewGuid() + ".xml");
+            File.WriteAllText(bootstrap, $"<objects><object id='GuiApplication' type='{typeof(TestGuiApplication).FullName}, Ixdalin.Tests'/>"
+                + $"<object id='UserPermissions' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='UserPermissions'/>"
+                + $"<object id='CentralServerManager' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='CentralServerManager'/></objects>");
+            var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
+            var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
+            var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
+            provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
+            provider.PushContext(new[] { bootstrap });
+            provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
+            File.Delete(bootstrap);
+
+            ServiceProvider.GetObject<IToolFactory>("RecordCameraToolFactory").MakeTool("RecordCameraTool");
+            var recorder = new Recorder();
+            ServiceProvider.GetObject<RecordingDeviceMgr>("RecordingDeviceMgr").Components.Add(recorder);
+            using (var panes = (CameoSpacePanel)ServiceProvider.GetObject<HostApplication.Api.IControlFactory>("CameoSpaceControlFactory").Create(2))
+            {
+                panes.GetCameo(0).Displayable = CameoServiceTests.Camera("Gate");
+                panes.GetCameo(1).Displayable = CameoServiceTests.Camera("Yard");
+                CameoService.SelectedCameo = panes.GetCameo(1);
+
+                panes.GetCameo(0).RecordingTool.OnClick();
+                for (int i = 0; i < 100 && recorder.Recording == null; i++) Thread.Sleep(20);
+                Assert.Equal("Gate", recorder.Recording?.DisplayName);
+            }
         }
     }
 }
