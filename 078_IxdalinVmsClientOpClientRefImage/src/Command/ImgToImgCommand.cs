@@ -82,9 +82,10 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.Command
             // ControllerComplete or the verifier handlers act on an old view.
             ResetControllers();
             imageStateEventsSubscribed = false;
-            // A plain SynchronizationContext runs Send callbacks synchronously on the calling
-            // thread, so verifier results are handled on whatever thread raises them.
-            syncContext = new System.Threading.SynchronizationContext();
+            // The context of the executing (UI) thread is captured so that verifier results are
+            // marshalled back to it; a plain context is used only when none is installed.
+            syncContext = System.Threading.SynchronizationContext.Current
+                          ?? new System.Threading.SynchronizationContext();
 
             var view = CreateView(context);
 
