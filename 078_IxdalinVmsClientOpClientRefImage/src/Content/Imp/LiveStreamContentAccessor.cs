@@ -35,8 +35,7 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.Content.Imp
                 var cameoContent = 
                     cameoContentFactory.CreateCameoContent(cameoDisplayableProxyFactory.CreateCameoDisplayable(device)) as IVideoCameoContent;
 
-                // If the content is not video, no handler is attached and neither success nor
-                // failure is ever raised.
+                // If the content is not video, no handler is attached and failure is raised.
                 if (cameoContent != null)
                 {
                     liveStreamProvider = cameoContent.Stream;
@@ -46,10 +45,17 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.Content.Imp
                     liveStreamProvider.Available += StreamAvailable;
                     liveStreamProvider.NotAvailable += StreamNotAvailable;
                 }
+                else
+                {
+                    InvokeContentAccessFailed(new ErrorEventArgs(ClientData, Resources.LiveStreamAccessFailedMessage,
+                        "Content for reference image is not video content"));
+                }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 UnsubscribeStreamProviderEvents();
+                InvokeContentAccessFailed(new ErrorEventArgs(ClientData, Resources.LiveStreamAccessFailedMessage,
+                    ex.Message));
             }
         }
 
