@@ -178,6 +178,7 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.Content.Imp
                 {
                     // Clone keeps the image usable after the source stream is closed, since GDI+
                     // images need their stream alive.
+                    ms.Position = 0;
                     var img = Image.FromStream(ms).Clone() as Image;
                     ms.Close();
                     ms.Dispose();
