@@ -54,6 +54,11 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.View.Imp
         private readonly SynchronizationContext sc;
 
         /// <summary>
+        /// Flag indicating whether the presenters have already been torn down.
+        /// </summary>
+        private bool presentersTornDown;
+
+        /// <summary>
         /// Format specification string for the window title.
         /// </summary>
         private const string TitleFormatString = "{0} {1}";
@@ -267,9 +272,9 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.View.Imp
                 return;
             }
 
-            // Presenters are torn down on close only once the application status is Stopped. While
-            // it is stopping, GuiApplicationStopping tears them down.
-            if (this.guiApplication.Status == ApplicationStatus.Stopped)
+            // Presenters are torn down on close unless GuiApplicationStopping has already torn
+            // them down.
+            if (!this.presentersTornDown)
             {
                 this.TearDownPresenters();
             }
@@ -292,6 +297,8 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.View.Imp
         /// </summary>
         private void TearDownPresenters()
         {
+            this.presentersTornDown = true;
+
             // Deinitialization is announced before the presenters are torn down, so subscribers
             // still find them intact.
             EventRaiser.RaiseEvent(this.ViewDeinitializating, this, EventArgs.Empty);
