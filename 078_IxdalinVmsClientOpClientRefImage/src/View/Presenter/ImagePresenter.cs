@@ -68,7 +68,7 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.View.Presenter {
     }
 
     protected internal override object GetContent() {
-      if (box == null) {
+      if (box == null || box.Image == null) {
         return null;
       }
       // Returns a copy, so the caller may dispose it without touching the displayed image.
