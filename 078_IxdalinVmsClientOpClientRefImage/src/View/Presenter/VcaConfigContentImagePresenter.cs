@@ -134,7 +134,8 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.View.Presenter
                         this.vcsConfig.BackgroundImage.Dispose();
                     }
                     this.vcsConfig.BackgroundImage = img;
-                    // Disposes the parent's image while the PictureBox still holds it.
+                    // Detaches the parent's image from the PictureBox before disposing it.
+                    picBox.Image = null;
                     pic.Dispose();
                 }
             }
