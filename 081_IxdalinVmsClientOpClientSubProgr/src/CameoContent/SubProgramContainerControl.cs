@@ -179,6 +179,8 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
         /// </summary>
         internal bool TryToEmbedSubProgramMainWindow()
         {
+            this.timer.Stop();
+            this.timer.Tick -= new EventHandler(this.OnTimerTickDoRetryToEmbedSubProgramMainWindow);
             this.countOfAttemptsToEmbedMainWindow = 0;
             this.embeddingOfSubProgramMainWindowFailed = false;
             if (this.subProgramProcessProxy == null)
