@@ -32,6 +32,7 @@ namespace Ixdalin.Vms.Client.Services.AlarmServiceImp
 
         public async Task<ChangeStateResult> TryChangeStateAsync(IAlarmItem alarmToChange, AlarmState requestedState)
         {
+            var registered = false;
             try
             {
                 Logger.DebugFormat("TryChangeState alarm '{0}' with current state {1} to requested state {2}", alarmToChange, alarmToChange.State, requestedState);
@@ -39,8 +40,10 @@ namespace Ixdalin.Vms.Client.Services.AlarmServiceImp
                 // Registered before the server call so the echoed state change arriving through
                 // the alarm pipeline finds this client in charge.
                 HandleInChargeOf(alarmToChange, requestedState);
+                registered = InChargeOf(requestedState);
 
                 var result = await serverChangeService.TryChangeStateAsync(alarmToChange, requestedState);
+                registered = false;
 
                 // Undoes the registration if the server did not report Success, keeping tracker
                 // counts balanced.
@@ -55,6 +58,11 @@ namespace Ixdalin.Vms.Client.Services.AlarmServiceImp
             }
             catch (Exception ex) when (!ex.IsCritical())
             {
+                if (registered)
+                {
+                    alarmTracker.Remove(alarmToChange);
+                }
+
                 Logger.WarnFormat("Exception on TryChangeAlarm for alarm {0}: {1}", alarmToChange, ex);
                 Logger.ErrorFormat("StackTrace:\n{0}\nTargetSite: {1}\nSource: {2}", ex.StackTrace, ex.TargetSite, ex.Source);
 
