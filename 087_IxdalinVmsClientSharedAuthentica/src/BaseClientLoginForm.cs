@@ -410,30 +410,29 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
         }
 
         /// <summary>
-        /// Adds a new entry at insertPosition, dropping the entry there when the list is full, and
-        /// removes an older copy found after positionOfNewItem. Returns false and changes nothing
-        /// for the empty entry.
+        /// Adds a new entry at insertPosition and removes an older copy found after
+        /// positionOfNewItem; without such a copy, the entry at insertPosition is dropped when the
+        /// list is full. Returns false and changes nothing for the empty entry.
         /// </summary>
         protected static bool SetNewIpAddress(EventItemEntry newEntry, IEventGuiList egl, int maxEntires, int insertPosition, int positionOfNewItem)
         {
             if (!EventItemEntry.Empty.Equals(newEntry))
             {
-                // The entry at insertPosition is removed to make room, so the list stays at
-                // maxEntires entries.
-                if (egl.GetEntries().Count >= maxEntires)
-                {
-                    egl.Remove(insertPosition);
-                }
-
-                // The index is looked up after the removal above, so it refers to the list as it
-                // is now. With maxEntires 5 and a full list, insertPosition 0 is removed first,
-                // then a copy found at index 3 is removed too, and the new entry goes in at 0.
+                // The index is looked up before any removal, so it refers to the list as passed
+                // in. With maxEntires 5 and a full list, a copy found at index 3 is removed and
+                // the new entry goes in at 0.
                 int pos = egl.GetEntries().IndexOf(newEntry);
                 // Copies at or before positionOfNewItem are kept, so the same entry can then
                 // appear twice.
                 if (pos > positionOfNewItem)
                 {
                     egl.Remove(pos);
+                }
+                // Without a removed copy, the entry at insertPosition is removed to make room, so
+                // the list stays at maxEntires entries.
+                else if (egl.GetEntries().Count >= maxEntires)
+                {
+                    egl.Remove(insertPosition);
                 }
 
                 egl.Insert(insertPosition, newEntry);

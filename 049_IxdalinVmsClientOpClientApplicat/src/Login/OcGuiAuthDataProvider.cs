@@ -364,20 +364,18 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
             // An empty entry leaves the list untouched and returns false.
             if (!EventItemEntry.Empty.Equals(newEntry))
             {
-                // At the limit, the entry at insertPosition is removed first, so inserting keeps
-                // the count unchanged. For example, 8 entries with limit 8 give 7 after removal
-                // and 8 after insert.
-                if (egl.GetEntries().Count >= maxEntires)
-                {
-                    egl.Remove(insertPosition);
-                }
-
-                // Looked up after the possible removal, so the index matches the current list. A
-                // copy after positionOfNewItem is removed so the entry is listed only once.
+                // A copy after positionOfNewItem is removed so the entry is listed only once.
                 int currentPosition = egl.GetEntries().IndexOf(newEntry);
                 if (currentPosition > positionOfNewItem)
                 {
                     egl.Remove(currentPosition);
+                }
+                // Without a removed copy, at the limit the entry at insertPosition is removed, so
+                // inserting keeps the count unchanged. For example, 8 entries with limit 8 give 7
+                // after removal and 8 after insert.
+                else if (egl.GetEntries().Count >= maxEntires)
+                {
+                    egl.Remove(insertPosition);
                 }
 
                 egl.Insert(insertPosition, newEntry);
