@@ -382,7 +382,11 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
             columnNameList.ColumnNames.AddRange(ConvertToColumnList(e.ServerListData.ColumnNames));
             // The list is saved to the cache together with the server version reported by the
             // checker. This lets the next start compare versions and load the list locally.
-            configurationPersister.SaveData(versionsComparer.ServerVersion, serverList, columnNameList);
+            // A list fetched after re-entering the directory server has no comparer and is not cached.
+            if (versionsComparer != null)
+            {
+                configurationPersister.SaveData(versionsComparer.ServerVersion, serverList, columnNameList);
+            }
 
             FillViewModel(columnNameList.ColumnNames, serverList.Servers);
         }
@@ -563,6 +567,7 @@ namespace Ixdalin.Vms.Client.Shared.Authentication
             if (server != null)
             {
                 ReleaseAndClear();
+                versionsComparer = null;
                 FetchServerListData(server);
             }
         }
