@@ -87,8 +87,8 @@ namespace Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection
         }
 
         /// <summary>
-        /// Searches recursively but skips direct grandchildren: it tests children, then recurses
-        /// into grandchildren, which tests only their children.
+        /// Searches recursively: it tests children and grandchildren, then recurses into
+        /// grandchildren to test their descendants.
         /// </summary>
         private static IEnumerable<XmlNode> SubNodesByName(XmlNode node, string name)
         {
@@ -99,6 +99,9 @@ namespace Ixdalin.Vms.Client.Shared.ClientFoundation.ConfigSection
 
                 foreach (XmlNode i in n.ChildNodes)
                 {
+                    if (i.Name == name)
+                        yield return i;
+
                     foreach (var nn in SubNodesByName(i, name))
                     {
                         yield return nn;
