@@ -1551,7 +1551,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
             foreach (AlarmCameraItem item in gridItem.AlarmSetting.AlarmCameraSettings)
             {
                 // match camera
-                if (item.Camera.Id != camera.Id)
+                if (item.Camera == null || item.Camera.Id != camera.Id)
                 {
                     continue;
                 }
@@ -1667,9 +1667,13 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
         private void btnClearCell_Click(object sender, System.EventArgs e)
         {
             // get current cell
-            UltraGridCell cell = this.gridContext.Cell;
-            // gridContext is stored by BuildGridContextMenu. The toolbar button and the menu item
-            // both act on the cell of the last opened context menu.
+            UltraGridCell cell = (sender == this.menuItemClearValue && this.gridContext != null) ? this.gridContext.Cell : this.ultraGridAlarms.ActiveCell;
+            // gridContext is stored by BuildGridContextMenu. The menu item acts on the cell of the
+            // last opened context menu, and the toolbar button acts on the active cell.
+            if (null == cell)
+            {
+                return;
+            }
             AlarmGridItem item = GetGridItem(cell.Row);
 
             switch (cell.Column.Key)

@@ -103,8 +103,8 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
                 if (alarmSettings.AlarmCameraSettings.Count > 0)
                     foreach (AlarmCameraItem alarmCameraItem in alarmSettings.AlarmCameraSettings)
                         if (alarmCameraItem.Recording || alarmCameraItem.ProtectRecording ||
-                            (!(alarmCameraItem.AuxCommand == null) && alarmCameraItem.Camera.IsDomeCamera) ||
-                            (!(alarmCameraItem.PredefinedPosition == null) && alarmCameraItem.Camera.IsDomeCamera))
+                            (!(alarmCameraItem.AuxCommand == null) && alarmCameraItem.Camera != null && alarmCameraItem.Camera.IsDomeCamera) ||
+                            (!(alarmCameraItem.PredefinedPosition == null) && alarmCameraItem.Camera != null && alarmCameraItem.Camera.IsDomeCamera))
                             return Mask.Camera;
                 return Mask.None;
             }

@@ -268,7 +268,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
             {
                 // Cameras are matched by Id; the first match decides, and a camera without an
                 // entry counts as not recording.
-                if (cameraItem.Camera.Id == camera.Id)
+                if (cameraItem.Camera != null && cameraItem.Camera.Id == camera.Id)
                 {
                     return cameraItem.Recording;
                 }
