@@ -272,7 +272,14 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration.Events
             // scrolls back to the top.
             this.isTheSameNode = this.currentNode == node;
             this.currentNode = node;
-            this.UpdateEventGrid();
+            if (this.eventModel != null)
+            {
+                this.UpdateEventGrid();
+            }
+            else
+            {
+                this.eventDataSource.Rows.Clear();
+            }
             this.EnableToolbarButtons();
             this.OnRowSelectionEnableToolbar(null, true);
             this.LoadEventStateOnMapModel(node);
@@ -299,8 +306,8 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration.Events
                 this.eventModel = this.dataModel.GetEventModel(node.EventTypeDO, eventDataCondition);
             }
 
-            // The accessor may return no model. The filter step is then skipped, but
-            // UpdateEventGrid is still called by OnShowData and reads eventModel.
+            // The accessor may return no model. The filter step is then skipped, and
+            // OnShowData empties the grid instead of calling UpdateEventGrid.
             if (this.eventModel == null)
             {
                 return;
