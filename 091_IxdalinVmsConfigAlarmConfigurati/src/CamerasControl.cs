@@ -110,6 +110,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
 			// Cleared so that a second call does not throw on the duplicate key at the cache Add
 			// below.
 			alarmCameraItemCache.Clear();
+			camerasDataSource.Rows.Clear();
 
 			dirtyFlag = false;
 
@@ -545,6 +546,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
 					}
 
 					camera.AuxCommands.Add(alarmaux);
+					dataRow[AUXCOMMAND] = alarmaux;
 				}
 
 				PredefinedPositionDataObject alarmprepos = prePos as PredefinedPositionDataObject;
@@ -564,6 +566,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
 					}
 
 					camera.PredefinedPositions.Add(alarmprepos);
+					dataRow[PREPOSITION] = alarmprepos;
 				}
 
 				// Write values
@@ -783,6 +786,10 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
 		/// </param>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				GuiHost.Application.Appearance.Changed -= AppearanceChanged;
+			}
 			if (disposing && (components != null))
 			{
 				components.Dispose();
