@@ -180,7 +180,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
                 });
 
                 // A stored number that no longer exists falls back to "none".
-                PresetComboBox.SelectedItem = presetToSelect ?? PresetComboBox.Items[0];
+                PresetComboBox.SelectedItem = presetToSelect ?? PresetComboBox.Items.Cast<PresetItem>().First(i => i.Preset == null);
             }
         }
 
@@ -641,7 +641,8 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
             // Sorting uses ToString, so the order follows the displayed text.
             PresetComboBox.Sorted = true;
             PresetComboBox.Items.Clear();
-            PresetComboBox.Items.Add(new PresetItem(null));
+            var noneItem = new PresetItem(null);
+            PresetComboBox.Items.Add(noneItem);
 
             if (camera != null)
             {
@@ -651,7 +652,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
                 }
             }
 
-            PresetComboBox.SelectedIndex = 0;
+            PresetComboBox.SelectedItem = noneItem;
         }
 
         #endregion
