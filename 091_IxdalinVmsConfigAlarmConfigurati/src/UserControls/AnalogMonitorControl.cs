@@ -365,6 +365,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration.UserControls
 		{
 			if (disposing)
 			{
+				GuiHost.Application.Appearance.Changed -= new AppearanceChangedHandler(OnAppearanceChanged);
 				if(components != null)
 				{
 					components.Dispose();
