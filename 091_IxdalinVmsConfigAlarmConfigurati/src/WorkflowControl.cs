@@ -221,7 +221,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration {public class WorkflowControl : 
             }
 
             // Requires a selected item; the "none" entry writes null.
-            if (alarmSettings.ScriptOnAccept != ((ComboBoxItem)clientScripts.SelectedItem).ScriptletObject)
+            if (clientScripts.SelectedItem != null && alarmSettings.ScriptOnAccept != ((ComboBoxItem)clientScripts.SelectedItem).ScriptletObject)
             {
                 alarmSettings.ScriptOnAccept = ((ComboBoxItem)clientScripts.SelectedItem).ScriptletObject;
             }
@@ -326,11 +326,15 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration {public class WorkflowControl : 
             }
             else
             {
-                cbAutoClear.Enabled = true;
-                cbDenyClearingWhileStateLasts.Enabled = this.IsStateEvent;
-                cbFollowState.Enabled = true;
+                DisableAutoClear(!cbDenyClearingWhileStateLasts.Checked);
+                DisableDenyClearingWhileStateLasts(true);
+                cbFollowState.Enabled = !forceWorkflow.Checked;
                 cbAggregate.Enabled = true;
-                EnableWorkflowOptions(true);
+                bool enableWorkflow = !cbAutoClear.Checked && !cbFollowState.Checked;
+                if (workflowGroupBox.Enabled != enableWorkflow)
+                {
+                    EnableWorkflowOptions(enableWorkflow);
+                }
                 // Without cameras, record-only cannot be chosen again once it has been cleared.
                 if (alarmSettings != null && alarmSettings.AlarmCameraSettings.Count == 0)
                 {
