@@ -216,7 +216,7 @@ namespace Ixdalin.Vms.Config.DeviceConfigExporter
                     {
                     }
                 }
-                catch (XmlException e)
+                catch (Exception e)
                 {
                     Logger.InfoFormat(
                         "Exception while verifying output file: '{0}': Exception: {1}",
