@@ -1284,7 +1284,7 @@ namespace Ixdalin.Vms.Config.CompoundEvents
             base.Dispose(disposing);
         }
 
-        private static bool disposed = false;
+        private bool disposed = false;
 
         #region ToolBarItemEvents
 
