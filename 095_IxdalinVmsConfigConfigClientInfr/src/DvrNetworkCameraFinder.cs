@@ -79,6 +79,7 @@ namespace Ixdalin.Vms.Config.ConfigClient.Infrastructure.NetworkAddressValidator
         public bool TryGetDvrNetworkCameras(string networkAddress, out List<DvrNetworkCameraInfo> dvrNetworkCameraInfos)
         {
             dvrNetworkCameraInfos = GetDvrNetworkCameraDataObjects(networkAddress)
+                                    .Where(camera => camera.DvrServer != null)
                                     .Select(ToDvrNetworkCameraInfo).ToList();
             var isDvrNetworkCamera = dvrNetworkCameraInfos.Count > 0;
             if (!isDvrNetworkCamera)
