@@ -526,7 +526,7 @@ namespace Ixdalin.Vms.Config.DeviceCheckerFrontend.View
             resources.ApplyResources(buttonTool2.SharedPropsInternal, "buttonTool2.SharedPropsInternal");
             buttonTool2.SharedPropsInternal.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.ImageAndText;
             buttonTool2.SharedPropsInternal.Enabled = false;
-            buttonTool2.SharedPropsInternal.Visible = false;
+            buttonTool2.SharedPropsInternal.Visible = true;
             buttonTool2.ForceApplyResources = "SharedPropsInternal";
             this.toolBar.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
             labelTool2,
