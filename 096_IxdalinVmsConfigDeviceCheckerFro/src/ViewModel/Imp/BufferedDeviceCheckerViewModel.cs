@@ -75,6 +75,7 @@ namespace Ixdalin.Vms.Config.DeviceCheckerFrontend.ViewModel.Imp
 					devices.RaiseListChangedEvents = true;
 					devices.ResetBindings();
 				}
+				ReadErrorOccurred = false;
 			}
 			else
 			{
