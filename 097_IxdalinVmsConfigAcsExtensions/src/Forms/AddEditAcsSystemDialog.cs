@@ -160,10 +160,11 @@ namespace Ixdalin.Vms.Config.AcsExtensions.Forms
             tbNumberOfDoors.Text = string.Empty;
             tbNumberOfControllerRelays.Text = string.Empty;
             tbNumberOfControllerInputs.Text = string.Empty;
-            cancellationTokenSource = new CancellationTokenSource();
+            var ownTokenSource = new CancellationTokenSource();
+            cancellationTokenSource = ownTokenSource;
             try
             {
-                var cancellationToken = cancellationTokenSource.Token;
+                var cancellationToken = ownTokenSource.Token;
                 Logger.DebugFormat("connect started");
                 // The proxy is disposed once the entity tree is read. Only AcsSystem is kept
                 // afterwards.
@@ -203,7 +204,10 @@ namespace Ixdalin.Vms.Config.AcsExtensions.Forms
             finally
             {
                 // OnClosing relies on null meaning no connect is running.
-                cancellationTokenSource = null;
+                if (cancellationTokenSource == ownTokenSource)
+                {
+                    cancellationTokenSource = null;
+                }
             }
         }
 
