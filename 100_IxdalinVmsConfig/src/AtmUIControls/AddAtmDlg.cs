@@ -58,7 +58,7 @@ namespace Ixdalin.Vms.Config.AtmUIControls
             // 
             // btnOk
             // 
-            this.btnOk.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnOk.DialogResult = System.Windows.Forms.DialogResult.None;
             resources.ApplyResources(this.btnOk, "btnOk");
             this.btnOk.Name = "btnOk";
             this.btnOk.UseHotTracking = Infragistics.Win.DefaultableBoolean.True;
