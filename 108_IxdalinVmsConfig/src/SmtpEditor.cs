@@ -516,17 +516,18 @@ namespace Ixdalin.Vms.Config
             }
 
             // Ssl 
+            int storedPortNr = smtpdevice.PortNr;
             this.checkBoxEnableSsl.Checked = smtpdevice.UseSsl;
 
             // Port-Nr.
             bool validPortNumber = 
-                smtpdevice.PortNr >= numericUpDown1.Minimum &&
-                smtpdevice.PortNr <= numericUpDown1.Maximum;
+                storedPortNr >= numericUpDown1.Minimum &&
+                storedPortNr <= numericUpDown1.Maximum;
             // Assigning a Value outside Minimum..Maximum throws ArgumentOutOfRangeException, so
             // the stored port is range-checked first. Minimum is the control default of 0.
             if (validPortNumber)
             {
-                numericUpDown1.Value = smtpdevice.PortNr;
+                numericUpDown1.Value = storedPortNr;
             }
             else
             {
@@ -606,8 +607,10 @@ namespace Ixdalin.Vms.Config
         /// </summary>
         public EditorActionResult OnAccept()
         {
-            // When validation fails, nothing is saved and only a message box is shown; this method
-            // still returns Ok.
+            // When validation fails, nothing is saved, a message box is shown and the dialog is
+            // not accepted.
+            if (smtpdevice != null && !this.EnteredValuesAreOkay())
+                return EditorActionResult.ActionFailed;
             this.SaveToSmtpDataObject();
 
             return EditorActionResult.Ok;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using Ixdalin.HostApplication.Api;
 using Ixdalin.IoCServiceProvider;
 using Ixdalin.RuntimeExtension;
 using Ixdalin.Tests.DataAccess;
@@ -32,7 +33,32 @@ namespace Ixdalin.Tests.ConfigClientExtensions
             Sta.Run(() => LoadAndEdit());
         }
 
+        [Fact]
+        public void Activating_an_ssl_device_with_a_custom_port_keeps_the_port()
+        {
+            Sta.Run(() => Load((smtp, editor) =>
+            {
+                smtp.UseSsl = true;
+                smtp.PortNr = 2525;
+                editor.OnActivate(new[] { smtp });
+                Assert.Equal(2525, smtp.PortNr);
+            }));
+        }
+
         private static void LoadAndEdit()
+        {
+            Load((smtp, editor) =>
+            {
+                editor.OnActivate(new[] { smtp });
+                TextBox server = ControlTree.Descendants(editor.Editor).OfType<TextBox>().First(box => box.Name == "textBox1");
+                Assert.Equal(smtp.SmtpServerName, server.Text);
+                server.Text = "mail.example";
+                editor.OnAccept();
+                Assert.Equal("mail.example", smtp.SmtpServerName);
+            });
+        }
+
+        private static void Load(Action<SmtpDeviceDataObject, IDeviceEditor> edit)
         {
             string dir = Path.Combine(Path.GetTempPath(), "ext107_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -66,12 +92,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                         Assert.IsType<PosBridgeEditor>(EditorProviderFactory.Instance.Editor(typeof(PosBridgeDeviceDataObject)));
                         var editor = EditorProviderFactory.Instance.Editor(typeof(SmtpDeviceDataObject));
                         Assert.IsType<SmtpEditor>(editor);
-                        editor.OnActivate(new[] { smtp });
-                        TextBox server = ControlTree.Descendants(editor.Editor).OfType<TextBox>().First(box => box.Name == "textBox1");
-                        Assert.Equal(smtp.SmtpServerName, server.Text);
-                        server.Text = "mail.example";
-                        editor.OnAccept();
-                        Assert.Equal("mail.example", smtp.SmtpServerName);
+                        edit(smtp, editor);
                         loader.Unload();
                     }
                     finally
