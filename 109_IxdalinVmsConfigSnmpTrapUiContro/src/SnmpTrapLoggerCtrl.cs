@@ -117,7 +117,17 @@ namespace Ixdalin.Vms.Config.SnmpTrapUiControls
                     bool bStrFound = false;
                     // Built from the current pattern on each trap, so a filter edit applies to the
                     // next trap without a restart.
-                    System.Text.RegularExpressions.Regex filter = new System.Text.RegularExpressions.Regex(sRegExFilter);
+                    System.Text.RegularExpressions.Regex filter;
+                    try
+                    {
+                        filter = new System.Text.RegularExpressions.Regex(sRegExFilter);
+                    }
+                    catch (ArgumentException)
+                    {
+                        // A pattern that does not compile matches nothing.
+                        iNrFiltered++;
+                        return;
+                    }
                     foreach (SnmpTrapData data in trap.GetTrapData())
                     {
                         System.Text.RegularExpressions.Match OIDMatch = filter.Match(data.Oid);
@@ -229,6 +239,11 @@ namespace Ixdalin.Vms.Config.SnmpTrapUiControls
                     return;
                 }
                 sLastFilterNameText = sFilterName;
+            }
+            else
+            {
+                // A keystroke clears the addresses below, so the next tick must look up again.
+                sLastFilterNameText = null;
             }
 
             // Cleared first so empty, unparsable or unresolvable text leaves no addresses.
