@@ -342,7 +342,8 @@ namespace Ixdalin.Vms.Config.SnmpTrapUiControls
             {
                 // If the value being edited is invalid, no row is added and editing stays on that
                 // cell.
-                if (editor.ValidateNewValue(activeCell.EditorResolved.Value.ToString(), showValidationMessageBox))
+                var editValue = activeCell.EditorResolved.Value;
+                if (editor.ValidateNewValue((editValue == null) || (editValue == System.DBNull.Value) ? null : editValue.ToString(), showValidationMessageBox))
                 {
                     grid.PerformAction(UltraGridAction.ExitEditMode);
                     grid.PerformAction(UltraGridAction.DeactivateCell);
