@@ -102,7 +102,8 @@ namespace Ixdalin.Vms.Config.UnmonitoredSiteExtensions
         {
             Items.Clear();
             // Dropped so a later Initialize does not reuse an earlier handler. A handler already
-            // attached that has not fired stays on the event.
+            // attached that has not fired is detached here.
+            DropDown -= onInitialDropDown;
             onInitialDropDown = null;
 
             foreach (var systemTimeZone in TimeZoneInfo.GetSystemTimeZones())
