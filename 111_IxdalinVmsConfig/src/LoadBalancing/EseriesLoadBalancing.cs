@@ -417,16 +417,16 @@ namespace Ixdalin.Vms.Config.LoadBalancing
         /// <summary>
         /// Writes VRM hard limits into the up-downs of unmanaged ports whose address equals a
         /// storage Id. The data object itself changes only in OnOk. A flag starts true only for an
-        /// absent port. It becomes true only through a match on an unmanaged port. Empty Pools
-        /// yield true only when all four ports are absent. If an Id appears twice across pools, the
+        /// absent or managed port. It becomes true only through a match on an unmanaged port. Empty Pools
+        /// yield true only when all four ports are absent or managed. If an Id appears twice across pools, the
         /// later match wins.
         /// </summary>
         private bool OvertakeDataFromVrm(VrmConfigurationData configData)
         {
-            bool foundIqdn11 = this.eseriesDo.IscsiController1 == null;
-            bool foundIqdn12 = this.eseriesDo.IscsiController12 == null;
-            bool foundIqdn21 = this.eseriesDo.IscsiController2 == null;
-            bool foundIqdn22 = this.eseriesDo.IscsiController22 == null;
+            bool foundIqdn11 = this.eseriesDo.IscsiController1 == null || this.eseriesDo.IscsiController1.ManagedLoadBalancing;
+            bool foundIqdn12 = this.eseriesDo.IscsiController12 == null || this.eseriesDo.IscsiController12.ManagedLoadBalancing;
+            bool foundIqdn21 = this.eseriesDo.IscsiController2 == null || this.eseriesDo.IscsiController2.ManagedLoadBalancing;
+            bool foundIqdn22 = this.eseriesDo.IscsiController22 == null || this.eseriesDo.IscsiController22.ManagedLoadBalancing;
             foreach (VrmPoolData poolData in configData.Pools)
             {
                 foreach (VrmStorageData storageData in poolData.Storages)
