@@ -733,6 +733,12 @@ namespace Ixdalin.Vms.Config.DeviceTreePage
         /// </summary>
         private void OnDeviceCreated(DeviceDataObject device)
         {
+            if (!this.IsHandleCreated || this.IsDisposed)
+            {
+                // without a live handle, BeginInvoke cannot be used
+                return;
+            }
+
             this.BeginInvoke(new Action<DeviceDataObject>(this.OnDeviceCreatedAsynchronously), device);
         }
 
@@ -876,7 +882,7 @@ namespace Ixdalin.Vms.Config.DeviceTreePage
                 var parent = this.FindParents(child, tag, collection);
                 if (parent != null)
                 {
-                    collection.Insert(0, parent);
+                    collection.Insert(0, child);
                     return parent;
                 }
             }
@@ -1263,7 +1269,7 @@ namespace Ixdalin.Vms.Config.DeviceTreePage
             if (tags.Length > 0)
             {
                 this.deviceEditor = EditorProviderFactory.Instance.Editor(tags[0].GetType());
-                this.deviceEditor.OnActivate(tags);
+                this.deviceEditor?.OnActivate(tags);
             }
 
             Logger.InfoFormat("OnReActivate - IDeviceEditor: {0}", this.deviceEditor);
