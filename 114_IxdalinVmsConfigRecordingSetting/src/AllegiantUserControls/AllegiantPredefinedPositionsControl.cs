@@ -59,9 +59,9 @@ namespace Ixdalin.Vms.Config.RecordingSettings.AllegiantUserControls
         }
         public void SetPredefinedPositions(PredefinedPositionListModel dataModel)
         {
-            // Creates rows numbered 1 to MaxPredefinedPositions - 1, e.g. a maximum of 5 gives
-            // rows 1-4, each at index Nr - 1.
-            for (var n = 1; n < dataModel.MaxPredefinedPositions; n++)
+            // Creates rows numbered 1 to MaxPredefinedPositions, e.g. a maximum of 5 gives
+            // rows 1-5, each at index Nr - 1.
+            for (var n = 1; n <= dataModel.MaxPredefinedPositions; n++)
             {
                 var row = ultraDataSourcePrePos.Rows.Add(false);
                 row[NR] = n;
