@@ -123,10 +123,10 @@ namespace Ixdalin.Vms.Config.RecordingSettings
 
         private Cctv.DeviceApi.IAuxCommand CreateAuxCommand(UltraGridRow row)
         {
-            // All three cells must hold a value, because a null Value makes ToString throw.
+            // An empty name or code cell is read as an empty string.
             var auxCommand = new Cctv.DeviceApi.AuxCommand() {
-                Code = row.Cells[ColCode].Value.ToString(),
-                Name = row.Cells[ColName].Value.ToString(),
+                Code = Convert.ToString(row.Cells[ColCode].Value),
+                Name = Convert.ToString(row.Cells[ColName].Value),
                 Number = Convert.ToInt32(row.Cells[ColNr].Value),
             };
             return auxCommand;

@@ -140,8 +140,8 @@ namespace Ixdalin.Vms.Config.RecordingSettings.AllegiantUserControls
         {
             return new AuxCommand
             {
-                Code = row.Cells[CODE].Value.ToString(),
-                Name = row.Cells[NAME].Value.ToString(),
+                Code = Convert.ToString(row.Cells[CODE].Value),
+                Name = Convert.ToString(row.Cells[NAME].Value),
                 Number = Convert.ToInt32(row.Cells[NR].Value)
             };
         }
