@@ -117,6 +117,11 @@ namespace Ixdalin.Vms.Config.RecordingSettings
         {
             // Clearing replaces the row with a blank command that keeps its Number; the empty name
             // later makes UpdateAuxCommand remove the stored entry.
+            if (this.auxCommandsControl.SelectedItem == null)
+            {
+                return;
+            }
+
             this.auxCommandsControl.SelectedItem = new AuxCommand { Name = string.Empty, Code = string.Empty, Number = this.auxCommandsControl.SelectedItem.Number };
             this.isDirty = true;
         }

@@ -142,6 +142,11 @@ namespace Ixdalin.Vms.Config.RecordingSettings
         {
             // Clearing keeps the number and blanks the name; UpdatePredefinedPosition then removes
             // the stored entry.
+            if (this.predefinedPositionsControl.SelectedItem == null)
+            {
+                return;
+            }
+
             this.predefinedPositionsControl.SelectedItem = new PredefinedPosition { PosName = string.Empty, PosNr = this.predefinedPositionsControl.SelectedItem.PosNr };
             this.isDirty = true;
         }
