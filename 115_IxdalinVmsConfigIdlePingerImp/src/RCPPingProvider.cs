@@ -125,6 +125,8 @@ namespace Ixdalin.Vms.Config.IdlePinger.Imp
         public void StopAsyncPing()
         {
             pinging = false;
+            timer.Stop();
+            timer.Elapsed -= timer_Elapsed;
         }
 
         /// <summary>
