@@ -19,6 +19,7 @@ namespace Ixdalin.Vms.Config.PortMapping.RrasConfiguration.Dialog
         private readonly IMappingProvider mappingProvider;
         private RrasConfigurator rrasConfigurator;
         private bool requestAbort;
+        private volatile Thread connectThread;
 
         public RrasConfigurationViewModel(IMappingProvider mappingProvider, UserPreferences userPreferences)
         {
@@ -48,6 +49,7 @@ namespace Ixdalin.Vms.Config.PortMapping.RrasConfiguration.Dialog
                 base.NetworkAddress = value;
                 // Changing the address invalidates any earlier connection, so state, adapter and
                 // adapter list are reset before a new connection is made.
+                connectThread = null;
                 SetState(RrasConfigurationState.Init, null);
                 Adapter = null;
                 AdapterList.Clear();
@@ -65,6 +67,19 @@ namespace Ixdalin.Vms.Config.PortMapping.RrasConfiguration.Dialog
         {
             State = state;
             Message = message;
+        }
+
+        private bool IsCurrentConnect()
+        {
+            return connectThread == Thread.CurrentThread;
+        }
+
+        private void SetConnectState(RrasConfigurationState state, string message)
+        {
+            if (IsCurrentConnect())
+            {
+                SetState(state, message);
+            }
         }
 
         private bool IsLocal
@@ -88,32 +103,43 @@ namespace Ixdalin.Vms.Config.PortMapping.RrasConfiguration.Dialog
             AdapterList.Clear();
             // Connecting runs on its own thread so the dialog stays responsive; results arrive
             // only through SetState.
-            new Thread(ConnectAsynchronously) { Name = "ConnectRRAS" }.Start();
+            var thread = new Thread(ConnectAsynchronously) { Name = "ConnectRRAS" };
+            connectThread = thread;
+            thread.Start();
         }
 
         private void ConnectAsynchronously()
         {
             try
             {
-                rrasConfigurator = new RrasConfigurator(CreateMachineAccess());
-                if (rrasConfigurator.IsRrasAvailable())
+                var configurator = new RrasConfigurator(CreateMachineAccess());
+                if (configurator.IsRrasAvailable())
                 {
-                    if (rrasConfigurator.IsFileAccessAvailable())
+                    if (configurator.IsFileAccessAvailable())
                     {
-                        var networkInterfaces = rrasConfigurator.GetNetworkInterfaces();
+                        var networkInterfaces = configurator.GetNetworkInterfaces();
+                        if (!IsCurrentConnect())
+                        {
+                            return;
+                        }
+                        rrasConfigurator = configurator;
                         // The saved adapter name is passed so the list can preselect the
                         // previously used adapter.
                         ChangeAdpaterList(networkInterfaces, UserPreferences.OfTypeString()[NetworkAdapterUserPreference, null]);
-                        SetState(RrasConfigurationState.Connected, string.Format(Resources.Connected, NetworkAddress));
+                        SetConnectState(RrasConfigurationState.Connected, string.Format(Resources.Connected, NetworkAddress));
                     }
                     else
                     {
-                        SetState(RrasConfigurationState.Init, Resources.AccessDenied);
+                        SetConnectState(RrasConfigurationState.Init, Resources.AccessDenied);
                     }
                 }
                 else
                 {
-                    SetState(RrasConfigurationState.Init, Resources.NoRrasAvailable);
+                    SetConnectState(RrasConfigurationState.Init, Resources.NoRrasAvailable);
+                }
+                if (!IsCurrentConnect())
+                {
+                    return;
                 }
                 // Address and user name are remembered even when RRAS or file access is
                 // unavailable, since only exceptions skip these lines.
@@ -126,14 +152,14 @@ namespace Ixdalin.Vms.Config.PortMapping.RrasConfiguration.Dialog
                 // An access failure surfaces as MachineAccessException wrapping
                 // UnauthorizedAccessException; that case is shown as access denied rather than a
                 // generic connection failure.
-                SetState(RrasConfigurationState.Init, ex.InnerException is UnauthorizedAccessException
+                SetConnectState(RrasConfigurationState.Init, ex.InnerException is UnauthorizedAccessException
                                        ? Resources.AccessDenied
                                        : Resources.CouldNotConnect);
             }
             catch (Exception ex)
             {
                 Logger.Error(string.Format("Error while connecting to RRAS: {0}", ex.Message), ex);
-                SetState(RrasConfigurationState.Init, Resources.CouldNotConnect);
+                SetConnectState(RrasConfigurationState.Init, Resources.CouldNotConnect);
             }
         }
 
