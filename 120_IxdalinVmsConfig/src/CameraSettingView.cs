@@ -856,7 +856,7 @@ namespace Ixdalin.Vms.Config
 
             if (e.Cell.Column.Key == ColNumber)
             {
-                if (e.NewValue == null)
+                if (e.NewValue == null || e.NewValue is DBNull)
                 {
                     e.Cancel = true;
                     return; // ignore
@@ -2472,7 +2472,7 @@ namespace Ixdalin.Vms.Config
                     }
 
                     cancel = message != null && HostMessageBox.ShowExclamationOKCancel(message) == DialogResult.Cancel;
-                    if (!cancel)
+                    if (message != null && !cancel)
                     {
                         recordingLossWarningShown.Add(camera.Encoder);
                     }
@@ -2497,7 +2497,7 @@ namespace Ixdalin.Vms.Config
                     }
 
                     cancel = message != null && HostMessageBox.ShowExclamationOKCancel(message) == DialogResult.Cancel;
-                    if (!cancel)
+                    if (message != null && !cancel)
                     {
                         recordingLossWarningShown.Add(camera.Encoder);
                     }
