@@ -360,7 +360,7 @@ namespace Ixdalin.Vms.Config.Controls
             modifiedScheduledSettingItem.AlarmQuality = quality;
             // The check gets the clone with the new alarm quality, so CanSetQuality judges the
             // complete resulting schedule.
-            if (!CheckQuality(modifiedScheduledSettingItem, quality, modifiedScheduledSettingItem.RecordingStream))
+            if (!CheckQuality(modifiedScheduledSettingItem, quality, modifiedScheduledSettingItem.AlarmStream))
             {
                 MessageBox.ShowInformation(Resource.TooManyQualities);
                 // Reset combobox value. Value has changed by control but set back programmatically
