@@ -264,7 +264,7 @@ namespace Ixdalin.Vms.Config.OnvifSetting
             if (e.Cell.Column.Key == ColNumber)
             {
                 // An empty logical number is refused, so the cell always keeps a number.
-                if (e.NewValue == null)
+                if (e.NewValue == null || e.NewValue is DBNull)
                 {
                     e.Cancel = true;
                     return;
