@@ -28,11 +28,10 @@ namespace Ixdalin.Vms.Config
             IHasDisplayName xCastedToHasDisplayName = xCastedToGridCell.Value as IHasDisplayName;
             IHasDisplayName yCastedToHasDisplayName = yCastedToGridCell.Value as IHasDisplayName;
 
-            // A cell without IHasDisplayName sorts first; when both lack it, the result is -1
-            // either way, so such cells have no stable order.
+            // A cell without IHasDisplayName sorts first; when both lack it, they are equal.
             if (xCastedToHasDisplayName == null)
             {
-                return -1;
+                return yCastedToHasDisplayName == null ? 0 : -1;
             }
 
             if (yCastedToHasDisplayName == null)

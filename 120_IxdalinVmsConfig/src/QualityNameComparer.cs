@@ -16,7 +16,7 @@ namespace Ixdalin.Vms.Config
             Vms.Shared.Infrastructure.Services.INamedObject iny = cellY.Value as Vms.Shared.Infrastructure.Services.INamedObject;
             // Cells whose value is not a named object sort before named ones.
             if (inx == null)
-                return -1;
+                return iny == null ? 0 : -1;
 
             if (iny == null)
                 return 1;
