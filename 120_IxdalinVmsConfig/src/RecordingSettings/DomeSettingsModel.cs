@@ -206,6 +206,10 @@ namespace Ixdalin.Vms.Config.RecordingSettings
     /// </summary>
     private void OnDeviceProxyNotConnectibleCheck(string ipAddress, ConnectResultEnum connectResult)
     {
+      if (ipAddress != this.DisplayableCamera.ParentDevice.ConnectionString && ipAddress != this.ControllableCamera.ParentDevice.ConnectionString)
+      {
+        return;
+      }
       Ixdalin.Vms.Core.VideoSDK.DeviceProxyFactory.DeviceProxyAvailable -= this.OnDeviceProxyAvailableCheck;
       Ixdalin.Vms.Core.VideoSDK.DeviceProxyFactory.DeviceProxyNotConnectible -= this.OnDeviceProxyNotConnectibleCheck;
       Logger.InfoFormat("Device Proxy not connectible. ConnectResultEnum: {0}", connectResult);
