@@ -90,8 +90,8 @@ namespace Ixdalin.Vms.Config.RecordingSettings
           if (excludes == null || excludes.Length == 0 || !IsExcluded(quality, excludes))
           {
             var added = result.ValueListItems.Add(quality);
-            // Qualities the encoder already uses get the blue "Unused" appearance.
-            if (encoder != null && encoder.IsQualityUsed(quality))
+            // Qualities the encoder does not use yet get the blue "Unused" appearance.
+            if (encoder != null && !encoder.IsQualityUsed(quality))
             {
               added.Appearance = unusedAppearance;
             }
