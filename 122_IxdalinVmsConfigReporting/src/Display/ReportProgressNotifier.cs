@@ -87,9 +87,9 @@ namespace Ixdalin.Vms.Config.Reporting.Display
                     // and the second one will produce one hundred and two hundred which after we normalize the 
                     // value should return zero and one hundred again.
                     float oneOverGeneratorsCnt = 1f / this.reportGeneratorsCount;
-                    // With 2 generators, currentReportNumber 1 and progressValue 40: 1 * 0.5 * 100
+                    // With 2 generators, currentReportNumber 2 and progressValue 40: (2 - 1) * 0.5 * 100
                     // + 0.5 * 40 = 70.
-                    return (int)((this.currentReportNumber * oneOverGeneratorsCnt * 100) + (oneOverGeneratorsCnt * progressValue));
+                    return (int)(((this.currentReportNumber - 1) * oneOverGeneratorsCnt * 100) + (oneOverGeneratorsCnt * progressValue));
                 }
 
                 return progressValue;
