@@ -36,7 +36,7 @@ namespace Ixdalin.Vms.Config.Reporting.MenuCommands
                 task.Start();
                 // Waits up to one second so short reports finish without any progress dialog
                 // appearing.
-                task.Wait(1000);
+                ((System.IAsyncResult)task).AsyncWaitHandle.WaitOne(1000);
 
                 // The progress dialog is modal and blocks here until the notifier stops it.
                 if (!task.IsCompleted)
