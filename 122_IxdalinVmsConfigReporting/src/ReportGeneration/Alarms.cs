@@ -236,7 +236,7 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration
             {
                 foreach (AlarmCameraItem alarmCamera in alarmSetting.AlarmCameraSettings)
                 {
-                    if (alarmCamera.Recording && alarmCamera.Camera.EnabledDualRecording == Cctv.DeviceApi.DualRecordingEnum.SecondRecordingAlarm)
+                    if (alarmCamera.Recording && alarmCamera.Camera != null && alarmCamera.Camera.EnabledDualRecording == Cctv.DeviceApi.DualRecordingEnum.SecondRecordingAlarm)
                     {
                         showAlarmDeviatingDurations = true;
                         break;
