@@ -43,7 +43,9 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration
                             child.Description,
                             dataObject.DisplayName,
                             fourEyesMapper.Get4EyesGroups(dataObject.DisplayName),
-                            GetUserProfileAccountStateResourceString(userDataObject.UserProfile.AccountDisabledUntilUtcTime),
+                            userDataObject.UserProfile != null
+                                ? GetUserProfileAccountStateResourceString(userDataObject.UserProfile.AccountDisabledUntilUtcTime)
+                                : string.Empty,
                             ReportingHelper.ToString(userDataObject.UserProfile?.UserMustChangePasswordAtNextLogon ?? false)
                         });
                     }
