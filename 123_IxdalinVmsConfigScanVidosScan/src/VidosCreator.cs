@@ -75,17 +75,18 @@ namespace Ixdalin.Vms.Config.Scan.VidosScan {
             string apassword,
             VidosScanMode ascanMode,
             EventHandler<VidosNvrEventArgs> callback) {
-            // A fresh investigator is created on every call, so the cancel below and the
-            // Hook(false) act on the new instance, not on one started by an earlier call.
-            currentInvestigator = investigatorFactory.CreateDeviceInvestigator();
             // Dropping earlier subscribers first keeps a restarted scan from reporting to the
             // callback of the previous one.
             VidosCreated = null;
 
             // CancelCurrentInvestigation if we already had a scanMode assigned.
             if (scanMode != VidosScanMode.None) {
+                Hook(false);
                 SafeCancel();
             }
+            // A fresh investigator is created on every call, after the one started by an earlier
+            // call has been unhooked and cancelled.
+            currentInvestigator = investigatorFactory.CreateDeviceInvestigator();
 
             scanMode = ascanMode;
             networkAddress = anetworkAddress;
