@@ -30,7 +30,7 @@ namespace Ixdalin.Vms.Config.Structure
 
         private Image GetCombinedImage(Image main, Image overlay)
         {
-            if (overlay == null)
+            if (overlay == null || main == null)
             {
                 return main;
             }
