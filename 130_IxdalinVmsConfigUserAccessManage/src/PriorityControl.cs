@@ -222,6 +222,10 @@ namespace Ixdalin.Vms.Config.UserAccessManagement
 
         private void ultraNumericEditorPriorityValue_ValueChanged(object sender, EventArgs e)
         {
+            if (ultraNumericEditorPriorityValue.Value == null || ultraNumericEditorPriorityValue.Value is DBNull)
+            {
+                return;
+            }
             trackBarControlPriority.Value = (int)ultraNumericEditorPriorityValue.Value;
         }
     }
