@@ -64,10 +64,11 @@ namespace Ixdalin.Vms.Config.UserAccessManagement.SecuritySettings
         public void OnActivate()
         {
             UserGroupBaseDataObject selectedUserGroup = selectionAccessor.SelectedGroup;
-            // With no selection nothing is loaded and RestrictControls is skipped, so Enabled
-            // keeps its previous state.
+            // With no selection nothing is loaded and RestrictControls is skipped, so the page
+            // is disabled until a group is selected.
             if (selectedUserGroup == null)
             {
+                Enabled = false;
                 return;
             }
 
