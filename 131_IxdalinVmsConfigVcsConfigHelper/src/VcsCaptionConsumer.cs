@@ -57,19 +57,19 @@ namespace Ixdalin.Vms.Config.VcsConfigHelper
                     // Cameras routed through a streaming gateway channel are skipped. Their name
                     // is not written to the encoder.
                     if (passCameraNamesToEncoder && cam.StreamingGatewayChannel == null)
-                        VcsConfigManager.ConfigManagerControl.SetCameraName(cam.Encoder.NetworkAddress, (ushort)cam.VideoInputNumber, caption);
+                        VcsConfigManager.ConfigManagerControl?.SetCameraName(cam.Encoder.NetworkAddress, (ushort)cam.VideoInputNumber, caption);
                 }
                 else if (tag is VcsDecoderChannelDataObject)
                 {
                     VcsDecoderChannelDataObject decChan = tag as VcsDecoderChannelDataObject;
-                    VcsConfigManager.ConfigManagerControl.SetMonitorName(decChan.NetworkAddress, (ushort)decChan.MonitorNumber, caption);
+                    VcsConfigManager.ConfigManagerControl?.SetMonitorName(decChan.NetworkAddress, (ushort)decChan.MonitorNumber, caption);
                 }
                 else if (tag is IVcsDevice || tag is BaseVrmDataObject)
                 {
                     // The as-cast assumes that every IVcsDevice and BaseVrmDataObject implements
                     // INetworkDevice. Otherwise the next line throws.
                     INetworkDevice device = tag as INetworkDevice;
-                    VcsConfigManager.ConfigManagerControl.SetUnitName(device.NetworkAddress, caption);
+                    VcsConfigManager.ConfigManagerControl?.SetUnitName(device.NetworkAddress, caption);
                 }
             }
 
