@@ -182,6 +182,12 @@ namespace Ixdalin.Vms.Config.VcsConfigurator.DefaultPassword
 
         private void OnCancelClick()
         {
+            if (CanCancel == false)
+            {
+                Close();
+                return;
+            }
+
             // Disabled while cancelling so the cancel action cannot be started twice.
             btnCancel.Text = Resource.CancellingButtonText;
             btnCancel.Enabled = false;
