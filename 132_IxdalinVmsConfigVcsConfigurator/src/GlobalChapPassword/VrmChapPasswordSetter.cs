@@ -27,8 +27,6 @@ namespace Ixdalin.Vms.Config.VcsConfigurator.GlobalChapPassword
             switch (deviceType)
             {
                 case ChapPasswordDeviceTypes.Vrm:
-                case ChapPasswordDeviceTypes.Encoder:
-                case ChapPasswordDeviceTypes.Decoder:
                     return true;
                 default:
                     return false;
