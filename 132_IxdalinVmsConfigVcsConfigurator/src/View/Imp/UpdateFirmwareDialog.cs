@@ -80,6 +80,7 @@ namespace Ixdalin.Vms.Config.VcsConfigurator.View.Imp
 
             // Runs only after the modal dialog has closed.
             this.viewModel.DeregisterFromPingResult();
+            this.viewModel.PropertyChanged -= this.OnViewModelPropertyChanged;
         }
 
         #endregion
