@@ -66,7 +66,7 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
         private void ProcessLunFormattingState(LunFormattingArgs e)
         {
             // Only answers whose key is one of the requested LUNs count; an answer for an unknown
-            // LUN is not counted but still triggers the completion check below.
+            // LUN is not counted and does not trigger the completion check below.
             if (this.lunFormatStates.ContainsKey(e))
             {
                 var args = e as LunFormattingStateArgs;
@@ -86,7 +86,7 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
 
             // Completion is reached when the number of counted answers equals the number of
             // requested LUNs, e.g. 2 targets with 3 LUNs each need 6 answers.
-            if (this.lunFormatStates.Count == this.lunsCounter)
+            if (this.lunFormatStates.ContainsKey(e) && this.lunFormatStates.Count == this.lunsCounter)
             {
                 var cancel = false;
                 foreach (var lunFormatState in this.lunFormatStates.Values)
