@@ -39,6 +39,7 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
         private volatile Int32 allCount;
         private volatile Int32 succeededCount;
         private volatile Int32 failedCount;
+        private readonly object countLock = new object();
 
         public SetDevicesDefaultPasswordTask(MainModel mainModel, IConfigurationContext configurationContext,
             IPasswordChanger passwordChanger, IVrmPasswordSetter vrmPasswordSetter, ICallSequencerManager callSequencerManager, 
@@ -81,15 +82,6 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
         private void OnPasswordChange(DeviceModel device, bool succeeded, bool serviceChanged, string newServicePassword, bool userChanged,
             string newUserPassword, bool liveChanged, string newLivePassword)
             {
-            if (succeeded)
-                {
-                succeededCount++;
-                }
-            else
-                {
-                failedCount++;
-                }
-
             if (serviceChanged)
                 {
                 device.Password = newServicePassword;
@@ -105,10 +97,26 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
                 device.LivePassword = newLivePassword;
                 }
 
+            // The passwords are written before the count, so that Done sees every device's new password.
+            bool allReported;
+            lock (countLock)
+                {
+                if (succeeded)
+                    {
+                    succeededCount++;
+                    }
+                else
+                    {
+                    failedCount++;
+                    }
+
+                allReported = allCount == succeededCount + failedCount;
+                }
+
             // Completion is detected by counting callbacks, so allCount has to be final before any
             // callback can arrive; with no callbacks this branch never runs and RunImpl raises
             // Done itself.
-            if (allCount == succeededCount + failedCount)
+            if (allReported)
                 {
                 logger.Debug("Config Wizard: ends setting devices default password procedure.");
                 // Client disconnection was enabled at the start of the run, and it is turned off
@@ -217,7 +225,10 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
                 {
                     // Callbacks can run on other threads, and this list is read right after the
                     // wait.
-                    devicesNeedDefaultPasswordSet.Add(x);
+                    lock (devicesNeedDefaultPasswordSet)
+                        {
+                        devicesNeedDefaultPasswordSet.Add(x);
+                        }
                     countdown.Signal();
                 },
                 (x) => countdown.Signal(),
@@ -228,7 +239,10 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
             // 3500 ms. Devices that answer after the timeout are left out.
             countdown.Wait(WaitTimeInMsec + WaitTimePerDeviceInMsec * devicesDefaultPasswordToBeChecked.Count);
 
-            return devicesNeedDefaultPasswordSet;
+            lock (devicesNeedDefaultPasswordSet)
+                {
+                return new List<IPasswordDevice>(devicesNeedDefaultPasswordSet);
+                }
             }
 
         protected override void CancelImpl()
