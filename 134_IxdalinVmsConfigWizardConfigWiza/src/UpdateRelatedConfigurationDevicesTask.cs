@@ -95,9 +95,10 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
                 IVideoNetwork localSystemNetworkInfo =
                     configurationContext.SystemSettingsManagement.GetVideoNetwork();
 
-                // Unlike HasPendingChanges, this does not check LocalHostNetworkAdapter for null;
-                // a null adapter ends up in the catch and reports failure.
-                if (localSystemNetworkInfo.LocalHostIPv4Address != mainModel.LocalHostNetworkAdapter.IpAddress)
+                // Like HasPendingChanges, no chosen adapter counts as no address change;
+                // passwords are still updated below.
+                if (mainModel.LocalHostNetworkAdapter != null &&
+                    localSystemNetworkInfo.LocalHostIPv4Address != mainModel.LocalHostNetworkAdapter.IpAddress)
                 {
                     foreach (IVrm vrm in configurationContext.DeviceManagement.GetAllVrm<IVrm>())
                     {
