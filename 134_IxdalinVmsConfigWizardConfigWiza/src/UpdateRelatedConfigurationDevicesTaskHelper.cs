@@ -81,8 +81,8 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
 
             foreach (var deviceDatas in mainModel.ConfigurationDevices)
             {
-                // Live passwords are not compared here, so a change only to a live password does
-                // not count as pending.
+                // Network, user and live passwords are all compared here, matching what
+                // UpdatePasswords writes back.
                 if (deviceDatas.Key.NetworkCredential.Password != deviceDatas.Value.Password)
                 {
                     return true;
@@ -91,6 +91,13 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
                 var cam = deviceDatas.Key as IUserPasswordDevice;
 
                 if (cam != null && cam.UserPassword != deviceDatas.Value.UserPassword)
+                {
+                    return true;
+                }
+
+                var encoder = deviceDatas.Key as ILivePasswordDevice;
+
+                if (encoder != null && encoder.LivePassword != deviceDatas.Value.LivePassword)
                 {
                     return true;
                 }
