@@ -135,7 +135,7 @@ namespace Ixdalin.Vms.Core.CommandExecutor
             ICmd cmd = null;
             lock (this.commandQueue.SyncRoot)
             {
-              cmd = this.commandQueue.Dequeue() as ICmd;
+              cmd = this.commandQueue.Count > 0 ? this.commandQueue.Dequeue() as ICmd : null;
             }
 
             if (cmd != null)
