@@ -171,8 +171,8 @@ namespace Ixdalin.Vms.Core.DibosManager
         {
             get
             {
-                // Also created lazily, but Disconnect never clears or releases it, so it survives
-                // reconnects.
+                // Also created lazily and cleared by Disconnect, so the first access after a
+                // reconnect opens a fresh interface.
                 if (domeCameraManager == null) domeCameraManager = GetDomeCameraUnitInterface(Descriptor.NetworkAddress, Descriptor.Username, Descriptor.Password);
                 return domeCameraManager;
             }
@@ -664,6 +664,17 @@ namespace Ixdalin.Vms.Core.DibosManager
                         logger.ErrorFormat("DiBos {0}: Exception while releasing archiveViewer2: {1}",
                                         descriptor, ex.Message);
                     }
+
+                    try
+                    {
+                        while (domeCameraManager != null && Marshal.ReleaseComObject(domeCameraManager) > 0) { }
+                        if (logger.IsDebugEnabled) logger.DebugFormat("DiBos {0}: ReleaseComObject domeCameraManager done", descriptor);
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.ErrorFormat("DiBos {0}: Exception while releasing domeCameraManager: {1}",
+                                        descriptor, ex.Message);
+                    }
                 }
                 else
                 {
@@ -673,6 +684,7 @@ namespace Ixdalin.Vms.Core.DibosManager
                 // regardless of leaking COM objects or not: set to null
                 liveImage2 = null;
                 archiveViewer2 = null;
+                domeCameraManager = null;
 
                 // object specific cleanup:
                 DisconnectImpl();
