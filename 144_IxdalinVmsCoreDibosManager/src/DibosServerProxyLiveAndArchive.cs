@@ -70,7 +70,7 @@ namespace Ixdalin.Vms.Core.DibosManager
                 if (ivInfo != null && videoCtrl != null)
                 {
                     // The LiveItem owns both COM objects; callers must Dispose it.
-                    // GetPredefinedPositions and GetAuxCommands never do.
+                    // GetPredefinedPositions and GetAuxCommands dispose it after use.
                     LiveItem itemToReturn = new LiveItem((interop.commoninterfaceslib.IVideoInfo)ivInfo, videoCtrl, this);
                     return itemToReturn;
                 }
@@ -88,6 +88,7 @@ namespace Ixdalin.Vms.Core.DibosManager
             LiveItem liveItem = GetLiveItemByDibosId(dibosCameraId);
 
             Dictionary<int, string> returnValue = new Dictionary<int, string>();
+            using (liveItem)
             if (liveItem != null)
             {
                 interop.jobserver.IVideoInfo vi = (interop.jobserver.IVideoInfo)liveItem.IVideoInfo;
@@ -124,6 +125,7 @@ namespace Ixdalin.Vms.Core.DibosManager
             LiveItem liveItem = GetLiveItemByDibosId(dibosCameraId);
 
             Dictionary<int, string> returnValue = new Dictionary<int, string>();
+            using (liveItem)
             if (liveItem != null)
             {
                 interop.jobserver.IVideoInfo vi = (interop.jobserver.IVideoInfo)liveItem.IVideoInfo;
