@@ -66,7 +66,7 @@ namespace Ixdalin.Vms.Core.DibosManager.Threading
 		{
 			get
 			{
-				int kbytes = UpdatedAppSettings.AppSettings.GetInt("DiBosThreadStackSizeKB", defaultMaxThreads);
+				int kbytes = UpdatedAppSettings.AppSettings.GetInt("DiBosThreadStackSizeKB", 0);
 				// Zero or negative gives 0, meaning the default stack size. For example, 256 gives
 				// 262144 bytes.
 				return (kbytes <= 0) ? 0 : kbytes*1024;
