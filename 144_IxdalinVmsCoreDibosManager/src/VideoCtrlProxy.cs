@@ -49,9 +49,9 @@ namespace Ixdalin.Vms.Core.DibosManager
 			existenceCount++;
 			objID = ++objIDgen;
 			this.realVideoCtrl = realVideoCtrl;
-			// The recorder gets the local picture sink but no status sink here. Both local sinks
+			// The recorder gets the local status and picture sinks here. Both local sinks
 			// are unregistered again in DisposeAsynchronously.
-			realVideoCtrl.RegisterEventInterfaces(null, videoPictureEvents);
+			realVideoCtrl.RegisterEventInterfaces(videoStatusEvents, videoPictureEvents);
 		}
 		#endregion Construction
 
