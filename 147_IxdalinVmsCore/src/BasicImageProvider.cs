@@ -363,14 +363,14 @@ namespace Ixdalin.Vms.Core
                 if (cameraDataObject != null)
                 {
                     // Dome takes precedence over panoramic, and both take precedence over the
-                    // angle. These keys exist only under ImageTypes.Map, so a dome or panoramic
-                    // camera under another control type throws here.
-                    if (cameraDataObject.IsDomeCamera) 
+                    // angle. These keys exist only under ImageTypes.Map, so under another control
+                    // type a dome or panoramic camera falls through to the angle switch.
+                    if (cameraDataObject.IsDomeCamera && types2ImageMap.ContainsKey("SpecialImageDome")) 
                     {
                         image2SingleImageMap = types2ImageMap["SpecialImageDome"];
                         identifier.AppendFormat("${0}", "Dome");
                     }
-                    else if (cameraDataObject.PanoramicMode != PanoramicMode.None)
+                    else if (cameraDataObject.PanoramicMode != PanoramicMode.None && types2ImageMap.ContainsKey("SpecialImagePanoramic"))
                     {
                         image2SingleImageMap = types2ImageMap["SpecialImagePanoramic"];
                         identifier.AppendFormat("${0}", "Panoramic");
@@ -421,9 +421,9 @@ namespace Ixdalin.Vms.Core
                 // Machen wir einen Spezialfall auf, weil wir ein Custom Image für ungültige TreeNodeLinkedObjectPlaceholders haben.
                 var removedTreeNode = tag as TreeNodeLinkedObjectPlaceholder;
                 // No "RemovedEntry" state is registered by this class. The key must come from the
-                // default map provider's table, or the lookup throws for a removed placeholder.
-                // The suffix is appended without the "$" separator used elsewhere.
-                if (removedTreeNode != null && removedTreeNode.IsRemoved)
+                // default map provider's table; otherwise a removed placeholder keeps the
+                // "BasicImage" map. The suffix is appended without the "$" separator used elsewhere.
+                if (removedTreeNode != null && removedTreeNode.IsRemoved && types2ImageMap.ContainsKey("RemovedEntry"))
                 {
                     image2SingleImageMap = types2ImageMap["RemovedEntry"];
                     identifier.Append("Removed");
