@@ -39,11 +39,11 @@ static int last_error;
 
 static int fail(session_t *s, int error) { last_error = error; if (s) s->last_error = error; return FAILURE; }
 
-/* The value union of smiVALUE as the managed SMIVALUE lays it out: the syntax, then the union at
- * offset 4; the union's octets and OID hold their length first and their pointer at the pointer's
- * alignment after it. */
-static uint32_t value_u32(const uint8_t *v) { uint32_t x; memcpy(&x, v + 4, 4); return x; }
-static void *value_ptr(const uint8_t *v) { void *p; memcpy(&p, v + 4 + sizeof(void *), sizeof(void *)); return p; }
+/* The value union of smiVALUE as WinSNMP lays it out: the syntax, then the union at the pointer's
+ * alignment (offset 8 in a 64-bit process); the union's octets and OID hold their length first and
+ * their pointer at the pointer's alignment after it. */
+static uint32_t value_u32(const uint8_t *v) { uint32_t x; memcpy(&x, v + sizeof(void *), 4); return x; }
+static void *value_ptr(const uint8_t *v) { void *p; memcpy(&p, v + 2 * sizeof(void *), sizeof(void *)); return p; }
 
 static int copy_oid(smiOID *to, const smiOID *from)
 {

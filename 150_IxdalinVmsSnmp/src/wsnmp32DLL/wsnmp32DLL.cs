@@ -74,11 +74,11 @@ namespace Ixdalin.Vms.Snmp.wsnmp32DLL
 	public struct SMIVALUE
 	{
 		/// <summary>
-		/// The union sits at offset 4, right after the 4-byte syntax enum. Its pointer members are
-		/// then not pointer-aligned in a 64-bit process.
+		/// The union sits at offset 8, after the 4-byte syntax enum and padding, so its pointer
+		/// members are pointer-aligned in a 64-bit process.
 		/// </summary>
 		[FieldOffset(0)]public SNMPAPI_SYNTAX type;
-		[FieldOffset(4)] public SMIVUNION val;
+		[FieldOffset(8)] public SMIVUNION val;
 	}
 
 	/// <summary>
