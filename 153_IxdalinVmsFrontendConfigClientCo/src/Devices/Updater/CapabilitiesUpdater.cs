@@ -42,6 +42,7 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Updater
         private bool isPingFinished;
         private bool isCancellationRequested;
         private bool isFirstDeviceRetrieved;
+        private int pingRound;
         private object viewModel;
 
         /// <summary>
@@ -169,6 +170,7 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Updater
 
                 // Resets all per-round state, so results from an earlier ping round are not mixed
                 // into this one.
+                pingRound++;
                 isPingFinished = false;
                 isCancellationRequested = false;
                 isFirstDeviceRetrieved = false;
@@ -246,14 +248,16 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Updater
         }
 
         /// <summary>
-        /// async void: exceptions from the check are not observed by any caller. The counter is
+        /// async void: exceptions from the check are caught here, as no caller observes them. The counter is
         /// incremented before awaiting so that a ping finishing meanwhile does not report
         /// completion too early.
         /// </summary>
         private async void CheckCapabilitiesAsyncVoid(IDeviceCapabilitiesUpdater deviceCapabilitiesUpdater, ObjectRepository.DataObject deviceDataObject)
         {
+            int round;
             lock (resultsSync)
             {
+                round = pingRound;
                 numberOfNotCompletedRequests++;
                 // The dialog is shown only once per round, when the first device reaches a
                 // capability check; InvokeAsync avoids blocking this thread on the modal window.
@@ -265,15 +269,41 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Updater
             }
 
             var device = deviceDataObject as CompositeDeviceDataObject;
-            var resultTask = deviceCapabilitiesUpdater.CheckCapabilitiesAsync(device);
+            System.Threading.Tasks.Task<CapabilitiesCheckResult> resultTask;
 
-            await resultTask;
+            try
+            {
+                resultTask = deviceCapabilitiesUpdater.CheckCapabilitiesAsync(device);
+                await resultTask;
+            }
+            catch (Exception)
+            {
+                lock (resultsSync)
+                {
+                    if (isCancellationRequested || round != pingRound)
+                    {
+                        return;
+                    }
+
+                    OnDeviceDetected(DeviceDetectedEventArgs.Empty);
+                    numberOfNotCompletedRequests--;
+                }
+
+                OnDeviceDetectionFinished();
+                return;
+            }
 
             lock (resultsSync)
             {
                 // After cancellation the counter is not decremented, so DeviceDetectionFinished is
                 // not raised for this round.
                 if (isCancellationRequested)
+                {
+                    return;
+                }
+
+                // Results of a check started in an earlier ping round are dropped.
+                if (round != pingRound)
                 {
                     return;
                 }
