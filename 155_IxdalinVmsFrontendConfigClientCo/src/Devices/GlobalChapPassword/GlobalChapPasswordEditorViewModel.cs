@@ -290,6 +290,12 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Wpf.Devices.GlobalChapPasswor
                 return;
             }
 
+            if (this.isDevicePasswordIsChanged)
+            {
+                this.OnSave();
+                return;
+            }
+
             this.CloseWindow();
         }
 
@@ -325,7 +331,7 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Wpf.Devices.GlobalChapPasswor
 
         private bool OnCanApply()
         {
-            return this.DeviceDataViewModels.Count > 0;
+            return this.DeviceDataViewModels.Count > 0 && !this.IsApplyingPassword;
         }
 
         private async Task OnApplyAsync()
