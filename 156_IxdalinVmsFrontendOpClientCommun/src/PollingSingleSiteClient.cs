@@ -372,11 +372,12 @@ namespace Ixdalin.Vms.Frontend.OpClient.Communication
                 return;
             }
 
+            PollingStateEnum stateAtStart = this.pollingState;
             try
             {
                 // The state is read without the lock. Each transition posted below carries its
                 // expected current state as a condition, so a concurrent StopPolling wins.
-                switch (this.pollingState)
+                switch (stateAtStart)
                 {
                     case PollingStateEnum.Stopped:
                         break;
@@ -396,8 +397,10 @@ namespace Ixdalin.Vms.Frontend.OpClient.Communication
             }
             catch (Exception e) when (!ExceptionHandler.IsCritical(e))
             {
-                // Only non-critical exceptions are caught here, and they are logged.
+                // Only non-critical exceptions are caught here; they are logged and a reconnect is
+                // scheduled after connectInterval unless the state changed meanwhile.
                 Logger.Error($"Polling execution failed. {e}");
+                this.PostNextPollingAction(PollingStateEnum.Initializing, this.connectInterval, stateAtStart);
             }
             finally
             {
@@ -418,8 +421,15 @@ namespace Ixdalin.Vms.Frontend.OpClient.Communication
             this.pollingSession = this.Client.Session;
 
             this.isInitializationExecuting = true;
-            bool successful = await this.InitPollingAsync(this.pollingSession);
-            this.isInitializationExecuting = false;
+            bool successful;
+            try
+            {
+                successful = await this.InitPollingAsync(this.pollingSession);
+            }
+            finally
+            {
+                this.isInitializationExecuting = false;
+            }
 
             if (successful)
             {
