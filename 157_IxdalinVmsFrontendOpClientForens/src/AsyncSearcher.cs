@@ -20,12 +20,15 @@ namespace Ixdalin.Vms.Frontend.OpClient.ForensicSearch.ViewModels
 
         private Task<TResult> searchTask;
 
+        private int searchVersion;
+
         public TItem CurrentRequest { get; private set; }
 
         public async Task<TResult> SearchAsync(TItem item, Func<CancellationToken, Task<TResult>> func)
         {
             // Set before waiting on the old search, so callers already see the newest request
             // while the previous one winds down.
+            var version = ++this.searchVersion;
             this.CurrentRequest = item;
             await this.CancelCurrentAsync();
 
@@ -38,12 +41,15 @@ namespace Ixdalin.Vms.Frontend.OpClient.ForensicSearch.ViewModels
             finally
             {
                 // Runs on success, failure and cancellation, so the searcher ends idle whatever
-                // the outcome.
-                this.searchTask = null;
-                this.CurrentRequest = default(TItem);
+                // the outcome, unless a newer search has started meanwhile.
+                if (version == this.searchVersion)
+                {
+                    this.searchTask = null;
+                    this.CurrentRequest = default(TItem);
 
-                this.cancellationTokenSource?.Dispose();
-                this.cancellationTokenSource = null;
+                    this.cancellationTokenSource?.Dispose();
+                    this.cancellationTokenSource = null;
+                }
             }
         }
 
