@@ -65,9 +65,9 @@ namespace Ixdalin.Vms.Frontend.OpClient.LogbookSearchService
                         statusCallback(state, null, null);
                     }
 
-                    // Polling continues only while the state is Started or Cancelled; any other
-                    // state, including Finished or Unknown, ends the loop after its callback.
-                    if (state is not DataErasureJobState.Started and not DataErasureJobState.Cancelled)
+                    // Polling continues only while the state is Started; any other state,
+                    // including Finished, Cancelled or Unknown, ends the loop after its callback.
+                    if (state is not DataErasureJobState.Started)
                     {
                         break;
                     }
