@@ -1586,11 +1586,9 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
                 }
                 else if (cacheValid)
                 {
-                    // Only the local side refreshed. Remote is chosen if the remote client still
-                    // yields a non-empty server id, or if the remote address matches the
-                    // configured external address.
-                    isRemote = remoteServerId != Guid.Empty ||
-                        info.ServerDataObject.RemoteNetworkAddress.Equals(GetExternalAddressOrDnsName(info.ServerProxy));
+                    // Only the local side refreshed. Remote is chosen only if the remote address
+                    // matches the configured external address.
+                    isRemote = info.ServerDataObject.RemoteNetworkAddress.Equals(GetExternalAddressOrDnsName(info.ServerProxy));
                 }
                 else
                 {
@@ -2380,11 +2378,11 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
                 var fourEyesCredentials = _mainServer.CredentialProvider.Credentials as FourEyesUserCredentials;
                 if (fourEyesCredentials != null)
                 {
-                    // In a four-eyes session the changed user is placed first with the new
-                    // password. The second password becomes the new one only when the changed user
-                    // is the second user.
-                    var secondPassword = userName == fourEyesCredentials.UserName2 ? newPassword : fourEyesCredentials.SecurePassword2;
-                    userCredential = new FourEyesUserCredentials(userName, newPassword, fourEyesCredentials.UserName2, secondPassword);       
+                    // In a four-eyes session both users keep their places. Only the changed user
+                    // gets the new password.
+                    userCredential = userName == fourEyesCredentials.UserName2
+                        ? new FourEyesUserCredentials(fourEyesCredentials.UserName, fourEyesCredentials.SecurePassword, userName, newPassword)
+                        : new FourEyesUserCredentials(userName, newPassword, fourEyesCredentials.UserName2, fourEyesCredentials.SecurePassword2);
                 }
                 else
                 {
