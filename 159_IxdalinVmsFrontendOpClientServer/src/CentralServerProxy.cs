@@ -482,7 +482,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
                 disposableClient.Dispose();
             }
 
-            clients.Remove(clientType);
+            clients.Remove(client.ClientType);
 
             // Iterates a snapshot because entries are removed from monitoredConnections inside the
             // loop.
