@@ -128,7 +128,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement.PortMapping
             {
                 lock (synchObject)
                 {
-                    sshWatchdogTimer.Change(TimeSpan.FromMilliseconds(SshWatchdogTimerInterval), TimeSpan.FromMilliseconds(-1));
+                    sshWatchdogTimer?.Change(TimeSpan.FromMilliseconds(SshWatchdogTimerInterval), TimeSpan.FromMilliseconds(-1));
                 }
             }
             else
@@ -184,6 +184,11 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement.PortMapping
         {
             lock (synchObject)
             {
+                if (IsDisposed)
+                {
+                    return;
+                }
+
                 if (sshReconnectTimer != null)
                 {
                     sshReconnectTimer.Change(-1, -1);
@@ -232,7 +237,13 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement.PortMapping
                 case AuthenticationResult.Succeeded:
                     Logger.InfoFormat("Server Proxy {0}: reconnected to SSH server; reopened outgoing SSH tunnels.", serverName);
                     // Success resumes the watchdog checks; no reconnect timer is left running.
-                    StartSshWatchdogTimer();
+                    lock (synchObject)
+                    {
+                        if (!IsDisposed)
+                        {
+                            StartSshWatchdogTimer();
+                        }
+                    }
                     break;
                 case AuthenticationResult.ConnectionFailed:
                     Logger.InfoFormat("Server Proxy {0}: connection attempt to SSH server failed; going to retry in {1}ms.", serverName, SshReconnectTimerInterval2);
@@ -293,18 +304,23 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement.PortMapping
             // On the finalizer path the timers are not touched.
             if (disposing)
             {
-                if (sshWatchdogTimer != null)
+                lock (synchObject)
                 {
-                    sshWatchdogTimer.Change(-1, -1);
-                    sshWatchdogTimer.Dispose();
-                    sshWatchdogTimer = null;
-                }
+                    IsDisposed = true;
 
-                if (sshReconnectTimer != null)
-                {
-                    sshReconnectTimer.Change(-1, -1);
-                    sshReconnectTimer.Dispose();
-                    sshReconnectTimer = null;
+                    if (sshWatchdogTimer != null)
+                    {
+                        sshWatchdogTimer.Change(-1, -1);
+                        sshWatchdogTimer.Dispose();
+                        sshWatchdogTimer = null;
+                    }
+
+                    if (sshReconnectTimer != null)
+                    {
+                        sshReconnectTimer.Change(-1, -1);
+                        sshReconnectTimer.Dispose();
+                        sshReconnectTimer = null;
+                    }
                 }
             }
 
