@@ -41,8 +41,8 @@ namespace Ixdalin.Vms.Frontend.OpClient.StateService
                 transport.ConnectionPoolSettings.MaxOutboundConnectionsPerEndpoint = 0;
             }
 
-            // The copy is returned only when a security element exists. Without one, the original
-            // binding is returned and the transport pool changes made above are discarded.
+            // The copy is returned whether or not a security element exists, so the transport
+            // pool changes made above are kept.
             var security = newBinding.Elements.Find<SecurityBindingElement>();
             if (security != null)
             {
@@ -87,7 +87,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.StateService
                 return newBinding;
             }
 
-            return binding;
+            return newBinding;
         }
 
         /// <summary>
