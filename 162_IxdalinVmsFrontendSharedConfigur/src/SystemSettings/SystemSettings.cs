@@ -6,24 +6,24 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.SystemSettings
   using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.SystemSettings;
 
   /// <summary>
-  /// Unlike the port mapping wrappers, this copies its values once at construction, so later
-  /// changes to the record are not seen.
+  /// Like the port mapping wrappers, this reads its values from the record, so later
+  /// changes to the record are seen.
   /// </summary>
   internal class SystemSettings : ConfigApiItem, ISystemSettings
   {
     internal SystemSettings(SystemSettingsDataObject systemSettingsDataObject) : base(systemSettingsDataObject)
     {
-      // Copied here, not read live; a reused wrapper keeps the values from when it was first
-      // built.
-      this.DefaultPassword = systemSettingsDataObject.DefaultPassword;
-      this.EnforceDefaultPassword = systemSettingsDataObject.EnforceDefaultPassword;
+      // Kept here and read live; a reused wrapper sees the current values of the record.
+      this.systemSettingsDataObject = systemSettingsDataObject;
     }
 
+    private readonly SystemSettingsDataObject systemSettingsDataObject;
+
     /// <summary> Gets the DefaultPassword of the System. </summary>
-    public string DefaultPassword { get; }
+    public string DefaultPassword => this.systemSettingsDataObject.DefaultPassword;
 
     /// <summary> Gets whether the DefaultPassword should be enforced . </summary>
-    public bool EnforceDefaultPassword { get; }
+    public bool EnforceDefaultPassword => this.systemSettingsDataObject.EnforceDefaultPassword;
 
     internal static class Retriever
     {
@@ -40,8 +40,8 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.SystemSettings
           throw new System.ArgumentNullException(nameof(systemSettingsDataObject));
         }
 
-        // The first wrapper built for a record is returned on every later call, together with its
-        // copied values.
+        // The first wrapper built for a record is returned on every later call, and it reads the
+        // record's current values.
         return Registry.ContextRegistry.RegisterIfNotExistent<SystemSettings>(systemSettingsDataObject, _ => new SystemSettings(systemSettingsDataObject));
       }
     }

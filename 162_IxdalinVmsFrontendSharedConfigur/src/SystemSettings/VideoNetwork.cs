@@ -6,34 +6,33 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.SystemSettings
   using Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.SystemSettings;
 
   /// <summary>
-  /// Snapshot of the video network adapter settings: the values are copied at construction and
-  /// never re-read from the record.
+  /// The video network adapter settings, read from the record, so later changes to the record
+  /// are seen.
   /// </summary>
   internal class VideoNetwork : ConfigApiItem, IVideoNetwork
   {
     internal VideoNetwork(VideoNetworkDataObject videoNetworkDataObject) : base(videoNetworkDataObject)
     {
-      // Values are captured once here; because the wrapper is reused per record, changes made to
-      // the record afterwards do not show through it.
-      this.NetworkAdapterId = videoNetworkDataObject.NetworkAdapterId;
-      this.NetworkAdapterName = videoNetworkDataObject.NetworkAdapterName;
-      this.LocalHostIPv4Address = videoNetworkDataObject.LocalHostIPv4Address;
+      // Kept here and read live; a reused wrapper sees the current values of the record.
+      this.videoNetworkDataObject = videoNetworkDataObject;
     }
+
+    private readonly VideoNetworkDataObject videoNetworkDataObject;
 
     /// <summary>
     /// Gets the network adapter id.
     /// </summary>
-    public string NetworkAdapterId { get; }
+    public string NetworkAdapterId => this.videoNetworkDataObject.NetworkAdapterId;
 
     /// <summary>
     /// Gets the network adapter name.
     /// </summary>
-    public string NetworkAdapterName { get; }
+    public string NetworkAdapterName => this.videoNetworkDataObject.NetworkAdapterName;
 
     /// <summary>
     /// Gets the local host ipv4 address.
     /// </summary>
-    public string LocalHostIPv4Address { get; }
+    public string LocalHostIPv4Address => this.videoNetworkDataObject.LocalHostIPv4Address;
 
     internal static class Retriever
     {
@@ -50,8 +49,8 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.SystemSettings
           throw new System.ArgumentNullException(nameof(videoNetworkDataObject));
         }
 
-        // The factory runs only for a record with no registered wrapper yet, so the snapshot is
-        // taken only once.
+        // The factory runs only for a record with no registered wrapper yet; the wrapper reads
+        // the record's current values.
         return Registry.ContextRegistry.RegisterIfNotExistent<VideoNetwork>(videoNetworkDataObject, _ => new VideoNetwork(videoNetworkDataObject));
       }
     }
