@@ -94,9 +94,13 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.If.Capabilities
         #region IDeviceCapabilities Members
         public IDeviceCapabilities Clone()
         {
-            // MemberwiseClone is shallow: the clone shares the codec list and dictionaries with
-            // this instance.
-            return (IDeviceCapabilities)this.MemberwiseClone();
+            // MemberwiseClone is shallow, so the codec list, the dictionaries and the per-line
+            // lists are copied for the clone.
+            var clone = (EncoderCapabilities)this.MemberwiseClone();
+            clone.CodecPairs = new List<CodecPair>(CodecPairs);
+            clone.CodecToLines = new Dictionary<int, CodecPair>(CodecToLines);
+            clone.CodecPairsToLines = CodecPairsToLines.ToDictionary(kv => kv.Key, kv => kv.Value != null ? new List<CodecPair>(kv.Value) : null);
+            return clone;
         }
 
         /// <summary>
