@@ -28,6 +28,7 @@ namespace Ixdalin.Vms.Frontend.Shared.Controls.MapControl.Search {
 
         private IEnumerable<SearchResultViewModel> webSearchResult = Enumerable.Empty<SearchResultViewModel>();
         private IEnumerable<SearchResultViewModel> hotspotSearchResult = Enumerable.Empty<SearchResultViewModel>();
+        private int webQueryVersion;
 
         private SearchResultViewModel selectedResult;
         private bool isSearchResultAvailable;
@@ -87,6 +88,7 @@ namespace Ixdalin.Vms.Frontend.Shared.Controls.MapControl.Search {
         }
 
         private async System.Threading.Tasks.Task QueryWebAsync(string text) {
+            var version = ++this.webQueryVersion;
             if (this.isGeoMapEnabled()) {
                 var query = SearchQuery
                     .NewQuery()
@@ -95,6 +97,9 @@ namespace Ixdalin.Vms.Frontend.Shared.Controls.MapControl.Search {
                     .WithAtLocation(this.mapViewModel.ViewportState.Center.Latitude, this.mapViewModel.ViewportState.Center.Longitude);
 
                 var searchResultItems = await this.searchProvider.SearchAsync(query);
+                if (version != this.webQueryVersion) {
+                    return;
+                }
                 this.webSearchResult = searchResultItems
                     .Select(item => new SearchResultViewModel(item.Title, SearchResultType.Web, () => this.Activate(item)))
                     .ToArray();
@@ -103,8 +108,8 @@ namespace Ixdalin.Vms.Frontend.Shared.Controls.MapControl.Search {
                 this.webSearchResult = Enumerable.Empty<SearchResultViewModel>();
             }
 
-            // Runs whenever this query finishes, so an older, slower response can replace newer
-            // web results.
+            // Runs only for the most recent query, so an older, slower response cannot replace
+            // newer web results.
             this.UpdateSearchResult();
         }
 
