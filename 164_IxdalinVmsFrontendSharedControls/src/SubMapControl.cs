@@ -144,6 +144,7 @@ namespace Ixdalin.Vms.Frontend.Shared.Controls.MapControl
                 mapElement = value;
                 children.Add(value);
                 AddThumbs();
+                Update();
             }
         }
 
@@ -261,7 +262,7 @@ namespace Ixdalin.Vms.Frontend.Shared.Controls.MapControl
         private void DragRotation(ArrangementInfo a, Point m)
         {
             var angle = Math.Atan2(m.X - a.Center.X, a.Center.Y - m.Y);
-            Azimuth = angle * 180.0 / Math.PI;
+            Azimuth = angle * 180.0 / Math.PI - ViewportState.ViewportRotation;
         }
 
         private void DragMove(
@@ -491,7 +492,7 @@ namespace Ixdalin.Vms.Frontend.Shared.Controls.MapControl
                 ViewportState);
             var size = GetSizeInPixels();
             var matrix = new Matrix();
-            matrix.RotateAt(Azimuth, center.X, center.Y);
+            matrix.RotateAt(Azimuth + ViewportState.ViewportRotation, center.X, center.Y);
 
             return new ArrangementInfo
             {
