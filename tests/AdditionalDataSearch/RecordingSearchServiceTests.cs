@@ -83,35 +83,25 @@ namespace Ixdalin.Tests.AdditionalDataSearch
         [Fact]
         public void TheWiredSearchAdapterFindsTheAdditionalDataRecordedOnACamerasRecorder()
         {
-            const string Address = "net.tcp://127.0.0.1:31452/AdditionalDataRecordingSearchService";
-            string config = Path.Combine(Path.GetTempPath(), "h24-search-" + Guid.NewGuid().ToString("N") + ".config");
-            File.WriteAllText(config, "<configuration><system.serviceModel><bindings><netTcpBinding><binding name=\"Local\"><security mode=\"None\" /></binding></netTcpBinding></bindings><behaviors><serviceBehaviors><behavior name=\"Local\" /></serviceBehaviors></behaviors><services>"
-                + "<service name=\"Ixdalin.Vms.Backend.AdditionalData.SearchAdapter.RecordingSearchService\" behaviorConfiguration=\"Local\"><endpoint address=\"" + Address
-                + "\" binding=\"netTcpBinding\" bindingConfiguration=\"Local\" contract=\"Ixdalin.Vms.Backend.Shared.AdapterWebInterface.IAdditionalDataRecordingSearchService\" />"
-                + "</service></services></system.serviceModel></configuration>");
-            var setup = AppDomain.CurrentDomain.SetupInformation;
-            setup.ConfigurationFile = config;
-            var domain = AppDomain.CreateDomain("P1-AdditionalDataSearch", null, setup);
-            try
-            {
-                var run = (RecordingSearchRun)domain.CreateInstanceAndUnwrap(typeof(RecordingSearchRun).Assembly.FullName, typeof(RecordingSearchRun).FullName);
-
-                Assert.Equal("Completed Plate:Data1=AB-123", run.Run(Address));
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-                File.Delete(config);
-            }
+            Assert.Equal("Completed Plate:Data1=AB-123", Search("net.tcp://127.0.0.1:31452/AdditionalDataRecordingSearchService"));
         }
 
         [Fact]
         public void ASearchWhoseCameraCannotBeReachedOnAnyOfItsRecordersEndsInError()
         {
-            const string Address = "net.tcp://127.0.0.1:31453/AdditionalDataRecordingSearchService";
+            // Two recorders of one camera, neither of them answering: both search tasks fail.
+            Assert.Equal("Error ", Search("net.tcp://127.0.0.1:31453/AdditionalDataRecordingSearchService", new[] { "rcpp://127.0.0.3", "rcpp://127.0.0.4" }));
+        }
+
+        /// <summary>
+        /// Runs <see cref="RecordingSearchRun.Run"/> in an application domain whose configuration hosts the search service
+        /// at the given address.
+        /// </summary>
+        private static string Search(string address, string[] recorderUris = null)
+        {
             string config = Path.Combine(Path.GetTempPath(), "h24-search-" + Guid.NewGuid().ToString("N") + ".config");
             File.WriteAllText(config, "<configuration><system.serviceModel><bindings><netTcpBinding><binding name=\"Local\"><security mode=\"None\" /></binding></netTcpBinding></bindings><behaviors><serviceBehaviors><behavior name=\"Local\" /></serviceBehaviors></behaviors><services>"
-                + "<service name=\"Ixdalin.Vms.Backend.AdditionalData.SearchAdapter.RecordingSearchService\" behaviorConfiguration=\"Local\"><endpoint address=\"" + Address
+                + "<service name=\"Ixdalin.Vms.Backend.AdditionalData.SearchAdapter.RecordingSearchService\" behaviorConfiguration=\"Local\"><endpoint address=\"" + address
                 + "\" binding=\"netTcpBinding\" bindingConfiguration=\"Local\" contract=\"Ixdalin.Vms.Backend.Shared.AdapterWebInterface.IAdditionalDataRecordingSearchService\" />"
                 + "</service></services></system.serviceModel></configuration>");
             var setup = AppDomain.CurrentDomain.SetupInformation;
@@ -120,9 +110,7 @@ namespace Ixdalin.Tests.AdditionalDataSearch
             try
             {
                 var run = (RecordingSearchRun)domain.CreateInstanceAndUnwrap(typeof(RecordingSearchRun).Assembly.FullName, typeof(RecordingSearchRun).FullName);
-
-                // Two recorders of one camera, neither of them answering: both search tasks fail.
-                Assert.Equal("Error ", run.Run(Address, new[] { "rcpp://127.0.0.3", "rcpp://127.0.0.4" }));
+                return run.Run(address, recorderUris);
             }
             finally
             {

@@ -65,20 +65,8 @@ namespace Ixdalin.Tests.RecordCamera
         [Fact]
         public void TheRecordToolStartsAndStopsAManualRecordingOfTheSelectedPanesCamera()
         {
-            string bootstrap = Path.Combine(Path.GetTempPath(), "bootstrap-" + Guid.NewGuid() + ".xml");
-            File.WriteAllText(bootstrap, $"<objects><object id='GuiApplication' type='{typeof(TestGuiApplication).FullName}, Ixdalin.Tests'/>"
-                + $"<object id='UserPermissions' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='UserPermissions'/>"
-                + $"<object id='CentralServerManager' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='CentralServerManager'/></objects>");
-            var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
-            var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
-            var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
-            provider.PushContext(new[] { bootstrap });
-            provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
-            File.Delete(bootstrap);
-
-            HostApplication.Api.Tool tool = ServiceProvider.GetObject<IToolFactory>("RecordCameraToolFactory").MakeTool("RecordCameraTool");
             var recorder = new Recorder();
-            ServiceProvider.GetObject<RecordingDeviceMgr>("RecordingDeviceMgr").Components.Add(recorder);
+            HostApplication.Api.Tool tool = Wire(recorder, false);
             space[0].Displayable = CameoServiceTests.Camera("Gate");
             space[1].Displayable = CameoServiceTests.Camera("Yard");
             CameoService.SelectedCameo = space[1];
@@ -103,21 +91,8 @@ namespace Ixdalin.Tests.RecordCamera
         [Fact]
         public void ThePaneRecordButtonRecordsTheClickedPanesCameraNotTheSelectedPanes()
         {
-            string bootstrap = Path.Combine(Path.GetTempPath(), "bootstrap-" + Guid.NewGuid() + ".xml");
-            File.WriteAllText(bootstrap, $"<objects><object id='GuiApplication' type='{typeof(TestGuiApplication).FullName}, Ixdalin.Tests'/>"
-                + $"<object id='UserPermissions' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='UserPermissions'/>"
-                + $"<object id='CentralServerManager' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='CentralServerManager'/></objects>");
-            var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
-            var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
-            var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
-            provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
-            provider.PushContext(new[] { bootstrap });
-            provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
-            File.Delete(bootstrap);
-
-            ServiceProvider.GetObject<IToolFactory>("RecordCameraToolFactory").MakeTool("RecordCameraTool");
             var recorder = new Recorder();
-            ServiceProvider.GetObject<RecordingDeviceMgr>("RecordingDeviceMgr").Components.Add(recorder);
+            Wire(recorder, true);
             using (var panes = (CameoSpacePanel)ServiceProvider.GetObject<HostApplication.Api.IControlFactory>("CameoSpaceControlFactory").Create(2))
             {
                 panes.GetCameo(0).Displayable = CameoServiceTests.Camera("Gate");
@@ -128,6 +103,32 @@ namespace Ixdalin.Tests.RecordCamera
                 for (int i = 0; i < 100 && recorder.Recording == null; i++) Thread.Sleep(20);
                 Assert.Equal("Gate", recorder.Recording?.DisplayName);
             }
+        }
+
+        /// <summary>
+        /// Pushes the log-on's objects and 243's ComponentWiring (after its Authentication phase, which the image panes'
+        /// live content needs, where asked), makes the record tool and adds the recorder to the recording devices.
+        /// </summary>
+        private static HostApplication.Api.Tool Wire(Recorder recorder, bool authentication)
+        {
+            string bootstrap = Path.Combine(Path.GetTempPath(), "bootstrap-" + Guid.NewGuid() + ".xml");
+            File.WriteAllText(bootstrap, $"<objects><object id='GuiApplication' type='{typeof(TestGuiApplication).FullName}, Ixdalin.Tests'/>"
+                + $"<object id='UserPermissions' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='UserPermissions'/>"
+                + $"<object id='CentralServerManager' type='{typeof(LogOn).FullName}, Ixdalin.Tests' factory-method='CentralServerManager'/></objects>");
+            var map = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../AppData/Client/OpClient/ApplicationWiring/Nvr/OpClientOnly.config") };
+            var section = (WiringConfigSection)System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None).GetSection("WiringDef");
+            var provider = ServiceProviderSetting<StackedApplicationContextProvider>.Setup();
+            if (authentication)
+            {
+                provider.PushContext(section.ObjectDefinitions("Authentication", Condition.Allways));
+            }
+            provider.PushContext(new[] { bootstrap });
+            provider.PushContext(section.ObjectDefinitions("ComponentWiring", Condition.Allways));
+            File.Delete(bootstrap);
+
+            HostApplication.Api.Tool tool = ServiceProvider.GetObject<IToolFactory>("RecordCameraToolFactory").MakeTool("RecordCameraTool");
+            ServiceProvider.GetObject<RecordingDeviceMgr>("RecordingDeviceMgr").Components.Add(recorder);
+            return tool;
         }
     }
 }
