@@ -24,9 +24,9 @@ namespace Ixdalin.Vms.OpClient.Amg
                 return null;
             }
 
-            // The view model is read from the selected cameo, not the clicked one, by walking
+            // The view model is read from the clicked cameo by walking
             // control to ElementHost to MGView to its DataContext; any missing link gives null.
-            MonitorGroupViewModel monitorGroup = (((IVisualContent)CameoService.SelectedCameo.Content).Control.Controls
+            MonitorGroupViewModel monitorGroup = (((IVisualContent)amgCameoContent).Control.Controls
                     .Cast<Control>()
                     .OfType<ElementHost>()
                     .FirstOrDefault()
