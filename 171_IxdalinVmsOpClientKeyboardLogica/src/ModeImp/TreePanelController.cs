@@ -225,9 +225,9 @@ namespace Ixdalin.Vms.OpClient.Keyboard.LogicalTreeMode.ModeImp
         }
 
         private void OnExitOrUp(ScrollListKeyPressEventArgs args) {
-            // leftList.Selected is null before any left item is chosen, so ShowExitButton would
-            // throw here.
-            if (ShowExitButton(leftList.Selected)) {
+            // leftList.Selected is null before any left item is chosen; there is no level to go up
+            // to then, so the key quits.
+            if (leftList.Selected == null || ShowExitButton(leftList.Selected)) {
                 quitReceiver.Quit();
             }
             else {
