@@ -38,6 +38,10 @@ namespace Ixdalin.Vms.SDK.Internal
         public static bool Authenticate(string remoteUri, string username, string password)
         {
             var ticketAuthentication = GetObject<ITicketBasedAuthentication>(remoteUri);
+            if (ticketAuthentication == null)
+            {
+                return false;
+            }
 
             // this is special user credentials, which should be serialized instead of serializing username and password separately
             var userCredentials = new SdkUserCredentials(username, password);
@@ -56,7 +60,7 @@ namespace Ixdalin.Vms.SDK.Internal
         public static bool IsAuthenticatedSession(string remoteUri)
         {
             var ticketAuthentication = GetObject<ITicketBasedAuthentication>(remoteUri);
-            return ticketAuthentication.IsAuthenticatedSession;
+            return ticketAuthentication != null && ticketAuthentication.IsAuthenticatedSession;
         }
 
         public static T GetObject<T>(string remoteUri)
