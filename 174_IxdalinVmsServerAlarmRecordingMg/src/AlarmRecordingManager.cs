@@ -181,17 +181,19 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
         }
         public void StartModule(StartContext context)
         {
-            // Restart only handles a configuration change; Start already ran in InitializeModule.
+            // After a configuration change Start rebuilds the controllers that StopModule released,
+            // then Restart handles the change.
             if (context == StartContext.ConfigurationChanged)
             {
                 lifeCycleLogger.Info("Processing StartModule...");
+                Start();
                 Restart();
                 lifeCycleLogger.Info("Processing StartModule done.");
             }
         }
         public void StopModule(StartContext context)
         {
-            // Stop runs only before a configuration change; shutdown leaves the module running.
+            // Stop runs here only before a configuration change; shutdown stops in ShutdownModule.
             if (context == StartContext.ConfigurationChanging)
             {
                 lifeCycleLogger.Info("Processing StopModule...");
@@ -201,8 +203,10 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
         }
         public void ShutdownModule()
         {
-            // No need to perform an action here
-            lifeCycleLogger.Info("Processing ShutdownModule: Doing nothing.");
+            // Release the handlers and controllers
+            lifeCycleLogger.Info("Processing ShutdownModule...");
+            Stop();
+            lifeCycleLogger.Info("Processing ShutdownModule done.");
         }
         #endregion
     }
