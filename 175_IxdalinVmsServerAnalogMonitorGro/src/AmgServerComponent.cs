@@ -263,7 +263,7 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
                 // can run between alarms on a large backlog.
                 lock (syncObject)
                 {
-                    alarmController.ProcessAlarmNotification(alarm);
+                    alarmController?.ProcessAlarmNotification(alarm);
                 }
             }
         }
@@ -276,7 +276,7 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
                 // replay in ProcessExistingAlarms forwards every state.
                 if (alarm.State == AlarmState.Active || alarm.State == AlarmState.Transient)
                 {
-                    alarmController.ProcessAlarmNotification(alarm);
+                    alarmController?.ProcessAlarmNotification(alarm);
                 }
             }
         }
@@ -1500,6 +1500,7 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
             {
                 lock (syncObject)
                 {
+                    RemoveAllQuadViewMonitorsFromCache(pos);
                     return Amgs.SetLayout(pos, displayLayout.LayoutID, seqManager);
                 }
             }
