@@ -1653,9 +1653,13 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
                 lock (syncObject)
                 {
                     ICamera assignedCamera = allegiantMonitorDataObject.AssignedEncoderCamera;
-                    // The walls are told which camera lost its trunkline, so that affected
-                    // positions can be updated.
-                    Amgs.ProcessTrunklineStealing(assignedCamera.ID);
+                    // The walls are told which encoder lost its trunkline (the id that the camera
+                    // provider gives as EncoderId), so that affected positions can be updated.
+                    Guid? encoderId = (assignedCamera as ObjectRepository.Packages.Devices.CompositeDeviceDataObject)?.Parent?.DataObjectId;
+                    if (encoderId.HasValue)
+                    {
+                        Amgs.ProcessTrunklineStealing(encoderId.Value);
+                    }
                 }
             }
             else if (Logger.IsErrorEnabled)

@@ -358,7 +358,7 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
                     } // foreach pane
 
                     AmgAlarmNode alarmNode = this.alarmList.GetNode(row, col);
-                    if (alarmNode != null && alarmNode.AlarmCam.Id == encoderId)
+                    if (alarmNode?.AlarmCam != null && alarmNode.AlarmCam.EncoderId == encoderId)
                     {
                         Logger.ErrorFormat("ProcessTrunklineStealing. Error, unexpected usecase: Disconnect for alarmcam occurred");
                         alarmNode.AlarmCam = null;
