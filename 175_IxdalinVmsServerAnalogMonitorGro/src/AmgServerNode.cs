@@ -541,8 +541,8 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
 
         /// <summary>
         /// Runs only when some camera permitted audio. It scans panes in order, and at the first
-        /// camera whose video differs from what the decoder shows now, audio moves to that camera
-        /// unless it is already there. For example, if pane 1 newly switches to a camera while pane
+        /// camera whose video differs from what the decoder shows now and that permits audio, audio
+        /// moves to that camera unless it is already there. For example, if pane 1 newly switches to a camera while pane
         /// 0 was unchanged, audio follows pane 1.
         /// </summary>
         private void EnsureLatestAssignedAudioIsConnected(DecoderControlJob decoderControlJob)
@@ -568,10 +568,10 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
                             break;
                         }
 
-                        // This camera is not checked for AudioPermitted; it only has to give a
-                        // non-empty audio connection string.
+                        // This camera has to permit audio and give a non-empty audio connection
+                        // string.
                         string audioSourceConnectionString = decoderService.GetAudioSourceConnectionString(camData);
-                        if (audioSourceConnectionString != string.Empty)
+                        if (camData.AudioPermitted && audioSourceConnectionString != string.Empty)
                         {
                             var audioSource = new DecoderAudioSource(audioSourceConnectionString, (byte)position, camData.AudioInputNumber, camData.UserRolePassword);
                             decoderControlJob.AudioSource = audioSource;
