@@ -17,7 +17,7 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup.DecoderService
         {
             // Any other view mode, or a null state, leaves dewarping disabled and Pan, Tilt and
             // Scale at 0.
-            if (dewarperState != null && dewarperState.ViewMode == PanoramicCameraViewMode.VideoSearch)
+            if (dewarperState != null && (dewarperState.ViewMode == PanoramicCameraViewMode.VideoSearch || dewarperState.ViewMode == PanoramicCameraViewMode.Roi))
             {
                 IsDewarpingEnabled = true;
                 // The second argument tells the helper whether the view mode is Roi.
