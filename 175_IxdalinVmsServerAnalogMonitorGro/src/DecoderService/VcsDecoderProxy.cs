@@ -546,7 +546,7 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup.DecoderService
                     && currentSource.Layout == source.Layout
                     && currentSource.QuadPos == source.QuadPos
                     && currentSource.VideoOperationMode == source.VideoOperationMode
-                    && currentSource.DewarperState.Equals(source.DewarperState))
+                    && object.Equals(currentSource.DewarperState, source.DewarperState))
                 {
                     // skip connection because the config was not changed
                     return;
