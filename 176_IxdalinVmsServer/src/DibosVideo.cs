@@ -64,7 +64,7 @@ namespace Ixdalin.Vms.Server
             adjustment = EventTypeProvider.AdjustmentStateDesc.CreateInstance(this);
             motionDetect = EventTypeProvider.MotionDetectedDesc.CreateInstance(this);
             recordingMode = EventTypeProvider.RecordingModeDesc.CreateInstance(this);
-            visibilityState = eventTypeProvider.VisibilityStateDesc.CreateInstance(this);
+            visibilityState = EventTypeProvider.VisibilityStateDesc.CreateInstance(this);
         }
 
         #region Public members
