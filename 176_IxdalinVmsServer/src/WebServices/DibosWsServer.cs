@@ -261,13 +261,31 @@ namespace Ixdalin.Vms.Server.WebServices
         /// </summary>
         private static void UpdateSubDevices(List<SubDeviceToUpdate> subDevicesToUpdate)
         {
+            var sortKeys = new Dictionary<int, DateTime>();
+            var lastKeyByDevice = new Dictionary<IDibosWsDevice, DateTime>();
+
+            foreach (var update in subDevicesToUpdate)
+            {
+                DateTime key = update.SubDeviceInfo.TimeStamp;
+                DateTime lastKey;
+
+                if (lastKeyByDevice.TryGetValue(update.DiBosDevice, out lastKey) && lastKey > key)
+                {
+                    key = lastKey;
+                }
+
+                lastKeyByDevice[update.DiBosDevice] = key;
+                sortKeys[update.Nr] = key;
+            }
+
             subDevicesToUpdate.Sort((x, y) =>
                 {
                     // Within one device, arrival order wins over timestamps, so a device's own
-                    // updates are never reordered.
-                    if (x.DiBosDevice != y.DiBosDevice)
+                    // updates are never reordered: each key is at least the device's earlier keys.
+                    int result = DateTime.Compare(sortKeys[x.Nr], sortKeys[y.Nr]);
+                    if (result != 0)
                     {
-                        return DateTime.Compare(x.SubDeviceInfo.TimeStamp, y.SubDeviceInfo.TimeStamp);
+                        return result;
                     }
 
                     return x.Nr - y.Nr;
