@@ -110,9 +110,23 @@ namespace Ixdalin.Vms.Server.LogBook.Commons.Configuration
         /// <param name = "systemLogger">The system logger.</param>
         public void LoadConfiguration(ISystemLogger systemLogger, bool ckeckDatabaseAndLogError)
         {
-            // This is the same object as the current configuration, not a copy, so the changes
-            // below are seen by other readers at once.
-            DbConfiguration newConfig = Configuration;
+            // This is a copy of the current configuration, so the changes below are not seen by
+            // other readers until it is published.
+            DbConfiguration current = Configuration;
+            DbConfiguration newConfig = new DbConfiguration
+                                {
+                                    ConnectionTimeout = current.ConnectionTimeout,
+                                    LogbookDatabaseLimitationMb = current.LogbookDatabaseLimitationMb,
+                                    CommandTimeoutWriter = current.CommandTimeoutWriter,
+                                    CommandTimeoutReader = current.CommandTimeoutReader,
+                                    LogbookAutoDeletionTimeIntervalInMinutes = current.LogbookAutoDeletionTimeIntervalInMinutes,
+                                    LogbookAutoDeletionReferenceTimeUtc = current.LogbookAutoDeletionReferenceTimeUtc,
+                                    LogbookAutoDeletionIsTriggeredAtStartUp = current.LogbookAutoDeletionIsTriggeredAtStartUp,
+                                    ConnectionString = current.ConnectionString,
+                                    LogbookDbInstalled = current.LogbookDbInstalled,
+                                    AutoDeleteEntriesOlderThanRetentionTime = current.AutoDeleteEntriesOlderThanRetentionTime,
+                                    RetentionTimeInDays = current.RetentionTimeInDays
+                                };
             // Resetting first means a missing settings object or an empty string leaves the
             // logbook marked as not installed.
             newConfig.ConnectionString = string.Empty;
@@ -163,9 +177,8 @@ namespace Ixdalin.Vms.Server.LogBook.Commons.Configuration
                 newConfig.RetentionTimeInDays = config.RetentionTimeInDays;
             }
 
-            // Because newConfig is the current object, this comparison may find no difference
-            // unless Equals does more than compare references; in that case the change is not
-            // logged.
+            // The copy is compared with the current object; a difference publishes the copy and
+            // logs the change.
             if (!Configuration.Equals(newConfig))
             {
                 Configuration = newConfig;
