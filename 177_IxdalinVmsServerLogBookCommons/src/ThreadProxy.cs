@@ -94,12 +94,12 @@ namespace Ixdalin.Vms.Server.LogBook.Commons
         }
 
         /// <summary>
-        /// True only while the thread is in the WaitSleepJoin state alone; combined flags such as a
-        /// background thread that is waiting do not match the equality test.
+        /// True while the thread is in the WaitSleepJoin state, including when it is combined with
+        /// other flags such as Background.
         /// </summary>
         public bool IsBlocking()
         {
-            return (thread.ThreadState == ThreadState.WaitSleepJoin);
+            return ((thread.ThreadState & ThreadState.WaitSleepJoin) != 0);
         }
     }
 }
