@@ -314,6 +314,24 @@ namespace Ixdalin.Vms.Server.LogBook.DataLayer.DAOs
         }
 
         /// <summary>
+        /// Sums the room, in kilobytes, between the current size and the cap of growing physical files.
+        /// </summary>
+        /// <returns>The room left to grow in kilobytes.</returns>
+        private long LogbookGrowthReserve()
+        {
+            long reserve = 0;
+            foreach (DataSetDelete.sysfilesRow row in this.dataSetDelete.sysfiles.Rows)
+            {
+                if ((row.status & 0x40) == 0 && row.growth > 0 && row.maxsize > row.size)
+                {
+                    reserve += ((long)row.maxsize - row.size) * 8;
+                }
+            }
+
+            return reserve;
+        }
+
+        /// <summary>
         /// Checks the free space against the configured limits.
         /// </summary>
         /// <param name="trans">The transaction.</param>
@@ -388,6 +406,10 @@ namespace Ixdalin.Vms.Server.LogBook.DataLayer.DAOs
                 // and the unit: "123.45 MB" becomes "123". If neither character appears,
                 // LastIndexOfAny returns -1 and Substring throws.
                 freeSpaceMb = Convert.ToDouble(freeSpace.Substring(0, freeSpace.LastIndexOfAny(arr)));
+
+                // The room that capped files may still grow into counts as free space, because
+                // the size is taken at the cap.
+                freeSpaceMb += this.LogbookGrowthReserve() / 1024.0;
 
                 if (DeleteDataAccess.logger.IsInfoEnabled)
                 {
