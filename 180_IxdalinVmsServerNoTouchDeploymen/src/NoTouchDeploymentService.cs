@@ -71,10 +71,11 @@ namespace Ixdalin.Vms.Server.NoTouchDeploymentService
 		{
 			System.Version result = new System.Version(0,0,0,0);
 			String configFileName = GetConfigFileName();
+			XmlTextReader xmlTextReader = null;
 
 			try
 			{
-				XmlTextReader xmlTextReader = new XmlTextReader(configFileName) ;
+				xmlTextReader = new XmlTextReader(configFileName) ;
 				// No DTD and no resolver, so reading the config cannot pull in outside content.
 				xmlTextReader.DtdProcessing = DtdProcessing.Prohibit;
 				xmlTextReader.XmlResolver = null;
@@ -98,6 +99,13 @@ namespace Ixdalin.Vms.Server.NoTouchDeploymentService
 			catch (Exception e)
 			{
 				logger.Error(e);
+			}
+			finally
+			{
+				if (xmlTextReader != null)
+				{
+					xmlTextReader.Close();
+				}
 			}
 
 			return result;
