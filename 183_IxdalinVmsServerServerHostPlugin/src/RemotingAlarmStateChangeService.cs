@@ -76,10 +76,10 @@ namespace Ixdalin.Vms.Server.ServerHostPlugins.ServerAlarmDispatcher
                 ICollection<Guid> toForget = new List<Guid>();
                 foreach (KeyValuePair<Guid, object> myAlarmIdSession in alarmIdToSession)
                 {
-                    // Session contexts are matched by reference here, while
-                    // AlarmOwnedByCurrentSession and PublishComment use Equals; a context that is
-                    // equal but a different instance is not reset.
-                    if (myAlarmIdSession.Value == securityContext)
+                    // Session contexts are matched with Equals here, as in
+                    // AlarmOwnedByCurrentSession and PublishComment, so an equal context that is a
+                    // different instance is reset too.
+                    if (object.Equals(myAlarmIdSession.Value, securityContext))
                     {
                         Logger.DebugFormat("... found security context {0} in alarmIdToSession", myAlarmIdSession.Value);
                         Logger.DebugFormat("... checking for alarm with id {0} in alarmProvider", myAlarmIdSession.Key);
