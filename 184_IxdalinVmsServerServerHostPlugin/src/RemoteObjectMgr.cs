@@ -112,8 +112,8 @@ namespace Ixdalin.Vms.Server.ServerHostPlugins.ServerDispatcherBase
         void IRemoteObjectMgr.Add(IClient client)
         {
             // One broadcast dispatcher is kept per interface type and created on the first
-            // registration for it. The dictionary has no lock of its own and relies on callers
-            // such as ClientSessionMgr to serialise Add and Remove.
+            // registration for it. Writes to the dictionary are locked against readers, and callers
+            // such as ClientSessionMgr still serialise Add and Remove.
             if (!dispatchers.ContainsKey(client.InterfaceType))
             {
                 Dispatcher newDispatcher = new Dispatcher(client.InterfaceType);
@@ -145,7 +145,10 @@ namespace Ixdalin.Vms.Server.ServerHostPlugins.ServerDispatcherBase
                     newDispatcher.BroadcastReceiverHasBeenExcluded += broadcastReceiverHasBeenExcluded;
                 }
 
-                dispatchers.Add(client.InterfaceType, newDispatcher);
+                lock (dispatchers)
+                {
+                    dispatchers.Add(client.InterfaceType, newDispatcher);
+                }
             }
             // invoke dispatcher
             dispatchers[client.InterfaceType].Add(client.RemoteObject);
@@ -194,7 +197,10 @@ namespace Ixdalin.Vms.Server.ServerHostPlugins.ServerDispatcherBase
             // new one with the current settings, and GetRemoteObject returns default until then.
             if (dispatcher.RecipientsSubscribed <= 0)
             {
-                dispatchers.Remove(client.InterfaceType);
+                lock (dispatchers)
+                {
+                    dispatchers.Remove(client.InterfaceType);
+                }
             }
         }
 
@@ -205,17 +211,20 @@ namespace Ixdalin.Vms.Server.ServerHostPlugins.ServerDispatcherBase
         /// <returns>The remote object</returns>
         T IRemoteObjectProvider.GetRemoteObject<T>()
         {
-            if (dispatchers.ContainsKey(typeof(T)))
+            lock (dispatchers)
             {
-                if (logger.IsDebugEnabled)
+                if (dispatchers.ContainsKey(typeof(T)))
                 {
-                    logger.DebugFormat("Returning dispatcher for type {0} containing {1} receivers", typeof(T), CountConnectedRemoteObjects(typeof(T)));
+                    if (logger.IsDebugEnabled)
+                    {
+                        logger.DebugFormat("Returning dispatcher for type {0} containing {1} receivers", typeof(T), CountConnectedRemoteObjects(typeof(T)));
+                    }
+                    // The returned proxy broadcasts each call to all receivers currently subscribed
+                    // for T.
+                    return (T)dispatchers[typeof(T)].TransparentProxy;
                 }
-                // The returned proxy broadcasts each call to all receivers currently subscribed
-                // for T.
-                return (T)dispatchers[typeof(T)].TransparentProxy;
+                return default(T);
             }
-            return default(T);
         }
 
 
