@@ -131,6 +131,12 @@ namespace Ixdalin.Vms.Server.Trs.TrsWrapper.Imp.Proxy
                 var serverCertificateValidationCallback = trsProxySettings?.ServerCertificateValidationCallback
                                                           ?? ((sender, certificate, chain, errors) => false);
 
+                if (TrsAdministrationClient != null)
+                {
+                    TrsAdministrationClient.ConnectionLost -= OnConnectionLost;
+                    TrsAdministrationClient.Dispose();
+                }
+
                 TrsAdministrationClient = this.clientFactory.CreateAdministrationClient(serverCertificateValidationCallback);
                 TrsAdministrationClient.ConnectionLost += OnConnectionLost;
                 await TrsAdministrationClient.ConnectAsync(networkAddress, clientCertificates, connectionToken, cancellationToken);
