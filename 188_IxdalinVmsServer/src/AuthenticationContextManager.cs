@@ -67,12 +67,15 @@ namespace Ixdalin.Vms.Server
         }
 
         /// <summary>
-        /// Hands out the live key collection without taking the lock, so enumerating it while
-        /// another thread adds or removes a context can throw.
+        /// Hands out a copy of the key collection taken under the lock, so enumerating it is not
+        /// affected by another thread adding or removing a context.
         /// </summary>
         public IEnumerable SecurityContextKeys()
         {
-            return authContexts.Keys;
+            lock (authContexts)
+            {
+                return new List<object>(authContexts.Keys);
+            }
         }
 
         /// <summary>
