@@ -52,7 +52,7 @@ namespace Ixdalin.Vms.Server
         {
             // A "LOCAL" context is replaced by the caller's remote URI when one is available, so
             // each remote client gets its own session key rather than sharing "LOCAL".
-            string securityContext = base.GetSecurityContext().ToString();
+            string securityContext = base.GetSecurityContext();
             if (securityContext == null || securityContext == "LOCAL")
             {
                 try
