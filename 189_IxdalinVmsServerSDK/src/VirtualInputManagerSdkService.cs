@@ -55,9 +55,9 @@ namespace Ixdalin.Vms.ServerSDK
         public BigId GetVirtualInputByNumber(int number)
         {
             var result = new BigId();
-            // Matches only inputs whose source type is VideoInput and whose number equals the
+            // Matches only inputs whose source type is VirtualInput and whose number equals the
             // given one.
-            var filter = new InputFilter(new[] { DeviceTypes.Input }, null, new[] { (int)SourceType.VideoInput }, new[] { number });
+            var filter = new InputFilter(new[] { DeviceTypes.Input }, null, new[] { (int)SourceType.VirtualInput }, new[] { number });
             var getResult = dataAccessService.Value.GetEntitiesByFilterFirst(filter, 1);
 
             var entity = getResult.Entities.FirstOrDefault();

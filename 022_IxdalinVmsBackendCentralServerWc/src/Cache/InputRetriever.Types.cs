@@ -1,6 +1,7 @@
 using System;
 using ObjectRepository.Packages.Vms;
 using ObjectRepository.Packages.VideoSDK;
+using ObjectRepository.Packages.VirtualInputs;
 using Ixdalin.Vms.Shared.WebServices.Contracts.DataAccess;
 
 namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.Retrievers
@@ -8,8 +9,8 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
     internal sealed partial class InputRetriever
     {
         /// <summary>
-        /// Video inputs of video devices carry their input number; any other input is a digital
-        /// input numbered 0. The parent is the device the input belongs to.
+        /// Video inputs of video devices and virtual inputs carry their input number; any other
+        /// input is a digital input numbered 0. The parent is the device the input belongs to.
         /// </summary>
         private static void SetInputTypeParentAndNumber(InputDataObject device, ref Input entity)
         {
@@ -19,6 +20,11 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             {
                 entity.InputType = (int)InputType.VideoInput;
                 entity.Number = videoInput.InputNumber;
+            }
+            else if (device is VirtualInputDataObject virtualInput)
+            {
+                entity.InputType = (int)InputType.VirtualInput;
+                entity.Number = virtualInput.InputNr;
             }
             else
             {
