@@ -66,18 +66,18 @@ namespace Ixdalin.Vms.Service.Server.Modules.Vcs.VcsDeviceConfigurator.Impl.VcsD
         /// </summary>
         public override int GetDcsMatching(IConfigurationJob configurationJob, out bool validMatch)
         {
-            // Starts true and is combined with OR, so validMatch stays true regardless of the
-            // individual matches.
+            // Starts true and is combined with AND, so validMatch is true only when every
+            // individual match is valid (an empty set matches any value).
             validMatch = true;
             bool validMatch1;
             int num = 0 + Matches(recorderTypes,
               configurationJob.Device.DeviceRecorderType, out validMatch1, 1);
-            validMatch = validMatch | validMatch1;
+            validMatch = validMatch & validMatch1;
             ChipSet chipset = GetChipset(configurationJob.Device);
             // A chipset match counts twice a recorder type match, so a chipset-specific capability
             // outranks a recorder-type-specific one.
             int num1 = num + (2 * Matches(chipsets, chipset, out validMatch1, 1));
-            validMatch = validMatch | validMatch1;
+            validMatch = validMatch & validMatch1;
             return num1;
         }
     }
