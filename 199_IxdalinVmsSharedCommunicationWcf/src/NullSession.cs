@@ -21,14 +21,13 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
 
         public Task CallOperationAsync(Func<TWcfContract, Task> operation)
         {
-            // Async members return null rather than a completed task, so awaiting the result
-            // throws; callers should check IsSessionValid first.
-            return null;
+            // Returns an already completed task; the operation is never run.
+            return Task.CompletedTask;
         }
 
         public Task<TResult> CallOperationAsync<TResult>(Func<TWcfContract, Task<TResult>> operation)
         {
-            return null;
+            return Task.FromResult<TResult>(default);
         }
 
         public TResult CallOperationWithContext<TResult, TParam>(Func<TWcfContract, TResult> operation, string headerKey, TParam value)
@@ -38,7 +37,7 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
 
         public Task<TResult> CallOperationWithContextAsync<TResult, TParam>(Func<TWcfContract, Task<TResult>> operation, string headerKey, TParam value)
         {
-            return null;
+            return Task.FromResult<TResult>(default);
         }
 
         /// <summary>
@@ -81,17 +80,17 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
 
         public Task<bool> TryCallOperationAsync(Func<TWcfContract, Task> operationAsync)
         {
-            return null;
+            return Task.FromResult(false);
         }
 
         public Task<(TResult result, bool flag)> TryCallOperationAsync<TResult>(Func<TWcfContract, Task<TResult>> operationAsync, TResult defaultResultValue = default)
         {
-            return null;
+            return Task.FromResult<(TResult result, bool flag)>((defaultResultValue, false));
         }
 
         public Task<(TResult result, bool flag)> TryCallOperationWithContextAsync<TResult, TParam>(Func<TWcfContract, Task<TResult>> operation, string headerKey, TParam value)
         {
-            return null;
+            return Task.FromResult<(TResult result, bool flag)>((default, false));
         }
 
         /// <summary>
