@@ -178,10 +178,8 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
             string newAddress = origAddress.ToString().Replace("localhost", serverName);
             if (servicePortMapping != null && servicePortMapping.TryGetMappedPort(origPort, out int mappedPort))
             {
-                // This is a plain text replace of the port digits, so any other matching digit run
-                // in the address also changes. For example, with port 80 mapped to 8080,
-                // ".../svc80" becomes ".../svc8080".
-                newAddress = newAddress.Replace(origPort.ToString(), mappedPort.ToString());
+                // Only the port part of the address is changed; host and path digits stay as they are.
+                newAddress = new UriBuilder(newAddress) { Port = mappedPort }.Uri.AbsoluteUri;
             }
 
             channelFactory.Endpoint.Address = new EndpointAddress(new Uri(newAddress), identity, headers);
