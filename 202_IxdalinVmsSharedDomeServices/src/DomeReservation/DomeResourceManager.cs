@@ -108,10 +108,9 @@ public class DomeResourceManager : IDomeLocker, IConnectionCloser, IDisposable
                     {
                         Logger.DebugFormat("Camera added to reservedDomes");
                         var instanceId = GetInstanceId(callBackData, reservationResult);
-                        // If the dome is already held, the first stored token is kept and the new
-                        // one is ignored.
-                        if (!reservedDomes.ContainsKey(instanceId))
-                            reservedDomes.Add(instanceId, reservationResult.ReservationToken);
+                        // If the dome is already held, the stored token is replaced by the new
+                        // one.
+                        reservedDomes[instanceId] = reservationResult.ReservationToken;
                     }
 
                     RaiseDomeLocked(new PtzLockResultAvailableEventArgs(
