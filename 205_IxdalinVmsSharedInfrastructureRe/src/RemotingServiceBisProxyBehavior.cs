@@ -38,8 +38,7 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting {
     public class RemotingServiceBisProxyBehavior : IRemotingServiceBehavior {
         /// <summary>
         /// Static, so cached bouncers are shared by every instance and outlive ChangeBehavior;
-        /// there is no locking, so concurrent first calls for the same host can both reach Add and
-        /// the second throws.
+        /// access is serialized by locking on the dictionary itself.
         /// </summary>
         static readonly IDictionary<string, IServiceBouncerService> Bouncers = new Dictionary<string, IServiceBouncerService>();
         private int invokeTimeout = 30000;
@@ -438,12 +437,14 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting {
 
             // A cached bouncer is keyed only by host URI; remotedType is used only the first time
             // a host is seen.
-            if (!Bouncers.TryGetValue(hostUri, out bouncer)) {
-                // Activator.GetObject builds a proxy without contacting the host, so a wrong
-                // address shows up only when RequestService is called.
-                bouncer = (IServiceBouncerService)Activator.GetObject(remotedType, hostUri + "ServiceBouncerService.rem");
-                logger.InfoFormat("Trying to obtain bouncer for URI {0} ---> Success", hostUri);
-                Bouncers.Add(hostUri, bouncer);
+            lock (Bouncers) {
+                if (!Bouncers.TryGetValue(hostUri, out bouncer)) {
+                    // Activator.GetObject builds a proxy without contacting the host, so a wrong
+                    // address shows up only when RequestService is called.
+                    bouncer = (IServiceBouncerService)Activator.GetObject(remotedType, hostUri + "ServiceBouncerService.rem");
+                    logger.InfoFormat("Trying to obtain bouncer for URI {0} ---> Success", hostUri);
+                    Bouncers.Add(hostUri, bouncer);
+                }
             }
 
             return bouncer;
