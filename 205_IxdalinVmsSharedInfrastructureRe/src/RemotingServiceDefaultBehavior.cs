@@ -314,10 +314,11 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting
 
             try
             {
-                if (connectionLossDetected && e.EventType != GenuineEventType.ConnectionClosed) return;
+                if (connectionLossDetected && e.EventType != GenuineEventType.ConnectionClosed && e.EventType != GenuineEventType.ConnectionOpened) return;
 
                 bool isCentalServerEvent;
                 int senderPortNumber;
+                bool raiseConnectionLost = false;
 
                 bool isLocked = false;
                 try
@@ -361,17 +362,20 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting
                         if (e.EventType == GenuineEventType.ConnectionOpened)
                         {
                             connectionLossCanceled = true;
+                            connectionLossDetected = false;
+                            isConnectionLost = false;
                             return;       //no conlost event if we get a ConnectionOpenedMessage
                         }
                         else if (e.EventType == GenuineEventType.ReconnectionProcessStarted)
                         {
                             connectionLossCanceled = false;
 
-                            //2 second sleep to give the central server time to recover...
-                            Thread.Sleep(ConnectionReestablishingTimeout);
+                            //2 second wait (the lock is released meanwhile) to give the central server time to recover...
+                            System.Threading.Monitor.Wait(lockKey, ConnectionReestablishingTimeout);
                             if (!connectionLossCanceled)
                             {
                                 connectionLossDetected = true;
+                                raiseConnectionLost = !isConnectionLost;
                                 isConnectionLost = true;
                             }
                             else
@@ -384,6 +388,7 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting
                             || e.EventType == GenuineEventType.PingFailed
                             || e.EventType == GenuineEventType.ConnectionClosed)
                         {
+                            raiseConnectionLost = !isConnectionLost;
                             isConnectionLost = true;
                         }
                     }
@@ -397,8 +402,8 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting
                 //2. Notify all observers who are interested in consequences of
                 //the category of the remoting event:
  
-                //1a. connection to the CS caused a problem:
-                if (serverConnectionLostHandler != null && isConnectionLost)
+                //1a. connection to the CS caused a problem (raised once per loss):
+                if (serverConnectionLostHandler != null && raiseConnectionLost)
                 {
                     ReleaseAllConnections();
                     logger.InfoFormat("*** Posted server connection lost event");
@@ -829,11 +834,14 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting
         private IServiceBouncerService GetBouncer(Type remotedType, string hostUri)
         {
             IServiceBouncerService result;
-            if (!bouncers.TryGetValue(hostUri, out result))
+            lock (bouncers)
             {
-                result = (IServiceBouncerService) Activator.GetObject(remotedType, hostUri + "ServiceBouncerService.rem");
-                logger.InfoFormat("Trying to obtain bouncer for URI {0} ---> Success", hostUri);
-                bouncers.Add(hostUri, result);
+                if (!bouncers.TryGetValue(hostUri, out result))
+                {
+                    result = (IServiceBouncerService) Activator.GetObject(remotedType, hostUri + "ServiceBouncerService.rem");
+                    logger.InfoFormat("Trying to obtain bouncer for URI {0} ---> Success", hostUri);
+                    bouncers.Add(hostUri, result);
+                }
             }
 
             return result;
