@@ -418,6 +418,10 @@ namespace ObjectRepository.Packages.Vcs
                 // equal.
                 return this.url == vck.url && this.liveConnectMode == vck.liveConnectMode;
             }
+            public override int GetHashCode()
+            {
+                return (url == null ? 0 : url.GetHashCode()) ^ liveConnectMode.GetHashCode();
+            }
             public static bool operator ==(VsgCameraKey d1, VsgCameraKey d2)
             {
                 // object.Equals handles null on either side before calling the overridden Equals.
