@@ -782,9 +782,9 @@ namespace ObjectRepository.Packages.Vcs
             foreach (string s in assembly.GetManifestResourceNames())
             {
                 int i = s.ToLower().LastIndexOf("resources.resources");
-                // When no match is found, LastIndexOf returns -1, which never equals the length
-                // difference here, so prefix stays null and the base name is just "Resources".
-                if ( i == s.Length - "resources.resources".Length)
+                // When no match is found, LastIndexOf returns -1, which the check rejects, so
+                // prefix stays null and the base name is just "Resources".
+                if ( i >= 0 && i == s.Length - "resources.resources".Length)
                 {
                     prefix = s.Substring(0, i);
                 }
