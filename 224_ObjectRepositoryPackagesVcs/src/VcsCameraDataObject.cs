@@ -218,9 +218,8 @@ namespace ObjectRepository.Packages.Vcs
         {
             get
             {
-                // As with stream 2, a zero codec makes stream 3 mirror stream 1. Note that this
-                // test reads VideoStreamCodec3, while VideoStreamSettings(3) takes its codec from
-                // the resolution entry.
+                // As with stream 2, a zero codec makes stream 3 mirror stream 1. This test reads
+                // VideoStreamCodec3, as VideoStreamSettings(3) does once it is set.
                 if (this.VideoStreamCodec3 == 0)
                 {
                     return this.ActivePlatformStream1;
@@ -289,9 +288,9 @@ namespace ObjectRepository.Packages.Vcs
                     break;
                 case 3:    
                     resolution = this.VideoStreamCodecResolution3;                    
-                    // Stream 3 takes its codec from the stored resolution entry, not from
-                    // VideoStreamCodec3, and falls back to codec 0 when that entry is null.
-                    codec = (VcsVideoCodecProfileNew)(resolution?.Codec ?? 0);
+                    // Stream 3 takes its codec from VideoStreamCodec3, as streams 1 and 2 do. While
+                    // that is unset (0), it falls back to the stored resolution entry, or 0.
+                    codec = (VcsVideoCodecProfileNew)(this.VideoStreamCodec3 != 0 ? this.VideoStreamCodec3 : (int)(resolution?.Codec ?? 0));
                     break;
                 case 4:
                     resolution = this.VideoStreamCodecResolution4;
