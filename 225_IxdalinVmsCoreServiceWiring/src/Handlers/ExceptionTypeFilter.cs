@@ -24,8 +24,9 @@ namespace Ixdalin.Vms.Core.ServiceWiring.Handlers
 
         public void HandleException(Exception ex)
         {
-            // Matches when a configured type equals the thrown type or is derived from it.
-            if (Filters.Filter(exceptionTypes, exceptionType => Lambdas.Or(
+            // Matches when a configured type equals the thrown type or is derived from it. Names
+            // that did not resolve (null) are skipped.
+            if (Filters.Filter(exceptionTypes, exceptionType => exceptionType != null && Lambdas.Or(
                 exceptionType.IsSubclassOf(ex.GetType()),
                 Lambdas.Equals(exceptionType, ex.GetType()))).Count > 0)
             {
