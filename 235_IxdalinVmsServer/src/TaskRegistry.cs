@@ -106,35 +106,35 @@ namespace Ixdalin.Vms.Server
       {
          object securityContext = eventArgs.SecurityContext;
          Dictionary<Guid, TaskDescriptor> taskMap = null;
+         // Collects each distinct task type the ended session held that no other session still
+         // holds, so each type is checked and announced at most once.
+         Dictionary<Guid, string> remainingTaskTypes = new Dictionary<Guid, string>();
          lock (this.syncObj)
          {
             // Hashtable's indexer returns null for a missing key, so a session that never
             // registered a task yields null here rather than throwing.
             taskMap = (Dictionary<Guid, TaskDescriptor>)this.securityContextToTaskDescMap[securityContext];
             this.securityContextToTaskDescMap.Remove(securityContext);
-         }
-         // Collects each distinct task type the ended session held, so each type is checked and
-         // announced at most once.
-         Dictionary<Guid, string> remainingTaskTypes = new Dictionary<Guid, string>();
-         if (taskMap != null)
-         {
-            foreach (TaskDescriptor taskDescriptor in taskMap.Values)
+            if (taskMap != null)
             {
-               remainingTaskTypes[taskDescriptor.TaskTypeId] = taskDescriptor.TaskTypeName;
+               foreach (TaskDescriptor taskDescriptor in taskMap.Values)
+               {
+                  // The check runs under the lock, after the session's map is gone, so the event
+                  // fires only when no other session still holds that type.
+                  if (!this.ContainsEntriesWithTaskTypeImpl(taskDescriptor.TaskTypeId))
+                  {
+                     remainingTaskTypes[taskDescriptor.TaskTypeId] = taskDescriptor.TaskTypeName;
+                  }
+               }
             }
          }
          foreach (KeyValuePair<Guid, string> kvp in remainingTaskTypes)
          {
-            // The check runs outside the lock, after the session's map is gone, so the event fires
-            // only when no other session still holds that type.
-            if (!this.ContainsEntriesWithTaskType(kvp.Key))
+            Logger.InfoFormat("Last entry with task type '{0}' (GUID {1}) was removed from TaskRegistry.",
+                               kvp.Value, kvp.Key);
+            if (this.TaskTypeRemovedFromSet != null)
             {
-               Logger.InfoFormat("Last entry with task type '{0}' (GUID {1}) was removed from TaskRegistry.",
-                                  kvp.Value, kvp.Key);
-               if (this.TaskTypeRemovedFromSet != null)
-               {
-                  this.TaskTypeRemovedFromSet(this, new TaskTypeEventArgs(kvp.Key));
-               }
+               this.TaskTypeRemovedFromSet(this, new TaskTypeEventArgs(kvp.Key));
             }
          }
       }
@@ -193,6 +193,7 @@ namespace Ixdalin.Vms.Server
       {
          object securityContext = this.GetSecurityContext();
          TaskDescriptor actualTaskDescriptor = null;
+         bool lastOfType = false;
          lock (this.syncObj)
          {
             Dictionary<Guid, TaskDescriptor> taskDescMap = (Dictionary<Guid, TaskDescriptor>)this.securityContextToTaskDescMap[securityContext];
@@ -201,6 +202,7 @@ namespace Ixdalin.Vms.Server
                if (taskDescMap.TryGetValue(taskId, out actualTaskDescriptor))
                {
                   taskDescMap.Remove(taskId);
+                  lastOfType = !this.ContainsEntriesWithTaskTypeImpl(actualTaskDescriptor.TaskTypeId);
                }
             }
          }
@@ -214,7 +216,7 @@ namespace Ixdalin.Vms.Server
          }
          // Only a task that was actually found and removed can end its type; an unknown id raises
          // no event.
-         if ((actualTaskDescriptor != null) && (!this.ContainsEntriesWithTaskType(actualTaskDescriptor.TaskTypeId)))
+         if ((actualTaskDescriptor != null) && lastOfType)
          {
             Logger.InfoFormat("Last entry with task type '{0}' (GUID {1}) was removed from TaskRegistry.",
                               actualTaskDescriptor.TaskTypeName, actualTaskDescriptor.TaskTypeId);
