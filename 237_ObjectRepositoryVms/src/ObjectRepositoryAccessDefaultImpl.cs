@@ -138,7 +138,7 @@ namespace ObjectRepository.Vms
                 lock(localDatabaseManager)
                 {
     				localDatabaseManager.StorageManager.Close();
-    				localDatabaseManager.StorageManager.Open(ConfigurationMode.LocalDatabase);
+    				localDatabaseManager.StorageManager.Open(localDatabaseManager.StorageManager.ConnectionString);
                 }
 			}
 			
@@ -250,6 +250,7 @@ namespace ObjectRepository.Vms
             {
                 if (!requestBackupFileAccessMutex.WaitOne(requestTimeout))
                 {
+                    localDatabaseManager.StorageManager.Open(localDatabaseManager.StorageManager.ConnectionString);
                     throw new RepositoryException("Global\\RequestBackupFileAccessMutex timedout");
                 }
             }
@@ -260,6 +261,8 @@ namespace ObjectRepository.Vms
             
             if (!lockBackupFileAccessSema.WaitOne(semaTimeout))
             {
+                requestBackupFileAccessMutex.ReleaseMutex();
+                localDatabaseManager.StorageManager.Open(localDatabaseManager.StorageManager.ConnectionString);
                 throw new RepositoryException("Global\\LockBackupFileAccessSema timedout");
             }
             
@@ -324,10 +327,10 @@ namespace ObjectRepository.Vms
                    Logger.InfoFormat("SemaphoreFullException catched on lockBackupFileAccessSema.Release()");
                 } 
                 requestBackupFileAccessMutex.ReleaseMutex();
+                localDatabaseManager.StorageManager.Open(localDatabaseManager.StorageManager.ConnectionString);
             }
 
             
-            localDatabaseManager.StorageManager.Open(localDatabaseManager.StorageManager.ConnectionString);
 
 		}	
 
