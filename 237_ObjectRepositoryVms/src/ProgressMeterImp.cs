@@ -88,12 +88,13 @@ namespace ObjectRepository.Vms
             ObjectsToCommit = (uint) objectIds.Length;
             timer.Elapsed += timer_Elapsed;
             timer.Start();
-            // Each validation adds another AfterCommit handler, and CleanUp never removes it.
+            // Each validation adds an AfterCommit handler, which commit_finished removes again.
             broker.Transaction.AfterCommit += new TransactionMgr.AfterCommitDelegate(commit_finished);
         }
 
         private void commit_finished(int level)
         {
+            broker.Transaction.AfterCommit -= new TransactionMgr.AfterCommitDelegate(commit_finished);
             if (this.ObjectsCommited != null)
             {
                 this.ObjectsCommited((int)ObjectsToCommit);
