@@ -201,10 +201,9 @@ namespace ObjectRepository.Packages.Onvif
                                     // The counter moves only when a slot is assigned, so skipped
                                     // objects leave no gaps.
                                     lastFreeRelayId++;
-                                    // The token uses the device's relay number, not the VSG slot,
-                                    // so two encoders on one gateway can end up with the same
-                                    // token.
-                                    onvifRelayDO.TokenName = relayTokenPrefix + onvifRelayDO.RelayNumber.ToString();
+                                    // The token uses the assigned VSG slot, not the device's relay
+                                    // number, so it stays unique on the gateway.
+                                    onvifRelayDO.TokenName = relayTokenPrefix + onvifRelayDO.VsgRelayId.ToString();
                                 }
                                 else
                                 {
@@ -225,9 +224,9 @@ namespace ObjectRepository.Packages.Onvif
                                 {
                                     onvifInputDO.VsgInputId = lastFreeInputId;
                                     lastFreeInputId++;
-                                    // As with relays, the token comes from InputNumber rather than
-                                    // from the assigned VsgInputId.
-                                    onvifInputDO.TokenName = inputTokenPrefix + onvifInputDO.InputNumber.ToString();
+                                    // As with relays, the token comes from the assigned VsgInputId
+                                    // rather than from InputNumber.
+                                    onvifInputDO.TokenName = inputTokenPrefix + onvifInputDO.VsgInputId.ToString();
                                 }
                                 else
                                 {
