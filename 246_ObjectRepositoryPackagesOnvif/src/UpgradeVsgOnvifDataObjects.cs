@@ -99,9 +99,8 @@ namespace ObjectRepository.Packages.Onvif
             }
 
             /// <summary>
-            /// Equals is overridden but GetHashCode is not. Equal keys built from separate
-            /// instances can therefore hash differently, and the dictionary lookup in
-            /// AssembleEncoders depends on the default hash code.
+            /// Equals and GetHashCode both use URL and live connect mode, so equal keys built from
+            /// separate instances hash alike, as the dictionary lookup in AssembleEncoders needs.
             /// </summary>
             public override bool Equals(object obj)
             {
@@ -111,6 +110,14 @@ namespace ObjectRepository.Packages.Onvif
                 }
 
                 return (url == key.url) && (liveConnectMode == key.liveConnectMode);
+            }
+
+            public override int GetHashCode()
+            {
+                unchecked
+                {
+                    return ((url?.GetHashCode() ?? 0) * 397) ^ liveConnectMode.GetHashCode();
+                }
             }
 
             /// <summary>
