@@ -240,7 +240,8 @@ namespace ObjectRepository
 						Element composite = null;
 
 						// support for lookup indices
-						composite = ownerStripe.Find(dependency.ObjectId, dependency.MemberCode, dependency.MemberId);
+						if (ownerStripe != null)
+							composite = ownerStripe.Find(dependency.ObjectId, dependency.MemberCode, dependency.MemberId);
 
 						if (composite != null)
 						{
