@@ -85,7 +85,10 @@ namespace ObjectRepository
 
 		public int[] GetReservedBits(TypeCode classCode, TypeCode memberCode)
 		{
-			return GetClassInfo(classCode).GetReservedBits(memberCode);
+			BitAllocationInfo info = GetClassInfo(classCode);
+
+			lock (info)
+				return info.GetReservedBits(memberCode);
 		}
 
 		private BitAllocationInfo GetClassInfo(TypeCode classCode)
@@ -126,12 +129,18 @@ namespace ObjectRepository
 		public int[] AssureReservedBits(TypeCode classCode, TypeCode memberCode, int numericalCapacity)
 		{
 			BitAllocationInfo info = GetClassInfo(classCode);
-			int[] result = info.AssureReservedBits(memberCode, numericalCapacity);
 
-			if (info.Dirty)
-				StoreBitAllocationData(classCode, info.GetObjectData());
+			// The store below takes the broker lock, so that lock is taken before the info lock.
+			lock (broker != null ? broker.SyncRoot : info)
+			lock (info)
+			{
+				int[] result = info.AssureReservedBits(memberCode, numericalCapacity);
 
-			return result;
+				if (info.Dirty)
+					StoreBitAllocationData(classCode, info.GetObjectData());
+
+				return result;
+			}
 		}
 
 		/// <summary>
