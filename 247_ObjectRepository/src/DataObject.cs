@@ -172,6 +172,13 @@ namespace ObjectRepository
 			{
 				lock (syncRoot)
 				{
+					if (value == null && broker != null)
+					{
+						FetchOwnerSet();
+						// The bit members are read through the broker's layout, so their accessor
+						// is built before the broker is dropped.
+						bitMemberAccessor = BitMemberAccessor;
+					}
 					broker = value;
 					if (broker == null)
 					{
