@@ -53,6 +53,7 @@ namespace ObjectRepository.Elements
             // -1 tells GetNextPortion that the header still has to go in front of the first
             // portion.
             startElement = -1;
+            remainingStream.SetLength(0);
 
             if(!(elementData is ElementSet))
                 throw new RepositoryException(elementData.GetType().Name +" not supported!");
