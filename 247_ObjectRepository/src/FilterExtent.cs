@@ -176,7 +176,7 @@ namespace ObjectRepository
                     bitIndices.Add(bitIndex);
                 }
 
-                foreach(TypeCode classCode in TypeManager.GetClassCodes(extentType))
+                foreach(TypeCode classCode in TypeManager.GetClassCodes(memberAttr.DeclaringClass))
                     CollectBitMemberHits(classCode,memberCode,bitIndices,tempHash);
             }
             else
@@ -293,6 +293,8 @@ namespace ObjectRepository
                 while(elementEnumer.MoveNext())
                 {
                     Element elem = elementEnumer.Current as Element;
+                    if(elem.IsDeleted)
+                        continue;
                     distinctOwnerIds[elem.OwnerId] = 1;
                 }
             }
