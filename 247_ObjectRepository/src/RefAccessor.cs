@@ -89,8 +89,8 @@ namespace ObjectRepository
 					content = new byte[16 + 8 + 1];
 					System.Array.Copy(value.refId.Guid, 0, content, 0, 16);
 					System.Array.Copy(value.refId.TypeCode.Bytes, 0, content, 16, 8);
-					// The tag is this accessor's data type, not the key's.
-					content[16 + 8] = (byte)valueDataType;
+					// The tag marks the reference layout, whatever this accessor's data type is.
+					content[16 + 8] = (byte)ValueDataType.Reference;
 				}
 				else
 				{
@@ -100,7 +100,7 @@ namespace ObjectRepository
 					{
 						content = new byte[value.content.Length + 1];
 						System.Array.Copy(value.content, content, value.content.Length);
-						content[content.Length - 1] = (byte)valueDataType;
+						content[content.Length - 1] = (byte)value.valueDataType;
 					}
 				}
 			}
