@@ -120,9 +120,9 @@ namespace ObjectRepository.Storage
 					Logger.ErrorFormat("Could not finish download thread: {0}\n{1}", ex, ex.StackTrace);
 					job.JobException = ex;
 					job.Finished();
-					// The thread ends after the first failing job; jobs still queued or enqueued
-					// later are not performed by it.
-					return;
+					// The thread keeps running after a failing job; jobs still queued or enqueued
+					// later are performed by it.
+					continue;
 				}
 			}
 		}
