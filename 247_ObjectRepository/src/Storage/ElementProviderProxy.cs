@@ -255,6 +255,17 @@ namespace ObjectRepository.Storage
 				// A bare throw keeps the original stack trace.
 				throw;
 			}
+			finally
+			{
+				// Drop any portions left over from a transfer that did not complete.
+				bool drained;
+				while (!dataTransferer.IsEmpty)
+				{
+					dataTransferer.GetNextPortion(out drained);
+					if (drained)
+						break;
+				}
+			}
 		}
 
 		public void Invalidate()

@@ -113,11 +113,11 @@ namespace ObjectRepository.Storage
 				if (setKey == null)
 					throw new ArgumentNullException("setKeys", "setKeys may not contain null entries");
 
-			// Only one download transfer may be in progress per service instance. It must be
-			// drained through GetNextPortion first.
-			if (!dataTransferer.IsEmpty)
-				throw new InvalidOperationException(
-					"attempt to start new data transfer although a previous transfer has not been finished yet.");
+			// Only one download transfer is in progress per service instance; portions left over
+			// from a download the client abandoned (a failed GetNextPortion call) are dropped.
+			bool drained;
+			while (!dataTransferer.IsEmpty)
+				dataTransferer.GetNextPortion(out drained);
 
 			ElementResult elementResult = elementProvider.GetElementData(setKeys);
 			transactionVersion = elementResult.TransactionVersion;
