@@ -251,7 +251,7 @@ namespace ObjectRepository.Storage.FileStorage
                 DataCluster dc = clusterCache[recentClusters[cacheIndex]] as DataCluster;
                 if (dc != null)
                 {
-                    cleanedUpClusterCache.Add(dc.Position, dc);
+                    cleanedUpClusterCache[dc.Position] = dc;
                 }
             }
 
@@ -539,6 +539,7 @@ namespace ObjectRepository.Storage.FileStorage
             {
                 for (int index = 0; index < AllocationItems; ++index)
                     cluster.Data[index] = 0;
+                firstFreeIndex = -1;
                 cluster.Data[0] = 1;
                 cluster.Dirty = true;
             }
