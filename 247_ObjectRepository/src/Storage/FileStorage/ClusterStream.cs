@@ -147,13 +147,14 @@ namespace ObjectRepository.Storage.FileStorage
 
 		public int Read(byte[] buffer, int offset, int count)
 		{
+			// Block 0 is the file header, never a stream cluster; an index of -1 (no id stream) maps to it.
 			if (currentBlock <= 0) return 0;
 
 			int countToEnd = currentOffset;
 			if (count < countToEnd)
 				countToEnd = count;
 			if (countToEnd > 0)
-				heap.Read(currentBlock + currentOffset - countToEnd, buffer, count - countToEnd, countToEnd);
+				heap.Read(currentBlock + currentOffset - countToEnd, buffer, offset + count - countToEnd, countToEnd);
 			currentPosition += countToEnd;
 
 			if (countToEnd < count)
@@ -192,12 +193,13 @@ namespace ObjectRepository.Storage.FileStorage
 			if (count < countToStart)
 				countToStart = count;
 			if (countToStart > 0)
-				heap.Read(block + blockOffset - countToStart, buffer, count - countToStart, countToStart);
+				heap.Read(block + blockOffset - countToStart, buffer, offset + count - countToStart, countToStart);
 			if (countToStart < count)
 			{
 				// Same backward walk as Read, but without a stream cursor.
 				blockOffset = DataBlockSize;
 				block = GetPrevBlock(heap, block);
+				if (block < 0) return countToStart;
 				return countToStart + InstantRead(heap, block + blockOffset, buffer, offset, count - countToStart);
 			}
 			else
@@ -219,8 +221,9 @@ namespace ObjectRepository.Storage.FileStorage
 				// Stops before freeing newStartBlock, so the cluster holding the new start
 				// survives.
 				if (startBlock == newStartBlock) return;
+				long prevBlock = GetPrevBlock(heap, startBlock);
 				heap.Free(startBlock);
-				startBlock = GetPrevBlock(heap, startBlock);
+				startBlock = prevBlock;
 			}
 		}
 
