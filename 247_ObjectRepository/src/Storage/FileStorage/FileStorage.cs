@@ -1078,18 +1078,28 @@ namespace ObjectRepository.Storage.FileStorage
                 ReadStorageHeader(out tacVersion, out tempConHeapIndex);
                 typeStream = new ClusterStream(heap, tempConHeapIndex);
 
-                foreach (ArrayList list in typeDictionary.Values)
+                foreach (object key in new ArrayList(typeDictionary.Keys))
                 {
+                    ArrayList list = (ArrayList)typeDictionary[key];
                     foreach (TypeStreamInfo tsi in new ArrayList(list))
                         if (tsi.Version > tacVersion)
                             list.Remove(tsi);
+                    if (list.Count == 0) typeDictionary.Remove(key);
                 }
 
                 // remove inserted newer delete infos from hashtable
                 foreach (ArrayList list in new ArrayList(this.deleteInfos.Values))
-                    foreach (DeleteInfo di in list)
+                    foreach (DeleteInfo di in new ArrayList(list))
                         if (di.Version > tacVersion)
-                            this.deleteInfos.Remove(di.OwnerId);
+                        {
+                            list.Remove(di);
+                            if (list.Count == 0) this.deleteInfos.Remove(di.OwnerId);
+                        }
+
+                // The owner-type and delete-info streams are reopened at their committed heads, so
+                // rolled-back owners and delete infos are neither kept nor persisted by a later store.
+                ReadGuids();
+                ReadDeleteInfos();
             }
         }
 
@@ -1476,6 +1486,7 @@ namespace ObjectRepository.Storage.FileStorage
             if (disposing)
             {
                 ((IElementProvider)this).Invalidate();
+                this.Close();
                 this.DisposeMemoryMapping();
             }
         }
