@@ -60,23 +60,25 @@ namespace ObjectRepository.Storage.FileStorage
 			byte[] cachedData;
 			// Cached data is served only for an exact key match; any other position reads the
 			// mapped view.
-			if (cache.TryGetValue(Position + offset, out cachedData))
+			if (cache.TryGetValue(Position, out cachedData))
 			{
-				System.Array.Copy(cachedData, 0, buffer, offset, count);
+				int copied = System.Math.Min(count, cachedData.Length);
+				System.Array.Copy(cachedData, 0, buffer, offset, copied);
 				if (Logger.IsDebugEnabled)
 				Logger.DebugFormat("Position={0} Offset={1} Count={2}", Position, offset, count);
-				return count;
+				Position += copied;
+				return copied;
 			}
 			return base.Read(buffer, offset, count);
 		}
 
 		public override void Write(byte[] buffer, int offset, int count)
 		{
-			// Writes never reach the mapped memory: a copy is kept keyed by Position + offset, and
+			// Writes never reach the mapped memory: a copy is kept keyed by Position, and
 			// Dictionary.Add throws if that key is written again.
 			byte[] data = new byte[count];
-			System.Array.Copy(buffer, data, count);
-			cache.Add(Position + offset, data);
+			System.Array.Copy(buffer, offset, data, 0, count);
+			cache.Add(Position, data);
 			if (Logger.IsDebugEnabled)
 			Logger.DebugFormat("Position={0} Offset={1} Count={2}", Position, offset, count);
 		}
