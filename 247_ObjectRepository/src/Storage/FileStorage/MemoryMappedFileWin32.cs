@@ -75,7 +75,7 @@ namespace ObjectRepository.Storage.FileStorage
 			if (baseAddress == System.IntPtr.Zero) throw new Win32Exception();
 			byte* bytes = (byte*)baseAddress.ToPointer();
 			// The view address is both the memory the stream reads and the handle it later unmaps.
-			return new MappedMemoryStreamWin32(baseAddress, bytes, Size, Size, System.IO.FileAccess.ReadWrite);
+			return new MappedMemoryStreamWin32(baseAddress, bytes, Size, Size, System.IO.FileAccess.Read);
 		}
 
 		public void Dispose()
