@@ -432,7 +432,7 @@ namespace ObjectRepository.Storage.MSSQL
 
 			ElementSet eset = new ElementSet(setKey, false, this.latestVersion, this.latestVersion, this.syncRoot);
 
-			SqlDataReader reader;
+			SqlDataReader reader = null;
 
 			try
 			{
@@ -473,10 +473,10 @@ namespace ObjectRepository.Storage.MSSQL
 					byte[] refdata = null;
 					Object xvalue = reader.GetValue((int)Fields.ValueContent);
 					Object xref = reader.GetValue((int)Fields.ValueRef);
-					refdata = xref != DBNull.Value ? (byte[])xref : null;
-					// A null ValueContent gives ObjectId.Null. Otherwise the content is paired
-					// with a type code built from the ref bytes.
-					ObjectId refValue = xvalue != DBNull.Value ? new ObjectId((byte[])xvalue, new TypeCode(refdata)) : ObjectId.Null;
+					refdata = xvalue != DBNull.Value ? (byte[])xvalue : null;
+					// A null ValueRef gives ObjectId.Null. Otherwise the ref bytes form the
+					// reference id and the content is passed on as is.
+					ObjectId refValue = xref != DBNull.Value ? new ObjectId((byte[])xref, TypeCode.Null) : ObjectId.Null;
 
 					eset.Import(id, owner, typeCode, version, deleted, refValue, refdata, ElementState.Undefined);
 				}
@@ -485,6 +485,8 @@ namespace ObjectRepository.Storage.MSSQL
 			}
 			catch(Exception e)
 			{
+				if(reader != null)
+					reader.Close();
 				this.DataError(e);
 			}
 
