@@ -1181,6 +1181,7 @@ namespace ObjectRepository.Storage
 			lock (syncRoot)
 			{
 				CheckDatabaseOpen();
+				CheckSecurityClearance();
 				storage.Drop();
 				Invalidate();
 			}
