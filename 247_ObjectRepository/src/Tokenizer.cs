@@ -49,7 +49,11 @@ namespace ObjectRepository
 					}
 				}
 				else
-					return expression.Substring(peekIndex);
+				{
+					string ret = expression.Substring(peekIndex);
+					peekIndex = expression.Length;
+					return ret;
+				}
 			}
 			else
 				return null;
@@ -62,7 +66,7 @@ namespace ObjectRepository
 
 		public bool EOI
 		{
-			get {return IsEoi(ref index);}
+			get {int i = index; EatWhite(ref i); return IsEoi(ref i);}
 		}
 
 		private bool IsEoi(ref int index)
