@@ -78,10 +78,10 @@ namespace ObjectRepository.Tools
         public static void ImportSnapshot(IElementProvider source, IElementProvider dest, ElementVersion version, HashSet<Type> ignoreTypes, Action<int> progress)
         {
             LogMessage("#### create snapshot, source: " + source.Ident + " dest: " + dest.Ident + " version: " + version.ToString() + " ####");
-            // The source's latest version is captured before the import as the restore point if
+            // The destination's latest version is captured before the import as the restore point if
             // the import fails. The destination itself is not reset first, so elements already
             // there are reconciled rather than wiped.
-            ElementVersion baseVersion = source.LatestVersion;
+            ElementVersion baseVersion = dest.LatestVersion;
             dest.Lock();
             try
             {
@@ -256,7 +256,7 @@ namespace ObjectRepository.Tools
                 if (snapshotInfo != null)
                 {
                     if (snapshotInfo.SourceIdent == source.Ident)
-                        if (deltaEndVersion >= deltaStartVersion)
+                        if (deltaEndVersion >= snapshotInfo.SourceVersion)
                             deltaStartVersion = snapshotInfo.SourceVersion;
                 }
             }
@@ -593,13 +593,13 @@ namespace ObjectRepository.Tools
                     value = ((IBrokerObject)owner).GetValue(memberCode);
                 else
                 {
-                    if (DeleteObjectsWithInvalidDependencies(element.RefId, element.OwnerId, memberAttr, objects))
+                    ObjectId refId = (ObjectId)((IBrokerObject)owner).GetValue(memberCode);
+                    if (DeleteObjectsWithInvalidDependencies(refId, element.OwnerId, memberAttr, objects))
                     {
                         LogObject("ObjectInvalidDependencyDelete", o);
                         broker.Remove(o);
                         continue;
                     }
-                    ObjectId refId = (ObjectId)((IBrokerObject)owner).GetValue(memberCode);
                     DataObject depObject = objects[refId] as DataObject;
                     value = new RefAccessor(element.Content, DataObject.GetObjectId(depObject), depObject);
                 }
@@ -1027,7 +1027,7 @@ namespace ObjectRepository.Tools
 
         public static IElement[] GetDeltaElements(IElementProvider provider, ElementVersion initialVersion, ElementVersion latestVersion, System.Type[] ignoreTypes, IList validVersions)
         {
-            return GetDeltaElements(provider, initialVersion, latestVersion, ignoreTypes, null, IgnoredDeltaTypes);
+            return GetDeltaElements(provider, initialVersion, latestVersion, ignoreTypes, validVersions, IgnoredDeltaTypes);
         }
 
         private static IElement[] GetDeltaElements(IElementProvider provider, ElementVersion initialVersion, ElementVersion latestVersion, System.Type[] ignoreTypes, IList validVersions, System.Type[] internalIgnoreTypes)
