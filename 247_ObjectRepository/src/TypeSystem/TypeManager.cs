@@ -55,8 +55,8 @@ namespace ObjectRepository.TypeSystem
 		}
 
 		/// <summary>
-		/// Cleared tables are reused, but the inheritance graph is replaced. _lookupCodes is not
-		/// cleared, so lookup mappings from before the reset stay in place.
+		/// Cleared tables are reused, but the inheritance graph is replaced. _lookupCodes is
+		/// cleared as well, so lookup mappings are rebuilt when packages are registered again.
 		/// </summary>
 		public static void Reset()
 		{
@@ -73,6 +73,7 @@ namespace ObjectRepository.TypeSystem
 			_validationAttributes.Clear();
 			_validationHandlers.Clear();
 			_registeredClassCodes.Clear();
+			_lookupCodes.Clear();
 
 			RegisterPackage(typeof(MetaPackage));
 		}
@@ -429,10 +430,9 @@ namespace ObjectRepository.TypeSystem
 				_memberCodes[memberAttr.DeclaringClass] = lookupMemberCodes;
 			}
 			lookupMemberCodes.Add(lookupMemberCode);
-			// Here the validation entry is a single UniqueAttribute rather than the ArrayList used
-			// by RegisterValidationHandler. GetValidationAttributes does an 'as ArrayList' cast,
-			// so it returns an empty array for this code.
-			_validationAttributes.Add(lookupMemberCode, new UniqueAttribute());
+			// The Unique validation is registered through RegisterValidationHandler, so the entry
+			// is the same ArrayList form that GetValidationAttributes expects.
+			RegisterValidationHandler(lookupMemberCode, new UniqueAttribute());
 		}
 
 		/// <summary>
@@ -760,7 +760,10 @@ namespace ObjectRepository.TypeSystem
 			ArrayList values = new ArrayList();
 			foreach (TypeCode classCode in _classTypes.Keys)
 			{
-				foreach (TypeCode memberCode in GetMemberCodes(GetClassType(classCode)))
+				TypeCode[] mCodes = GetMemberCodes(GetClassType(classCode));
+				if (mCodes == null)
+					continue;
+				foreach (TypeCode memberCode in mCodes)
 				{
 					DataMemberAttribute attr = GetMemberAttribute(memberCode);
 					if (attr == null)
