@@ -416,7 +416,7 @@ namespace ObjectRepository
 			else if(valueType == typeof(Double)) return (Double)this;
 			else if(valueType == typeof(Byte[])) return (Byte[])this;
 			else if(valueType.IsSubclassOf(typeof(DataObject)) || valueType == typeof(DataObject)) return (DataObject)this;
-			else if(valueType.IsSubclassOf(typeof(IValueList)) || valueType == typeof(IValueList)) return (ValueList)this;
+			else if(typeof(IValueList).IsAssignableFrom(valueType)) return (ValueList)this;
 			else if(valueType == typeof(DateTime)) return (DateTime)this;
 			else if(valueType == typeof(TimeSpan)) return (TimeSpan)this;
 			else if(valueType == typeof(Guid)) return (Guid)this;
@@ -470,6 +470,8 @@ namespace ObjectRepository
 			else if(valueType == typeof(double)) CopyFrom(converter = (double)value);
 			else if(valueType == typeof(Guid)) CopyFrom(converter = (Guid)value);
 			else if(valueType == typeof(byte[])) CopyFrom(converter = (byte[])value);
+			else if(valueType == typeof(DateTime)) CopyFrom(converter = (DateTime)value);
+			else if(valueType == typeof(TimeSpan)) CopyFrom(converter = (TimeSpan)value);
 			else if(valueType.IsSubclassOf(typeof(DataObject)) || valueType == typeof(DataObject))
 			{
 				CopyFrom(converter = (DataObject)value);
