@@ -16,7 +16,7 @@ namespace ObjectRepository.Packages.Core
             }
             if (x as NamedObject == null)
             {
-                return -1;
+                return y as NamedObject == null ? 0 : -1;
             }
             if (y as NamedObject == null)
             {
