@@ -8,17 +8,11 @@ namespace ObjectRepository.Vms.Events
     public static class EventDataMaintenance
     {
         /// <summary>
-        /// Created once with the broker of the first call and then reused for every later broker.
+        /// A filter over the broker of the call, so objects of another broker are never used.
         /// </summary>
-        private static IEventDataObjectFilter eventDataObjectFilter;
-
         private static IEventDataObjectFilter GetEventDataObjectFilter(IObjectBroker broker)
         {
-            if (eventDataObjectFilter == null)
-            {
-                eventDataObjectFilter = new EventDataObjectFilter(broker);
-            }
-            return eventDataObjectFilter;
+            return new EventDataObjectFilter(broker);
         }
 
         public static void RemoveSpecialEvents(IObjectBroker broker, CoreDataObject device)

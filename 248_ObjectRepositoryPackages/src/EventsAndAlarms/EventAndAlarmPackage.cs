@@ -1368,6 +1368,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
             // event type instead of mappings for the condition itself.
             if (eventStateCondition != null)
             {
+                EventStateConditionsCache.Clear();
                 SetupEventStateConditionDataObject(broker, eventStateCondition);
                 return;
             }
@@ -1561,15 +1562,22 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         }
 
         /// <summary>
-        /// Per-type cache of applicable state conditions. It is static and is filled once per type
-        /// for the life of the process, and nothing shown ever clears or refreshes it. State
-        /// conditions added to the tree later are not seen for a type that is already cached.
+        /// Per-type cache of applicable state conditions. It is static and is filled once per type.
+        /// It is cleared when another broker is used or when a state condition is set up through
+        /// CreateInitialEventSettings.
         /// </summary>
         private static readonly Dictionary<Type, IList<EventStateConditionDataObject>> EventStateConditionsCache = new Dictionary<Type, IList<EventStateConditionDataObject>>();
+
+        private static IObjectBroker eventStateConditionsCacheBroker;
 
         private static IList<EventStateConditionDataObject> GetEventStateConditions(IObjectBroker broker, Type dataObjectType)
         {
             IList<EventStateConditionDataObject> result;
+            if (!ReferenceEquals(eventStateConditionsCacheBroker, broker))
+            {
+                EventStateConditionsCache.Clear();
+                eventStateConditionsCacheBroker = broker;
+            }
             // The first call for a type walks the whole event tree. Later calls return the same
             // list instance, so callers must not modify it.
             if (!EventStateConditionsCache.TryGetValue(dataObjectType, out result))
