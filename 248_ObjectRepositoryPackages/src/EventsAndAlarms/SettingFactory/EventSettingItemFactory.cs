@@ -61,11 +61,11 @@ namespace ObjectRepository.Packages.EventsAndAlarms.SettingFactory
             if (eventSettings.TryGetValue(item, out outItem))
             {
                 // A cached instance that was removed from the broker is dropped and the call
-                // repeats with a new default item in place of the one asked for.
+                // repeats with the item that was asked for.
                 if (broker.IsRemoved(outItem))
                 {
                     eventSettings.Remove(item);
-                    return GetItem(null);
+                    return GetItem(item);
                 }
                 return outItem;
             }
