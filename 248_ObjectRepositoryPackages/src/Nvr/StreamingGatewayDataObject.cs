@@ -447,9 +447,9 @@ namespace ObjectRepository.Packages.Nvr
             switch (role)
             {
                 case CredentialRoleEnum.Service:
-                    // The administrator user name is taken from UserPassword, while NormalUser
+                    // The administrator user name is the literal "service", while NormalUser
                     // maps to the literal "user".
-                    return UserPassword;
+                    return "service";
                 case CredentialRoleEnum.User:
                     return "user";
                 default:
@@ -477,11 +477,11 @@ namespace ObjectRepository.Packages.Nvr
             {
                 case CredentialRoleEnum.Service:
                     // The administrator form uses the fixed user "service" with Password. The
-                    // NormalUser form uses UserName and also Password, not UserPassword. The
+                    // NormalUser form uses the fixed user "user" with UserPassword. The
                     // password is embedded unescaped.
                     return String.Format("{0}://service:{1}@{2}", Protocol, Password, NetworkAddress);
                 case CredentialRoleEnum.User:
-                    return String.Format("{0}://{1}:{2}@{3}", Protocol, UserName, Password, NetworkAddress);
+                    return String.Format("{0}://{1}:{2}@{3}", Protocol, "user", UserPassword, NetworkAddress);
                 default:
                     throw new System.NotImplementedException("role " + role.ToString() + " is not implemented");
             }
