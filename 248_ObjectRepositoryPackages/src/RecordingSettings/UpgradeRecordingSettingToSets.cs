@@ -211,8 +211,8 @@ namespace ObjectRepository.Packages.RecordingSettings
         }
 
         /// <summary>
-        /// Not symmetric: only plans of set2 are checked against set1, so extra plans in set1 are
-        /// ignored. A plan in set2 with no match in set1 passes null into EqualPlan.
+        /// Sets that record on different schedules are not equal; each plan of set2 is then checked
+        /// against set1. A plan in set2 with no match in set1 makes the sets unequal.
         /// </summary>
         private static bool EqualRecordingSets(VcsRecordingSetDataObject set1, VcsRecordingSetDataObject set2)
         {
@@ -259,17 +259,22 @@ namespace ObjectRepository.Packages.RecordingSettings
                 hasDifferentDeviceFamilies = true;
             }
 
+            if (!new HashSet<Guid>(set1ExpandSettings.Select(plan => plan.Schedule.Id)).SetEquals(set2.Settings.Select(plan => plan.Schedule.Id)))
+            {
+                return false;
+            }
+
             foreach (var plan2 in set2.Settings)
             {
                 System.Guid id = plan2.Schedule.Id;
 
                 if (hasDifferentDeviceFamilies)
                 {
-                    // set2's family is mapped so that any VIPX variant finds the TexasInstruments
-                    // plan in set1.
+                    // Both families are mapped, so a VIPX plan of set2 finds set1's VIPX plan
+                    // whichever variant (Trymedia, TexasInstruments or Sahara) each is stored as.
                     ChipSet chipSet = MapChipSet(plan2.DeviceFamily);
-                    var plan1 = set1ExpandSettings.Find(obj => obj.Schedule.Id.Equals(id) && obj.DeviceFamily == chipSet);
-                    if (!EqualPlan(plan1, plan2))
+                    var plan1 = set1ExpandSettings.Find(obj => obj.Schedule.Id.Equals(id) && MapChipSet(obj.DeviceFamily) == chipSet);
+                    if (plan1 == null || !EqualPlan(plan1, plan2))
                     {
                         return false;
                     }
@@ -277,7 +282,7 @@ namespace ObjectRepository.Packages.RecordingSettings
                 else
                 {
                     var plan1 = set1ExpandSettings.Find(obj => obj.Schedule.Id.Equals(id));
-                    if (!EqualPlan(plan1, plan2))
+                    if (plan1 == null || !EqualPlan(plan1, plan2))
                     {
                         return false;
                     }
