@@ -90,7 +90,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl
                 int i = resource.ToLower().LastIndexOf("resources.resources");
                 // Accepts only names ending in "resources.resources"; a name lacking it gives -1
                 // and cannot match. If several names match, the last one wins.
-                if (i == resource.Length - "resources.resources".Length)
+                if (i >= 0 && i == resource.Length - "resources.resources".Length)
                 {
                     prefix = resource.Substring(0, i);
                 }

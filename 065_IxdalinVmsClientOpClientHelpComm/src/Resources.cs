@@ -77,7 +77,7 @@ namespace Ixdalin.Vms.Client.OpClient.HelpCommand
         int ipos = assemblyResource.ToLower().LastIndexOf("resources.resources");
         // Nineteen is the length of "resources.resources", so this matches only names ending in
         // it; the last match wins, and with none the prefix stays null.
-        if (ipos == assemblyResource.Length - 19)
+        if (ipos >= 0 && ipos == assemblyResource.Length - 19)
         {
           prefix = assemblyResource.Substring(0, ipos);
         }

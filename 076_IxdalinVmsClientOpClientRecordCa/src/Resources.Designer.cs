@@ -79,7 +79,7 @@ namespace Ixdalin.Vms.Client.OpClient.RecordCameraController
 			foreach (string res in assembly.GetManifestResourceNames())
 			{
 				int index = res.ToLower().LastIndexOf("resources.resources");
-				if (index == (res.Length - "resources.resources".Length))
+				if (index >= 0 && index == (res.Length - "resources.resources".Length))
 				{
 					prefix = res.Substring(0 , index);
 				}

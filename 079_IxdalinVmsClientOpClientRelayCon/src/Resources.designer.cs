@@ -84,7 +84,7 @@ namespace Ixdalin.Vms.Client.OpClient.RelayController
 			{
 				string text = manifestResourceNames[i].ToLower();
 				int num = text.LastIndexOf("resources.resources");
-				if (num == text.Length - "resources.resources".Length)
+				if (num >= 0 && num == text.Length - "resources.resources".Length)
 				{
 					prefix = manifestResourceNames[i].Substring(0, num);
 				}

@@ -40,7 +40,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
                 int i = s.ToLower().LastIndexOf("resources.resources");
                 // Accepts the name only when the suffix sits at the very end. A miss gives -1,
                 // which never equals a length of 19 or more, so short names are skipped too.
-                if (i == s.Length - "resources.resources".Length)
+                if (i >= 0 && i == s.Length - "resources.resources".Length)
                 {
                     // The prefix keeps its trailing dot, e.g. "A.B.Resources.resources" gives
                     // "A.B.", so "Resources" and image names can be appended directly.

@@ -23,7 +23,7 @@ namespace Ixdalin.Vms.Config.DeviceConfigExporter
                 // prefix is "A.B.". If several names match, the last one listed wins. If none
                 // match, the prefix stays null.
                 pos = name.ToLower().LastIndexOf("resources.resources");
-                if (pos == name.Length - "resources.resources".Length) {
+                if (pos >= 0 && pos == name.Length - "resources.resources".Length) {
                     Resources.prefix = name.Substring(0, pos);
                 }
             }

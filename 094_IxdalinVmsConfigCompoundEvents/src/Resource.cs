@@ -183,7 +183,7 @@ namespace Ixdalin.Vms.Config.CompoundEvents
                 // Only a match at the very end of the name counts. If several names match, the
                 // last one wins. If none match, prefix stays null and both names below start with
                 // no namespace.
-                if (pos == rName.Length - "properties.resources.resources".Length)
+                if (pos >= 0 && pos == rName.Length - "properties.resources.resources".Length)
                 {
                     prefix = rName.Substring(0, pos);
                 }

@@ -118,7 +118,7 @@ namespace Ixdalin.Vms.Config
                 // ends this way at any other index is skipped. If several match, the last one in
                 // enumeration order sets the prefix.
                 int ix = name.ToLower().LastIndexOf("resources.resources");
-                if (ix == name.Length - "resources.resources".Length)
+                if (ix >= 0 && ix == name.Length - "resources.resources".Length)
                 {
                     prefix = name.Substring(0, ix);
                 }

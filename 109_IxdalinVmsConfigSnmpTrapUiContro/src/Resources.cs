@@ -64,7 +64,7 @@ namespace Ixdalin.Vms.Config.SnmpTrapUiControls
                 int idx = name.ToLower().LastIndexOf("resources.resources");
                 // A name without the suffix gives -1 here, which never equals a non-negative
                 // length difference, so it is skipped. If several names match, the last one wins.
-                if(idx == (name.Length - "resources.resources".Length))
+                if(idx >= 0 && idx == (name.Length - "resources.resources".Length))
                 {
                     prefix = name.Substring(0, idx);
                 }

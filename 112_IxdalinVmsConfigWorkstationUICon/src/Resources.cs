@@ -163,7 +163,7 @@ namespace Ixdalin.Vms.Config.WorkstationUIControls
                 int num = manifestResourceName.ToLower().LastIndexOf("resources.resources");
                 // If no name matches, LastIndexOf gives -1 and the prefix stays null. In that case
                 // the manager looks for a bare "Resources" base name.
-                if (num == manifestResourceName.Length - "resources.resources".Length)
+                if (num >= 0 && num == manifestResourceName.Length - "resources.resources".Length)
                     Resources.prefix = manifestResourceName.Substring(0, num);
             }
             // The prefix ends with a dot, so adding "Resources" gives the base name without the

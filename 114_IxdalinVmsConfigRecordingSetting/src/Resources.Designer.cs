@@ -20,7 +20,7 @@ namespace Ixdalin.Vms.Config.RecordingSettings {
             foreach (var s in assembly.GetManifestResourceNames())
             {
               int i = s.ToLower().LastIndexOf("resources.resources");
-              if (i == s.Length - "resources.resources".Length)
+              if (i >= 0 && i == s.Length - "resources.resources".Length)
               {
                 prefix = s.Substring(0, i);
               }

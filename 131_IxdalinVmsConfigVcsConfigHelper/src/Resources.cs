@@ -197,10 +197,10 @@ namespace Ixdalin.Vms.Config.VcsConfigHelper
             foreach (string name in assembly.GetManifestResourceNames())
             {
                 // Lower-casing makes the suffix match case-insensitive; pos is -1 when absent, and
-                // then it equals Length minus 19 only for a name of length 18.
+                // a name of length 18 must not be taken for a match then.
                 int pos = name.ToLower().LastIndexOf("resources.resources");
 
-                if (pos == (name.Length - "resources.resources".Length))
+                if (pos >= 0 && pos == (name.Length - "resources.resources".Length))
                 {
                     prefix = name.Substring(0, pos);
                 }

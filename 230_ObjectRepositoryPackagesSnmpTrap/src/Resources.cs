@@ -853,7 +853,7 @@ namespace ObjectRepository.Packages.SnmpTrap {
                 // minus 19 for names of 19 characters or more, so only a true suffix match sets
                 // the prefix. For "ObjectRepository.Packages.SnmpTrap.Resources.resources" the
                 // prefix becomes "ObjectRepository.Packages.SnmpTrap.".
-                if (i == resName.Length - "resources.resources".Length) {
+                if (i >= 0 && i == resName.Length - "resources.resources".Length) {
                     // When several names match, the last one enumerated wins.
                     prefix = resName.Substring(0, i);
                 }

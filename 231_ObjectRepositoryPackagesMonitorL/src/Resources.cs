@@ -33,7 +33,7 @@ namespace ObjectRepository.Packages.MonitorLayout
                 // 19 is the length of "resources.resources", so this accepts only names ending
                 // with it. For "A.B.Resources.resources" the prefix is "A.B.". When several names
                 // match, the last one wins.
-                if (index == name.Length - 19)
+                if (index >= 0 && index == name.Length - 19)
                     prefix = name.Substring(0, index);
             }
 

@@ -18,7 +18,7 @@ namespace ObjectRepository.Packages.Dibos
                 // The match is case-insensitive; the last resource whose name ends in this suffix
                 // sets the prefix.
                 int index = name.ToLower().LastIndexOf("resources.resources");
-                if (index == name.Length - "resources.resources".Length)
+                if (index >= 0 && index == name.Length - "resources.resources".Length)
                 {
                     prefix = name.Substring(0, index);
                 }

@@ -53,7 +53,7 @@ namespace ObjectRepository.Packages.UserEvents
             foreach (string resource in assembly.GetManifestResourceNames())
             {
                 int id = resource.ToLower().LastIndexOf("resources.resources");
-                if (id == resource.Length - "resources.resources".Length)
+                if (id >= 0 && id == resource.Length - "resources.resources".Length)
                 {
                     prefix = resource.Substring(0, id);
                 }

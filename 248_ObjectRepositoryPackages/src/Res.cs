@@ -1373,7 +1373,7 @@ namespace ObjectRepository.Packages
                 // Example: "A.B.Resources.resources" has length 23, and the match index is 4 = 23
                 // - 19. The prefix therefore becomes "A.B.", and the base name built below is
                 // "A.B.Resources".
-                if (num == manifestResourceNames[i].Length - "resources.resources".Length)
+                if (num >= 0 && num == manifestResourceNames[i].Length - "resources.resources".Length)
                 {
                     // Substring is taken from the original name rather than the lower-cased copy,
                     // so the prefix keeps its case. Manifest lookups are case-sensitive.

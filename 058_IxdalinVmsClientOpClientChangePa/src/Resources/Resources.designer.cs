@@ -167,7 +167,7 @@ namespace Ixdalin.Vms.Client.OpClient.ChangePassword.Resources
             prefix = null;
             foreach (string resource in assembly.GetManifestResourceNames()) {
                 int pos = resource.ToLower().LastIndexOf("resources.resources");
-                if (pos == resource.Length - "resources.resources".Length) {
+                if (pos >= 0 && pos == resource.Length - "resources.resources".Length) {
                     prefix = resource.Substring(0, pos);
                 }
             }

@@ -97,7 +97,7 @@ namespace Ixdalin.Vms.Client.OpClient.Dibos.CameoContent.Resources
                 int last = resource.ToLower().LastIndexOf("resources.resources");
                 // If no name matches, prefix stays null and the manager looks for plain
                 // "Resources".
-                if (last == resource.Length - "resources.resources".Length)
+                if (last >= 0 && last == resource.Length - "resources.resources".Length)
                 {
                     prefix = resource.Substring(0, last);
                 }

@@ -29,7 +29,7 @@ namespace Ixdalin.Vms.Config.Resource
                 int i = s.ToLower().LastIndexOf("resources.resources");
                 // Accepts only a match at the very end of the name, so a name that merely contains
                 // the text in the middle is ignored.
-                if (i == s.Length - "resources.resources".Length)
+                if (i >= 0 && i == s.Length - "resources.resources".Length)
                 {
                     prefix = s.Substring(0, i);
                 }

@@ -35,7 +35,7 @@ namespace ObjectRepository.Packages.Allegiant
 				// case, so its prefix can be reused.
 				int num = text.ToLower().LastIndexOf("resources.resources");
 				// Only a match at the very end counts; if several names match, the last one wins.
-				if (num == text.Length - "resources.resources".Length)
+				if (num >= 0 && num == text.Length - "resources.resources".Length)
 				{
 					Resources.prefix = text.Substring(0, num);
 				}

@@ -23,7 +23,7 @@ namespace Ixdalin.Vms.Dvs.Dibos80 {
                 int i = s.ToLower().LastIndexOf ("resources.resources");
                 // Compares against the lowered name, so the suffix matches in any case, but the
                 // prefix is cut from the original string.
-                if (i == s.Length - "resources.resources".Length) {
+                if (i >= 0 && i == s.Length - "resources.resources".Length) {
                     prefix = s.Substring (0, i);
                 }
             }
