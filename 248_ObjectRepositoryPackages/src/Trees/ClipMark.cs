@@ -161,7 +161,7 @@ namespace ObjectRepository.Packages.Trees
                 writer.WriteEndElement();
             }
 
-            var cameraData = ConvertCameoDataToSoap(this.CameoViewData);
+            var cameraData = ConvertCameoDataToSoap(this.CameoViewData ?? Array.Empty<byte>());
             var extensionData = ConvertClipMarkExtensionToXml(
                 new ClipMarkExtension
                 {
