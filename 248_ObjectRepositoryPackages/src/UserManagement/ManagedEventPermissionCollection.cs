@@ -256,14 +256,12 @@ namespace ObjectRepository.Packages.UserManagement
 
 		public void Deny(EventTypeDataObject eventType, CoreDataObject device)
 		{
-			// Denying one device on an ungranted type first creates an entry that grants every
-			// other device.
+			// Denying one device on an ungranted type changes nothing, as it is already denied
+			// for every device.
 			if (!innerEventPermissions.TryGetValue(eventType, out EventTypePermission permission))
 			{
 				//Permission does not exist
-				permission = new EventTypePermission();
-				permission.EventType = eventType;
-				AddPermission(permission);
+				return;
 			}
 
 			if (permission.DeniedDevices.Contains(device))
