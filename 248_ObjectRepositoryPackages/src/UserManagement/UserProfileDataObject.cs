@@ -432,6 +432,7 @@ namespace ObjectRepository.Packages.UserManagement
     public void ResetProfileData()
     {
       ProfileData = null;
+      deserialized = false;
     }
 
     //
