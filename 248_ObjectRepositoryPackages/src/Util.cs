@@ -104,8 +104,8 @@ namespace ObjectRepository.Packages
         if (enumerable != null)
         {
           // Type filtering and sorting are applied per property, and only on this path. The
-          // unsorted branch adds every element of a collection without filtering, but single
-          // values are still filtered.
+          // unsorted branch adds the visible elements of a collection in their original order,
+          // and single values are filtered as well.
           if (sorted)
           {
             ArrayList tmp = new ArrayList();
@@ -124,7 +124,10 @@ namespace ObjectRepository.Packages
           {
             foreach (object tmpValue in enumerable)
             {
-              children.Add(tmpValue);
+              if (IsVisible(tmpValue, filteredTypes))
+              {
+                children.Add(tmpValue);
+              }
             }
           }
         }
