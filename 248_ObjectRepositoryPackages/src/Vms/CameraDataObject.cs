@@ -553,9 +553,12 @@ namespace ObjectRepository.Packages.Vms
 
             foreach (LogicalTreeNode node in logicalNodesExtent)
             {
+                // A node without a parent adds no entry, as in Location.
+                if (node.Parent == null)
+                {
+                    continue;
+                }
                 StringBuilder treePath = new StringBuilder(128);
-                // This call assumes every linked node has a parent; GetLogicalPath reads
-                // node.Parent without checking for null.
                 GetLogicalPath(node.Parent, treePath);
                 locations.Add(treePath.ToString());
             }
