@@ -63,7 +63,7 @@ namespace Ixdalin.Vms.Core.ServiceInstaller
 		}
 
 		/// <summary>
-		/// Deletes the account and any profile folders whose names start with the user name;
+		/// Deletes the account and any profile folders named after the user (optionally with a dot suffix);
 		/// missing accounts are ignored.
 		/// </summary>
 		public void RemoveAccount(string user)
@@ -86,11 +86,13 @@ namespace Ixdalin.Vms.Core.ServiceInstaller
 				// Two levels above the desktop folder is taken as the directory holding user
 				// profile folders.
 				DirectoryInfo templateDir = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory)).Parent;
-				// The pattern is a prefix match, so every folder beginning with the user name is
-				// removed, not only an exact match.
+				// The pattern is a prefix match; only folders named exactly as the user name or
+				// the user name followed by a dot suffix are removed.
 				DirectoryInfo[] dirs = templateDir.GetDirectories(user + "*");
 				foreach (DirectoryInfo info in dirs)
 				{
+					if (!info.Name.Equals(user, StringComparison.OrdinalIgnoreCase) && !info.Name.StartsWith(user + ".", StringComparison.OrdinalIgnoreCase))
+						continue;
 					ProcessStartInfo startInfo = new ProcessStartInfo("cmd.exe");
 					startInfo.Arguments = string.Format("/c rmdir \"{0}\" /S /Q", info.FullName);
 					Process proc = Process.Start(startInfo);
