@@ -20,7 +20,7 @@ namespace Ixdalin.Vms.Core.ServiceInstaller.CmdArgs
         /// </summary>
         private readonly Regex actionRegex = new Regex(@"([-/]action\s+type\s*=\s*(\w+)\s*delayMilliseconds\s*=\s*(\d+))", RegexOptions.Compiled);
 
-        private readonly Regex failureRegex = new Regex(@"([-/]failure(\w+)\s*=\s*(\w+))", RegexOptions.Compiled);
+        private readonly Regex failureRegex = new Regex(@"([-/]failure(\w+)\s*=[^\S\n]*([^\n]+))", RegexOptions.Compiled);
 
         private readonly Regex startupRegex = new Regex(@"([-/]startup\s*=\s*(?<value>\w+))", RegexOptions.Compiled);
 
@@ -28,9 +28,9 @@ namespace Ixdalin.Vms.Core.ServiceInstaller.CmdArgs
 
         public RecoverySection GetConfigArgs(string[] args)
         {
-            // Joining with spaces lets one switch span several args, but a value containing spaces
-            // can also be read as part of a switch.
-            var argsString = string.Join(" ", args);
+            // Joining with line breaks lets one switch span several args, while a failure value
+            // ends with the argument that holds it.
+            var argsString = string.Join("\n", args);
             var paramsElement = new ParamsElement();
             var section = new RecoverySection();
             section.Params = paramsElement;
@@ -64,24 +64,32 @@ namespace Ixdalin.Vms.Core.ServiceInstaller.CmdArgs
                     var type = failureMatch.Groups[i + 2].Value;
                     var value = failureMatch.Groups[i + 3].Value;
 
-                    // Values are \w+ only, so a command or reboot message stops at the first space
-                    // or punctuation mark.
-                    if (type.Equals("RunCommand"))
+                    // Values run to the end of the argument that holds them, so a command or
+                    // reboot message may contain spaces and punctuation. A value the section's
+                    // validators refuse is logged and left out, so the service is still installed.
+                    try
                     {
-                        paramsElement.FailureRunCommand = value;
-                    }
-                    else if (type.Equals("RebootMessage"))
-                    {
-                        paramsElement.FailureRebootMessage = value;
-                    }
-                    else if (type.Equals("CountResetSeconds"))
-                    {
-                        int countResetSeconds = 0;
-                        // A value that does not parse leaves FailureCountResetSeconds unchanged.
-                        if (int.TryParse(value, out countResetSeconds))
+                        if (type.Equals("RunCommand"))
                         {
-                            paramsElement.FailureCountResetSeconds = countResetSeconds;
+                            paramsElement.FailureRunCommand = value;
                         }
+                        else if (type.Equals("RebootMessage"))
+                        {
+                            paramsElement.FailureRebootMessage = value;
+                        }
+                        else if (type.Equals("CountResetSeconds"))
+                        {
+                            int countResetSeconds = 0;
+                            // A value that does not parse leaves FailureCountResetSeconds unchanged.
+                            if (int.TryParse(value, out countResetSeconds))
+                            {
+                                paramsElement.FailureCountResetSeconds = countResetSeconds;
+                            }
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.Instance.Error("Switch -failure" + type + " ignored: " + e.Message);
                     }
                 }
             }
@@ -227,8 +235,16 @@ namespace Ixdalin.Vms.Core.ServiceInstaller.CmdArgs
 
         private void GetUntypedArgumentList(string[] args, ref List<string> untypedArgs)
         {
+            var actionPart = false;
             foreach (var arg in args)
             {
+                if (actionPart && Regex.IsMatch(arg, @"^\s*(type|delayMilliseconds)\s*="))
+                {
+                    continue;
+                }
+
+                actionPart = Regex.IsMatch(arg, @"^[-/]action");
+
                 // Any value beginning with - or /, such as a password, is taken as a switch and
                 // dropped from the positional list.
                 if (!arg.StartsWith("-") && !arg.StartsWith("/"))
