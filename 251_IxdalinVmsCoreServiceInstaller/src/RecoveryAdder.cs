@@ -21,7 +21,7 @@ namespace Ixdalin.Vms.Core.ServiceInstaller
         [DllImport("advapi32.dll")]
         static extern bool OpenProcessToken(IntPtr ProcessHandle, Int32 DesiredAccess, ref IntPtr TokenHandle);
 
-        [DllImport("advapi32.dll")]
+        [DllImport("advapi32.dll", SetLastError = true)]
         extern static bool AdjustTokenPrivileges(
             IntPtr TokenHandle,
             [MarshalAs(UnmanagedType.Bool)]bool DisableAllPrivileges,
@@ -30,7 +30,7 @@ namespace Ixdalin.Vms.Core.ServiceInstaller
             IntPtr PreviousState,
             ref Int32 ReturnLength);
 
-        [DllImport("advapi32.dll", EntryPoint = "ChangeServiceConfig2")]
+        [DllImport("advapi32.dll", EntryPoint = "ChangeServiceConfig2", SetLastError = true)]
         static extern Boolean ChangeServiceFailureActions(IntPtr hService, int dwInfoLevel, [MarshalAs(UnmanagedType.Struct)] ref ServiceFailureActions lpInfo);
 
 
@@ -64,7 +64,7 @@ namespace Ixdalin.Vms.Core.ServiceInstaller
                 var failureActions = new ServiceFailureActionProvider(failureCountResetSeconds, failureRunCommand, failureRebootMessage, recoveryActions).GetServiceFailureActions(ref tmp);
                 if (!ChangeServiceFailureActions(hService, AdvApi.SERVICE_CONFIG_FAILURE_ACTIONS, ref failureActions))
                 {
-                    uint errCode = Kernel.GetLastError();
+                    uint errCode = (uint)Marshal.GetLastWin32Error();
                     // A zero last error after a failed call is not logged.
                     if (errCode != 0)
                     {
@@ -148,7 +148,7 @@ namespace Ixdalin.Vms.Core.ServiceInstaller
                 // AdjustTokenPrivileges can succeed while not assigning the privilege, so the last
                 // error is checked instead of the return value.
                 AdjustTokenPrivileges(procToken, false, ref priv, 0, IntPtr.Zero, ref rl);
-                uint errCode = Kernel.GetLastError();
+                uint errCode = (uint)Marshal.GetLastWin32Error();
                 if (errCode != 0)
                 {
                     logger.Error("Unable to grant reboot privilege " + new Win32Exception((int)errCode).Message);
