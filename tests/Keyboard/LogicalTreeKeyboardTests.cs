@@ -38,7 +38,7 @@ namespace Ixdalin.Tests.Keyboard
             new Node("Cam 3", new Node("Garage", root, true), false);
         }
 
-        public object Root => root;
+        public object Root { get; set; } = root;
         public bool CanHaveChildren(object node) => ((Node)node).Folder;
         public int GetChildrenCount(object node) => ((Node)node).Children.Count;
         public IEnumerable GetChildren(object node) => ((Node)node).Children;
@@ -47,14 +47,13 @@ namespace Ixdalin.Tests.Keyboard
         public object ResolveLinkedObject(object node) => node;
         public void PerformAction(object forObject) { if (!((Node)forObject).Folder) Shown = (Node)forObject; }
         public event EventHandler<SiteStatusChangedEventArgs> SiteStatusChanged { add { } remove { } }
-        public bool IsMultisiteEnabled => false;
+        public bool IsMultisiteEnabled { get; set; }
         public string GetStatus(int serverNumber) => null;
     }
 
     public class LogicalTreeKeyboardTests
     {
-        [Fact]
-        public void TheSimulatedKeyboardBrowsesTheLogicalTreeAndASoftKeyShowsTheCamera()
+        private static void Wire()
         {
             var path = Path.Combine(Path.GetTempPath(), "keyboard-" + Guid.NewGuid() + ".xml");
             File.WriteAllText(path, "<objects xmlns='http://www.springframework.net'>" +
@@ -65,7 +64,12 @@ namespace Ixdalin.Tests.Keyboard
                 "<constructor-arg ref='Actions'/><constructor-arg ref='Tree'/><constructor-arg ref='DisplayNames'/><constructor-arg ref='Tree'/></object>" +
                 "</objects>");
             ServiceProviderSetting<StackedApplicationContextProvider>.Setup().PushContext(new[] { "file:///" + path });
+        }
 
+        [Fact]
+        public void TheSimulatedKeyboardBrowsesTheLogicalTreeAndASoftKeyShowsTheCamera()
+        {
+            Wire();
             ServiceProvider.GetObject<ICommand>("LogicalTreeKeyboardCommand").Execute();
             var panel = Application.OpenForms.OfType<PanelMock>().Single();
             string Line(int i) => panel.Controls.OfType<Label>().ElementAt(i).Text;
@@ -86,6 +90,27 @@ namespace Ixdalin.Tests.Keyboard
             Assert.StartsWith("          x", Line(4));
             panel.Press(KeyboardKey.Soft2);
             Assert.False(panel.Visible);
+        }
+
+        [Fact]
+        public void WithMultisiteOnAndNoSitesTheExitKeyQuits()
+        {
+            Wire();
+            var tree = ServiceProvider.GetObject<Tree>("Tree");
+            tree.IsMultisiteEnabled = true;
+            tree.Root = new Node("Root", null, true);
+
+            ServiceProvider.GetObject<ICommand>("LogicalTreeKeyboardCommand").Execute();
+            var panel = Application.OpenForms.OfType<PanelMock>().Single();
+            try
+            {
+                panel.Press(KeyboardKey.Soft2);
+                Assert.False(panel.Visible);
+            }
+            finally
+            {
+                panel.Close();
+            }
         }
     }
 }

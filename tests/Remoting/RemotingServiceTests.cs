@@ -4,10 +4,12 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
+using System.Security.Authentication;
 using Belikov.GenuineChannels;
 using Belikov.GenuineChannels.GenuineTcp;
 using Belikov.GenuineChannels.TransportContext;
 using Ixdalin.Vms.SDK;
+using Ixdalin.Vms.Server;
 using Ixdalin.Vms.Shared.Infrastructure.Remoting;
 using Xunit;
 
@@ -75,6 +77,28 @@ namespace Ixdalin.Tests.Remoting
             {
                 behavior.DeleteClientChannel();
                 RemotingServices.Disconnect(bouncer);
+                ChannelServices.UnregisterChannel(server);
+            }
+        }
+
+        [Fact]
+        public void SdkLogOn_IsRefusedWhileTheServersBouncerIsNotStarted()
+        {
+            int port = FreePort();
+            var server = new GenuineTcpChannel(new Hashtable { { "name", "BouncerTest" + port }, { "port", port } }, null, GenuineUtility.GetDefaultServerSinkChain());
+            ChannelServices.RegisterChannel(server, false);
+            // P1's bouncer, published but not started, reports Enabled false and hands out nothing (so its user
+            // authentication is not reached).
+            var bouncer = new ServiceBouncerService(null);
+            bouncer.InitializeModule();
+            try
+            {
+                var error = Assert.Throws<SdkException>(() => new RemoteServerApi("127.0.0.1:" + port, "anna", "secret"));
+                Assert.IsType<AuthenticationException>(error.InnerException);
+            }
+            finally
+            {
+                bouncer.ShutdownModule();
                 ChannelServices.UnregisterChannel(server);
             }
         }

@@ -91,5 +91,24 @@ namespace Ixdalin.Tests.ServerPlugins
             Assert.Equal(AlarmState.Active, mine.State);
             Assert.Equal(AlarmState.Accepted, others.State);
         }
+
+        [Fact]
+        public void AnEndedSessionWhoseContextIsAnEqualStringBuiltAtRunTimeHandsItsAlarmBack()
+        {
+            var server = new Server();
+            var sessions = new Sessions();
+            var alarm = new TestAlarm();
+            server.All.Add(alarm);
+            var service = Create(server, sessions);
+
+            sessions.Current = new string("operator A".ToCharArray());
+            service.TryChangeState(alarm, AlarmState.Accepted);
+
+            sessions.Shutdown(new string("operator A".ToCharArray()));
+
+            Assert.Equal(AlarmState.Active, alarm.State);
+            sessions.Current = "operator B";
+            Assert.Equal(ChangeStateResult.Success, service.TryChangeState(alarm, AlarmState.Accepted));
+        }
     }
 }

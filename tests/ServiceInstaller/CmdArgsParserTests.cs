@@ -76,5 +76,30 @@ namespace Ixdalin.Tests.ServiceInstaller
             Assert.Equal("notify", section.Params.FailureRunCommand);
             Assert.Equal("bye", section.Params.FailureRebootMessage);
         }
+
+        [Fact]
+        public void ARunCommandPathAndARebootMessageWithSpacesAreKeptWhole()
+        {
+            RecoverySection section = new CmdArgsParser().GetConfigArgs(new[]
+            {
+                "service", @"-failureRunCommand=C:\Tools\notify.exe", "-failureRebootMessage=Going down now"
+            });
+
+            Assert.Equal(@"C:\Tools\notify.exe", section.Params.FailureRunCommand);
+            Assert.Equal("Going down now", section.Params.FailureRebootMessage);
+        }
+
+        [Fact]
+        public void AnActionSplitOverSeveralArgumentsIsNotTakenForPositionalValues()
+        {
+            var args = new[] { "service", Exe, "Svc", "Svc display", "Svc text", "-action", "type=Restart", "delayMilliseconds=60000" };
+
+            Assert.True(Parse(args, out var values, out _));
+
+            Assert.Equal(string.Empty, values[4]);
+            Assert.Null(values[5]);
+            var actions = new CmdArgsParser().GetConfigArgs(args).Actions.Cast<RecoveryElement>().Select(a => (a.Type, a.DelayMilliseconds));
+            Assert.Equal(new[] { (RecoveryActionType.Restart, 60000) }, actions);
+        }
     }
 }

@@ -75,5 +75,17 @@ namespace Ixdalin.Tests.ServiceWiring
 
             Assert.Equal(new Exception[] { io, notFound }, recorder.Handled);
         }
+
+        [Fact]
+        public void TypeFilterWithANameThatDoesNotResolveStillHandlesTheOtherType()
+        {
+            var recorder = new RecordingHandler();
+            var filter = new ExceptionTypeFilter(recorder, new[] { "No.Such.Exception", "system.io.filenotfoundexception" });
+
+            var notFound = new FileNotFoundException();
+            filter.HandleException(notFound);
+
+            Assert.Equal(new Exception[] { notFound }, recorder.Handled);
+        }
     }
 }
