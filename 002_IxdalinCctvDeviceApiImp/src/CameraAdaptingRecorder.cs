@@ -96,13 +96,12 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
 
         string INetworkDevice.NetworkAddress
         {
-            // Throws InvalidCastException if the camera does not implement INetworkDevice.
-            get { return ((INetworkDevice)this.camera).NetworkAddress; }
+            get { return this.camera.NetworkAddress; }
         }
 
         NetworkCredential INetworkDevice.Credentials
         {
-            get { return ((INetworkDevice)this.camera).Credentials; }
+            get { return this.camera.Credentials; }
         }
     }
 }

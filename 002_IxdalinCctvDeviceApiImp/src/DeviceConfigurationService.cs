@@ -117,14 +117,14 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
                 ISecondaryVrmChild recorderChild = cameraData.Parent as ISecondaryVrmChild;
                 if (recorderChild != null && recorderChild.SecondaryParent != null)
                 {
-                    recorders.Add((IRecorder)recorderChild.SecondaryParent);
+                    recorders.Add(recorderChild.SecondaryParent);
                 }
             }
             else if (cameraData.Parent is VcsEncoderDeviceDataObject &&
                 ((VcsEncoderDeviceDataObject)(cameraData.Parent)).Parent == null &&
                 ((VcsEncoderDeviceDataObject)(cameraData.Parent)).SecondaryParent != null)
             {
-                recorders.Add((IRecorder)((VcsEncoderDeviceDataObject)(cameraData.Parent)).SecondaryParent);
+                recorders.Add(((VcsEncoderDeviceDataObject)(cameraData.Parent)).SecondaryParent);
             }
             else if (cameraData is DiBosExportCameraDataObject)
             {
@@ -311,7 +311,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
         {
             public NetworkCredential GetVrmNetworkCredentialForUserGroup(IRecorder recorder, Guid userGroupId)
             {
-                return ((INetworkDevice)recorder).Credentials;
+                return recorder.Credentials;
             }
         }
 

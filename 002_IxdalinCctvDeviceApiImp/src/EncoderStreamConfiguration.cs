@@ -232,7 +232,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
                 {
                     // dependent on the number of encoder streams
                     streamNumber =
-                        ((RecordingCameraDataObject)((VcsCameraDataObject)camera)).Encoder.NumEncoderStreams > 1
+                        ((VcsCameraDataObject)camera).Encoder.NumEncoderStreams > 1
                             ? ENCODER_STREAM_TWO
                             : ENCODER_STREAM_ONE;
                 }
@@ -306,7 +306,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
 
         private bool IsUseStreamOneFlagOnCameraSet(VcsCameraDataObject camera)
         {
-            foreach (var setting in ((RecordingCameraDataObject) camera).RecordingSettings)
+            foreach (var setting in camera.RecordingSettings)
             {
                 // Stream one is forced when any recording setting with the predefined "First"
                 // pre-event quality has a schedule active right now (UTC).
