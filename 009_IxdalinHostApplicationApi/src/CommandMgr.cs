@@ -16,7 +16,7 @@ namespace Ixdalin.HostApplication.Api
 		/// </summary>
 		public void RegisterCommand(ICommand cmd)
 		{
-			this.cmdHashtable.Add((object) cmd.Name, (object) cmd);
+			this.cmdHashtable.Add(cmd.Name, cmd);
 		}
 
 		#region Debug
@@ -24,7 +24,7 @@ namespace Ixdalin.HostApplication.Api
 		[Conditional("DEBUG")]
 		private void RegisterDebugCommand(ICommand cmd)
 		{
-			this.cmdHashtable.Add((object) cmd.Name, (object) cmd);
+			this.cmdHashtable.Add(cmd.Name, cmd);
 		}
 		#endregion Debug
 
@@ -55,7 +55,7 @@ namespace Ixdalin.HostApplication.Api
 		/// </summary>
 		public void DeRegisterCommand(ICommand cmd)
 		{
-			this.cmdHashtable.Remove((object) cmd.Name);
+			this.cmdHashtable.Remove(cmd.Name);
 		}
 
 		/// <summary>
@@ -87,7 +87,7 @@ namespace Ixdalin.HostApplication.Api
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			return (IEnumerator) new CommandEnumerator(this.cmdHashtable.GetEnumerator());
+			return new CommandEnumerator(this.cmdHashtable.GetEnumerator());
 		}
 
 		#region CommandEnumerator
