@@ -25,11 +25,11 @@ namespace Ixdalin.HostApplication.GuiHost
 
         public object Invoke(Delegate method, object[] args) => Run(() => control.Invoke(method, args));
 
-        public void Invoke(AnonymousMethodCall call) => Invoke((Delegate)call, null);
+        public void Invoke(AnonymousMethodCall call) => Invoke(call, null);
 
-        public object Invoke(AnonymousFunctionCall call) => Invoke((Delegate)call, null);
+        public object Invoke(AnonymousFunctionCall call) => Invoke(call, null);
 
-        public IAsyncResult BeginInvoke(AnonymousMethodCall call) => BeginInvoke((Delegate)call, null);
+        public IAsyncResult BeginInvoke(AnonymousMethodCall call) => BeginInvoke(call, null);
 
         public void TryBeginInvoke(AnonymousMethodCall call)
         {

@@ -111,7 +111,7 @@ namespace Ixdalin.HostApplication.Api.Infragistics
 
                 // The source rectangle picks one state cell, with the row set by CheckState:
                 // unchecked at 0, checked at 16 and indeterminate at 32.
-                drawParams.DrawImage((Image)Gui.Resources.CheckBoxGlyphInfo, targetRect, sourceRect, null);
+                drawParams.DrawImage(Gui.Resources.CheckBoxGlyphInfo, targetRect, sourceRect, null);
 
                 // Returning true suppresses the default check box drawing, so only the themed
                 // glyph appears.
