@@ -38,7 +38,7 @@ namespace Ixdalin.Net
         }
 
         public NetworkDeviceAddress()
-            : this((IPAddress)null)
+            : this(null)
         {
         }
 
