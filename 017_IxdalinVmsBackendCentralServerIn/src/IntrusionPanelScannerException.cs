@@ -17,7 +17,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan
         /// <summary>
         /// Create new exception
         /// </summary>
-        public IntrusionPanelScannerException() : this((string)null)
+        public IntrusionPanelScannerException() : this(null)
         {
         }
 
