@@ -82,7 +82,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.AlarmService.Cache
                 // A missing setting or device maps to Guid.Empty, so the lookup still runs and
                 // normally finds no entry.
                 var alarmSettingItemId = alarm.AlarmSettingItem != null ? alarm.AlarmSettingItem.Id : Guid.Empty;
-                var deviceId = (alarm.TriggeringEvent as IEvent != null && alarm.TriggeringEvent.Device != null)
+                var deviceId = (alarm.TriggeringEvent != null && alarm.TriggeringEvent.Device != null)
                     ? alarm.TriggeringEvent.Device.Id
                     : Guid.Empty;
                         
