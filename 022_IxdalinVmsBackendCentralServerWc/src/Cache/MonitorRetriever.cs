@@ -36,7 +36,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
             var allegiantMonitor = monitor as AllegiantMonitorDataObject;
             object data = allegiantMonitor != null
                 ? new InternalAllegiantMonitorData { AllegiantMonitorDo = allegiantMonitor }
-                : (object)new InternalMonitorData { DecoderChannelDo = monitor as DecoderChannelDataObject };
+                : new InternalMonitorData { DecoderChannelDo = monitor as DecoderChannelDataObject };
             return new InternalEntity(entity, data);
         }
     }

@@ -88,7 +88,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache.
 
             // Keyed by input number; a channel with no proxy camera is left out of the mapping.
             // Two channels with the same input number make ToDictionary throw.
-            var vsgCameraMapping = device.StreamingGatewayChannels.Select(c => (ICamera)c.ProxyCamera)
+            var vsgCameraMapping = device.StreamingGatewayChannels.Select(c => c.ProxyCamera)
                                                                   .Where(cam => cam != null)
                                                                   .ToDictionary(cam => cam != null ? cam.InputNumber : 0,
                                                                                 cam => cam.ID);
