@@ -740,7 +740,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
                             Name = DBNull.Value.Equals(reader["Name"]) ? null : (string)reader["Name"],
                             UserGroupId = DBNull.Value.Equals(reader["UserGroupId"]) ? null : (Guid?)reader["UserGroupId"],
                             UserName = DBNull.Value.Equals(reader["UserName"]) ? null : (string)reader["UserName"],
-                            StopTimeInUtc = DBNull.Value.Equals(reader["StopTimeInUtc"]) ? null : (DateTime?)DateTime.SpecifyKind((DateTime)reader["StopTimeInUtc"], DateTimeKind.Utc)
+                            StopTimeInUtc = DBNull.Value.Equals(reader["StopTimeInUtc"]) ? null : DateTime.SpecifyKind((DateTime)reader["StopTimeInUtc"], DateTimeKind.Utc)
                         };
                         result.Add(recordingInfo);
                     }
@@ -768,8 +768,8 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
                             var preEventTime = new TimeSpan(0, 0, 0, (int)reader["PreEventTime"]);
                             var recordingCameraInfo = new RecordingCameraInfo(cameraId, preEventTime)
                             {
-                                PostEventTime = DBNull.Value.Equals(reader["PostEventTime"]) ? null : (TimeSpan?)new TimeSpan(0, 0, 0, (int)reader["PostEventTime"]),
-                                State = DBNull.Value.Equals(reader["State"]) ? null : (RecordingCameraState?)(RecordingCameraState)(byte)reader["State"],
+                                PostEventTime = DBNull.Value.Equals(reader["PostEventTime"]) ? null : new TimeSpan(0, 0, 0, (int)reader["PostEventTime"]),
+                                State = DBNull.Value.Equals(reader["State"]) ? null : (RecordingCameraState)(byte)reader["State"],
                                 FailureReason = DBNull.Value.Equals(reader["FailureReason"]) ? null : (string)reader["FailureReason"],
                             };
 
