@@ -76,12 +76,12 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.RepositoryService
                 SetKey sk = new SetKey();
                 sk = new SetKey();
                 sk.Option = (SetOption)keys[x].Option;
-                sk._TypeCode = (TypeCode)keys[x].TypeCode;
+                sk._TypeCode = keys[x].TypeCode;
                 if (keys[x].Owner != null)
                 {
                     if (keys[x].Owner.Id != default(Guid))
                     {
-                        sk._Owner = new ObjectId(keys[x].Owner.Id, (TypeCode)keys[x].Owner.TypeCode);
+                        sk._Owner = new ObjectId(keys[x].Owner.Id, keys[x].Owner.TypeCode);
                     }
                 }
 
@@ -89,7 +89,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.RepositoryService
                 {
                     if (keys[x].Ref.Id != default(Guid))
                     {
-                        sk._Ref = new ObjectId(keys[x].Ref.Id, (TypeCode)keys[x].Ref.TypeCode);
+                        sk._Ref = new ObjectId(keys[x].Ref.Id, keys[x].Ref.TypeCode);
                     }
                 }
 
