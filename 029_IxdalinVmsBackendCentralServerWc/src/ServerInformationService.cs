@@ -135,7 +135,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.ServerInformation
             {
                 if (mvsConfigurationChecker == null)
                 {
-                    mvsConfigurationChecker = (IMvsConfigurationChecker)ServiceProvider.GetObject<IMvsConfigurationChecker>();
+                    mvsConfigurationChecker = ServiceProvider.GetObject<IMvsConfigurationChecker>();
 
                     if (mvsConfigurationChecker == null)
                     {
