@@ -42,7 +42,7 @@ public class ServerTrunklineService : IServerTrunklineService
             }
 
             trunkOfCamera[allegiantCameraId] = trunk.DataObjectId;
-            return trunk.AssignedEncoderCamera as ICamera;
+            return trunk.AssignedEncoderCamera;
         }
     }
 
