@@ -93,7 +93,7 @@ namespace Ixdalin.Cctv.DeviceApi
         /// <returns>Vertical field of view in Pi/180 [0 .. Pi]</returns>
         public static float VsdkScaleToVerticalFieldOfView(float scale)
         {
-            var verticalFieldOfView = 0f;
+            float verticalFieldOfView;
             // A scale below 1 is read as panorama: 0.46 gives back Pi*0.8, and a negative scale
             // would exceed Pi, so it is clamped to Pi. Capped values do not round-trip: 0.999999
             // returns about 0.565*Pi. Dewarp example: 1.8 gives Pi/2, and 1 gives 0.9*Pi.
