@@ -112,7 +112,7 @@ namespace Ixdalin.Net
             }
 
             string host;
-            string portText = null;
+            string portText;
             bool isIpv6;
             if (s[0] == '[')
             {

@@ -79,8 +79,7 @@ namespace Ixdalin.Net
                 {
                     address = new Address();
 
-                    System.Net.IPAddress ip;
-                    if (System.Net.IPAddress.TryParse(result.Host, out ip))
+                    if (System.Net.IPAddress.TryParse(result.Host, out _))
                     {
                         address.IsIpv4 = true;
                     }
