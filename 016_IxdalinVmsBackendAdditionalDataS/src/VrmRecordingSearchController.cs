@@ -269,11 +269,9 @@ namespace Ixdalin.Vms.Backend.AdditionalData.SearchAdapter
                 }
                 else
                 {
-                    int failedCameraCount = 0;
                     int failedTaskCount = 0;
                     lock (failedCameras)
                     {
-                        failedCameraCount = failedCameras.Count;
                         failedTaskCount = failedTasks.Count;
                         if (failedCameras.Count > 0)
                         {
