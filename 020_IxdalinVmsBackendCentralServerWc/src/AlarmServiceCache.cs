@@ -136,9 +136,8 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.AlarmService.Cache
         public SignalEventType ConvertSignalEventType(Guid signalEventTypeId)
         {
             SignalEventType? signalEventType;
-            StateEventType? stateEventType;
 
-            if (eventsAndStatesInfoCache.GetEventContractByEventTypeId(signalEventTypeId, out signalEventType, out stateEventType)
+            if (eventsAndStatesInfoCache.GetEventContractByEventTypeId(signalEventTypeId, out signalEventType, out _)
                 && signalEventType.HasValue)
             {
                 return signalEventType.Value;
