@@ -159,9 +159,8 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService.Cache
         public IEnumerable<EntityDirectiveDenials> GetDenials(Guid userGroupId, bool isAdminGroup, int entityType, int from, int count, out int totalCount, out Directive[] directives)
         {
             EntityRetriever retriever;
-            int entityCount;
             IEnumerable<InternalEntity> entities = retrievers.TryGetValue(entityType, out retriever)
-                ? retriever.Retrieve(userGroupId, 0, -1, out entityCount)
+                ? retriever.Retrieve(userGroupId, 0, -1, out _)
                 : new InternalEntity[0];
             IList<EntityDirectiveDenials> denials = CreateDenials(userGroupId, entityType, entities, out directives);
             totalCount = denials.Count;
