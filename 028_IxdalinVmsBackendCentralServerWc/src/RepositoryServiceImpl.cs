@@ -74,7 +74,6 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.RepositoryService
             for (int x = 0; x < keys.Length; x++)
             {
                 SetKey sk = new SetKey();
-                sk = new SetKey();
                 sk.Option = (SetOption)keys[x].Option;
                 sk._TypeCode = keys[x].TypeCode;
                 if (keys[x].Owner != null)
