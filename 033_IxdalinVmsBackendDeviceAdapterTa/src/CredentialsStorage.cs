@@ -34,7 +34,7 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
 
         public void RemoveCredentials(string ipAddress)
         {
-            credentialsCache.TryRemove(ipAddress, out var credentials);
+            credentialsCache.TryRemove(ipAddress, out _);
         }
 
         public bool CheckCredentials(string ipAddress, string username, string password)

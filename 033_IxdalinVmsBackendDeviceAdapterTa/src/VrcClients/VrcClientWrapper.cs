@@ -263,7 +263,7 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter.VrcClients
                 commandExecutor.SetString(config.Key, config.Value);
             }
             
-            NtcpError ntcpError = commandExecutor.SendReceiveBufferCommand(VrcCommandCode.Cmd_FileWrite, out byte[] rxBuffer, out CameraError cameraError);
+            NtcpError ntcpError = commandExecutor.SendReceiveBufferCommand(VrcCommandCode.Cmd_FileWrite, out _, out CameraError cameraError);
             if (ntcpError != NtcpError.Error_NTCP_NO_ERROR || cameraError != CameraError.Error_CAMERA_NO_ERROR)
             {
                 throw new InvalidOperationException(string.Format("Cannot write configuration for camera {0}:{1}. NTCP error: {2}, Camera error: {3}", remoteIp, port, ntcpError, GetCameraErrorString(cameraError)));
