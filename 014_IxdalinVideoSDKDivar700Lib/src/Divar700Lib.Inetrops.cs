@@ -10,7 +10,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
     /// Dual interface (TypeLibType 0x1040 is dual plus dispatchable), so calls go through the
     /// vtable and DispIds must still match the type library for late-bound callers.
     /// </summary>
-    [ComImport, TypeLibType((short)0x1040), Guid("19846746-A948-47E1-B8D5-400B00005DDE")]
+    [ComImport, TypeLibType(0x1040), Guid("19846746-A948-47E1-B8D5-400B00005DDE")]
     public interface IMediaSessions : IEnumerable
     {
         /// <summary>
@@ -36,7 +36,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
     /// Both properties are BSTR strings in both directions, so a null string crosses as a null
     /// BSTR.
     /// </summary>
-    [ComImport, Guid("9656233E-D3D2-42D9-8010-A210332FB827"), TypeLibType((short)0x1040)]
+    [ComImport, Guid("9656233E-D3D2-42D9-8010-A210332FB827"), TypeLibType(0x1040)]
     public interface INameValuePair
     {
         [DispId(1)]
@@ -45,7 +45,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         string Value { [DispId(2), MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; [DispId(2), MethodImpl(MethodImplOptions.InternalCall)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
     }
 
-    [ComImport, TypeLibType((short)0x1040), Guid("A9E776FD-9CE6-403B-A9B1-54637D396611")]
+    [ComImport, TypeLibType(0x1040), Guid("A9E776FD-9CE6-403B-A9B1-54637D396611")]
     public interface INameValuePairs : IEnumerable
     {
         /// <summary>
@@ -68,7 +68,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
     /// vtable slot, so members must stay in this exact order and none may be added, removed or
     /// reordered.
     /// </summary>
-    [ComImport, Guid("ECBD53F8-8FB1-4B0B-BCEB-2D68A7891D06"), InterfaceType((short)1)]
+    [ComImport, Guid("ECBD53F8-8FB1-4B0B-BCEB-2D68A7891D06"), InterfaceType(1)]
     public interface IOpenCore
     {
         /// <summary>
@@ -97,7 +97,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
     /// <summary>
     /// The vtable order is fixed by the native interface; GetStream must stay first.
     /// </summary>
-    [ComImport, Guid("BA917FD4-F00F-494B-AC48-DCAF6E36BC62"), InterfaceType((short)1)]
+    [ComImport, Guid("BA917FD4-F00F-494B-AC48-DCAF6E36BC62"), InterfaceType(1)]
     public interface IOpenDataStream3
     {
         /// <summary>
@@ -115,7 +115,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         void DisableEvents();
     }
 
-    [ComImport, Guid("E4F4108F-FCB9-4C97-A688-23F9374CF804"), InterfaceType((short)1)]
+    [ComImport, Guid("E4F4108F-FCB9-4C97-A688-23F9374CF804"), InterfaceType(1)]
     public interface IOpenDeviceConnect
     {
         /// <summary>
@@ -127,7 +127,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         CProxy Connect([In, MarshalAs(UnmanagedType.BStr)] string URL, [In] int Timeout, out ConnectResultEnum pConnectResult);
     }
 
-    [ComImport, InterfaceType((short)1), Guid("F8CB386B-8214-4583-AC4E-31DB1DFD1F01")]
+    [ComImport, InterfaceType(1), Guid("F8CB386B-8214-4583-AC4E-31DB1DFD1F01")]
     public interface IOpenDeviceDetect
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -147,7 +147,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
     /// ComConversionLoss marks members whose native signature could not be fully expressed in
     /// managed types, which is why raw IntPtr values appear here.
     /// </summary>
-    [ComConversionLoss, Guid("B81EA755-7890-44EB-8323-6D2608B86B9A"), InterfaceType((short)1)]
+    [ComConversionLoss, Guid("B81EA755-7890-44EB-8323-6D2608B86B9A"), InterfaceType(1)]
     [ComImport]
     public interface IOpenEncodedFrameSlice
     {
@@ -170,7 +170,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         IOpenEncodedFrameSlice GetNext();
     }
 
-    [ComImport, InterfaceType((short)1), Guid("3059435D-A5B8-4477-ADE4-B044EB50D35E")]
+    [ComImport, InterfaceType(1), Guid("3059435D-A5B8-4477-ADE4-B044EB50D35E")]
     public interface IOpenLiveStream2
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -187,7 +187,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
     /// Data and metadata are handed out as pointer plus size pairs into unmanaged memory, so each
     /// pointer must be read together with its matching Get...Size call.
     /// </summary>
-    [ComConversionLoss, Guid("6C699446-B8E8-48FD-BA5B-CAA71F75CBB3"), InterfaceType((short)1)]
+    [ComConversionLoss, Guid("6C699446-B8E8-48FD-BA5B-CAA71F75CBB3"), InterfaceType(1)]
     [ComImport]
     public interface IOpenMediaItem
     {
@@ -260,7 +260,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
     /// This is a separate IUnknown interface rather than an extension of IOpenMediaItem, so reach
     /// it by casting the same object, which performs a QueryInterface.
     /// </summary>
-    [ComImport, InterfaceType((short)1), Guid("5CB9B066-34B0-4999-89D4-C26A6B789370")]
+    [ComImport, InterfaceType(1), Guid("5CB9B066-34B0-4999-89D4-C26A6B789370")]
     public interface IOpenMediaItem2
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -283,7 +283,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         IOpenEncodedFrameSlice GetFirstEncodedFrameSlice();
     }
 
-    [ComImport, Guid("F1983353-A6C2-484E-BD44-AB06332D25A9"), InterfaceType((short)1)]
+    [ComImport, Guid("F1983353-A6C2-484E-BD44-AB06332D25A9"), InterfaceType(1)]
     public interface IOpenMediaItems
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -300,7 +300,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         void Add([In, MarshalAs(UnmanagedType.Interface)] COpenMediaItem pMediaItem);
     }
 
-    [ComImport, InterfaceType((short)1), Guid("F39C3F95-7E9A-4481-9585-04535EC93F3A")]
+    [ComImport, InterfaceType(1), Guid("F39C3F95-7E9A-4481-9585-04535EC93F3A")]
     public interface IOpenReplayStream
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -323,7 +323,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         void Invalidate(out DateTime pStartTime, out DateTime pEndTime);
     }
 
-    [ComImport, InterfaceType((short)1), Guid("C238EFC7-E0C0-4113-A988-4F28A0FF684B")]
+    [ComImport, InterfaceType(1), Guid("C238EFC7-E0C0-4113-A988-4F28A0FF684B")]
     public interface IOpenStreamItems
     {
         /// <summary>
@@ -340,7 +340,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         void AddItem([In, MarshalAs(UnmanagedType.Interface)] COpenStreamItem pItem);
     }
 
-    [ComImport, InterfaceType((short)1), Guid("98B7CFFF-0551-4B43-AE06-DA3FA2A4F6B5")]
+    [ComImport, InterfaceType(1), Guid("98B7CFFF-0551-4B43-AE06-DA3FA2A4F6B5")]
     public interface IOpenVDPCore
     {
         /// <summary>
@@ -353,7 +353,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         void Shutdown();
     }
 
-    [ComImport, Guid("07526A95-5034-425F-8560-CD95F89181CE"), InterfaceType((short)1)]
+    [ComImport, Guid("07526A95-5034-425F-8560-CD95F89181CE"), InterfaceType(1)]
     public interface IOpenVcaConfiguration
     {
         /// <summary>
@@ -367,7 +367,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         void DownloadConfiguration();
     }
 
-    [ComImport, Guid("C42DDD77-CFC7-473A-8D17-F054EA6930DB"), TypeLibType((short)0x1040)]
+    [ComImport, Guid("C42DDD77-CFC7-473A-8D17-F054EA6930DB"), TypeLibType(0x1040)]
     public interface IPlaybackController
     {
         /// <summary>
@@ -405,7 +405,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         int OverlapIndex { [DispId(9), MethodImpl(MethodImplOptions.InternalCall)] get; [DispId(9), MethodImpl(MethodImplOptions.InternalCall)] [param: In] set; }
     }
 
-    [ComConversionLoss, Guid("A997923A-4EC2-40B0-B086-E3B288FD373E"), InterfaceType((short)1)]
+    [ComConversionLoss, Guid("A997923A-4EC2-40B0-B086-E3B288FD373E"), InterfaceType(1)]
     [ComImport]
     public interface IReadableStream
     {
@@ -427,7 +427,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
     /// These are dual interface methods, so both early and late binding reach GetState and
     /// SetState.
     /// </summary>
-    [ComImport, TypeLibType((short)0x1040), Guid("93F233FE-44D1-4CA6-B0C3-B97D58712E72")]
+    [ComImport, TypeLibType(0x1040), Guid("93F233FE-44D1-4CA6-B0C3-B97D58712E72")]
     public interface IRelay
     {
         [DispId(1), MethodImpl(MethodImplOptions.InternalCall)]
@@ -437,7 +437,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
         void SetState([In] bool State);
     }
 
-    [ComImport, Guid("2E447396-85F5-4902-A31B-D66D4D381732"), TypeLibType((short)0x1040)]
+    [ComImport, Guid("2E447396-85F5-4902-A31B-D66D4D381732"), TypeLibType(0x1040)]
     public interface IRelays : IEnumerable
     {
         /// <summary>

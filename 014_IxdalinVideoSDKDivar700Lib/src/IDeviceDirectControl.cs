@@ -8,7 +8,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// TypeLibType 4160 is the flag pair Dispatchable | Dual, so calls may go through the vtable or
     /// IDispatch; declaration order here must match the type library vtable order.
     /// </summary>
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("2F4C7F7D-6151-46EE-8419-D52B99CCE59D")]
     [ComImport()]
     public interface IDeviceDirectControl {

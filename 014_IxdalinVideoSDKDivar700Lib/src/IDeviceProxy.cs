@@ -7,7 +7,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// The vtable order of these members must match the type library; DispIds skip values, so do
     /// not renumber them.
     /// </summary>
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("6334CB61-79B5-4F92-A98F-30C017804F2D")]
     [ComImport()]
     public interface IDeviceProxy {

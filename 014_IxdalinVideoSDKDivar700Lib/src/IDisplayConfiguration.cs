@@ -6,7 +6,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// <summary>
     /// Ties a display layout to which source each cameo shows.
     /// </summary>
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("1994AFA9-3BC4-43D5-A83F-3D7F6E886564")]
     [ComImport()]
     public interface IDisplayConfiguration {

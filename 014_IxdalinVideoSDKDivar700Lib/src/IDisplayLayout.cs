@@ -9,7 +9,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// without naming a member.
     /// </summary>
     [DefaultMemberAttribute("Description")]
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("3638309E-57C1-4CED-9983-9502AB69ACF8")]
     [ComImport()]
     public interface IDisplayLayout {

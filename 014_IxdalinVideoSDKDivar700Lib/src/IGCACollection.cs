@@ -8,7 +8,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// Enumerable so foreach works; each element arrives as a VARIANT unboxed to object.
     /// </summary>
     [ComImport()]
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("4C76A1EB-C222-4218-88C6-A36E1E558AD9")]
     public interface IGCACollection : IEnumerable {
         

@@ -8,7 +8,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// Live stream settings; the vtable order must match the type library and also follows the
     /// inherited IDataStream members.
     /// </summary>
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("5C091D36-AB8D-419D-AFEA-DFBBDADBDC5F")]
     [ComImport()]
     public interface ILiveDataStream : IDataStream {

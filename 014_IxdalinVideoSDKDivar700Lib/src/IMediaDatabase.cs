@@ -6,7 +6,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// <summary>
     /// Search, playback and track maintenance on recorded media.
     /// </summary>
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("526C3656-FADA-4C63-A3D0-E8FEB0007BF7")]
     [ComImport()]
     public interface IMediaDatabase {

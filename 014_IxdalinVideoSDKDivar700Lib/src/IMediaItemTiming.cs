@@ -8,7 +8,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// Timestamps for one media item as it moves through the pipeline: device, arrival, decoding,
     /// rendering.
     /// </summary>
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("9013DB20-F147-4179-9718-BF4474972B92")]
     [ComImport()]
     public interface IMediaItemTiming {

@@ -7,7 +7,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// Callback sink implemented by the client; each method gets a batch of timings for one
     /// pipeline stage.
     /// </summary>
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("7301D1C6-595D-4F2E-AD92-15875CCDF715")]
     [ComImport()]
     public interface IMediaItemTimingReceiver {

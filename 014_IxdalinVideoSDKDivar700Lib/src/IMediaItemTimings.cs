@@ -8,7 +8,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// Batch of timings for one callback; Count gives the item count and the index runs from zero
     /// below Count.
     /// </summary>
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("46CEC933-4C75-4D24-96CB-324A3214962F")]
     [ComImport()]
     public interface IMediaItemTimings : IEnumerable {

@@ -9,7 +9,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     /// declare it.
     /// </summary>
     [DefaultMemberAttribute("SessionID")]
-    [TypeLibType(((short)(4160)))]
+    [TypeLibType(4160)]
     [Guid("FDF4E297-A599-4A87-9FB6-2AE19FF7ADD6")]
     [ComImport()]
     public interface IMediaSession {

@@ -8,8 +8,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ClassInterfaceAttribute(
                                    System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(
-                 (System.Runtime.InteropServices.TypeLibTypeFlags)(
-                      System.Runtime.InteropServices.TypeLibTypeFlags.FHidden))]
+                 System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
     public sealed class _ISearchSessionEvents_SinkHelper
 	    : _ISearchSessionEvents {
         /// <summary>
@@ -102,8 +101,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ClassInterfaceAttribute(
                                    System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(
-                 (System.Runtime.InteropServices.TypeLibTypeFlags)(
-                      System.Runtime.InteropServices.TypeLibTypeFlags.FHidden))]
+                 System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
     public sealed class _IDataStreamEvents_SinkHelper
 	    : _IDataStreamEvents {
         /// <summary>
@@ -155,8 +153,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ClassInterfaceAttribute(
                                    System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(
-                 (System.Runtime.InteropServices.TypeLibTypeFlags)(
-                      System.Runtime.InteropServices.TypeLibTypeFlags.FHidden))]
+                 System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
     public sealed class _IOpenLiveStreamEvents_SinkHelper
 	    : _IOpenLiveStreamEvents {
         public int m_dwCookie;
@@ -183,8 +180,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ClassInterfaceAttribute(
                                    System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(
-                 (System.Runtime.InteropServices.TypeLibTypeFlags)(
-                      System.Runtime.InteropServices.TypeLibTypeFlags.FHidden))]
+                 System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
     public sealed class _ICCLJobEvents_SinkHelper
 	    : _ICCLJobEvents {
         public int m_dwCookie;

@@ -25,7 +25,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                 0x08, 0x67, 0xED, 0xD0});
             // If the lookup throws, m_ConnectionPoint stays null and a later add runs Init again.
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out tmpConnectionPoint);
-            m_ConnectionPoint = ((IConnectionPoint)(tmpConnectionPoint));
+            m_ConnectionPoint = tmpConnectionPoint;
             // initialize arraylist
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }

@@ -26,7 +26,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
             // If this lookup throws, m_ConnectionPoint stays null, so the next add runs Init
             // again.
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out tmpConnectionPoint);
-            m_ConnectionPoint = ((IConnectionPoint)(tmpConnectionPoint));
+            m_ConnectionPoint = tmpConnectionPoint;
             // initialize arraylist
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }

@@ -30,7 +30,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
             // If this throws, m_ConnectionPoint remains null and the next add of any of the four
             // events retries Init.
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out tmpConnectionPoint);
-            m_ConnectionPoint = ((IConnectionPoint)(tmpConnectionPoint));
+            m_ConnectionPoint = tmpConnectionPoint;
             // initialize arraylist
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }

@@ -29,7 +29,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                 0x6B, 0xB7, 0x72, 0xA0});
             // A throwing lookup leaves m_ConnectionPoint null, so either add retries Init.
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out tmpConnectionPoint);
-            m_ConnectionPoint = ((IConnectionPoint)(tmpConnectionPoint));
+            m_ConnectionPoint = tmpConnectionPoint;
             // initialize arraylist
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }

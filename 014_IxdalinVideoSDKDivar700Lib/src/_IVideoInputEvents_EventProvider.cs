@@ -26,7 +26,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
             // A throwing lookup leaves m_ConnectionPoint null, so a later add retries the whole
             // Init.
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpIID, out tmpConnectionPoint);
-            m_ConnectionPoint = ((IConnectionPoint)(tmpConnectionPoint));
+            m_ConnectionPoint = tmpConnectionPoint;
             // initialize arraylist
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }

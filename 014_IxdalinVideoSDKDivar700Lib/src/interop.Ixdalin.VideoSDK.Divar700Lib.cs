@@ -179,7 +179,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.GuidAttribute("DC9EFF82-9F0E-4D72-A19F-D3474FD474D4")]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(1024)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(1024)]
     [System.Runtime.InteropServices.ComSourceInterfacesAttribute("Ixdalin.VideoSDK.Divar700Lib._IAlarmInputEvents\0\0")]
     public class CAlarmInputClass : IAlarmInput, CAlarmInput, _IAlarmInputEvents_Event {
         
@@ -188,7 +188,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
         /// value.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(1)))]
+        [System.Runtime.InteropServices.DispIdAttribute(1)]
         public virtual extern bool GetState();
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
         /// Late-bound callers dispatch by number, not by name.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(4)))]
+        [System.Runtime.InteropServices.DispIdAttribute(4)]
         public virtual extern void SetState([System.Runtime.InteropServices.In()] bool State);
     }
     
@@ -207,7 +207,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.GuidAttribute("ACBE284A-FDCF-4719-B110-E2B653FA061D")]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(1024)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(1024)]
     [System.Runtime.InteropServices.ComSourceInterfacesAttribute("Ixdalin.VideoSDK.Divar700Lib._IArchiveWriterEvents\0\0")]
     public class CArchiveWriterClass : IArchiveWriter, CArchiveWriter, _IArchiveWriterEvents_Event, _ICCLJobEvents {
         
@@ -216,23 +216,23 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
         /// type library, not by position.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(1)))]
+        [System.Runtime.InteropServices.DispIdAttribute(1)]
         public virtual extern void AddTrack([System.Runtime.InteropServices.In()] int TrackID);
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(2)))]
+        [System.Runtime.InteropServices.DispIdAttribute(2)]
         public virtual extern void ClearTracks();
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(5)))]
+        [System.Runtime.InteropServices.DispIdAttribute(5)]
         public virtual extern void StartSizeEstimation();
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(6)))]
+        [System.Runtime.InteropServices.DispIdAttribute(6)]
         public virtual extern void StartRecording();
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(7)))]
+        [System.Runtime.InteropServices.DispIdAttribute(7)]
         public virtual extern void Cancel();
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.GuidAttribute("56F30897-E10B-4203-B9F9-31D8C2E51D8B")]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(1024)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(1024)]
     public class CAudioOutputClass : IAudioOutput, CAudioOutput {
         
         /// <summary>
@@ -256,45 +256,45 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
         /// through a COM callable wrapper.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(1)))]
+        [System.Runtime.InteropServices.DispIdAttribute(1)]
         public virtual extern void SetStream([System.Runtime.InteropServices.In(), System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)] object pStream);
     }
     
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.GuidAttribute("96FB270D-1DDE-40E3-B6B1-CBF3D722E30E")]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(1024)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(1024)]
     public class CAuxCommandClass : IAuxCommand, CAuxCommand {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(3)))]
+        [System.Runtime.InteropServices.DispIdAttribute(3)]
         public virtual extern void Activate([System.Runtime.InteropServices.In()] bool OnOffFlag);
     }
     
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.GuidAttribute("F1BD3208-CCA6-4D02-8955-1C53BE53A1C2")]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(1024)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(1024)]
     public class CCameraControllerClass : ICameraController, CCameraController, ICameraController2 {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(1)))]
+        [System.Runtime.InteropServices.DispIdAttribute(1)]
         public virtual extern void Iris([System.Runtime.InteropServices.In()] int Speed);
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(2)))]
+        [System.Runtime.InteropServices.DispIdAttribute(2)]
         public virtual extern void Focus([System.Runtime.InteropServices.In()] int Speed);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(3)))]
+        [System.Runtime.InteropServices.DispIdAttribute(3)]
         public virtual extern void PTZ([System.Runtime.InteropServices.In()] int PanSpeed, [System.Runtime.InteropServices.In()] int TiltSpeed, [System.Runtime.InteropServices.In()] int ZoomSpeed, [System.Runtime.InteropServices.In()] PTZModeEnum Mode);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(4)))]
+        [System.Runtime.InteropServices.DispIdAttribute(4)]
         public virtual extern void GotoPreset([System.Runtime.InteropServices.In()] int Preset);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(5)))]
+        [System.Runtime.InteropServices.DispIdAttribute(5)]
         public virtual extern void SetPreset([System.Runtime.InteropServices.In()] int Preset);
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
         /// rather than as an empty one.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(9)))]
+        [System.Runtime.InteropServices.DispIdAttribute(9)]
         public virtual extern void SetController([System.Runtime.InteropServices.In(), System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string ModelName, [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string XmlConfig, [System.Runtime.InteropServices.In()] int ComPortNumber);
         
         /// <summary>
@@ -310,7 +310,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
         /// The caller must keep the two consistent.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(15)))]
+        [System.Runtime.InteropServices.DispIdAttribute(15)]
         public virtual extern void SendData([System.Runtime.InteropServices.In()] byte[] Data, [System.Runtime.InteropServices.In()] int DataLength);
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
         /// and is not checked against the array.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(16)))]
+        [System.Runtime.InteropServices.DispIdAttribute(16)]
         public virtual extern void SendData2([System.Runtime.InteropServices.In()] ref byte[] pData, [System.Runtime.InteropServices.In()] int DataLength);
 
         /// <summary>
@@ -404,7 +404,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.GuidAttribute("B2149A2B-B7F0-4B39-B335-9D9BFD354FC4")]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(1024)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(1024)]
     public class CCclCommandClass : ICCLResponseData, CCclCommand {
         
         /// <summary>
@@ -412,7 +412,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
         /// narrowed by the caller.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(6)))]
+        [System.Runtime.InteropServices.DispIdAttribute(6)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)]
         public virtual extern string GetKeyAtIndex([System.Runtime.InteropServices.In()] short nIndex);
         
@@ -420,12 +420,12 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
         /// Both the key and the returned value are marshaled as BSTR.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(7)))]
+        [System.Runtime.InteropServices.DispIdAttribute(7)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)]
         public virtual extern string GetValueAtKey([System.Runtime.InteropServices.In(), System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstKey);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(8)))]
+        [System.Runtime.InteropServices.DispIdAttribute(8)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)]
         public virtual extern string GetValueAtIndex([System.Runtime.InteropServices.In()] short nIndex);
     }
@@ -434,15 +434,15 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.GuidAttribute("B8A3A311-209A-4496-8608-ABE66BB72E03")]
     [System.Runtime.InteropServices.ComSourceInterfacesAttribute("Ixdalin.VideoSDK.Divar700Lib._ICCLJobEvents\0\0")]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(1024)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(1024)]
     public class CCclJobClass : ICCLJob, CCclJob, _ICCLJobEvents_Event {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(4)))]
+        [System.Runtime.InteropServices.DispIdAttribute(4)]
         public virtual extern void Start();
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(5)))]
+        [System.Runtime.InteropServices.DispIdAttribute(5)]
         public virtual extern void Cancel();
     }
     
@@ -454,7 +454,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.GuidAttribute("92B449B0-0DBE-480E-8604-CB8729C7338A")]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(1024)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(1024)]
     [System.Runtime.InteropServices.ComSourceInterfacesAttribute("Ixdalin.VideoSDK.Divar700Lib._IDataStreamEvents\0Ixdalin.VideoSDK.Divar700Lib._IOpenLiveS" +
         "treamEvents\0Ixdalin.VideoSDK.Divar700Lib._IOpenVcaConfigurationEvents\0Ixdalin.VideoSDK.Di" +
         "var700Lib._ITextEvents\0\0")]
@@ -464,7 +464,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
         /// The filter is passed as IUnknown, so any COM object is accepted at compile time.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        [System.Runtime.InteropServices.DispIdAttribute(((int)(14)))]
+        [System.Runtime.InteropServices.DispIdAttribute(14)]
         public virtual extern void Stop([System.Runtime.InteropServices.In(), System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)] object pFilter);
         
         /// <summary>
@@ -509,7 +509,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.GuidAttribute("7D3995BE-85D5-49AA-9A68-6A51C95A8A0D")]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(1026)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(1026)]
     public class CDivar700ProxyCoreClass : IOpenVDPCore, CDivar700ProxyCore {
         
         /// <summary>
