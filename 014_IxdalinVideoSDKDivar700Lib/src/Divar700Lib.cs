@@ -10,7 +10,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     private IConnectionPoint m_ConnectionPoint;
 
     private void Init() {
-      IConnectionPoint connectionPoint = null;
+      IConnectionPoint connectionPoint;
       Guid eventsGuid = new Guid("CFC8B958-BA2C-42A4-B5B4-7350F71A981E");
       // The GUID names the outgoing event interface whose connection point the device component
       // exposes.
@@ -83,7 +83,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     private IConnectionPoint m_ConnectionPoint;
 
     private void Init() {
-      IConnectionPoint connectionPoint = null;
+      IConnectionPoint connectionPoint;
       Guid eventsGuid = new Guid("B31F1D1A-40AC-44CA-9E95-CBFFA64153B8");
       m_ConnectionPointContainer.FindConnectionPoint(ref eventsGuid, out connectionPoint);
       m_ConnectionPoint = connectionPoint;
@@ -143,7 +143,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
     private IConnectionPoint m_ConnectionPoint;
 
     private void Init() {
-      IConnectionPoint connectionPoint = null;
+      IConnectionPoint connectionPoint;
       Guid eventsGuid = new Guid("3ED34221-983F-44CE-A0CE-6A0274360948");
       m_ConnectionPointContainer.FindConnectionPoint(ref eventsGuid, out connectionPoint);
       m_ConnectionPoint = connectionPoint;

@@ -17,7 +17,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
 
         private void Init()
         {
-            IConnectionPoint tmpConnectionPoint = null;
+            IConnectionPoint tmpConnectionPoint;
             // IID of the outgoing event interface used for FindConnectionPoint. The bytes are in
             // the order Guid(byte[]) reads them.
             Guid tmpIID = new System.Guid(new byte[] {0x95, 0x07, 0x47, 0x42, 
@@ -51,7 +51,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                     Init();
                 }
                 _IAlarmInputEvents_SinkHelper tmpSink = new _IAlarmInputEvents_SinkHelper();
-                int tmpCookie = 0;
+                int tmpCookie;
                 // Advise must succeed before the sink is stored, so every entry has a cookie. A
                 // duplicate handler gets its own sink and cookie.
                 m_ConnectionPoint.Advise(tmpSink, out tmpCookie);

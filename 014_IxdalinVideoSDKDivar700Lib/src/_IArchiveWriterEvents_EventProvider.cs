@@ -47,7 +47,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCPOut = null;
+            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCPOut;
             // FindConnectionPoint takes the interface id of the outgoing event interface. Advise
             // on the point found here accepts only sinks that implement that interface.
             Guid riid = new Guid(new byte[] { 210, 0xc2, 0xc1, 0xef, 0x23, 0xc4, 0x9d, 0x4a, 140, 0xa2, 0xea, 0x1a, 0x69, 230, 0x87, 0x75 });
@@ -74,7 +74,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IArchiveWriterEvents_SinkHelper helper = new _IArchiveWriterEvents_SinkHelper();
-                    int num = 0;
+                    int num;
                     // Advise runs before the helper is stored, so if it throws, the list is left
                     // unchanged. The cookie is kept so remove can unadvise exactly this sink.
                     this.m_ConnectionPoint.Advise(helper, out num);
@@ -148,7 +148,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IArchiveWriterEvents_SinkHelper helper = new _IArchiveWriterEvents_SinkHelper();
-                    int num = 0;
+                    int num;
                     this.m_ConnectionPoint.Advise(helper, out num);
                     helper.m_dwCookie = num;
                     // Only this event's field is set; the helper's fields for the other events
@@ -214,7 +214,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IArchiveWriterEvents_SinkHelper helper = new _IArchiveWriterEvents_SinkHelper();
-                    int num = 0;
+                    int num;
                     this.m_ConnectionPoint.Advise(helper, out num);
                     helper.m_dwCookie = num;
                     helper.m_SizeEstimationDelegate = value;

@@ -17,7 +17,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
 
         private void Init()
         {
-            IConnectionPoint tmpConnectionPoint = null;
+            IConnectionPoint tmpConnectionPoint;
             // IID of the outgoing event interface whose connection point is requested. The bytes
             // are in the order Guid(byte[]) takes them.
             Guid tmpIID = new System.Guid(new byte[] {0x76, 0x0D, 0xD9, 0xCF, 
@@ -53,7 +53,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                     Init();
                 }
                 _ICCLJobEvents_SinkHelper tmpSink = new _ICCLJobEvents_SinkHelper();
-                int tmpCookie = 0;
+                int tmpCookie;
                 // Advise runs before the sink is stored, so a failed Advise leaves the list
                 // unchanged and leaves nothing to unadvise. Each add gets its own sink and cookie,
                 // even for a handler that was already added.

@@ -34,7 +34,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 		/// </summary>
 		private void Init()
 		{
-			IConnectionPoint connectionPoint = null;
+			IConnectionPoint connectionPoint;
 			Guid iID = new Guid(new byte[16]
 			{
 				10,
@@ -73,7 +73,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 					Init();
 				}
 				_IDataStreamEvents_SinkHelper sinkHelper = new _IDataStreamEvents_SinkHelper();
-				int pdwCookie = 0;
+				int pdwCookie;
 				m_ConnectionPoint.Advise(sinkHelper, out pdwCookie);
 				sinkHelper.m_dwCookie = pdwCookie;
 				sinkHelper.m_DisconnectedDelegate = d;
@@ -150,7 +150,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 					Init();
 				}
 				_IDataStreamEvents_SinkHelper sinkHelper = new _IDataStreamEvents_SinkHelper();
-				int pdwCookie = 0;
+				int pdwCookie;
 				m_ConnectionPoint.Advise(sinkHelper, out pdwCookie);
 				sinkHelper.m_dwCookie = pdwCookie;
 				sinkHelper.m_VolumeChangedDelegate = d;
@@ -219,7 +219,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 					Init();
 				}
 				_IDataStreamEvents_SinkHelper sinkHelper = new _IDataStreamEvents_SinkHelper();
-				int pdwCookie = 0;
+				int pdwCookie;
 				m_ConnectionPoint.Advise(sinkHelper, out pdwCookie);
 				sinkHelper.m_dwCookie = pdwCookie;
 				sinkHelper.m_ConnectionStateChangedDelegate = d;

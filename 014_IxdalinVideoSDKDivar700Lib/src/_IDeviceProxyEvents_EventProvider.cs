@@ -21,7 +21,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
 
         private void Init()
         {
-            IConnectionPoint tmpConnectionPoint = null;
+            IConnectionPoint tmpConnectionPoint;
             // IID of the outgoing event interface for the connection point lookup. The bytes are
             // in Guid(byte[]) order.
             Guid tmpIID = new System.Guid(new byte[] {0x8E, 0x3B, 0x8A, 0x7B, 
@@ -57,7 +57,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                     Init();
                 }
                 _IDeviceProxyEvents_SinkHelper tmpSink = new _IDeviceProxyEvents_SinkHelper();
-                int tmpCookie = 0;
+                int tmpCookie;
                 // Each sink is advised on its own and carries only this event's delegate. The
                 // other delegate fields stay unset, so the matching in the remove methods skips
                 // it. A failed Advise leaves the list untouched.
@@ -146,7 +146,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                     Init();
                 }
                 _IDeviceProxyEvents_SinkHelper tmpSink = new _IDeviceProxyEvents_SinkHelper();
-                int tmpCookie = 0;
+                int tmpCookie;
                 // The sink is stored only after Advise succeeds. Adding the same handler twice
                 // creates two sinks and two cookies.
                 m_ConnectionPoint.Advise(tmpSink, out tmpCookie);
@@ -227,7 +227,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                     Init();
                 }
                 _IDeviceProxyEvents_SinkHelper tmpSink = new _IDeviceProxyEvents_SinkHelper();
-                int tmpCookie = 0;
+                int tmpCookie;
                 // The sink is stored only after a successful Advise, so each list entry has a
                 // cookie to unadvise.
                 m_ConnectionPoint.Advise(tmpSink, out tmpCookie);
@@ -307,7 +307,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                     Init();
                 }
                 _IDeviceProxyEvents_SinkHelper tmpSink = new _IDeviceProxyEvents_SinkHelper();
-                int tmpCookie = 0;
+                int tmpCookie;
                 // The sink is stored only after Advise succeeds. A duplicate handler gets a
                 // separate sink and cookie.
                 m_ConnectionPoint.Advise(tmpSink, out tmpCookie);

@@ -48,7 +48,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCPOut = null;
+            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCPOut;
             // Interface id of the outgoing event interface that the connection point is looked up
             // by.
             Guid riid = new Guid(new byte[] { 188, 0xf4, 70, 0x12, 0x8d, 120, 0x37, 70, 0xa6, 0xe2, 0xaa, 0x62, 0x49, 0xe0, 0x38, 0x9c });
@@ -73,7 +73,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IMediaDatabaseEvents_SinkHelper helper = new _IMediaDatabaseEvents_SinkHelper();
-                    int num = 0;
+                    int num;
                     // If Advise throws, the helper was never added, so nothing has to be undone.
                     this.m_ConnectionPoint.Advise(helper, out num);
                     helper.m_dwCookie = num;
@@ -142,7 +142,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IMediaDatabaseEvents_SinkHelper helper = new _IMediaDatabaseEvents_SinkHelper();
-                    int num = 0;
+                    int num;
                     this.m_ConnectionPoint.Advise(helper, out num);
                     helper.m_dwCookie = num;
                     helper.m_InfoDelegate = value;

@@ -48,7 +48,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCPOut = null;
+            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCPOut;
             // Interface id of the outgoing event interface that FindConnectionPoint looks up.
             // Sinks advised on the resulting point must implement that interface.
             Guid riid = new Guid(new byte[] { 0xf2, 0xb0, 160, 0x77, 0xee, 0x20, 0xc5, 0x45, 0xb7, 0x86, 220, 0x79, 0xf8, 13, 9, 0x3d });
@@ -74,7 +74,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IOpenDeviceDetectEvents_SinkHelper helper = new _IOpenDeviceDetectEvents_SinkHelper();
-                    int num = 0;
+                    int num;
                     // Stored only after Advise succeeds, so a failed Advise leaves no helper
                     // without a cookie in the list. The cookie is what remove later passes to
                     // Unadvise.
@@ -147,7 +147,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IOpenDeviceDetectEvents_SinkHelper helper = new _IOpenDeviceDetectEvents_SinkHelper();
-                    int num = 0;
+                    int num;
                     this.m_ConnectionPoint.Advise(helper, out num);
                     helper.m_dwCookie = num;
                     // The other delegate fields stay null, so removes for other events skip this
@@ -212,7 +212,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IOpenDeviceDetectEvents_SinkHelper helper = new _IOpenDeviceDetectEvents_SinkHelper();
-                    int num = 0;
+                    int num;
                     this.m_ConnectionPoint.Advise(helper, out num);
                     helper.m_dwCookie = num;
                     helper.m_DeviceDetected2Delegate = value;

@@ -29,7 +29,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 		/// </summary>
 		private void Init()
 		{
-			IConnectionPoint connectionPoint = null;
+			IConnectionPoint connectionPoint;
 			Guid iID = new Guid(new byte[16]
 			{
 				181,
@@ -65,7 +65,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 					Init();
 				}
 				_IOpenLiveStreamEvents_SinkHelper sinkHelper = new _IOpenLiveStreamEvents_SinkHelper();
-				int pdwCookie = 0;
+				int pdwCookie;
 				m_ConnectionPoint.Advise(sinkHelper, out pdwCookie);
 				sinkHelper.m_dwCookie = pdwCookie;
 				sinkHelper.m_NewItemsArrivedDelegate = d;

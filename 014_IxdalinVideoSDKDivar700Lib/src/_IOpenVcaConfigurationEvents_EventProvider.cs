@@ -21,7 +21,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
 
         private void Init()
         {
-            IConnectionPoint tmpConnectionPoint = null;
+            IConnectionPoint tmpConnectionPoint;
             // IID of the outgoing event interface requested from the container. The bytes are in
             // Guid(byte[]) order.
             Guid tmpIID = new System.Guid(new byte[] {0x1A, 0xCE, 0xCB, 0xFE, 
@@ -55,7 +55,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                     Init();
                 }
                 _IOpenVcaConfigurationEvents_SinkHelper tmpSink = new _IOpenVcaConfigurationEvents_SinkHelper();
-                int tmpCookie = 0;
+                int tmpCookie;
                 // The sink is advised separately and holds only the VcaConfigState delegate. A
                 // failed Advise leaves the list as it was.
                 m_ConnectionPoint.Advise(tmpSink, out tmpCookie);
@@ -140,7 +140,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                     Init();
                 }
                 _IOpenVcaConfigurationEvents_SinkHelper tmpSink = new _IOpenVcaConfigurationEvents_SinkHelper();
-                int tmpCookie = 0;
+                int tmpCookie;
                 // The sink enters the list only after Advise succeeds. Adding the same handler
                 // twice makes two sinks.
                 m_ConnectionPoint.Advise(tmpSink, out tmpCookie);

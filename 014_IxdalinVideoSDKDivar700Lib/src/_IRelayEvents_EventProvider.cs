@@ -44,7 +44,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCPOut = null;
+            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCPOut;
             // Interface id of the outgoing event interface for the connection point lookup.
             Guid riid = new Guid(new byte[] { 30, 0x4f, 0x54, 0xd7, 0xa4, 0x24, 0xbd, 0x43, 0xa3, 0x37, 0xff, 0x63, 0x4b, 0x3a, 0xe9, 0x6c });
             this.m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCPOut);
@@ -64,7 +64,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IRelayEvents_SinkHelper helper = new _IRelayEvents_SinkHelper();
-                    int num = 0;
+                    int num;
                     // If Advise throws, the helper is not added and the list stays as it was.
                     this.m_ConnectionPoint.Advise(helper, out num);
                     helper.m_dwCookie = num;

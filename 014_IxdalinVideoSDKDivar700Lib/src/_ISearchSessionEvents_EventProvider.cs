@@ -40,7 +40,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 		/// </summary>
 		private void Init()
 		{
-			IConnectionPoint connectionPoint = null;
+			IConnectionPoint connectionPoint;
 			Guid iID = new Guid(new byte[16]
 			{
 				223,
@@ -80,7 +80,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 					Init();
 				}
 				_ISearchSessionEvents_SinkHelper sinkHelper = new _ISearchSessionEvents_SinkHelper();
-				int pdwCookie = 0;
+				int pdwCookie;
 				// Unadvise needs this cookie to drop exactly this connection, so it is stored on
 				// the helper.
 				m_ConnectionPoint.Advise(sinkHelper, out pdwCookie);
@@ -159,7 +159,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 					Init();
 				}
 				_ISearchSessionEvents_SinkHelper sinkHelper = new _ISearchSessionEvents_SinkHelper();
-				int pdwCookie = 0;
+				int pdwCookie;
 				m_ConnectionPoint.Advise(sinkHelper, out pdwCookie);
 				sinkHelper.m_dwCookie = pdwCookie;
 				sinkHelper.m_ResultAvailableDelegate = d;
@@ -232,7 +232,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 					Init();
 				}
 				_ISearchSessionEvents_SinkHelper sinkHelper = new _ISearchSessionEvents_SinkHelper();
-				int pdwCookie = 0;
+				int pdwCookie;
 				m_ConnectionPoint.Advise(sinkHelper, out pdwCookie);
 				sinkHelper.m_dwCookie = pdwCookie;
 				sinkHelper.m_TimelineAvailableDelegate = d;
@@ -305,7 +305,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 					Init();
 				}
 				_ISearchSessionEvents_SinkHelper sinkHelper = new _ISearchSessionEvents_SinkHelper();
-				int pdwCookie = 0;
+				int pdwCookie;
 				m_ConnectionPoint.Advise(sinkHelper, out pdwCookie);
 				sinkHelper.m_dwCookie = pdwCookie;
 				sinkHelper.m_TrackAvailableDelegate = d;
@@ -377,7 +377,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 					Init();
 				}
 				_ISearchSessionEvents_SinkHelper sinkHelper = new _ISearchSessionEvents_SinkHelper();
-				int pdwCookie = 0;
+				int pdwCookie;
 				m_ConnectionPoint.Advise(sinkHelper, out pdwCookie);
 				sinkHelper.m_dwCookie = pdwCookie;
 				sinkHelper.m_VcaConfigResultAvailableDelegate = d;
@@ -450,7 +450,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 					Init();
 				}
 				_ISearchSessionEvents_SinkHelper sinkHelper = new _ISearchSessionEvents_SinkHelper();
-				int pdwCookie = 0;
+				int pdwCookie;
 				m_ConnectionPoint.Advise(sinkHelper, out pdwCookie);
 				sinkHelper.m_dwCookie = pdwCookie;
 				sinkHelper.m_DataSizeResultAvailableDelegate = d;

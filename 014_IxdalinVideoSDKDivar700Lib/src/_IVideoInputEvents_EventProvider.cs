@@ -17,7 +17,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
 
         private void Init()
         {
-            IConnectionPoint tmpConnectionPoint = null;
+            IConnectionPoint tmpConnectionPoint;
             // IID of the outgoing event interface passed to FindConnectionPoint. The bytes follow
             // the layout Guid(byte[]) expects.
             Guid tmpIID = new System.Guid(new byte[] {0x31, 0xF1, 0x62, 0x5D, 
@@ -53,7 +53,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib {
                     Init();
                 }
                 _IVideoInputEvents_SinkHelper tmpSink = new _IVideoInputEvents_SinkHelper();
-                int tmpCookie = 0;
+                int tmpCookie;
                 // The sink is added to the list only after Advise succeeds, so every stored sink
                 // has a valid cookie. Adding the same handler twice advises two separate sinks.
                 m_ConnectionPoint.Advise(tmpSink, out tmpCookie);

@@ -48,7 +48,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
 
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCPOut = null;
+            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCPOut;
             // Interface id of the outgoing event interface that the connection point is found by.
             Guid riid = new Guid(new byte[] { 250, 0xd0, 0x22, 90, 0xc4, 0x20, 0x71, 0x43, 0xab, 0xb0, 200, 0x25, 0x92, 0xf3, 0x95, 15 });
             this.m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCPOut);
@@ -68,7 +68,7 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IVideoInputStateEvents_SinkHelper helper = new _IVideoInputStateEvents_SinkHelper();
-                    int num = 0;
+                    int num;
                     // Advise comes before storing the helper, so a failure adds nothing. The
                     // cookie lets remove unadvise this exact sink.
                     this.m_ConnectionPoint.Advise(helper, out num);
