@@ -74,11 +74,11 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IArchiveWriterEvents_SinkHelper helper = new _IArchiveWriterEvents_SinkHelper();
-                    int num;
+                    int cookie;
                     // Advise runs before the helper is stored, so if it throws, the list is left
                     // unchanged. The cookie is kept so remove can unadvise exactly this sink.
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     helper.m_RecordingProgressDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
@@ -148,9 +148,9 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IArchiveWriterEvents_SinkHelper helper = new _IArchiveWriterEvents_SinkHelper();
-                    int num;
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    int cookie;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     // Only this event's field is set; the helper's fields for the other events
                     // stay null.
                     helper.m_EstimationProgressDelegate = value;
@@ -214,9 +214,9 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IArchiveWriterEvents_SinkHelper helper = new _IArchiveWriterEvents_SinkHelper();
-                    int num;
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    int cookie;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     helper.m_SizeEstimationDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }

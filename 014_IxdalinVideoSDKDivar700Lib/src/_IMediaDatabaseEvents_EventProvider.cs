@@ -73,10 +73,10 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IMediaDatabaseEvents_SinkHelper helper = new _IMediaDatabaseEvents_SinkHelper();
-                    int num;
+                    int cookie;
                     // If Advise throws, the helper was never added, so nothing has to be undone.
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     helper.m_ProgressDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
@@ -142,9 +142,9 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IMediaDatabaseEvents_SinkHelper helper = new _IMediaDatabaseEvents_SinkHelper();
-                    int num;
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    int cookie;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     helper.m_InfoDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }

@@ -74,12 +74,12 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IOpenDeviceDetectEvents_SinkHelper helper = new _IOpenDeviceDetectEvents_SinkHelper();
-                    int num;
+                    int cookie;
                     // Stored only after Advise succeeds, so a failed Advise leaves no helper
                     // without a cookie in the list. The cookie is what remove later passes to
                     // Unadvise.
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     helper.m_DeviceDetectedDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
@@ -147,9 +147,9 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IOpenDeviceDetectEvents_SinkHelper helper = new _IOpenDeviceDetectEvents_SinkHelper();
-                    int num;
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    int cookie;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     // The other delegate fields stay null, so removes for other events skip this
                     // helper.
                     helper.m_DeviceRemovedDelegate = value;
@@ -212,9 +212,9 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IOpenDeviceDetectEvents_SinkHelper helper = new _IOpenDeviceDetectEvents_SinkHelper();
-                    int num;
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    int cookie;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     helper.m_DeviceDetected2Delegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }

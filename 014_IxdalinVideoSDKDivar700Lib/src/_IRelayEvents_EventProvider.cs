@@ -64,10 +64,10 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IRelayEvents_SinkHelper helper = new _IRelayEvents_SinkHelper();
-                    int num;
+                    int cookie;
                     // If Advise throws, the helper is not added and the list stays as it was.
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     helper.m_StateChangedDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }

@@ -68,11 +68,11 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         this.Init();
                     }
                     _IVideoInputStateEvents_SinkHelper helper = new _IVideoInputStateEvents_SinkHelper();
-                    int num;
+                    int cookie;
                     // Advise comes before storing the helper, so a failure adds nothing. The
                     // cookie lets remove unadvise this exact sink.
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     helper.m_VideoInputStateChangedDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
