@@ -161,9 +161,9 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
 
         private void FillAreasAndPoints(ICollection<PanelArea> panelAreas, ICollection<PanelPoint> panelAreaPoints)
         {
-            var r1 = ScanTaskInfo.Panel.Execute<RequestConfiguredAreasResponse>(CommandType.RequestConfiguredAreas);
+            var configuredAreas = ScanTaskInfo.Panel.Execute<RequestConfiguredAreasResponse>(CommandType.RequestConfiguredAreas);
             // Mask bits are zero-based, panel numbers one-based: bit 0 is area 1.
-            foreach (var area in r1.AreaMask.GetBits())
+            foreach (var area in configuredAreas.AreaMask.GetBits())
             {
                 if (ScanWasCanceled())
                 {
@@ -172,10 +172,10 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
 
                 var areaNumber = area + 1;
 
-                var r2 = ScanTaskInfo.Panel.Execute<RequestAreaTextResponse, RequestAreaTextCommand>(CommandType.RequestAreaText,
+                var areaText = ScanTaskInfo.Panel.Execute<RequestAreaTextResponse, RequestAreaTextCommand>(CommandType.RequestAreaText,
                     new RequestAreaTextCommand { Area = (ushort)areaNumber, Language = Language.Alarm, Option = 0 });
 
-                foreach (var areaTextItem in r2.Items)
+                foreach (var areaTextItem in areaText.Items)
                 {
                     if (Logger.IsInfoEnabled)
                     {
@@ -193,19 +193,19 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
 
                     // Points are queried per returned text item, so an area reply with several
                     // items queries the same area's points again.
-                    var r3 = ScanTaskInfo.Panel.Execute<RequestPointsInAreaResponse, RequestPointsInAreaCommand>(CommandType.RequestPointsInArea,
+                    var pointsInArea = ScanTaskInfo.Panel.Execute<RequestPointsInAreaResponse, RequestPointsInAreaCommand>(CommandType.RequestPointsInArea,
                         new RequestPointsInAreaCommand { Area = (ushort)areaNumber });
 
-                    foreach (var point in r3.PointsMask.GetBits())
+                    foreach (var point in pointsInArea.PointsMask.GetBits())
                     {
                         var pointNumber = point + 1;
 
-                        var r4 = ScanTaskInfo.Panel.Execute<RequestSinglePointTextResponse, RequestPointTextCommand>(CommandType.RequestPointText,
+                        var pointText = ScanTaskInfo.Panel.Execute<RequestSinglePointTextResponse, RequestPointTextCommand>(CommandType.RequestPointText,
                             new RequestPointTextCommand { Point = (ushort)pointNumber, Language = Language.Alarm, Option = 0 });
 
                         if (Logger.IsInfoEnabled)
                         {
-                            Logger.InfoFormat("Name of point #{0} = '{1}'", pointNumber, r4.Name);
+                            Logger.InfoFormat("Name of point #{0} = '{1}'", pointNumber, pointText.Name);
                         }
 
                         var pointId = Guid.NewGuid();
@@ -214,7 +214,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.IntrusionPanel.Scan.Imp
                             Id = pointId,
                             ParentId = areaId,
                             Number = pointNumber,
-                            Name = r4.Name
+                            Name = pointText.Name
                         });
                     }
                 }
