@@ -91,7 +91,7 @@ namespace Ixdalin.Controls.Toolkit
                 this.copied[column.Key] = this.converters.TryGetValue(column.Key, out converter) ? converter.GetCellData(cell) : cell.Value;
             }
 
-            string rowText = string.Join("\t", this.CopiedColumns().Select(c => this.textConverters.TryGetValue(c.Key, out var text) ? text.GetText(row.Cells[c]) : row.Cells[c].Text));
+            string rowText = string.Join("\t", this.CopiedColumns().Select(c => this.textConverters.TryGetValue(c.Key, out var converter) ? converter.GetText(row.Cells[c]) : row.Cells[c].Text));
             if (rowText.Length > 0)
             {
                 Clipboard.SetText(rowText);
