@@ -341,9 +341,9 @@ namespace Ixdalin.HostApplication.Api
 				return typeof(object);
 			}
 
-			var text = "Type binding canceled. The type \"" + binding.Item1 + "\", \"" + binding.Item2 + "\" is not supported.";
-			Logger.Error(text);
-			throw new NotAllowedTypeSerializationException(text);
+			var message = "Type binding canceled. The type \"" + binding.Item1 + "\", \"" + binding.Item2 + "\" is not supported.";
+			Logger.Error(message);
+			throw new NotAllowedTypeSerializationException(message);
 		}
 
 		/// <summary>
@@ -360,12 +360,12 @@ namespace Ixdalin.HostApplication.Api
 
 			if (!IsTypeAllowed(serializedType))
 			{
-				var text = "Name binding canceled. The type \"" + serializedType.FullName + "\", \"" + serializedType.Assembly.FullName + "\" is not supported.";
-				Logger.Error(text);
+				var message = "Name binding canceled. The type \"" + serializedType.FullName + "\", \"" + serializedType.Assembly.FullName + "\" is not supported.";
+				Logger.Error(message);
 
 				if (this.throwException)
 				{
-					throw new NotAllowedTypeSerializationException(text);
+					throw new NotAllowedTypeSerializationException(message);
 				}
 
 				assemblyName = typeName = null;
