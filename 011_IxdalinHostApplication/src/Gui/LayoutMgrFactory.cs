@@ -46,8 +46,7 @@ namespace Ixdalin.HostApplication.Gui
         {
             // Each call creates a separate manager for the given form. The XML reader is passed on
             // as it is, at its current position.
-            var mgr = new LayoutMgr(form , this.application, this.controlMgr, this.isPowerViewerConfiguration, layout, context);
-            return mgr;
+            return new LayoutMgr(form , this.application, this.controlMgr, this.isPowerViewerConfiguration, layout, context);
         }
     }
 }
