@@ -373,8 +373,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DataAccessService
                 token.ChunkSize = MaxChunkCount;
             }
 
-            LogicalTreeResult result = RetrieveLogicalTreeResult(UserGroupId, token);
-            return result;
+            return RetrieveLogicalTreeResult(UserGroupId, token);
         }
 
         public AuthenticationGroup[] GetUserGroups()
