@@ -1022,8 +1022,7 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
                     {
                         break;
                     }
-                    var ids1 = string.Join(IdsSeparator, listIds.GetRange(i * MaxBatchSize, batchSize).ToArray());
-                    searchCriteria.Ids = ids1;
+                    searchCriteria.Ids = string.Join(IdsSeparator, listIds.GetRange(i * MaxBatchSize, batchSize).ToArray());
                     // Each batch may add only what is left of the 1000 total. The loop stops
                     // before this reaches 0.
                     searchCriteria.AllowedEntriesCount = MaxObtainedEntriesCount - result.Count;
