@@ -278,8 +278,7 @@ namespace Ixdalin.Vms.Backend.DeviceAdapter.TattileAdapter
                 return null;
             }
 
-            var deviceInfo = vrcClient.GetDeviceInfo();
-            return deviceInfo;
+            return vrcClient.GetDeviceInfo();
         }
 
         public event ConnectionStateChangedHandler OnConnectionStateChanged;
