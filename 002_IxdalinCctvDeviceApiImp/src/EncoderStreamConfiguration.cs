@@ -201,7 +201,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
             
             if (camera.NumberOfLiveStreams == 1)
             {
-                streamNumber = 1;
+                streamNumber = ENCODER_STREAM_ONE;
             }
             else if (streamNumber == 1000)
             {
@@ -216,7 +216,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
             }
             else if (streamNumber > camera.NumberOfLiveStreams)
             {
-                streamNumber = 1;
+                streamNumber = ENCODER_STREAM_ONE;
             }
 
             // The NVR rule runs last and overrides even auto resolution; useAutoResolution stays
@@ -226,7 +226,7 @@ namespace Ixdalin.Cctv.DeviceApi.Imp
             {
                 if (this.IsUseStreamOneFlagOnCameraSet((VcsCameraDataObject)camera))
                 {
-                    streamNumber = 1;
+                    streamNumber = ENCODER_STREAM_ONE;
                 }
                 else
                 {
