@@ -102,16 +102,16 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         {
                             do
                             {
-                                _IArchiveWriterEvents_SinkHelper helper1 = (_IArchiveWriterEvents_SinkHelper)this.m_aEventSinkHelpers[index];
+                                _IArchiveWriterEvents_SinkHelper helper = (_IArchiveWriterEvents_SinkHelper)this.m_aEventSinkHelpers[index];
                                 // Helpers for the other two events sit in the same list with this
                                 // field null, and the null check skips them. Delegate Equals
                                 // matches on the same target and method. Only the first match is
                                 // removed, so a handler added twice needs two removes. Removing
                                 // null or an unknown handler changes nothing.
-                                if ((helper1.m_RecordingProgressDelegate != null) && helper1.m_RecordingProgressDelegate.Equals(value))
+                                if ((helper.m_RecordingProgressDelegate != null) && helper.m_RecordingProgressDelegate.Equals(value))
                                 {
                                     this.m_aEventSinkHelpers.RemoveAt(index);
-                                    this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
+                                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                                     // count was read before RemoveAt, so a value of 1 means the
                                     // list is now empty. The point is released and both fields are
                                     // reset so that the next add calls Init again.

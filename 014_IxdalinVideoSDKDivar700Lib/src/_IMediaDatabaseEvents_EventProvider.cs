@@ -98,13 +98,13 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         {
                             do
                             {
-                                _IMediaDatabaseEvents_SinkHelper helper1 = (_IMediaDatabaseEvents_SinkHelper)this.m_aEventSinkHelpers[index];
+                                _IMediaDatabaseEvents_SinkHelper helper = (_IMediaDatabaseEvents_SinkHelper)this.m_aEventSinkHelpers[index];
                                 // A helper added for Info has a null Progress field and is passed
                                 // over. Only the first equal delegate is removed per call.
-                                if ((helper1.m_ProgressDelegate != null) && helper1.m_ProgressDelegate.Equals(value))
+                                if ((helper.m_ProgressDelegate != null) && helper.m_ProgressDelegate.Equals(value))
                                 {
                                     this.m_aEventSinkHelpers.RemoveAt(index);
-                                    this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
+                                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                                     // Checked against the count taken before removal: 1 means the
                                     // last helper of either event is gone. Only then is the
                                     // connection point released and Init made to run again on the

@@ -102,15 +102,15 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         {
                             do
                             {
-                                _IOpenDeviceDetectEvents_SinkHelper helper1 = (_IOpenDeviceDetectEvents_SinkHelper)this.m_aEventSinkHelpers[index];
+                                _IOpenDeviceDetectEvents_SinkHelper helper = (_IOpenDeviceDetectEvents_SinkHelper)this.m_aEventSinkHelpers[index];
                                 // The list also holds helpers of the other two events, whose field
                                 // for this event is null. Equals on delegates compares target and
                                 // method. One call removes at most one helper, even if the same
                                 // handler was added several times.
-                                if ((helper1.m_DeviceDetectedDelegate != null) && helper1.m_DeviceDetectedDelegate.Equals(value))
+                                if ((helper.m_DeviceDetectedDelegate != null) && helper.m_DeviceDetectedDelegate.Equals(value))
                                 {
                                     this.m_aEventSinkHelpers.RemoveAt(index);
-                                    this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
+                                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                                     // count predates RemoveAt, so 1 means the list is empty now.
                                     // Releasing the point and nulling both fields lets a later add
                                     // start over through Init.
@@ -173,12 +173,12 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         {
                             do
                             {
-                                _IOpenDeviceDetectEvents_SinkHelper helper1 = (_IOpenDeviceDetectEvents_SinkHelper)this.m_aEventSinkHelpers[index];
+                                _IOpenDeviceDetectEvents_SinkHelper helper = (_IOpenDeviceDetectEvents_SinkHelper)this.m_aEventSinkHelpers[index];
                                 // Skips helpers of DeviceDetected and DeviceDetected2.
-                                if ((helper1.m_DeviceRemovedDelegate != null) && helper1.m_DeviceRemovedDelegate.Equals(value))
+                                if ((helper.m_DeviceRemovedDelegate != null) && helper.m_DeviceRemovedDelegate.Equals(value))
                                 {
                                     this.m_aEventSinkHelpers.RemoveAt(index);
-                                    this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
+                                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                                     if (count <= 1)
                                     {
                                         System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
@@ -236,12 +236,12 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         {
                             do
                             {
-                                _IOpenDeviceDetectEvents_SinkHelper helper1 = (_IOpenDeviceDetectEvents_SinkHelper)this.m_aEventSinkHelpers[index];
+                                _IOpenDeviceDetectEvents_SinkHelper helper = (_IOpenDeviceDetectEvents_SinkHelper)this.m_aEventSinkHelpers[index];
                                 // Skips helpers of DeviceDetected and DeviceRemoved.
-                                if ((helper1.m_DeviceDetected2Delegate != null) && helper1.m_DeviceDetected2Delegate.Equals(value))
+                                if ((helper.m_DeviceDetected2Delegate != null) && helper.m_DeviceDetected2Delegate.Equals(value))
                                 {
                                     this.m_aEventSinkHelpers.RemoveAt(index);
-                                    this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
+                                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                                     if (count <= 1)
                                     {
                                         System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);

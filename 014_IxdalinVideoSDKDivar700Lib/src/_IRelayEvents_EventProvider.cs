@@ -89,13 +89,13 @@ namespace Ixdalin.VideoSDK.Divar700Lib
                         {
                             do
                             {
-                                _IRelayEvents_SinkHelper helper1 = (_IRelayEvents_SinkHelper)this.m_aEventSinkHelpers[index];
+                                _IRelayEvents_SinkHelper helper = (_IRelayEvents_SinkHelper)this.m_aEventSinkHelpers[index];
                                 // Equal delegates share target and method. Only the first match is
                                 // removed, and null or unknown handlers change nothing.
-                                if ((helper1.m_StateChangedDelegate != null) && helper1.m_StateChangedDelegate.Equals(value))
+                                if ((helper.m_StateChangedDelegate != null) && helper.m_StateChangedDelegate.Equals(value))
                                 {
                                     this.m_aEventSinkHelpers.RemoveAt(index);
-                                    this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
+                                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
                                     // count was taken before removal, so 1 means no handler
                                     // remains. The point is released and Init runs again on the
                                     // next add.
