@@ -53,11 +53,11 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
         /// <summary>
         /// This caps the span of RecordingInfoId values, not the number of rows.
         /// </summary>
-        private const int MaxRecCount = 5000000;           //TFS  #22274
+        private const int MaxRecCount = 5000000;
         /// <summary>
         /// A total across all id batches of one GetRecordingsInfo call, not a per-batch limit.
         /// </summary>
-        private const int MaxObtainedEntriesCount = 1000;  //TFS  #22274
+        private const int MaxObtainedEntriesCount = 1000;
         private bool isSchemaValid;
 
         private const string MetaAttributesTableName = "MetaAttributes";
@@ -810,7 +810,6 @@ namespace Ixdalin.Vms.Backend.CentralServer.WcfServices.DeviceControlService.Con
             return result;
         }
 
-        //TFS #22274
         private void MaxReachedDeleteOldestEntries(string maxReachedDeleteOldestEntriesStmt)
         {
             lock (lockObject)
