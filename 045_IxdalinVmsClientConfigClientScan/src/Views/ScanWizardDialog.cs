@@ -156,7 +156,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.Views
                 filterTextBox.NullText = filterableView != null ? filterableView.FilterDescription : Resource.FilterDesciptionDisabled;
                 if (filterableView != null)
                 {
-                    filterableView.OnFilterChanged(this, new FilterChangedEventArgs((IFilter)null));
+                    filterableView.OnFilterChanged(this, new FilterChangedEventArgs(null));
                 }
             }
             finally

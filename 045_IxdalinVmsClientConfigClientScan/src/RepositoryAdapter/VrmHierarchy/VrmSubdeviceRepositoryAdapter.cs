@@ -68,7 +68,7 @@ namespace Ixdalin.Vms.Client.ConfigClient.Scan.RepositoryAdapter.VrmHierarchy
                 return builder.CreateDeviceTree(Target);
             }
             // Without a target, the tree spans every VRM in the broker.
-            return builder.CreateDeviceTree(((IEnumerable)Broker[typeof(VrmDataObject)]).Cast<VrmDataObject>());
+            return builder.CreateDeviceTree(Broker[typeof(VrmDataObject)].Cast<VrmDataObject>());
         }
 
         public override bool RequiresProgressIndication(ICollection<IAssignedDevice> devices)
