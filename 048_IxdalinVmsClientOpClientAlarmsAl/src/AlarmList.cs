@@ -122,7 +122,7 @@ namespace Ixdalin.Vms.Client.OpClient.Alarms.AlarmList.Impl
                 return;
             }
 
-            SetBlinkingAlarmsColor(isBlinkingOn ? blinkingBackground : (Color?)null);
+            SetBlinkingAlarmsColor(isBlinkingOn ? blinkingBackground : null);
         }
 
         /// <summary>
