@@ -273,14 +273,14 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
             camera = newCamera;
             // The displayable is swapped on the GUI thread. A NullDisplayable result counts as
             // failure, but the camera field has already been replaced by then.
-            GuiHost.Invoke((AnonymousMethodCall)(() =>
+            GuiHost.Invoke(() =>
             {
                 cameo.Displayable = cameoDisplayableProxyFactory.CreateCameoDisplayable(camera);
                 if (cameo.Displayable.Extract<NullDisplayable>() != null)
                 {
                     failed = true;
                 }
-            }));
+            });
 
             if (failed)
             {

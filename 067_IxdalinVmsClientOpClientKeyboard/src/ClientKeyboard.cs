@@ -138,11 +138,11 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
 			EventHandler onStarted = null;
 			onStarted = (sender, e) =>
 			{
-				((IApplication)GuiHost.Application).Started -= onStarted;
+				GuiHost.Application.Started -= onStarted;
 				Ixdalin.HostApplication.GuiHost.MessageBox.BeginInvokeShowExclamation(
 					string.Format(Resources.SerialPortOccupied, portName));
 			};
-			((IApplication)GuiHost.Application).Started += onStarted;
+			GuiHost.Application.Started += onStarted;
 
 			return null;
 		}

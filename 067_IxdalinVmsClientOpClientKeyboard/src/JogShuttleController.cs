@@ -65,13 +65,13 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
                 if (value < 0.0)
                 {
                     mediaplayer.Direction = PlaybackDirection.Backward;
-                    mediaplayer.Speed = (PlaybackSpeed)ConvertToPlaybackSpeed(Math.Abs(value));
+                    mediaplayer.Speed = ConvertToPlaybackSpeed(Math.Abs(value));
                     mediaplayer.Play();
                 }
                 else if (value > 0.0)
                 {
                     mediaplayer.Direction = PlaybackDirection.Forward;
-                    mediaplayer.Speed = (PlaybackSpeed)ConvertToPlaybackSpeed(value);
+                    mediaplayer.Speed = ConvertToPlaybackSpeed(value);
                     mediaplayer.Play();
                 }
                 else
