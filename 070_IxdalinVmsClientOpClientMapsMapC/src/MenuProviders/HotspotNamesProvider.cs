@@ -36,7 +36,7 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.MenuProviders
             InstanceId instanceId;
             // The menu is offered only over an empty map area; clicking on an object gives no menu
             // here.
-            if ((mapCameoContent == null) || ((ICameoContentContainingObjects)mapCameoContent).TryGetObjectAtPosition(mapPointerPosition, out instanceId))
+            if ((mapCameoContent == null) || mapCameoContent.TryGetObjectAtPosition(mapPointerPosition, out instanceId))
             {
                 return null;
             }

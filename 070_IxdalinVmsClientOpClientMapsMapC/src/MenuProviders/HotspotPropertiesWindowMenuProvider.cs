@@ -26,7 +26,7 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.MenuProviders
 
             // The context point is converted to client coordinates before hit-testing. The menu is
             // offered only when the hit hotspot has a linked object.
-            return (ccTvContent != null) && (ExtractSelectedObject(ccTvContent, ((IVisualContainer)ccTvContent).GetPointToClient(context.Point)) != null);
+            return (ccTvContent != null) && (ExtractSelectedObject(ccTvContent, ccTvContent.GetPointToClient(context.Point)) != null);
         }
 
         public void ShowPropertiesWindow(IContext context)
@@ -35,7 +35,7 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.MenuProviders
 
             if (ccTvContent != null)
             {
-                var cameraObject = ExtractSelectedObject(ccTvContent, ((IVisualContainer)ccTvContent).GetPointToClient(context.Point));
+                var cameraObject = ExtractSelectedObject(ccTvContent, ccTvContent.GetPointToClient(context.Point));
                 if (cameraObject != null)
                 {
                     propertiesWindowController.ShowCameraInformation(ccTvContent, cameraObject);

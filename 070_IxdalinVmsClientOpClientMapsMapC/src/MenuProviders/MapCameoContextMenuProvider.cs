@@ -49,7 +49,7 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.MenuProviders
 
             // The context point must be converted into the cameo's client coordinates before the
             // hotspot lookup.
-            var mapPoint = ((IVisualContainer)cameo).GetPointToClient(context.Point);
+            var mapPoint = cameo.GetPointToClient(context.Point);
             IHotspot underMouseHotspot = hotspotController.GetHotspotFromPoint(mapPoint);
             if (underMouseHotspot == null)
             {
