@@ -27,7 +27,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.PlaybackTools
             GotoPrevious = new DelegateCommand(() => timelineService?.Player.JumpToPreviousRecording(SelectedMode),
                 () => IsEnabled);
 
-            ((INotifyCollectionChanged)timelineService.Archives).CollectionChanged += (sender, args) => IsEnabled = timelineService.Archives.Any();
+            timelineService.Archives.CollectionChanged += (sender, args) => IsEnabled = timelineService.Archives.Any();
         }
 
         public ICommand GotoNext { get; }
