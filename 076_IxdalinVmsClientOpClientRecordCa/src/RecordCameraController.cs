@@ -499,7 +499,7 @@ namespace Ixdalin.Vms.Client.OpClient.RecordCameraController
             // Menu for object tree entries: the recording camera data object is passed straight in
             // as the camera, and the handlers act on that camera rather than on any selected pane.
             var camera = tag as global::ObjectRepository.Packages.RecordingSettings.RecordingCameraDataObject;
-            if (camera == null || ((global::ObjectRepository.Packages.Devices.DeviceDataObject)camera).IsBypassed)
+            if (camera == null || camera.IsBypassed)
             {
                 return null;
             }
