@@ -49,7 +49,7 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.View.Presenter {
     /// </summary>
     private void AdjustBoxSizeAndPosition(Size imageSize) {
       float imageAspectRatio = (float)imageSize.Width / imageSize.Height;
-      float boxAspectRatio = (float)box.Parent.Width / (float)box.Parent.Height;
+      float boxAspectRatio = (float)box.Parent.Width / box.Parent.Height;
       Point boxLocation = new Point();
       Size newBoxSize = new Size(box.Parent.Size.Width, box.Parent.Size.Height);
       if (imageAspectRatio < boxAspectRatio) {
