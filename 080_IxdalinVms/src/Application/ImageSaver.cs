@@ -129,7 +129,7 @@ namespace Ixdalin.Vms.Application
             // Width is at least 1024; height keeps the image's aspect ratio plus 256 for text,
             // e.g. 800x600 gives 1024x1024.
             int width = Math.Max(image.Width, 1024);
-            float ratio = (float)(image.Width) / (float)(image.Height);
+            float ratio = (float)(image.Width) / image.Height;
             int height = (int)(width / ratio) + 256;
 
             printImage = image;
