@@ -95,7 +95,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp {
         Action<Process> closeProcessAction, string configDataDisplayName) {
       // A null close action falls back to StandardProcessClose, so every tracked process has some
       // way to be closed.
-      Action<Process> actualCloseProcessAction = closeProcessAction == null ? (Action<Process>)StandardProcessClose : closeProcessAction;
+      Action<Process> actualCloseProcessAction = closeProcessAction == null ? StandardProcessClose : closeProcessAction;
       var actualConfigDataDisplayName = configDataDisplayName ?? string.Empty;
 
       var startInfo = new ProcessStartInfo(fileName, arguments);

@@ -40,7 +40,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             int num = System.Threading.Interlocked.Increment(ref SubProgramCameoContent.instanceCounter);
             // Eight hex digits with a 0x prefix, e.g. the third instance gets "0x00000003".
             this.instanceId = $"0x{num:X8}";
-            SubProgramCameoContent.Logger.DebugFormat("InstanceId={0}, title=\"{1}\", message=\"{2}\", displayable.ID={3}", (object)this.instanceId, (object)title, (object)message, (object)this.displayableId);
+            SubProgramCameoContent.Logger.DebugFormat("InstanceId={0}, title=\"{1}\", message=\"{2}\", displayable.ID={3}", this.instanceId, title, message, this.displayableId);
         }
 
         internal SubProgramCameoContentStream Stream { get; set; }
@@ -57,7 +57,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             }
             set
             {
-                this.Control = (System.Windows.Forms.Control)value;
+                this.Control = value;
             }
         }
 
@@ -71,23 +71,23 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             SubProgramCameoContent subProgramCameoContent = oldContent as SubProgramCameoContent;
             if (subProgramCameoContent == null)
             {
-                SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Creating new ContainterControl.", (object)this.instanceId);
+                SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Creating new ContainterControl.", this.instanceId);
                 this.ContainterControl = new SubProgramContainerControl(this.appearance);
             }
             else if (subProgramCameoContent.ContainterControl == null)
             {
-                SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Creating new ContainterControl.", (object)this.instanceId);
+                SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Creating new ContainterControl.", this.instanceId);
                 this.ContainterControl = new SubProgramContainerControl(this.appearance);
             }
             else
             {
-                SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Reusing ContainterControl with InstanceId={1} from CameoContent with InstanceId={2}.", (object)this.instanceId, (object)subProgramCameoContent.ContainterControl.InstanceId, (object)subProgramCameoContent.instanceId);
+                SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Reusing ContainterControl with InstanceId={1} from CameoContent with InstanceId={2}.", this.instanceId, subProgramCameoContent.ContainterControl.InstanceId, subProgramCameoContent.instanceId);
                 this.ContainterControl = subProgramCameoContent.ContainterControl;
                 // The reused control may still hold the previous process; it must be detached
                 // before SetUpContent attaches this content's process.
                 if (this.ContainterControl.SubProgramProcessProxy != null)
                 {
-                    SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Detaching reused ContainterControl with InstanceId={1} from process with ProcessId={2}.", (object)this.instanceId, (object)subProgramCameoContent.ContainterControl.InstanceId, (object)this.ContainterControl.SubProgramProcessProxy.ProcessId);
+                    SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Detaching reused ContainterControl with InstanceId={1} from process with ProcessId={2}.", this.instanceId, subProgramCameoContent.ContainterControl.InstanceId, this.ContainterControl.SubProgramProcessProxy.ProcessId);
                     // An embedded window is given back to its process; a pending retry is only
                     // stopped. Both paths end in ReleaseSubProgramMainWindow, which disposes the
                     // proxy.
@@ -101,7 +101,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
                     }
                 }
             }
-            return (System.Windows.Forms.Control)this.ContainterControl;
+            return this.ContainterControl;
         }
 
         /// <summary>
@@ -119,19 +119,19 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             {
                 if (this.Stream != null && this.Stream.ProcessProxy != null)
                 {
-                    SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Attaching ContainterControl to process with ProcessId={1}", (object)this.instanceId, (object)this.Stream.ProcessProxy.ProcessId);
+                    SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Attaching ContainterControl to process with ProcessId={1}", this.instanceId, this.Stream.ProcessProxy.ProcessId);
                     // Needs the stream set by ConnectStream before setup; without a proxy nothing
                     // is embedded and only an error is logged.
                     programContainerControl.StartTryingToEmbedSubProgramMainWindow(this.Stream.ProcessProxy);
                 }
                 else
                 {
-                    SubProgramCameoContent.Logger.ErrorFormat("InstanceId={0} - Stream is null or Stream.ProcessProxy is null.", (object)this.instanceId);
+                    SubProgramCameoContent.Logger.ErrorFormat("InstanceId={0} - Stream is null or Stream.ProcessProxy is null.", this.instanceId);
                 }
             }
             else
             {
-                SubProgramCameoContent.Logger.ErrorFormat("InstanceId={0} - Argument control is null or not a SubProgramContainerControl.", (object)this.instanceId);
+                SubProgramCameoContent.Logger.ErrorFormat("InstanceId={0} - Argument control is null or not a SubProgramContainerControl.", this.instanceId);
             }
             // Runs on every path, so the tile becomes available even when nothing could be
             // embedded.
@@ -146,7 +146,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
         {
             if (newContent == null || !(newContent is SubProgramCameoContent))
             {
-                SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Going to release the sub-program main window and to dispose the control.", (object)this.instanceId);
+                SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Going to release the sub-program main window and to dispose the control.", this.instanceId);
                 // Same detach as in ReplaceView; the process is released before the control that
                 // hosts its window is disposed.
                 if (this.ContainterControl.SubProgramProcessProxy != null)
@@ -166,9 +166,9 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             // when the control is handed on.
             if (this.Stream != null)
             {
-                SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Going to dispose the Stream", (object)this.instanceId);
+                SubProgramCameoContent.Logger.DebugFormat("InstanceId={0} - Going to dispose the Stream", this.instanceId);
                 this.Stream.Dispose();
-                this.Stream = (SubProgramCameoContentStream)null;
+                this.Stream = null;
             }
         }
     }

@@ -63,9 +63,9 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             {
                 // The status image depends on IsMonitorWall; the message is the launching text
                 // with the display name filled in.
-                return (ICameoContent)new SubProgramCameoContent(displayName, string.Format(Resources.Resources.IDS_LAUNCHING_SUBPROGRAM, (object)displayName), programOrMonitorWall.IsMonitorWall ? Resources.Resources.CB_MonitorWall : Resources.Resources.CB_SubProgram, displayable, this.appearance);
+                return new SubProgramCameoContent(displayName, string.Format(Resources.Resources.IDS_LAUNCHING_SUBPROGRAM, displayName), programOrMonitorWall.IsMonitorWall ? Resources.Resources.CB_MonitorWall : Resources.Resources.CB_SubProgram, displayable, this.appearance);
             }
-            return (ICameoContent)null;
+            return null;
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             // Polls every 200 ms for up to 60 s, so about 300 attempts before the timeout message.
             this.TimerIntervalWhileTryingToEmbedSubProgramWindow = 200;
             this.TimeoutForTryingToEmbedSubProgramMainWindow = TimeSpan.FromSeconds(60.0);
-            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; TimerIntervalWhileTryingToEmbedSubProgramWindow={1}ms; TimeoutForTryingToEmbedSubProgramMainWindow={2}s", (object)this.instanceId, (object)this.TimerIntervalWhileTryingToEmbedSubProgramWindow, (object)this.TimeoutForTryingToEmbedSubProgramMainWindow.TotalSeconds);
+            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; TimerIntervalWhileTryingToEmbedSubProgramWindow={1}ms; TimeoutForTryingToEmbedSubProgramMainWindow={2}s", this.instanceId, this.TimerIntervalWhileTryingToEmbedSubProgramWindow, this.TimeoutForTryingToEmbedSubProgramMainWindow.TotalSeconds);
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
         public void ReleaseSubProgramMainWindow(bool triggerRepaint)
         {
             int num = this.subProgramProcessProxy != null ? this.subProgramProcessProxy.ProcessId : 0;
-            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowIsEmbedded={2}", (object)this.instanceId, (object)num, (object)this.subProgramMainWindowIsEmbedded);
+            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowIsEmbedded={2}", this.instanceId, num, this.subProgramMainWindowIsEmbedded);
             if (this.subProgramMainWindowIsEmbedded && this.subProgramMainWindowHandle != IntPtr.Zero)
             {
                 // Needs the proxy still set, because DoReleaseProgramWindow notifies it; the proxy
@@ -127,12 +127,12 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             if (this.subProgramProcessProxy != null)
             {
                 this.subProgramProcessProxy.Dispose();
-                this.subProgramProcessProxy = (ISubProgramProcessProxy)null;
+                this.subProgramProcessProxy = null;
             }
             if (this.subProgramProcess != null)
             {
                 this.subProgramProcess.Dispose();
-                this.subProgramProcess = (Process)null;
+                this.subProgramProcess = null;
             }
             // Marks failure so that a timer tick still queued stops without touching the cleared
             // process.
@@ -153,7 +153,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             {
                 throw new ArgumentNullException(nameof(proxy));
             }
-            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}", (object)this.instanceId, (object)proxy.ProcessId);
+            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}", this.instanceId, proxy.ProcessId);
             if (this.subProgramProcessProxy != null)
             {
                 this.ReleaseSubProgramMainWindow(false);
@@ -165,7 +165,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
         public void StopTryingToEmbedSubProgramMainWindow()
         {
             int num = this.subProgramProcessProxy != null ? this.subProgramProcessProxy.ProcessId : 0;
-            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowIsEmbedded={2}", (object)this.instanceId, (object)num, (object)this.subProgramMainWindowIsEmbedded);
+            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowIsEmbedded={2}", this.instanceId, num, this.subProgramMainWindowIsEmbedded);
             if (this.subProgramProcessProxy == null)
             {
                 return;
@@ -193,7 +193,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             if (this.subProgramProcess == null && !this.GetSubProgramProcess())
             {
                 this.embeddingOfSubProgramMainWindowFailed = true;
-                SubProgramContainerControl.Logger.InfoFormat("InstanceId={0}; ProcessId={1}; EmbeddingOfMainWindowFailed={2} - Could not get the Process object.", (object)this.instanceId, (object)this.subProgramProcessProxy.ProcessId, (object)this.embeddingOfSubProgramMainWindowFailed);
+                SubProgramContainerControl.Logger.InfoFormat("InstanceId={0}; ProcessId={1}; EmbeddingOfMainWindowFailed={2} - Could not get the Process object.", this.instanceId, this.subProgramProcessProxy.ProcessId, this.embeddingOfSubProgramMainWindowFailed);
                 this.Text = Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.Resources.Resources.IDS_EMBEDDING_FAILED_CANNOT_ACCESS_PROCESS;
                 return false;
             }
@@ -220,13 +220,13 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
                 return false;
             }
             ++this.countOfAttemptsToEmbedMainWindow;
-            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; Attempt #{2};", (object)this.instanceId, (object)this.subProgramProcessProxy.ProcessId, (object)this.countOfAttemptsToEmbedMainWindow);
+            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; Attempt #{2};", this.instanceId, this.subProgramProcessProxy.ProcessId, this.countOfAttemptsToEmbedMainWindow);
             // Refresh drops cached process data; without it HasExited and MainWindowHandle keep
             // stale values between polls.
             this.subProgramProcess.Refresh();
             if (this.subProgramProcess.HasExited)
             {
-                SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; Attempt #{2}; Process has exited!", (object)this.instanceId, (object)this.subProgramProcessProxy.ProcessId, (object)this.countOfAttemptsToEmbedMainWindow);
+                SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; Attempt #{2}; Process has exited!", this.instanceId, this.subProgramProcessProxy.ProcessId, this.countOfAttemptsToEmbedMainWindow);
                 this.embeddingOfSubProgramMainWindowFailed = true;
                 this.Text = Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.Resources.Resources.IDS_EMBEDDING_FAILED_PROCESS_EXITED;
                 this.subProgramProcessProxy.NotfiySubProgramProcessHasExited();
@@ -242,7 +242,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
                 // count toward the limit.
                 if (timeSpan > this.TimeoutForTryingToEmbedSubProgramMainWindow)
                 {
-                    SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; Attempt #{2}; Timeout for embedding has been reached!", (object)this.instanceId, (object)this.subProgramProcessProxy.ProcessId, (object)this.countOfAttemptsToEmbedMainWindow);
+                    SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; Attempt #{2}; Timeout for embedding has been reached!", this.instanceId, this.subProgramProcessProxy.ProcessId, this.countOfAttemptsToEmbedMainWindow);
                     this.embeddingOfSubProgramMainWindowFailed = true;
                     this.Text = Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.Resources.Resources.IDS_EMBEDDING_FAILED_TIMEOUT;
                     return false;
@@ -258,9 +258,9 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
 
         private void DoEmbedSubProgramWindow(IntPtr mainWindowHandle)
         {
-            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowHandle={2}", (object)this.instanceId, (object)this.subProgramProcessProxy.ProcessId, (object)mainWindowHandle);
+            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowHandle={2}", this.instanceId, this.subProgramProcessProxy.ProcessId, mainWindowHandle);
             // The memento keeps the window's earlier state so ReleaseMainWindow can restore it.
-            MainWindowEmbeddingHelper.EmbedMainWindow(this.subProgramProcess.Id, (Control)this, mainWindowHandle, out this.mainWindowStateMemento);
+            MainWindowEmbeddingHelper.EmbedMainWindow(this.subProgramProcess.Id, this, mainWindowHandle, out this.mainWindowStateMemento);
             this.subProgramMainWindowIsEmbedded = true;
             // An empty Text makes OnPaint draw no message.
             this.Text = string.Empty;
@@ -269,11 +269,11 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
 
         private void DoReleaseProgramWindow(IntPtr mainWindowHandle)
         {
-            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowHandle={2}", (object)this.instanceId, (object)this.subProgramProcessProxy.ProcessId, (object)mainWindowHandle);
+            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowHandle={2}", this.instanceId, this.subProgramProcessProxy.ProcessId, mainWindowHandle);
             // Uses the memento from DoEmbedSubProgramWindow; the memento is dropped after this, so
             // a window is released only once.
             MainWindowEmbeddingHelper.ReleaseMainWindow(mainWindowHandle, this.mainWindowStateMemento);
-            this.mainWindowStateMemento = (IMainWindowStateMemento)null;
+            this.mainWindowStateMemento = null;
             this.subProgramMainWindowIsEmbedded = false;
             this.subProgramProcessProxy.NotifyMainWindowIsReleased(this.subProgramMainWindowHandle);
         }
@@ -297,7 +297,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
                 catch (ArgumentException ex)
                 {
                     string message = $"InstanceId={this.instanceId}; ProcessId={this.subProgramProcessProxy.ProcessId}. GetProcessById failed with ArgumentException";
-                    SubProgramContainerControl.Logger.Error(message, (Exception)ex);
+                    SubProgramContainerControl.Logger.Error(message, ex);
                     this.embeddingOfSubProgramMainWindowFailed = true;
                     return false;
                 }
@@ -318,7 +318,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
                 }
                 if (this.subProgramProcess == null)
                 {
-                    SubProgramContainerControl.Logger.InfoFormat("InstanceId={0}; ProcessId={1}. Could not get Process object.", (object)this.instanceId, (object)this.subProgramProcessProxy.ProcessId);
+                    SubProgramContainerControl.Logger.InfoFormat("InstanceId={0}; ProcessId={1}. Could not get Process object.", this.instanceId, this.subProgramProcessProxy.ProcessId);
                     this.embeddingOfSubProgramMainWindowFailed = true;
                     return false;
                 }
@@ -330,7 +330,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
         {
             base.OnSizeChanged(e);
             // Cached because OnPaint draws the message into this rectangle.
-            this.clientRectangleF = new RectangleF(0.0f, 0.0f, (float)this.Width, (float)this.Height);
+            this.clientRectangleF = new RectangleF(0.0f, 0.0f, this.Width, this.Height);
             if (!this.subProgramMainWindowIsEmbedded || this.subProgramMainWindowHandle == IntPtr.Zero)
             {
                 return;
@@ -363,10 +363,10 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             {
                 using (SolidBrush solidBrush2 = new SolidBrush(this.appearance.Foreground))
                 {
-                    g.FillRectangle((Brush)solidBrush1, rect);
+                    g.FillRectangle(solidBrush1, rect);
                     if (!string.IsNullOrEmpty(text))
                     {
-                        g.DrawString(text, font, (Brush)solidBrush2, rect, this.appearance.Format);
+                        g.DrawString(text, font, solidBrush2, rect, this.appearance.Format);
                     }
                 }
             }
