@@ -138,7 +138,7 @@ namespace Ixdalin.Vms.Client.Services.AlarmServiceImp
             {
                 // An empty selection is filled with the newest alarm that is not cleared. When
                 // there is none, the selection stays empty and unchanged.
-                var newAlarm = FindNewestAlarm(((IAlarmProviderOpCl)alarmServiceProvider.AlarmService).Alarms);
+                var newAlarm = FindNewestAlarm(alarmServiceProvider.AlarmService.Alarms);
                 if (newAlarm != null)
                 {
                     selectedAlarms.Add(newAlarm);

@@ -40,8 +40,8 @@ namespace Ixdalin.Vms.Client.Services.AlarmServiceImp
             this.centralServerManager = centralServerManager;
             // Both lifecycle events call the same method, which decides what to do from
             // application.Status.
-            this.application.Started += (EventHandler)((sender, args) => UpdateSubscriptions());
-            this.application.Stopping += (EventHandler<ApplicationStopEventArgs>)((sender, args) => UpdateSubscriptions());
+            this.application.Started += (sender, args) => UpdateSubscriptions();
+            this.application.Stopping += (sender, args) => UpdateSubscriptions();
             this.centralServerManager.AnyServerConnectionStateChanged += new EventHandler<ServerConnectionStateChangedEventArgs>(OnServerConnectionChanged);
         }
 
