@@ -41,7 +41,7 @@ namespace Ixdalin.Vms.Client.Shared.ClientFoundation
         /// <summary>
         /// Passes null for the login image with message area.
         /// </summary>
-        protected GartevoClientApplication(string applicationName, Ixdalin.Vms.Core.AuthApplicationType applicationType, WindowStyle style, Icon icon, Image loginImage, Image applicationOverlayImage, Appearance appearance, string wpfThemeDictionarySource = null) : base(applicationName, applicationType, style, icon, loginImage, (Image) null, applicationOverlayImage, appearance, wpfThemeDictionarySource) {}
+        protected GartevoClientApplication(string applicationName, Ixdalin.Vms.Core.AuthApplicationType applicationType, WindowStyle style, Icon icon, Image loginImage, Image applicationOverlayImage, Appearance appearance, string wpfThemeDictionarySource = null) : base(applicationName, applicationType, style, icon, loginImage, null, applicationOverlayImage, appearance, wpfThemeDictionarySource) {}
 
         /// <summary>
         /// Gets the file name of the application's main module.
