@@ -574,22 +574,22 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
             GridHelper.SetIpComparer(this.ultraGridAlarms, NETWORKADDRESS);
 
             this.cameo_empty = this.ultraGridAlarms.DisplayLayout.Appearances.Add("Empty");
-            ((AppearanceBase)this.cameo_empty).Image = null;
+            this.cameo_empty.Image = null;
             this.cameo_live = this.ultraGridAlarms.DisplayLayout.Appearances.Add("CameoLive");
-            ((AppearanceBase)this.cameo_live).Image = Res.CameoLive;
-            ((AppearanceBase)this.cameo_live).ImageHAlign = Infragistics.Win.HAlign.Left;
+            this.cameo_live.Image = Res.CameoLive;
+            this.cameo_live.ImageHAlign = Infragistics.Win.HAlign.Left;
             this.cameo_playback = this.ultraGridAlarms.DisplayLayout.Appearances.Add("CameoPlayback");
-            ((AppearanceBase)this.cameo_playback).Image = Res.CameoPlayback;
-            ((AppearanceBase)this.cameo_playback).ImageHAlign = Infragistics.Win.HAlign.Left;
+            this.cameo_playback.Image = Res.CameoPlayback;
+            this.cameo_playback.ImageHAlign = Infragistics.Win.HAlign.Left;
             this.cameo_map = this.ultraGridAlarms.DisplayLayout.Appearances.Add("CameoMap");
-            ((AppearanceBase)this.cameo_map).Image = Res.CameoMap;
-            ((AppearanceBase)this.cameo_map).ImageHAlign = Infragistics.Win.HAlign.Left;
+            this.cameo_map.Image = Res.CameoMap;
+            this.cameo_map.ImageHAlign = Infragistics.Win.HAlign.Left;
             this.cameo_document = this.ultraGridAlarms.DisplayLayout.Appearances.Add("CameoDocument");
-            ((AppearanceBase)this.cameo_document).Image = Res.CameoDocument;
-            ((AppearanceBase)this.cameo_document).ImageHAlign = Infragistics.Win.HAlign.Left;
+            this.cameo_document.Image = Res.CameoDocument;
+            this.cameo_document.ImageHAlign = Infragistics.Win.HAlign.Left;
             this.cameo_mapviewport = this.ultraGridAlarms.DisplayLayout.Appearances.Add("CameoMapViewPort");
-            ((AppearanceBase)this.cameo_mapviewport).Image = Res.CameoMapViewPort;
-            ((AppearanceBase)this.cameo_mapviewport).ImageHAlign = Infragistics.Win.HAlign.Left; 
+            this.cameo_mapviewport.Image = Res.CameoMapViewPort;
+            this.cameo_mapviewport.ImageHAlign = Infragistics.Win.HAlign.Left; 
         }
 
         /// <summary>
@@ -1463,7 +1463,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
             if (cameo == null)
             {
                 cell.Appearance = this.cameo_empty;
-                ((AppearanceBase)cell.Appearance).ResetForeColor();
+                cell.Appearance.ResetForeColor();
                 return;
             }
             CoreDataObject cameoObject = cameo.CameoObject;

@@ -25,7 +25,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
 
             // The filtered result is copied into a new List, so the caller gets a separate
             // collection rather than a view over the source.
-            return new System.Collections.Generic.List<object>(Ixdalin.Collections.Generic.Adapt.Filter<object>(Ixdalin.Collections.Generic.Adapt.Generic<object>((IEnumerable)source), o => ((BaseNode)o).IsConfigurable));
+            return new System.Collections.Generic.List<object>(Ixdalin.Collections.Generic.Adapt.Filter<object>(Ixdalin.Collections.Generic.Adapt.Generic<object>(source), o => ((BaseNode)o).IsConfigurable));
         }
         #endregion
     }

@@ -1457,7 +1457,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration.Events
                 return null;
             }
 
-            return (Bitmap)Res.AdditionalData_16;
+            return Res.AdditionalData_16;
         }
 
         private void UpdateVisibilityOfEventStateOnMapControls(bool visible)
