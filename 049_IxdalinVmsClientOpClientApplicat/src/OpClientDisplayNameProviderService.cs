@@ -38,7 +38,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
             {
                 if (displayable.InstanceId.ServerId.Equals(Guid.Empty) && forObject is INamedObject)
                 {
-                    SiteData siteData = null;
+                    SiteData siteData;
                     if (unmonitoredSiteNameRegistry.TryGetSiteName(displayable.InstanceId, out siteData) && siteData != null)
                     {
                         if (multisiteStatusProvider.IsMultisiteEnabled && siteData.OwningServerName != null)

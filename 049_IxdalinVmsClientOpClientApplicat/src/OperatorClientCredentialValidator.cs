@@ -71,10 +71,8 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
         public static bool CheckCredentialsLocally(ICentralServerManager centralServerManager, PasswordUserCredentials credentials, bool ignoreFourEyesAuthentication)
         {
             bool valid = true;
-            Guid firstUserGroupGuid;
-            Guid fourEyesAcceptorGroupGuid;
             if (IsAuthenticationResultInvalid(CheckCredentialsLocally(centralServerManager,
-                credentials, out firstUserGroupGuid, out fourEyesAcceptorGroupGuid, ignoreFourEyesAuthentication), ignoreFourEyesAuthentication))
+                credentials, out _, out _, ignoreFourEyesAuthentication), ignoreFourEyesAuthentication))
             {
                 valid = false;
             }

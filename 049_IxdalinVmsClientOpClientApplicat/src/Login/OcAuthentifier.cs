@@ -196,7 +196,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
 
         private AuthenticationResult AuthenticateFirstLogin(AuthenticationData collectedAuthData)
         {
-            UserCredentials credentials = null;
+            UserCredentials credentials;
             if (collectedAuthData.UseWindowsSessionCredentials)
             {
                 credentials = new WindowsUserCredentials(WindowsIdentity.GetCurrent());
