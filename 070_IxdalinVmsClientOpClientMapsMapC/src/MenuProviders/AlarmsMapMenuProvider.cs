@@ -80,8 +80,7 @@ namespace Ixdalin.Vms.Client.OpClient.Maps.MapControllers.MenuProviders
         {
             ICameoContent cameoContent;
             Point mapPointerPosition;
-            ICameo cameo;
-            if (ContextMenuHelper.TryExtractCameoContent(context, out cameoContent, out cameo, out mapPointerPosition) == false)
+            if (ContextMenuHelper.TryExtractCameoContent(context, out cameoContent, out _, out mapPointerPosition) == false)
             {
                 return null;
             }
