@@ -176,7 +176,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp {
         return;
       }
 
-      ProcessAdminData adminData = null;
+      ProcessAdminData adminData;
       if (this.launchedProcesses.TryGetValue(subProgramProcessProxy.LocalProcessId, out adminData)) {
         if (adminData != null) {
           adminData.RegisteredMainWindowHandle = mainWindowHandle;
@@ -199,7 +199,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp {
         return;
       }
 
-      ProcessAdminData adminData = null;
+      ProcessAdminData adminData;
       if (this.launchedProcesses.TryGetValue(subProgramProcessProxy.LocalProcessId, out adminData)) {
         if (adminData != null) {
           adminData.RegisteredMainWindowHandle = mainWindowHandle;
@@ -218,7 +218,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp {
         return;
       }
 
-      ProcessAdminData adminData = null;
+      ProcessAdminData adminData;
       if (this.launchedProcesses.TryGetValue(subProgramProcessProxy.LocalProcessId, out adminData)) {
         if (adminData != null) {
           //refresh process
@@ -308,7 +308,7 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp {
         return;
       }
 
-      ProcessAdminData adminData = null;
+      ProcessAdminData adminData;
       if (this.launchedProcesses.TryGetValue(subProgramProcessProxy.LocalProcessId, out adminData)) {
         if (adminData != null) {
           this.CloseLaunchedProcess(adminData);
