@@ -83,7 +83,7 @@ namespace Ixdalin.Vms.Client.Services.AlarmServiceImp
                 // being in charge.
                 if (decNrOfAlarmSinks == 0)
                 {
-                    if (!alarmsInChargeOf.TryRemove(alarm.Id, out nrOfAlarmSinks))
+                    if (!alarmsInChargeOf.TryRemove(alarm.Id, out _))
                         Logger.Error($"The alarm with id {alarm.Id} and state {alarm.State} was not removed.");
                 }
                 else if (!alarmsInChargeOf.TryUpdate(alarm.Id, decNrOfAlarmSinks, nrOfAlarmSinks))
