@@ -1259,7 +1259,6 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
                 return;
             }
 
-            UltraDataRow row = e.Cell.Row.ListObject as UltraDataRow;
             object value = e.Cell.Value;
             // value is type of DBNull: convert to null reference
             if (value is System.DBNull)

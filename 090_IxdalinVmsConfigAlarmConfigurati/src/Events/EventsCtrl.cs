@@ -1335,7 +1335,7 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration.Events
         /// </summary>
         internal AdditionalDataModel GetAdditionalDataModel(EventGridData data)
         {
-            AdditionalDataModel additionalDataModel = null;
+            AdditionalDataModel additionalDataModel;
             if (!this.dataModel.IsAdditionalDataModelAvailable(data.DeviceId, data.StateConditionId))
             {
                 additionalDataModel = this.dataAccessor.GetAdditionalDataModel(data.DeviceId, data.StateConditionId, true);
