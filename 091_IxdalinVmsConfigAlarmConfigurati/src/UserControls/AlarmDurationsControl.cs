@@ -120,11 +120,10 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration.UserControls
                 alarmSettings.OverrideDurationSettings = rbOverrideSettings.Checked;
             }
 
-            bool limitExceeded;
             // Durations are written even when profile settings are selected. The flag is ignored
             // because Duration already clamped the value.
-            alarmSettings.PrealarmDuration = Duration(dtpPrealarmDuration.Value, out limitExceeded);
-            alarmSettings.PostalarmDuration = Duration(dtpPostalarmDuration.Value, out limitExceeded);
+            alarmSettings.PrealarmDuration = Duration(dtpPrealarmDuration.Value, out _);
+            alarmSettings.PostalarmDuration = Duration(dtpPostalarmDuration.Value, out _);
         }
 
         private static int Duration(DateTime value, out bool limitExceeded)
