@@ -69,18 +69,18 @@ namespace Ixdalin.Vms.Client.OpClient.RefImage.View.Presenter {
     /// video arrives.
     /// </summary>
     private static void AssignCameoData(AxCameo cameo) {
-      Image image = new Bitmap(16, 16);
-      using (Graphics g = Graphics.FromImage(image)) {
+      Image backgroundImage = new Bitmap(16, 16);
+      using (Graphics g = Graphics.FromImage(backgroundImage)) {
         g.FillRectangle(Brushes.Black, 0, 0, 16, 16);
       }
 
-      Image image2 = new Bitmap(100, 100);
-      using (Graphics g = Graphics.FromImage(image2)) {
+      Image connectionLossImage = new Bitmap(100, 100);
+      using (Graphics g = Graphics.FromImage(connectionLossImage)) {
         g.FillRectangle(Brushes.Black, 0, 0, 100, 100);
       }
 
-      cameo.ConnectionLossPicture = image2;
-      cameo.BackgroundPicture = image;
+      cameo.ConnectionLossPicture = connectionLossImage;
+      cameo.BackgroundPicture = backgroundImage;
       cameo.ClearDisplay();
       cameo.PreferredRenderer = (RendererEnum)1;
       cameo.BorderWidth = 0;
