@@ -37,9 +37,9 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
             // Logged only; a non-null displayable must also be an IVisualDisplayable, or this cast
             // throws.
             this.displayableId = displayable != null ? ((IVisualDisplayable)displayable).InstanceId.ToString() : "<null>";
-            int num = System.Threading.Interlocked.Increment(ref SubProgramCameoContent.instanceCounter);
+            int instanceNumber = System.Threading.Interlocked.Increment(ref SubProgramCameoContent.instanceCounter);
             // Eight hex digits with a 0x prefix, e.g. the third instance gets "0x00000003".
-            this.instanceId = $"0x{num:X8}";
+            this.instanceId = $"0x{instanceNumber:X8}";
             SubProgramCameoContent.Logger.DebugFormat("InstanceId={0}, title=\"{1}\", message=\"{2}\", displayable.ID={3}", this.instanceId, title, message, this.displayableId);
         }
 

@@ -115,8 +115,8 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
         /// </summary>
         public void ReleaseSubProgramMainWindow(bool triggerRepaint)
         {
-            int num = this.subProgramProcessProxy != null ? this.subProgramProcessProxy.ProcessId : 0;
-            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowIsEmbedded={2}", this.instanceId, num, this.subProgramMainWindowIsEmbedded);
+            int processId = this.subProgramProcessProxy != null ? this.subProgramProcessProxy.ProcessId : 0;
+            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowIsEmbedded={2}", this.instanceId, processId, this.subProgramMainWindowIsEmbedded);
             if (this.subProgramMainWindowIsEmbedded && this.subProgramMainWindowHandle != IntPtr.Zero)
             {
                 // Needs the proxy still set, because DoReleaseProgramWindow notifies it; the proxy
@@ -164,8 +164,8 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
 
         public void StopTryingToEmbedSubProgramMainWindow()
         {
-            int num = this.subProgramProcessProxy != null ? this.subProgramProcessProxy.ProcessId : 0;
-            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowIsEmbedded={2}", this.instanceId, num, this.subProgramMainWindowIsEmbedded);
+            int processId = this.subProgramProcessProxy != null ? this.subProgramProcessProxy.ProcessId : 0;
+            SubProgramContainerControl.Logger.DebugFormat("InstanceId={0}; ProcessId={1}; MainWindowIsEmbedded={2}", this.instanceId, processId, this.subProgramMainWindowIsEmbedded);
             if (this.subProgramProcessProxy == null)
             {
                 return;
@@ -359,14 +359,14 @@ namespace Ixdalin.Vms.Client.OpClient.SubPrograms.Imp.CameoContent
 
         public void DrawMessageContent(Graphics g, string text, Font font, RectangleF rect)
         {
-            using (SolidBrush solidBrush1 = new SolidBrush(this.appearance.Background))
+            using (SolidBrush backgroundBrush = new SolidBrush(this.appearance.Background))
             {
-                using (SolidBrush solidBrush2 = new SolidBrush(this.appearance.Foreground))
+                using (SolidBrush foregroundBrush = new SolidBrush(this.appearance.Foreground))
                 {
-                    g.FillRectangle(solidBrush1, rect);
+                    g.FillRectangle(backgroundBrush, rect);
                     if (!string.IsNullOrEmpty(text))
                     {
-                        g.DrawString(text, font, solidBrush2, rect, this.appearance.Format);
+                        g.DrawString(text, font, foregroundBrush, rect, this.appearance.Format);
                     }
                 }
             }
