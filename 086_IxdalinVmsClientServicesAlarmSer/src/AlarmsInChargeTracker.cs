@@ -41,8 +41,8 @@ namespace Ixdalin.Vms.Client.Services.AlarmServiceImp
                 .Where(x => x.ServerId.Equals(e.ServerId))
                 .ToList().ForEach(x =>  
             {
-                var val = 0;
-                if (!alarmsInChargeOf.TryRemove(x, out val))
+                var nrOfAlarmSinks = 0;
+                if (!alarmsInChargeOf.TryRemove(x, out nrOfAlarmSinks))
                     Logger.Error($"The alarm with id {x} was not removed.");
             });
         }
