@@ -107,10 +107,10 @@ namespace Ixdalin.Vms.Client.Shared.ClientFoundation
             CmdLineArguments cmdLineArguments = new CmdLineArguments(((Ixdalin.HostApplication.ApiHost.Application)(object)HostApplication.GuiHost.GuiHost.Application).CommandlineWithCredentials.ToArray());
             // Silent when Windows session credentials are requested with the exact text "True"
             // (case-sensitive), or when any "user" argument is present.
-            bool flag = cmdLineArguments.Contains("useWindowsSessionCredentials") && cmdLineArguments["useWindowsSessionCredentials"] == "True" || cmdLineArguments.Contains("user");
-            if (flag)
+            bool isSilent = cmdLineArguments.Contains("useWindowsSessionCredentials") && cmdLineArguments["useWindowsSessionCredentials"] == "True" || cmdLineArguments.Contains("user");
+            if (isSilent)
                 Log.Info("Silent authentication mode detected.");
-            return flag;
+            return isSilent;
         }
 
         /// <summary>
