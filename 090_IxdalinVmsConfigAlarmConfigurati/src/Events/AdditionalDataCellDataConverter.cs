@@ -33,37 +33,37 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration.Events
 			{
 				return;
 			}
-			EventGridData eventGridData = ultraDataRow.Tag as EventGridData;
-			EventGridData eventGridData2 = data as EventGridData;
-			if (eventGridData2 == null || eventGridData == null)
+			EventGridData targetEventGridData = ultraDataRow.Tag as EventGridData;
+			EventGridData sourceEventGridData = data as EventGridData;
+			if (sourceEventGridData == null || targetEventGridData == null)
 			{
 				return;
 			}
-			AdditionalDataModel additionalDataModel = eventsCtrl.GetAdditionalDataModel(eventGridData2);
-			AdditionalDataModel additionalDataModel2 = eventsCtrl.GetAdditionalDataModel(eventGridData);
+			AdditionalDataModel sourceAdditionalDataModel = eventsCtrl.GetAdditionalDataModel(sourceEventGridData);
+			AdditionalDataModel targetAdditionalDataModel = eventsCtrl.GetAdditionalDataModel(targetEventGridData);
 			// Pasting onto a row of the same device is ignored entirely.
-			if (!additionalDataModel.DeviceId.Equals(additionalDataModel2.DeviceId))
+			if (!sourceAdditionalDataModel.DeviceId.Equals(targetAdditionalDataModel.DeviceId))
 			{
-				bool flag = false;
-				foreach (AdditionalDataItem copyFromAdditionalDataItem in additionalDataModel.GetDataItems())
+				bool settingChanged = false;
+				foreach (AdditionalDataItem copyFromAdditionalDataItem in sourceAdditionalDataModel.GetDataItems())
 				{
 					// Cameras are matched by number; a source camera the target device lacks is
 					// skipped, and SingleOrDefault throws if the target lists the same number
 					// twice.
-					AdditionalDataItem singleOrDefault = additionalDataModel2.GetDataItems().SingleOrDefault(x => x.CameraNumber == copyFromAdditionalDataItem.CameraNumber);
-					if (singleOrDefault != null && singleOrDefault.AdditionalDataRecording != copyFromAdditionalDataItem.AdditionalDataRecording)
+					AdditionalDataItem targetAdditionalDataItem = targetAdditionalDataModel.GetDataItems().SingleOrDefault(x => x.CameraNumber == copyFromAdditionalDataItem.CameraNumber);
+					if (targetAdditionalDataItem != null && targetAdditionalDataItem.AdditionalDataRecording != copyFromAdditionalDataItem.AdditionalDataRecording)
 					{
-						flag = true;
+						settingChanged = true;
 						// Marked dirty before the value changes.
-						singleOrDefault.MarkDirty();
-						singleOrDefault.AdditionalDataRecording = copyFromAdditionalDataItem.AdditionalDataRecording;
+						targetAdditionalDataItem.MarkDirty();
+						targetAdditionalDataItem.AdditionalDataRecording = copyFromAdditionalDataItem.AdditionalDataRecording;
 					}
 				}
 				// Rows are refreshed and the screen notified only when at least one setting
 				// actually differed.
-				if (flag)
+				if (settingChanged)
 				{
-					eventsCtrl.MarkAllRows(eventGridData.DeviceId, eventGridData.StateConditionId, additionalDataModel2.HasCamerasSelected());
+					eventsCtrl.MarkAllRows(targetEventGridData.DeviceId, targetEventGridData.StateConditionId, targetAdditionalDataModel.HasCamerasSelected());
 					eventsCtrl.RaiseDataChangedEvent(new EventArgs());
 				}
 			}
