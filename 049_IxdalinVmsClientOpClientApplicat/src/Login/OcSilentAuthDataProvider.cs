@@ -64,9 +64,9 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
             // Records the main server as the current connection and appends it to the recent list,
             // capped at five entries.
             ConnectionLoginData.OnsiteConnectionLoginData.SetConnection(item);
-            var list = System.Linq.Enumerable.ToList(ConnectionLoginData.OnsiteConnectionLoginData.GetConnectionList());
-            list.Add(item);
-            ConnectionLoginData.OnsiteConnectionLoginData.SetConnectionList(list, 5);
+            var connectionList = System.Linq.Enumerable.ToList(ConnectionLoginData.OnsiteConnectionLoginData.GetConnectionList());
+            connectionList.Add(item);
+            ConnectionLoginData.OnsiteConnectionLoginData.SetConnectionList(connectionList, 5);
 
             //Remember the login user
             UserLoginData.SetUseWindowsSession(AuthenticationData.UseWindowsSessionCredentials);
