@@ -45,8 +45,7 @@ namespace Ixdalin.Vms.Client.OpClient.RecordCameraController
         {
             get
             {
-                var enabled = recordCameraControler.DoesSelectedCameoSupportsRecording();
-                return enabled;
+                return recordCameraControler.DoesSelectedCameoSupportsRecording();
             }
         }
         internal void HasChanged()
