@@ -204,12 +204,12 @@ namespace Ixdalin.Vms.Client.Services.AlarmServiceImp
         {
             if (Logger.IsDebugEnabled)
             {
-                string tmp = "";
+                string selectedAlarmIds = "";
                 foreach (var alarm in selectedAlarms)
                 {
-                    tmp += alarm.Id + ", ";
+                    selectedAlarmIds += alarm.Id + ", ";
                 }
-                Logger.DebugFormat("New selection: {0}focused: {1}", tmp, (focusedAlarm == null ? "empty" : focusedAlarm.Id.ToString()));
+                Logger.DebugFormat("New selection: {0}focused: {1}", selectedAlarmIds, (focusedAlarm == null ? "empty" : focusedAlarm.Id.ToString()));
             }
         }
     }
