@@ -91,10 +91,10 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport
         /// </summary>
         private void LoadCustomLogo()
         {
-            var res = centralServerManager.MainServer.GetClient<IObjectBroker>()[typeof(ResourceDataObject)].Filter("DisplayName=$", "CustomIxdalinLogo.png").GetFirst<ResourceDataObject>();
-            if (res != null)
+            var logoResource = centralServerManager.MainServer.GetClient<IObjectBroker>()[typeof(ResourceDataObject)].Filter("DisplayName=$", "CustomIxdalinLogo.png").GetFirst<ResourceDataObject>();
+            if (logoResource != null)
             {
-                IxdalinLogo.CustomLogo = new Bitmap(ServiceProvider.GetObject<IFileResourceMgr>().GetLocalFilePath(res.Id, res.ServerId));
+                IxdalinLogo.CustomLogo = new Bitmap(ServiceProvider.GetObject<IFileResourceMgr>().GetLocalFilePath(logoResource.Id, logoResource.ServerId));
             }
         }
 

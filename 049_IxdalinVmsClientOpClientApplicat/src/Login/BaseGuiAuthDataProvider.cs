@@ -91,7 +91,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
 
         private void OnOkButtonClick(object sender, EventArgs e)
         {
-            var c = Cursor;
+            var previousCursor = Cursor;
             // Disabled while HandleOkPressed runs so a second click cannot start it again. The
             // finally block restores the button and cursor even when it throws.
             btnOK.Enabled = false;
@@ -103,7 +103,7 @@ namespace Ixdalin.Vms.Client.OpClient.Application.ClientSupport.Login
             finally
             {
                 btnOK.Enabled = true;
-                Cursor = c;
+                Cursor = previousCursor;
             }
         }
 
