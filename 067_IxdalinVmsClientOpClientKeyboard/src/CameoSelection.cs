@@ -143,7 +143,7 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
 
             cameo = selected;
             camera = cameo.Displayable.Extract<ICamera>();
-            ICameoSpace c = CameoService.CameoService.GetCameoSpace(selected);
+            ICameoSpace cameoSpace = CameoService.CameoService.GetCameoSpace(selected);
 
             // Only one cameo space is observed at a time. The old one is unhooked before the new
             // one is hooked.
@@ -154,17 +154,17 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
 
             observedCameoIndex = null;
 
-            if (c != null)
+            if (cameoSpace != null)
             {
-                observedCameoIndex = c;
+                observedCameoIndex = cameoSpace;
                 observedCameoIndex.IndexChanged += OnCameoIndexChanged;
-                keyboard.MonitorGroupNr = CameoService.CameoService.GetMonitorNr(c);
+                keyboard.MonitorGroupNr = CameoService.CameoService.GetMonitorNr(cameoSpace);
 
                 // Only flexible spaces have keyboard-addressable monitor numbers. For other spaces
                 // the monitor and camera numbers read 0.
-                if (c is IFlexibleCameoSpace)
+                if (cameoSpace is IFlexibleCameoSpace)
                 {
-                    keyboard.MonitorNr = c.GetIndex(selected) + 1;
+                    keyboard.MonitorNr = cameoSpace.GetIndex(selected) + 1;
                     int cameraNumber = (isMultisite)
                         ? cameraFinder.GetMultisiteLogicalNumber(camera)
                         : cameraFinder.GetLogicalNumber(camera);

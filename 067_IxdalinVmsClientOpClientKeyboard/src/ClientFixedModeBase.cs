@@ -163,11 +163,11 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
 
         protected static void CloseCameo()
         {
-            ICameo c = CameoService.CameoService.SelectedCameo;
+            ICameo selectedCameo = CameoService.CameoService.SelectedCameo;
             // Alarm cameos are never closed from the keyboard.
-            if (c != null && !CameoService.CameoService.IsAlarmCameo(c))
+            if (selectedCameo != null && !CameoService.CameoService.IsAlarmCameo(selectedCameo))
             {
-                c.Close();
+                selectedCameo.Close();
             }
         }
 
@@ -193,25 +193,25 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
 
         protected static void ToggleCameoMaximization()
         {
-            ICameo c = CameoService.CameoService.SelectedCameo;
-            if (c != null)
+            ICameo selectedCameo = CameoService.CameoService.SelectedCameo;
+            if (selectedCameo != null)
             {
-                c.MaximizeTool.OnClick();
+                selectedCameo.MaximizeTool.OnClick();
             }
         }
 
         protected void ToggleInstantPlayback()
         {
-            ICameo c = CameoService.CameoService.SelectedCameo;
-            if (c == null)
+            ICameo selectedCameo = CameoService.CameoService.SelectedCameo;
+            if (selectedCameo == null)
             {
                 return;
             }
 
             // The tool's state after the click decides the joystick mode: latched means playback,
             // so jog/shuttle is used.
-            c.PlaybackTool.OnClick();
-            if (c.PlaybackTool.State == CameoToolState.Latched)
+            selectedCameo.PlaybackTool.OnClick();
+            if (selectedCameo.PlaybackTool.State == CameoToolState.Latched)
             {
                 JoystickModeSwitcher.EnterJogshuttleMode();
             }
@@ -223,19 +223,19 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
 
         protected static void ToggleAudio()
         {
-            ICameo c = CameoService.CameoService.SelectedCameo;
-            if (c != null)
+            ICameo selectedCameo = CameoService.CameoService.SelectedCameo;
+            if (selectedCameo != null)
             {
-                c.AudioTool.OnClick();
+                selectedCameo.AudioTool.OnClick();
             }
         }
 
         protected static void ToggleRecording()
         {
-            ICameo c = CameoService.CameoService.SelectedCameo;
-            if (c != null)
+            ICameo selectedCameo = CameoService.CameoService.SelectedCameo;
+            if (selectedCameo != null)
             {
-                c.RecordingTool.OnClick();
+                selectedCameo.RecordingTool.OnClick();
             }
         }
 

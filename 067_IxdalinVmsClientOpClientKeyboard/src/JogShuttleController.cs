@@ -122,11 +122,11 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
             // A positive speed doubles. A negative speed halves toward pause, so -0.125 becomes
             // -0.0625, which clamps to 0. Starting from pause it uses 0.125, because 0.0625 would
             // clamp to pause again.
-            double d = _speed;
-            if (d > 0.0)
-                Speed = d * 2.0;
-            else if (d < 0.0)
-                Speed = d / 2.0;
+            double currentSpeed = _speed;
+            if (currentSpeed > 0.0)
+                Speed = currentSpeed * 2.0;
+            else if (currentSpeed < 0.0)
+                Speed = currentSpeed / 2.0;
             else
                 Speed = 0.125;
         }
@@ -137,11 +137,11 @@ namespace Ixdalin.Vms.Client.OpClient.Keyboard
         public void DecSpeed()
         {
             // The mirror of IncSpeed: from pause it starts at -0.125.
-            double d = _speed;
-            if (d > 0.0)
-                Speed = d / 2.0;
-            else if (d < 0.0)
-                Speed = d * 2.0;
+            double currentSpeed = _speed;
+            if (currentSpeed > 0.0)
+                Speed = currentSpeed / 2.0;
+            else if (currentSpeed < 0.0)
+                Speed = currentSpeed * 2.0;
             else
                 Speed = -0.125;
         }
