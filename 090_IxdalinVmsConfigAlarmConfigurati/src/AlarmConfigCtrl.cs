@@ -1438,8 +1438,8 @@ namespace Ixdalin.Vms.Config.AlarmConfiguration
             }
             // This assumes every grid row is bound to an UltraDataRow, which holds while
             // alarmSource is the grid's data source.
-            UltraDataRow r = row.ListObject as UltraDataRow;
-            return r.Tag as AlarmGridItem;
+            UltraDataRow dataRow = row.ListObject as UltraDataRow;
+            return dataRow.Tag as AlarmGridItem;
         }
 
         /// <summary>
