@@ -195,7 +195,7 @@ namespace Ixdalin.Vms.Client.OpClient.Dibos.CameoContent
         {
             get
             {
-                return null != archiveItem ? new DibosArchiveContainerAdaptor(camera, archiveItem.IArchive, archiveItem.IArchiveInfo as IArchiveInfo) : null;
+                return null != archiveItem ? new DibosArchiveContainerAdaptor(camera, archiveItem.IArchive, archiveItem.IArchiveInfo) : null;
             }
         }
 
