@@ -684,7 +684,7 @@ namespace Ixdalin.Vms.Config.CompoundEvents
             // current event item this handler throws rather than guessing.
             EventKey key = model.GetCurrentEventItem();
 
-            if (key == (EventKey)null)
+            if (key == null)
             {
                 throw new InvalidOperationException("currentEventItem is not available");
             }
@@ -1516,7 +1516,7 @@ namespace Ixdalin.Vms.Config.CompoundEvents
 
             // A null key means no state has been chosen yet, so there is no object list to
             // refilter.
-            if (key != (ObjectItemKey)null)
+            if (key != null)
                 UpdateObjectTree(key);
         }
         #endregion
