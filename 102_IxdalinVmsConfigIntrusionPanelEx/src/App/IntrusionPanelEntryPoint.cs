@@ -72,7 +72,7 @@ namespace Ixdalin.Vms.Config.IntrusionPanelExtensions.App
             // the device editor and both menus.
             var intrusionPanelScanServiceFactory =
                 new IntrusionPanelScanServiceFactory(
-                    ((IApplication)GuiHost.Application).AuthenticationData);
+                    GuiHost.Application.AuthenticationData);
             // Editors and menus are registered only here, so nothing of this plug-in appears in
             // the tree before OnLoad runs.
             RegisterEditors(networkAddressValidator, dataChangedNotifier, intrusionPanelScanServiceFactory, broker);
