@@ -66,10 +66,10 @@ namespace Ixdalin.Vms.Config
                 typeof(LiveOnlyAdapterEditor).AssemblyQualifiedName);
             EditorProviderFactory.Instance.RegisterProvider(
                 typeof(AnyEncoderDataObject).FullName,
-                (IDeviceEditor)new AnyEncoderDeviceEditor(objectBroker, networkAddressValidator, dataChangedNotifier));
+                new AnyEncoderDeviceEditor(objectBroker, networkAddressValidator, dataChangedNotifier));
             EditorProviderFactory.Instance.RegisterProvider(
                 typeof(AnyCameraDataObject).FullName,
-                (IDeviceEditor)new AnyCameraDeviceEditor());
+                new AnyCameraDeviceEditor());
 
             // Menus are keyed by type, so every LiveOnlyStructureNode and every
             // AnyEncoderDataObject in the tree gets these menus.
