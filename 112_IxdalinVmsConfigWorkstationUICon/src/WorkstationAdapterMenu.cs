@@ -42,7 +42,7 @@ namespace Ixdalin.Vms.Config.WorkstationUIControls
             // PowerViewer configurations get the add items only while no workstation exists yet,
             // which limits them to one workstation. Other configurations always get the add items.
             if (!PowerViewerInformationProvider.IsPowerViewerConfiguration(objectBroker) ||
-                (((ICollection)objectBroker[typeof(WorkstationDataObject)]).Count < 1))
+                (objectBroker[typeof(WorkstationDataObject)].Count < 1))
             {
                 ctxMenu.MenuItems.Add(Resources.IDS_MENU_ADDWORKSTATION, OnAddWorkstation).MergeOrder = -5;
                 MenuItem defaultMenuItem = ctxMenu.MenuItems.Add(Resources.IDS_MENU_ADD_DEFAULT_WORKSTATION, OnAddDefaultWorkstation);
