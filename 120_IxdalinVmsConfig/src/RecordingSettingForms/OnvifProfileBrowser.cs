@@ -56,13 +56,13 @@ namespace Ixdalin.Vms.Config
                 return;
             }
 
-            BeginInvoke((Action)(() =>
+            BeginInvoke(() =>
             {
                 status.Text = e.Error;
                 ProfileDataList = e.Profiles ?? new List<OnvifProfileData>();
                 profiles.Items.Clear();
                 profiles.Items.AddRange(ProfileDataList.ToArray());
-            }));
+            });
         }
     }
 }

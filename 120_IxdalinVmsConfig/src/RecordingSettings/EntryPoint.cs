@@ -38,7 +38,7 @@ namespace Ixdalin.Vms.Config.RecordingSettings
         [RxEntryPoint]
         public static bool Entry(Message msg, object data)
         {
-            return ((Ixdalin.RuntimeExtension.EntryPoint)Instance).ProcessEntryPoint(msg, data);
+            return Instance.ProcessEntryPoint(msg, data);
         }
 
         internal static EntryPoint Instance
