@@ -48,8 +48,8 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration
                 // example, pairs (A,B) and (B,C) give A, B, C.
                 foreach (FourEyesPair pair in fourEyeGroup.Pairs)
                 {
-                    string groupName01 = ((CoreDataObject)pair.UserGroup1).DisplayName;
-                    string groupName02 = ((CoreDataObject)pair.UserGroup2).DisplayName;
+                    string groupName01 = pair.UserGroup1.DisplayName;
+                    string groupName02 = pair.UserGroup2.DisplayName;
                     if (!availableGroupPairs.Contains(groupName01))
                     {
                         availableGroupPairs.Add(groupName01);
