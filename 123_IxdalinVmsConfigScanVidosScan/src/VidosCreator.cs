@@ -295,7 +295,7 @@ namespace Ixdalin.Vms.Config.Scan.VidosScan {
                                         IDeviceInvestigatorFactory investigatorFactory,
                                         IDeviceFactory deviceFactory,
                                         INetworkAddressValidatorFactory networkAddressValidatorFactory)
-            : base(broker, investigatorFactory, deviceData => (EncoderDeviceDataObject) deviceFactory.CreateEncoder(deviceData, 0, (GenericCapabilities) null),
+            : base(broker, investigatorFactory, deviceData => (EncoderDeviceDataObject) deviceFactory.CreateEncoder(deviceData, 0, null),
                                            networkAddressValidatorFactory.Create(broker)) {}
     }
 }
