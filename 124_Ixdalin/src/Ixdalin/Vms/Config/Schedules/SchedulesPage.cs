@@ -149,7 +149,7 @@ namespace Ixdalin.Vms.Config.Schedules
         {
             get
             {
-                return ((ICollection)ObjectRepositoryAccess.Latest[typeof(TaskScheduleDataObject)]).Count;
+                return ObjectRepositoryAccess.Latest[typeof(TaskScheduleDataObject)].Count;
             }
         }
 
@@ -161,7 +161,7 @@ namespace Ixdalin.Vms.Config.Schedules
         {
             get
             {
-                return ((ICollection)ObjectRepositoryAccess.Latest[typeof(RecordingScheduleDataObject)]).Count;
+                return ObjectRepositoryAccess.Latest[typeof(RecordingScheduleDataObject)].Count;
             }
         }
 
