@@ -46,7 +46,7 @@ namespace Ixdalin.Vms.Config.VcsConfigurator.DeviceCommands
         /// Level keeps its default enum value.
         /// </summary>
         public CommandFeedbackEventArgs(IDevice device)
-            : this(device, true, (string) null, default(VcsUserEnum))
+            : this(device, true, null, default(VcsUserEnum))
         {
         }
 
