@@ -86,7 +86,7 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
                 //Hard code the server name, as only can config the local server
                 var targetServer = ConfigurationMode.RemoteIp;
 
-                ((WcfServiceClient)ObjectRepositoryAccess.RepositoryService).SetCredentials(loginName, password, targetServer, Vms.Core.AuthApplicationType.ConfigWizard);
+                ObjectRepositoryAccess.RepositoryService.SetCredentials(loginName, password, targetServer, Vms.Core.AuthApplicationType.ConfigWizard);
             }
         }
 

@@ -113,7 +113,7 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
         /// </summary>
         private static void SetRepositoryPassword(IUser user)
         {
-            WcfServiceClient repositoryService = (WcfServiceClient)ObjectRepositoryAccess.RepositoryService;
+            WcfServiceClient repositoryService = ObjectRepositoryAccess.RepositoryService;
 
             if (!repositoryService.FourEyesLogin)
             {
