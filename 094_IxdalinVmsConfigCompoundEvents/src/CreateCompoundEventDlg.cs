@@ -1020,9 +1020,7 @@ namespace Ixdalin.Vms.Config.CompoundEvents
             }
 
             removeConditions.Clear();
-            removeConditions = null;
             removeObjects.Clear();
-            removeObjects = null;
         }
 
         private void OnConditionTreeAfterActivate(object sender, NodeEventArgs e)
