@@ -135,8 +135,7 @@ namespace Ixdalin.Vms.Config.MultisiteExtensions
             {
                 return true;
             }
-            Uri returnValue;
-            if (!Uri.TryCreate(string.Format("http://{0}:80/dummy", address), UriKind.RelativeOrAbsolute, out returnValue))            
+            if (!Uri.TryCreate(string.Format("http://{0}:80/dummy", address), UriKind.RelativeOrAbsolute, out _))            
             {
                 messageBox(String.Format(Resource.NetworkAddressInvalid, address));
                 return false;
