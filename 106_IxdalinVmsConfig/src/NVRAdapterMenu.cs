@@ -58,7 +58,7 @@ namespace Ixdalin.Vms.Config
                 GuiHost.MessageBox.ShowInformation(string.Format(Resources.Resources.NvrExists, form.NetworkAddress));
                 return null;
             }
-            NVRDataObject newNvr = null;
+            NVRDataObject newNvr;
             switch (nvrType)
             {
                 case NvrType.Failover:
