@@ -54,7 +54,7 @@ namespace Ixdalin.Vms.Config.RecordingSettings
                 return;
             }
 
-            byte[] payload = null;
+            byte[] payload;
             try
             {
                 // The protocol name picks the formatter; any protocol not matched here falls
