@@ -103,9 +103,8 @@ namespace Ixdalin.Vms.Config
                 return;
             }
 
-            int textLengthLimit;
             // An over-long name cancels without reverting, so the user can shorten it.
-            if (quality.ExceedsTextLengthLimit(resultName, out textLengthLimit))
+            if (quality.ExceedsTextLengthLimit(resultName, out _))
             {
                 e.Cancel = true;
                 return;

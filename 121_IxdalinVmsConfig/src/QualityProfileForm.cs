@@ -152,10 +152,9 @@ namespace Ixdalin.Vms.Config
         {
             IRecordingQualityData newProfile = sourceProfile.CreateFrom(preservePlatform);
             string newName = this.GenerateUniqueName(oldName);
-            IInt textLengthLimit;
             // A null name means all 998 candidates were taken. A name over the length limit is
             // refused as well.
-            if ((newName == null) || newProfile.ExceedsTextLengthLimit(newName, out textLengthLimit))
+            if ((newName == null) || newProfile.ExceedsTextLengthLimit(newName, out _))
             {
                 GuiHost.MessageBox.ShowInformation(Resource.CannotGenerateUniqueName);
                 return null;
@@ -205,7 +204,7 @@ namespace Ixdalin.Vms.Config
                 ++count;
             }
 
-            string resultName = string.Empty;
+            string resultName;
             for (IInt i = 1; i < 999; ++i)
             {
                 resultName = newName + i.ToString();
