@@ -475,7 +475,7 @@ namespace Ixdalin.Vms.Config.Schedules
             {
                 return;
             }
-            TreeNodesCollection col = null;
+            TreeNodesCollection col;
             if (lastNode.Tag is RecordingScheduleDataObject)
             {
                 col = recordingScheduleTree.Nodes;
@@ -526,7 +526,7 @@ namespace Ixdalin.Vms.Config.Schedules
                 return null;
             }
 
-            ScheduleDataObject obj = null;
+            ScheduleDataObject obj;
             foreach (UltraTreeNode node in tree.Nodes)
             {
                 obj = node.Tag as ScheduleDataObject;
@@ -547,8 +547,7 @@ namespace Ixdalin.Vms.Config.Schedules
             {
                 return null;
             }
-            UltraTreeNode result = null;
-            result = FindTreeNode(recordingScheduleTree, tag);
+            UltraTreeNode result = FindTreeNode(recordingScheduleTree, tag);
             if (result != null)
             {
                 return result;
@@ -648,7 +647,7 @@ namespace Ixdalin.Vms.Config.Schedules
         /// </summary>
         private string CreateUniqueName()
         {
-            string baseName = string.Empty;
+            string baseName;
             int nameNumber = 1;
 
             do
