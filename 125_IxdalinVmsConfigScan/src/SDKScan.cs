@@ -169,7 +169,7 @@ namespace Ixdalin.Vms.Config.Scan
                 var stopwatch = new Stopwatch();
                 stopwatch.Start();
 
-                bool isClassicDevice = false;
+                bool isClassicDevice;
                 // Non-classic devices need capabilities read over HTTPS before the entry is
                 // stored; this read is synchronous and its duration is logged.
                 VcsDeviceFactory.Instance.GetDeviceType((int)deviceInfo.Type, deviceInfo.Audio, 0, out isClassicDevice);
