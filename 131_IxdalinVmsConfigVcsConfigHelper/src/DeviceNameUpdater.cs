@@ -84,7 +84,7 @@ namespace Ixdalin.Vms.Config.VcsConfigHelper
         /// </summary>
         private static DeviceProxy GetProxy(IVcsDevice device)
         {
-            DeviceProxy proxy = null;
+            DeviceProxy proxy;
             if (device != null && device.NetworkAddress != null && proxyMap.Contains(device.NetworkAddress))
             {
                 proxy = proxyMap[device.NetworkAddress] as DeviceProxy;
@@ -104,7 +104,7 @@ namespace Ixdalin.Vms.Config.VcsConfigHelper
         /// </summary>
         private static DeviceProxy GetProxy(string networkAddress, string connectionString, string progId)
         {
-            DeviceProxy proxy = null;
+            DeviceProxy proxy;
             if (networkAddress != null && proxyMap.Contains(networkAddress))
             {
                 proxy = proxyMap[networkAddress] as DeviceProxy;

@@ -67,7 +67,7 @@ namespace Ixdalin.Vms.Config.VcsConfigHelper
             VcsConfigManager.Enable = true;
             // Reading the property after setting Enable is kept for its side effect of touching
             // the control; the value itself is not used.
-            object configManagerControl = VcsConfigManager.ConfigManagerControl;
+            _ = VcsConfigManager.ConfigManagerControl;
 
             // Validation results are only logged as warnings; startup continues whatever they
             // report.

@@ -11,14 +11,12 @@ namespace Ixdalin.Vms.Config.VcsConfigHelper.Adapter
         /// </summary>
         public static string ConvertDeviceToString(object dataObject)
         {
-            string device = string.Empty;
             var cmlibDevice = dataObject as ICmlibDevice;
             if (cmlibDevice == null)
             {
                 throw new InvalidOperationException("The dataObject does not implement ICmlibDevice.");
             }
-            device = cmlibDevice.CmlibConnection;
-            return device;
+            return cmlibDevice.CmlibConnection;
         }
     }
 
