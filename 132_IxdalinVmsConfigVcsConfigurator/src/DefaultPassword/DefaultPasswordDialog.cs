@@ -687,9 +687,8 @@ namespace Ixdalin.Vms.Config.VcsConfigurator.DefaultPassword
         private void OnButtonCloseClick(object sender, EventArgs e)
         {
             List<DefaultPasswordDevice> devices = new List<DefaultPasswordDevice>();
-            int unreachableDevices;
 
-            FindAllDevices(devices, out unreachableDevices);
+            FindAllDevices(devices, out _);
 
             // btnClose carries DialogResult.Cancel, which the button applies before raising Click,
             // so this OK overrides it. OK is returned only when the grid is empty or every row is
