@@ -3,8 +3,8 @@ using System.Drawing;
 namespace Ixdalin.Vms.Config.Core
 {
     /// <summary>
-    /// The part's texts and tab button images. The first commit holds no images for the tab
-    /// backgrounds: they are blank placeholders of the button's size.
+    /// The part's texts and tab button images. The tab background images are blank placeholders
+    /// of the button's size.
     /// </summary>
     internal static class Resources
     {
