@@ -27,8 +27,8 @@ namespace Ixdalin.Vms.Config.CompoundEvents.ConditionTree
 
             if (tag is ObjectOperationTreeNode)
             {
-                var o = (ObjectOperationTreeNode)tag;
-                return ObjectOperationText(o.Condition.ObjectOp);
+                var operationNode = (ObjectOperationTreeNode)tag;
+                return ObjectOperationText(operationNode.Condition.ObjectOp);
             }
 
             if (tag is CompoundEventObjectTag)

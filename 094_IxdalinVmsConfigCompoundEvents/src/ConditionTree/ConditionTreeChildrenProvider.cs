@@ -29,8 +29,8 @@ namespace Ixdalin.Vms.Config.CompoundEvents.ConditionTree
 
             if (parent is ObjectOperationTreeNode)
             {
-                var o = (ObjectOperationTreeNode) parent;
-                return ! o.Condition.IsEmpty();
+                var operationNode = (ObjectOperationTreeNode) parent;
+                return ! operationNode.Condition.IsEmpty();
             }
 
             // CompoundEventObjectTag
@@ -89,8 +89,8 @@ namespace Ixdalin.Vms.Config.CompoundEvents.ConditionTree
 
             if (parent is ObjectOperationTreeNode)
             {
-                var o = (ObjectOperationTreeNode) parent;
-                return o.Condition.Count;
+                var operationNode = (ObjectOperationTreeNode) parent;
+                return operationNode.Condition.Count;
             }
 
             // CompoundEventObjectTag
