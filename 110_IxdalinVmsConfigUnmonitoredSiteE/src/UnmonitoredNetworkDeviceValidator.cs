@@ -66,8 +66,8 @@ namespace Ixdalin.Vms.Config.UnmonitoredSiteExtensions
             }
             if (networkDeviceDataObject != null)
             {
-                var tmp = networkDevice as UnmonitoredNetworkDeviceDataObject;
-                if (tmp != null && tmp.Equals(networkDeviceDataObject))
+                var unmonitoredDevice = networkDevice as UnmonitoredNetworkDeviceDataObject;
+                if (unmonitoredDevice != null && unmonitoredDevice.Equals(networkDeviceDataObject))
                 {
                     // The device being edited has its own address, so that is not a conflict.
                     return true;
