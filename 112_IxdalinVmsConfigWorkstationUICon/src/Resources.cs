@@ -160,11 +160,11 @@ namespace Ixdalin.Vms.Config.WorkstationUIControls
                 // The search ignores case, but the prefix keeps the original casing. A name
                 // matches only when "resources.resources" is at its very end, and the last match
                 // wins.
-                int num = manifestResourceName.ToLower().LastIndexOf("resources.resources");
+                int suffixIndex = manifestResourceName.ToLower().LastIndexOf("resources.resources");
                 // If no name matches, LastIndexOf gives -1 and the prefix stays null. In that case
                 // the manager looks for a bare "Resources" base name.
-                if (num >= 0 && num == manifestResourceName.Length - "resources.resources".Length)
-                    Resources.prefix = manifestResourceName.Substring(0, num);
+                if (suffixIndex >= 0 && suffixIndex == manifestResourceName.Length - "resources.resources".Length)
+                    Resources.prefix = manifestResourceName.Substring(0, suffixIndex);
             }
             // The prefix ends with a dot, so adding "Resources" gives the base name without the
             // ".resources" extension.
