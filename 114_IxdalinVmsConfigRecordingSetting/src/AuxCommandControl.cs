@@ -91,10 +91,10 @@ namespace Ixdalin.Vms.Config.RecordingSettings
                 handler(this, EventArgs.Empty);
             }
             if(e != null && e.Cell != null) {
-                string text = e.Cell.Value as string;
+                string cellText = e.Cell.Value as string;
                 // A cleared cell restores both name and code from the defaults for that row's
                 // number. If there is no default, the cell stays blank.
-                if(string.IsNullOrWhiteSpace(text)) {
+                if(string.IsNullOrWhiteSpace(cellText)) {
                     var currentRow = e.Cell.Row;
                     int posnr = Convert.ToInt32(currentRow.Cells[ColNr].Value);
                     var ac = this.model.AllPossibleAuxCommands.SingleOrDefault(item => item.Number == posnr);
