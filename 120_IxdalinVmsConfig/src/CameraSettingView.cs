@@ -1368,21 +1368,21 @@ namespace Ixdalin.Vms.Config
 
         private T GetCellValue<T>(UltraGridCell cell)
         {
-            object o;
+            object cellValue;
             // While a cell is being edited, the editor value is read, so handlers see the
             // uncommitted choice. A value that cannot be cast gives default(T).
             if (cell.IsInEditMode && cell.EditorResolved.IsValid)
             {
-                o = cell.EditorResolved.Value;
+                cellValue = cell.EditorResolved.Value;
             }
             else
             {
-                o = cell.Value;
+                cellValue = cell.Value;
             }
 
             try
             {
-                return (T)o;
+                return (T)cellValue;
             }
             catch
             {
