@@ -526,13 +526,13 @@ namespace Ixdalin.Vms.Config.Schedules
                 return null;
             }
 
-            ScheduleDataObject obj;
+            ScheduleDataObject schedule;
             foreach (UltraTreeNode node in tree.Nodes)
             {
-                obj = node.Tag as ScheduleDataObject;
+                schedule = node.Tag as ScheduleDataObject;
                 // Compared by Id, not reference, so a schedule reloaded from the repository still
                 // matches its earlier node.
-                if (obj.Id == tag.Id)
+                if (schedule.Id == tag.Id)
                 {
                     return node;
                 }
