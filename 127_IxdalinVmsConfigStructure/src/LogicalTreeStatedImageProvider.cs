@@ -87,10 +87,10 @@ namespace Ixdalin.Vms.Config.Structure
 
         private Image GetOverlay(object tag)
         {
-            var changeBypassStateMenuProvider = ChangeBypassStateMenuProvider.GetDataObjectFromTag(tag);
+            var deviceDataObject = ChangeBypassStateMenuProvider.GetDataObjectFromTag(tag);
             // Only an explicit true gives the overlay; a missing data object counts as not
             // bypassed.
-            if (changeBypassStateMenuProvider?.IsBypassed == true)
+            if (deviceDataObject?.IsBypassed == true)
             {
                 return DeactivatedOverlay;
             }
