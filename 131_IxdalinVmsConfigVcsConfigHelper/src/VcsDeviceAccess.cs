@@ -42,8 +42,8 @@ namespace Ixdalin.Vms.Config.VcsConfigHelper
             }
             catch (Exception ex)
             {
-                string str = string.Format("SendRcpRequest({0},{1},{2},{3})", opCode.ToString(), ipAddress, name, number);
-                logger.Error(str, ex);
+                string message = string.Format("SendRcpRequest({0},{1},{2},{3})", opCode.ToString(), ipAddress, name, number);
+                logger.Error(message, ex);
             }
         }
 
