@@ -2537,7 +2537,7 @@ namespace Ixdalin.Vms.Config
                     if (row.Cells[ColPort].ValueList == null)
                     {
                         row.Cells[ColPort].ValueList = camera.PtzSettings.NumberOfPorts == 1 ? portList1 : portList2;
-                        row.Cells[ColPort].Value = (Port)0;
+                        row.Cells[ColPort].Value = Port.COM1;
                     }
 
                     row.Cells[ColPort].Activation = Activation.AllowEdit;
