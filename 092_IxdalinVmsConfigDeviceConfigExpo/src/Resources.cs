@@ -87,8 +87,8 @@ namespace Ixdalin.Vms.Config.DeviceConfigExporter
         }
 
         private static Object GetObject(String name, Type type) {
-            Stream s = assembly.GetManifestResourceStream(prefix + name);
-            return Activator.CreateInstance(type, new Object[] { s });
+            Stream stream = assembly.GetManifestResourceStream(prefix + name);
+            return Activator.CreateInstance(type, new Object[] { stream });
         }
         private static ResourceManager rm;
         private static Assembly assembly;
