@@ -146,13 +146,13 @@ namespace Ixdalin.Vms.Config.CompoundEvents
         }
 
         /// <summary>
-        /// The type must have a constructor taking a Stream. If the resource is missing, s is null
+        /// The type must have a constructor taking a Stream. If the resource is missing, stream is null
         /// and construction fails inside that constructor.
         /// </summary>
         static object GetObject(string name, System.Type type)
         {
-            System.IO.Stream s = assembly.GetManifestResourceStream(prefix + name);
-            return System.Activator.CreateInstance(type, new object[] { s });
+            System.IO.Stream stream = assembly.GetManifestResourceStream(prefix + name);
+            return System.Activator.CreateInstance(type, new object[] { stream });
         }
         #endregion
 
