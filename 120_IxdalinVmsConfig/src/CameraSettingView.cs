@@ -1510,9 +1510,9 @@ namespace Ixdalin.Vms.Config
                     var list = cameraSettingGrid.DisplayLayout.ValueLists[e.Cell.Column.Key];
                     // The cell value is saved before the list is cleared and written back
                     // afterwards, so the cell keeps its value while its list is rebuilt.
-                    var value1 = e.Cell.Value;
+                    var savedValue = e.Cell.Value;
                     list.ValueListItems.Clear();
-                    e.Cell.Value = value1;
+                    e.Cell.Value = savedValue;
                     FillStorageTimeList(list, isMinColumn, showValue);
                 }
             }
