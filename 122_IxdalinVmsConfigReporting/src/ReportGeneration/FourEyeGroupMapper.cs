@@ -32,16 +32,16 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration
             foreach (FourEyesGroupDataObject fourEyeGroup in this.broker[typeof(FourEyesGroupDataObject)])
             {
                 string fourEyeGroupName = fourEyeGroup.DisplayName;
-                List<string> availableGroupPairs;
+                List<string> userGroupNames;
                 // Four-eyes groups with the same display name share one list.
                 if (this.fourEyesGroups.ContainsKey(fourEyeGroupName))
                 {
-                    availableGroupPairs = this.fourEyesGroups[fourEyeGroupName];
+                    userGroupNames = this.fourEyesGroups[fourEyeGroupName];
                 }
                 else
                 {
-                    availableGroupPairs = new List<string>();
-                    this.fourEyesGroups.Add(fourEyeGroupName, availableGroupPairs);
+                    userGroupNames = new List<string>();
+                    this.fourEyesGroups.Add(fourEyeGroupName, userGroupNames);
                 }
 
                 // The list keeps each user group name once, in order of first appearance. For
@@ -50,14 +50,14 @@ namespace Ixdalin.Vms.Config.Reporting.ReportGeneration
                 {
                     string groupName01 = pair.UserGroup1.DisplayName;
                     string groupName02 = pair.UserGroup2.DisplayName;
-                    if (!availableGroupPairs.Contains(groupName01))
+                    if (!userGroupNames.Contains(groupName01))
                     {
-                        availableGroupPairs.Add(groupName01);
+                        userGroupNames.Add(groupName01);
                     }
 
-                    if (!availableGroupPairs.Contains(groupName02))
+                    if (!userGroupNames.Contains(groupName02))
                     {
-                        availableGroupPairs.Add(groupName02);
+                        userGroupNames.Add(groupName02);
                     }
                 }
             }
