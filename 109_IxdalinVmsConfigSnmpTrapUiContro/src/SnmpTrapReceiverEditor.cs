@@ -192,8 +192,8 @@ namespace Ixdalin.Vms.Config.SnmpTrapUiControls
                 var newCellValue = (newValue == null) || (newValue == System.DBNull.Value) ? null : newValue.ToString();
                 Logger.DebugFormat("newValue = {0}", newCellValue);
 
-                var result = editor.ValidateNewValue(newCellValue, showValidationMessage);
-                if (!result)
+                var isValid = editor.ValidateNewValue(newCellValue, showValidationMessage);
+                if (!isValid)
                 {
                     eventArgs.Cancel = true;
                 }
