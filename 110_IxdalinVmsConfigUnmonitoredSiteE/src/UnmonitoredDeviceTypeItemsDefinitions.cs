@@ -120,8 +120,8 @@ namespace Ixdalin.Vms.Config.UnmonitoredSiteExtensions
             message = string.Empty;
             // The message is reset first so the out value holds empty text whenever the check
             // passes.
-            bool result = CanSiteContainNetworkDevices(devType, count + nbDevicesToAdd, out message);
-            if (!result)
+            bool canContain = CanSiteContainNetworkDevices(devType, count + nbDevicesToAdd, out message);
+            if (!canContain)
             {
                 return false;
             }
