@@ -459,8 +459,8 @@ namespace Ixdalin.Vms.Config.UserAccessManagement
                     return;
                 }
 
-                var ret = UserGroupValidator.ValidateUserGroupPasswords(userGroup, password, selectionAccessor.SelectedGroup.RemoteUserGroupPassword, false);
-                if (!ret)
+                var passwordsValid = UserGroupValidator.ValidateUserGroupPasswords(userGroup, password, selectionAccessor.SelectedGroup.RemoteUserGroupPassword, false);
+                if (!passwordsValid)
                 {
                     return;
                 }
