@@ -255,7 +255,7 @@ namespace Ixdalin.Vms.ConfigWizard.Pages.DevicePasswords
             if (this.MainModel.VrmDevice.Value == false)
             {
                 var device = this.MainModel.VrmDevice.Key;
-                var deviceModel = new DeviceModel((device as IDevice));
+                var deviceModel = new DeviceModel(device);
                 var viewModel = new AuthenticatedDeviceViewModel
                 {
                     Authenticated = deviceModel.Device.Authenticated,
