@@ -71,7 +71,7 @@ namespace Ixdalin.Vms.Core.DibosManager
                 {
                     // The LiveItem owns both COM objects; callers must Dispose it.
                     // GetPredefinedPositions and GetAuxCommands dispose it after use.
-                    LiveItem itemToReturn = new LiveItem((interop.commoninterfaceslib.IVideoInfo)ivInfo, videoCtrl, this);
+                    LiveItem itemToReturn = new LiveItem(ivInfo, videoCtrl, this);
                     return itemToReturn;
                 }
                 return null;
