@@ -655,12 +655,12 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
       switch (sval.type)
       {
         case SNMPAPI_SYNTAX.SNMP_SYNTAX_INT:
-          strVal = ((int)sval.val.sNumber).ToString();
+          strVal = sval.val.sNumber.ToString();
           break;
         case SNMPAPI_SYNTAX.SNMP_SYNTAX_CNTR32:
         case SNMPAPI_SYNTAX.SNMP_SYNTAX_GAUGE32:
         case SNMPAPI_SYNTAX.SNMP_SYNTAX_UINT32:
-          strVal = ((uint)sval.val.uNumber).ToString();
+          strVal = sval.val.uNumber.ToString();
           break;
         case SNMPAPI_SYNTAX.SNMP_SYNTAX_TIMETICKS:
           strVal = TimeSpan.FromMilliseconds(sval.val.uNumber * 10UL).ToString(); // TimeTicks are a measuring unit of 10 ms
@@ -743,7 +743,7 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
           }
         case SNMPAPI_SYNTAX.SNMP_SYNTAX_IPADDR:
         case SNMPAPI_SYNTAX.SNMP_SYNTAX_NSAPADDR:
-          ip = new IPAddress((long)(uint)(int)Marshal.ReadIntPtr(sval.val.str.octets));
+          ip = new IPAddress((uint)(int)Marshal.ReadIntPtr(sval.val.str.octets));
           strVal = ip.ToString();
           SnmpAPI.SnmpFreeDescriptor((int)sval.type, ref sval.val.str);
           break;
