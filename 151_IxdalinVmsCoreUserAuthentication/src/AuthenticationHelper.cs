@@ -61,7 +61,7 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
             }
             foreach (UserGroupDataObject item in list.OrderBy((UserGroupDataObject group) => group.LdapUserGroupIndex))
             {
-                Logger.DebugFormat("Trying to authenticate user {0}\\{1} on LDAP group {2}", text, credentials.UserName, ((CoreDataObject)item).DisplayName);
+                Logger.DebugFormat("Trying to authenticate user {0}\\{1} on LDAP group {2}", text, credentials.UserName, item.DisplayName);
                 if (ldap.CheckUserMembership(credentials.UserName, item.LdapUserGroup, text) == 0)
                 {
                     foundUserGroup = item;
@@ -116,7 +116,7 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
                 if (remouteUserGroupBaseDataObject != null)
                 {
                     foundUserGroup = remouteUserGroupBaseDataObject;
-                    if (!CheckUserGroupType(AuthenticationMode.OnlyForRemote, ((CoreDataUserGroup)remouteUserGroupBaseDataObject).UserGroupType))
+                    if (!CheckUserGroupType(AuthenticationMode.OnlyForRemote, remouteUserGroupBaseDataObject.UserGroupType))
                     {
                         authenticationResult = AuthenticationResult.NotSupportedUserType;
                         return;
@@ -356,7 +356,7 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
                 {
                     return AuthenticationResult.Failed;
                 }
-                string displayName = ((CoreDataObject)userGroup1).DisplayName;
+                string displayName = userGroup1.DisplayName;
                 if (userProfile == null)
                 {
                     Logger.ErrorFormat("Authentication for user '{0}' from group '{1}' failed because access to latest version of UserProfile failed.", credentials1.UserName, displayName);
@@ -502,7 +502,7 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
             {
                 if (!(broker[typeof(ConfigPermissionsDirectiveObject)].Filter("Target", userGroup).GetFirst<ConfigPermissionsDirectiveObject>() is ConfigPermissionsDirectiveObject configPermissionsDirectiveObject))
                 {
-                    Logger.ErrorFormat("No ConfigPermissionsDirectiveObject available for UserGroup: {0} - logon denied.", ((CoreDataObject)userGroup).DisplayName);
+                    Logger.ErrorFormat("No ConfigPermissionsDirectiveObject available for UserGroup: {0} - logon denied.", userGroup.DisplayName);
                     return false;
                 }
                 result = configPermissionsDirectiveObject.LogonToConfigClient;
@@ -513,7 +513,7 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
         public static string GetLogMessageForMissingLogonPermission(CoreDataUserGroup userGroup, AuthApplicationType applicationType, object credentials)
         {
             string text = (credentials is UserCredentials userCredentials) ? userCredentials.UserName : "<unknown>";
-            string text2 = (userGroup != null) ? ((CoreDataObject)userGroup).DisplayName : "<unknown>";
+            string text2 = (userGroup != null) ? userGroup.DisplayName : "<unknown>";
             return "Authentication for user '" + text + "' from group '" + text2 + "' failed " + string.Format("because the group has no logon permission for the application type {0}.", applicationType);
         }
 
@@ -525,7 +525,7 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
             }
             string text = (credentials1 is UserCredentials userCredentials) ? userCredentials.UserName : "<unknown1>";
             string text2 = (credentials2 is UserCredentials userCredentials2) ? userCredentials2.UserName : "<unknown2>";
-            string displayName = ((CoreDataObject)userGroup).DisplayName;
+            string displayName = userGroup.DisplayName;
             return "Authentication for user pair '" + text + "' + '" + text2 + "' from four-eye-group '" + displayName + "' failed " + string.Format("because the group has no logon permission for the application type {0}.", applicationType);
         }
     }
