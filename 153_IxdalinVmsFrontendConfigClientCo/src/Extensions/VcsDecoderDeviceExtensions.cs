@@ -18,19 +18,19 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Extensions
 			var supportedLayouts = vcsDecoder.DecoderChannels
 				.Cast<VideoSDKDecoderChannelDataObject>()
 				.OrderBy(a => a.MonitorNumber)
-				.Select(a => ((DecoderChannelDataObject) a).SupportedLayouts.Select(s => s.LayoutCode).OrderBy(s => s).ToArray()).ToArray();
+				.Select(a => a.SupportedLayouts.Select(s => s.LayoutCode).OrderBy(s => s).ToArray()).ToArray();
 
 			// Audio support is derived from the audio device count, so a decoder with zero audio
 			// devices always reports no audio.
 			return new DecoderCapabilities(
-				((DecoderDeviceDataObject) vcsDecoder).DeviceType,
-				((DecoderDeviceDataObject) vcsDecoder).FriendlyName,
-				((DecoderDeviceDataObject) vcsDecoder).DecoderChannels.Count,
-				((DecoderDeviceDataObject) vcsDecoder).Inputs.Count,
-				((DecoderDeviceDataObject) vcsDecoder).Relays.Count,
-				((DecoderDeviceDataObject) vcsDecoder).AudioDevices.Count,
-				((DecoderDeviceDataObject) vcsDecoder).SerialPorts.Count,
-				((DecoderDeviceDataObject) vcsDecoder).AudioDevices.Count > 0,
+				vcsDecoder.DeviceType,
+				vcsDecoder.FriendlyName,
+				vcsDecoder.DecoderChannels.Count,
+				vcsDecoder.Inputs.Count,
+				vcsDecoder.Relays.Count,
+				vcsDecoder.AudioDevices.Count,
+				vcsDecoder.SerialPorts.Count,
+				vcsDecoder.AudioDevices.Count > 0,
 				supportedLayouts,
 				vcsDecoder.SupportsVolumeSetting
 				);
