@@ -6,7 +6,7 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.If.Interfaces.AddEditDialog
     /// Leaves ServerCertificate null, so callers must null-check it before use.
     /// </summary>
     public TrsConnectResult(TrsConnectStatus state)
-      : this(state, (byte[]) null)
+      : this(state, null)
     {
     }
 
