@@ -203,7 +203,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
                     // Only proxies with available configuration are disposed here.
                     foreach (var server in AllServersWithAvailableConfig)
                     {
-                        ((IDisposable)server).Dispose();
+                        server.Dispose();
                     }
 
                     if (_serverStateLoggerTimer != null)
