@@ -11,7 +11,7 @@ namespace Ixdalin.Vms.Frontend.Shared.ConfigurationApi.Capabilities
         /// </summary>
         public OnvifCapabilitiesReadingFailedException(
             OnvifCapabilitiesReadingFailedReason reason)
-            : this(reason, (Exception)null)
+            : this(reason, null)
         {
         }
 
