@@ -359,7 +359,7 @@ namespace Ixdalin.Vms.Frontend.Shared.RcppCapabilities.Imp
                                 {
                                     // Drops any pair whose second stream codec is 14. The
                                     // current-codec reading below maps the same value to 10.
-                                    codecPairs.RemoveAll((RcppCodecPair a) => (decimal)a.CodecStream2 == 14m); //do not support Codec2 == 14
+                                    codecPairs.RemoveAll((RcppCodecPair a) => a.CodecStream2 == 14m); //do not support Codec2 == 14
                                     result.CrossDependencies.AddRange(codecPairs);
                                 }
                             });
@@ -388,15 +388,15 @@ namespace Ixdalin.Vms.Frontend.Shared.RcppCapabilities.Imp
                                         // A second-stream codec of 14 is stored as 10, which keeps
                                         // the current codecs consistent with the filtered cross
                                         // dependencies.
-                                        result.CurrentCodecs = new RcppCodecPair(videoLineTmp, codecStream1, (decimal)codecStream2 == 14m ? 10u : codecStream2);
-                                        result.CurrentCodecsToLine.Add(new RcppCodecPair(videoLineTmp, codecStream1, (decimal)codecStream2 == 14m ? 10u : codecStream2));
+                                        result.CurrentCodecs = new RcppCodecPair(videoLineTmp, codecStream1, codecStream2 == 14m ? 10u : codecStream2);
+                                        result.CurrentCodecsToLine.Add(new RcppCodecPair(videoLineTmp, codecStream1, codecStream2 == 14m ? 10u : codecStream2));
                                     }
                                 }
                                 else
                                 {
                                     if (success)
                                     {
-                                        result.CurrentCodecsToLine.Add(new RcppCodecPair(videoLineTmp, codecStream1, (decimal)codecStream2 == 14m ? 10u : codecStream2));
+                                        result.CurrentCodecsToLine.Add(new RcppCodecPair(videoLineTmp, codecStream1, codecStream2 == 14m ? 10u : codecStream2));
                                     }
                                 }
                             });
