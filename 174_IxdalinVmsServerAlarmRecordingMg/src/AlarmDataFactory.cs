@@ -112,7 +112,7 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
                     this.eventManager.SendSystemWarning(message);
                 }
             }
-            var alarmData = new AlarmData(recordingEntry.AlarmId, deviceEventTypeId, alarm.TriggeringEvent.Device.Id, (object)recordingEntry.LogContainer, additionalData);
+            var alarmData = new AlarmData(recordingEntry.AlarmId, deviceEventTypeId, alarm.TriggeringEvent.Device.Id, recordingEntry.LogContainer, additionalData);
             // The stored times are copied onto the alarm data only on the buffered path; on the
             // settings path they live solely inside the additional data.
             if (useFormerAlarmTimes)
@@ -149,7 +149,7 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
                 eventManager.SendSystemWarning(message);
             }
             // The event id is used as the alarm id here, as no recording entry exists.
-            return new AlarmData(triggeringEvent.Id, triggeringEvent.EventTypeId, triggeringEvent.Device.Id, (object)logContainer, additionalData);
+            return new AlarmData(triggeringEvent.Id, triggeringEvent.EventTypeId, triggeringEvent.Device.Id, logContainer, additionalData);
         }
         private void GetAlarmTimesFromRecordingSettings(
             CameraDataObject recordingCamera,
@@ -262,9 +262,9 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
                 _EventTypeId = triggeringEvent.EventTypeIdString,
                 _DeviceTypeId = triggeringEvent.Device.QualifiedTypeName,
                 PreAlarmTime = preAlarmTime,
-                PostAlarmTime = (postAlarmTime == null ? null : (int?)(postAlarmTime + alarmDurationInSeconds)),
+                PostAlarmTime = (postAlarmTime == null ? null : postAlarmTime + alarmDurationInSeconds),
                 PreAlarmTime2 = secondaryPreAlarmTime,
-                PostAlarmTime2 = (secondaryPostAlarmTimeout == null ? null : (int?)(secondaryPostAlarmTimeout + alarmDurationInSeconds)),
+                PostAlarmTime2 = (secondaryPostAlarmTimeout == null ? null : secondaryPostAlarmTimeout + alarmDurationInSeconds),
                 Fields = filteredAdditionalData
             };
             // Serializes to JSON capped at MaxAdditionalDataBytes and reports whether the cap cut

@@ -91,7 +91,7 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
             {
                 // Start failures are logged, not thrown, so the module can stay loaded in a partly
                 // started state.
-                AlarmRecordingManager.Logger.Error((object)"Exception when starting the alarm recording service for processing alarm recording requests!", ex);
+                AlarmRecordingManager.Logger.Error("Exception when starting the alarm recording service for processing alarm recording requests!", ex);
             }
         }
         /// <summary>
@@ -121,7 +121,7 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
             }
             catch (Exception ex)
             {
-                AlarmRecordingManager.Logger.Error((object)"Exception when stopping the alarm recording service for processing alarm recording requests!", ex);
+                AlarmRecordingManager.Logger.Error("Exception when stopping the alarm recording service for processing alarm recording requests!", ex);
             }
         }
         private void alarmProvider_Alarm(IAlarm alarm)
@@ -147,7 +147,7 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
             }
             catch (Exception ex)
             {
-                AlarmRecordingManager.Logger.Error((object)"Exception when processing event and alarm notifications!", ex);
+                AlarmRecordingManager.Logger.Error("Exception when processing event and alarm notifications!", ex);
             }
         }
         private void EventManager_Event(IEvent eventObj)
@@ -158,7 +158,7 @@ namespace Ixdalin.Vms.Server.AlarmRecordingMgr
             }
             catch (Exception ex)
             {
-                AlarmRecordingManager.Logger.Error((object)"Exception when processing event and alarm notifications!", ex);
+                AlarmRecordingManager.Logger.Error("Exception when processing event and alarm notifications!", ex);
             }
         }
         #region IPerformanceItemUser
