@@ -214,7 +214,7 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
                     camData.DisplayName,
                     camData.LogicalCameraNumber,
                     camData.NetworkAddress,
-                    (int)camData.VideoInputNumber,
+                    camData.VideoInputNumber,
                     camData.UserRoleName,
                     camData.UserRolePassword);
 

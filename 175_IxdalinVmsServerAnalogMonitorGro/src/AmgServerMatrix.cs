@@ -170,7 +170,7 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
             if (clearPositionIfFailure)
             {
                 amgNode.ClearLiveCamera(pos.PanePosition);
-                this.ReleaseTrunkline((int)pos.Row, (int)pos.Col, pos.PanePosition);
+                this.ReleaseTrunkline(pos.Row, pos.Col, pos.PanePosition);
             }
 
             ret = AmgShowLiveResult.Ok;
@@ -190,7 +190,7 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
                 if (clearPositionIfFailure && ret != AmgShowLiveResult.Ok)
                 {
                     amgNode.ClearLiveCamera(pos.PanePosition);
-                    this.ReleaseTrunkline((int)pos.Row, (int)pos.Col, pos.PanePosition);
+                    this.ReleaseTrunkline(pos.Row, pos.Col, pos.PanePosition);
                 }
             }
             else
