@@ -175,7 +175,7 @@ namespace Ixdalin.Vms.Server.DCOM
                 return;
 
             Logger.InfoFormat("DiBos {0}: DiBos proxy available (connection state {1})",
-                dibosDesc.NetworkAddress, (object)ConnectionState);
+                dibosDesc.NetworkAddress, ConnectionState);
 
             // A broadcast with ticket 0 does not revive a device that was explicitly disconnected.
             if (ticketId == 0 && ConnectionState == ConnectionState.Disconnected)
