@@ -33,7 +33,7 @@ namespace Ixdalin.Vms.Server.LogBook.DataLayer.Converters
                 row.AutoClear = c.AutoClear;                
                 // Throws KeyNotFoundException if the event guid has no id. Unlike the device and
                 // camera converters, there is no skip here.
-                row.LogbookItemId = guid2Id[((LogContainer)c).EventGuid];
+                row.LogbookItemId = guid2Id[c.EventGuid];
                 row.ForceWorkflow = c.ForceWorkflow;
                 row.RecordOnly = c.RecordOnly ;
                 if (logger.IsDebugEnabled) logger.DebugFormat("AlarmContainer ({0}): {1} {2} {3} {4}",

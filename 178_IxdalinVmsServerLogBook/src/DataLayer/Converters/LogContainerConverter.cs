@@ -51,7 +51,7 @@ namespace Ixdalin.Vms.Server.LogBook.DataLayer.Converters
 
                 row.EventTimeUtc = c.EventTimeUtc;
                 row.EventTimeUtcDiffTicks = c.EventTimeZoneDiffTicks;
-                row.EventStateValue = TrimStringRight(((EventData)c).StateValue, 50);
+                row.EventStateValue = TrimStringRight(c.StateValue, 50);
                 // The logging time is stamped at conversion time, not taken from the container.
                 row.LoggingTimeUtc = DateTime.UtcNow;
                 row.Text = TrimStringRight(c.Text, 1000);
@@ -61,7 +61,7 @@ namespace Ixdalin.Vms.Server.LogBook.DataLayer.Converters
                 {
                     var msg = $"Container {i}X{c.CameraRecording}X{c.EventGuid}X{c.EventName}X{c.LocalizedEventName}X" +
                               $"{c.EventInterfaceType}X{c.EventTimeUtc}X{c.EventTimeZoneDiffTicks}X" +
-                        $"{c.LoggingTimeUtc}X{c.OriginatingEventGuid}X{row.EventId}X{((EventData)c).StateValue}X";
+                        $"{c.LoggingTimeUtc}X{c.OriginatingEventGuid}X{row.EventId}X{c.StateValue}X";
                     log4NetlogContainerLogger.Debug(msg);
                 }
 
