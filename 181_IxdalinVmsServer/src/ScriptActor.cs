@@ -119,7 +119,7 @@ namespace Ixdalin.Vms.Server
                     // The indexer throws KeyNotFoundException if the schedule id is missing from
                     // the dictionary.
                     actions.Add(new ScriptAction(methodName, scheduleDeviceList[scheduleGuid],
-                        ((IData)eventSetting).Id, dataCondition));
+                        eventSetting.Id, dataCondition));
                 }
             }
             return actions;
