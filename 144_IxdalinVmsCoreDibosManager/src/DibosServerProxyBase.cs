@@ -417,7 +417,7 @@ namespace Ixdalin.Vms.Core.DibosManager
             // The interface is requested by the IID from its interop GuidAttribute; a type without
             // that attribute fails here with a NullReferenceException.
             Guid iid_Interface = new Guid(guidAttribute.Value);
-            object iface = null;
+            object iface;
             // Post-decrement: the loop runs for 3, 2, 1 and 0 left, so up to four calls with a 100
             // ms sleep after each failure, roughly 400 ms in all.
             int triesLeft = 3;
