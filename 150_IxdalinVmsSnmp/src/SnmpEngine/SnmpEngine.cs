@@ -679,7 +679,7 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
             // An empty value yields "" and its descriptor is not freed.
             if (sval.val.str.size > 0)
             {
-              int iCtr = 0;
+              int iCtr;
               byte[] pBuf = new byte[sval.val.str.size];
               Marshal.Copy(sval.val.str.octets, pBuf, 0, (int)sval.val.str.size);
               for (iCtr = 0; iCtr < pBuf.Length; iCtr++)
@@ -712,7 +712,7 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
           {
             if (sval.val.str.size > 0)
             {
-              int iCtr = 0;
+              int iCtr;
               byte[] pBuf = new byte[sval.val.str.size];
               Marshal.Copy(sval.val.str.octets, pBuf, 0, (int)sval.val.str.size);
               for (iCtr = 0; iCtr < pBuf.Length; iCtr++)
