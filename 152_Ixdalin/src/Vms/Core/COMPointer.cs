@@ -69,7 +69,7 @@ namespace Ixdalin.Vms.Core
         {
             if (comObject != null)
             {
-                Int32 refCount = Marshal.ReleaseComObject(comObject);
+                Marshal.ReleaseComObject(comObject);
                 // Cleared so a later Dispose or SetCOMObject cannot release the same object twice.
                 comObject = null;
             }
