@@ -202,7 +202,7 @@ namespace Ixdalin.Vms.Server.AnalogMonitorGroup
             }
             logger.DebugFormat("Dump of Alarmlist on AMG '{0}' (RowCount={1} AlarmsCount={2} TopVisible={3}):", AmgName, RowCount, AllAlarms.Count, TopVisible);
 
-            String localAlarmDesc = "";
+            String localAlarmDesc;
             String alarmLogText;
             // Alarms start with 0, seem humanly readable
             for (int i = 0; i < AllAlarms.Count; i++)
