@@ -32,12 +32,12 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
                 throw new ArgumentNullException("ldap");
             }
             foundUserGroup = null;
-            string text = null;
-            var list = (from userGroup in broker.GetAllObjects<UserGroupDataObject>()
+            string userDomain = null;
+            var ldapUserGroups = (from userGroup in broker.GetAllObjects<UserGroupDataObject>()
                         where !string.IsNullOrEmpty(userGroup?.LdapUserGroup)
                         orderby userGroup.LdapUserGroupIndex
                         select userGroup).ToList();
-            if (list.Count == 0)
+            if (ldapUserGroups.Count == 0)
             {
                 Logger.DebugFormat("LDAP authentication for user '{0}' skipped. No groups found.", credentials.UserName);
                 return false;
@@ -57,12 +57,12 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
                     Logger.DebugFormat("LDAP authentication for user '{0}' not supported", credentials.UserName);
                     return false;
                 }
-                text = windowsUserCredentials.Domain;
+                userDomain = windowsUserCredentials.Domain;
             }
-            foreach (UserGroupDataObject item in list.OrderBy((UserGroupDataObject group) => group.LdapUserGroupIndex))
+            foreach (UserGroupDataObject item in ldapUserGroups.OrderBy((UserGroupDataObject group) => group.LdapUserGroupIndex))
             {
-                Logger.DebugFormat("Trying to authenticate user {0}\\{1} on LDAP group {2}", text, credentials.UserName, item.DisplayName);
-                if (ldap.CheckUserMembership(credentials.UserName, item.LdapUserGroup, text) == 0)
+                Logger.DebugFormat("Trying to authenticate user {0}\\{1} on LDAP group {2}", userDomain, credentials.UserName, item.DisplayName);
+                if (ldap.CheckUserMembership(credentials.UserName, item.LdapUserGroup, userDomain) == 0)
                 {
                     foundUserGroup = item;
                     Logger.DebugFormat("LDAP authentication for user '{0}' succeeded", credentials.UserName);
@@ -126,16 +126,16 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
                         authenticationResult = AuthenticationResult.AccountDisabled;
                         return;
                     }
-                    bool flag = PasswordUtility.ComparePasswordMd5(credentials2.RemoteUserGroupPasswordHash, remouteUserGroupBaseDataObject.RemoteUserGroupPassword);
-                    if (!flag && !string.IsNullOrEmpty(credentials2.Password))
+                    bool passwordMatches = PasswordUtility.ComparePasswordMd5(credentials2.RemoteUserGroupPasswordHash, remouteUserGroupBaseDataObject.RemoteUserGroupPassword);
+                    if (!passwordMatches && !string.IsNullOrEmpty(credentials2.Password))
                     {
-                        flag = PasswordMatches(credentials2.Password, remouteUserGroupBaseDataObject.RemoteUserGroupPassword);
+                        passwordMatches = PasswordMatches(credentials2.Password, remouteUserGroupBaseDataObject.RemoteUserGroupPassword);
                     }
-                    if (!CheckLockoutThreshold(userProfileCache, remouteUserGroupBaseDataObject.SecuritySettings, flag, remouteUserGroupBaseDataObject.UserProfile.Id))
+                    if (!CheckLockoutThreshold(userProfileCache, remouteUserGroupBaseDataObject.SecuritySettings, passwordMatches, remouteUserGroupBaseDataObject.UserProfile.Id))
                     {
                         authenticationResult = AuthenticationResult.AccountLockout;
                     }
-                    else if (!flag)
+                    else if (!passwordMatches)
                     {
                         authenticationResult = AuthenticationResult.WrongPassword;
                     }
@@ -178,11 +178,11 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
                 }
                 bool userMustChangePasswordAtNextLogon = userProfile.UserMustChangePasswordAtNextLogon;
                 DateTime dateTimeUtcOfLastPasswordChange = userProfile.DateTimeUtcOfLastPasswordChange;
-                bool flag = PasswordMatches(credentials.Password, userProfile);
-                authenticationResult = (flag ? AuthenticationResult.Success : AuthenticationResult.WrongPassword);
+                bool passwordMatches = PasswordMatches(credentials.Password, userProfile);
+                authenticationResult = (passwordMatches ? AuthenticationResult.Success : AuthenticationResult.WrongPassword);
                 UserGroupBaseDataObject userGroupBaseDataObject = userDataObject.UserGroup as UserGroupBaseDataObject;
                 SecuritySettingsDataObject securitySettings = userGroupBaseDataObject.SecuritySettings;
-                if (!CheckLockoutThreshold(userProfileCache, securitySettings, flag, userProfile.ProfileId))
+                if (!CheckLockoutThreshold(userProfileCache, securitySettings, passwordMatches, userProfile.ProfileId))
                 {
                     authenticationResult = AuthenticationResult.AccountLockout;
                 }
@@ -222,13 +222,13 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
                 }
                 else
                 {
-                    short num = (short)(userProfile.WrongPasswordCounter + 1);
-                    if (num >= securitySettings.AccountLockoutThreshold)
+                    short wrongPasswordCounter = (short)(userProfile.WrongPasswordCounter + 1);
+                    if (wrongPasswordCounter >= securitySettings.AccountLockoutThreshold)
                     {
                         userProfileCache.TryDeactivateUser(userProfile);
                         return false;
                     }
-                    userProfileCache.TrySetWrongPasswordCounter(userProfile, num);
+                    userProfileCache.TrySetWrongPasswordCounter(userProfile, wrongPasswordCounter);
                 }
             }
             return true;
@@ -512,9 +512,9 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
 
         public static string GetLogMessageForMissingLogonPermission(CoreDataUserGroup userGroup, AuthApplicationType applicationType, object credentials)
         {
-            string text = (credentials is UserCredentials userCredentials) ? userCredentials.UserName : "<unknown>";
-            string text2 = (userGroup != null) ? userGroup.DisplayName : "<unknown>";
-            return "Authentication for user '" + text + "' from group '" + text2 + "' failed " + string.Format("because the group has no logon permission for the application type {0}.", applicationType);
+            string userName = (credentials is UserCredentials userCredentials) ? userCredentials.UserName : "<unknown>";
+            string groupName = (userGroup != null) ? userGroup.DisplayName : "<unknown>";
+            return "Authentication for user '" + userName + "' from group '" + groupName + "' failed " + string.Format("because the group has no logon permission for the application type {0}.", applicationType);
         }
 
         public static string GetLogMessageForMissingLogonPermission(CoreDataUserGroup userGroup, AuthApplicationType applicationType, object credentials1, object credentials2)
@@ -523,10 +523,10 @@ namespace Ixdalin.Vms.Core.UserAuthenticationCommon
             {
                 return GetLogMessageForMissingLogonPermission(userGroup, applicationType, credentials1);
             }
-            string text = (credentials1 is UserCredentials userCredentials) ? userCredentials.UserName : "<unknown1>";
-            string text2 = (credentials2 is UserCredentials userCredentials2) ? userCredentials2.UserName : "<unknown2>";
+            string userName1 = (credentials1 is UserCredentials userCredentials) ? userCredentials.UserName : "<unknown1>";
+            string userName2 = (credentials2 is UserCredentials userCredentials2) ? userCredentials2.UserName : "<unknown2>";
             string displayName = userGroup.DisplayName;
-            return "Authentication for user pair '" + text + "' + '" + text2 + "' from four-eye-group '" + displayName + "' failed " + string.Format("because the group has no logon permission for the application type {0}.", applicationType);
+            return "Authentication for user pair '" + userName1 + "' + '" + userName2 + "' from four-eye-group '" + displayName + "' failed " + string.Format("because the group has no logon permission for the application type {0}.", applicationType);
         }
     }
 }
