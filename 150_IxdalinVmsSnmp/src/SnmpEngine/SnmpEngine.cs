@@ -60,8 +60,8 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
         {
           // An empty host name resolves the local machine, and the first IPv4 address found is
           // used as the source entity.
-          IPAddress[] array = Dns.GetHostAddresses(string.Empty);
-          foreach (IPAddress ipaddress in array)
+          IPAddress[] addresses = Dns.GetHostAddresses(string.Empty);
+          foreach (IPAddress ipaddress in addresses)
           {
             if (ipaddress.AddressFamily == AddressFamily.InterNetwork)
             {
