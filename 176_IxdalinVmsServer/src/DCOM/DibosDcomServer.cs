@@ -259,36 +259,36 @@ namespace Ixdalin.Vms.Server.DCOM
         /// </summary>
         private void GetSubDevices(ILiveImage2 liveImage2)
         {
-            var a1 = Attribute.GetCustomAttribute(typeof(IVideoInfo), typeof(GuidAttribute));
-            var interfaceGuidAttribute1 = a1 as GuidAttribute;
-            if (null != interfaceGuidAttribute1)
+            var videoInfoAttribute = Attribute.GetCustomAttribute(typeof(IVideoInfo), typeof(GuidAttribute));
+            var videoInfoGuidAttribute = videoInfoAttribute as GuidAttribute;
+            if (null != videoInfoGuidAttribute)
             {
-                var groupGuid1 = new Guid(interfaceGuidAttribute1.Value);
-                var a2 = Attribute.GetCustomAttribute(typeof(IInputInfo), typeof(GuidAttribute));
-                var interfaceGuidAttribute2 = a2 as GuidAttribute;
-                if (null != interfaceGuidAttribute2)
+                var videoGroupGuid = new Guid(videoInfoGuidAttribute.Value);
+                var inputInfoAttribute = Attribute.GetCustomAttribute(typeof(IInputInfo), typeof(GuidAttribute));
+                var inputInfoGuidAttribute = inputInfoAttribute as GuidAttribute;
+                if (null != inputInfoGuidAttribute)
                 {
-                    var groupGuid2 = new Guid(interfaceGuidAttribute2.Value);
+                    var inputGroupGuid = new Guid(inputInfoGuidAttribute.Value);
                     object vControls;
                     liveImage2.GetControls(out vControls);
-                    var array = (object[,])vControls;
+                    var controls = (object[,])vControls;
 
                     if (Logger.IsDebugEnabled)
                     {
                         Logger.DebugFormat("DiBos {0}: Retrieved {1} controls", 
-                            dibosDesc.NetworkAddress, array.GetUpperBound(0) - array.GetLowerBound(0) + 1);
+                            dibosDesc.NetworkAddress, controls.GetUpperBound(0) - controls.GetLowerBound(0) + 1);
                     }
 
-                    for (int i = array.GetLowerBound(0); i <= array.GetUpperBound(0); ++i)
+                    for (int i = controls.GetLowerBound(0); i <= controls.GetUpperBound(0); ++i)
                     {
-                        object groupValue = array[i, 0];
+                        object groupValue = controls[i, 0];
                         // A row whose group value cannot be parsed as a GUID throws, which aborts
                         // the rest of the scan.
                         var groupGuid = new Guid(groupValue.ToString());
-                        if (groupGuid == groupGuid1)
+                        if (groupGuid == videoGroupGuid)
                         {
-                            var info = array[i, 1] as IVideoInfo;
-                            var ctrl = array[i, 3] as IVideoCtrl;
+                            var info = controls[i, 1] as IVideoInfo;
+                            var ctrl = controls[i, 3] as IVideoCtrl;
                             if (null != info)
                             {
                                 foreach (var child in children)
@@ -305,10 +305,10 @@ namespace Ixdalin.Vms.Server.DCOM
                             }
 
                         }
-                        else if(groupGuid == groupGuid2)
+                        else if(groupGuid == inputGroupGuid)
                         {
-                            var info = (IInputInfo)array[i, 1];
-                            var ctrl = array[i, 3] as IInputCtrl;
+                            var info = (IInputInfo)controls[i, 1];
+                            var ctrl = controls[i, 3] as IInputCtrl;
                             // An input row whose control is also an IOutputCtrl is treated as a
                             // relay; every other input row is treated as a plain input.
                             if (ctrl is IOutputCtrl)
@@ -351,8 +351,8 @@ namespace Ixdalin.Vms.Server.DCOM
                 // If serverProxy is null here, the resulting NullReferenceException is caught and
                 // logged below.
                 object info = serverProxy.DatabaseInfo.GetDrives();
-                var array1 = (object[])info;
-                foreach (IDriveInfo driveInfo in array1)
+                var drives = (object[])info;
+                foreach (IDriveInfo driveInfo in drives)
                 {
                     if (driveStates.ContainsKey(driveInfo.Drive))
                     {
