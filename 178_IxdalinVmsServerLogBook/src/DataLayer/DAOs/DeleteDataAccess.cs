@@ -382,8 +382,8 @@ namespace Ixdalin.Vms.Server.LogBook.DataLayer.DAOs
                         }
                         catch (Exception exc)
                         {
-                            var val = reader.GetValue(2);
-                            DeleteDataAccess.logger.Error("invalid cast X" + val + "X", exc);
+                            var value = reader.GetValue(2);
+                            DeleteDataAccess.logger.Error("invalid cast X" + value + "X", exc);
                             throw;
                         }
                         finally
