@@ -397,9 +397,9 @@ namespace Ixdalin.Vms.Core.DibosManager
 
         private static object GetInterfaceWithException(Type interfaceType, string station, string user, string password)
         {
-            object obj = GetInterface(interfaceType, station, user, password);
+            object iface = GetInterface(interfaceType, station, user, password);
 
-            if (obj == null)
+            if (iface == null)
             {
                 // Turns a null result into an exception, so Connect's catch sees the failure and
                 // records the stage.
@@ -407,7 +407,7 @@ namespace Ixdalin.Vms.Core.DibosManager
                 throw new ApplicationException(message);
             }
 
-            return obj;
+            return iface;
         }
 
         private static object GetInterface(Type interfaceType, string station, string user, string password)
