@@ -1338,11 +1338,11 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
         {
             // Copied to a local so an unsubscription between the null check and the call cannot
             // cause a NullReferenceException.
-            EventHandler<ProgressEventArgs> tmp = IncrementProgress;
+            EventHandler<ProgressEventArgs> handler = IncrementProgress;
 
-            if (tmp != null)
+            if (handler != null)
             {
-                tmp(this, new ProgressEventArgs(name, percentage));
+                handler(this, new ProgressEventArgs(name, percentage));
             }
         }
         #endregion
