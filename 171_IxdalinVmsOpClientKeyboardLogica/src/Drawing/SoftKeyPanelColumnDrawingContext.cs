@@ -48,8 +48,8 @@ namespace Ixdalin.Vms.OpClient.Keyboard.LogicalTreeMode.Drawing
             // The end value is a display line index (last line of the cell) while the start uses
             // the column index.
             int lend = idx + NumberOfLinesInCell - 1;
-            int r = columnDC;
-            displayDrawingContext.DrawSelection(idx, lstart, lend, r);
+            int right = columnDC;
+            displayDrawingContext.DrawSelection(idx, lstart, lend, right);
         }
 
         void ISoftKeyPanelColumnDrawingContext.ClearSelection() {
