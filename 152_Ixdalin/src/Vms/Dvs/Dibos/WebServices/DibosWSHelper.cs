@@ -57,9 +57,9 @@ namespace Ixdalin.Vms.Dvs.Dibos.WebServices
             {
                 try
                 {
-                    var uri1 = new Uri(uriToParse);
-                    if (uri1.Scheme == "http" || uri1.Scheme == "net.tcp")
-                        uri = uri1;
+                    var parsedUri = new Uri(uriToParse);
+                    if (parsedUri.Scheme == "http" || parsedUri.Scheme == "net.tcp")
+                        uri = parsedUri;
                 }
                 catch (UriFormatException)
                 {
