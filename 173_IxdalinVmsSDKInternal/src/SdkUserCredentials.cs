@@ -16,13 +16,13 @@ namespace Ixdalin.Vms.SDK.Internal
         public string Password;
 
         /// <summary>
-        ///     Stores two dummy values
+        ///     The serialization keys of the login name and the password.
         /// </summary>
         #region
 
-        private const string Dummy1 = "Value1";
+        private const string LoginNameKey = "Value1";
 
-        private const string Dummy2 = "Value2";
+        private const string PasswordKey = "Value2";
 
         #endregion
 
@@ -37,9 +37,9 @@ namespace Ixdalin.Vms.SDK.Internal
         {
             try
             {
-                this.LoginName = info.GetValue(Dummy1, typeof(string)).ToString();
+                this.LoginName = info.GetValue(LoginNameKey, typeof(string)).ToString();
 
-                this.Password = info.GetValue(Dummy2, typeof(string)).ToString();
+                this.Password = info.GetValue(PasswordKey, typeof(string)).ToString();
             }
             catch (Exception)
             {
@@ -56,9 +56,9 @@ namespace Ixdalin.Vms.SDK.Internal
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            info.AddValue(Dummy1, this.LoginName);
+            info.AddValue(LoginNameKey, this.LoginName);
 
-            info.AddValue(Dummy2, this.Password);
+            info.AddValue(PasswordKey, this.Password);
         }
 
         /// <summary>
