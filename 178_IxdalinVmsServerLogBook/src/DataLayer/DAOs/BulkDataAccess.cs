@@ -17,7 +17,7 @@ internal class BulkDataAccess : DataAccessBase, IWriteDataAccess{
 /// Reused for every call; InsertContainer resets its connection string and closes it in the finally
 /// block, so one instance must not run two inserts at the same time.
 /// </summary>
-private readonly SqlConnection sqlConnection1;
+private readonly SqlConnection sqlConnection;
 /// <summary>
 /// Created lazily on the first insert with that call's transaction and then kept for later calls.
 /// </summary>
@@ -51,7 +51,7 @@ public BulkDataAccess() : this(false, new TransactionProvider())
 /// <param name="transactionProvider">An alternative transaction provider (maybe mocked in unit tests)</param>
 public BulkDataAccess(bool checkMemory, ITransactionProvider transactionProvider)
 {
-this.sqlConnection1 = new SqlConnection();
+this.sqlConnection = new SqlConnection();
 this.checkMemory = checkMemory;
 this.transactionProvider = transactionProvider;
 this.itemInserter = new BulkInserter("LogbookItems");
@@ -75,15 +75,15 @@ try
 {
 // Read from the configuration on every call, so a changed connection string takes effect on the
 // next batch.
-this.sqlConnection1.ConnectionString = CurrentConfig.ConnectionString;
-transaction = transactionProvider.Create(sqlConnection1);
+this.sqlConnection.ConnectionString = CurrentConfig.ConnectionString;
+transaction = transactionProvider.Create(sqlConnection);
 if (this.provider == null)
 {
-this.provider = new EventMapProvider(transaction, this.sqlConnection1);
+this.provider = new EventMapProvider(transaction, this.sqlConnection);
 }
 if (this.attributesProvider == null)
 {
-this.attributesProvider = new AdditionalDataAttributesMapProvider(transaction, this.sqlConnection1);
+this.attributesProvider = new AdditionalDataAttributesMapProvider(transaction, this.sqlConnection);
 }
 // Alarm containers get their own group because they also need rows in LogBookAlarmItems; every
 // other container shares the LogContainer group.
@@ -106,10 +106,10 @@ foreach (var type in types.Keys)
 {
 // The maps are built from all containers, not just this group, so they cover every event and
 // attribute in the batch.
-LogContainerConverter converter = new LogContainerConverter(provider.CreateEventMap(transaction, this.sqlConnection1, containers, CurrentConfig), attributesProvider.CreateAttributesMap(transaction, this.sqlConnection1, containers, CurrentConfig));
+LogContainerConverter converter = new LogContainerConverter(provider.CreateEventMap(transaction, this.sqlConnection, containers, CurrentConfig), attributesProvider.CreateAttributesMap(transaction, this.sqlConnection, containers, CurrentConfig));
 DataTable bulk = converter.Convert(null, types[type]);
 // insert logbook items
-this.itemInserter.Insert(bulk, sqlConnection1, transaction, CurrentConfig.CommandTimeoutWriter);
+this.itemInserter.Insert(bulk, sqlConnection, transaction, CurrentConfig.CommandTimeoutWriter);
 // A new map for each group; RetrieveGeneratedIds truncates #logtable, so ids from the previous
 // group are not read twice.
 IDictionary<Guid, Int64> guids = new Dictionary<Guid, Int64>();
@@ -118,15 +118,15 @@ this.RetrieveGeneratedIds(guids, "#logtable", transaction);
 // Attribute, alarm, device and camera rows all need the generated event ids as foreign keys, so
 // they can only be built after the ids are known.
 DataTable bulk2 = converter.ConvertAdditionalData(guids, types[type]);
-this.additionalDataInserter.Insert(bulk2, sqlConnection1, transaction, CurrentConfig.CommandTimeoutWriter);
+this.additionalDataInserter.Insert(bulk2, sqlConnection, transaction, CurrentConfig.CommandTimeoutWriter);
 if (type == typeof(LogAlarmContainer))
 {
 IContainerConverter<LogContainer> converter2 = new LogAlarmContainerConverter();
 DataTable bulk3 = converter2.Convert(guids, types[type]);
-this.alarmInserter.Insert(bulk3, sqlConnection1, transaction, CurrentConfig.CommandTimeoutWriter);
+this.alarmInserter.Insert(bulk3, sqlConnection, transaction, CurrentConfig.CommandTimeoutWriter);
 }
-this.InsertDevices(transaction, types[type], guids, this.sqlConnection1);
-this.InsertCameras(transaction, types[type], guids, this.sqlConnection1);
+this.InsertDevices(transaction, types[type], guids, this.sqlConnection);
+this.InsertCameras(transaction, types[type], guids, this.sqlConnection);
 }
 // The storage check runs inside the same transaction as the insert, so its work is rolled back
 // together with the data.
@@ -168,9 +168,9 @@ throw;
 finally
 {
 // Closed on every path so that the next call can open the shared connection again.
-if (this.sqlConnection1.State != ConnectionState.Closed)
+if (this.sqlConnection.State != ConnectionState.Closed)
 {
-this.sqlConnection1.Close();
+this.sqlConnection.Close();
 }
 if (transaction != null)
 {
@@ -186,7 +186,7 @@ private void ExecMemoryCheck(SqlTransaction transaction)
 {
 try
 {
-using (var com = new SqlCommand("MemoryCheck", sqlConnection1, transaction))
+using (var com = new SqlCommand("MemoryCheck", sqlConnection, transaction))
 {
 com.CommandTimeout = CurrentConfig.CommandTimeoutWriter;
 com.CommandType = CommandType.StoredProcedure;
@@ -313,8 +313,8 @@ this.Logger.Info(string.Format("TotalSize: {0}, FullLevel: {1}, Free: {2}, Used:
 private void DropTempTable(string tempTableName, SqlTransaction trans)
 {
 // The table is emptied before it is dropped; both statements run inside the transaction.
-this.ExecuteCommand(string.Format("TRUNCATE TABLE {0}", tempTableName), sqlConnection1, trans);
-this.ExecuteCommand(string.Format("DROP TABLE {0}", tempTableName), sqlConnection1, trans);
+this.ExecuteCommand(string.Format("TRUNCATE TABLE {0}", tempTableName), sqlConnection, trans);
+this.ExecuteCommand(string.Format("DROP TABLE {0}", tempTableName), sqlConnection, trans);
 }
 /// <summary>
 /// Gets the fill level.
@@ -338,7 +338,7 @@ deleteCount = 0;
 bool result = false;
 // The table may hold several rows. Sizes take the maximum, free space the minimum and delete
 // counts the sum, giving one summary; for example, DeleteCount rows 10 and 5 report 15.
-using (SqlCommand com = new SqlCommand(string.Format("SELECT MAX(TotalSize), MAX(FullLevel), MIN(Free), MAX(Used), MAX(Size), SUM(DeleteCount) FROM {0}", tableName), sqlConnection1, transaction))
+using (SqlCommand com = new SqlCommand(string.Format("SELECT MAX(TotalSize), MAX(FullLevel), MIN(Free), MAX(Used), MAX(Size), SUM(DeleteCount) FROM {0}", tableName), sqlConnection, transaction))
 {
 com.CommandTimeout = CurrentConfig.CommandTimeoutWriter;
 using (SqlDataReader r = com.ExecuteReader())
@@ -357,7 +357,7 @@ result = true;
 }
 }
 // Emptied after reading so a later check does not count these rows again.
-this.ExecuteCommand(string.Format("TRUNCATE TABLE {0}", tableName), sqlConnection1, transaction);
+this.ExecuteCommand(string.Format("TRUNCATE TABLE {0}", tableName), sqlConnection, transaction);
 return result;
 }
 /// <summary>
@@ -369,12 +369,12 @@ return result;
 private void RetrieveGeneratedIds(IDictionary<Guid, Int64> guid2Id, string tableName, SqlTransaction trans)
 {
 // The count is executed and its result discarded.
-using (var cmd = new SqlCommand(String.Format("SELECT COUNT (*) from {0}", tableName), this.sqlConnection1, trans))
+using (var cmd = new SqlCommand(String.Format("SELECT COUNT (*) from {0}", tableName), this.sqlConnection, trans))
 {
 cmd.CommandTimeout = CurrentConfig.CommandTimeoutWriter;
 cmd.ExecuteScalar();
 }
-using (var com = new SqlCommand(String.Format("SELECT Id, EventGuid FROM {0}", tableName), this.sqlConnection1, trans))
+using (var com = new SqlCommand(String.Format("SELECT Id, EventGuid FROM {0}", tableName), this.sqlConnection, trans))
 {
 com.CommandTimeout = CurrentConfig.CommandTimeoutWriter;
 using (SqlDataReader r = com.ExecuteReader())
@@ -390,7 +390,7 @@ guid2Id.Add(r.GetGuid(1), r.GetInt64(0));
 }
 }
 // Emptied so the next type group only sees its own generated ids.
-this.ExecuteCommand(String.Format("TRUNCATE TABLE {0}", tableName), sqlConnection1, trans);
+this.ExecuteCommand(String.Format("TRUNCATE TABLE {0}", tableName), sqlConnection, trans);
 }
 /// <summary>
 /// Executes the specified command.
@@ -418,7 +418,7 @@ logAlarmsTableBuilder.AppendFormat("CREATE TABLE {0} ", tempTableName);
 // Both columns are NOT NULL; the insert that fills this table must supply an Id and an EventGuid
 // for every item.
 logAlarmsTableBuilder.Append("([Id] [bigint]  NOT NULL, [EventGuid] [uniqueidentifier] NOT NULL)");
-this.ExecuteCommand(logAlarmsTableBuilder.ToString(), sqlConnection1, trans);
+this.ExecuteCommand(logAlarmsTableBuilder.ToString(), sqlConnection, trans);
 }
 /// <summary>
 /// Creates a temp table for the fill levels.
@@ -431,7 +431,7 @@ StringBuilder logTableBuilder = new StringBuilder();
 logTableBuilder.AppendFormat("CREATE TABLE {0} ", tempTableName);
 // The Date column is a rowversion, filled by the server, so inserts into this table leave it out.
 logTableBuilder.Append("( TotalSize [float], FullLevel [float], Free [float], Used [Float], Size [float], DeleteCount [int], Date [TimeStamp])");
-this.ExecuteCommand(logTableBuilder.ToString(), sqlConnection1, trans);
+this.ExecuteCommand(logTableBuilder.ToString(), sqlConnection, trans);
 }
 }
 }
