@@ -107,9 +107,9 @@ foreach (var type in types.Keys)
 // The maps are built from all containers, not just this group, so they cover every event and
 // attribute in the batch.
 LogContainerConverter converter = new LogContainerConverter(provider.CreateEventMap(transaction, this.sqlConnection, containers, CurrentConfig), attributesProvider.CreateAttributesMap(transaction, this.sqlConnection, containers, CurrentConfig));
-DataTable bulk = converter.Convert(null, types[type]);
+DataTable itemTable = converter.Convert(null, types[type]);
 // insert logbook items
-this.itemInserter.Insert(bulk, sqlConnection, transaction, CurrentConfig.CommandTimeoutWriter);
+this.itemInserter.Insert(itemTable, sqlConnection, transaction, CurrentConfig.CommandTimeoutWriter);
 // A new map for each group; RetrieveGeneratedIds truncates #logtable, so ids from the previous
 // group are not read twice.
 IDictionary<Guid, Int64> guids = new Dictionary<Guid, Int64>();
@@ -117,13 +117,13 @@ IDictionary<Guid, Int64> guids = new Dictionary<Guid, Int64>();
 this.RetrieveGeneratedIds(guids, "#logtable", transaction);
 // Attribute, alarm, device and camera rows all need the generated event ids as foreign keys, so
 // they can only be built after the ids are known.
-DataTable bulk2 = converter.ConvertAdditionalData(guids, types[type]);
-this.additionalDataInserter.Insert(bulk2, sqlConnection, transaction, CurrentConfig.CommandTimeoutWriter);
+DataTable additionalDataTable = converter.ConvertAdditionalData(guids, types[type]);
+this.additionalDataInserter.Insert(additionalDataTable, sqlConnection, transaction, CurrentConfig.CommandTimeoutWriter);
 if (type == typeof(LogAlarmContainer))
 {
-IContainerConverter<LogContainer> converter2 = new LogAlarmContainerConverter();
-DataTable bulk3 = converter2.Convert(guids, types[type]);
-this.alarmInserter.Insert(bulk3, sqlConnection, transaction, CurrentConfig.CommandTimeoutWriter);
+IContainerConverter<LogContainer> alarmConverter = new LogAlarmContainerConverter();
+DataTable alarmTable = alarmConverter.Convert(guids, types[type]);
+this.alarmInserter.Insert(alarmTable, sqlConnection, transaction, CurrentConfig.CommandTimeoutWriter);
 }
 this.InsertDevices(transaction, types[type], guids, this.sqlConnection);
 this.InsertCameras(transaction, types[type], guids, this.sqlConnection);
