@@ -1174,10 +1174,10 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
                     || expected.Value > currentAvailableVersion);
             }
 
-            Dictionary<string, Version> versions1 = serviceVersions.ToDictionary(v => v.Key, v => v.Value.Max());
+            Dictionary<string, Version> highestVersions = serviceVersions.ToDictionary(v => v.Key, v => v.Value.Max());
 
             return ExpectedServiceVersions.Any(expected =>
-                !versions1.TryGetValue(expected.Key, out Version currentAvailableVersion)
+                !highestVersions.TryGetValue(expected.Key, out Version currentAvailableVersion)
                 || expected.Value > currentAvailableVersion);
         }
 
