@@ -77,16 +77,16 @@ namespace Ixdalin.Vms.OpClient.Keyboard.LogicalTreeMode.UIControl
         void IScrollableList<T>.ScrollUp() {
             if (((IScrollableList<T>)this).CanScrollUp()) {
                 --topIndex;
-                // Despite the name this redraws the window and moves or clears the selection
+                // Redraws the window and moves or clears the selection
                 // highlight to follow the selected item.
-                ScrollToTop();
+                RedrawFollowingSelection();
             }
         }
 
         void IScrollableList<T>.ScrollDown() {
         if (((IScrollableList<T>)this).CanScrollDown()) {
            ++topIndex;
-           ScrollToTop();
+           RedrawFollowingSelection();
         }
             
         }
@@ -170,7 +170,7 @@ namespace Ixdalin.Vms.OpClient.Keyboard.LogicalTreeMode.UIControl
             return !(visibleItemIndex < 0 || visibleItemIndex > visibleSize - 1);
         }
 
-        private void ScrollToTop() {
+        private void RedrawFollowingSelection() {
             ((IDrawable)this).Redraw();
             if (selectedItem != null) {
                 if (IsItemVisible(selectedItem)) {
