@@ -109,13 +109,11 @@ namespace Ixdalin.Vms.Frontend.ConfigClient.Common.Devices.Updater
                 foreach (KeyValuePair<Guid, object> updatedCapability in updatedCapabilities)
                 {
                     Guid uuid = updatedCapability.Key;
-                    // This local shadows the updatedCapabilities field; inside the loop the name
-                    // means the value of this single entry.
-                    object updatedCapabilities = updatedCapability.Value;
+                    object deviceCapabilities = updatedCapability.Value;
                     // Every key in updatedCapabilities was added together with devices in
                     // CheckCapabilitiesAsyncVoid, so this lookup finds an entry.
                     CompositeDeviceDataObject device = devices[uuid];
-                    GetDeviceCapabilitiesUpdaterForDevice(device).UpdateCapabilities(device, updatedCapabilities);
+                    GetDeviceCapabilitiesUpdaterForDevice(device).UpdateCapabilities(device, deviceCapabilities);
                 }
             }
         }
