@@ -30,8 +30,8 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
     private NetworkDeviceAddress DestDeviceAddress = new NetworkDeviceAddress();
     protected bool mbStarted = false;
     /// <summary>
-    /// This size must match the literal 1408 used in Start and OidToString, because all of them
-    /// share mOTSBuffer.
+    /// The size of mOTSBuffer, allocated in Start and passed to every entity and OID string
+    /// conversion that writes into it.
     /// </summary>
     protected const int GlobalDataBufferSize = 1408; // 0x00000580.
 
@@ -158,7 +158,7 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
       mbStarted = true;
       // One buffer is shared by every entity and OID string conversion. Each result is copied out
       // into a managed string before the next conversion overwrites it.
-      mOTSBuffer = Marshal.AllocHGlobal(1408);
+      mOTSBuffer = Marshal.AllocHGlobal(GlobalDataBufferSize);
 
       // The delegate is kept in a field so the garbage collector cannot collect it while the
       // native session still calls it.
@@ -611,7 +611,7 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
 
       try
       {
-        SNMPAPI_STATUS ret = SnmpAPI.SnmpOidToStr(ref oid, 1408, mOTSBuffer);
+        SNMPAPI_STATUS ret = SnmpAPI.SnmpOidToStr(ref oid, GlobalDataBufferSize, mOTSBuffer);
         if (ret != SNMPAPI_STATUS.SNMPAPI_FAILURE)
         {
           Response = Marshal.PtrToStringAnsi(mOTSBuffer);
