@@ -365,7 +365,7 @@ namespace Ixdalin.Vms.Frontend.Shared.RcppCapabilities.Imp
                             });
                     }
 
-                    for (var line = 1; line <= 4; line++)
+                    for (var line = VideoLine1; line <= VideoLine4; line++)
                     {
                         var videoLineTmp = line;
                         rcppConnectionManager.GetCurrentCodecs(
