@@ -295,8 +295,7 @@ namespace Ixdalin.Vms.Core
         /// <returns>Return an image or null if there is no image for that object/state combination</returns>
         public Image Image(object tag, ImageTypes controlType, short angle)
         {
-            string imageIdentifierString;
-            return Image(tag, controlType, angle, out imageIdentifierString);
+            return Image(tag, controlType, angle, out _);
         }
 
         /// <summary>
