@@ -1127,8 +1127,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
                 serverInformationClient.SetServerConnectionState(ServerConnectionState.ServerNotReachable);
             }
 
-            bool cacheInvalidToGetTimeZoneLastRun;
-            serverInformationClient.RefreshCache(out cacheInvalidToGetTimeZoneLastRun);
+            serverInformationClient.RefreshCache(out _);
             _mainServer.AddClients(new IServerInformationClient[] { serverInformationClient });
 
             if (!serverInformationClient.HasConsistentData())

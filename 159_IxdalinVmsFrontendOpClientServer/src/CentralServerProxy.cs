@@ -730,8 +730,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
                 var proxyWithCache = client as IProxyWithCache;
                 if (proxyWithCache != null)
                 {
-                    bool cacheSucceeded;
-                    proxyWithCache.RefreshCache(out cacheSucceeded);
+                    proxyWithCache.RefreshCache(out _);
                 }
             }
         }

@@ -53,14 +53,12 @@ namespace Ixdalin.Vms.Frontend.OpClient.ServerManagement
             }
 
             var broker = serverProxy.GetClient<IObjectBroker>();
-            UserDataObject user;
             CoreDataUserGroup group1;
             CoreDataUserGroup group2;
             bool isLdapUser;
-            FourEyesPair fourEyesPair;
             var result = AuthenticationHelper.PerformAuthenticateWithCombinedCredentials(
                 AuthenticationMode.Clear, Credentials, new UserAuthenticationLdap(broker), broker, new NullUserProfileCache(broker),
-                out user, out group1, out isLdapUser, out fourEyesPair, out group2);
+                out _, out group1, out isLdapUser, out _, out group2);
             if (result == AuthenticationResult.Succeeded && group1 != null)
             {
                 SetGroupIds(group1.Id, group2?.Id ?? Guid.Empty);
