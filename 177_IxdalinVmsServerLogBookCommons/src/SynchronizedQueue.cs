@@ -69,8 +69,7 @@ namespace Ixdalin.Vms.Server.LogBook.Commons
 
         public T Pop()
         {
-            int countAfterPop;
-            return Pop(out countAfterPop);
+            return Pop(out _);
         }
 
         /// <summary>Throws InvalidOperationException when the queue is empty.</summary>
@@ -86,8 +85,7 @@ namespace Ixdalin.Vms.Server.LogBook.Commons
 
         public bool PopBlocking(int milliseconds, out T item)
         {
-            int countAfterPop;
-            return PopBlocking(milliseconds, out countAfterPop, out item);
+            return PopBlocking(milliseconds, out _, out item);
         }
 
         /// <summary>
