@@ -287,8 +287,7 @@ namespace Ixdalin.Vms.Server.LogBook
         {
             while (true)
             {
-                int index;
-                SuspensionType type = TestSuspendRequested(suspendTimeout, out index);
+                SuspensionType type = TestSuspendRequested(suspendTimeout, out _);
                 if (type == SuspensionType.STOP)
                 {
                     break;

@@ -47,8 +47,7 @@ namespace Ixdalin.Vms.Server.LogBook
 
         public override T Pop()
         {
-            int countAfterPop;
-            return Pop(out countAfterPop);
+            return Pop(out _);
         }
 
         public override T Pop(out int countAfterPop)
@@ -60,8 +59,7 @@ namespace Ixdalin.Vms.Server.LogBook
 
         public override bool PopBlocking(int milliseconds, out T item)
         {
-            int countAfterPop;
-            return PopBlocking(milliseconds, out countAfterPop, out item);
+            return PopBlocking(milliseconds, out _, out item);
         }
 
         public override bool PopBlocking(int milliseconds, out int countAfterPop, out T item)
