@@ -34,7 +34,7 @@ namespace ObjectRepository.Vms.Recording
 
     public RecordingSettingsModel(IScheduleMgr scheduleManager, ObjectBroker broker)
     {
-      this.provider = (IRecordingSettingsDataProvider) new RecordingSettingsDataProvider(broker);
+      this.provider = new RecordingSettingsDataProvider(broker);
       this.scheduleManager = scheduleManager;
     }
 
@@ -60,25 +60,25 @@ namespace ObjectRepository.Vms.Recording
         this.eventPreAlarmDurations = this.provider.GetMaxEventPreAlarmDurations();
         // Schedules are cached before settings are read, so that each setting shares the same
         // schedule instance by id.
-        foreach (RecordingScheduleDataObject schedule in (IEnumerable<RecordingScheduleDataObject>) this.provider.GetSchedules())
+        foreach (RecordingScheduleDataObject schedule in this.provider.GetSchedules())
           this.GetSchedule(schedule);
-        foreach (RecordingSettingsDataItem recordingSetting in (IEnumerable<RecordingSettingsDataItem>) this.provider.GetRecordingSettings())
+        foreach (RecordingSettingsDataItem recordingSetting in this.provider.GetRecordingSettings())
         {
           RecordingCameraDataObject camera = recordingSetting.Camera;
           RecordingScheduleDataObject schedule = recordingSetting.Schedule;
           RecordingSettingsData recordingSettingsData = new RecordingSettingsData();
           // A missing alarm quality becomes an empty Guid. The other qualities are read without a
           // null check.
-          recordingSettingsData.Primary.AlarmRecordingQuality = recordingSetting.AlarmQuality != null ? (Guid) ((CoreDataObject) recordingSetting.AlarmQuality).Id : Guid.Empty;
+          recordingSettingsData.Primary.AlarmRecordingQuality = recordingSetting.AlarmQuality != null ? recordingSetting.AlarmQuality.Id : Guid.Empty;
           recordingSettingsData.Primary.AlarmRecordingStream = recordingSetting.AlarmRecordingStream;
           recordingSettingsData.Primary.PostAlarmRecordingDuration = recordingSetting.AlarmPostalarmTime;
           recordingSettingsData.Primary.PreAlarmRecordingDuration = recordingSetting.AlarmPrealarmTime;
-          recordingSettingsData.DefaultRecordingQuality = ((CoreDataObject) recordingSetting.DefaultRecordingQuality).Id;
+          recordingSettingsData.DefaultRecordingQuality = recordingSetting.DefaultRecordingQuality.Id;
           recordingSettingsData.Primary.NormalRecordingMode = recordingSetting.NormalRecordingMode;
           recordingSettingsData.Primary.Recording = recordingSetting.Recording;
           recordingSettingsData.Primary.RecordingStream = recordingSetting.RecordingStream;
-          recordingSettingsData.Stream1Quality = ((CoreDataObject) recordingSetting.Stream1Quality).Id;
-          recordingSettingsData.Stream2Quality = ((CoreDataObject) recordingSetting.Stream2Quality).Id;
+          recordingSettingsData.Stream1Quality = recordingSetting.Stream1Quality.Id;
+          recordingSettingsData.Stream2Quality = recordingSetting.Stream2Quality.Id;
           recordingSettingsData.Schedule = this.GetSchedule(schedule);
           recordingSettingsData.LiveStream = recordingSetting.LiveStream;
           recordingSettingsData.UseStream1 = RecordingSettingsModel.UseStreamOneIsSelected(recordingSetting);
@@ -87,22 +87,22 @@ namespace ObjectRepository.Vms.Recording
           List<RecordingSettingsData> settingsDataList;
           // Settings for one camera are grouped into a list, one entry per schedule, in provider
           // order.
-          if (!this.nvrRecordingData.TryGetValue(((CoreDataObject) camera).Id, out settingsDataList))
+          if (!this.nvrRecordingData.TryGetValue(camera.Id, out settingsDataList))
           {
             settingsDataList = new List<RecordingSettingsData>();
-            this.nvrRecordingData.Add(((CoreDataObject) camera).Id, settingsDataList);
+            this.nvrRecordingData.Add(camera.Id, settingsDataList);
           }
           else
-            settingsDataList = this.nvrRecordingData[((CoreDataObject) camera).Id];
+            settingsDataList = this.nvrRecordingData[camera.Id];
           if (RecordingSettingsModel.Logger.IsDebugEnabled)
-            RecordingSettingsModel.Logger.DebugFormat("camera {0} schedule {1} recording on/off {2} mode {3} stream {4} quality {5}-{6} alarm stream {7} quality {8}", (object) ((CoreDataObject) camera).DisplayName, (object) ((CoreDataObject) schedule).DisplayName, (object) recordingSettingsData.Primary.Recording, (object) recordingSettingsData.Primary.NormalRecordingMode, (object) recordingSettingsData.Primary.RecordingStream, (object) recordingSettingsData.DefaultRecordingQuality, (object) recordingSettingsData.Stream1Quality, (object) recordingSettingsData.Primary.AlarmRecordingStream, (object) recordingSettingsData.Primary.AlarmRecordingQuality);
+            RecordingSettingsModel.Logger.DebugFormat("camera {0} schedule {1} recording on/off {2} mode {3} stream {4} quality {5}-{6} alarm stream {7} quality {8}", camera.DisplayName, schedule.DisplayName, recordingSettingsData.Primary.Recording, recordingSettingsData.Primary.NormalRecordingMode, recordingSettingsData.Primary.RecordingStream, recordingSettingsData.DefaultRecordingQuality, recordingSettingsData.Stream1Quality, recordingSettingsData.Primary.AlarmRecordingStream, recordingSettingsData.Primary.AlarmRecordingQuality);
           settingsDataList.Add(recordingSettingsData);
         }
       }
       stopwatch.Stop();
       if (!RecordingSettingsModel.Logger.IsDebugEnabled)
         return;
-      RecordingSettingsModel.Logger.DebugFormat("Duration to load recording datamodel {0} msec", (object) stopwatch.ElapsedMilliseconds);
+      RecordingSettingsModel.Logger.DebugFormat("Duration to load recording datamodel {0} msec", stopwatch.ElapsedMilliseconds);
     }
 
     /// <summary>
@@ -123,14 +123,14 @@ namespace ObjectRepository.Vms.Recording
       RecordingScheduleDataObject scheduleDo)
     {
       IRecordingScheduleData recordingScheduleData1;
-      if (!this.schedules.TryGetValue(((CoreDataObject) scheduleDo).Id, out recordingScheduleData1))
+      if (!this.schedules.TryGetValue(scheduleDo.Id, out recordingScheduleData1))
       {
-        RecordingScheduleData recordingScheduleData2 = new RecordingScheduleData(((CoreDataObject) scheduleDo).Id);
-        recordingScheduleData1 = (IRecordingScheduleData) recordingScheduleData2;
-        recordingScheduleData2.DisplayName = ((CoreDataObject) scheduleDo).DisplayName;
+        RecordingScheduleData recordingScheduleData2 = new RecordingScheduleData(scheduleDo.Id);
+        recordingScheduleData1 = recordingScheduleData2;
+        recordingScheduleData2.DisplayName = scheduleDo.DisplayName;
         List<IScheduledDayDataItem> list1 = new List<IScheduledDayDataItem>();
-        foreach (ObjectRepository.Packages.Schedules.ScheduledDayDataItem scheduledDay in (IEnumerable<ObjectRepository.Packages.Schedules.ScheduledDayDataItem>) ((ScheduleDataObject) scheduleDo).ScheduledDays)
-          list1.Add((IScheduledDayDataItem) new ScheduledDayDataItem()
+        foreach (ObjectRepository.Packages.Schedules.ScheduledDayDataItem scheduledDay in scheduleDo.ScheduledDays)
+          list1.Add(new ScheduledDayDataItem()
           {
             DayOfWeek = scheduledDay.DayOfWeek,
             EndTime = scheduledDay.EndTime,
@@ -138,17 +138,17 @@ namespace ObjectRepository.Vms.Recording
           });
         recordingScheduleData2.SetScheduledDays(list1);
         List<IScheduledSpecialDayDataItem> list2 = new List<IScheduledSpecialDayDataItem>();
-        foreach (ObjectRepository.Packages.Schedules.ScheduledSpecialDayDataItem specialDay in (IEnumerable<ObjectRepository.Packages.Schedules.ScheduledSpecialDayDataItem>) ((ScheduleDataObject) scheduleDo).SpecialDays)
-          list2.Add((IScheduledSpecialDayDataItem) new ScheduledSpecialDayDataItem()
+        foreach (ObjectRepository.Packages.Schedules.ScheduledSpecialDayDataItem specialDay in scheduleDo.SpecialDays)
+          list2.Add(new ScheduledSpecialDayDataItem()
           {
             Date = specialDay.Date,
             EndTime = specialDay.EndTime,
             StartTime = specialDay.StartTime
           });
         recordingScheduleData2.SetSpecialDays(list2);
-        this.schedules.Add(((CoreDataObject) scheduleDo).Id, (IRecordingScheduleData) recordingScheduleData2);
+        this.schedules.Add(scheduleDo.Id, recordingScheduleData2);
         if (RecordingSettingsModel.Logger.IsDebugEnabled)
-          RecordingSettingsModel.Logger.DebugFormat("add schedule {0} id {1}", (object) recordingScheduleData2.DisplayName, (object) recordingScheduleData2.DataObjectId);
+          RecordingSettingsModel.Logger.DebugFormat("add schedule {0} id {1}", recordingScheduleData2.DisplayName, recordingScheduleData2.DataObjectId);
       }
       return recordingScheduleData1;
     }
@@ -159,7 +159,7 @@ namespace ObjectRepository.Vms.Recording
       {
         // A copy is returned, so callers can enumerate while the model is reloaded.
         lock (this.syncObject)
-          return (IEnumerable<IRecordingScheduleData>) this.schedules.Values.ToList<IRecordingScheduleData>();
+          return this.schedules.Values.ToList<IRecordingScheduleData>();
       }
     }
 
@@ -191,7 +191,7 @@ namespace ObjectRepository.Vms.Recording
     /// </summary>
     public IEnumerable<IVcsCameraData> Cameras(IConfigurableEncoder encoder)
     {
-      foreach (ICamera camera in ((IEncoder) encoder).Cameras)
+      foreach (ICamera camera in encoder.Cameras)
         yield return this.Camera(camera);
     }
 
@@ -201,81 +201,81 @@ namespace ObjectRepository.Vms.Recording
       // The stream count defaults to the configured stream settings. When the camera needs an
       // image resolution and one is available, the resolution count is used instead. Streams are
       // numbered from 1, so index 0 reads stream 1.
-      int num1 = ((CameraDataObject) vcsCameraDo).NumberOfVideoStreamsSettings;
-      if (((CameraDataObject) vcsCameraDo).NeedsImageResolution && ((CameraDataObject) vcsCameraDo).IsImageResolutionAvailable)
+      int num1 = vcsCameraDo.NumberOfVideoStreamsSettings;
+      if (vcsCameraDo.NeedsImageResolution && vcsCameraDo.IsImageResolutionAvailable)
         num1 = vcsCameraDo.NumberOfVideoStreamResolutions;
       IVideoStream[] streams = new IVideoStream[num1];
       for (int index = 0; index < streams.Length; ++index)
-        streams[index] = ((CameraDataObject) vcsCameraDo).VideoStreamSettings(index + 1);
+        streams[index] = vcsCameraDo.VideoStreamSettings(index + 1);
       List<RecordingSettingsData> settingsDataList;
       VcsCameraData vcsCameraData;
       // Cameras found in the recorder-loaded table take the recorder path, and their settings come
       // from LoadData. All others are built from their recording sets on demand.
-      if (this.nvrRecordingData.TryGetValue(((CoreDataObject) vcsCameraDo).Id, out settingsDataList))
+      if (this.nvrRecordingData.TryGetValue(vcsCameraDo.Id, out settingsDataList))
       {
         // An encoder whose parent is an NVR gets the NVR-specific type, which also needs the
         // schedule manager. Other cameras with loaded settings use the plain type.
-        if (((CompositeDeviceDataObject) ((RecordingCameraDataObject) vcsCameraDo).Encoder).Parent is NVRDataObject)
-          vcsCameraData = (VcsCameraData) new NvrCameraData(((CoreDataObject) vcsCameraDo).Id, this.scheduleManager, ((CoreDataObject) vcsCameraDo).DisplayName, streams, (IList<RecordingSettingsData>) settingsDataList, ((DeviceDataObject) vcsCameraDo).IsBypassed);
+        if (vcsCameraDo.Encoder.Parent is NVRDataObject)
+          vcsCameraData = new NvrCameraData(vcsCameraDo.Id, this.scheduleManager, vcsCameraDo.DisplayName, streams, settingsDataList, vcsCameraDo.IsBypassed);
         else
-          vcsCameraData = new VcsCameraData(((CoreDataObject) vcsCameraDo).Id, ((CoreDataObject) vcsCameraDo).DisplayName, streams, (IList<RecordingSettingsData>) settingsDataList, ((DeviceDataObject) vcsCameraDo).IsBypassed, ((CameraDataObject) vcsCameraDo).NeedsImageResolution && !((CameraDataObject) vcsCameraDo).IsImageResolutionAvailable);
+          vcsCameraData = new VcsCameraData(vcsCameraDo.Id, vcsCameraDo.DisplayName, streams, settingsDataList, vcsCameraDo.IsBypassed, vcsCameraDo.NeedsImageResolution && !vcsCameraDo.IsImageResolutionAvailable);
         // The live stream comes from the first loaded setting. This relies on every list in
         // nvrRecordingData having at least one entry, which LoadData ensures because it creates a
         // list only when adding to it.
         vcsCameraData.SetLiveStreamNumber(settingsDataList[0].LiveStream);
-        vcsCameraData.NetworkAddress = ((CameraDataObject) vcsCameraDo).NetworkAddress;
-        vcsCameraData.MinStorageTime = ((RecordingCameraDataObject) vcsCameraDo).MinStorageTime;
+        vcsCameraData.NetworkAddress = vcsCameraDo.NetworkAddress;
+        vcsCameraData.MinStorageTime = vcsCameraDo.MinStorageTime;
         vcsCameraData.VideoInputNumber = vcsCameraDo.VideoInputNumber;
         vcsCameraData.RecordingMode = DualRecordingEnum.NoRecording;
         vcsCameraData.MaxPreAlarmDuration = 0;
-        RecordingSettingsModel.Logger.DebugFormat("NVR: camera {0} live stream {1} video input {2} min storage {3}", (object) vcsCameraData.NetworkAddress, (object) vcsCameraData.LiveStreamNumber, (object) vcsCameraData.VideoInputNumber, (object) vcsCameraData.MinStorageTime);
+        RecordingSettingsModel.Logger.DebugFormat("NVR: camera {0} live stream {1} video input {2} min storage {3}", vcsCameraData.NetworkAddress, vcsCameraData.LiveStreamNumber, vcsCameraData.VideoInputNumber, vcsCameraData.MinStorageTime);
       }
       else
       {
-        VcsRecordingSetDataObject scheduledRecordingSet = ((RecordingCameraDataObject) vcsCameraDo).ScheduledRecordingSet;
-        VcsRecordingSetDataObject recordingSetDataObject = ((RecordingCameraDataObject) vcsCameraDo).SecondaryScheduledRecordingSet;
+        VcsRecordingSetDataObject scheduledRecordingSet = vcsCameraDo.ScheduledRecordingSet;
+        VcsRecordingSetDataObject recordingSetDataObject = vcsCameraDo.SecondaryScheduledRecordingSet;
         // Either set is enough to build recording data. A camera with neither falls through to the
         // live-only branch with a null settings list.
         if (scheduledRecordingSet != null || recordingSetDataObject != null)
         {
-          EncoderDeviceDataObject encoder = ((RecordingCameraDataObject) vcsCameraDo).Encoder;
-          List<RecordingSettingsData> vcsRecordingData = this.GetVcsRecordingData(new RecordingSettingsModel.VcsRecordingCameraWrapper((CameraDataObject) vcsCameraDo), scheduledRecordingSet, recordingSetDataObject, encoder.EncoderFamily);
-          vcsCameraData = new VcsCameraData(((CoreDataObject) vcsCameraDo).Id, ((CoreDataObject) vcsCameraDo).DisplayName, streams, (IList<RecordingSettingsData>) vcsRecordingData, ((DeviceDataObject) vcsCameraDo).IsBypassed, ((CameraDataObject) vcsCameraDo).NeedsImageResolution && !((CameraDataObject) vcsCameraDo).IsImageResolutionAvailable);
-          vcsCameraData.SetLiveStreamNumber(((CameraDataObject) vcsCameraDo).LiveStream);
-          vcsCameraData.NetworkAddress = ((CameraDataObject) vcsCameraDo).NetworkAddress;
-          vcsCameraData.MinStorageTime = ((RecordingCameraDataObject) vcsCameraDo).MinStorageTime;
+          EncoderDeviceDataObject encoder = vcsCameraDo.Encoder;
+          List<RecordingSettingsData> vcsRecordingData = this.GetVcsRecordingData(new RecordingSettingsModel.VcsRecordingCameraWrapper(vcsCameraDo), scheduledRecordingSet, recordingSetDataObject, encoder.EncoderFamily);
+          vcsCameraData = new VcsCameraData(vcsCameraDo.Id, vcsCameraDo.DisplayName, streams, vcsRecordingData, vcsCameraDo.IsBypassed, vcsCameraDo.NeedsImageResolution && !vcsCameraDo.IsImageResolutionAvailable);
+          vcsCameraData.SetLiveStreamNumber(vcsCameraDo.LiveStream);
+          vcsCameraData.NetworkAddress = vcsCameraDo.NetworkAddress;
+          vcsCameraData.MinStorageTime = vcsCameraDo.MinStorageTime;
           vcsCameraData.VideoInputNumber = vcsCameraDo.VideoInputNumber;
-          vcsCameraData.RecordingMode = ((CameraDataObject) vcsCameraDo).EnabledDualRecording;
+          vcsCameraData.RecordingMode = vcsCameraDo.EnabledDualRecording;
           int outDuration;
           // The event pre-alarm maximum is the starting value. It stays 0 when the provider gave
           // no map or the camera has no entry, so a camera with no event rules gets no extra
           // pre-alarm buffer.
-          vcsCameraData.MaxPreAlarmDuration = this.eventPreAlarmDurations == null || !this.eventPreAlarmDurations.TryGetValue((CameraDataObject) vcsCameraDo, out outDuration) ? 0 : outDuration;
+          vcsCameraData.MaxPreAlarmDuration = this.eventPreAlarmDurations == null || !this.eventPreAlarmDurations.TryGetValue(vcsCameraDo, out outDuration) ? 0 : outDuration;
           // Only when the schedule drives the primary recording is the schedule's own maximum
           // pre-alarm also considered. The larger of the two wins. For example, event 5 and
           // schedule 10 give 10.
-          if (((CameraDataObject) vcsCameraDo).EnabledDualRecording == DualRecordingEnum.SchedulePrimary)
+          if (vcsCameraDo.EnabledDualRecording == DualRecordingEnum.SchedulePrimary)
           {
-            int preAlarmDuration = this.provider.GetMaxPreAlarmDuration((VcsCameraDataObject) vcsCameraDo, true);
+            int preAlarmDuration = this.provider.GetMaxPreAlarmDuration(vcsCameraDo, true);
             if (preAlarmDuration > vcsCameraData.MaxPreAlarmDuration)
               vcsCameraData.MaxPreAlarmDuration = preAlarmDuration;
           }
-          RecordingSettingsModel.Logger.DebugFormat("VRM: camera {0} live stream {1} video input {2} min storage {3} max pre alarm {4}", (object) vcsCameraData.NetworkAddress, (object) vcsCameraData.LiveStreamNumber, (object) vcsCameraData.VideoInputNumber, (object) vcsCameraData.MinStorageTime, (object) vcsCameraData.MaxPreAlarmDuration);
+          RecordingSettingsModel.Logger.DebugFormat("VRM: camera {0} live stream {1} video input {2} min storage {3} max pre alarm {4}", vcsCameraData.NetworkAddress, vcsCameraData.LiveStreamNumber, vcsCameraData.VideoInputNumber, vcsCameraData.MinStorageTime, vcsCameraData.MaxPreAlarmDuration);
         }
         else
         {
-          vcsCameraData = new VcsCameraData(((CoreDataObject) vcsCameraDo).Id, ((CoreDataObject) vcsCameraDo).DisplayName, streams, (IList<RecordingSettingsData>) null, ((DeviceDataObject) vcsCameraDo).IsBypassed, ((CameraDataObject) vcsCameraDo).NeedsImageResolution && !((CameraDataObject) vcsCameraDo).IsImageResolutionAvailable);
-          vcsCameraData.SetLiveStreamNumber(((CameraDataObject) vcsCameraDo).LiveStream);
-          vcsCameraData.NetworkAddress = ((CameraDataObject) vcsCameraDo).NetworkAddress;
-          vcsCameraData.MinStorageTime = ((RecordingCameraDataObject) vcsCameraDo).MinStorageTime;
+          vcsCameraData = new VcsCameraData(vcsCameraDo.Id, vcsCameraDo.DisplayName, streams, null, vcsCameraDo.IsBypassed, vcsCameraDo.NeedsImageResolution && !vcsCameraDo.IsImageResolutionAvailable);
+          vcsCameraData.SetLiveStreamNumber(vcsCameraDo.LiveStream);
+          vcsCameraData.NetworkAddress = vcsCameraDo.NetworkAddress;
+          vcsCameraData.MinStorageTime = vcsCameraDo.MinStorageTime;
           vcsCameraData.VideoInputNumber = vcsCameraDo.VideoInputNumber;
           vcsCameraData.RecordingMode = DualRecordingEnum.NoRecording;
           vcsCameraData.MaxPreAlarmDuration = 0;
-          RecordingSettingsModel.Logger.DebugFormat("LIVE: camera {0} live stream {1} video input {2} min storage {3}", (object) vcsCameraData.NetworkAddress, (object) vcsCameraData.LiveStreamNumber, (object) vcsCameraData.VideoInputNumber, (object) vcsCameraData.MinStorageTime);
+          RecordingSettingsModel.Logger.DebugFormat("LIVE: camera {0} live stream {1} video input {2} min storage {3}", vcsCameraData.NetworkAddress, vcsCameraData.LiveStreamNumber, vcsCameraData.VideoInputNumber, vcsCameraData.MinStorageTime);
         }
       }
       this.AddCamera(vcsCameraData);
-      return (IVcsCameraData) vcsCameraData;
+      return vcsCameraData;
     }
 
     private IVcsCameraData CreateCameraData(
@@ -285,25 +285,25 @@ namespace ObjectRepository.Vms.Recording
       // A gateway channel has to carry a recording set. Without one there is no schedule data to
       // build, so the caller gets an exception naming the gateway address and line.
       if (scheduledRecordingSet == null)
-        throw new InvalidOperationException(string.Format("stream gateway channel {0} line {1} has no recording set", (object) channelDo.NetworkAddress, (object) channelDo.LineNumber));
+        throw new InvalidOperationException(string.Format("stream gateway channel {0} line {1} has no recording set", channelDo.NetworkAddress, channelDo.LineNumber));
       StreamingGatewayDataObject gateway = channelDo.Gateway;
       RecordingSettingsModel.VcsRecordingCameraWrapper cameraDo = new RecordingSettingsModel.VcsRecordingCameraWrapper(channelDo);
       ChipSet encoderFamily = gateway.EncoderFamily;
-      VcsRecordingSetDataObject vcsSecRecordingSetDo = (VcsRecordingSetDataObject) null;
+      VcsRecordingSetDataObject vcsSecRecordingSetDo = null;
       ChipSet deviceFamily = encoderFamily;
       List<RecordingSettingsData> vcsRecordingData = this.GetVcsRecordingData(cameraDo, scheduledRecordingSet, vcsSecRecordingSetDo, deviceFamily);
       // Gateway cameras have no stream list and never need an image resolution. A missing camera
       // object is treated as not bypassed.
-      VcsCameraData vcsCameraData = new VcsCameraData(channelDo.CameraId, channelDo.CameraDisplayName, (IVideoStream[]) null, (IList<RecordingSettingsData>) vcsRecordingData, ((DeviceDataObject) channelDo.Camera)?.IsBypassed ?? false, false);
+      VcsCameraData vcsCameraData = new VcsCameraData(channelDo.CameraId, channelDo.CameraDisplayName, null, vcsRecordingData, ((DeviceDataObject) channelDo.Camera)?.IsBypassed ?? false, false);
       vcsCameraData.SetLiveStreamNumber(channelDo.CameraLiveStream);
       vcsCameraData.NetworkAddress = gateway.NetworkAddress;
       vcsCameraData.MinStorageTime = channelDo.MinStorageTime;
       // For gateway channels, the video input is the gateway line number and the network address
       // is the gateway's address, not the camera's.
       vcsCameraData.VideoInputNumber = channelDo.GatewayLineNumber;
-      RecordingSettingsModel.Logger.DebugFormat("VRM: camera {0} live stream {1} video input {2} min storage {3}", (object) vcsCameraData.NetworkAddress, (object) vcsCameraData.LiveStreamNumber, (object) vcsCameraData.VideoInputNumber, (object) vcsCameraData.MinStorageTime);
+      RecordingSettingsModel.Logger.DebugFormat("VRM: camera {0} live stream {1} video input {2} min storage {3}", vcsCameraData.NetworkAddress, vcsCameraData.LiveStreamNumber, vcsCameraData.VideoInputNumber, vcsCameraData.MinStorageTime);
       this.AddCamera(vcsCameraData);
-      return (IVcsCameraData) vcsCameraData;
+      return vcsCameraData;
     }
 
     private void AddCamera(VcsCameraData vcsCameraData)
@@ -312,7 +312,7 @@ namespace ObjectRepository.Vms.Recording
       // the object they built.
       if (this.cameraData.ContainsKey(vcsCameraData.DataObjectId))
         return;
-      this.cameraData.Add(vcsCameraData.DataObjectId, (IVcsCameraData) vcsCameraData);
+      this.cameraData.Add(vcsCameraData.DataObjectId, vcsCameraData);
     }
 
     private List<RecordingSettingsData> GetVcsRecordingData(
@@ -323,7 +323,7 @@ namespace ObjectRepository.Vms.Recording
     {
       VcsCameraDataObject cameraDataObject = cameraDo.VcsCameraDataObject;
       // Gateway channels have no VCS camera object, so the platform falls back to H264 for them.
-      EncoderPlatformEnum platform = cameraDataObject != null ? ((RecordingCameraDataObject) cameraDataObject).Encoder.EncoderPlatform : EncoderPlatformEnum.H264;
+      EncoderPlatformEnum platform = cameraDataObject != null ? cameraDataObject.Encoder.EncoderPlatform : EncoderPlatformEnum.H264;
       Guid id = cameraDo.Id;
       // The result is cached per camera id, which for gateway channels is the attached camera's
       // id. A later call returns the first list, even with different recording sets.
@@ -339,7 +339,7 @@ namespace ObjectRepository.Vms.Recording
       // of its plans.
       foreach (RecordingSettingsModel.RecordingSet recordingSet in dictRecordings.Values)
         RecordingSettingsModel.SetRecordingSettingsData(cameraDo, cameraDataObject, recordingSet, platform);
-      List<RecordingSettingsData> list = dictRecordings.Values.Select<RecordingSettingsModel.RecordingSet, RecordingSettingsData>((Func<RecordingSettingsModel.RecordingSet, RecordingSettingsData>) (a => a.Data)).ToList<RecordingSettingsData>();
+      List<RecordingSettingsData> list = dictRecordings.Values.Select<RecordingSettingsModel.RecordingSet, RecordingSettingsData>(a => a.Data).ToList<RecordingSettingsData>();
       this.vcsRecordingData.Add(id, list);
       return list;
     }
@@ -349,7 +349,7 @@ namespace ObjectRepository.Vms.Recording
       ChipSet deviceFamily,
       Dictionary<Guid, RecordingSettingsModel.RecordingSet> dictRecordings)
     {
-      foreach (VcsRecordingPlanDataObject setting in (IEnumerable<VcsRecordingPlanDataObject>) vcsRecordingSetDo.Settings)
+      foreach (VcsRecordingPlanDataObject setting in vcsRecordingSetDo.Settings)
       {
         // Only plans for the device's chip family are used. The DM6437 and i.MX6 families count as
         // one, as FamilyEquals shows.
@@ -361,7 +361,7 @@ namespace ObjectRepository.Vms.Recording
               Schedule = this.GetSchedule(setting.Schedule)
             },
             PrimaryPlan = setting,
-            ScheduleDisplayName = ((CoreDataObject) setting.Schedule).DisplayName
+            ScheduleDisplayName = setting.Schedule.DisplayName
           });
       }
     }
@@ -371,7 +371,7 @@ namespace ObjectRepository.Vms.Recording
       ChipSet deviceFamily,
       Dictionary<Guid, RecordingSettingsModel.RecordingSet> dictRecordings)
     {
-      foreach (VcsRecordingPlanDataObject setting in (IEnumerable<VcsRecordingPlanDataObject>) vcsSecRecordingSetDo.Settings)
+      foreach (VcsRecordingPlanDataObject setting in vcsSecRecordingSetDo.Settings)
       {
         if (RecordingSettingsModel.FamilyEquals(deviceFamily, setting.DeviceFamily))
         {
@@ -379,7 +379,7 @@ namespace ObjectRepository.Vms.Recording
           // The lookup key here is the schedule's DataObjectId, while the primary pass keys by the
           // cached schedule's DataObjectId. A secondary plan merges into an existing entry only
           // when the two agree; otherwise it gets its own entry for that schedule.
-          if (dictRecordings.TryGetValue(((DataObject) setting.Schedule).DataObjectId, out recordingSet))
+          if (dictRecordings.TryGetValue(setting.Schedule.DataObjectId, out recordingSet))
             recordingSet.SecondaryPlan = setting;
           else
             dictRecordings.Add(this.GetSchedule(setting.Schedule).DataObjectId, new RecordingSettingsModel.RecordingSet()
@@ -389,7 +389,7 @@ namespace ObjectRepository.Vms.Recording
                 Schedule = this.GetSchedule(setting.Schedule)
               },
               SecondaryPlan = setting,
-              ScheduleDisplayName = ((CoreDataObject) setting.Schedule).DisplayName
+              ScheduleDisplayName = setting.Schedule.DisplayName
             });
         }
       }
@@ -403,9 +403,9 @@ namespace ObjectRepository.Vms.Recording
     {
       string empty = string.Empty;
       string str1 = vcsCameraDo != null ? vcsCameraDo.Stream1Quality.DisplayName : string.Empty;
-      recordingSet.Data.Stream1Quality = vcsCameraDo != null ? (Guid) vcsCameraDo.Stream1Quality.Id : Guid.Empty;
+      recordingSet.Data.Stream1Quality = vcsCameraDo != null ? vcsCameraDo.Stream1Quality.Id : Guid.Empty;
       string str2 = vcsCameraDo != null ? vcsCameraDo.Stream1Quality.DisplayName : string.Empty;
-      recordingSet.Data.Stream2Quality = vcsCameraDo != null ? (Guid) vcsCameraDo.Stream2Quality.Id : Guid.Empty;
+      recordingSet.Data.Stream2Quality = vcsCameraDo != null ? vcsCameraDo.Stream2Quality.Id : Guid.Empty;
       string str3 = vcsCameraDo != null ? vcsCameraDo.Stream2Quality.DisplayName : string.Empty;
       recordingSet.Data.LiveStream = cameraDo.LiveStream;
       recordingSet.Data.UseStream1 = cameraDo.LiveStream == LiveStreamEnum.Stream1;
@@ -417,7 +417,7 @@ namespace ObjectRepository.Vms.Recording
         RecordingSettingsModel.SetSecondaryRecordingSettings(cameraDo, vcsCameraDo, recordingSet, platform, ref empty, ref str2, ref str3);
       if (!RecordingSettingsModel.Logger.IsDebugEnabled)
         return;
-      RecordingSettingsModel.Logger.DebugFormat("camera={0} schedule={1} default quality={2} stream1 quality={3} stream2 quality={4}", (object) cameraDo.DisplayName, (object) recordingSet.ScheduleDisplayName, (object) str1, (object) str2, (object) str3);
+      RecordingSettingsModel.Logger.DebugFormat("camera={0} schedule={1} default quality={2} stream1 quality={3} stream2 quality={4}", cameraDo.DisplayName, recordingSet.ScheduleDisplayName, str1, str2, str3);
     }
 
     private static void SetPrimaryRecordingSettings(
@@ -454,7 +454,7 @@ namespace ObjectRepository.Vms.Recording
       recordingSet.Data.Primary.PostAlarmRecordingDuration = recordingSet.PrimaryPlan.AlarmPostalarmTime;
       recordingSet.Data.Primary.PreAlarmRecordingDuration = recordingSet.PrimaryPlan.AlarmPrealarmTime;
       // The default quality is always stream 1's quality, or an empty Guid for gateway channels.
-      recordingSet.Data.DefaultRecordingQuality = vcsCameraDo != null ? (Guid) vcsCameraDo.Stream1Quality.Id : Guid.Empty;
+      recordingSet.Data.DefaultRecordingQuality = vcsCameraDo != null ? vcsCameraDo.Stream1Quality.Id : Guid.Empty;
       recordingSet.Data.Primary.NormalRecordingMode = recordingSet.PrimaryPlan.RecordingMode;
       // Only the quality of the stream being recorded is replaced. The other stream keeps the
       // camera's value set earlier in SetRecordingSettingsData. Recording streams other than
@@ -474,7 +474,7 @@ namespace ObjectRepository.Vms.Recording
       }
       if (!RecordingSettingsModel.Logger.IsDebugEnabled)
         return;
-      RecordingSettingsModel.Logger.DebugFormat("primary recording camera={0} schedule={1} recording on/off={2} mode={3} stream={4} alarm stream={5} quality={6} ({7}) motion on/off={8}", (object) cameraDo.DisplayName, (object) recordingSet.ScheduleDisplayName, (object) recordingSet.Data.Primary.Recording, (object) recordingSet.Data.Primary.NormalRecordingMode, (object) recordingSet.Data.Primary.RecordingStream, (object) recordingSet.Data.Primary.AlarmRecordingStream, (object) recordingSet.Data.Primary.AlarmRecordingQuality, (object) alarmRecordingQuality, (object) recordingSet.Data.Primary.ExplicitMotionRecording);
+      RecordingSettingsModel.Logger.DebugFormat("primary recording camera={0} schedule={1} recording on/off={2} mode={3} stream={4} alarm stream={5} quality={6} ({7}) motion on/off={8}", cameraDo.DisplayName, recordingSet.ScheduleDisplayName, recordingSet.Data.Primary.Recording, recordingSet.Data.Primary.NormalRecordingMode, recordingSet.Data.Primary.RecordingStream, recordingSet.Data.Primary.AlarmRecordingStream, recordingSet.Data.Primary.AlarmRecordingQuality, alarmRecordingQuality, recordingSet.Data.Primary.ExplicitMotionRecording);
     }
 
     private static void SetSecondaryRecordingSettings(
@@ -505,7 +505,7 @@ namespace ObjectRepository.Vms.Recording
       // The secondary plan sets the default quality and stream qualities only when no primary plan
       // exists, so the primary's values take precedence for a shared schedule.
       if (recordingSet.PrimaryPlan == null)
-        recordingSet.Data.DefaultRecordingQuality = vcsCameraDo != null ? (Guid) vcsCameraDo.Stream1Quality.Id : Guid.Empty;
+        recordingSet.Data.DefaultRecordingQuality = vcsCameraDo != null ? vcsCameraDo.Stream1Quality.Id : Guid.Empty;
       recordingSet.Data.Secondary.ExplicitMotionRecording = recordingSet.SecondaryPlan.AlarmRecording == RecordingEnum.On && recordingSet.SecondaryPlan.ExplicitMotionRecording;
       recordingSet.Data.Secondary.PostAlarmRecordingDuration = recordingSet.SecondaryPlan.AlarmPostalarmTime;
       recordingSet.Data.Secondary.PreAlarmRecordingDuration = recordingSet.SecondaryPlan.AlarmPrealarmTime;
@@ -525,7 +525,7 @@ namespace ObjectRepository.Vms.Recording
       }
       if (!RecordingSettingsModel.Logger.IsDebugEnabled)
         return;
-      RecordingSettingsModel.Logger.DebugFormat("secondary recording camera={0} schedule={1} recording on/off={2} mode={3} stream={4} alarm stream={5} quality={6} ({7}) motion on/off={8}", (object) cameraDo.DisplayName, (object) recordingSet.ScheduleDisplayName, (object) recordingSet.Data.Secondary.Recording, (object) recordingSet.Data.Secondary.NormalRecordingMode, (object) recordingSet.Data.Secondary.RecordingStream, (object) recordingSet.Data.Secondary.AlarmRecordingStream, (object) recordingSet.Data.Secondary.AlarmRecordingQuality, (object) alarmRecordingQuality, (object) recordingSet.Data.Secondary.ExplicitMotionRecording);
+      RecordingSettingsModel.Logger.DebugFormat("secondary recording camera={0} schedule={1} recording on/off={2} mode={3} stream={4} alarm stream={5} quality={6} ({7}) motion on/off={8}", cameraDo.DisplayName, recordingSet.ScheduleDisplayName, recordingSet.Data.Secondary.Recording, recordingSet.Data.Secondary.NormalRecordingMode, recordingSet.Data.Secondary.RecordingStream, recordingSet.Data.Secondary.AlarmRecordingStream, recordingSet.Data.Secondary.AlarmRecordingQuality, alarmRecordingQuality, recordingSet.Data.Secondary.ExplicitMotionRecording);
     }
 
     /// <summary>
@@ -558,7 +558,7 @@ namespace ObjectRepository.Vms.Recording
       EncoderPlatformEnum platform,
       EncoderPlatformEnum activePlatform)
     {
-      return recordingEnum == RecordingEnum.On && qualityProxy != null ? (Guid) qualityProxy.GetQuality(platform, EncoderPlatformNameProvider.Convert(recordingStream), activePlatform).Id : Guid.Empty;
+      return recordingEnum == RecordingEnum.On && qualityProxy != null ? qualityProxy.GetQuality(platform, EncoderPlatformNameProvider.Convert(recordingStream), activePlatform).Id : Guid.Empty;
     }
 
     /// <summary>
@@ -604,19 +604,19 @@ namespace ObjectRepository.Vms.Recording
     {
       private readonly DataObject dataObject;
 
-      internal VcsRecordingCameraWrapper(CameraDataObject cameraDo) => this.dataObject = (DataObject) cameraDo;
+      internal VcsRecordingCameraWrapper(CameraDataObject cameraDo) => this.dataObject = cameraDo;
 
-      internal VcsRecordingCameraWrapper(StreamingGatewayChannelDataObject streamingGatewayChannelDo) => this.dataObject = (DataObject) streamingGatewayChannelDo;
+      internal VcsRecordingCameraWrapper(StreamingGatewayChannelDataObject streamingGatewayChannelDo) => this.dataObject = streamingGatewayChannelDo;
 
       internal VcsCameraDataObject VcsCameraDataObject => this.dataObject as VcsCameraDataObject;
 
-      internal Guid Id => !(this.dataObject is CameraDataObject dataObject) ? ((StreamingGatewayChannelDataObject) this.dataObject).CameraId : (Guid) ((CoreDataObject) dataObject).Id;
+      internal Guid Id => !(this.dataObject is CameraDataObject dataObject) ? ((StreamingGatewayChannelDataObject) this.dataObject).CameraId : dataObject.Id;
 
-      internal DataObject Parent => !(this.dataObject is CameraDataObject dataObject) ? (DataObject) ((StreamingGatewayChannelDataObject) this.dataObject).Gateway : (DataObject) ((CompositeDeviceDataObject) dataObject).Parent;
+      internal DataObject Parent => !(this.dataObject is CameraDataObject dataObject) ? ((StreamingGatewayChannelDataObject) this.dataObject).Gateway : dataObject.Parent;
 
       internal LiveStreamEnum LiveStream => !(this.dataObject is CameraDataObject dataObject) ? ((StreamingGatewayChannelDataObject) this.dataObject).CameraLiveStream : dataObject.LiveStream;
 
-      internal string DisplayName => !(this.dataObject is CameraDataObject dataObject) ? ((StreamingGatewayChannelDataObject) this.dataObject).CameraDisplayName : ((CoreDataObject) dataObject).DisplayName;
+      internal string DisplayName => !(this.dataObject is CameraDataObject dataObject) ? ((StreamingGatewayChannelDataObject) this.dataObject).CameraDisplayName : dataObject.DisplayName;
     }
 
     /// <summary>
