@@ -106,7 +106,7 @@ public partial class MpegExporterManaged: IDisposable
 		{
 			ExportType.EXT_ES => ExportFormat.Format_Es, 
 			ExportType.EXT_MPEG => ExportFormat.Format_Ps,
-			_ => throw new InvalidOperationException(string.Format("The '{0}' ExportFormat is not supported by the Mpeg native exporter.", ((Enum)exportType).ToString())),
+			_ => throw new InvalidOperationException(string.Format("The '{0}' ExportFormat is not supported by the Mpeg native exporter.", exportType.ToString())),
 		};
 		return result;
 	}
