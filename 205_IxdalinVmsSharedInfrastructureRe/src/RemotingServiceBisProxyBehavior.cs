@@ -330,7 +330,7 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting {
                     // The key name set here must match the name in SecuritySessionParameters
                     // below, otherwise the session has no key provider.
                     clientChannel.ITransportContext.IKeyStore.SetKey("/GARTEVO/SES", new KeyProvider_Basic());
-                    ((ISetSecuritySession)clientChannel.ITransportContext).SecuritySessionParameters = new SecuritySessionParameters("/GARTEVO/SES", SecuritySessionAttributes.None, TimeSpan.MinValue);
+                    clientChannel.ITransportContext.SecuritySessionParameters = new SecuritySessionParameters("/GARTEVO/SES", SecuritySessionAttributes.None, TimeSpan.MinValue);
                     clientChannel.ITransportContext.IParameterProvider[GenuineParameter.MaxContentSize] = maxContentSize;
 
                     // attach channel to .net remoting framework

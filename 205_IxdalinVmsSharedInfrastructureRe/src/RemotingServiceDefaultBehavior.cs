@@ -521,7 +521,7 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting
 
                     clientChannel = new GenuineTcpChannel(propertyDictionary, messageProfiler, null);
                     clientChannel.ITransportContext.IKeyStore.SetKey("/GARTEVO/SES", new KeyProvider_Basic());
-                    ((ISetSecuritySession)clientChannel.ITransportContext).SecuritySessionParameters = new SecuritySessionParameters("/GARTEVO/SES", SecuritySessionAttributes.None, TimeSpan.MinValue);
+                    clientChannel.ITransportContext.SecuritySessionParameters = new SecuritySessionParameters("/GARTEVO/SES", SecuritySessionAttributes.None, TimeSpan.MinValue);
                     clientChannel.ITransportContext.IParameterProvider[GenuineParameter.MaxContentSize] = maxContentSize;
 
                     ChannelServices.RegisterChannel(clientChannel, false);
@@ -586,7 +586,7 @@ namespace Ixdalin.Vms.Shared.Infrastructure.Remoting
                     }
 
                     serverChannel.ITransportContext.IKeyStore.SetKey("/GARTEVO/SES", new KeyProvider_Basic());
-                    ((ISetSecuritySession)serverChannel.ITransportContext).SecuritySessionParameters = new SecuritySessionParameters("/GARTEVO/SES", SecuritySessionAttributes.None, TimeSpan.MinValue);
+                    serverChannel.ITransportContext.SecuritySessionParameters = new SecuritySessionParameters("/GARTEVO/SES", SecuritySessionAttributes.None, TimeSpan.MinValue);
                     serverChannel.ITransportContext.IParameterProvider[GenuineParameter.MaxContentSize] = maxContentSize;
                     ChannelServices.RegisterChannel(serverChannel, false);
                     logger.InfoFormat("GTcp Channel {0} at port {1} registered", channelName, serverPort);
