@@ -42,14 +42,14 @@ namespace ObjectRepository.Packages.Adam
         {
             // Each access wraps the stored child list in a new collection owned by this box, so
             // changes go to the stored children.
-            get { return new ValueCollection<AdamInputDataObject>(base[MethodBase.GetCurrentMethod()], (DataObject)this); }
+            get { return new ValueCollection<AdamInputDataObject>(base[MethodBase.GetCurrentMethod()], this); }
         }
 
         [Child]
         [DataMember(typeof(AdamRelayDataObject), Binding.Composite)]
         public ValueCollection<AdamRelayDataObject> Relays
         {
-            get { return new ValueCollection<AdamRelayDataObject>(base[MethodBase.GetCurrentMethod()], (DataObject)this); }
+            get { return new ValueCollection<AdamRelayDataObject>(base[MethodBase.GetCurrentMethod()], this); }
         }
     }
 }
