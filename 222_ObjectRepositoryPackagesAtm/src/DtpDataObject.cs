@@ -24,12 +24,12 @@ namespace ObjectRepository.Packages.Atm
         /// ATM.
         /// </summary>
         [Child][DataMember(Binding.Aggregate)]
-        public AtmDataObject Atm1 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)(DataObject)value; }
+        public AtmDataObject Atm1 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)value; }
         [Child][DataMember(Binding.Aggregate)]
-        public AtmDataObject Atm2 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)(DataObject)value; }
+        public AtmDataObject Atm2 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)value; }
         [Child][DataMember(Binding.Aggregate)]
-        public AtmDataObject Atm3 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)(DataObject)value; }
+        public AtmDataObject Atm3 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)value; }
         [Child][DataMember(Binding.Aggregate)]
-        public AtmDataObject Atm4 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)(DataObject)value; }
+        public AtmDataObject Atm4 { get => (AtmDataObject)(DataObject)base[MethodBase.GetCurrentMethod()]; set => base[MethodBase.GetCurrentMethod()] = (ValueAccessor)value; }
     }
 }
