@@ -73,7 +73,7 @@ namespace ObjectRepository.Packages.Vcs
                     return string.Empty;
                 }
 
-                return ((EncoderDeviceDataObject)encoder).VsdkDeviceTypeName;
+                return encoder.VsdkDeviceTypeName;
             }
         }
 
@@ -847,7 +847,7 @@ namespace ObjectRepository.Packages.Vcs
 
         #endregion
 
-        public string CmlibConnection => $"{((EncoderDeviceDataObject)(VcsEncoderDeviceDataObject)this.Encoder).Protocol}://{this.Credentials.UserName}:{this.Credentials.Password}@{this.NetworkAddress}#{this.InputNumber}";
+        public string CmlibConnection => $"{((VcsEncoderDeviceDataObject)this.Encoder).Protocol}://{this.Credentials.UserName}:{this.Credentials.Password}@{this.NetworkAddress}#{this.InputNumber}";
 
         /// <summary>
         /// Tracking is offered when ROI is enabled or the camera is a dome.
@@ -858,7 +858,7 @@ namespace ObjectRepository.Packages.Vcs
         /// A camera is thermal only on the dual device type, and only on video input 2 of that
         /// device.
         /// </summary>
-        public override bool IsThermalCamera => ((EncoderDeviceDataObject)(VcsEncoderDeviceDataObject)this.Encoder).DeviceType == ThermalDualDeviceType && this.InputNumber == 2;
+        public override bool IsThermalCamera => ((VcsEncoderDeviceDataObject)this.Encoder).DeviceType == ThermalDualDeviceType && this.InputNumber == 2;
 
         public override System.Collections.Generic.IEnumerable<ICamera> ThermalOpticalSwitchableCameras
         {
@@ -867,7 +867,7 @@ namespace ObjectRepository.Packages.Vcs
                 // On the dual device type, every camera of the encoder is offered for switching,
                 // including this one. On other devices the result is an empty sequence, never
                 // null.
-                if (((EncoderDeviceDataObject)(VcsEncoderDeviceDataObject)this.Encoder).DeviceType == ThermalDualDeviceType)
+                if (((VcsEncoderDeviceDataObject)this.Encoder).DeviceType == ThermalDualDeviceType)
                 {
                     // ToArray takes a snapshot of the encoder's cameras, so later changes to that
                     // collection do not affect the returned sequence.

@@ -27,7 +27,7 @@ namespace ObjectRepository.Packages.Vcs
         {
             get { return (SecondaryVrmDataObject)this[System.Reflection.MethodInfo.GetCurrentMethod()]; }
             // Stored by object reference; null means there is no secondary recording parent.
-            set { this[System.Reflection.MethodInfo.GetCurrentMethod()] = (DataObject)value; }
+            set { this[System.Reflection.MethodInfo.GetCurrentMethod()] = value; }
 
         }
 
