@@ -44,7 +44,7 @@ namespace ObjectRepository.Toolkit {
       // The inner consumer runs first so the tree refresh shows the new state; if it throws, the
       // tree is not updated.
       innerConsumer.CheckState(tag, arg);
-      ((GuiTreeController)treeController).Update();
+      treeController.Update();
     }
   }
 }
