@@ -77,7 +77,7 @@ namespace ObjectRepository.Packages.SnmpTrap
 			}
 			set
 			{ 
-				this[ MethodBase.GetCurrentMethod() ] = (DataObject)value; 
+				this[ MethodBase.GetCurrentMethod() ] = value; 
 			}
 		}
 

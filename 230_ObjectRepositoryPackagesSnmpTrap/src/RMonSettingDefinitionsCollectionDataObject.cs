@@ -50,7 +50,7 @@ namespace ObjectRepository.Packages.SnmpTrap
 			}
 			set
 			{ 
-				this[ MethodBase.GetCurrentMethod() ] = (DataObject)value; 
+				this[ MethodBase.GetCurrentMethod() ] = value; 
 			}
 		}
 

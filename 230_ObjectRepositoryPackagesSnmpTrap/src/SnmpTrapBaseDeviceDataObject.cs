@@ -38,7 +38,7 @@ namespace ObjectRepository.Packages.SnmpTrap
         public SnmpTrapDeviceListDataObject NetworkAddressList
         {
             get { return (SnmpTrapDeviceListDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }
-            set { this[MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
         /// <summary>

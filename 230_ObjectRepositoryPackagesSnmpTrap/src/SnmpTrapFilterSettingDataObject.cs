@@ -59,7 +59,7 @@ namespace ObjectRepository.Packages.SnmpTrap
         public SnmpTrapFilterSettingDataObject OriginalDefaults
         {
             get { return (SnmpTrapFilterSettingDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }
-            set { this[MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace ObjectRepository.Packages.SnmpTrap
         public SnmpTrapFilterSettingDefinitionsCollectionDataObject SnmpTrapFilterRules
         {
             get { return (SnmpTrapFilterSettingDefinitionsCollectionDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }
-            set { this[MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
         }
     }
 }
