@@ -122,7 +122,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -137,7 +137,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -152,7 +152,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -167,7 +167,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -182,7 +182,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -197,7 +197,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -212,7 +212,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -227,7 +227,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -242,7 +242,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -257,7 +257,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -272,7 +272,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -287,7 +287,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -302,7 +302,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -317,7 +317,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -332,7 +332,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
@@ -347,7 +347,7 @@ namespace ObjectRepository.Packages.PosBridge
                 {
                     ((Composite)(DataObject)value).Owner = this;
                 }
-                this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 
