@@ -62,7 +62,7 @@ namespace ObjectRepository.Vms
             }
             if (this.ObjectsCommited != null)
             {
-                this.ObjectsCommited((int) (totalCount*100));
+                this.ObjectsCommited(totalCount*100);
             }
         }
 

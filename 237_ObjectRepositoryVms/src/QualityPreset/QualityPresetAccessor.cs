@@ -414,7 +414,7 @@ namespace ObjectRepository.Vms.QualityPreset
             {
                 preset.PFrameQuantizer = 0;
             }
-            preset.Resolution = (int) quality.RcppCif;
+            preset.Resolution = quality.RcppCif;
             // A fresh preset always accepts this. It can only fail if the same preset gets
             // attributes a second time with different codec flags.
             if (!preset.TrySetCabac(quality.H264Cabac))
