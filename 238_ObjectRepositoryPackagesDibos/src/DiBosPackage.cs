@@ -76,12 +76,12 @@ namespace ObjectRepository.Packages.Dibos
             List<Devices.DeviceDataObject> listHasOne = new List<Devices.DeviceDataObject>();
             // All devices are copied into a list first so the broker collections are not changed
             // while they are being enumerated.
-            listHasOne.AddRange(((System.Collections.IEnumerable)objectBroker[typeof(DiBosCameraDataObject)]).Cast<Devices.DeviceDataObject>());
-            listHasOne.AddRange(((System.Collections.IEnumerable)objectBroker[typeof(DiBosInputDataObject)]).Cast<Devices.DeviceDataObject>());
-            listHasOne.AddRange(((System.Collections.IEnumerable)objectBroker[typeof(DiBosRelayDataObject)]).Cast<Devices.DeviceDataObject>());
+            listHasOne.AddRange(objectBroker[typeof(DiBosCameraDataObject)].Cast<Devices.DeviceDataObject>());
+            listHasOne.AddRange(objectBroker[typeof(DiBosInputDataObject)].Cast<Devices.DeviceDataObject>());
+            listHasOne.AddRange(objectBroker[typeof(DiBosRelayDataObject)].Cast<Devices.DeviceDataObject>());
             // Servers come last so their child cameras, inputs and relays are removed before the
             // owner.
-            listHasOne.AddRange(((System.Collections.IEnumerable)objectBroker[typeof(DiBosServerDeviceDataObject)]).Cast<Devices.DeviceDataObject>());
+            listHasOne.AddRange(objectBroker[typeof(DiBosServerDeviceDataObject)].Cast<Devices.DeviceDataObject>());
             foreach (var device in listHasOne)
             {
                 objectBroker.Remove(device);
