@@ -18,7 +18,7 @@ namespace ObjectRepository.Packages.Allegiant
         public AllegiantResourceDataObject AllegiantResource
         {
             get => (AllegiantResourceDataObject)(DataObject)this[MethodBase.GetCurrentMethod()];
-            set => this[MethodBase.GetCurrentMethod()] = (DataObject)value;
+            set => this[MethodBase.GetCurrentMethod()] = value;
         }
 
         /// <summary>

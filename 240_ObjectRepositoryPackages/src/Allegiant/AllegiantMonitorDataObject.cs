@@ -42,7 +42,7 @@ namespace ObjectRepository.Packages.Allegiant
         public CameraDataObject AllegiantAssignedEncoder
         {
             get => (CameraDataObject)(DataObject)this[MethodBase.GetCurrentMethod()];
-            set => this[MethodBase.GetCurrentMethod()] = (DataObject)value;
+            set => this[MethodBase.GetCurrentMethod()] = value;
         }
 
         [DataMember]
