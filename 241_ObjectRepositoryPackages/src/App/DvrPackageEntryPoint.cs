@@ -28,7 +28,7 @@ namespace ObjectRepository.Packages.App
       catch (Exception ex)
       {
         string exceptionString = ExceptionString.GetExceptionString(ex);
-        DvrPackageEntryPoint.logger.Fatal((object) ("Failed to register DvrDataPackages" + Environment.NewLine + exceptionString), ex);
+        DvrPackageEntryPoint.logger.Fatal("Failed to register DvrDataPackages" + Environment.NewLine + exceptionString, ex);
         throw;
       }
     }

@@ -121,7 +121,7 @@ namespace ObjectRepository.Packages.Dvr
     {
       get
       {
-        return (VideoSDKConnectable) this.DvrServer.VideoSDKConnectable;
+        return this.DvrServer.VideoSDKConnectable;
       }
     }
 
@@ -172,7 +172,7 @@ namespace ObjectRepository.Packages.Dvr
       get
       {
         // Built fresh on each read, so it follows any change to the recorder's type or name.
-        return (ICameraType) new CameraType(this.IsVideoApiCompatible, true, this.Protocol, this.DeviceType, this.DvrServer.FriendlyName, false);
+        return new CameraType(this.IsVideoApiCompatible, true, this.Protocol, this.DeviceType, this.DvrServer.FriendlyName, false);
       }
     }
 
@@ -213,9 +213,9 @@ namespace ObjectRepository.Packages.Dvr
         // it is rebuilt on every read.
         if (base.PredefinedPositionsDictionary.Count == 0)
         {
-          PredefinedPositionListModel positionListModel = new PredefinedPositionListModel((IDomeCamera) this);
+          PredefinedPositionListModel positionListModel = new PredefinedPositionListModel(this);
           foreach (IPredefinedPosition predefinedPosition in positionListModel.PredefinedPositions)
-            base.PredefinedPositionsDictionary.Add((int) predefinedPosition.PosNr, predefinedPosition.PosName);
+            base.PredefinedPositionsDictionary.Add(predefinedPosition.PosNr, predefinedPosition.PosName);
         }
         return base.PredefinedPositionsDictionary;
       }
@@ -255,7 +255,7 @@ namespace ObjectRepository.Packages.Dvr
     {
       get
       {
-        return (INetworkDevice) new NetworkAddressMapper((IAdditionalNetworkAddressDevice) this);
+        return new NetworkAddressMapper(this);
       }
     }
 

@@ -23,7 +23,7 @@ namespace ObjectRepository.Packages.Dvr
         return false;
       if (helper == null)
       {
-        DvrPackage.Logger.Error((object) "MigrationHelper is null.");
+        DvrPackage.Logger.Error("MigrationHelper is null.");
         return false;
       }
       // Copies the current dome state into the stored initial flag for every camera, since
