@@ -60,7 +60,7 @@ namespace ObjectRepository.Packages.Fcr {
 			   // Stored as a DataObject reference; the double cast is needed because the indexer
 			   // returns a base type.
 			   get {return (ScheduleDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
-                set {this[MethodInfo.GetCurrentMethod()] = (DataObject)value;}
+                set {this[MethodInfo.GetCurrentMethod()] = value;}
 		}
 		#endregion
 
@@ -71,7 +71,7 @@ namespace ObjectRepository.Packages.Fcr {
         [DataMember()]
 		public ScheduleDataObject KeepDoorLocked {			
 			   get {return (ScheduleDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
-                set {this[MethodInfo.GetCurrentMethod()] = (DataObject)value;}
+                set {this[MethodInfo.GetCurrentMethod()] = value;}
 		}
 		#endregion
 
@@ -83,7 +83,7 @@ namespace ObjectRepository.Packages.Fcr {
 		public ScheduleDataObject DoorIsReleasedForAuthorizedCards {			
 			   // Schedule during which authorized cards release the door.
 			   get {return (ScheduleDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
-                set {this[MethodInfo.GetCurrentMethod()] = (DataObject)value;}
+                set {this[MethodInfo.GetCurrentMethod()] = value;}
 		}
 		#endregion
 

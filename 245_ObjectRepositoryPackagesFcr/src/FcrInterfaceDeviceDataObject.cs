@@ -60,7 +60,7 @@ namespace ObjectRepository.Packages.Fcr
         public FcrDeviceDataObject FcrDevice0 {						
 			   // Child with code-only binding; slots can be null until a device is assigned.
 			   get {return (FcrDeviceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
-			   set {this[MethodInfo.GetCurrentMethod()] = (DataObject)value;}					
+			   set {this[MethodInfo.GetCurrentMethod()] = value;}					
 		}
 		#endregion
 
@@ -72,7 +72,7 @@ namespace ObjectRepository.Packages.Fcr
 		[DataMember(Binding.Aggregate)]
         public FcrDeviceDataObject FcrDevice1 {						
 			   get {return (FcrDeviceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
-			   set {this[MethodInfo.GetCurrentMethod()] = (DataObject)value;}					
+			   set {this[MethodInfo.GetCurrentMethod()] = value;}					
 		}
 		#endregion
 
@@ -84,7 +84,7 @@ namespace ObjectRepository.Packages.Fcr
 		[DataMember(Binding.Aggregate)]
         public FcrDeviceDataObject FcrDevice2 {						
 			   get {return (FcrDeviceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
-			   set {this[MethodInfo.GetCurrentMethod()] = (DataObject)value;}					
+			   set {this[MethodInfo.GetCurrentMethod()] = value;}					
 		}
 		#endregion
 
@@ -96,7 +96,7 @@ namespace ObjectRepository.Packages.Fcr
 		[DataMember(Binding.Aggregate)]
         public FcrDeviceDataObject FcrDevice3 {						
 			   get {return (FcrDeviceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()];}
-			   set {this[MethodInfo.GetCurrentMethod()] = (DataObject)value;}					
+			   set {this[MethodInfo.GetCurrentMethod()] = value;}					
 		}
 		#endregion
 
