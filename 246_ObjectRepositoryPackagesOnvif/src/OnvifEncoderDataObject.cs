@@ -256,7 +256,7 @@ namespace ObjectRepository.Packages.Onvif
             // Stored as a DataObject and cast back when read, so the stored value must be an
             // OnvifEventDefinitionDataObject or null.
             get { return (OnvifEventDefinitionDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }
-            set { this[MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
         /// <summary>
