@@ -390,12 +390,12 @@ namespace ObjectRepository
 			{
 				TypeCode memberCode = (TypeCode)reader.ReadUInt64();
 
-				int size = (int)reader.ReadUInt16();
+				int size = reader.ReadUInt16();
 				int[] positions = new int[size];
 				memberBitPositions.Add(memberCode, positions);
 				
 				for (int k = 0; k < size; k++)
-					positions[k] = (int)reader.ReadUInt16();
+					positions[k] = reader.ReadUInt16();
 			}
 		}
 
@@ -411,7 +411,7 @@ namespace ObjectRepository
 				writer.Write((UInt16)memberPositions.Value.Length);
 				// The length has already been written truncated to UInt16 when this check runs; a
 				// member at the limit throws here.
-				if (memberPositions.Value.Length >= (int)UInt16.MaxValue)
+				if (memberPositions.Value.Length >= UInt16.MaxValue)
 					throw new RepositoryException("bit index limitation reached!");
 
 				foreach (int bitPos in memberPositions.Value)

@@ -17,7 +17,7 @@ namespace ObjectRepository
 			if (this.data == null) this.data=new byte[0];
 		}
 
-		public BitVector(): this((byte[])null)
+		public BitVector(): this(null)
 		{}
 
 		private void CalcArrayIndex(int bitPosition, out int index, out int bitMask)

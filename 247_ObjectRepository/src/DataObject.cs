@@ -773,7 +773,7 @@ namespace ObjectRepository
 					refId = BitMemberAccessor.GetReference(Id.TypeCode, memberCode);
 					if (refId == ObjectId.Null)
 						return ValueAccessor.Null;
-					return new RefAccessor((byte[])null, refId, GetRef(refId));
+					return new RefAccessor(null, refId, GetRef(refId));
 				}
 				// Embedded members hold a small integer index inside the bit vector and return it
 				// converted to a ValueAccessor.
@@ -811,7 +811,7 @@ namespace ObjectRepository
 					else
 					{
 						BitMemberAccessor.SetReference(Id.TypeCode, memberCode, value.refId);
-						Element element = new Element((ElementSet)null, (ElementId)Id, Id, memberCode, ElementVersion.Invalid, (byte[])null, value.refId, false, default(ElementState));
+						Element element = new Element(null, (ElementId)Id, Id, memberCode, ElementVersion.Invalid, null, value.refId, false, default(ElementState));
 						PrepareRef(element, (DataObject)value);
 					}
 					StoreBitData();
@@ -962,7 +962,7 @@ namespace ObjectRepository
 			{
 				o = (DataObject)((IBrokerObject)o).GetValue(memberCodes[i]);
 				if (o == null)
-					return new ValueAccessor((object)null);
+					return new ValueAccessor(null);
 			}
 			return ((IBrokerObject)o).GetValue(memberCodes[memberCodes.Length - 1]);
 		}

@@ -142,7 +142,7 @@ namespace ObjectRepository {
             transactionMgr.BeforeFinalCommit += new TransactionMgr.BeforeFinalCommitDelegate(transactionMgr_BeforeFinalCommit);
             transactionMgr.ValidateObjectVisibility += new TransactionMgr.ValidateObjectVisibilityDelegate(transactionMgr_ValidateObjectVisibility);
 
-            this.bitLookupAccessor = new BitLookupAccessor((IElementQuery)transactionMgr, this.syncRoot);
+            this.bitLookupAccessor = new BitLookupAccessor(transactionMgr, this.syncRoot);
             // Created last because it receives the broker itself.
             this.bitAllocationMgr = new BitAllocationMgr(this);
         }
@@ -897,7 +897,7 @@ namespace ObjectRepository {
                 ElementVersion retriveVersion;
 
                 // The element provider is queried directly, not through the transaction manager.
-                IElementData result = Transaction.elementProvider.GetElementData((ISetKey)setKey, out retriveVersion, out uncommittedChanges);
+                IElementData result = Transaction.elementProvider.GetElementData(setKey, out retriveVersion, out uncommittedChanges);
                 ElementSet elementData = result as ElementSet;
                 Hashtable contents = new Hashtable();
 

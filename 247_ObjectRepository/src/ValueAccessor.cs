@@ -439,7 +439,7 @@ namespace ObjectRepository
 		{
 			if(valueDataType == ValueDataType.String) return (string)this;
 			else if(valueDataType == ValueDataType.SerializedSize) return (long)this;
-			else if(valueDataType == ValueDataType.Float) return (double)(Double)this;
+			else if(valueDataType == ValueDataType.Float) return (Double)this;
 			else if(valueDataType == ValueDataType.Binary) return (byte[])this;
 			else if(valueDataType == ValueDataType.Reference) return (DataObject)this;
 			else if(valueDataType == ValueDataType.List) return (ValueList)this;

@@ -81,7 +81,7 @@ namespace ObjectRepository.Serialization
                     {
                         if (classRecord.GetArrayRecord("Data") is SZArrayRecord<byte> dataArray)
                         {
-                            deserialized = new Bitmap(new MemoryStream((byte[])dataArray.GetArray()));
+                            deserialized = new Bitmap(new MemoryStream(dataArray.GetArray()));
                             return true;
                         }
                     }

@@ -163,7 +163,7 @@ namespace ObjectRepository.Storage
 			}
 			ElementVersion transactionVersion;
 			bool prefetched;
-			ElementSet obj = (ElementSet)((IElementProvider)storage).GetElementData(setKey, out transactionVersion, out prefetched);
+			ElementSet obj = (ElementSet)storage.GetElementData(setKey, out transactionVersion, out prefetched);
 			// A set read straight from storage shares this manager's lock object.
 			obj.SyncRoot = syncRoot;
 			cached = false;

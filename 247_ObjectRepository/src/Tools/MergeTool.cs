@@ -456,7 +456,7 @@ namespace ObjectRepository.Tools
                         if (objectType != null)
                         {
                             o = Activator.CreateInstance(objectType, true) as DataObject;
-                            ((IBrokerObject)o).Init(null, copyMode ? ObjectId.NewId((TypeCode)element.OwnerId.TypeCode) : element.OwnerId, null);
+                            ((IBrokerObject)o).Init(null, copyMode ? ObjectId.NewId(element.OwnerId.TypeCode) : element.OwnerId, null);
                             broker.Add(o);
                             LogObject("ObjectAdd", o);
                         }
@@ -1000,7 +1000,7 @@ namespace ObjectRepository.Tools
                 key._TypeCode = memberCode;
                 Boolean checked0;
                 ElementVersion version;
-                IElementData listSet = provider.GetElementData((ISetKey)key, out version, out checked0);
+                IElementData listSet = provider.GetElementData(key, out version, out checked0);
                 foreach (IElement element in listSet)
                 {
                     try

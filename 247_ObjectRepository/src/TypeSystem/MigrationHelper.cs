@@ -46,7 +46,7 @@ namespace ObjectRepository.TypeSystem
 				return null;
 			IElement element = typeSet.Find(ownerId, memberCode);
 			if (element == null || element.IsDeleted)
-				return valueDataType == ValueDataType.UndefinedOrOneTimeValue ? (object)false : null;
+				return valueDataType == ValueDataType.UndefinedOrOneTimeValue ? false : null;
 			return ToObject(element, valueDataType);
 		}
 

@@ -954,7 +954,7 @@ namespace ObjectRepository.TypeSystem
 			int hash = 5381;
 			foreach (char c in s)
 			{
-				int val = (int) c;
+				int val = c;
 				hash = 33 * hash ^ val;
 			}
 			return hash;
