@@ -1151,7 +1151,7 @@ namespace Ixdalin.Vms.Server
                 return ChangePasswordResult.InternalError;
             }
 
-            SecuritySettingsDataObject securitySettings = null;
+            SecuritySettingsDataObject securitySettings;
 
             if (user.UserGroup is UserGroupBaseDataObject usrGrp)
             {
