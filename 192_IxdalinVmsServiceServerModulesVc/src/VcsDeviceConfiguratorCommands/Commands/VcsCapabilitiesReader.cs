@@ -100,7 +100,7 @@ namespace Ixdalin.Vms.Service.Server.Modules.Vcs.VcsDeviceConfigurator.Impl.VcsD
 
             // read availabe resolutions
 
-            VcsSpatialResolutionFlag availableResolutions = 0;
+            VcsSpatialResolutionFlag availableResolutions;
 
             // Only the resolutions at capability index 1 are read. If that lookup fails,
             // SupportedSdResolutions keeps its previous value, and the preset setter treats None
