@@ -44,8 +44,6 @@ namespace Ixdalin.Vms.Shared.CclParser
             cmd2Parse = tmp[0].ToUpper();
             if (cmd2Parse == this.cmdDefinition)
             {
-                cmd2Parse = cmd2Parse.Substring(this.cmdDefinition.Length);
-                cmd2Parse = cmd2Parse.TrimStart(' ');
                 tmp.RemoveAt(0);
                 var argList = this.ParseIntParameters(tmp);
                 // The argument list is never null here, since parsing either returns a list or
