@@ -275,7 +275,7 @@ namespace ObjectRepository.Packages.Vcs
         public override IVideoStream VideoStreamSettings(int index)
         {
             VcsVideoCodecProfileNew codec;
-            CodecResolutionDataObject resolution = null;
+            CodecResolutionDataObject resolution;
             switch (index)
             {
                 case 1:
