@@ -45,7 +45,7 @@ namespace Ixdalin.Vms.Server
       /// </summary>
       protected object GetSecurityContext()
       {
-         object securityContext = null;
+         object securityContext;
 
          Hashtable sessionContext = this.userSessionContextAccessor.GetSessionContext();
          if (sessionContext != null)
