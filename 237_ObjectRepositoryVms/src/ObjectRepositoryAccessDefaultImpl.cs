@@ -67,9 +67,6 @@ namespace ObjectRepository.Vms
         public ObjectRepositoryAccessDefaultImpl()
         {
             this.RegisterPackages();
-            
-            var programDataPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-            programDataPath = Path.Combine(programDataPath, @"Ixdalin\VMS");
         }
         
 		public EventSettingItemFactory EventSettingFactory
@@ -86,7 +83,7 @@ namespace ObjectRepository.Vms
 
 		public string GetLogicalTreeLocation(CameraDataObject camera)
 		{
-			string location = string.Empty;
+			string location;
 			if (!cameraLocations.TryGetValue(camera, out location))
 			{
 				location = CameraDataObject.Location(camera, Latest);

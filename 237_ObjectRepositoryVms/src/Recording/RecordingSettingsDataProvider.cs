@@ -47,7 +47,7 @@ namespace ObjectRepository.Vms.Recording
         /// </summary>
         public int GetMaxPreAlarmDuration(CameraDataObject cameraDo, bool isBufferedRecording)
         {
-            int duration = 0;
+            int duration;
             RecordingSettingsPackage.GetMaxAlarmDuration(broker, cameraDo, isBufferedRecording, out duration);
             return duration;
         }

@@ -93,7 +93,7 @@ namespace ObjectRepository.Vms.Recording
         /// </summary>
         public IRecordingSettingsData RecordingSettingsForSchedule(IRecordingScheduleData schedule)
         {
-            RecordingSettingsData settings = null;
+            RecordingSettingsData settings;
             if (Recordings.TryGetValue(schedule.DataObjectId, out settings))
             {
                return settings;
