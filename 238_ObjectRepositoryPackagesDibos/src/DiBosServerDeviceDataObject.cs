@@ -222,7 +222,7 @@ namespace ObjectRepository.Packages.Dibos
 
         public static DibosStateEnum UpdateDibosWarning(ObjectBroker broker)
         {
-            int numberOfDcomDibos = 0;
+            int numberOfDcomDibos;
             return UpdateDibosWarning(broker, out numberOfDcomDibos);
         }
 
