@@ -430,7 +430,7 @@ namespace ObjectRepository.Packages.Onvif
             // based on a key made of the URL and live connect mode of the given camera
             foreach (StreamingGatewayCameraDataObject vsgCam in enCameras)
             {
-                VsgEncoderStructure encoderStructure = null;
+                VsgEncoderStructure encoderStructure;
                 var key = Key(vsgCam);
                 if (!vsgEnDic.TryGetValue(key, out encoderStructure))
                 {
