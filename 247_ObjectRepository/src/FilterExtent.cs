@@ -231,7 +231,7 @@ namespace ObjectRepository
             IElementData elements = broker.Transaction.GetElementData(new ISetKey[]{key}).ElementData[0];
             ElementSet elementSet = elements as ElementSet;
 
-            IEnumerator elementEnumerator = null;
+            IEnumerator elementEnumerator;
             // Case-insensitive strings are matched by a range between the lower- and upper-case
             // bounds of the value, not by equality.
             if(memberAttr.CaseInsensitive && memberAttr.ValueDataType == ValueDataType.String)
@@ -257,7 +257,7 @@ namespace ObjectRepository
             }
             else
             {
-                ValueAccessor valueAccessor = null;
+                ValueAccessor valueAccessor;
                 // An ObjectId is compared as a reference only for reference members; otherwise it
                 // is wrapped as a plain value.
                 if(value is ObjectId && memberAttr.ValueDataType == ValueDataType.Reference)

@@ -199,8 +199,6 @@ namespace ObjectRepository
                 {
                     SortParameter par = sortParameters[i] as SortParameter;
 
-                    accX = null;
-                    accY = null;
                     accX = DataObject.GetNestedValue((DataObject)x, par.MemberCodes);
                     accY = DataObject.GetNestedValue((DataObject)y, par.MemberCodes);
 

@@ -535,7 +535,7 @@ namespace ObjectRepository
 				case ValueDataType.SerializedSize:
 				case ValueDataType.Float:
 				case ValueDataType.String:
-					object loValue = null;
+					object loValue;
 					if (valueType != null)
 						loValue = this.GetValue(valueType);
 					else
@@ -730,7 +730,7 @@ namespace ObjectRepository
 		{
 			get
 			{
-				string v = string.Empty;
+				string v;
 
 				try
 				{

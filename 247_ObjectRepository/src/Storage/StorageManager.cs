@@ -358,7 +358,7 @@ namespace ObjectRepository.Storage
 						if (!memberAttribute.IsBitMember)
 						{
 							setKey._TypeCode = typeCode;
-							bool cached = false;
+							bool cached;
 							ElementSet elementSet = FetchTypeStripe(setKey, out cached);
 							IEnumerator enumerator = elementSet.FindRange(ownerId, typeCode);
 							while (enumerator.MoveNext())
@@ -851,8 +851,8 @@ namespace ObjectRepository.Storage
 
 		private ICollection ValidateElementData(IElementData elementData, IElementQuery query, BindingEngine bindingEngine)
 		{
-			bool grantReads = false;
-			bool grantWrites = false;
+			bool grantReads;
+			bool grantWrites;
 			BeginSecurityCheck(out grantReads, out grantWrites);
 			Hashtable hashtable = new Hashtable();
 			Hashtable hashtable2 = new Hashtable();

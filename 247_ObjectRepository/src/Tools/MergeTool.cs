@@ -530,7 +530,7 @@ namespace ObjectRepository.Tools
                     }
                     else
                     {
-                        ValueAccessor content = null;
+                        ValueAccessor content;
                         if (element.RefId != ObjectId.Null)
                         {
                             // A reference whose target is missing, on a member bound as a
@@ -588,7 +588,7 @@ namespace ObjectRepository.Tools
                 DataMemberAttribute memberAttr = TypeManager.GetMemberAttribute(memberCode);
                 if (memberAttr.StorageMode != StorageMode.BitIndex && memberAttr.StorageMode != StorageMode.Embed)
                     continue;
-                ValueAccessor value = null;
+                ValueAccessor value;
                 if (memberAttr.ValueDataType != ValueDataType.Reference)
                     value = ((IBrokerObject)owner).GetValue(memberCode);
                 else
@@ -811,7 +811,7 @@ namespace ObjectRepository.Tools
                     return false;
                 if ((memberAttr.Binding & Binding.Composite) == Binding.Composite)
                 {
-                    DataObject refObject = null;
+                    DataObject refObject;
                     // get the root id and retire it if another compsite member exsits
                     if (initialIds.ContainsKey(new ElementUniqueId(element.RefId)))
                         refObject = broker.GetObjectById(element.RefId);

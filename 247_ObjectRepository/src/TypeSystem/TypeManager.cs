@@ -923,7 +923,6 @@ namespace ObjectRepository.TypeSystem
 		{
 			if (mInfo.ReturnType != null)
 			{
-				Type[] types = mInfo.ReturnType.GetInterfaces();
 				if (ImplementsInterface(mInfo.ReturnType, typeof(IValueList)))
 				{
 					listMember = true;
@@ -1032,7 +1031,7 @@ namespace ObjectRepository.TypeSystem
 
 		internal static bool ResolveConflict(Type ownerType, ObjectBroker broker, IElement conflictingElement)
 		{
-			bool repaired = false;
+			bool repaired;
 			// Resolvers are tried from the owner type up through its base types, in registration
 			// order. The first one that reports a repair ends the search.
 			while (ownerType != null)

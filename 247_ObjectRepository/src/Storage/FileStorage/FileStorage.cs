@@ -229,7 +229,7 @@ namespace ObjectRepository.Storage.FileStorage
             typeStream.SeekOrigin();
             while (!typeStream.EOI)
             {
-                int read = typeStream.Read(buffer, 0, buffer.Length);
+                typeStream.Read(buffer, 0, buffer.Length);
 
                 BinaryReader br = new BinaryReader(new MemoryStream(buffer));
                 TypeStreamInfo info = new TypeStreamInfo(br);
@@ -271,7 +271,7 @@ namespace ObjectRepository.Storage.FileStorage
             byte[] buffer = new byte[24];
             while (!ownerTypeStream.EOI)
             {
-                int read = ownerTypeStream.Read(buffer, 0, buffer.Length);
+                ownerTypeStream.Read(buffer, 0, buffer.Length);
                 ObjectId oid = new ObjectId(buffer, 0, TypeCode.Null);
                 TypeCode typeCode = new TypeCode(BitConverter.ToUInt64(buffer, 16));
 
@@ -549,7 +549,7 @@ namespace ObjectRepository.Storage.FileStorage
                 ObtainNextVersionByStream(typeInfos, idStream.MemoryIndex, ref contentVersionLookAhead, ref contentVersionIndex);
 
                 // access id data
-                int readId = idStream.Read(idEntryBuffer, 0, idEntryBuffer.Length);
+                idStream.Read(idEntryBuffer, 0, idEntryBuffer.Length);
                 ElementId elementId = new ElementId(idEntryBuffer, 0);
                 // Taken over every entry, including those filtered out below.
                 maxLookupIndex = Math.Max(maxLookupIndex, ElementId.ToInt(elementId));
@@ -568,7 +568,7 @@ namespace ObjectRepository.Storage.FileStorage
                 ClusterStream contentStream = new ClusterStream(heap, contentStreamIndex);
 
                 // access content data
-                int readContent = contentStream.Read(contentEntryBuffer, 0, contentEntryBuffer.Length);
+                contentStream.Read(contentEntryBuffer, 0, contentEntryBuffer.Length);
 
                 ObjectId ownerId = new ObjectId(contentEntryBuffer, 0, TypeCode.Null);
 
@@ -604,7 +604,7 @@ namespace ObjectRepository.Storage.FileStorage
                     buffer = new byte[length];
                     if (length != 0)
                     {
-                        readContent = contentStream.Read(buffer, 0, length);
+                        contentStream.Read(buffer, 0, length);
                     }
                 }
 
@@ -944,7 +944,7 @@ namespace ObjectRepository.Storage.FileStorage
             while (!typeStream.EOI)
             {
                 long idx = typeStream.MemoryIndex;
-                int read = typeStream.Read(buffer, 0, buffer.Length);
+                typeStream.Read(buffer, 0, buffer.Length);
 
                 BinaryReader br = new BinaryReader(new MemoryStream(buffer));
                 TypeStreamInfo info = new TypeStreamInfo(br);
@@ -1331,7 +1331,7 @@ namespace ObjectRepository.Storage.FileStorage
             }
 
             Stream stream1 = null;
-            StorageInfo info = new StorageInfo();
+            StorageInfo info;
             try
             {
                 stream1 = CreateStorageStream(fileName, FileStorageAccessEnum.DirectFileAccess);
@@ -1427,7 +1427,7 @@ namespace ObjectRepository.Storage.FileStorage
             }
 
             Stream stream1 = null;
-            StorageInfo info = new StorageInfo();
+            StorageInfo info;
             try
             {
                 stream1 = CreateStorageStream(newFileName, FileStorageAccessEnum.DirectFileAccess);
@@ -1531,7 +1531,7 @@ namespace ObjectRepository.Storage.FileStorage
                 byte[] buffer = new byte[DeleteInfo.SerializedSize];
 
                 // read contained deleteInfo
-                int read = deleteInfoStream.Read(buffer, 0, buffer.Length);
+                deleteInfoStream.Read(buffer, 0, buffer.Length);
                 OwnerId = new ObjectId(buffer, 0, TypeCode.Null);
                 int flags = BitConverter.ToInt32(buffer, 16);
                 // Only the low 31 bits of the version survive the round trip.
