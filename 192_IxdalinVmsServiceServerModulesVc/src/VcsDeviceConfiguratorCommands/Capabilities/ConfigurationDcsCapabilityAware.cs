@@ -94,10 +94,10 @@ namespace Ixdalin.Vms.Service.Server.Modules.Vcs.VcsDeviceConfigurator.Impl.VcsD
             // and device type affect only the score.
             bool recorderTypeMatch;
             Matches(RecorderTypes, configurationJob.Device.DeviceRecorderType, out recorderTypeMatch, 1);
-            bool flag;
+            bool chipsetMatch;
             ChipSet chipset = GetChipset(configurationJob.Device);
-            Matches(chipsets, chipset, out flag, 1);
-            return recorderTypeMatch && flag;
+            Matches(chipsets, chipset, out chipsetMatch, 1);
+            return recorderTypeMatch && chipsetMatch;
         }
 
         /// <summary>
@@ -108,27 +108,27 @@ namespace Ixdalin.Vms.Service.Server.Modules.Vcs.VcsDeviceConfigurator.Impl.VcsD
             // Weights keep the terms apart: codec type counts 1, codec profile 10, firmware 100
             // per point, and a device type match is multiplied by 1000000 so it outranks every
             // other term.
-            int num = 0;
+            int score = 0;
             validMatch = true;
-            bool validMatch1;
+            bool termValid;
             // A job without an encoder is matched as eUndefined for codec type and codec profile.
             VideoCodecType codecType = configurationJob.Encoder != null ? configurationJob.Encoder.CodecType : VideoCodecType.eUndefined;
-            num = num + Matches(CodecTypes, codecType, out validMatch1, 1);
-            validMatch = validMatch && validMatch1;
+            score = score + Matches(CodecTypes, codecType, out termValid, 1);
+            validMatch = validMatch && termValid;
             VcsVideoCodecProfileNew codecProfile = configurationJob.Encoder != null ? configurationJob.Encoder.CodecProfile : VcsVideoCodecProfileNew.eUndefined;
-            num = num + Matches(CodecProfiles, codecProfile, out validMatch1, 10);
-            validMatch = validMatch && validMatch1;
+            score = score + Matches(CodecProfiles, codecProfile, out termValid, 10);
+            validMatch = validMatch && termValid;
             Version firmwareVersion = configurationJob.Device.FirmwareVersion;
-            num = num + MaximumMatch(FirmwareVersions, firmwareVersion, out validMatch1, 100);
-            validMatch = validMatch && validMatch1;
+            score = score + MaximumMatch(FirmwareVersions, firmwareVersion, out termValid, 100);
+            validMatch = validMatch && termValid;
             // Device type is only scored when the capability names device types; otherwise
             // validMatch is left unaffected by it.
             if (deviceTypes.Count() > 0)
             {
-                num = num + 1000000 * Matches(deviceTypes, configurationJob.Device.DeviceType, out validMatch1, 1);
-                validMatch = validMatch && validMatch1;
+                score = score + 1000000 * Matches(deviceTypes, configurationJob.Device.DeviceType, out termValid, 1);
+                validMatch = validMatch && termValid;
             }
-            return num;
+            return score;
         }
 
         private static int MaximumMatch(
@@ -140,7 +140,7 @@ namespace Ixdalin.Vms.Service.Server.Modules.Vcs.VcsDeviceConfigurator.Impl.VcsD
             // Stays false unless at least one listed version yields a positive match value, so an
             // empty version list gives 0 and validMatch false.
             validMatch = false;
-            int num1 = 0;
+            int bestMatch = 0;
             if (items.Count() > 0)
             {
                 foreach (Version v1 in items)
@@ -151,15 +151,14 @@ namespace Ixdalin.Vms.Service.Server.Modules.Vcs.VcsDeviceConfigurator.Impl.VcsD
                         validMatch = true;
                         // Keeps the best doubled value over all versions rather than summing them,
                         // so adding versions never inflates the score.
-                        if (num1 < matchValue * 2)
+                        if (bestMatch < matchValue * 2)
                         {
-                            int num2 = matchValue * 2;
-                            num1 = num2;
+                            bestMatch = matchValue * 2;
                         }
                     }
                 }
             }
-            return num1;
+            return bestMatch;
         }
 
         private static int GetMatchValue(Version v1, Version v2, int factor)

@@ -69,16 +69,16 @@ namespace Ixdalin.Vms.Service.Server.Modules.Vcs.VcsDeviceConfigurator.Impl.VcsD
             // Starts true and is combined with AND, so validMatch is true only when every
             // individual match is valid (an empty set matches any value).
             validMatch = true;
-            bool validMatch1;
-            int num = 0 + Matches(recorderTypes,
-              configurationJob.Device.DeviceRecorderType, out validMatch1, 1);
-            validMatch = validMatch & validMatch1;
+            bool termValid;
+            int recorderTypeScore = 0 + Matches(recorderTypes,
+              configurationJob.Device.DeviceRecorderType, out termValid, 1);
+            validMatch = validMatch & termValid;
             ChipSet chipset = GetChipset(configurationJob.Device);
             // A chipset match counts twice a recorder type match, so a chipset-specific capability
             // outranks a recorder-type-specific one.
-            int num1 = num + (2 * Matches(chipsets, chipset, out validMatch1, 1));
-            validMatch = validMatch & validMatch1;
-            return num1;
+            int score = recorderTypeScore + (2 * Matches(chipsets, chipset, out termValid, 1));
+            validMatch = validMatch & termValid;
+            return score;
         }
     }
 }
