@@ -122,35 +122,35 @@ namespace ObjectRepository.Vms.Recording
     private IRecordingScheduleData GetSchedule(
       RecordingScheduleDataObject scheduleDo)
     {
-      IRecordingScheduleData recordingScheduleData1;
-      if (!this.schedules.TryGetValue(scheduleDo.Id, out recordingScheduleData1))
+      IRecordingScheduleData scheduleData;
+      if (!this.schedules.TryGetValue(scheduleDo.Id, out scheduleData))
       {
-        RecordingScheduleData recordingScheduleData2 = new RecordingScheduleData(scheduleDo.Id);
-        recordingScheduleData1 = recordingScheduleData2;
-        recordingScheduleData2.DisplayName = scheduleDo.DisplayName;
-        List<IScheduledDayDataItem> list1 = new List<IScheduledDayDataItem>();
+        RecordingScheduleData newScheduleData = new RecordingScheduleData(scheduleDo.Id);
+        scheduleData = newScheduleData;
+        newScheduleData.DisplayName = scheduleDo.DisplayName;
+        List<IScheduledDayDataItem> scheduledDays = new List<IScheduledDayDataItem>();
         foreach (ObjectRepository.Packages.Schedules.ScheduledDayDataItem scheduledDay in scheduleDo.ScheduledDays)
-          list1.Add(new ScheduledDayDataItem()
+          scheduledDays.Add(new ScheduledDayDataItem()
           {
             DayOfWeek = scheduledDay.DayOfWeek,
             EndTime = scheduledDay.EndTime,
             StartTime = scheduledDay.StartTime
           });
-        recordingScheduleData2.SetScheduledDays(list1);
-        List<IScheduledSpecialDayDataItem> list2 = new List<IScheduledSpecialDayDataItem>();
+        newScheduleData.SetScheduledDays(scheduledDays);
+        List<IScheduledSpecialDayDataItem> specialDays = new List<IScheduledSpecialDayDataItem>();
         foreach (ObjectRepository.Packages.Schedules.ScheduledSpecialDayDataItem specialDay in scheduleDo.SpecialDays)
-          list2.Add(new ScheduledSpecialDayDataItem()
+          specialDays.Add(new ScheduledSpecialDayDataItem()
           {
             Date = specialDay.Date,
             EndTime = specialDay.EndTime,
             StartTime = specialDay.StartTime
           });
-        recordingScheduleData2.SetSpecialDays(list2);
-        this.schedules.Add(scheduleDo.Id, recordingScheduleData2);
+        newScheduleData.SetSpecialDays(specialDays);
+        this.schedules.Add(scheduleDo.Id, newScheduleData);
         if (RecordingSettingsModel.Logger.IsDebugEnabled)
-          RecordingSettingsModel.Logger.DebugFormat("add schedule {0} id {1}", recordingScheduleData2.DisplayName, recordingScheduleData2.DataObjectId);
+          RecordingSettingsModel.Logger.DebugFormat("add schedule {0} id {1}", newScheduleData.DisplayName, newScheduleData.DataObjectId);
       }
-      return recordingScheduleData1;
+      return scheduleData;
     }
 
     public IEnumerable<IRecordingScheduleData> Schedules
@@ -201,10 +201,10 @@ namespace ObjectRepository.Vms.Recording
       // The stream count defaults to the configured stream settings. When the camera needs an
       // image resolution and one is available, the resolution count is used instead. Streams are
       // numbered from 1, so index 0 reads stream 1.
-      int num1 = vcsCameraDo.NumberOfVideoStreamsSettings;
+      int streamCount = vcsCameraDo.NumberOfVideoStreamsSettings;
       if (vcsCameraDo.NeedsImageResolution && vcsCameraDo.IsImageResolutionAvailable)
-        num1 = vcsCameraDo.NumberOfVideoStreamResolutions;
-      IVideoStream[] streams = new IVideoStream[num1];
+        streamCount = vcsCameraDo.NumberOfVideoStreamResolutions;
+      IVideoStream[] streams = new IVideoStream[streamCount];
       for (int index = 0; index < streams.Length; ++index)
         streams[index] = vcsCameraDo.VideoStreamSettings(index + 1);
       List<RecordingSettingsData> settingsDataList;
@@ -401,23 +401,23 @@ namespace ObjectRepository.Vms.Recording
       RecordingSettingsModel.RecordingSet recordingSet,
       EncoderPlatformEnum platform)
     {
-      string empty = string.Empty;
-      string str1 = vcsCameraDo != null ? vcsCameraDo.Stream1Quality.DisplayName : string.Empty;
+      string alarmRecordingQuality = string.Empty;
+      string defaultQuality = vcsCameraDo != null ? vcsCameraDo.Stream1Quality.DisplayName : string.Empty;
       recordingSet.Data.Stream1Quality = vcsCameraDo != null ? vcsCameraDo.Stream1Quality.Id : Guid.Empty;
-      string str2 = vcsCameraDo != null ? vcsCameraDo.Stream1Quality.DisplayName : string.Empty;
+      string stream1Quality = vcsCameraDo != null ? vcsCameraDo.Stream1Quality.DisplayName : string.Empty;
       recordingSet.Data.Stream2Quality = vcsCameraDo != null ? vcsCameraDo.Stream2Quality.Id : Guid.Empty;
-      string str3 = vcsCameraDo != null ? vcsCameraDo.Stream2Quality.DisplayName : string.Empty;
+      string stream2Quality = vcsCameraDo != null ? vcsCameraDo.Stream2Quality.DisplayName : string.Empty;
       recordingSet.Data.LiveStream = cameraDo.LiveStream;
       recordingSet.Data.UseStream1 = cameraDo.LiveStream == LiveStreamEnum.Stream1;
       // The secondary pass runs after the primary pass, so it can see whether a primary plan
       // exists and leave the primary's qualities alone.
       if (recordingSet.PrimaryPlan != null)
-        RecordingSettingsModel.SetPrimaryRecordingSettings(cameraDo, vcsCameraDo, recordingSet, platform, ref empty, ref str2, ref str3);
+        RecordingSettingsModel.SetPrimaryRecordingSettings(cameraDo, vcsCameraDo, recordingSet, platform, ref alarmRecordingQuality, ref stream1Quality, ref stream2Quality);
       if (recordingSet.SecondaryPlan != null)
-        RecordingSettingsModel.SetSecondaryRecordingSettings(cameraDo, vcsCameraDo, recordingSet, platform, ref empty, ref str2, ref str3);
+        RecordingSettingsModel.SetSecondaryRecordingSettings(cameraDo, vcsCameraDo, recordingSet, platform, ref alarmRecordingQuality, ref stream1Quality, ref stream2Quality);
       if (!RecordingSettingsModel.Logger.IsDebugEnabled)
         return;
-      RecordingSettingsModel.Logger.DebugFormat("camera={0} schedule={1} default quality={2} stream1 quality={3} stream2 quality={4}", cameraDo.DisplayName, recordingSet.ScheduleDisplayName, str1, str2, str3);
+      RecordingSettingsModel.Logger.DebugFormat("camera={0} schedule={1} default quality={2} stream1 quality={3} stream2 quality={4}", cameraDo.DisplayName, recordingSet.ScheduleDisplayName, defaultQuality, stream1Quality, stream2Quality);
     }
 
     private static void SetPrimaryRecordingSettings(
