@@ -180,20 +180,20 @@ namespace ObjectRepository.Storage
 				sw1.Reset();
 				sw1.Start();
 			}
-			ElementData[] array = new ElementData[setKey.Length];
-			for (int num = 0; num < setKey.Length; num++)
+			ElementData[] results = new ElementData[setKey.Length];
+			for (int keyIndex = 0; keyIndex < setKey.Length; keyIndex++)
 			{
 				// A null key leaves a null slot in the result at the same index.
-				if (setKey[num] == null)
+				if (setKey[keyIndex] == null)
 				{
 					continue;
 				}
 				ElementSet elementSet;
 				// Owner set: all non-bit members of one owner, gathered from each member type's
 				// stripe.
-				if (setKey[num].HasStyle(SetStyle.OwnerSet))
+				if (setKey[keyIndex].HasStyle(SetStyle.OwnerSet))
 				{
-					TypeCode ownerTypeCode = GetOwnerTypeCode(setKey[num]._Owner);
+					TypeCode ownerTypeCode = GetOwnerTypeCode(setKey[keyIndex]._Owner);
 					// An owner missing from ownerTypes, or one whose class type is unknown, leaves
 					// the slot null.
 					if (ownerTypeCode == TypeCode.Null)
@@ -205,11 +205,11 @@ namespace ObjectRepository.Storage
 					{
 						continue;
 					}
-					SetKey setKey2 = new SetKey();
-					setKey2._Version = setKey[num]._Version;
-					setKey2._History = setKey[num]._History;
-					setKey2.Option = setKey[num].Option;
-					elementSet = new ElementSet(setKey[num], readModifyOnly: false, syncRoot);
+					SetKey memberStripeKey = new SetKey();
+					memberStripeKey._Version = setKey[keyIndex]._Version;
+					memberStripeKey._History = setKey[keyIndex]._History;
+					memberStripeKey.Option = setKey[keyIndex].Option;
+					elementSet = new ElementSet(setKey[keyIndex], readModifyOnly: false, syncRoot);
 					TypeCode[] memberCodes = TypeManager.GetMemberCodes(classType);
 					foreach (TypeCode typeCode in memberCodes)
 					{
@@ -218,10 +218,10 @@ namespace ObjectRepository.Storage
 						{
 							continue;
 						}
-						setKey2._TypeCode = typeCode;
+						memberStripeKey._TypeCode = typeCode;
 						bool cached = false;
-						ElementSet elementSet2 = FetchTypeStripe(setKey2, out cached);
-						IEnumerator enumerator = elementSet2.FindRange(setKey[num]._Owner, typeCode);
+						ElementSet memberStripe = FetchTypeStripe(memberStripeKey, out cached);
+						IEnumerator enumerator = memberStripe.FindRange(setKey[keyIndex]._Owner, typeCode);
 						while (enumerator.MoveNext())
 						{
 							Element current = enumerator.Current as Element;
@@ -234,16 +234,16 @@ namespace ObjectRepository.Storage
 						continue;
 					}
 				}
-				else if (setKey[num].HasStyle(SetStyle.DeltaSet))
+				else if (setKey[keyIndex].HasStyle(SetStyle.DeltaSet))
 				{
 					// A delta set is not masked again in GetElementDataImp; it is built through
 					// this provider's GetElementData, which already masks.
-					elementSet = GetDeltaSet(setKey[num]);
+					elementSet = GetDeltaSet(setKey[keyIndex]);
 				}
-				else if (setKey[num].HasStyle(SetStyle.TypeSet))
+				else if (setKey[keyIndex].HasStyle(SetStyle.TypeSet))
 				{
 					bool cached;
-					elementSet = FetchTypeStripe(setKey[num], out cached);
+					elementSet = FetchTypeStripe(setKey[keyIndex], out cached);
 					// A cached stripe is cloned, so that the read-only marking in
 					// GetElementDataImp applies to the returned set object and not to the cached
 					// one.
@@ -252,14 +252,14 @@ namespace ObjectRepository.Storage
 						elementSet = (elementSet.Clone() as ElementSet);
 					}
 				}
-				else if (setKey[num].HasStyle(SetStyle.RefSet))
+				else if (setKey[keyIndex].HasStyle(SetStyle.RefSet))
 				{
 					// For ref and list-owner sets the empty set is stored before the lookups. An
 					// unknown owner therefore returns an empty set, not null, and skips the
 					// version-margin upgrade.
-					elementSet = new ElementSet(setKey[num], readModifyOnly: true, syncRoot);
-					array[num] = elementSet;
-					TypeCode ownerTypeCode = GetOwnerTypeCode(setKey[num]._Ref);
+					elementSet = new ElementSet(setKey[keyIndex], readModifyOnly: true, syncRoot);
+					results[keyIndex] = elementSet;
+					TypeCode ownerTypeCode = GetOwnerTypeCode(setKey[keyIndex]._Ref);
 					if (ownerTypeCode == TypeCode.Null)
 					{
 						continue;
@@ -269,74 +269,73 @@ namespace ObjectRepository.Storage
 					{
 						continue;
 					}
-					SetKey setKey3 = new SetKey();
-					setKey3._Version = setKey[num]._Version;
-					setKey3.Option = setKey[num].Option;
-					ValueAccessor refAccessor = new RefAccessor(setKey[num]._Ref);
+					SetKey referrerStripeKey = new SetKey();
+					referrerStripeKey._Version = setKey[keyIndex]._Version;
+					referrerStripeKey.Option = setKey[keyIndex].Option;
+					ValueAccessor refAccessor = new RefAccessor(setKey[keyIndex]._Ref);
 					ICollection referredCodes = TypeManager.GetReferredCodes(classType);
-					foreach (TypeCode typeCode2 in referredCodes)
+					foreach (TypeCode referrerCode in referredCodes)
 					{
-						setKey3._TypeCode = typeCode2;
+						referrerStripeKey._TypeCode = referrerCode;
 						bool cached = false;
-						ElementSet elementSet3 = FetchTypeStripe(setKey3, out cached);
+						ElementSet referrerStripe = FetchTypeStripe(referrerStripeKey, out cached);
 						// The same accessor is passed as both lower and upper bound, so only
 						// elements referring to exactly this id match.
-						IEnumerator enumerator2 = elementSet3.FindValueRange(typeCode2, refAccessor, refAccessor);
-						while (enumerator2.MoveNext())
+						IEnumerator referrerEnumerator = referrerStripe.FindValueRange(referrerCode, refAccessor, refAccessor);
+						while (referrerEnumerator.MoveNext())
 						{
-							Element current2 = enumerator2.Current as Element;
-							elementSet.Import(current2);
+							Element referrer = referrerEnumerator.Current as Element;
+							elementSet.Import(referrer);
 						}
 					}
 				}
 				else
 				{
-					if (!setKey[num].HasStyle(SetStyle.ListOwnersSet))
+					if (!setKey[keyIndex].HasStyle(SetStyle.ListOwnersSet))
 					{
 						throw new DataErrorException("unsupported set style request!");
 					}
-					elementSet = new ElementSet(setKey[num], readModifyOnly: true, syncRoot);
-					array[num] = elementSet;
+					elementSet = new ElementSet(setKey[keyIndex], readModifyOnly: true, syncRoot);
+					results[keyIndex] = elementSet;
 					bool cached;
-					ElementSet elementSet4 = FetchTypeStripe(new SetKey
+					ElementSet listStripe = FetchTypeStripe(new SetKey
 					{
-						_TypeCode = setKey[num]._TypeCode,
-						_Version = setKey[num]._Version
+						_TypeCode = setKey[keyIndex]._TypeCode,
+						_Version = setKey[keyIndex]._Version
 					}, out cached);
-					if (elementSet4 == null)
+					if (listStripe == null)
 					{
 						continue;
 					}
-					IEnumerator enumerator3 = elementSet4.FindRange(setKey[num]._Owner, setKey[num]._TypeCode);
-					while (enumerator3.MoveNext())
+					IEnumerator listEnumerator = listStripe.FindRange(setKey[keyIndex]._Owner, setKey[keyIndex]._TypeCode);
+					while (listEnumerator.MoveNext())
 					{
-						Element element = (Element)enumerator3.Current;
+						Element element = (Element)listEnumerator.Current;
 						// Deleted list entries do not pull their owner into the result.
 						if (!element.IsDeleted)
 						{
-							PopulateOwnerSet(element.RefId, setKey[num]._Version, setKey[num].Option, setKey[num]._History, elementSet);
+							PopulateOwnerSet(element.RefId, setKey[keyIndex]._Version, setKey[keyIndex].Option, setKey[keyIndex]._History, elementSet);
 						}
 					}
 				}
 				// Records that the set was read at the current transaction version.
 				elementSet.UpgradeVersionMarginsAfterRead(broker.Transaction.TransactionVersion);
-				array[num] = elementSet;
+				results[keyIndex] = elementSet;
 			}
 			if (log.IsInfoEnabled)
 			{
 				sw1.Stop();
-				ILog log2 = log;
 				string message = "{0}; {1}; {2}; {3}";
 				object[] args = new object[4]
 				{
 					LogPrefix(++_requestCnt1),
 					ToDebugString(sw1),
 					ToDebugString(setKey),
-					ToDebugString(array)
+					ToDebugString(results)
 				};
-				log2.InfoFormat(message, args);
+				log.InfoFormat(message, args);
 			}
-			return new ElementResult(array, broker.Transaction.TransactionVersion, syncRoot);
+			return new ElementResult(results, broker.Transaction.TransactionVersion, syncRoot);
 		}
 
 		private void PopulateOwnerSet(ObjectId ownerId, ElementVersion version, SetOption option, bool history, ElementSet ownerSet)
@@ -430,7 +429,7 @@ namespace ObjectRepository.Storage
 					if (setKey[i].HasStyle(SetStyle.OwnerSet) || setKey[i].HasStyle(SetStyle.ListOwnersSet))
 					{
 						ElementSet elementSet = elementResult.ElementData[i] as ElementSet;
-						bool flag = false;
+						bool ownerDenied = false;
 						foreach (Element item in elementSet)
 						{
 							// A denied element keeps its place, but its value is cleared and its
@@ -442,30 +441,30 @@ namespace ObjectRepository.Storage
 								// dropped to null.
 								if (item.Id == item.OwnerId)
 								{
-									flag = true;
+									ownerDenied = true;
 									break;
 								}
 							}
 						}
-						if (flag)
+						if (ownerDenied)
 						{
 							elementResult.ElementData[i] = null;
 						}
 					}
 					else if (setKey[i].HasStyle(SetStyle.TypeSet) || setKey[i].HasStyle(SetStyle.RefSet))
 					{
-						ElementSet elementSet2 = elementResult.ElementData[i] as ElementSet;
+						ElementSet elementSet = elementResult.ElementData[i] as ElementSet;
 						// Sets read for migration stay writable. All others are returned
 						// read-only.
-						if (!elementSet2.SetKey.HasOption(SetOption.ForMigration))
+						if (!elementSet.SetKey.HasOption(SetOption.ForMigration))
 						{
-							elementSet2.MakeReadOnly();
+							elementSet.MakeReadOnly();
 						}
-						foreach (Element item2 in elementSet2)
+						foreach (Element item in elementSet)
 						{
-							if (!temporaryGrantReads && !securityProvider.HasReadPermit(item2.OwnerId, item2.TypeCode))
+							if (!temporaryGrantReads && !securityProvider.HasReadPermit(item.OwnerId, item.TypeCode))
 							{
-								item2.SetValues(null, ObjectId.MissingAuthorization);
+								item.SetValues(null, ObjectId.MissingAuthorization);
 							}
 						}
 					}
@@ -498,7 +497,7 @@ namespace ObjectRepository.Storage
 					Logger.DebugFormat("Beginning to store element data - Element count: {0}; data size: {1}.", elementData.Count, elementData.Size);
 				}
 				ElementVersion elementVersion;
-				IElementData elementData2 = null;
+				IElementData deletePropagates = null;
 				ElementSet elementSet = null;
 				Lock();
 				try
@@ -506,11 +505,11 @@ namespace ObjectRepository.Storage
 					// A store without a set key is treated as a normal, validated store.
 					if (elementData.SetKey == null || !elementData.SetKey.HasOption(SetOption.ForMigration))
 					{
-						ElementSet elementSet2 = ValidateConcurrency(elementData);
+						ElementSet conflicts = ValidateConcurrency(elementData);
 						// Conflicts stop the store before validation or any write.
-						if (elementSet2.Count > 0)
+						if (conflicts.Count > 0)
 						{
-							throw new ConcurrencyException(elementSet2);
+							throw new ConcurrencyException(conflicts);
 						}
 						QuerySimulator q = new QuerySimulator(broker.Transaction, elementData, syncRoot);
 						BindingEngine bindingEngine = new BindingEngine(q, syncRoot);
@@ -523,14 +522,14 @@ namespace ObjectRepository.Storage
 						{
 							// A uniqueness clash is reported as a concurrency conflict carrying
 							// the clashing element.
-							elementSet2.Import(ue.Element as Element);
-							throw new ConcurrencyException(elementSet2);
+							conflicts.Import(ue.Element as Element);
+							throw new ConcurrencyException(conflicts);
 						}
 						if (propagateDeletes && collection != null && collection.Count > 0)
 						{
 							// Covers owners deleted directly and owners deleted through composite
 							// members.
-							elementData2 = bindingEngine.GetDeletePropagates(collection);
+							deletePropagates = bindingEngine.GetDeletePropagates(collection);
 						}
 						elementSet = new ElementSet(null, readModifyOnly: false, syncRoot);
 						// For each deleted owner, the elements still referring to it are looked up
@@ -541,25 +540,25 @@ namespace ObjectRepository.Storage
 							SetKey setKey = new SetKey();
 							setKey._Ref = item;
 							setKey._Version = ElementVersion.Latest;
-							IElementData elementData3 = q.CreateSimulatedRefSet(item, FetchElementData(null, setKey).ElementData[0] as ElementSet);
-							if (elementData3 == null)
+							IElementData simulatedRefSet = q.CreateSimulatedRefSet(item, FetchElementData(null, setKey).ElementData[0] as ElementSet);
+							if (simulatedRefSet == null)
 							{
 								continue;
 							}
-							foreach (IElement item2 in elementData3)
+							foreach (IElement referrer in simulatedRefSet)
 							{
-								elementSet.Import(item2.Id, item2.OwnerId, item2.TypeCode, item2.Version, isDeleted: true, ObjectId.Null, null, ElementState.Deleted);
+								elementSet.Import(referrer.Id, referrer.OwnerId, referrer.TypeCode, referrer.Version, isDeleted: true, ObjectId.Null, null, ElementState.Deleted);
 							}
 						}
 						LogElementData("ElementData", elementData);
 						elementVersion = storage.StoreElementData(elementData);
 						// The cache is patched only after storage has assigned the new version.
 						UpdateCacheTypeData(elementData, elementVersion);
-						if (elementData2 != null && elementData2.Count > 0)
+						if (deletePropagates != null && deletePropagates.Count > 0)
 						{
-							ElementVersion transactionVersion = storage.StoreElementData(elementData2);
-							UpdateCacheTypeData(elementData2, elementVersion);
-							LogElementData("DeletePropagates", elementData2);
+							ElementVersion transactionVersion = storage.StoreElementData(deletePropagates);
+							UpdateCacheTypeData(deletePropagates, elementVersion);
+							LogElementData("DeletePropagates", deletePropagates);
 						}
 						if (elementSet.Count > 0)
 						{
@@ -607,15 +606,15 @@ namespace ObjectRepository.Storage
 					EventHandler<ElementDataStoredEventArgs> eventHandler = this.ElementDataStored;
 					if (eventHandler != null)
 					{
-						ElementDataStoredEventArgs e = new ElementDataStoredEventArgs(elementVersion, elementData, elementData2, elementSet);
+						ElementDataStoredEventArgs e = new ElementDataStoredEventArgs(elementVersion, elementData, deletePropagates, elementSet);
 						eventHandler(this, e);
 					}
 				}
 				catch (Exception ex2)
 				{
-					bool flag = ExceptionUtil.IsCritical(ex2);
-					Logger.Error($"Firing event ElementDataStored failed! Exception is critical: {flag}", ex2);
-					if (flag)
+					bool isCritical = ExceptionUtil.IsCritical(ex2);
+					Logger.Error($"Firing event ElementDataStored failed! Exception is critical: {isCritical}", ex2);
+					if (isCritical)
 					{
 						throw;
 					}
@@ -644,13 +643,13 @@ namespace ObjectRepository.Storage
 				{
 					continue;
 				}
-				bool flag = item.OwnerId == item.Id;
+				bool isOwnerElement = item.OwnerId == item.Id;
 				bool isDeleted = item.IsDeleted;
 				ValueDataType valueDataType;
 				string debugInfo = "<undefined>";
 				string memberName;
 				string name;
-				string text;
+				string valueText;
 				try
 				{
 					debugInfo = item.TypeCode.DebugInfo;
@@ -660,16 +659,16 @@ namespace ObjectRepository.Storage
 					name = memberAttribute.ValueType.Name;
 					if (isDeleted)
 					{
-						text = "(Element deleted)";
+						valueText = "(Element deleted)";
 					}
 					else if (memberAttribute.ValueDataType == ValueDataType.Reference)
 					{
-						text = "refId: " + item.RefId.DebugInfo;
+						valueText = "refId: " + item.RefId.DebugInfo;
 					}
 					else
 					{
 						ValueAccessor value = item.GetValue(memberAttribute.ValueDataType);
-						text = "value: '" + value.ToString(memberAttribute.ValueType, 32) + "'";
+						valueText = "value: '" + value.ToString(memberAttribute.ValueType, 32) + "'";
 					}
 				}
 				catch (Exception arg)
@@ -677,7 +676,7 @@ namespace ObjectRepository.Storage
 					Logger.Warn($"Access to value of Element failed; Id: {item.Id}; OwnerId: {item.OwnerId}; TypeCode: {debugInfo} - ", arg);
 					continue;
 				}
-				string message = $"Element version: {item.Version}; ownerId: {item.OwnerId.DebugInfo}; isOwnerEl: {flag}; " + $"typeCode: {debugInfo}; state: {item.State}; valueDataType: {valueDataType}; {text}; ";
+				string message = $"Element version: {item.Version}; ownerId: {item.OwnerId.DebugInfo}; isOwnerEl: {isOwnerElement}; " + $"typeCode: {debugInfo}; state: {item.State}; valueDataType: {valueDataType}; {valueText}; ";
 				Logger.Debug(message);
 			}
 		}
@@ -700,60 +699,60 @@ namespace ObjectRepository.Storage
 
 		private ElementSet ValidateConcurrency(IElementData elementData)
 		{
-			Hashtable hashtable = new Hashtable();
+			Hashtable addedOwners = new Hashtable();
 			foreach (Element item in elementData)
 			{
 				// Owners added in this same data cannot clash with stored members, so their
 				// members are skipped below.
 				if (item.State == ElementState.Added && item.Id == item.OwnerId)
 				{
-					hashtable[item.OwnerId] = null;
+					addedOwners[item.OwnerId] = null;
 				}
 			}
 			Hashtable versionSets = new Hashtable();
-			ElementSet elementSet = new ElementSet(null, readModifyOnly: true, syncRoot);
-			foreach (Element item2 in elementData)
+			ElementSet conflicts = new ElementSet(null, readModifyOnly: true, syncRoot);
+			foreach (Element item in elementData)
 			{
-				if (!item2.IsModified)
+				if (!item.IsModified)
 				{
 					continue;
 				}
-				if (item2.State == ElementState.Modified)
+				if (item.State == ElementState.Modified)
 				{
-					ElementSet versionSet = GetVersionSet(item2.TypeCode, versionSets);
+					ElementSet versionSet = GetVersionSet(item.TypeCode, versionSets);
 					if (versionSet != null)
 					{
-						Element element = versionSet.Find(item2.OwnerId, item2.TypeCode, item2.Id);
+						Element element = versionSet.Find(item.OwnerId, item.TypeCode, item.Id);
 						// A modified element conflicts unless the cached latest copy exists and
 						// has the same version it was read at.
-						if (element != null && element.Version == item2.Version)
+						if (element != null && element.Version == item.Version)
 						{
 							continue;
 						}
 					}
-					elementSet.Import(item2);
+					conflicts.Import(item);
 				}
 				else
 				{
 					// An added member conflicts only when it is not a list member and the owner
 					// already has that member stored. Stub owners are exempt.
-					if (item2.State != ElementState.Added || hashtable.Contains(item2.OwnerId) || item2.OwnerId == ObjectId.Stub)
+					if (item.State != ElementState.Added || addedOwners.Contains(item.OwnerId) || item.OwnerId == ObjectId.Stub)
 					{
 						continue;
 					}
-					DataMemberAttribute memberAttribute = TypeManager.GetMemberAttribute(item2.TypeCode);
+					DataMemberAttribute memberAttribute = TypeManager.GetMemberAttribute(item.TypeCode);
 					if (!memberAttribute.ListMember)
 					{
-						ElementSet versionSet2 = GetVersionSet(item2.TypeCode, versionSets);
-						if (versionSet2 != null && versionSet2.Find(item2.OwnerId, item2.TypeCode) != null)
+						ElementSet memberVersionSet = GetVersionSet(item.TypeCode, versionSets);
+						if (memberVersionSet != null && memberVersionSet.Find(item.OwnerId, item.TypeCode) != null)
 						{
-							elementSet.Import(item2);
+							conflicts.Import(item);
 						}
 					}
 				}
 			}
-			ValidateConcurrentDeletes(elementData, ref elementSet);
-			return elementSet;
+			ValidateConcurrentDeletes(elementData, ref conflicts);
+			return conflicts;
 		}
 
 		private void ValidateConcurrentDeletes(IElementData elementData, ref ElementSet concurrentData)
@@ -840,9 +839,9 @@ namespace ObjectRepository.Storage
 					foreach (TypeCode typeCode in memberCodes)
 					{
 						setKey._TypeCode = typeCode;
-						if (broker.Transaction.currentTransaction.FindItem(setKey) is ElementSet elementSet2)
+						if (broker.Transaction.currentTransaction.FindItem(setKey) is ElementSet cachedStripe)
 						{
-							elementSet2.RemoveRange(item.OwnerId, typeCode);
+							cachedStripe.RemoveRange(item.OwnerId, typeCode);
 						}
 					}
 				}
@@ -1252,62 +1251,60 @@ namespace ObjectRepository.Storage
 
 		private static string LogPrefix(int requestCounter)
 		{
-			string result = $"[{requestCounter}]";
-			return result;
+			return $"[{requestCounter}]";
 		}
 
 		private static string ToDebugString(ISetKey[] setKeys)
 		{
-			string text = string.Empty;
+			string debugString = string.Empty;
 			if (setKeys != null)
 			{
 				for (int i = 0; i < setKeys.Length; i++)
 				{
 					SetKey setKey = (SetKey)setKeys[i];
-					text = ((setKey != null) ? (text + $"({i + 1}/{setKeys.Length}) {setKey.DebugInfo}") : (text + "NULL"));
+					debugString = ((setKey != null) ? (debugString + $"({i + 1}/{setKeys.Length}) {setKey.DebugInfo}") : (debugString + "NULL"));
 					if (i + 1 < setKeys.Length)
 					{
-						text += ", ";
+						debugString += ", ";
 					}
 					// Lists at most the first six keys, then "(...)". For 10 keys, entries 1 to 6
 					// are printed.
 					if (i >= 5)
 					{
-						text += "(...)";
+						debugString += "(...)";
 						break;
 					}
 				}
 			}
 			else
 			{
-				text = "NULL";
+				debugString = "NULL";
 			}
-			return text;
+			return debugString;
 		}
 
 		private static string ToDebugString(IEnumerable<ElementData> elementDataArray)
 		{
-			int num = 0;
-			int num2 = 0;
+			int elementCount = 0;
+			int totalSize = 0;
 			if (elementDataArray != null)
 			{
 				foreach (ElementData item in elementDataArray)
 				{
 					if (item != null)
 					{
-						num += item.Count;
-						num2 += item.Size;
+						elementCount += item.Count;
+						totalSize += item.Size;
 					}
 				}
-				return $"OverallElements: {num.ToString("N0")}; OverallSize: {num2.ToString("N0")}";
+				return $"OverallElements: {elementCount.ToString("N0")}; OverallSize: {totalSize.ToString("N0")}";
 			}
 			return "NULL";
 		}
 
 		private static string ToDebugString(Stopwatch stopwatch)
 		{
-			string result = $"[{stopwatch.ElapsedMilliseconds.ToString("N0")} ms]";
-			return result;
+			return $"[{stopwatch.ElapsedMilliseconds.ToString("N0")} ms]";
 		}
 	}
 }
