@@ -78,9 +78,9 @@ public partial class MpegExporterManaged: IDisposable
 	{
 		if (authenticityChecker != null)
 		{
-			IntPtr intPtr = new IntPtr(pictureRecordEx);
-			object objectForIUnknown = Marshal.GetObjectForIUnknown(intPtr);
-			authenticityChecker(objectForIUnknown);
+			IntPtr pictureRecordPtr = new IntPtr(pictureRecordEx);
+			object pictureRecord = Marshal.GetObjectForIUnknown(pictureRecordPtr);
+			authenticityChecker(pictureRecord);
 		}
 	}
 
