@@ -35,17 +35,17 @@ namespace ShimWrapper.Managed
 
         private static void SetCOMSecurity()
         {
-            int num = SafeNativeMethods.CoInitializeEx(IntPtr.Zero, COInitiates.ApartmentThreaded);
+            int hresult = SafeNativeMethods.CoInitializeEx(IntPtr.Zero, COInitiates.ApartmentThreaded);
             // Only negative HRESULTs are failures, so S_FALSE (thread already initialized) still
             // passes.
-            if (num < 0)
-                throw new InvalidOperationException("CoInitializeEx failed! ErrorCode: 0x" + num.ToString("X8"));
+            if (hresult < 0)
+                throw new InvalidOperationException("CoInitializeEx failed! ErrorCode: 0x" + hresult.ToString("X8"));
             // Must come after CoInitializeEx and before any interface is marshaled; COM allows
             // this call only once per process. Authentication level None with Identify
             // impersonation applies to every COM call the wizard makes.
-            num = SafeNativeMethods.CoInitializeSecurity(IntPtr.Zero, -1, IntPtr.Zero, IntPtr.Zero, RpcLevel.None, RpcImp.Identify, IntPtr.Zero, 0, IntPtr.Zero);
-            if (num < 0)
-                throw new InvalidOperationException("CoInitializeSecurity failed! ErrorCode: 0x" + num.ToString("X8"));
+            hresult = SafeNativeMethods.CoInitializeSecurity(IntPtr.Zero, -1, IntPtr.Zero, IntPtr.Zero, RpcLevel.None, RpcImp.Identify, IntPtr.Zero, 0, IntPtr.Zero);
+            if (hresult < 0)
+                throw new InvalidOperationException("CoInitializeSecurity failed! ErrorCode: 0x" + hresult.ToString("X8"));
         }
     }
 
