@@ -30,14 +30,14 @@ namespace ObjectRepository.Packages.Allegiant
 			string[] manifestResourceNames = Resources.assembly.GetManifestResourceNames();
 			for (int i = 0; i < manifestResourceNames.Length; i++)
 			{
-				string text = manifestResourceNames[i];
+				string resourceName = manifestResourceNames[i];
 				// Finds the embedded resource whose name ends with "resources.resources", ignoring
 				// case, so its prefix can be reused.
-				int num = text.ToLower().LastIndexOf("resources.resources");
+				int suffixIndex = resourceName.ToLower().LastIndexOf("resources.resources");
 				// Only a match at the very end counts; if several names match, the last one wins.
-				if (num >= 0 && num == text.Length - "resources.resources".Length)
+				if (suffixIndex >= 0 && suffixIndex == resourceName.Length - "resources.resources".Length)
 				{
-					Resources.prefix = text.Substring(0, num);
+					Resources.prefix = resourceName.Substring(0, suffixIndex);
 				}
 			}
 			// If nothing matched, the prefix stays null and the base name is just "Resources".
