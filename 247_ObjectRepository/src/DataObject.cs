@@ -250,8 +250,8 @@ namespace ObjectRepository
 				DataMemberAttribute mAttr = TypeManager.GetMemberAttribute(typeCode);
 				if (mAttr.StorageMode == StorageMode.Embed)
 				{
-					int val = old.GetIndex(idTypeCode, typeCode);
-					cur.SetIndex(idTypeCode, typeCode, val);
+					int index = old.GetIndex(idTypeCode, typeCode);
+					cur.SetIndex(idTypeCode, typeCode, index);
 				}
 				if (mAttr.StorageMode == StorageMode.BitIndex)
 				{

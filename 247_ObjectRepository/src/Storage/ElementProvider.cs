@@ -238,10 +238,10 @@ namespace ObjectRepository.Storage
 		private Secured GetClassSecurityCheck(ObjectId ownerId)
 		{
 			// A missing owner or TypeCode.Null falls back to Secured.Default.
-			object val = ownerTypes[ownerId];
-			if (val != null && ((TypeCode)val) != Types.TypeCode.Null)
+			object ownerType = ownerTypes[ownerId];
+			if (ownerType != null && ((TypeCode)ownerType) != Types.TypeCode.Null)
 			{
-				DataClassAttribute att = TypeManager.GetClassAttribute((TypeCode)val);
+				DataClassAttribute att = TypeManager.GetClassAttribute((TypeCode)ownerType);
 
 				return att.EffectiveSecurityCheck;
 			}

@@ -85,10 +85,10 @@ namespace ObjectRepository.Storage
 		{
 			// A Hashtable indexer returns null for a missing key, so an unknown owner yields
 			// TypeCode.Null rather than throwing.
-			object obj = ownerTypes[ownerId];
-			if (obj != null)
+			object ownerType = ownerTypes[ownerId];
+			if (ownerType != null)
 			{
-				return (TypeCode)obj;
+				return (TypeCode)ownerType;
 			}
 			return TypeCode.Null;
 		}
