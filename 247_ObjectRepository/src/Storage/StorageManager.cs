@@ -56,7 +56,7 @@ namespace ObjectRepository.Storage
 
 		private string connectionString;
 
-		private readonly Stopwatch sw1 = new Stopwatch();
+		private readonly Stopwatch fetchStopwatch = new Stopwatch();
 
 		private static readonly ILog Logger = LogManager.GetLogger(typeof(StorageManager));
 
@@ -64,7 +64,7 @@ namespace ObjectRepository.Storage
 		/// Incremented only when info logging is on, so the number counts logged fetches rather
 		/// than all fetches.
 		/// </summary>
-		private int _requestCnt1;
+		private int _fetchRequestCount;
 
 		public event EventHandler<ElementDataStoredEventArgs> ElementDataStored;
 
@@ -177,8 +177,8 @@ namespace ObjectRepository.Storage
 			{
 				// The stopwatch is a single field. It is safe only because every caller holds
 				// syncRoot.
-				sw1.Reset();
-				sw1.Start();
+				fetchStopwatch.Reset();
+				fetchStopwatch.Start();
 			}
 			ElementData[] results = new ElementData[setKey.Length];
 			for (int keyIndex = 0; keyIndex < setKey.Length; keyIndex++)
@@ -324,12 +324,12 @@ namespace ObjectRepository.Storage
 			}
 			if (log.IsInfoEnabled)
 			{
-				sw1.Stop();
+				fetchStopwatch.Stop();
 				string message = "{0}; {1}; {2}; {3}";
 				object[] args = new object[4]
 				{
-					LogPrefix(++_requestCnt1),
-					ToDebugString(sw1),
+					LogPrefix(++_fetchRequestCount),
+					ToDebugString(fetchStopwatch),
 					ToDebugString(setKey),
 					ToDebugString(results)
 				};
