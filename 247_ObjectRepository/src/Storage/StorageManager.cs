@@ -163,11 +163,11 @@ namespace ObjectRepository.Storage
 			}
 			ElementVersion transactionVersion;
 			bool prefetched;
-			ElementSet obj = (ElementSet)storage.GetElementData(setKey, out transactionVersion, out prefetched);
+			ElementSet typeStripe = (ElementSet)storage.GetElementData(setKey, out transactionVersion, out prefetched);
 			// A set read straight from storage shares this manager's lock object.
-			obj.SyncRoot = syncRoot;
+			typeStripe.SyncRoot = syncRoot;
 			cached = false;
-			return obj;
+			return typeStripe;
 		}
 
 		private ElementResult FetchElementData(ILog customLogger, params ISetKey[] setKey)
