@@ -281,9 +281,9 @@ namespace Ixdalin.Vms.ServerSDK
             {
                 // The as cast yields null when the manager does not implement IReceiverController.
                 // The call below then throws, and the catch logs that like any other failure.
-                var tmp = AlarmManager as IReceiverController;
+                var receiverController = AlarmManager as IReceiverController;
 
-                tmp.UnregisterAllReceivers();
+                receiverController.UnregisterAllReceivers();
             }
             catch (Exception e)
             {
@@ -294,9 +294,9 @@ namespace Ixdalin.Vms.ServerSDK
 
             try
             {
-                var tmp = EventManager as IReceiverController;
+                var receiverController = EventManager as IReceiverController;
 
-                tmp.UnregisterAllReceivers();
+                receiverController.UnregisterAllReceivers();
             }
             catch (Exception e)
             {
