@@ -296,7 +296,7 @@ namespace ObjectRepository.Vms
             var regBasedInstallTypeInfoProvider = new RegistryBasedInstallationTypeInfoProvider();
             var currentConfigVersion = broker[typeof(CurrentConfigVersion)].GetFirst<CurrentConfigVersion>();
 
-            if (currentConfigVersion != null && currentConfigVersion.Version == (ElementVersion)1)
+            if (currentConfigVersion != null && currentConfigVersion.Version == ElementVersion.Initial)
             {
                 Logger.Debug("New configuration!");
             }

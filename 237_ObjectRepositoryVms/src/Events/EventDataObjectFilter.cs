@@ -21,7 +21,7 @@ namespace ObjectRepository.Vms.Events
     public class EventDataObjectFilter : IEventDataObjectFilter
     {
         // Dual recording mode required for the buffer storage events
-        private const DualRecordingEnum BufferedDualRecording = (DualRecordingEnum)3;
+        private const DualRecordingEnum BufferedDualRecording = DualRecordingEnum.BufferedRecording;
 
         /// <summary>
         /// Source of the TrsVideoStreamDataObject list scanned when a face recognition event is
