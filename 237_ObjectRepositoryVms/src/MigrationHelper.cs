@@ -206,8 +206,8 @@ namespace ObjectRepository.Vms
         /// </summary>
         public static bool IsDeltaLeftForMerge(ObjectBroker broker, IElementProvider snapshot, out ElementVersion snapshotStartVersion, out ElementVersion rollbackVersion)
         {
-            rollbackVersion = (ElementVersion)(-1);
-            snapshotStartVersion = (ElementVersion)(-1);
+            rollbackVersion = ElementVersion.Invalid;
+            snapshotStartVersion = ElementVersion.Invalid;
             foreach (ConfigMergeInfo info in broker[typeof(ConfigMergeInfo)].Filter("Source", snapshot.Ident))
             {
                 if (info.LatestVersion > snapshotStartVersion)

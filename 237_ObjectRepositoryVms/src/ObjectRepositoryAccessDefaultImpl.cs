@@ -746,7 +746,7 @@ namespace ObjectRepository.Vms
 		{
 			get
 			{
-				if (currentWorkingVersion.Version == (ElementVersion)(-1))
+				if (currentWorkingVersion.Version == ElementVersion.Invalid)
 				{
 					using (IElementProvider elementProvider = CreateElementProvider())
 					{

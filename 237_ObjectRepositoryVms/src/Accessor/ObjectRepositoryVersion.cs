@@ -16,7 +16,7 @@ namespace ObjectRepository.Vms.Accessor
         {
             // Version -1 with an empty config id serves as the "no version yet"; ForceActivation
             // is set to true.
-            return new ObjectRepositoryVersion((Types.ElementVersion)(-1), Guid.Empty, true);
+            return new ObjectRepositoryVersion(Types.ElementVersion.Invalid, Guid.Empty, true);
         }
 
         /// <summary>
