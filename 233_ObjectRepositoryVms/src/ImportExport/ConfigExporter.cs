@@ -86,47 +86,47 @@ namespace ObjectRepository.Vms.ImportExport
 
                 progressHelper.SetValue(20);
 
-                using (var elementProvider = _sourceRepository.CreateElementProvider())
-                using (var elementProvider2 = destinationDatabase.CreateElementProvider())
+                using (var sourceProvider = _sourceRepository.CreateElementProvider())
+                using (var destinationProvider = destinationDatabase.CreateElementProvider())
                 {
-                    MergeTool.CreateSnapshot(elementProvider, elementProvider2, version, false, ignoreTypes: CorePackage.VersionMetadataTypes,
+                    MergeTool.CreateSnapshot(sourceProvider, destinationProvider, version, false, ignoreTypes: CorePackage.VersionMetadataTypes,
                         progress: progressHelper.GetSubRangeDelegate(20, 98));
 
-                    var objectBroker = new ObjectRepositoryObjectBroker(elementProvider2);
-                    using (objectBroker.Transaction.Begin())
+                    var destinationBroker = new ObjectRepositoryObjectBroker(destinationProvider);
+                    using (destinationBroker.Transaction.Begin())
                     {
-                        CorePackage.InstallVersionMetadata(objectBroker, elementProvider2.LatestVersion);
+                        CorePackage.InstallVersionMetadata(destinationBroker, destinationProvider.LatestVersion);
 
-                        var t = objectBroker[typeof(CurrentConfigVersion)].GetFirst<CurrentConfigVersion>();
-                        t.User = currentUserName;
-                        t.Version = (ElementVersion)((int)elementProvider2.LatestVersion + 1);
+                        var configVersion = destinationBroker[typeof(CurrentConfigVersion)].GetFirst<CurrentConfigVersion>();
+                        configVersion.User = currentUserName;
+                        configVersion.Version = (ElementVersion)((int)destinationProvider.LatestVersion + 1);
 
-                        objectBroker[typeof(ConfigLabel)].GetFirst<ConfigLabel>().User = t.User;
+                        destinationBroker[typeof(ConfigLabel)].GetFirst<ConfigLabel>().User = configVersion.User;
 
-                        objectBroker.Transaction.Commit();
+                        destinationBroker.Transaction.Commit();
                     }
 
-                    using (objectBroker.Transaction.Begin())
+                    using (destinationBroker.Transaction.Begin())
                     {
-                        var t = objectBroker[typeof(CurrentConfigVersion)].GetFirst<CurrentConfigVersion>();
-                        objectBroker[typeof(ConfigLabel)].GetFirst<ConfigLabel>().Label = string.Format(Resources.SnapshotExportInitialLabel, t.Machine);
+                        var configVersion = destinationBroker[typeof(CurrentConfigVersion)].GetFirst<CurrentConfigVersion>();
+                        destinationBroker[typeof(ConfigLabel)].GetFirst<ConfigLabel>().Label = string.Format(Resources.SnapshotExportInitialLabel, configVersion.Machine);
 
-                        objectBroker.Transaction.Commit();
+                        destinationBroker.Transaction.Commit();
                     }
 
-                    using (var objectBroker2 = new ObjectRepositoryObjectBroker(elementProvider))
+                    using (var sourceBroker = new ObjectRepositoryObjectBroker(sourceProvider))
                     {
-                        using (objectBroker2.Transaction.Begin())
+                        using (sourceBroker.Transaction.Begin())
                         {
                             // link our config snapshot to the original config
-                            var mergeInfo = objectBroker2[typeof(ConfigLabel)].GetFirst<ConfigLabel>().BaseLine;
-                            objectBroker2.Add(new ConfigMergeInfo("Offsite", elementProvider2.LatestVersion, elementProvider2.Ident, mergeInfo));
+                            var mergeInfo = sourceBroker[typeof(ConfigLabel)].GetFirst<ConfigLabel>().BaseLine;
+                            sourceBroker.Add(new ConfigMergeInfo("Offsite", destinationProvider.LatestVersion, destinationProvider.Ident, mergeInfo));
 
                             // create a label for config management
                             string label = (Resources.SnapshotCreated + " '" + displayedFileName + "'");
-                            _sourceRepository.LabelConfig(objectBroker2, currentUserName, label, _sourceRepository.GetCurrentBaseLine(objectBroker2));
+                            _sourceRepository.LabelConfig(sourceBroker, currentUserName, label, _sourceRepository.GetCurrentBaseLine(sourceBroker));
 
-                            objectBroker2.Transaction.Commit();
+                            sourceBroker.Transaction.Commit();
                         }
                     }
                 }
