@@ -758,31 +758,31 @@ namespace ObjectRepository.Storage
 		private void ValidateConcurrentDeletes(IElementData elementData, ref ElementSet concurrentData)
 		{
 			BindingEngine bindingEngine = new BindingEngine(new BindingQuery(broker.Transaction, this), syncRoot);
-			Hashtable hashtable = new Hashtable();
+			Hashtable addedOwners = new Hashtable();
 			foreach (Element item in elementData)
 			{
 				if ((item.State & ElementState.Added) == ElementState.Added && item.Id == item.OwnerId)
 				{
-					hashtable[item.OwnerId] = null;
+					addedOwners[item.OwnerId] = null;
 				}
 			}
-			foreach (Element item2 in elementData)
+			foreach (Element item in elementData)
 			{
-				if (hashtable.Contains(item2.OwnerId))
+				if (addedOwners.Contains(item.OwnerId))
 				{
 					continue;
 				}
-				if (item2.IsModified)
+				if (item.IsModified)
 				{
-					if (item2.Id == item2.OwnerId)
+					if (item.Id == item.OwnerId)
 					{
 						continue;
 					}
 					// A change to a member whose owner is no longer visible is a conflict, unless
 					// the change is itself a delete.
-					if (!bindingEngine.IsVisible(item2.OwnerId) && !item2.IsDeleted)
+					if (!bindingEngine.IsVisible(item.OwnerId) && !item.IsDeleted)
 					{
-						concurrentData.Import(item2);
+						concurrentData.Import(item);
 					}
 				}
 			}
@@ -853,9 +853,9 @@ namespace ObjectRepository.Storage
 			bool grantReads;
 			bool grantWrites;
 			BeginSecurityCheck(out grantReads, out grantWrites);
-			Hashtable hashtable = new Hashtable();
-			Hashtable hashtable2 = new Hashtable();
-			Hashtable hashtable3 = new Hashtable();
+			Hashtable addedOwners = new Hashtable();
+			Hashtable deletedOwners = new Hashtable();
+			Hashtable deletedCompositeMembers = new Hashtable();
 			try
 			{
 				foreach (Element item in elementData)
@@ -876,12 +876,12 @@ namespace ObjectRepository.Storage
 						{
 							// Hashtable.Add throws on a duplicate key, so the same owner deleted
 							// twice in one store fails here.
-							hashtable2.Add(item.OwnerId, item);
+							deletedOwners.Add(item.OwnerId, item);
 							bindingEngine.MarkAsInvisible(item.OwnerId);
 						}
 						else if ((item.State & ElementState.Added) == ElementState.Added)
 						{
-							hashtable.Add(item.OwnerId, item);
+							addedOwners.Add(item.OwnerId, item);
 						}
 					}
 					else if (item.IsDeleted)
@@ -893,15 +893,15 @@ namespace ObjectRepository.Storage
 						if ((memberAttribute.Binding & Binding.Composite) == Binding.Composite)
 						{
 							bindingEngine.MarkCompositeMemberDeleted(item.Id);
-							hashtable3.Add(item.Id, item);
+							deletedCompositeMembers.Add(item.Id, item);
 						}
 					}
 				}
-				foreach (IElement value in hashtable3.Values)
+				foreach (IElement compositeMember in deletedCompositeMembers.Values)
 				{
-					if (!bindingEngine.IsVisible(value.RefId) && !hashtable2.Contains(value.RefId))
+					if (!bindingEngine.IsVisible(compositeMember.RefId) && !deletedOwners.Contains(compositeMember.RefId))
 					{
-						hashtable2.Add(value.RefId, null);
+						deletedOwners.Add(compositeMember.RefId, null);
 					}
 				}
 			}
@@ -919,7 +919,7 @@ namespace ObjectRepository.Storage
 				{
 					validationHandler.BeginValidationCheck(query, bindingEngine);
 				}
-				foreach (ObjectId key in hashtable2.Keys)
+				foreach (ObjectId key in deletedOwners.Keys)
 				{
 					Type classType = TypeManager.GetClassType(key.TypeCode);
 					if (classType == null)
@@ -937,57 +937,57 @@ namespace ObjectRepository.Storage
 						}
 					}
 				}
-				foreach (IElement value2 in hashtable.Values)
+				foreach (IElement addedOwner in addedOwners.Values)
 				{
-					TypeCode[] memberCodes = TypeManager.GetMemberCodes(TypeManager.GetClassType(value2.TypeCode));
-					foreach (TypeCode typeCode2 in memberCodes)
+					TypeCode[] memberCodes = TypeManager.GetMemberCodes(TypeManager.GetClassType(addedOwner.TypeCode));
+					foreach (TypeCode typeCode in memberCodes)
 					{
-						DataValidationAttribute[] validationAttributes = TypeManager.GetValidationAttributes(typeCode2);
-						foreach (DataValidationAttribute dataValidationAttribute2 in validationAttributes)
+						DataValidationAttribute[] validationAttributes = TypeManager.GetValidationAttributes(typeCode);
+						foreach (DataValidationAttribute dataValidationAttribute in validationAttributes)
 						{
-							dataValidationAttribute2.Handler.CheckOwnerAdd(value2.OwnerId, dataValidationAttribute2, typeCode2);
+							dataValidationAttribute.Handler.CheckOwnerAdd(addedOwner.OwnerId, dataValidationAttribute, typeCode);
 						}
 					}
 				}
-				foreach (Element item2 in elementData)
+				foreach (Element item in elementData)
 				{
-					if (!item2.IsModified)
+					if (!item.IsModified)
 					{
 						continue;
 					}
-					DataValidationAttribute[] validationAttributes = TypeManager.GetValidationAttributes(item2.TypeCode);
-					foreach (DataValidationAttribute dataValidationAttribute3 in validationAttributes)
+					DataValidationAttribute[] validationAttributes = TypeManager.GetValidationAttributes(item.TypeCode);
+					foreach (DataValidationAttribute dataValidationAttribute in validationAttributes)
 					{
-						ValidationHandler handler = dataValidationAttribute3.Handler;
-						if (item2.IsDeleted)
+						ValidationHandler handler = dataValidationAttribute.Handler;
+						if (item.IsDeleted)
 						{
-							handler.CheckElementDelete(dataValidationAttribute3, item2);
+							handler.CheckElementDelete(dataValidationAttribute, item);
 							continue;
 						}
 						// Added elements are checked as both add and modify. Deleted ones get only
 						// the delete check.
-						if ((item2.State & ElementState.Added) == ElementState.Added)
+						if ((item.State & ElementState.Added) == ElementState.Added)
 						{
-							handler.CheckElementAdd(dataValidationAttribute3, item2);
+							handler.CheckElementAdd(dataValidationAttribute, item);
 						}
-						handler.CheckElementModify(dataValidationAttribute3, item2);
+						handler.CheckElementModify(dataValidationAttribute, item);
 					}
 				}
-				foreach (ValidationHandler validationHandler2 in TypeManager.GetValidationHandlers())
+				foreach (ValidationHandler validationHandler in TypeManager.GetValidationHandlers())
 				{
-					validationHandler2.FinalizeValidationCheck();
+					validationHandler.FinalizeValidationCheck();
 				}
 			}
 			finally
 			{
-				foreach (ValidationHandler validationHandler3 in TypeManager.GetValidationHandlers())
+				foreach (ValidationHandler validationHandler in TypeManager.GetValidationHandlers())
 				{
-					validationHandler3.CleanupValidationCheck();
+					validationHandler.CleanupValidationCheck();
 				}
 				bindingEngine.Reset();
 			}
 			// Keys of all owners being deleted, including those deleted through composite members.
-			return hashtable2.Keys;
+			return deletedOwners.Keys;
 		}
 
 		void IElementProvider.ValidateElementData(IElementData elementData)
