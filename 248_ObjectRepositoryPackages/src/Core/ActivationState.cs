@@ -17,35 +17,35 @@ namespace ObjectRepository.Packages.Core
         [DataMember]
         public bool RequireActivation
         {
-            get { return (bool) (bool)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (bool)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public String User
         {
-            get { return (String)(String)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (String)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public String Machine
         {
-            get { return (String)(String)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (String)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public DateTime TimeStamp
         {
-            get { return (DateTime)(DateTime)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (DateTime)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public bool ConfigImportedButNotYetActivated
         { 
-            get { return (bool) (bool)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (bool)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 

@@ -33,7 +33,7 @@ namespace ObjectRepository.Packages.Core
       {
         // Works from the last column downward, so the row shrinks from its end.
         for (int index = this.Row.Count - 1; index >= this.Amg.ColumnCount; --index)
-          this.Row.SetMonitorAtColumn(index, (AnalogMonitorDataObject) null);
+          this.Row.SetMonitorAtColumn(index, null);
       }
       else
       {
@@ -45,15 +45,15 @@ namespace ObjectRepository.Packages.Core
     [DataMember(Binding.Dependency)]
     public AnalogMonitorGroupDataObject Amg
     {
-      get => (AnalogMonitorGroupDataObject) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      private set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) (DataObject) value;
+      get => (AnalogMonitorGroupDataObject) (DataObject) this[MethodBase.GetCurrentMethod()];
+      private set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember(typeof (AnalogMonitorRow))]
     internal AnalogMonitorRow Row
     {
-      get => (AnalogMonitorRow) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      private set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) (DataObject) value;
+      get => (AnalogMonitorRow) (DataObject) this[MethodBase.GetCurrentMethod()];
+      private set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     public int ColumnCount => this.Row.Count;
@@ -68,7 +68,7 @@ namespace ObjectRepository.Packages.Core
     {
       AmgRow amgRow = new AmgRow(this.Amg);
       amgRow.Row.RowIndex = this.Row.RowIndex;
-      foreach (AnalogMonitorDataObject monitor in (IEnumerable<AnalogMonitorDataObject>) this.Row)
+      foreach (AnalogMonitorDataObject monitor in this.Row)
       {
         AnalogMonitorDataObject monitorDataObject = new AnalogMonitorDataObject(monitor.ColumnIndex);
         monitorDataObject.Camera = monitor.Camera;

@@ -24,8 +24,8 @@ namespace ObjectRepository.Packages.Core
     [DataMember]
     public CameraDataObject Camera
     {
-      get => (CameraDataObject) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) (DataObject) value;
+      get => (CameraDataObject) (DataObject) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     /// <summary>
@@ -34,22 +34,22 @@ namespace ObjectRepository.Packages.Core
     [DataMember]
     public int PanoramicCameraPresetNumber
     {
-      get => (int) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (int) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public DecoderChannelDataObject DecoderChannel
     {
-      get => (DecoderChannelDataObject) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) (DataObject) value;
+      get => (DecoderChannelDataObject) (DataObject) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public int ColumnIndex
     {
-      get => (int) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (int) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
   }
 }

@@ -18,28 +18,28 @@ namespace ObjectRepository.Packages.Core
         [DataMember]
         public String User
         {
-            get { return (String)(String)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (String)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public String Machine
         {
-            get { return (String)(String)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (String)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public String Source
         {
-            get { return (String)(String)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (String)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public DateTime TimeStamp
         {
-            get { return (DateTime)(DateTime)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (DateTime)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
@@ -55,8 +55,8 @@ namespace ObjectRepository.Packages.Core
         {
             // The stored value is a DataObject, so the cast to ConfigMergeInfo fails if anything
             // else was stored under this member.
-            get { return (ConfigMergeInfo)(ConfigMergeInfo)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
-            set { this[MethodInfo.GetCurrentMethod()] = (DataObject)value; }
+            get { return (ConfigMergeInfo)(DataObject)this[MethodInfo.GetCurrentMethod()]; }
+            set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         /// <summary>

@@ -109,7 +109,7 @@ namespace ObjectRepository.Packages.Core
             {
                 // The results are copied to an array first so the objects can be changed while the
                 // loop runs.
-                var workstationDataObjects = (object[])helper.Broker[typeof(WorkstationDataObject)].ToArray();
+                var workstationDataObjects = helper.Broker[typeof(WorkstationDataObject)].ToArray();
 
                 foreach (WorkstationDataObject workstationDataObject in workstationDataObjects)
                 {
@@ -148,7 +148,7 @@ namespace ObjectRepository.Packages.Core
 
                         foreach (IElement element in helper.Query.GetTypeSet(classCode))
                         {
-                            DataObject ownerObject = (DataObject)helper.Broker.GetObjectById(element.OwnerId);
+                            DataObject ownerObject = helper.Broker.GetObjectById(element.OwnerId);
                             IElement memberElement = memberSet.Find(element.OwnerId, typeCode);
 
                             if (ownerObject != null)
@@ -168,7 +168,7 @@ namespace ObjectRepository.Packages.Core
                 {
                     foreach (IElement element in helper.Query.GetTypeSet(typeCode))
                     {
-                        DataObject ownerObject = (DataObject)helper.Broker.GetObjectById(element.OwnerId);
+                        DataObject ownerObject = helper.Broker.GetObjectById(element.OwnerId);
 
                         if (ownerObject != null)
                         {

@@ -54,35 +54,35 @@ namespace ObjectRepository.Packages.Core
         [DataMember]
         public DateTime TimeStamp
         {
-            get { return (DateTime)(DateTime)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (DateTime)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public String User
         {
-            get { return (String)(String)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (String)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public String Machine
         {
-            get { return (String)(String)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (String)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public Boolean ForceRestart
         {
-            get { return (Boolean)(Boolean)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (Boolean)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public Guid ActivationId
         {
-            get { return (Guid)(Guid)this[MethodInfo.GetCurrentMethod()]; }
+            get { return (Guid)this[MethodInfo.GetCurrentMethod()]; }
             set { this[MethodInfo.GetCurrentMethod()] = value; }
         }
 

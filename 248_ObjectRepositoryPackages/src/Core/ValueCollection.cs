@@ -81,24 +81,24 @@ namespace ObjectRepository.Packages.Core
 
         public Int32 Count
         {
-            get { return ((ICollection)innerList).Count; }
+            get { return innerList.Count; }
         }
 
         public Object SyncRoot
         {
-            get { return ((ICollection)innerList).SyncRoot; }
+            get { return innerList.SyncRoot; }
         }
 
         #region ICollection Members
 
         Boolean ICollection.IsSynchronized
         {
-            get { return ((ICollection)innerList).IsSynchronized; }
+            get { return innerList.IsSynchronized; }
         }
 
         void ICollection.CopyTo(Array array, Int32 index)
         {
-            ((ICollection)innerList).CopyTo(array, index);
+            innerList.CopyTo(array, index);
         }
 
         #endregion
@@ -107,7 +107,7 @@ namespace ObjectRepository.Packages.Core
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return ((IEnumerable)innerList).GetEnumerator();
+            return innerList.GetEnumerator();
         }
 
         #endregion
@@ -216,7 +216,7 @@ namespace ObjectRepository.Packages.Core
 
         void ICollection<T>.CopyTo(T[] array, int arrayIndex)
         {
-            ((ICollection)innerList).CopyTo((Array)array, arrayIndex);
+            innerList.CopyTo(array, arrayIndex);
         }
 
         /// <summary>
@@ -243,7 +243,7 @@ namespace ObjectRepository.Packages.Core
         {
             // Wraps the untyped enumerator and casts each element to T, so a stored value of
             // another type throws an InvalidCastException while iterating.
-            return new TEnumerator<T>(((IEnumerable)innerList).GetEnumerator());
+            return new TEnumerator<T>(innerList.GetEnumerator());
         }
 
         private class TEnumerator<Ti> : IEnumerator<Ti>

@@ -14,8 +14,8 @@ namespace ObjectRepository.Packages.Devices
     [DataMember(Binding.Dependency)]
     public DataObject Parent
     {
-      get => (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (DataObject) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     /// <summary>
@@ -28,7 +28,7 @@ namespace ObjectRepository.Packages.Devices
     /// </summary>
     object Composite.Owner
     {
-      get => (object) this.Parent;
+      get => this.Parent;
       set => this.Parent = value as DataObject;
     }
   }

@@ -21,8 +21,8 @@ namespace ObjectRepository.Packages.Devices
     [DataMember(Binding.Bidirectional)]
     public CompoundEventDataObject CompoundEventDataObject
     {
-      get => (CompoundEventDataObject) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) (DataObject) value;
+      get => (CompoundEventDataObject) (DataObject) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     /// <summary>
@@ -37,7 +37,7 @@ namespace ObjectRepository.Packages.Devices
       set
       {
         // Writes to this class's own member and to the base name, so both stay in step.
-        this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+        this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
         base._DisplayName = value;
       }
     }

@@ -21,14 +21,14 @@ namespace ObjectRepository.Packages.Devices
     protected string TranslateAddress(string lanAddress)
     {
       if (!(this is IMappableNetworkDevice))
-        throw new InvalidOperationException("TranslateAddress is only supported for objects that implement " + (object) typeof (IMappableNetworkDevice));
+        throw new InvalidOperationException("TranslateAddress is only supported for objects that implement " + typeof (IMappableNetworkDevice));
       return NetworkAddressTranslatorProvider.Get(this.Broker).TranslateAddress(lanAddress);
     }
 
     protected string TranslateProtocol(string protocol, string lanAddress)
     {
       if (!(this is IMappableNetworkDevice))
-        throw new InvalidOperationException("TranslateProtocol is only supported for objects that implement " + (object) typeof (IMappableNetworkDevice));
+        throw new InvalidOperationException("TranslateProtocol is only supported for objects that implement " + typeof (IMappableNetworkDevice));
       return NetworkAddressTranslatorProvider.Get(this.Broker).TranslateProtocol(protocol, lanAddress);
     }
 
@@ -37,7 +37,7 @@ namespace ObjectRepository.Packages.Devices
       string lanAddress)
     {
       if (!(this is IMappableNetworkDevice))
-        throw new InvalidOperationException("TranslateStreamingProtocol is only supported for objects that implement " + (object) typeof (IMappableNetworkDevice));
+        throw new InvalidOperationException("TranslateStreamingProtocol is only supported for objects that implement " + typeof (IMappableNetworkDevice));
       return NetworkAddressTranslatorProvider.Get(this.Broker).TranslateStreamingProtocol(streamingProtocol, lanAddress);
     }
 
@@ -50,8 +50,8 @@ namespace ObjectRepository.Packages.Devices
     [AuditTrailMember(DomainType.DeviceType, "IsBypassed", IncludeMode.BySuperObject, DomainCategory.Devices)]
     public bool IsBypassed
     {
-      get => (bool) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (bool) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     /// <summary>

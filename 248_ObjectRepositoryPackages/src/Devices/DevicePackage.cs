@@ -25,18 +25,18 @@ namespace ObjectRepository.Packages.Devices
     public void Install(ObjectBroker broker)
     {
       if (!broker[typeof (AuthenticationNotifierDevice)].Exists())
-        broker.Add((object) new AuthenticationNotifierDevice(Res.AuthenticationNotifierDevice));
+        broker.Add(new AuthenticationNotifierDevice(Res.AuthenticationNotifierDevice));
       if (!broker[typeof (AlarmNotifierDevice)].Exists())
-        broker.Add((object) new AlarmNotifierDevice(Res.AlarmNotifierDeviceName));
+        broker.Add(new AlarmNotifierDevice(Res.AlarmNotifierDeviceName));
       if (!broker[typeof (TimeControlledBackupNotifierDevice)].Exists())
-        broker.Add((object) new TimeControlledBackupNotifierDevice(Res.TimeControlledBackupNotifierDeviceName));
+        broker.Add(new TimeControlledBackupNotifierDevice(Res.TimeControlledBackupNotifierDeviceName));
       if (!broker[typeof (ScriptLoggerDeviceDataObject)].Exists())
-        broker.Add((object) new ScriptLoggerDeviceDataObject(Res.ScriptLoggerDeviceName));
+        broker.Add(new ScriptLoggerDeviceDataObject(Res.ScriptLoggerDeviceName));
       if (!broker[typeof (SystemEventDeviceDataObject)].Exists())
-        broker.Add((object) new SystemEventDeviceDataObject(Res.SystemEventDeviceName));
+        broker.Add(new SystemEventDeviceDataObject(Res.SystemEventDeviceName));
       if (broker[typeof (ThreatLevelDeviceDataObject)].Exists())
         return;
-      broker.Add((object) new ThreatLevelDeviceDataObject(Res.ThreatLevelDeviceName));
+      broker.Add(new ThreatLevelDeviceDataObject(Res.ThreatLevelDeviceName));
     }
 
     /// <summary>
@@ -63,7 +63,7 @@ namespace ObjectRepository.Packages.Devices
           TypeCode memberCode3 = TypeManager.CreateMemberCode(typeof (PortMappingDataObject), "RemotePort", typeof (int));
           foreach (PortMappingDataObject dataObject in (IEnumerable) helper.Broker[typeof (PortMappingDataObject)])
           {
-            ObjectId objectId = DataObject.GetObjectId((DataObject) dataObject);
+            ObjectId objectId = DataObject.GetObjectId(dataObject);
             dataObject.PublicPort = (int) helper.GetMemberValue(objectId, memberCode2, ValueDataType.Integer);
             dataObject.PrivatePort = (int) helper.GetMemberValue(objectId, memberCode3, ValueDataType.Integer);
           }
@@ -100,7 +100,7 @@ namespace ObjectRepository.Packages.Devices
         case 7:
           // Same rule as Install: add the threat level device only if none exists.
           if (!helper.Broker[typeof (ThreatLevelDeviceDataObject)].Exists())
-            helper.Broker.Add((object) new ThreatLevelDeviceDataObject(Res.ThreatLevelDeviceName));
+            helper.Broker.Add(new ThreatLevelDeviceDataObject(Res.ThreatLevelDeviceName));
           return true;
       }
       return false;

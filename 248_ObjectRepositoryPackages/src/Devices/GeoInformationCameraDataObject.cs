@@ -16,35 +16,35 @@ namespace ObjectRepository.Packages.Devices
     {
       // Member values are keyed by the accessor's own method, so each property reads and writes
       // its own stored slot.
-      get => (DeviceDataObject) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) (DataObject) value;
+      get => (DeviceDataObject) (DataObject) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     /// <summary>
     /// Explicit interface member hands callers the device as the device interface, not the concrete
     /// data object.
     /// </summary>
-    IDeviceDataObject IGeoInformation.Device => (IDeviceDataObject) this.Device;
+    IDeviceDataObject IGeoInformation.Device => this.Device;
 
     [DataMember]
     public double Latitude
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double Longitude
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double Azimuth
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     /// <summary>
@@ -54,43 +54,43 @@ namespace ObjectRepository.Packages.Devices
     [DataMember]
     public double DomeAzimuth
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double DomeTiltFlat
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public bool IsDomeAzimuthSet
     {
-      get => (bool) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (bool) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double ViewAngle
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double ViewLength
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double Altitude
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     /// <summary>
@@ -99,8 +99,8 @@ namespace ObjectRepository.Packages.Devices
     [DataMember]
     public bool IsVisibleOnAllLevels
     {
-      get => (bool) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (bool) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
   }
 }

@@ -16,50 +16,50 @@ namespace ObjectRepository.Packages.Devices
     [DataMember(Binding.Dependency)]
     public DeviceDataObject Device
     {
-      get => (DeviceDataObject) (DataObject) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) (DataObject) value;
+      get => (DeviceDataObject) (DataObject) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double Latitude
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double Longitude
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double Azimuth
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double ViewAngle
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double ViewLength
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
 
     [DataMember]
     public double Altitude
     {
-      get => (double) this[(MemberInfo) MethodBase.GetCurrentMethod()];
-      set => this[(MemberInfo) MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
+      get => (double) this[MethodBase.GetCurrentMethod()];
+      set => this[MethodBase.GetCurrentMethod()] = (ValueAccessor) value;
     }
   }
 }

@@ -26,7 +26,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
             // The stored value is a DataObject, so it is cast through DataObject before narrowing
             // to the device type; a stored object of another type throws here.
             get { return (DeviceDataObject)(DataObject)this[System.Reflection.MethodBase.GetCurrentMethod()]; }
-            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
@@ -51,7 +51,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         public DeviceDataObject SmsDevice
         {
             get { return (DeviceDataObject)(DataObject)this[System.Reflection.MethodBase.GetCurrentMethod()]; }
-            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = value; }
         }
 
         [DataMember(IsObsolete = true)]

@@ -158,7 +158,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         public ScriptletObject ScriptOnAccept
         {
             get { return (ScriptletObject)(DataObject)this[System.Reflection.MethodBase.GetCurrentMethod()]; }
-            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = value; }
         }
 
         // ReSharper disable once UnusedMember.Local
@@ -214,20 +214,20 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         public AlarmNotificationItem AlarmNotificationSettings
         {
             get { return (AlarmNotificationItem)(DataObject)this[System.Reflection.MethodBase.GetCurrentMethod()]; }
-            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = value; }
         }
 
         [DataMember]
         public DocumentResourceDataObject WorkflowDocument
         {
             get { return (DocumentResourceDataObject)(DataObject)this[System.Reflection.MethodBase.GetCurrentMethod()]; }
-            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = value; }
         }
         [DataMember]
         public ResourceDataObject MediaResource
         {
             get { return (ResourceDataObject)(DataObject)this[System.Reflection.MethodBase.GetCurrentMethod()]; }
-            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = value; }
         }
         /// <summary>
         /// Cameo slots are kept as five fixed members instead of a collection; adding a slot means

@@ -25,7 +25,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         public EventTypeDataObject LinkedEventType
         {
             get { return (EventTypeDataObject) (DataObject)this[System.Reflection.MethodBase.GetCurrentMethod()]; }
-            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = (DataObject) value; }
+            set { this[System.Reflection.MethodBase.GetCurrentMethod()] = value; }
         }
 
         [DataMember(typeof(StateConditionPriorityDataObject), Binding.Composite)]

@@ -34,7 +34,7 @@ namespace ObjectRepository.Packages.MalfunctionRelay
         public EventStateConditionDataObject EventStateCondition
         {
             get { return (EventStateConditionDataObject) (DataObject) this[MethodBase.GetCurrentMethod()]; }
-			set { this[MethodBase.GetCurrentMethod()] = (DataObject) value; }
+			set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
 		/// <summary>
@@ -44,7 +44,7 @@ namespace ObjectRepository.Packages.MalfunctionRelay
         public CompoundDeviceDataObject CompoundDevice
         {
             get { return (CompoundDeviceDataObject) (DataObject) this[MethodBase.GetCurrentMethod()]; }
-            set { this[MethodBase.GetCurrentMethod()] = (DataObject) value; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
 		/// <summary>

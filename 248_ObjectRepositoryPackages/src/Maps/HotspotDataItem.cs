@@ -66,7 +66,7 @@ namespace ObjectRepository.Packages.Maps
         public MapDataObject Map => (MapDataObject)Owner;
 
         [DataMember]
-        public ResourceDataObject Resource { get { return (ResourceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = (DataObject)value; } }
+        public ResourceDataObject Resource { get { return (ResourceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = value; } }
 
         /// <summary>
         /// Angle is stored as a short, so any value set here must fit in -32768 to 32767.

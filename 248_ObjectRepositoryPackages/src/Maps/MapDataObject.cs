@@ -60,10 +60,10 @@ namespace ObjectRepository.Packages.Maps
         public IImageMapResource ImageResource => ResourceBmp;
 
         [DataMember]
-        public ResourceDataObject Resource { get { return (ResourceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = (DataObject)value; } }
+        public ResourceDataObject Resource { get { return (ResourceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = value; } }
 
         [DataMember]
-        public ImageMapResourceDataObject ResourceBmp { get { return (ImageMapResourceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = (DataObject)value; } }
+        public ImageMapResourceDataObject ResourceBmp { get { return (ImageMapResourceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = value; } }
 
         [DataMember]
         public string Description { get { return (string)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = value; } }

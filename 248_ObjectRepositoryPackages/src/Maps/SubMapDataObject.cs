@@ -15,7 +15,7 @@ namespace ObjectRepository.Packages.Maps
         /// The resource binding is optional, so Resource can be null even on a stored sub-map.
         /// </summary>
         [DataMember(Binding.Aggregate)]
-        public ResourceDataObject Resource { get { return (ResourceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = (DataObject)value; } }
+        public ResourceDataObject Resource { get { return (ResourceDataObject)(DataObject)this[MethodInfo.GetCurrentMethod()]; } set { this[MethodInfo.GetCurrentMethod()] = value; } }
 
         /// <summary>
         /// Latitude and Longitude are kept as two plain doubles rather than one GeoCoordinate as in

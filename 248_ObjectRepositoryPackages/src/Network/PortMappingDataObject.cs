@@ -58,7 +58,7 @@ namespace ObjectRepository.Packages.Network
             // Cast through DataObject because the indexer stores and returns references as
             // DataObject.
             get { return (DeviceDataObject) (DataObject) this[MethodBase.GetCurrentMethod()]; }
-            set { this[MethodBase.GetCurrentMethod()] = (DataObject) value; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
         [DataMember]

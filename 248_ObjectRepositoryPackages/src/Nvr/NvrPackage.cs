@@ -328,7 +328,7 @@ namespace ObjectRepository.Packages.Nvr
                 {
                     // Every recorder gets a private pool with index 0; the version 13 step relies
                     // on this pool being first.
-                    current.PrivatePools.Add(new VrmPoolDataObject((OperatingVrmDataObject)current, 0));
+                    current.PrivatePools.Add(new VrmPoolDataObject(current, 0));
                 }
 
                 return true;

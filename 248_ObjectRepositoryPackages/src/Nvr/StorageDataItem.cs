@@ -46,7 +46,7 @@ namespace ObjectRepository.Packages.Nvr
             {
                 // Takes the owning recorder's address, or an empty string when the owner is not a
                 // configurable recorder.
-                return this.Owner is IConfigurableRecorder recorder ? ((INetworkDevice)recorder).NetworkAddress : string.Empty;
+                return this.Owner is IConfigurableRecorder recorder ? recorder.NetworkAddress : string.Empty;
             }
         }
 

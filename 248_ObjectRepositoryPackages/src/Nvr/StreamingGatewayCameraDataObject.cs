@@ -186,7 +186,7 @@ namespace ObjectRepository.Packages.Nvr
         {
             get => (VcsRecordingSetDataObject)(DataObject)this[MethodBase.GetCurrentMethod()];
 
-            set => this[MethodBase.GetCurrentMethod()] = (DataObject)value;
+            set => this[MethodBase.GetCurrentMethod()] = value;
         }
 
         [DataMember(StorageMode = StorageMode.MemoryOnly)]

@@ -226,7 +226,7 @@ namespace ObjectRepository.Packages.RecordingSettings
         public RecordingQualityProxyDataObject QualityProxy
         {
             get { return (RecordingQualityProxyDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }
-            set { this[MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
         }
         
         public string GroupName

@@ -55,7 +55,7 @@ namespace ObjectRepository.Packages.Resources
         public BaseResourceDataObject Parent
         {
             get { return (BaseResourceDataObject)(DataObject)this[MethodBase.GetCurrentMethod()]; }
-            set { this[MethodBase.GetCurrentMethod()] = (DataObject)value; }
+            set { this[MethodBase.GetCurrentMethod()] = value; }
         }
 
         public abstract string SupportedFileExtensions

@@ -44,7 +44,7 @@ namespace ObjectRepository.Packages.Trees
                 // While a transient parent is set, assignments are dropped silently rather than
                 // persisted.
                 if (transientParent == null)
-                    this[MethodInfo.GetCurrentMethod()] = (DataObject)value;
+                    this[MethodInfo.GetCurrentMethod()] = value;
             }
         }
 

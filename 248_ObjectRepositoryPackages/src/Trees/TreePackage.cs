@@ -146,7 +146,7 @@ namespace ObjectRepository.Packages.Trees
 
                 // This throws NullReferenceException in CollectTreeNodes if no root exists,
                 // because root is null there.
-                foreach (LogicalTreeNode node in (object[])helper.Broker[typeof(LogicalTreeNode)].ToArray())
+                foreach (LogicalTreeNode node in helper.Broker[typeof(LogicalTreeNode)].ToArray())
                 {
                     if (!nodes.Contains(node))
                     {
@@ -171,7 +171,7 @@ namespace ObjectRepository.Packages.Trees
 
                 CollectTreeNodes(root, ref nodes);
 
-                foreach (LogicalTreeNode node in (object[])helper.Broker[typeof(LogicalTreeNode)].ToArray())
+                foreach (LogicalTreeNode node in helper.Broker[typeof(LogicalTreeNode)].ToArray())
                 {
                     if (!nodes.Contains(node))
                     {
@@ -193,7 +193,7 @@ namespace ObjectRepository.Packages.Trees
 
                 // The nodes are copied to an array first, because Remove inside the loop would
                 // otherwise change the collection while it is being enumerated.
-                var allLogicalTreeNodes = (object[])helper.Broker[typeof(LogicalTreeNode)].ToArray();
+                var allLogicalTreeNodes = helper.Broker[typeof(LogicalTreeNode)].ToArray();
 
                 foreach (var node in allLogicalTreeNodes)
                 {

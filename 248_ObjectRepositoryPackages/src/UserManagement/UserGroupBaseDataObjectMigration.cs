@@ -102,7 +102,7 @@ namespace ObjectRepository.Packages.UserManagement
             {
                 // The cast through object lets the type test compile whatever the static types of
                 // the list entries are.
-                if ((object)dataObject is LogicalTreeNode)
+                if (dataObject is LogicalTreeNode)
                 {
                     var logicalTreeNode = (LogicalTreeNode)(object)dataObject;
 

@@ -84,7 +84,7 @@ namespace ObjectRepository.Packages.Vms
                 // infinity and no panes are produced.
                 double dx = 1.0 / layoutInfo.Columns;
                 double dy = 1.0 / layoutInfo.Rows;
-                range = Enumerable.Range(0, layoutInfo.Rows).SelectMany((int r) => Enumerable.Range(0, layoutInfo.Columns), (int r, int c) => new DecoderPaneInfo((double)c * dx, (double)r * dy, dx, dy));
+                range = Enumerable.Range(0, layoutInfo.Rows).SelectMany((int r) => Enumerable.Range(0, layoutInfo.Columns), (int r, int c) => new DecoderPaneInfo(c * dx, r * dy, dx, dy));
             }
             else if (layoutInfo.Orientation == ThumbnailOrientation.BottomRight)
             {
@@ -95,7 +95,7 @@ namespace ObjectRepository.Packages.Vms
                 // Order is the main pane first, then the right-hand column strip row by row, then
                 // the bottom row. For code 0x240 this is a 2x2 main pane, 2 panes on the right and
                 // 3 along the bottom, 7 panes in all, matching GetPanesCount.
-                range = Enumerable.Repeat(new DecoderPaneInfo(0.0, 0.0, dx * (double)mainSize, dy * (double)mainSize), 1).Concat(Enumerable.Range(0, mainSize).SelectMany((int r) => Enumerable.Range(0, layoutInfo.ExtraColumns + 1), (int r, int c) => new DecoderPaneInfo((double)(c + mainSize) * dx, (double)r * dy, dx, dy))).Concat(Enumerable.Range(0, layoutInfo.Columns).Select((int c) => new DecoderPaneInfo((double)c * dx, (double)mainSize * dy, dx, dy)));
+                range = Enumerable.Repeat(new DecoderPaneInfo(0.0, 0.0, dx * mainSize, dy * mainSize), 1).Concat(Enumerable.Range(0, mainSize).SelectMany((int r) => Enumerable.Range(0, layoutInfo.ExtraColumns + 1), (int r, int c) => new DecoderPaneInfo((c + mainSize) * dx, r * dy, dx, dy))).Concat(Enumerable.Range(0, layoutInfo.Columns).Select((int c) => new DecoderPaneInfo(c * dx, mainSize * dy, dx, dy)));
             }
 
             return range;

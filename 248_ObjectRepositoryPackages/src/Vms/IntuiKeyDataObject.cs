@@ -69,7 +69,7 @@ namespace ObjectRepository.Packages.Vms
             }
             set
             {
-                base[MethodBase.GetCurrentMethod()] = (DataObject)value;
+                base[MethodBase.GetCurrentMethod()] = value;
             }
         }
     }

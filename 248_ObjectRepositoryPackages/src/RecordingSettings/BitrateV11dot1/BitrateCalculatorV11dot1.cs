@@ -133,7 +133,7 @@ namespace ObjectRepository.Packages.RecordingSettings.BitrateV11dot1
         double PframerateModifier()
         {
             double xxx = BitrateDatabaseV11dot1.PframeDistance(Gop);
-            var framesize = Math.Pow((double)Framerate / (xxx * BitrateDatabaseV11dot1.FramerateBase), BitrateDatabaseV11dot1.FramerateFactorExponent);
+            var framesize = Math.Pow(Framerate / (xxx * BitrateDatabaseV11dot1.FramerateBase), BitrateDatabaseV11dot1.FramerateFactorExponent);
             framesize *= BitrateDatabaseV11dot1.FramerateBase * BitrateDatabaseV11dot1.PframeDistance(Gop);
             framesize /= Framerate;
             return framesize;
@@ -216,7 +216,7 @@ namespace ObjectRepository.Packages.RecordingSettings.BitrateV11dot1
         {
             // IframeDistance must be positive. A value of 0 divides by zero, and with double
             // arithmetic this yields infinity rather than an exception.
-            var framespeed = (double)Framerate / (double)IframeDistance;
+            var framespeed = Framerate / (double)IframeDistance;
             return framespeed;
         }
 
