@@ -69,7 +69,7 @@ namespace ObjectRepository.Packages.Core
                 return x.Criteria;
             }
 
-            int result = 0;
+            int result;
             // The cache key is the OrderBy object itself, so the result depends on how that type
             // defines equality.
             if (!cache.TryGetValue(x, out result)) {

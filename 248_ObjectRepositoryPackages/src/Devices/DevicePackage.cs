@@ -85,7 +85,7 @@ namespace ObjectRepository.Packages.Devices
           }
           foreach (PortMappingDataObject dataObject in (IEnumerable) helper.Broker[typeof (PortMappingDataObject)])
           {
-            Protocol protocol = Protocol.Https;
+            Protocol protocol;
             // Any private port not in the table falls back to Https.
             if (!dictionary.TryGetValue(dataObject.PrivatePort, out protocol))
               protocol = Protocol.Https;

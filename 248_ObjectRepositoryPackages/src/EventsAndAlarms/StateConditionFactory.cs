@@ -77,7 +77,7 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         {
             string key = GetKey(eventTypeDataObject, stateCondition);
 
-            EventStateConditionDataObject item = null;
+            EventStateConditionDataObject item;
 
             if (stateConditions.TryGetValue(key, out item))
             {

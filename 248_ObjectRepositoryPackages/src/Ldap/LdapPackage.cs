@@ -16,7 +16,7 @@ namespace ObjectRepository.Packages.Ldap
         /// </summary>
         public void Install(ObjectBroker broker)
         {
-            LdapSettingsDataObject ldapSettings = null;
+            LdapSettingsDataObject ldapSettings;
 
             ldapSettings = broker[typeof(LdapSettingsDataObject)].GetFirst() as LdapSettingsDataObject;
 

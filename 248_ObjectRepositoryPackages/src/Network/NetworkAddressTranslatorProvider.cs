@@ -49,9 +49,8 @@ namespace ObjectRepository.Packages.Network
                 throw new System.ArgumentNullException("broker");
             }
 
-            INetworkAddressTranslator addressTranslator;
             // Removing an unknown broker logs an error but does not throw.
-            if (AddressTranslators.TryRemove(broker, out addressTranslator))
+            if (AddressTranslators.TryRemove(broker, out _))
             {
                 Logger.InfoFormat("Removing of {0} successful.", typeof(INetworkAddressTranslator).Name);
             }

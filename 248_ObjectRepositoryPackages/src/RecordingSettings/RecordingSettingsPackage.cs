@@ -6765,9 +6765,6 @@ namespace ObjectRepository.Packages.RecordingSettings
     public static void GenerateRecordingSettings( ObjectBroker broker )
     {
       // defaults needed
-      var defaultQuality = GetDefaultQuality( broker );
-      var previousDefaultQuality = GetDefaultQuality( broker );
-      var recordingDefaultQuality = GetQuality( broker, DefaultRecordingQuality.Normal ); // Recording default
       var defaultQualityGroupStream1 = GetDefaultQualityGroupStream1( broker );
       var defaultQualityGroupStream2 = GetDefaultQualityGroupStream2( broker );
       var defaultQualityGroupStream3 = GetDefaultQualityGroupStream3( broker );

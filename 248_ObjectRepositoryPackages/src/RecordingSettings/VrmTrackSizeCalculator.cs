@@ -33,10 +33,9 @@ namespace ObjectRepository.Packages.RecordingSettings
 
         public static int GetVrmAlarmTrackCount(RecordingCameraDataObject camera)
         {
-            int alarmTrackSize;
             int alarmTrackCount;
 
-            CalculateAlarmTrackProperties(camera, out alarmTrackSize, out alarmTrackCount);
+            CalculateAlarmTrackProperties(camera, out _, out alarmTrackCount);
 
             return alarmTrackCount;
         }
@@ -44,9 +43,8 @@ namespace ObjectRepository.Packages.RecordingSettings
         public static void ChangeAlarmTrackSize(RecordingCameraDataObject camera)
         {
             int alarmTrackSize;
-            int alarmTrackCount;
 
-            CalculateAlarmTrackProperties(camera, out alarmTrackSize, out alarmTrackCount);
+            CalculateAlarmTrackProperties(camera, out alarmTrackSize, out _);
 
             camera.SizeOfAlarmTracks = alarmTrackSize;
         }

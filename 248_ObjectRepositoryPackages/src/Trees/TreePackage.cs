@@ -656,7 +656,7 @@ namespace ObjectRepository.Packages.Trees
                 }
                 else if (linkedObjectType.Equals("CameraStateResourceDataObject"))
                 {
-                    string resourceData = null;
+                    string resourceData;
 
                     resourceData = xmlReader.ReadElementString("CameraStateData");
 

@@ -93,7 +93,7 @@ namespace ObjectRepository.Packages.UserManagement
     /// </summary>
     private static UserGroupAdminDataObject GetAdminGroup(ObjectBroker broker)
     {
-      UserGroupAdminDataObject adminGroup = null;
+      UserGroupAdminDataObject adminGroup;
 
       // get single non deletable user group
       adminGroup = broker[typeof(UserGroupAdminDataObject)].GetFirst() as UserGroupAdminDataObject;

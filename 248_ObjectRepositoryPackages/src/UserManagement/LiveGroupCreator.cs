@@ -23,7 +23,7 @@ namespace ObjectRepository.Packages.UserManagement
 
     private static UserGroupLiveDataObject GetLiveGroup(ObjectBroker broker)
     {
-      UserGroupLiveDataObject liveGroup = null;
+      UserGroupLiveDataObject liveGroup;
 
       // get single non deletable user group
       liveGroup = broker[typeof(UserGroupLiveDataObject)].GetFirst() as UserGroupLiveDataObject;

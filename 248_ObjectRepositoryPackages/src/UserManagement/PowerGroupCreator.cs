@@ -26,7 +26,7 @@ namespace ObjectRepository.Packages.UserManagement
 		/// <exclude />
 		private static UserGroupPowerDataObject GetPowerGroup(ObjectBroker broker)
 		{
-			UserGroupPowerDataObject powerGroup = null;
+			UserGroupPowerDataObject powerGroup;
 			powerGroup = broker[typeof(UserGroupPowerDataObject)].GetFirst() as UserGroupPowerDataObject;
 			if (powerGroup == null)
 			{

@@ -342,7 +342,7 @@ namespace ObjectRepository.Packages.UserManagement
             // the number of distinct denied ids, not the number of list entries.
             if (logger.IsDebugEnabled)
             {
-                string displayName = string.Empty;
+                string displayName;
                 if (dataObject is INamedObject)
                 {
                     displayName = ((INamedObject)dataObject).DisplayName;
@@ -361,7 +361,7 @@ namespace ObjectRepository.Packages.UserManagement
             // Same format as the remove log, so both can be matched in the output.
             if (logger.IsDebugEnabled)
             {
-                string displayName = string.Empty;
+                string displayName;
                 if (dataObject is INamedObject)
                 {
                     displayName = ((INamedObject)dataObject).DisplayName;

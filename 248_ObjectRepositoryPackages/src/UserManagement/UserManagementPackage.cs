@@ -55,7 +55,7 @@ namespace ObjectRepository.Packages.UserManagement
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "Various exceptions are caught and logged")]
         private static void CreateUserGroupRoot(ObjectBroker broker, IHashEngine hashEngine)
         {
-            UserGroupRootDataObject root = null;
+            UserGroupRootDataObject root;
             root = broker[typeof(UserGroupRootDataObject)].GetFirst() as UserGroupRootDataObject;
 
             // The admin group is created before the operator group, and both hang under the new

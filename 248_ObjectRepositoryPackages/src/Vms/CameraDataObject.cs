@@ -367,8 +367,6 @@ namespace ObjectRepository.Packages.Vms
             get { return ""; }
             set
             {
-                //dummy statement to avoid 'value is never used' warning
-                string notused = value;
             }
         }
 

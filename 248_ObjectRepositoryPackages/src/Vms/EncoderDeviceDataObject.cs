@@ -480,7 +480,6 @@ namespace ObjectRepository.Packages.Vms
             set
             {
                 // we can't change the capability of encoders (only of cameras), so ignore any changes
-                var tmp = value;
             }
         }
 

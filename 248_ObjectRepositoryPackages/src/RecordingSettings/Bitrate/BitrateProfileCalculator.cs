@@ -111,7 +111,7 @@ namespace ObjectRepository.Packages.RecordingSettings.Bitrate
         {
             get
             {
-                double expectedbitrate = 0;
+                double expectedbitrate;
                 switch (BitrateDatabase.RateControlMode(Platform))
                 {
                     case 0:
@@ -150,7 +150,7 @@ namespace ObjectRepository.Packages.RecordingSettings.Bitrate
         {
             get
             {
-                double expectedbitrate = 0;
+                double expectedbitrate;
                 if (BitrateDatabase.RateControlMode(Platform) == 0)
                 {
                     // Without rate-control mode 0, the maximum tracks the busiest part. With mode

@@ -114,7 +114,7 @@ namespace ObjectRepository.Packages.RecordingSettings.BitrateV11dot1
         {
             get
             {
-                double value = 0;
+                double value;
                 // Re-reads the rate control mode in the exception message, so the code shown is
                 // the one that failed.
                 switch (BitrateDatabaseV11dot1.RateControlMode(Platform))
@@ -154,7 +154,7 @@ namespace ObjectRepository.Packages.RecordingSettings.BitrateV11dot1
         {
             get
             {
-                double value = 0;
+                double value;
                 // Mode 0 allows twice the expected average; modes 1 and 2 use the busiest part's
                 // rate.
                 if (BitrateDatabaseV11dot1.RateControlMode(Platform) == 0)
