@@ -125,7 +125,7 @@ namespace ntcpsdk.NET
         }
         public int SendBuffer(int command, byte[] TxBuffer, int TxBufferUsedSize, out int CameraError)
         {
-            int ret = 0;
+            int ret;
             IntPtr ptr_tx = System.IntPtr.Zero;
             CameraError = 0;
 
@@ -161,7 +161,7 @@ namespace ntcpsdk.NET
         }
         public int SendReceiveBuffer(int command, byte[] TxBuffer, int TxBufferUsedSize, out byte[] RxBuffer, out int CameraError)
         {
-            int ret = 0;
+            int ret;
             int RxBufferUsedSize = 0;
             IntPtr ptr_rx = System.IntPtr.Zero;
             IntPtr ptr_tx = System.IntPtr.Zero;
@@ -214,7 +214,7 @@ namespace ntcpsdk.NET
             // native call below.
             IntPtr[] ptr_rxbuffer = new IntPtr[30];
             int[] sizes_rxbuffer = new int[30];
-            int ret = 0;
+            int ret;
             int internal_error = 0;
             int rx_buf_count = 0;
             IntPtr ptr_tx = System.IntPtr.Zero;

@@ -33,7 +33,7 @@ namespace ntcpsdk.NET
         }
         public int Start(byte[] startPayload, int payloadLenght, int payloadOffset, out int CameraError)
         {
-            int ret = 0;
+            int ret;
             IntPtr ptr_payload = System.IntPtr.Zero;
             CameraError = 0;
 
@@ -89,7 +89,7 @@ namespace ntcpsdk.NET
         public int GetStream(out byte[] StreamBuffer, bool getNewest)
         {
             IntPtr pStreamBuffer = System.IntPtr.Zero;
-            int ret = 0;
+            int ret;
             int StreamPayloadSize = 0;
             StreamBuffer = null;
             if (getNewest)

@@ -133,7 +133,7 @@ namespace ntcpsdk.NET
         {
             IntPtr connection = (IntPtr)state;
             IntPtr ptr_rx = System.IntPtr.Zero;
-            int ret = 0;
+            int ret;
             int RxBufferUsedSize;
 
             Console.WriteLine("ConnectionThread STARTED");
