@@ -116,8 +116,8 @@ namespace Ixdalin.Vms.Core.ServiceInstaller
             IntPtr hSCManager = AdvApi.OpenSCManager(null, null, AdvApi.SC_MANAGER_CREATE_SERVICE);
             int retryCounter = 5;
             TimeSpan sleepDuration = TimeSpan.FromSeconds(1);
-            IntPtr databaseLock = IntPtr.Zero;
-            IntPtr serviceHandle = IntPtr.Zero;
+            IntPtr databaseLock;
+            IntPtr serviceHandle;
             // Retries while error 1072 reports that a service with this name is still marked for
             // deletion, for example after RemoveService; up to 5 retries, one second apart.
             do

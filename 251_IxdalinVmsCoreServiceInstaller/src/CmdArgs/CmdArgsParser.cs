@@ -310,7 +310,7 @@ namespace Ixdalin.Vms.Core.ServiceInstaller.CmdArgs
 
         private static RecoveryElement CreateRecoveryElement(string type, string delay)
         {
-            int delayInt = 0;
+            int delayInt;
             // Returns null for a delay that does not fit an int; the regex already ensures the
             // text is all digits.
             if (int.TryParse(delay, out delayInt))
