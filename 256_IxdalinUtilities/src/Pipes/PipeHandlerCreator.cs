@@ -20,9 +20,7 @@ namespace Ixdalin.Utilities.Pipes
         /// </summary>
         public static bool ValidatePipeClientsFromCommandLine()
         {
-            string writeHandle;
-            string readHandle;
-            return TryGetHandles(out writeHandle, out readHandle);
+            return TryGetHandles(out _, out _);
         }
 
         /// <summary>
@@ -61,8 +59,7 @@ namespace Ixdalin.Utilities.Pipes
             var args = Environment.GetCommandLineArgs().Skip(1).ToArray();
             writeHandle = GetArgument(args, ClientToServerPipeArgument);
             readHandle = GetArgument(args, ServerToClientPipeArgument);
-            long handle;
-            return long.TryParse(writeHandle, out handle) && long.TryParse(readHandle, out handle);
+            return long.TryParse(writeHandle, out _) && long.TryParse(readHandle, out _);
         }
 
         private static string GetArgument(string[] args, string name)
