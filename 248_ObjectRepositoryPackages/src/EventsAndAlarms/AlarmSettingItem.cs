@@ -236,8 +236,6 @@ namespace ObjectRepository.Packages.EventsAndAlarms
         [DataMember]
         internal AlarmCameoDataObject CameoObject0
         {
-            // The private setter stores the value without the DataObject cast used by other
-            // setters.
             get { return (AlarmCameoDataObject)(DataObject)this[System.Reflection.MethodBase.GetCurrentMethod()]; } private set { this[System.Reflection.MethodBase.GetCurrentMethod()] = value; }
         }
 

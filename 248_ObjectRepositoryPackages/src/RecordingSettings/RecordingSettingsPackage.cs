@@ -3551,8 +3551,6 @@ namespace ObjectRepository.Packages.RecordingSettings
       // EncodingInterval is 1 on every preset in this method. No preset here sets a different
       // interval.
       recordingQualityPredefinedDataObject1.EncodingInterval = 1;
-      // The cast to object matches the broker's Add signature. It does not change the value being
-      // added.
       broker.Add(recordingQualityPredefinedDataObject1);
       RecordingQualityPredefinedDataObject qualityPredefinedDataObject1 = new RecordingQualityPredefinedDataObject();
       qualityPredefinedDataObject1.Platform = EncoderPlatformEnum.Cpp4Sd640X480;

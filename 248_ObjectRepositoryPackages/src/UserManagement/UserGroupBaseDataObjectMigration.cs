@@ -100,7 +100,7 @@ namespace ObjectRepository.Packages.UserManagement
 
             foreach (DataObject dataObject in userGroup.AuthorizedObjects.innerList)
             {
-                // The cast through object lets the type test compile whatever the static types of
+                // The cast through object lets the cast below compile whatever the static types of
                 // the list entries are.
                 if (dataObject is LogicalTreeNode)
                 {
