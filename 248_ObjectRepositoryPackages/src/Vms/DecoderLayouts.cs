@@ -322,8 +322,7 @@ namespace ObjectRepository.Packages.Vms
             }
 
             int lastCommandNumber = 0;
-            Tuple<string, string>[] array = defaultAuxCommands;
-            foreach (Tuple<string, string> tuple in array)
+            foreach (Tuple<string, string> tuple in defaultAuxCommands)
             {
                 // Defaults are numbered from 1 by their position in the table, so reordering a
                 // table renumbers its commands.
