@@ -1369,15 +1369,15 @@ namespace ObjectRepository.Packages
                 // LastIndexOf returns the start of the final occurrence, or -1 when there is none.
                 // Together with the length check below, only a name ending in the text is
                 // accepted.
-                int num = manifestResourceNames[i].ToLower().LastIndexOf("resources.resources");
+                int matchIndex = manifestResourceNames[i].ToLower().LastIndexOf("resources.resources");
                 // Example: "A.B.Resources.resources" has length 23, and the match index is 4 = 23
                 // - 19. The prefix therefore becomes "A.B.", and the base name built below is
                 // "A.B.Resources".
-                if (num >= 0 && num == manifestResourceNames[i].Length - "resources.resources".Length)
+                if (matchIndex >= 0 && matchIndex == manifestResourceNames[i].Length - "resources.resources".Length)
                 {
                     // Substring is taken from the original name rather than the lower-cased copy,
                     // so the prefix keeps its case. Manifest lookups are case-sensitive.
-                    Res.prefix = manifestResourceNames[i].Substring(0, num);
+                    Res.prefix = manifestResourceNames[i].Substring(0, matchIndex);
                 }
             }
             // The base name must omit the trailing ".resources". ResourceManager appends it, plus

@@ -148,10 +148,10 @@ namespace ObjectRepository.Packages.Nvr
                     // The old IsBackupServer member is read through the migration helper because
                     // the current type no longer declares it.
                     TypeCode memberCode = TypeManager.CreateMemberCode(typeof(NVRDataObject), "IsBackupServer", typeof(bool));
-                    bool flag = (bool)helper.GetMemberValue(DataObject.GetObjectId(value), memberCode, ValueDataType.UndefinedOrOneTimeValue);
-                    if (flag)
+                    bool isBackupServer = (bool)helper.GetMemberValue(DataObject.GetObjectId(value), memberCode, ValueDataType.UndefinedOrOneTimeValue);
+                    if (isBackupServer)
                     {
-                        TypeCode memberCode2 = TypeManager.CreateMemberCode(typeof(NVRDataObject), "ControlledServers", typeof(NVRDataObject));
+                        TypeCode controlledServersMemberCode = TypeManager.CreateMemberCode(typeof(NVRDataObject), "ControlledServers", typeof(NVRDataObject));
                         FailoverNVRDataObject failoverNVRDataObject = new FailoverNVRDataObject
                         {
                             DisplayName = value.DisplayName,
@@ -159,7 +159,7 @@ namespace ObjectRepository.Packages.Nvr
                         };
                         // Each controlled recorder is copied over by its stored object id, from
                         // the old ControlledServers collection.
-                        foreach (ValueAccessor memberValue in helper.GetMemberValues(DataObject.GetObjectId(value), memberCode2, ValueDataType.Reference))
+                        foreach (ValueAccessor memberValue in helper.GetMemberValues(DataObject.GetObjectId(value), controlledServersMemberCode, ValueDataType.Reference))
                         {
                             NVRDataObject objectById = helper.Broker.GetObjectById<NVRDataObject>((ObjectId)memberValue);
                             failoverNVRDataObject.ControlledServers.Add(objectById);
@@ -171,16 +171,16 @@ namespace ObjectRepository.Packages.Nvr
 
                         foreach (DataObject current in helper.Broker.GetReferences(value))
                         {
-                            DeviceEventMappingDataObject deviceEventMappingDataObject2 = current as DeviceEventMappingDataObject;
-                            if (deviceEventMappingDataObject2 != null)
+                            DeviceEventMappingDataObject deviceEventMapping = current as DeviceEventMappingDataObject;
+                            if (deviceEventMapping != null)
                             {
-                                deviceEventMappingDataObject2.Device = failoverNVRDataObject;
+                                deviceEventMapping.Device = failoverNVRDataObject;
                             }
 
-                            EventConditionItem eventConditionItem2 = current as EventConditionItem;
-                            if (eventConditionItem2 != null)
+                            EventConditionItem eventConditionItem = current as EventConditionItem;
+                            if (eventConditionItem != null)
                             {
-                                eventConditionItem2.Devices.Add(failoverNVRDataObject);
+                                eventConditionItem.Devices.Add(failoverNVRDataObject);
                             }
                         }
 

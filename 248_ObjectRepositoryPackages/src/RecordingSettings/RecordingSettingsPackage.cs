@@ -77,9 +77,9 @@ namespace ObjectRepository.Packages.RecordingSettings
             // are checked against profiles that existed before seeding as well as those made
             // during it.
             HashSet<string> profilenames = new HashSet<string>();
-            foreach (RecordingQualityDataObject obj in broker[typeof(RecordingQualityDataObject)])
+            foreach (RecordingQualityDataObject quality in broker[typeof(RecordingQualityDataObject)])
             {
-                profilenames.Add(obj.DisplayName);
+                profilenames.Add(quality.DisplayName);
             }
 
             // This walks the enum by incrementing from Cpp3SDV2 through MaxPlatform inclusive,
@@ -409,9 +409,9 @@ namespace ObjectRepository.Packages.RecordingSettings
             // This set is seeded from the broker's current contents, so names produced by an
             // earlier seeding pass also count as taken.
             HashSet<string> profilenames = new HashSet<string>();
-            foreach (RecordingQualityDataObject obj in broker[typeof(RecordingQualityDataObject)])
+            foreach (RecordingQualityDataObject quality in broker[typeof(RecordingQualityDataObject)])
             {
-                profilenames.Add(obj.DisplayName);
+                profilenames.Add(quality.DisplayName);
             }
 
             for (EncoderPlatformEnum platformenum = EncoderPlatformEnum.Cpp3SDV2; platformenum <= EncoderPlatformEnum.MaxPlatform; ++platformenum)
@@ -1332,7 +1332,7 @@ namespace ObjectRepository.Packages.RecordingSettings
     internal static Dictionary<string, RecordingQualityProxyDataObject> CreateRecordingQualityProxies(
       ObjectBroker broker)
     {
-      Dictionary<string, List<RecordingQualityDataObject>> dictionary1 =
+      Dictionary<string, List<RecordingQualityDataObject>> qualitiesByName =
         new Dictionary<string, List<RecordingQualityDataObject>>();
       // Groups every stored quality by DisplayName. A null DisplayName makes TryGetValue throw
       // ArgumentNullException, and an empty name forms a group like any other.
@@ -1340,80 +1340,80 @@ namespace ObjectRepository.Packages.RecordingSettings
         typeof (RecordingQualityDataObject)])
       {
         List<RecordingQualityDataObject> recordingQualityDataObjectList;
-        if (!dictionary1.TryGetValue(recordingQualityDataObject.DisplayName, out recordingQualityDataObjectList))
+        if (!qualitiesByName.TryGetValue(recordingQualityDataObject.DisplayName, out recordingQualityDataObjectList))
         {
           recordingQualityDataObjectList = new List<RecordingQualityDataObject>();
-          dictionary1.Add(recordingQualityDataObject.DisplayName, recordingQualityDataObjectList);
+          qualitiesByName.Add(recordingQualityDataObject.DisplayName, recordingQualityDataObjectList);
         }
 
         recordingQualityDataObjectList.Add(recordingQualityDataObject);
       }
 
-      Dictionary<string, RecordingQualityProxyDataObject> dictionary2 =
+      Dictionary<string, RecordingQualityProxyDataObject> proxiesByName =
         new Dictionary<string, RecordingQualityProxyDataObject>();
-      foreach (string index in dictionary1.Keys)
+      foreach (string displayName in qualitiesByName.Keys)
       {
         // Groups where every quality already has a proxy skip this branch and are only looked up.
         // Only groups with at least one unlinked quality can create or extend a proxy.
-        if (dictionary1[index].Any<RecordingQualityDataObject>(a => a.QualityProxy == null))
+        if (qualitiesByName[displayName].Any<RecordingQualityDataObject>(a => a.QualityProxy == null))
         {
           // Reuses the first proxy found in the group so that unlinked qualities join their
           // already linked siblings instead of getting a second proxy with the same name.
-          RecordingQualityProxyDataObject obj = dictionary1[index]
+          RecordingQualityProxyDataObject proxy = qualitiesByName[displayName]
             .Where<RecordingQualityDataObject>(a => a.QualityProxy != null)
             .Select<RecordingQualityDataObject, RecordingQualityProxyDataObject>(a => a.QualityProxy)
             .FirstOrDefault<RecordingQualityProxyDataObject>();
-          if (obj == null)
+          if (proxy == null)
           {
             // The proxy is added to the broker before its name and flags are set. It is fully
             // linked to every quality of the group before the next group is handled.
-            obj = new RecordingQualityProxyDataObject();
-            broker.Add(obj);
-            obj.DisplayName = index;
+            proxy = new RecordingQualityProxyDataObject();
+            broker.Add(proxy);
+            proxy.DisplayName = displayName;
             // Only a newly created proxy gets its default flags. Proxies found already linked keep
             // whatever flags they carry.
-            if (obj.DisplayName == Res.Quality_BitRateOptimized)
-              obj.IsDefaultStream1 = true;
-            if (obj.DisplayName == Res.Quality_ImageOptimized)
+            if (proxy.DisplayName == Res.Quality_BitRateOptimized)
+              proxy.IsDefaultStream1 = true;
+            if (proxy.DisplayName == Res.Quality_ImageOptimized)
             {
-              obj.IsDefault = true;
-              obj.IsDefaultStream2 = true;
+              proxy.IsDefault = true;
+              proxy.IsDefaultStream2 = true;
             }
-            foreach (RecordingQualityDataObject recordingQualityDataObject in dictionary1[index])
+            foreach (RecordingQualityDataObject recordingQualityDataObject in qualitiesByName[displayName])
             {
-              obj.Qualities.Add(recordingQualityDataObject);
-              recordingQualityDataObject.QualityProxy = obj;
+              proxy.Qualities.Add(recordingQualityDataObject);
+              recordingQualityDataObject.QualityProxy = proxy;
             }
           }
           else
           {
-            foreach (RecordingQualityDataObject recordingQualityDataObject in dictionary1[index])
+            foreach (RecordingQualityDataObject recordingQualityDataObject in qualitiesByName[displayName])
             {
               if (recordingQualityDataObject.QualityProxy == null)
               {
-                obj.Qualities.Add(recordingQualityDataObject);
-                recordingQualityDataObject.QualityProxy = obj;
+                proxy.Qualities.Add(recordingQualityDataObject);
+                recordingQualityDataObject.QualityProxy = proxy;
               }
-              else if (!object.Equals(recordingQualityDataObject.QualityProxy, obj))
+              else if (!object.Equals(recordingQualityDataObject.QualityProxy, proxy))
                 throw new InvalidOperationException("inconsistent recording quality settings");
             }
           }
-          dictionary2.Add(obj.DisplayName, obj);
+          proxiesByName.Add(proxy.DisplayName, proxy);
         }
         else
         {
           // Every quality in this group has a proxy, so the result is never null here. Only the
           // first proxy is taken, and the others in the group are not compared with it.
-          RecordingQualityProxyDataObject obj = dictionary1[index]
+          RecordingQualityProxyDataObject proxy = qualitiesByName[displayName]
             .Where<RecordingQualityDataObject>(a => a.QualityProxy != null)
             .Select<RecordingQualityDataObject, RecordingQualityProxyDataObject>(a => a.QualityProxy)
             .FirstOrDefault<RecordingQualityProxyDataObject>();
           // Keyed by the proxy's own DisplayName rather than the group key. If two groups resolve
           // to proxies with the same name, Dictionary.Add throws ArgumentException.
-          dictionary2.Add(obj.DisplayName, obj);
+          proxiesByName.Add(proxy.DisplayName, proxy);
         }
       }
-      return dictionary2;
+      return proxiesByName;
     }
 
     internal static Dictionary<string, RecordingQualityProxyDataObject> CreateRecordingQualityProxies2(
@@ -1435,80 +1435,80 @@ namespace ObjectRepository.Packages.RecordingSettings
       string stream2DefaultQualityDisplayName)
     {
       Logger.InfoFormat("CreateRecordingQualityProxies2: stream1DefaultQualityDisplayName: {0} / stream2DefaultQualityDisplayName: {1}", stream1DefaultQualityDisplayName, stream2DefaultQualityDisplayName);
-      Dictionary<string, List<RecordingQualityDataObject>> dictionary1 =
+      Dictionary<string, List<RecordingQualityDataObject>> qualitiesByName =
         new Dictionary<string, List<RecordingQualityDataObject>>();
       foreach (RecordingQualityDataObject recordingQualityDataObject in (IEnumerable) broker[
         typeof (RecordingQualityDataObject)])
       {
         List<RecordingQualityDataObject> recordingQualityDataObjectList;
-        if (!dictionary1.TryGetValue(recordingQualityDataObject.DisplayName, out recordingQualityDataObjectList))
+        if (!qualitiesByName.TryGetValue(recordingQualityDataObject.DisplayName, out recordingQualityDataObjectList))
         {
           recordingQualityDataObjectList = new List<RecordingQualityDataObject>();
-          dictionary1.Add(recordingQualityDataObject.DisplayName, recordingQualityDataObjectList);
+          qualitiesByName.Add(recordingQualityDataObject.DisplayName, recordingQualityDataObjectList);
         }
 
         recordingQualityDataObjectList.Add(recordingQualityDataObject);
       }
 
-      Dictionary<string, RecordingQualityProxyDataObject> dictionary2 =
+      Dictionary<string, RecordingQualityProxyDataObject> proxiesByName =
         new Dictionary<string, RecordingQualityProxyDataObject>();
-      foreach (string index in dictionary1.Keys)
+      foreach (string displayName in qualitiesByName.Keys)
       {
-        if (dictionary1[index].Any<RecordingQualityDataObject>(a => a.QualityProxy == null))
+        if (qualitiesByName[displayName].Any<RecordingQualityDataObject>(a => a.QualityProxy == null))
         {
-          RecordingQualityProxyDataObject obj = dictionary1[index]
+          RecordingQualityProxyDataObject proxy = qualitiesByName[displayName]
             .Where<RecordingQualityDataObject>(a => a.QualityProxy != null)
             .Select<RecordingQualityDataObject, RecordingQualityProxyDataObject>(a => a.QualityProxy)
             .FirstOrDefault<RecordingQualityProxyDataObject>();
-          if (obj == null)
+          if (proxy == null)
           {
-            obj = new RecordingQualityProxyDataObject();
-            broker.Add(obj);
-            obj.DisplayName = index;
+            proxy = new RecordingQualityProxyDataObject();
+            broker.Add(proxy);
+            proxy.DisplayName = displayName;
             // If both parameters name the same profile, that one proxy becomes default for stream
             // 1, stream 2 and overall.
-            if (obj.DisplayName == stream1DefaultQualityDisplayName)
-              obj.IsDefaultStream1 = true;
+            if (proxy.DisplayName == stream1DefaultQualityDisplayName)
+              proxy.IsDefaultStream1 = true;
             // IsDefault always follows the stream 2 choice, so the overall default is the profile
             // named in stream2DefaultQualityDisplayName.
-            if (obj.DisplayName == stream2DefaultQualityDisplayName)
+            if (proxy.DisplayName == stream2DefaultQualityDisplayName)
             {
-              obj.IsDefault = true;
-              obj.IsDefaultStream2 = true;
+              proxy.IsDefault = true;
+              proxy.IsDefaultStream2 = true;
             }
-            foreach (RecordingQualityDataObject recordingQualityDataObject in dictionary1[index])
+            foreach (RecordingQualityDataObject recordingQualityDataObject in qualitiesByName[displayName])
             {
-              obj.Qualities.Add(recordingQualityDataObject);
-              recordingQualityDataObject.QualityProxy = obj;
+              proxy.Qualities.Add(recordingQualityDataObject);
+              recordingQualityDataObject.QualityProxy = proxy;
             }
           }
           else
           {
-            foreach (RecordingQualityDataObject recordingQualityDataObject in dictionary1[index])
+            foreach (RecordingQualityDataObject recordingQualityDataObject in qualitiesByName[displayName])
             {
               if (recordingQualityDataObject.QualityProxy == null)
               {
-                obj.Qualities.Add(recordingQualityDataObject);
-                recordingQualityDataObject.QualityProxy = obj;
+                proxy.Qualities.Add(recordingQualityDataObject);
+                recordingQualityDataObject.QualityProxy = proxy;
               }
-              else if (!object.Equals(recordingQualityDataObject.QualityProxy, obj))
+              else if (!object.Equals(recordingQualityDataObject.QualityProxy, proxy))
                 throw new InvalidOperationException("inconsistent recording quality settings");
             }
           }
           // Duplicate proxy names across groups throw ArgumentException here, as in the first
           // overload.
-          dictionary2.Add(obj.DisplayName, obj);
+          proxiesByName.Add(proxy.DisplayName, proxy);
         }
         else
         {
-          RecordingQualityProxyDataObject obj = dictionary1[index]
+          RecordingQualityProxyDataObject proxy = qualitiesByName[displayName]
             .Where<RecordingQualityDataObject>(a => a.QualityProxy != null)
             .Select<RecordingQualityDataObject, RecordingQualityProxyDataObject>(a => a.QualityProxy)
             .FirstOrDefault<RecordingQualityProxyDataObject>();
-          dictionary2.Add(obj.DisplayName, obj);
+          proxiesByName.Add(proxy.DisplayName, proxy);
         }
       }
-      return dictionary2;
+      return proxiesByName;
     }
 
     /// <summary>

@@ -143,12 +143,12 @@ namespace ObjectRepository.Packages.SubPrograms
                 // without a channel never yields launch data.
                 if (DecoderChannel == null)
                     throw new InvalidOperationException("member DecoderChannel is null");
-                string p1 = Assembly.GetExecutingAssembly().Location;
-                string p2 = System.IO.Path.GetDirectoryName(p1);
-                StringBuilder str = new StringBuilder();
+                string assemblyPath = Assembly.GetExecutingAssembly().Location;
+                string assemblyDirectory = System.IO.Path.GetDirectoryName(assemblyPath);
+                StringBuilder applicationPath = new StringBuilder();
                 // The executable is expected in the same folder as this assembly.
-                str.AppendFormat(@"{0}\{1}", p2, "MonitorWallControl.exe");
-                return str.ToString();
+                applicationPath.AppendFormat(@"{0}\{1}", assemblyDirectory, "MonitorWallControl.exe");
+                return applicationPath.ToString();
             }
         }
 
@@ -158,29 +158,29 @@ namespace ObjectRepository.Packages.SubPrograms
             {
                 if (DecoderChannel == null)
                     throw new InvalidOperationException("member DecoderChannel is null");
-                StringBuilder str = new StringBuilder();
+                StringBuilder arguments = new StringBuilder();
                 // Assumes the channel's parent is a VideoSDKDecoderDataObject and the channel is a
                 // VideoSDKDecoderChannelDataObject; any other type throws InvalidCastException.
-                str.AppendFormat("/c:\"{0}\"", ((VideoSDKDecoderDataObject)DecoderChannel.Parent).ConnectionString);
+                arguments.AppendFormat("/c:\"{0}\"", ((VideoSDKDecoderDataObject)DecoderChannel.Parent).ConnectionString);
                 if (!string.IsNullOrEmpty(this.MaxMonitors))
                 {
-                    str.AppendFormat(" /m:{0}", this.MaxMonitors);
+                    arguments.AppendFormat(" /m:{0}", this.MaxMonitors);
                 }
                 // Example result: /c:"conn" /m:4 /v:2 /l:en-US /t:True /s:3, with the switches in
                 // this order.
-                str.AppendFormat(" /v:{0}", ((VideoSDKDecoderChannelDataObject)DecoderChannel).MonitorNumber);
+                arguments.AppendFormat(" /v:{0}", ((VideoSDKDecoderChannelDataObject)DecoderChannel).MonitorNumber);
                 if (!string.IsNullOrEmpty(Lang))
                 {
-                    str.AppendFormat(" /l:{0}", Lang);
+                    arguments.AppendFormat(" /l:{0}", Lang);
 
                 }
                 // Always present; bool formats as True or False.
-                str.AppendFormat(" /t:{0}", this.EnableThumbnails);
+                arguments.AppendFormat(" /t:{0}", this.EnableThumbnails);
                 if (InitialSequenceNumber > 0)
                 {
-                    str.AppendFormat(" /s:{0}", InitialSequenceNumber);
+                    arguments.AppendFormat(" /s:{0}", InitialSequenceNumber);
                 }
-                return str.ToString();
+                return arguments.ToString();
             }
         }
 
@@ -301,8 +301,8 @@ namespace ObjectRepository.Packages.SubPrograms
                     return null;
                 if (Resource.Data == null)
                     return null;
-                string s1 = Encoding.UTF8.GetString(Resource.Data);
-                string[] parts = s1.Split(new[] { Separator }, 2);
+                string resourceText = Encoding.UTF8.GetString(Resource.Data);
+                string[] parts = resourceText.Split(new[] { Separator }, 2);
                 // Environment variables in the stored path are expanded here, but not in
                 // SubProgramPath.
                 string path = Environment.ExpandEnvironmentVariables(parts[0]);
@@ -398,8 +398,8 @@ namespace ObjectRepository.Packages.SubPrograms
             if (!broker[typeof(MonitorWallRootDataObject)].Exists())
             {
                 // A single root holds every monitor wall; it is only created when none exists.
-                MonitorWallRootDataObject obj = new MonitorWallRootDataObject();
-                broker.Add(obj);
+                MonitorWallRootDataObject root = new MonitorWallRootDataObject();
+                broker.Add(root);
             }
         }
 
@@ -452,9 +452,9 @@ namespace ObjectRepository.Packages.SubPrograms
                     mw = new MonitorWallRootDataObject();
                     helper.Broker.Add(mw);
                 }
-                foreach (MonitorWallDataObject obj in helper.Broker[typeof(MonitorWallDataObject)])
+                foreach (MonitorWallDataObject monitorWall in helper.Broker[typeof(MonitorWallDataObject)])
                 {
-                    mw.MonitorWalls.Add(obj);
+                    mw.MonitorWalls.Add(monitorWall);
                 }
                 return true;
             }
