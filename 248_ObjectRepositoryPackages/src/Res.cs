@@ -1331,8 +1331,7 @@ namespace ObjectRepository.Packages
         /// </summary>
         internal static Stream GetAudioAsStream(string name)
         {
-            Stream stream = Res.assembly.GetManifestResourceStream(Res.prefix + name + ".wav");
-            return stream;
+            return Res.assembly.GetManifestResourceStream(Res.prefix + name + ".wav");
         }
 
         /// <summary>

@@ -221,8 +221,7 @@ namespace ObjectRepository.Packages.RecordingSettings.Bitrate
                 double a = calculator1.BitratePerSec();
                 double b = calculator2.BitratePerSec();
                 double c = calculator3.BitratePerSec();
-                double x = Max(a, b, c);
-                return x;
+                return Max(a, b, c);
             }
         }
 

@@ -218,8 +218,7 @@ namespace ObjectRepository.Packages.RecordingSettings.BitrateV11dot1
                 double value2 = calculator2.BitratePerSec();
                 double value3 = calculator3.BitratePerSec();
 
-                double value = Max(value1, value2, value3);
-                return value;
+                return Max(value1, value2, value3);
             }
         }
 
