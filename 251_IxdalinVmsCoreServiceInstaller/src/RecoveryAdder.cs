@@ -126,8 +126,7 @@ namespace Ixdalin.Vms.Core.ServiceInstaller
             {
                 IntPtr thisProcess = GetCurrentProcess();
 
-                bool ret = OpenProcessToken(thisProcess, TOKEN_QUERY | TOKEN_ADJUST_PRIVILEGES, ref procToken);
-                if (!ret)
+                if (!OpenProcessToken(thisProcess, TOKEN_QUERY | TOKEN_ADJUST_PRIVILEGES, ref procToken))
                 {
                     logger.Error("Unable to grant reboot privilege ");
                     throw new Exception();

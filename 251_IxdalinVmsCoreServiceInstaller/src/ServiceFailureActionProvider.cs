@@ -26,8 +26,7 @@ namespace Ixdalin.Vms.Core.ServiceInstaller
         public Ixdalin.Win32.ServiceFailureActions GetServiceFailureActions(ref IntPtr tmp)
         {
             int[] actions = CreateActionsArray();
-            Ixdalin.Win32.ServiceFailureActions retVal = CreateServiceFailureActions(actions, ref tmp);
-            return retVal;
+            return CreateServiceFailureActions(actions, ref tmp);
         }
 
         /// <summary>
