@@ -197,7 +197,7 @@ namespace ObjectRepository.Packages.Core
                     break;
                 // Any count above 40, 41 or 1000 alike, gets the largest 5 by 10 grid.
                 default:
-                    rows = 5;
+                    rows = MaxAmgRowCount;
                     cols = MaxAmgColumCount;
                     break;
             }
