@@ -49,8 +49,8 @@ namespace ObjectRepository.Packages.Devices
         case 2:
           // Version 2 copies the old core DisplayName member into the compound device's own unique
           // DisplayName member.
-          TypeCode memberCode1 = TypeManager.CreateMemberCode(typeof (CoreDataObject), "DisplayName", typeof (string));
-          helper.MemberCopy(typeof (CompoundDeviceDataObject), "DisplayName", memberCode1);
+          TypeCode displayNameMemberCode = TypeManager.CreateMemberCode(typeof (CoreDataObject), "DisplayName", typeof (string));
+          helper.MemberCopy(typeof (CompoundDeviceDataObject), "DisplayName", displayNameMemberCode);
           return true;
         case 3:
           foreach (SystemEventDeviceDataObject dataObject in (IEnumerable) helper.Broker[typeof (SystemEventDeviceDataObject)])
@@ -59,35 +59,35 @@ namespace ObjectRepository.Packages.Devices
         case 4:
           // Version 4 reads the old committed MappedPort and RemotePort values by member code and
           // writes them into PublicPort and PrivatePort.
-          TypeCode memberCode2 = TypeManager.CreateMemberCode(typeof (PortMappingDataObject), "MappedPort", typeof (int));
-          TypeCode memberCode3 = TypeManager.CreateMemberCode(typeof (PortMappingDataObject), "RemotePort", typeof (int));
+          TypeCode mappedPortMemberCode = TypeManager.CreateMemberCode(typeof (PortMappingDataObject), "MappedPort", typeof (int));
+          TypeCode remotePortMemberCode = TypeManager.CreateMemberCode(typeof (PortMappingDataObject), "RemotePort", typeof (int));
           foreach (PortMappingDataObject dataObject in (IEnumerable) helper.Broker[typeof (PortMappingDataObject)])
           {
             ObjectId objectId = DataObject.GetObjectId(dataObject);
-            dataObject.PublicPort = (int) helper.GetMemberValue(objectId, memberCode2, ValueDataType.Integer);
-            dataObject.PrivatePort = (int) helper.GetMemberValue(objectId, memberCode3, ValueDataType.Integer);
+            dataObject.PublicPort = (int) helper.GetMemberValue(objectId, mappedPortMemberCode, ValueDataType.Integer);
+            dataObject.PrivatePort = (int) helper.GetMemberValue(objectId, remotePortMemberCode, ValueDataType.Integer);
           }
           return true;
         case 5:
           // Switch to bit members first, so the Protocol values set below go into the new layout.
           helper.MigrateToBitMembers(typeof (PortMappingDataObject));
-          Dictionary<int, Protocol> dictionary = new Dictionary<int, Protocol>();
-          dictionary.Add(80, Protocol.Http);
-          dictionary.Add(443, Protocol.Https);
-          dictionary.Add(1756, Protocol.Rcpp);
+          Dictionary<int, Protocol> protocolByPort = new Dictionary<int, Protocol>();
+          protocolByPort.Add(80, Protocol.Http);
+          protocolByPort.Add(443, Protocol.Https);
+          protocolByPort.Add(1756, Protocol.Rcpp);
           // Adds eight ports for each protocol, for example 8080 to 8087 as Http, 8443 to 8450 as
           // Https and 8756 to 8763 as Rcpp.
           for (int index = 0; index <= 7; ++index)
           {
-            dictionary.Add(8080 + index, Protocol.Http);
-            dictionary.Add(8443 + index, Protocol.Https);
-            dictionary.Add(8756 + index, Protocol.Rcpp);
+            protocolByPort.Add(8080 + index, Protocol.Http);
+            protocolByPort.Add(8443 + index, Protocol.Https);
+            protocolByPort.Add(8756 + index, Protocol.Rcpp);
           }
           foreach (PortMappingDataObject dataObject in (IEnumerable) helper.Broker[typeof (PortMappingDataObject)])
           {
             Protocol protocol;
             // Any private port not in the table falls back to Https.
-            if (!dictionary.TryGetValue(dataObject.PrivatePort, out protocol))
+            if (!protocolByPort.TryGetValue(dataObject.PrivatePort, out protocol))
               protocol = Protocol.Https;
             dataObject.Protocol = protocol;
           }

@@ -282,11 +282,11 @@ namespace ObjectRepository.Packages.UserManagement
             }
             else if (majorVersion == 13)
             {
-                TypeCode memberCode1 = TypeManager.CreateMemberCode(typeof(MonitorSetupDataObject), "Monitor1", typeof(MonitorLayoutDataObject));
-                TypeCode memberCode2 = TypeManager.CreateMemberCode(typeof(MonitorSetupDataObject), "Monitor2", typeof(MonitorLayoutDataObject));
-                TypeCode memberCode3 = TypeManager.CreateMemberCode(typeof(MonitorSetupDataObject), "Monitor3", typeof(MonitorLayoutDataObject));
-                TypeCode memberCode4 = TypeManager.CreateMemberCode(typeof(MonitorSetupDataObject), "Monitor4", typeof(MonitorLayoutDataObject));
-                TypeCode memberCode5 = TypeManager.CreateMemberCode(typeof(MonitorLayoutDataObject), "Name", typeof(string));
+                TypeCode monitor1MemberCode = TypeManager.CreateMemberCode(typeof(MonitorSetupDataObject), "Monitor1", typeof(MonitorLayoutDataObject));
+                TypeCode monitor2MemberCode = TypeManager.CreateMemberCode(typeof(MonitorSetupDataObject), "Monitor2", typeof(MonitorLayoutDataObject));
+                TypeCode monitor3MemberCode = TypeManager.CreateMemberCode(typeof(MonitorSetupDataObject), "Monitor3", typeof(MonitorLayoutDataObject));
+                TypeCode monitor4MemberCode = TypeManager.CreateMemberCode(typeof(MonitorSetupDataObject), "Monitor4", typeof(MonitorLayoutDataObject));
+                TypeCode layoutNameMemberCode = TypeManager.CreateMemberCode(typeof(MonitorLayoutDataObject), "Name", typeof(string));
 
                 // update the MonitorSetup object of each user group
                 foreach( UserGroupBaseDataObject userGroup in helper.Broker[typeof(UserGroupBaseDataObject)] )
@@ -294,24 +294,24 @@ namespace ObjectRepository.Packages.UserManagement
                     MonitorSetupDataObject monitorSetup = userGroup.MonitorSetup;
 
                     // Monitor1
-                    ObjectId monitor1ObjectId = (ObjectId)helper.GetMemberValue(monitorSetup.GetObjectId(), memberCode1, ValueDataType.ObjectId);
+                    ObjectId monitor1ObjectId = (ObjectId)helper.GetMemberValue(monitorSetup.GetObjectId(), monitor1MemberCode, ValueDataType.ObjectId);
                     // A missing layout gives a null name, which is stored as an empty string.
-                    string monitor1Name = (string)helper.GetMemberValue(monitor1ObjectId, memberCode5, ValueDataType.String);
+                    string monitor1Name = (string)helper.GetMemberValue(monitor1ObjectId, layoutNameMemberCode, ValueDataType.String);
                     monitorSetup.Monitor1 = monitor1Name ?? string.Empty;    // assign empty or explicit supplied name
 
                     // Monitor2
-                    ObjectId monitor2ObjectId = (ObjectId)helper.GetMemberValue(monitorSetup.GetObjectId(), memberCode2, ValueDataType.ObjectId);
-                    string monitor2Name = (string)helper.GetMemberValue(monitor2ObjectId, memberCode5, ValueDataType.String);
+                    ObjectId monitor2ObjectId = (ObjectId)helper.GetMemberValue(monitorSetup.GetObjectId(), monitor2MemberCode, ValueDataType.ObjectId);
+                    string monitor2Name = (string)helper.GetMemberValue(monitor2ObjectId, layoutNameMemberCode, ValueDataType.String);
                     monitorSetup.Monitor2 = monitor2Name ?? string.Empty;    // assign empty or explicit supplied name
 
                     // Monitor3
-                    ObjectId monitor3ObjectId = (ObjectId)helper.GetMemberValue(monitorSetup.GetObjectId(), memberCode3, ValueDataType.ObjectId);
-                    string monitor3Name = (string)helper.GetMemberValue(monitor3ObjectId, memberCode5, ValueDataType.String);
+                    ObjectId monitor3ObjectId = (ObjectId)helper.GetMemberValue(monitorSetup.GetObjectId(), monitor3MemberCode, ValueDataType.ObjectId);
+                    string monitor3Name = (string)helper.GetMemberValue(monitor3ObjectId, layoutNameMemberCode, ValueDataType.String);
                     monitorSetup.Monitor3 = monitor3Name ?? string.Empty;    // assign empty or explicit supplied name
 
                     // Monitor4
-                    ObjectId monitor4ObjectId = (ObjectId)helper.GetMemberValue(monitorSetup.GetObjectId(), memberCode4, ValueDataType.ObjectId);
-                    string monitor4Name = (string)helper.GetMemberValue(monitor4ObjectId, memberCode5, ValueDataType.String);
+                    ObjectId monitor4ObjectId = (ObjectId)helper.GetMemberValue(monitorSetup.GetObjectId(), monitor4MemberCode, ValueDataType.ObjectId);
+                    string monitor4Name = (string)helper.GetMemberValue(monitor4ObjectId, layoutNameMemberCode, ValueDataType.String);
                     monitorSetup.Monitor4 = monitor4Name ?? string.Empty;    // assign empty or explicit supplied name
                 }
 
