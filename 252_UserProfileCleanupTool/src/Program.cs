@@ -196,7 +196,7 @@ namespace UserProfileCleanupTool
             // A set is used so a profile shared by several users or groups is counted as
             // referenced only once.
             var userProfileObjectIdSet = new HashSet<Guid>();
-            int countValidUserProfileObjectIds = 0;
+            int countUserGroupsWithProfile = 0;
             foreach (var Item in userGroupDataObjects)
             {
                 var userProfileStatistics = Item.UserProfile;
@@ -206,13 +206,13 @@ namespace UserProfileCleanupTool
                     userProfileObjectIdSet.Add(userProfileObjectId);  // mark this UserProfile-DataObject as referenced
                     // Counts references, not distinct profiles; with two groups sharing one
                     // profile this is 2 while the set holds 1 id.
-                    ++countValidUserProfileObjectIds;
+                    ++countUserGroupsWithProfile;
                 }
             }
 
             // all root DataObjects of the type "UserDataObject"
             var userDataObjects = latestBroker[typeof(UserDataObject)].Cast<UserDataObject>();
-            int countValidUserProfileObjectIds2 = 0;
+            int countUsersWithProfile = 0;
             foreach (var userDataObject in userDataObjects)
             {
                 var userProfileObj = userDataObject.UserProfile;
@@ -220,7 +220,7 @@ namespace UserProfileCleanupTool
                 {
                     Guid userProfileObjectId = (Guid)DataObject.GetObjectId(userProfileObj);
                     userProfileObjectIdSet.Add(userProfileObjectId);  // mark this UserProfile-DataObject as referenced
-                    ++countValidUserProfileObjectIds2;
+                    ++countUsersWithProfile;
                 }
             }
 
@@ -249,8 +249,8 @@ namespace UserProfileCleanupTool
 
             return new DataObjectStats()
             {
-                UserCount = countValidUserProfileObjectIds2,
-                UserGroupCount = countValidUserProfileObjectIds,
+                UserCount = countUsersWithProfile,
+                UserGroupCount = countUserGroupsWithProfile,
                 UserProfileCount = countUserProfileDataObjects,
                 LdapUserProfileCount = countLdapUserProfileDataObjects,
                 UnreferencedUserProfileCount = countUnreferencedUserProfileDataObjects
