@@ -179,8 +179,8 @@ namespace ObjectRepository.Packages.VideoSDK
                     return true;
 
                 case 5:
-                    var decoders2 = helper.Broker[typeof(VideoSDKDecoderDataObject)];
-                    foreach (VideoSDKDecoderDataObject decoderData in decoders2)
+                    var videoSdkDecoders = helper.Broker[typeof(VideoSDKDecoderDataObject)];
+                    foreach (VideoSDKDecoderDataObject decoderData in videoSdkDecoders)
                     {
                         // Every existing decoder is set to TCP, whatever it was configured to use
                         // before.
