@@ -96,7 +96,7 @@ namespace Ixdalin.Vms.Config.DeviceTree
             {
                 foreach (Type childType in childTypes)
                 {
-                    objects.AddRange((ICollection)broker[childType]);
+                    objects.AddRange(broker[childType]);
                 }
             }
             return objects;
