@@ -20,7 +20,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.Remoting.SingleSiteClient
 
         private ObjectBrokerClient Main => main ?? throw new InvalidOperationException("No main server configuration is loaded.");
 
-        private IObjectBroker Of(Guid serverId) => Clients.TryGetValue(serverId, out ObjectBrokerClient client) ? client : (IObjectBroker)Main;
+        private IObjectBroker Of(Guid serverId) => Clients.TryGetValue(serverId, out ObjectBrokerClient client) ? client : Main;
 
         public override void SetMainServerSingleSiteClient(ICentralServerProxyInfo serverProxyInfo, ISingleSiteClient singleSiteClient)
         {
