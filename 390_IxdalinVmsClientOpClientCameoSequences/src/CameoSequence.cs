@@ -193,7 +193,7 @@ namespace Ixdalin.Vms.Client.OpClient.CameoSequences
 
         public IDisplayable CameoDisplayable
         {
-            get { return camera as IDisplayable; }
+            get { return camera; }
         }
 
         public int ActionNumber
