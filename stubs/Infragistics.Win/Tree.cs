@@ -359,7 +359,6 @@ namespace Infragistics.Win.UltraWinTree
             set
             {
                 checkedState = value;
-                var tree = Control;
                 if (viewNode.Checked != (value == CheckState.Checked)) viewNode.Checked = value == CheckState.Checked;
             }
         }
