@@ -324,7 +324,7 @@ namespace AxSCVIEWERLib
             double value;
             return double.TryParse(Value(document, name), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)
                 ? value
-                : (double?)null;
+                : null;
         }
 
         private class Markup

@@ -155,7 +155,7 @@ namespace Infragistics.Win.UltraWinEditors
         /// <summary>The value as an int; DBNull when the editor is Nullable and its text is empty.</summary>
         public new object Value
         {
-            get { return Nullable && Text.Trim().Length == 0 ? (object)DBNull.Value : (int)base.Value; }
+            get { return Nullable && Text.Trim().Length == 0 ? DBNull.Value : (int)base.Value; }
             set
             {
                 if (value == null || value is DBNull) { Text = string.Empty; return; }

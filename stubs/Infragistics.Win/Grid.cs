@@ -1782,7 +1782,7 @@ namespace Infragistics.Win.UltraWinGrid
             var activationResolved = ActivationResolved;
             if (viewCell is DataGridViewComboBoxCell combo) FillItems(combo);
             var value = Value;
-            if (viewCell is DataGridViewCheckBoxCell) value = value is bool ? value : (object)false;
+            if (viewCell is DataGridViewCheckBoxCell) value = value is bool ? value : false;
             else if (viewCell is DataGridViewImageCell)
             {
                 object display;

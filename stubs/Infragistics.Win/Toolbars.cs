@@ -75,7 +75,7 @@ namespace Infragistics.Win.UltraWinToolbars
         internal Control FindControl(string name)
         {
             if (string.IsNullOrEmpty(name)) return null;
-            var root = DockWithinContainer ?? dockAreas.Select(a => a.FindForm() ?? (Control)a.Parent).FirstOrDefault(c => c != null);
+            var root = DockWithinContainer ?? dockAreas.Select(a => a.FindForm() ?? a.Parent).FirstOrDefault(c => c != null);
             return root?.Controls.Find(name, true).FirstOrDefault(c => !(c is UltraToolbarsDockArea));
         }
     }

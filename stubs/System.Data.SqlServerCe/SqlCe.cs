@@ -80,7 +80,7 @@ namespace System.Data.SqlServerCe
                 case "INT":
                 case "INTEGER":
                     // COUNT(*) and other integer expressions (no declared type) are int in SQL Server Compact.
-                    return value is long ? (object)Convert.ToInt32(value, CultureInfo.InvariantCulture) : value;
+                    return value is long ? Convert.ToInt32(value, CultureInfo.InvariantCulture) : value;
                 default:
                     return value;
             }
