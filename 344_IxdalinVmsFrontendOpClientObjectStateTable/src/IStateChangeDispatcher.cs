@@ -54,13 +54,13 @@ namespace Ixdalin.Vms.Frontend.OpClient.ObjectStateTable
         {
             lock (handlers)
             {
-                if (!handlers.TryGetValue(device.InstanceId, out var list))
+                if (!handlers.TryGetValue(device.InstanceId, out var deviceHandlers))
                 {
-                    list = new List<StateChangedHandler>();
-                    handlers.Add(device.InstanceId, list);
+                    deviceHandlers = new List<StateChangedHandler>();
+                    handlers.Add(device.InstanceId, deviceHandlers);
                     deviceStateClient.AddDeviceSubscription(device.InstanceId);
                 }
-                list.Add(handler);
+                deviceHandlers.Add(handler);
             }
         }
 
@@ -68,7 +68,7 @@ namespace Ixdalin.Vms.Frontend.OpClient.ObjectStateTable
         {
             lock (handlers)
             {
-                if (handlers.TryGetValue(device.InstanceId, out var list) && list.Remove(handler) && list.Count == 0)
+                if (handlers.TryGetValue(device.InstanceId, out var deviceHandlers) && deviceHandlers.Remove(handler) && deviceHandlers.Count == 0)
                 {
                     handlers.Remove(device.InstanceId);
                     deviceStateClient.RemoveDeviceSubscription(device.InstanceId);
@@ -81,11 +81,11 @@ namespace Ixdalin.Vms.Frontend.OpClient.ObjectStateTable
             StateChangedHandler[] toCall;
             lock (handlers)
             {
-                if (!handlers.TryGetValue(e.InstanceId, out var list))
+                if (!handlers.TryGetValue(e.InstanceId, out var deviceHandlers))
                 {
                     return;
                 }
-                toCall = list.ToArray();
+                toCall = deviceHandlers.ToArray();
             }
             foreach (var handler in toCall)
             {
