@@ -126,8 +126,8 @@ namespace Ixdalin.Vms.Filter
 
             public bool Match(IEnumerable<FilterValue> values)
             {
-                var list = values.Where(v => v != null && v.Value != null).ToList();
-                return terms.All(t => list.Any(v => v.Descriptor.Match(v.Value, t)));
+                var presentValues = values.Where(v => v != null && v.Value != null).ToList();
+                return terms.All(t => presentValues.Any(v => v.Descriptor.Match(v.Value, t)));
             }
         }
     }
