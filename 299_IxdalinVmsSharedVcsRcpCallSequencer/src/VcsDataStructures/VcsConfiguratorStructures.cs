@@ -78,14 +78,14 @@ namespace Ixdalin.Vms.Shared.Vcs.RcpCallSequencer.VcsDataStructures
             int inputs = payload.readUShort();
             for (int input = 1; input <= inputs; input++)
             {
-                var list = new List<int>();
+                var inputCoderIndices = new List<int>();
                 int streams = payload.readUShort();
                 for (int i = 0; i < streams; i++)
                 {
-                    list.Add(payload.readUShort());
+                    inputCoderIndices.Add(payload.readUShort());
                 }
 
-                coderIndices[input] = list;
+                coderIndices[input] = inputCoderIndices;
             }
 
             int entries = payload.available() >= 2 ? payload.readUShort() : 0;
