@@ -194,27 +194,24 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
             // archive's control is removed.
             if (archiveImp.CameoContent is not SmartCameoContent smartCameoContent || smartCameoContent.Control?.IsDisposed != true)
             {
-                // #48048
                 Logger.DebugFormat("[{0}] - calling RemoveImagePlaybackControl", archive?.DisplayName);
                 this.nativeTimelineServiceBridge.RemoveImagePlaybackControl(archiveImp.ImagePlaybackControl);
             }
             else
             {
-                // #48062
                 Logger.DebugFormat("[{0}] - calling RemoveAllPlaybackControls", archive?.DisplayName);
                 this.nativeTimelineServiceBridge.RemoveAllPlaybackControls();
             }
 
             archiveImp.PropertyChanged -= this.OnArchivePropertyChanged;
 
-            // #40221
             Logger.DebugFormat("[{0}] - calling Remove", archive?.DisplayName);
             this.archives.Remove(archiveImp);
 
             // With no archive left there is nothing to keep in sync, so playback stops.
             if (this.archives.Count == 0)
             {
-                // #29009 no video, no audio. sync is off!
+                // no video, no audio. sync is off!
                 this.Player.Pause();
             }
 
@@ -304,7 +301,7 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
         {
             var isAllowed = this.timelineAccess.Allowed(timeUtc);
 
-            // #38143 - Show the message only once, even if the repeatedly call this callback. Determine the state by current access allowance state.
+            // Show the message only once, even if the repeatedly call this callback. Determine the state by current access allowance state.
             if (isAllowed || this.SelectedTime.Span == TimeSpan.Zero)
             {
                 // Re-arms the warning whenever access is allowed or the selection is a single

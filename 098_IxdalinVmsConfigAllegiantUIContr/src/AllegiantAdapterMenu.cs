@@ -64,7 +64,7 @@ namespace Ixdalin.Vms.Config.AllegiantUIControls
 
         void OnAddAllegiantDevice(object sender, EventArgs e)
         {
-            // Check if Allegiant is installed and functioing (VISTA-10136)
+            // Check if Allegiant is installed and functioing
             if (IsAllegiantInstalled() == false)
             {
                 MessageBox.ShowError(Resources.NO_ALLEGIANT_INSTALLED);

@@ -63,7 +63,7 @@ namespace Ixdalin.Vms.Config.UnmonitoredSiteExtensions
         }
 
         /// <summary>
-        /// Counts the number of devices from same type in a site. In #1368 the DVRs and BVMSs are all together.
+        /// Counts the number of devices from same type in a site. The DVRs and BVMSs are all together.
         /// </summary>
         /// <param name="devType">The type of device to count. Pass DVR for counting DVRs and BVMSs</param>
         /// <param name="site">The site to use to count.</param>

@@ -26,7 +26,7 @@ namespace Ixdalin.Vms.Config.RecordingSettings
             GridHelper.GetCol(prePosGrid, ColNr).SortIndicator = SortIndicator.Ascending;
             prePosGrid.AfterCellUpdate += PrePosGridAfterCellUpdate;
             
-            //Workaround for QCONFIG-802 - cannot enter the last value in the spin control otherwise
+            //Workaround: cannot enter the last value in the spin control otherwise
             this.maxPredefinedPos.KeyDown += this.MaxPredefinedPosOnKeyDown;
             // The count is applied only when the spin control loses focus, not on each step.
             this.maxPredefinedPos.Leave += this.OnMaxPredefinedPositionsChanged;

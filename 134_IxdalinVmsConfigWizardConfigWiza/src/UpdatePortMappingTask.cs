@@ -54,7 +54,7 @@ namespace Ixdalin.Vms.ConfigWizard.ConfigWizardApp.Tasks
 
                 portMappingManager.UpdatePortMappings();
 
-                //#318919 : Show an information that unmapped addresses are present after port mapping was updated
+                //Show an information that unmapped addresses are present after port mapping was updated
                 if (portMappingManager.UnmappedDevices.Count > 0)
                 {
                     // Unmapped devices only produce a warning; the task still reports success.

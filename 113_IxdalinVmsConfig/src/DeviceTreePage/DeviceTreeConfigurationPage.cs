@@ -628,7 +628,7 @@ namespace Ixdalin.Vms.Config.DeviceTreePage
 
         private void ShowDeviceTreeControllerContextMenu()
         {
-            //Fix issue TFS#2445313. Pause/Resume the Cursor otherwise it can cause errors
+            //Pause/Resume the Cursor otherwise it can cause errors
             //on the background thread when showing Signon/Config dialog.
             AutomaticCursor.Instance.Pause();
             this.deviceTreeController.ShowContextMenu();
@@ -659,7 +659,7 @@ namespace Ixdalin.Vms.Config.DeviceTreePage
             bool oldAdjustSelection = this.deviceTreeController.AdjustSelection;
 
             // When changing items of the tree controller, the selection should not be changed.
-            // Otherwise the control could get unresponsive. See also TFS#2024827:Config tree tree must not change its selection when
+            // Otherwise the control could get unresponsive. The config tree must not change its selection when
             // updating the states.
             this.deviceTreeController.AdjustSelection = false;
             // The version checks run before UpdateLocal so the node is redrawn with the new

@@ -5803,7 +5803,7 @@ namespace ObjectRepository.Packages.RecordingSettings
         /// </summary>
         internal static void CreateDefaultRecordingSettingsInstall(ObjectBroker broker)
         {
-            // default setting uses Ambalella Settings -> see #774355
+            // default setting uses Ambalella Settings
             var defaultChipSets = new[] { ChipSet.TexasInstruments, ChipSet.Ambarella, ChipSet.AmbarellaHD, ChipSet.Vsg };
             // The chipset list decides which plans exist in every default set. Devices of a family
             // missing here get no default plan.
