@@ -13,7 +13,6 @@ using Infragistics.Win.UltraWinTree;
 
 using ObjectRepository;
 
-using IInt = System.Int32;
 using Infragistics.Win;
 using ToolTip = System.Windows.Forms.ToolTip;
 
@@ -205,7 +204,7 @@ namespace Ixdalin.Vms.Config
             }
 
             string resultName;
-            for (IInt i = 1; i < 999; ++i)
+            for (int i = 1; i < 999; ++i)
             {
                 resultName = newName + i.ToString();
                 if (this.IsUniqueName(null, resultName))
