@@ -67,7 +67,7 @@ namespace Ixdalin.Tests.AlarmConfiguration
                     broker.Transaction.Begin();
                     CameraDataObject camera = secondaryRecording
                         ? new StreamingGatewayCameraDataObject { DisplayName = "Gate" }
-                        : (CameraDataObject)new StreamingGatewayCameraDataObject { DisplayName = "Gate", IsBufferedRecording = true };
+                        : new StreamingGatewayCameraDataObject { DisplayName = "Gate", IsBufferedRecording = true };
                     broker.Add(camera);
                     var setting = new AlarmSettingItem { Title = "Door", OverrideDurationSettings = true, PrealarmDuration = stored, PostalarmDuration = stored };
                     broker.Add(setting);

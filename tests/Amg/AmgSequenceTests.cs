@@ -72,7 +72,7 @@ namespace Ixdalin.Tests.Amg
             public override IMessage Invoke(IMessage msg)
             {
                 var call = (IMethodCallMessage)msg;
-                object result = call.MethodName == "get_ID" ? (object)id
+                object result = call.MethodName == "get_ID" ? id
                     : call.MethodName == "get_InstanceId" ? new InstanceId(id, Guid.Empty)
                     : call.MethodName == "get_NetworkAddress" ? "127.0.0.1" : null;
                 return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);

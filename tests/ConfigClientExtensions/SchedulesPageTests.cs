@@ -57,7 +57,7 @@ namespace Ixdalin.Tests.ConfigClientExtensions
             {
                 broker.Transaction.Persist();
             }
-            object result = method.ReturnType.IsInstanceOfType(broker) ? broker : method.ReturnType.IsInstanceOfType(storage) ? (object)storage
+            object result = method.ReturnType.IsInstanceOfType(broker) ? broker : method.ReturnType.IsInstanceOfType(storage) ? storage
                 : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
             return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
         }

@@ -52,7 +52,7 @@ namespace Ixdalin.Tests.ConfigClientLogOn
                 Application.Idle += drive;
                 bool loggedOn = (bool)application.GetType().GetMethod("Authenticate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(application, null);
                 Application.Idle -= drive;
-                AuthenticationData credentials = ((IApplication)application).AuthenticationData;
+                AuthenticationData credentials = application.AuthenticationData;
                 shown.Add(loggedOn ? "logged on: " + credentials[0].UserName + "/" + credentials[0].Password : "not logged on");
                 Directory.Delete(dir, true);
             });

@@ -37,7 +37,7 @@ namespace Ixdalin.Tests.ControlsToolkit
 
             items.Children["root"] = new List<string> { "c", "a" };
             items.Children["a"] = new List<string>();
-            ((GuiTreeController)controller).Update();
+            controller.Update();
 
             Assert.Equal(new object[] { "a", "c" }, root.Nodes.Select(n => n.Tag));
             Assert.Empty(root.Nodes[0].Nodes);

@@ -169,7 +169,7 @@ namespace Ixdalin.Tests.Dibos
                 return ptz;
             });
             Func<Guid, bool, bool, ICameraDeviceData> cameraData = (id, dibos, isDome) => Fake<ICameraDeviceData>.Of((name, args) =>
-                name == "get_ID" ? id : name == "get_IsDibosCamera" ? dibos : name == "get_IsDome" ? (object)isDome : null);
+                name == "get_ID" ? id : name == "get_IsDibosCamera" ? dibos : name == "get_IsDome" ? isDome : null);
             var service = new DibosWsDomeService(manager, permissions);
 
             Assert.False(service.WorksWith(cameraData(domeId, false, true)));

@@ -101,7 +101,7 @@ namespace Ixdalin.Tests.Dibos
                     try
                     {
                         ICameraDeviceData dome = Fake<ICameraDeviceData>.Of((name, args) =>
-                            name == "get_ID" ? domeId : name == "get_ServerId" ? Guid.Empty : (object)(name == "get_IsDibosCamera" || name == "get_IsDome"));
+                            name == "get_ID" ? domeId : name == "get_ServerId" ? Guid.Empty : (name == "get_IsDibosCamera" || name == "get_IsDome"));
                         var provider = ServiceProvider.GetObject<IAlarmDomeServiceProvider>();
                         var authentication = ServiceProvider.GetObject<UserAuthenticationServiceBase>("UserAuthenticationService");
                         authentication.LocalThreadSecurity.SetCurrentThreadSecurityContext("dome-client");

@@ -133,7 +133,7 @@ namespace Ixdalin.Tests.Keyboard
             camera.IsDomeCamera = dome;
             object cameras = recorder.GetType().GetProperty("Cameras").GetValue(recorder, null);
             cameras.GetType().GetMethod("Add").Invoke(cameras, new object[] { camera });
-            return (ICamera)camera;
+            return camera;
         }
 
         /// <summary>The PTZ controller the keyboard's joystick moves (none unless it is in the PTZ mode).</summary>

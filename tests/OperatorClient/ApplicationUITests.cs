@@ -171,7 +171,7 @@ namespace Ixdalin.Tests.OperatorClient
 
                     form.Show();
                     ServiceProvider.GetObject<FormsApplication>().Start();
-                    var space = (Control)AlarmListWiringTests.All(form).Single(c => c.Name == "ImagePanes");
+                    var space = AlarmListWiringTests.All(form).Single(c => c.Name == "ImagePanes");
                     var panes = (IFlexibleCameoSpace)space;
                     var discovery = ServiceProvider.GetObject<ICameoSequenceDiscoveryService>("CameoSequenceDiscoveryService");
                     try

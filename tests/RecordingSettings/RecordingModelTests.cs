@@ -46,7 +46,7 @@ namespace Ixdalin.Tests.RecordingSettings
             var proxies = Enumerable.Range(1, profiles).Select(i => Profile(broker, "Q" + i)).ToArray();
             var encoder = new VcsEncoderDeviceDataObject { DisplayName = "Enc", EncoderFamily = ChipSet.VipX };
             broker.Add(encoder);
-            var camera = new VcsCameraDataObject(encoder) { DisplayName = "Gate", Stream1Quality = (RecordingQualityDataObject)proxies[0].Qualities.First() };
+            var camera = new VcsCameraDataObject(encoder) { DisplayName = "Gate", Stream1Quality = proxies[0].Qualities.First() };
             broker.Add(camera);
             camera.ScheduledRecordingSet = Set(broker, "Standard", schedule, proxies[0]);
             Set(broker, "Night", schedule, proxies.Skip(1).ToArray());

@@ -106,7 +106,7 @@ namespace Ixdalin.Tests.RecordingSettings
                 var encoder = new VcsEncoderDeviceDataObject { DisplayName = "Enc", EncoderFamily = ChipSet.VipX };
                 broker.Add(encoder);
                 liveOnly.AddLiveOnlyDevice(encoder);
-                var camera = new VcsCameraDataObject(encoder) { DisplayName = "Gate", Stream1Quality = (RecordingQualityDataObject)q1.Qualities.First() };
+                var camera = new VcsCameraDataObject(encoder) { DisplayName = "Gate", Stream1Quality = q1.Qualities.First() };
                 broker.Add(camera);
                 camera.ScheduledRecordingSet = Set(broker, "Standard", schedule, q1);
                 Set(broker, "Night", schedule, q2);
