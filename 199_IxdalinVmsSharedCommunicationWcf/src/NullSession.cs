@@ -83,14 +83,14 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
             return Task.FromResult(false);
         }
 
-        public Task<(TResult result, bool flag)> TryCallOperationAsync<TResult>(Func<TWcfContract, Task<TResult>> operationAsync, TResult defaultResultValue = default)
+        public Task<(TResult result, bool succeeded)> TryCallOperationAsync<TResult>(Func<TWcfContract, Task<TResult>> operationAsync, TResult defaultResultValue = default)
         {
-            return Task.FromResult<(TResult result, bool flag)>((defaultResultValue, false));
+            return Task.FromResult<(TResult result, bool succeeded)>((defaultResultValue, false));
         }
 
-        public Task<(TResult result, bool flag)> TryCallOperationWithContextAsync<TResult, TParam>(Func<TWcfContract, Task<TResult>> operation, string headerKey, TParam value)
+        public Task<(TResult result, bool succeeded)> TryCallOperationWithContextAsync<TResult, TParam>(Func<TWcfContract, Task<TResult>> operation, string headerKey, TParam value)
         {
-            return Task.FromResult<(TResult result, bool flag)>((default, false));
+            return Task.FromResult<(TResult result, bool succeeded)>((default, false));
         }
 
         /// <summary>

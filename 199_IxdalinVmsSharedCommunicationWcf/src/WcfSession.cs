@@ -245,7 +245,7 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
             }
         }
 
-        public async Task<(TResult result, bool flag)> TryCallOperationAsync<TResult>(Func<TWcfContract, Task<TResult>> operationAsync, TResult defaultResultValue = default)
+        public async Task<(TResult result, bool succeeded)> TryCallOperationAsync<TResult>(Func<TWcfContract, Task<TResult>> operationAsync, TResult defaultResultValue = default)
         {
             try
             {
@@ -258,7 +258,7 @@ namespace Ixdalin.Vms.Shared.Communication.WcfClient
             }
         }
 
-        public async Task<(TResult result, bool flag)> TryCallOperationWithContextAsync<TResult, TParam>(Func<TWcfContract, Task<TResult>> operation, string headerKey, TParam value)
+        public async Task<(TResult result, bool succeeded)> TryCallOperationWithContextAsync<TResult, TParam>(Func<TWcfContract, Task<TResult>> operation, string headerKey, TParam value)
         {
             try
             {

@@ -49,8 +49,8 @@ namespace Ixdalin.Vms.Shared.Communication.Client
 
         Task<bool> TryCallOperationAsync(Func<TContract, Task> operationAsync);
 
-        Task<(TResult result, bool flag)> TryCallOperationAsync<TResult>(Func<TContract, Task<TResult>> operationAsync, TResult defaultResultValue = default);
+        Task<(TResult result, bool succeeded)> TryCallOperationAsync<TResult>(Func<TContract, Task<TResult>> operationAsync, TResult defaultResultValue = default);
 
-        Task<(TResult result, bool flag)> TryCallOperationWithContextAsync<TResult, TParam>(Func<TContract, Task<TResult>> operation, string headerKey, TParam value);
+        Task<(TResult result, bool succeeded)> TryCallOperationWithContextAsync<TResult, TParam>(Func<TContract, Task<TResult>> operation, string headerKey, TParam value);
     }
 }

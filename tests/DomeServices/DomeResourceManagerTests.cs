@@ -151,8 +151,8 @@ namespace Ixdalin.Tests.DomeServices
             public bool TryCallOperation<TResult>(Func<IDomeReservationBroker, TResult> operation, TResult defaultResultValue, out TResult result) => throw new NotSupportedException();
             public bool TryCallOperation(Action<IDomeReservationBroker> operation) => throw new NotSupportedException();
             public Task<bool> TryCallOperationAsync(Func<IDomeReservationBroker, Task> operationAsync) => throw new NotSupportedException();
-            public Task<(TResult result, bool flag)> TryCallOperationAsync<TResult>(Func<IDomeReservationBroker, Task<TResult>> operationAsync, TResult defaultResultValue = default) => throw new NotSupportedException();
-            public Task<(TResult result, bool flag)> TryCallOperationWithContextAsync<TResult, TParam>(Func<IDomeReservationBroker, Task<TResult>> operation, string headerKey, TParam value) => throw new NotSupportedException();
+            public Task<(TResult result, bool succeeded)> TryCallOperationAsync<TResult>(Func<IDomeReservationBroker, Task<TResult>> operationAsync, TResult defaultResultValue = default) => throw new NotSupportedException();
+            public Task<(TResult result, bool succeeded)> TryCallOperationWithContextAsync<TResult, TParam>(Func<IDomeReservationBroker, Task<TResult>> operation, string headerKey, TParam value) => throw new NotSupportedException();
             public void Dispose() { }
         }
     }

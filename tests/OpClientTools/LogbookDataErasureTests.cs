@@ -54,8 +54,8 @@ namespace Ixdalin.Tests.OpClientTools
             public void CloseOrAbortChannelAsynchronously() { }
             public bool TryCallOperation<TResult>(Func<ILogbookDataErasureService, TResult> operation, out TResult result) => throw new NotSupportedException();
             public Task<bool> TryCallOperationAsync(Func<ILogbookDataErasureService, Task> operationAsync) => throw new NotSupportedException();
-            public Task<(TResult result, bool flag)> TryCallOperationAsync<TResult>(Func<ILogbookDataErasureService, Task<TResult>> operationAsync, TResult defaultResultValue = default) => throw new NotSupportedException();
-            public Task<(TResult result, bool flag)> TryCallOperationWithContextAsync<TResult, TParam>(Func<ILogbookDataErasureService, Task<TResult>> operation, string headerKey, TParam value) => throw new NotSupportedException();
+            public Task<(TResult result, bool succeeded)> TryCallOperationAsync<TResult>(Func<ILogbookDataErasureService, Task<TResult>> operationAsync, TResult defaultResultValue = default) => throw new NotSupportedException();
+            public Task<(TResult result, bool succeeded)> TryCallOperationWithContextAsync<TResult, TParam>(Func<ILogbookDataErasureService, Task<TResult>> operation, string headerKey, TParam value) => throw new NotSupportedException();
             public void Dispose() { }
         }
 
