@@ -3517,41 +3517,40 @@ namespace ObjectRepository.Packages.RecordingSettings
 		#endregion
 
     /// <summary>
-    /// Adds one "Balanced" preset per stream for each encoder platform: 29 objects in 29 separate
+    /// Adds one "Balanced" preset per stream for each encoder platform: 30 objects in 30 separate
     /// broker.Add calls. Every object gets the same DisplayName and InternalName, so within this
-    /// method only the Platform and Stream pair tells two presets apart. Each of the first 28
-    /// objects has a Stream1/Stream2 partner on the same platform. The last object is
-    /// Cpp6Mp5Ratio4To3 Stream2, which has no Stream1 partner. When adding a platform, keep the
+    /// method only the Platform and Stream pair tells two presets apart. Each object has a
+    /// Stream1/Stream2 partner on the same platform. When adding a platform, keep the
     /// pairs together. When changing a value, check whether the other stream of that platform
     /// should change too.
     /// </summary>
     internal static void AddBalancedGroups(IObjectBroker broker)
     {
-      RecordingQualityPredefinedDataObject recordingQualityPredefinedDataObject1 = new RecordingQualityPredefinedDataObject();
-      recordingQualityPredefinedDataObject1.Platform = EncoderPlatformEnum.Cpp4Sd640X480;
-      recordingQualityPredefinedDataObject1.Stream = EncoderStreamEnum.Stream1;
+      RecordingQualityPredefinedDataObject cpp4Sd640X480Stream1 = new RecordingQualityPredefinedDataObject();
+      cpp4Sd640X480Stream1.Platform = EncoderPlatformEnum.Cpp4Sd640X480;
+      cpp4Sd640X480Stream1.Stream = EncoderStreamEnum.Stream1;
       // DisplayName is read from the localized resource once per object at the time it is created.
       // All 29 objects receive whatever Res.Quality_Balanced returns then.
-      recordingQualityPredefinedDataObject1.DisplayName = Res.Quality_Balanced;
+      cpp4Sd640X480Stream1.DisplayName = Res.Quality_Balanced;
       // InternalName comes from the enum member name through ToString(). Renaming
       // DefaultRecordingQuality.Balanced would change the stored string for all 29 presets.
-      recordingQualityPredefinedDataObject1.InternalName = DefaultRecordingQuality.Balanced.ToString();
+      cpp4Sd640X480Stream1.InternalName = DefaultRecordingQuality.Balanced.ToString();
       // CIF values in this method are taken as stored enum-like codes of type ushort: 11, 3, 10
       // and 2 appear. They are not resolutions to compute with. Both streams of a platform always
       // share the same CIF code here.
-      recordingQualityPredefinedDataObject1.CIF = 11;
-      recordingQualityPredefinedDataObject1.Bitrate = 1000;
-      recordingQualityPredefinedDataObject1.MaxBitrate = 2000;
-      recordingQualityPredefinedDataObject1.UseManualFrameQualitySettings = false;
+      cpp4Sd640X480Stream1.CIF = 11;
+      cpp4Sd640X480Stream1.Bitrate = 1000;
+      cpp4Sd640X480Stream1.MaxBitrate = 2000;
+      cpp4Sd640X480Stream1.UseManualFrameQualitySettings = false;
       // UseManualIFrameDistanceSettings is true on every preset in this method. That makes
       // IFrameDistance take effect. UseManualFrameQualitySettings is false on every preset, and no
       // frame-quality value is set.
-      recordingQualityPredefinedDataObject1.UseManualIFrameDistanceSettings = true;
-      recordingQualityPredefinedDataObject1.IFrameDistance = 10;
+      cpp4Sd640X480Stream1.UseManualIFrameDistanceSettings = true;
+      cpp4Sd640X480Stream1.IFrameDistance = 10;
       // EncodingInterval is 1 on every preset in this method. No preset here sets a different
       // interval.
-      recordingQualityPredefinedDataObject1.EncodingInterval = 1;
-      broker.Add(recordingQualityPredefinedDataObject1);
+      cpp4Sd640X480Stream1.EncodingInterval = 1;
+      broker.Add(cpp4Sd640X480Stream1);
       RecordingQualityPredefinedDataObject cpp4Sd640X480Stream2 = new RecordingQualityPredefinedDataObject();
       cpp4Sd640X480Stream2.Platform = EncoderPlatformEnum.Cpp4Sd640X480;
       // Stream2 on Cpp4Sd640X480 is identical to Stream1: CIF 11, 1000/2000, keyframe distance 10.
