@@ -1,9 +1,9 @@
 namespace Ixdalin.Cctv.DeviceApi
 {
     /// <summary>
-    /// Defines which modes of dual recordings are enabled.
+    /// Defines which mode of dual recording is enabled.
     /// 
-    /// Using value based enumeration to enable bitwise combination of values.
+    /// Each value names one mode: the values are compared, not combined bitwise.
     /// </summary>
     public enum DualRecordingEnum
     {

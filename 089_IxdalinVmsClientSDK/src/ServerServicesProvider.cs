@@ -68,9 +68,9 @@ namespace Ixdalin.Vms.ClientSDK
             // register for changes of Connections
             connectionMonitor.AnyServerConnectionStateChanged += this.ConnectionMonitorAnyServerConnectionStateChanged;
 
-            // The initial state comes from the main server's connection even when a site server
-            // was chosen; after that only events for siteServerToUse change it.
-            this.isOnline = connectionMonitor.IsMainServerConnected;
+            // The initial state comes from the chosen server's connection; after that only events
+            // for siteServerToUse change it.
+            this.isOnline = this.siteServerToUse.IsAtLeastPartiallyOnline;
         }
 
         /// <summary>

@@ -110,8 +110,14 @@ namespace Ixdalin.Vms.Config.SnmpTrapUiControls
         /// </returns>
         public DataObject CreateNewDataObject()
         {
-            // The empty range is added to the receiver's list right away, before any validation.
+            // The empty range is added to the receiver's list right away, before any validation; a
+            // receiver without an address list gets one first.
             var dataObject = new OR.SnmpTrapDeviceRangeDataObject(string.Empty, string.Empty);
+            if (null == this.snmpTrapReceiver.NetworkAddressList)
+            {
+                this.snmpTrapReceiver.NetworkAddressList = new OR.SnmpTrapDeviceListDataObject();
+            }
+
             this.snmpTrapReceiver.NetworkAddressList.SnmpTrapDeviceList.Add(dataObject);
 
             return dataObject;

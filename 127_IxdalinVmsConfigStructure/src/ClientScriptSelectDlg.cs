@@ -157,8 +157,8 @@ namespace Ixdalin.Vms.Config.Structure
       clientScriptList.Clear();
       foreach ( ScriptObject script in broker[typeof( ScriptObject ) ] )
       {
-        // Only event-rule scripts contribute scriptlets. Other script types never appear.
-        if ( script.ScriptType == Ixdalin.Vms.Core.ScriptType.EventRuleScript )
+        // Only client scripts contribute scriptlets. Other script types never appear.
+        if ( script.ScriptType == Ixdalin.Vms.Core.ScriptType.ClientScript )
         {
           foreach ( ScriptletObject scriptlet in script.Scriptlets )
           {

@@ -703,8 +703,10 @@ namespace Ixdalin.Vms.Config.UserAccessManagement
             if (!(stLdapServerUri == null || stLdapServerUri == ""))
             {
                 textBoxServer.Text = stLdapServerUri;
-                textBoxPort.Text = Convert.ToString(uiLdapServerPort);
+                // The box is set first: its change handler puts the mode's default port, which
+                // the stored port then replaces.
                 checkBoxSecure.Checked = bSsl;
+                textBoxPort.Text = Convert.ToString(uiLdapServerPort);
 
                 textBoxLdapBasis.Text = stLdapBase;
                 AddAndSelectNewComboBoxItem(comboBoxUserFilter, stUsernameFilter);

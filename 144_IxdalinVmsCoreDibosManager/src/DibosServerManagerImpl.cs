@@ -148,8 +148,8 @@ namespace Ixdalin.Vms.Core.DibosManager
             if (!dibosServerProxyFactory.AllowProxyCaching)
                 return;
 
-            // Locks are taken proxies first, then status, the same order as
-            // ReleaseDibosServerProxy, to avoid deadlock.
+            // Locks are taken proxies first, then status. ReleaseDibosServerProxy takes them the
+            // other way round only without caching, when this pass does not run.
             lock (dibosProxies) {
                 lock (dibosProxyStatus) {
                     foreach (var desc in new List<DibosDescriptor>(dibosProxies.Keys)) {
@@ -278,14 +278,16 @@ namespace Ixdalin.Vms.Core.DibosManager
             DibosServerProxyBase proxy;
 
             // Creation happens outside the lock so a slow connect does not block other servers.
+            // The status of a cached proxy is fired outside it too: firing takes the status lock,
+            // and ReleaseDibosServerProxy takes the proxies lock while holding that one.
             lock (dibosProxies) {
                 dibosProxies.TryGetValue(desc, out proxy);
-                if (proxy != null) {
-                    FireProxyStatus(desc, ticketID, proxy);
-                    return;
-                }
-                //  else -> Proxy = null
             }
+            if (proxy != null) {
+                FireProxyStatus(desc, ticketID, proxy);
+                return;
+            }
+            //  else -> Proxy = null
             // Short pause before opening a new connection, as the inline note says.
             Thread.Sleep(10); // let the network close connections
             proxy = dibosServerProxyFactory.Create(desc);

@@ -281,14 +281,14 @@ namespace ObjectRepository.Vms
             {
                 File.Copy(localDatabaseManager.StorageManager.ConnectionString, path1, true);
 
-                // makes this file writable for all users (and system)
+                // makes this file readable for all users (and system)
                 var usersSec = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
 
                 // Windows ACLs; under Mono (no file ACLs) the file keeps its Unix permissions.
                 if (Environment.OSVersion.Platform == PlatformID.Win32NT)
                 {
                 var acl = File.GetAccessControl(path1);
-                var rule = new FileSystemAccessRule(usersSec, FileSystemRights.FullControl, AccessControlType.Allow);
+                var rule = new FileSystemAccessRule(usersSec, FileSystemRights.Read, AccessControlType.Allow);
                 acl.AddAccessRule(rule);
                 File.SetAccessControl(path1, acl);
                 }
@@ -304,7 +304,7 @@ namespace ObjectRepository.Vms
 
                     var userSec2 = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
                     var acl2 = File.GetAccessControl(path2);
-                    var rule2 = new FileSystemAccessRule(userSec2, FileSystemRights.FullControl,
+                    var rule2 = new FileSystemAccessRule(userSec2, FileSystemRights.Read,
                         AccessControlType.Allow);
                     acl2.AddAccessRule(rule2);
                     File.SetAccessControl(path2, acl2);

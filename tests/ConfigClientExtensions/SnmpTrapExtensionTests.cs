@@ -71,6 +71,12 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                             Assert.Equal(string.Empty, range.RangeFrom);
                             view.EditingControl.Text = "10.0.0.5";
                             Assert.Equal("10.0.0.5", range.RangeFrom);
+
+                            // A receiver without an address list gets one for its first range.
+                            receiver.NetworkAddressList = null;
+                            editor.OnActivate(new[] { receiver });
+                            ControlTree.Descendants(editor.Editor).OfType<UltraButton>().Single(b => b.Name == "btnAddRangeFrom").PerformClick();
+                            Assert.Single(receiver.NetworkAddressList.SnmpTrapDeviceList.Cast<object>());
                         }
                         loader.Unload();
                     }

@@ -77,6 +77,14 @@ namespace Ixdalin.Tests.UserAccessManagement
                                 Assert.True(Find<CheckBox>(dialog, "checkBoxSecure").Checked);
                                 Assert.Equal("cn=proxy", Find<TextBox>(dialog, "textBoxProxyUser").Text);
                                 Assert.False(Find<Button>(dialog, "buttonSaveToRepository").Enabled);
+                                Find<CheckBox>(dialog, "checkBoxSecure").Checked = false;
+                                Find<TextBox>(dialog, "textBoxPort").Text = "1389";
+                                Find<Button>(dialog, "buttonSaveToRepository").PerformClick();
+                            });
+                            InDialog(dialog =>
+                            {
+                                Assert.Equal("1389", Find<TextBox>(dialog, "textBoxPort").Text);
+                                Assert.False(Find<CheckBox>(dialog, "checkBoxSecure").Checked);
                                 dialog.Close();
                             });
                             loader.Unload();

@@ -102,7 +102,7 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
         {
           if (mhSnmp != IntPtr.Zero)
           {
-            Marshal.FreeHGlobal(mhSnmp);
+            SnmpAPI.SnmpClose(mhSnmp);
             mhSnmp = IntPtr.Zero;
           }
           if (mOTSBuffer != IntPtr.Zero)
