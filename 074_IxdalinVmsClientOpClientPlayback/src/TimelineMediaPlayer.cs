@@ -152,14 +152,17 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
 
         public void JumpToLastRecording()
         {
-            lock (sync)
-            {
-                // This jump neither changes IsPlaying nor raises PlayerStateChanged.
-                playbackService.Stop();
-                positionWasSetManually = false;
-                // A true result makes the next recorder time report count as manual.
-                lastOperationWasMoveTo = playbackService.MoveToLast();
-            }
+            // Like the jumps to the next or previous recording, this one pauses the player and
+            // always raises PlayerStateChanged.
+            ExecuteConditionallyAndRaisePlayerStateChangedEvent(() => true,
+                                                                () =>
+                                                                {
+                                                                    IsPlaying = false;
+                                                                    playbackService.Stop();
+                                                                    positionWasSetManually = false;
+                                                                    // A true result makes the next recorder time report count as manual.
+                                                                    lastOperationWasMoveTo = playbackService.MoveToLast();
+                                                                });
         }
 
         public void JumpToFirstRecording()
@@ -318,11 +321,11 @@ namespace Ixdalin.Vms.Client.OpClient.Playback.TimelineService.Nvr
                     return;
                 }
 
-                // The arguments are captured before the action runs, so PlayerStateChanged carries
-                // the speed, direction and playing flag as they were before the change.
-                args = new PlayerStateChangeEventArgs(Speed, Direction, IsPlaying);
-
                 action.Invoke();
+
+                // The arguments are captured after the action runs, so PlayerStateChanged carries
+                // the speed, direction and playing flag as they are after the change.
+                args = new PlayerStateChangeEventArgs(Speed, Direction, IsPlaying);
             }
 
             // Raised outside the lock and posted through the invocation service, so handlers run

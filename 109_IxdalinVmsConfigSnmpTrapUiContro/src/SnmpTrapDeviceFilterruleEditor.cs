@@ -105,8 +105,14 @@ namespace Ixdalin.Vms.Config.SnmpTrapUiControls
         public DataObject CreateNewDataObject()
         {
             // The empty row is added to the receiver right away, so it stays in the list until it
-            // is removed or filled in.
+            // is removed or filled in; a receiver without filter rules gets a Custom list first.
             var dataObject = new OR.SnmpTrapFilterSettingDataObject(string.Empty, string.Empty);
+            if (null == this.snmpTrapReceiver.SnmpTrapFilterRules)
+            {
+                this.snmpTrapReceiver.SnmpTrapFilterRules = new OR.SnmpTrapFilterSettingDefinitionsCollectionDataObject();
+                this.snmpTrapReceiver.SnmpTrapFilterRules.ListType = OR.SnmpTrapFilterListTypes.Custom;
+            }
+
             this.snmpTrapReceiver.SnmpTrapFilterRules.SnmpTrapFilterSettings.Add(dataObject);
 
             return dataObject;

@@ -180,11 +180,12 @@ namespace Ixdalin.Vms.Server
         }
 
         /// <summary>
-        /// Zoom speed is ignored here; only pan and tilt are sent.
+        /// Pan and tilt are sent as one move, then the zoom speed as a zoom.
         /// </summary>
         public void PanTiltZoom(int panSpeed, int tiltSpeed, int zoomSpeed)
         {
             workerThread.Invoke<MoveDomeAction>(EnqueueDomeAction, new MoveDomeAction(panSpeed, tiltSpeed));
+            workerThread.Invoke<ZoomDomeAction>(EnqueueDomeAction, new ZoomDomeAction(zoomSpeed));
         }
 
         public void AuxOn(int command)

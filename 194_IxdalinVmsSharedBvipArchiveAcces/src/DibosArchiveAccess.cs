@@ -141,14 +141,16 @@ namespace Ixdalin.Vms.Shared.BvipArchiveAccess.Imp
         /// </summary>
         private void OnDibosServerProxyNotAvailable(DibosDescriptor desc)
         {
+            // The proxy is released and the flag cleared before the event fires, so a handler may
+            // start a new request right away.
             try
-            {
-                FireArchiveRequestFailed(this, new ArchiveRequestFailedEventArgs(AccessFailedReason.ServerNotAvailable, $"Dibos server \"{ServerName(desc)}\" not available!"));
-            }
-            finally
             {
                 DibosServerManager.ReleaseDibosServerProxy(desc, OnDibosServerProxyAvailable, OnDibosServerProxyNotAvailable);
                 Interlocked.Exchange(ref requestUnderway, 0);
+            }
+            finally
+            {
+                FireArchiveRequestFailed(this, new ArchiveRequestFailedEventArgs(AccessFailedReason.ServerNotAvailable, $"Dibos server \"{ServerName(desc)}\" not available!"));
             }
         }
 

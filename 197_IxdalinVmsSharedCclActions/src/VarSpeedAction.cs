@@ -126,13 +126,13 @@ namespace Ixdalin.Vms.Shared.CclActions
 				panSpeed = -cmd.Params [1] * 100 / ZoomOut;
 			}
 			if ((ptzFunctionCode & TiltUp) > 0) {
-				zoomSpeed = cmd.Params [3] * 100 / ZoomOut;
+				tiltSpeed = cmd.Params [2] * 100 / ZoomOut;
 			}
 			if ((ptzFunctionCode & TiltDown) > 0) {
-				zoomSpeed = -cmd.Params [3] * 100 / ZoomOut;
+				tiltSpeed = -cmd.Params [2] * 100 / ZoomOut;
 			}
 			if ((ptzFunctionCode & ZoomOut) > 0) {
-				tiltSpeed = -cmd.Params [2] * 100 / ZoomOut;
+				zoomSpeed = -cmd.Params [3] * 100 / ZoomOut;
 			}
 			if ((ptzFunctionCode & ZoomIn) > 0) {
 				zoomSpeed = cmd.Params [3] * 100 / ZoomOut;

@@ -25,10 +25,10 @@ namespace ObjectRepository.Packages.Divar
 			get { return new ValueCollection<DivarCameraDataObject>(this[MethodBase.GetCurrentMethod()], this); }
 		}
 
-		[DataMember(typeof (DivarInputDataObject), Binding.Composite), Child]
-		public ValueCollection<DivarInputDataObject> Relays
+		[DataMember(typeof (DivarRelayDataObject), Binding.Composite), Child]
+		public ValueCollection<DivarRelayDataObject> Relays
         {
-            get { return new ValueCollection<DivarInputDataObject>(this[MethodBase.GetCurrentMethod()], this); }
+            get { return new ValueCollection<DivarRelayDataObject>(this[MethodBase.GetCurrentMethod()], this); }
         }
 
 		[DataMember]
@@ -85,10 +85,10 @@ namespace ObjectRepository.Packages.Divar
             }
 		}
 
-		[DataMember(typeof(DivarRelayDataObject), Binding.Composite), Child]
-		public ValueCollection<DivarRelayDataObject> Inputs
+		[DataMember(typeof(DivarInputDataObject), Binding.Composite), Child]
+		public ValueCollection<DivarInputDataObject> Inputs
 		{
-			get { return new ValueCollection<DivarRelayDataObject>(this[MethodBase.GetCurrentMethod()], this); }
+			get { return new ValueCollection<DivarInputDataObject>(this[MethodBase.GetCurrentMethod()], this); }
 		}
 
 		#endregion

@@ -3,7 +3,7 @@
  * entities (IPv4 address and port), contexts (community), variable binding lists, PDUs and SnmpSendMsg,
  * which encodes an SNMPv2c message (BER) and sends it over UDP to the destination entity: port 162 for
  * traps, 161 otherwise, unless SnmpSetPort set another. Nothing is received: SnmpListen and SnmpRecvMsg
- * are not stood in. The session memory is malloc'd because SnmpEngine frees it with FreeHGlobal. */
+ * are not stood in. SnmpClose only marks a session closed; its memory stays. */
 #include <arpa/inet.h>
 #include <stdint.h>
 #include <stdio.h>

@@ -117,5 +117,17 @@ namespace Ixdalin.Tests.Ccl
 
             Assert.Equal(new[] { "PTZ 3 100 -60 100", "Iris 3 100" }, FakeSdk.Calls);
         }
+
+        [Fact]
+        public void VarSpeedTiltsWithTheTiltSpeedAndZoomsOutWithTheZoomSpeed()
+        {
+            var plain = new ParserEngine();
+            plain.Add(new GenericCmdParser("VARSPEED", 5), new VarSpeedAction());
+
+            // TiltUp, TiltDown, ZoomOut, each with tilt speed 8 and zoom speed 4
+            plain.Parse("varspeed 3 0 8 4 8; varspeed 3 0 8 4 4; varspeed 3 0 8 4 16");
+
+            Assert.Equal(new[] { "PTZ 3 0 50 0", "PTZ 3 0 -50 0", "PTZ 3 0 0 -25" }, FakeSdk.Calls);
+        }
     }
 }

@@ -77,6 +77,13 @@ namespace Ixdalin.Tests.ConfigClientExtensions
                             editor.OnActivate(new[] { receiver });
                             ControlTree.Descendants(editor.Editor).OfType<UltraButton>().Single(b => b.Name == "btnAddRangeFrom").PerformClick();
                             Assert.Single(receiver.NetworkAddressList.SnmpTrapDeviceList.Cast<object>());
+
+                            // A receiver without filter rules gets a Custom list for its first rule.
+                            receiver.SnmpTrapFilterRules = null;
+                            editor.OnActivate(new[] { receiver });
+                            ControlTree.Descendants(editor.Editor).OfType<UltraButton>().Single(b => b.Name == "btnAddFilterRule").PerformClick();
+                            Assert.Single(receiver.SnmpTrapFilterRules.SnmpTrapFilterSettings.Cast<object>());
+                            Assert.Equal(SnmpTrapFilterListTypes.Custom, receiver.SnmpTrapFilterRules.ListType);
                         }
                         loader.Unload();
                     }

@@ -113,13 +113,14 @@ namespace Ixdalin.Tests.Dibos
                         IDomeControl control = service.CreateDomeControl(dome);
                         control.MoveToSavedPos(2);
                         control.Move(10, 0);
+                        control.PanTiltZoom(0, 5, 30);
 
                         string log = Path.Combine(dir, "dome-station.dome.log");
-                        for (int i = 0; i < 100 && !(File.Exists(log) && File.ReadAllLines(log).Length == 2); i++)
+                        for (int i = 0; i < 100 && !(File.Exists(log) && File.ReadAllLines(log).Length == 4); i++)
                         {
                             Thread.Sleep(100);
                         }
-                        Assert.Equal(new[] { "dome 1: MoveToSavedPos 2", "dome 1: Move 10,0" }, File.ReadAllLines(log));
+                        Assert.Equal(new[] { "dome 1: MoveToSavedPos 2", "dome 1: Move 10,0", "dome 1: Move 0,5", "dome 1: Zoom 30" }, File.ReadAllLines(log));
                     }
                     finally
                     {

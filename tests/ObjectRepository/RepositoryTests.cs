@@ -244,6 +244,19 @@ namespace Ixdalin.Tests.ObjectRepository
             }
         }
 
+        [Fact]
+        public void AMappedViewStartsAtTheOffsetItIsAskedFor()
+        {
+            File.WriteAllBytes(file, new byte[] { 10, 11, 12, 13, 14, 15 });
+            Type mappedFileType = typeof(FileStorage).Assembly.GetType("ObjectRepository.Storage.FileStorage.MemoryMappedFileWin32");
+            using (var mappedFile = (IDisposable)mappedFileType.GetMethod("CreateFromFile").Invoke(null, new object[] { file }))
+            using (var view = (Stream)mappedFileType.GetMethod("CreateViewStreamWin32").Invoke(mappedFile, new object[] { 2 }))
+            {
+                Assert.Equal(4, view.Length);
+                Assert.Equal(12, view.ReadByte());
+            }
+        }
+
         private static void StoreWithVersion1()
         {
             TypeManager.RegisterPackage(typeof(MigrationTestPackageV1));

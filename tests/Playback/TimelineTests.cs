@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Ixdalin.Cctv.VideoApi.Streaming;
 using Ixdalin.HostApplication.Api;
 using Ixdalin.HostApplication.GuiHost.Tools;
 using Ixdalin.IoCServiceProvider;
@@ -137,6 +138,49 @@ namespace Ixdalin.Tests.Playback
             timeline.SelectedArchive = archive;
             Assert.Null(timeline.SelectedArchive);
             Assert.Null(timeline.FindArchive(content));
+        }
+
+        [Fact]
+        public void ThePlayersStateChangeCarriesThePlayingFlagSpeedAndDirectionItChangedTo()
+        {
+            ITimelineMediaPlayer player = timeline.Player;
+            player.CurrentPositionUtc = Eight;
+            var states = new List<PlayerStateChangeEventArgs>();
+            player.PlayerStateChanged += (s, e) => states.Add(e);
+
+            player.Play();
+            player.Speed = (PlaybackSpeed)1;
+            player.Direction = PlaybackDirection.Backward;
+            player.Pause();
+            WaitFor(() => states.Count == 4);
+
+            Assert.Equal(new[] { true, true, true, false }, states.Select(e => e.IsPlaying).ToArray());
+            Assert.Equal(new[] { PlaybackSpeed.Normal, (PlaybackSpeed)1, (PlaybackSpeed)1, (PlaybackSpeed)1 }, states.Select(e => e.Speed).ToArray());
+            Assert.Equal(new[] { PlaybackDirection.Forward, PlaybackDirection.Forward, PlaybackDirection.Backward, PlaybackDirection.Backward },
+                states.Select(e => e.Direction).ToArray());
+        }
+
+        [Fact]
+        public void JumpingToTheLastRecordingWhilePlayingPausesThePlayerAndPlayStartsItAgain()
+        {
+            timeline.CreateArchive(PlaybackContent("Gate"));
+            ITimelineMediaPlayer player = timeline.Player;
+            DateTime last = Eight.AddHours(1).AddMinutes(10);
+            player.CurrentPositionUtc = Eight;
+            var states = new List<PlayerStateChangeEventArgs>();
+            player.PlayerStateChanged += (s, e) => states.Add(e);
+
+            player.Play();
+            player.JumpToLastRecording();
+            WaitFor(() => player.CurrentPositionUtc == last && states.Count == 2);
+            Assert.Equal(last, player.CurrentPositionUtc);
+            Assert.False(player.IsPlaying);
+            Assert.Equal(new[] { true, false }, states.Select(e => e.IsPlaying).ToArray());
+
+            player.Play();
+            WaitFor(() => player.CurrentPositionUtc > last);
+            player.Pause();
+            Assert.True(player.CurrentPositionUtc > last);
         }
     }
 }

@@ -22,14 +22,23 @@ namespace Ixdalin.Tests.Snmp
         }
 
         [Fact]
-        public void TheTrapTypeEntryMarksAVersion1TrapAndAllEntriesAreKept()
+        public void TheAgentAddressEntryMarksAVersion1TrapAndAllEntriesAreKept()
         {
-            var trap = new SnmpTrap(Message("10.0.0.7", "1.3.6.1.2.1.1.3.0", "42", "1.3.6.1.6.3.1.1.4.1.0", "1.3.6.1.4.1.9.0.1"));
+            var trap = new SnmpTrap(Message("10.0.0.7", "1.3.6.1.2.1.1.3.0", "42", "1.3.6.1.6.3.1.1.4.1.0", "1.3.6.1.4.1.9.0.1", "1.3.6.1.3.1057.1", "10.0.0.7"));
 
             Assert.Equal(IPAddress.Parse("10.0.0.7"), trap.Sender);
             Assert.Equal(SnmpVersion.SnmpV1, trap.snmpVersion);
             Assert.Equal("1.3.6.1.4.1.9.0.1", trap.snmpV1Type);
-            Assert.Equal(new[] { "1.3.6.1.2.1.1.3.0", "1.3.6.1.6.3.1.1.4.1.0" }, trap.GetTrapData().Select(d => d.Oid));
+            Assert.Equal(new[] { "1.3.6.1.2.1.1.3.0", "1.3.6.1.6.3.1.1.4.1.0", "1.3.6.1.3.1057.1" }, trap.GetTrapData().Select(d => d.Oid));
+        }
+
+        [Fact]
+        public void AnOrdinaryVersion2TrapWithItsTrapTypeEntryStaysVersion2()
+        {
+            var trap = new SnmpTrap(Message("10.0.0.7", "1.3.6.1.2.1.1.3.0", "42", "1.3.6.1.6.3.1.1.4.1.0", "1.3.6.1.4.1.9.0.1"));
+
+            Assert.Equal(SnmpVersion.SnmpV2, trap.snmpVersion);
+            Assert.Null(trap.snmpV1Type);
         }
 
         [Fact]

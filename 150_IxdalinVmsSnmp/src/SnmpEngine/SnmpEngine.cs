@@ -322,6 +322,10 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
       }
       finally
       {
+        SnmpAPI.SnmpFreeEntity(hSource);
+        SnmpAPI.SnmpFreeEntity(hDest);
+        SnmpAPI.SnmpFreePdu(hPdu);
+        SnmpAPI.SnmpFreeContext(hContext);
         SnmpAPI.SnmpFreeVbl(pVbl);
         SnmpAPI.SnmpFreeDescriptor((int)SNMPAPI_SYNTAX.SNMP_SYNTAX_OID, ref pVar);
         Marshal.FreeHGlobal(community.octets);
@@ -359,6 +363,10 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
       }
       finally
       {
+        SnmpAPI.SnmpFreeEntity(hSource);
+        SnmpAPI.SnmpFreeEntity(hDest);
+        SnmpAPI.SnmpFreePdu(hPdu);
+        SnmpAPI.SnmpFreeContext(hContext);
         SnmpAPI.SnmpFreeVbl(pVbl);
         SnmpAPI.SnmpFreeDescriptor((int)SNMPAPI_SYNTAX.SNMP_SYNTAX_OID, ref pVar);
         Marshal.FreeHGlobal(stringOct.octets);
@@ -398,6 +406,10 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
       }
       finally
       {
+        SnmpAPI.SnmpFreeEntity(hSource);
+        SnmpAPI.SnmpFreeEntity(hDest);
+        SnmpAPI.SnmpFreePdu(hPdu);
+        SnmpAPI.SnmpFreeContext(hContext);
         SnmpAPI.SnmpFreeVbl(pVbl);
         SnmpAPI.SnmpFreeDescriptor((int)SNMPAPI_SYNTAX.SNMP_SYNTAX_OID, ref pVar);
         Marshal.FreeHGlobal(octets.octets);
@@ -434,6 +446,10 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
       }
       finally
       {
+        SnmpAPI.SnmpFreeEntity(hSource);
+        SnmpAPI.SnmpFreeEntity(hDest);
+        SnmpAPI.SnmpFreePdu(hPdu);
+        SnmpAPI.SnmpFreeContext(hContext);
         SnmpAPI.SnmpFreeVbl(pVbl);
         SnmpAPI.SnmpFreeDescriptor((int)SNMPAPI_SYNTAX.SNMP_SYNTAX_OID, ref pVar);
         SnmpAPI.SnmpFreeDescriptor((int)SNMPAPI_SYNTAX.SNMP_SYNTAX_OID, ref valueOid);
@@ -470,6 +486,10 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
       }
       finally
       {
+        SnmpAPI.SnmpFreeEntity(hSource);
+        SnmpAPI.SnmpFreeEntity(hDest);
+        SnmpAPI.SnmpFreePdu(hPdu);
+        SnmpAPI.SnmpFreeContext(hContext);
         SnmpAPI.SnmpFreeVbl(pVbl);
         SnmpAPI.SnmpFreeDescriptor((int)SNMPAPI_SYNTAX.SNMP_SYNTAX_OID, ref pVar);
         Marshal.FreeHGlobal(community.octets);

@@ -15,7 +15,7 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
 	{
 		/// <summary>
 		/// Only two versions are known here; SnmpTrap defaults to SnmpV2 unless it finds the V1
-		/// trap type entry.
+		/// agent address entry.
 		/// </summary>
 		SnmpV1 = 0,
 		SnmpV2 = 1,

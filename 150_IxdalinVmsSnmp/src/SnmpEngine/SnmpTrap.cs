@@ -74,7 +74,8 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
 			sender = IPAddress.Parse(msg.source);
 			snmpVersion = SnmpVersion.SnmpV2;
 
-			// look for the trap type entry, which marks a Version 1 Trap
+			// look for the agent address entry that WinSNMP adds to a translated Version 1 Trap; the
+			// trap type entry is in every Version 2 Trap too, and gives snmpV1Type only for Version 1
 
 			foreach(SnmpEngine.TKeyValue iKeyValue in msg.parameterlist)
 			{
@@ -83,8 +84,15 @@ namespace Ixdalin.Vms.Snmp.SnmpEngine
 				if (iKeyValue.Key == "1.3.6.1.6.3.1.1.4.1.0") 
 				{
 					snmpV1Type = iKeyValue.Value;
+				}
+				if (iKeyValue.Key == "1.3.6.1.3.1057.1")
+				{
 					snmpVersion = SnmpVersion.SnmpV1;
 				}
+			}
+			if (snmpVersion == SnmpVersion.SnmpV2)
+			{
+				snmpV1Type = null;
 			}
 
 			// for all others which apply to Version 1 and 2 Traps

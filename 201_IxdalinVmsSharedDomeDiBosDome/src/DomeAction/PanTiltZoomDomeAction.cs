@@ -3,8 +3,8 @@ using interop.DomeCameraUnit;
 namespace Ixdalin.Vms.Shared.Dome.DiBosDome.DomeAction
 {
     /// <summary>
-    /// Stores pan, tilt and zoom speeds. Execute sends only pan and tilt, through the same
-    /// ICamera.Move call that MoveDomeAction uses.
+    /// Stores pan, tilt and zoom speeds. Execute sends pan and tilt through the same ICamera.Move
+    /// call that MoveDomeAction uses, then the zoom speed through ICamera.Zoom.
     /// </summary>
     internal class PanTiltZoomDomeAction : DiBosDomeAction
     {
@@ -23,6 +23,7 @@ namespace Ixdalin.Vms.Shared.Dome.DiBosDome.DomeAction
         public override void Execute()
         {
             this.diBosDomeCamera.Move(this.panSpeed, this.tiltSpeed);
+            this.diBosDomeCamera.Zoom(this.zoomSpeed);
         }
     }
 }

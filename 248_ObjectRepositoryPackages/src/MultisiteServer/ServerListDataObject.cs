@@ -60,13 +60,13 @@ namespace ObjectRepository.Packages.MultisiteServer
         }
 
         /// <summary>
-        /// The header number is offset by 7, so column 1 shows 8 and column 10 shows 17.
+        /// The header shows the column's own number, so column 1 shows 1 and column 10 shows 10.
         /// </summary>
         public static string DefaultHeaderText(int columnNumber)
         {
             // Formatted with the current culture, so the saved header depends on the locale in
             // effect at install time.
-            return string.Format(CultureInfo.CurrentCulture, Res.DefaultColumnHeader, columnNumber + 7);
+            return string.Format(CultureInfo.CurrentCulture, Res.DefaultColumnHeader, columnNumber);
         }
     }
 }

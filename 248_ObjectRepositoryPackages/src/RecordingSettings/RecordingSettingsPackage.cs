@@ -6172,7 +6172,7 @@ namespace ObjectRepository.Packages.RecordingSettings
         chipSet = ChipSet.Vsg;
       }
 
-      if ( found )
+      if ( found && recordingSet != null )
       {
         foreach ( var schedule in recordingSet.Settings )
         {

@@ -81,9 +81,25 @@ namespace ObjectRepository.Packages.Resources
 
         #region IDisplayable
 
-        public Guid CameraId { get; private set; }
+        private Guid cameraId;
+        private Guid cameraServerId;
 
-        public Guid CameraServerId { get; private set; }
+        /// <summary>
+        /// Read out of the snapshot by the public constructor. An object loaded from its broker through
+        /// the framework constructor has not read them, so a detached copy built from its stored Data
+        /// reads them on each access.
+        /// </summary>
+        public Guid CameraId
+        {
+            get { return cameraId == Guid.Empty && Broker != null ? new CameraStateResourceDataObject(null, Data, DateTime.UtcNow, null).CameraId : cameraId; }
+            private set { cameraId = value; }
+        }
+
+        public Guid CameraServerId
+        {
+            get { return cameraServerId == Guid.Empty && Broker != null ? new CameraStateResourceDataObject(null, Data, DateTime.UtcNow, null).CameraServerId : cameraServerId; }
+            private set { cameraServerId = value; }
+        }
 
         public InstanceId InstanceId
         {

@@ -10,7 +10,7 @@ namespace Ixdalin.Cctv.VideoApi.Streaming
         /// <summary>The playback position moved (by playing or by a set position).</summary>
         event EventHandler<TimeChangedEventArgs> PlaybackTimeChanged;
 
-        /// <summary>Speed, direction or play state changed; the arguments hold the state before the change.</summary>
+        /// <summary>Speed, direction or play state changed; the arguments hold the state after the change.</summary>
         event EventHandler<PlayerStateChangeEventArgs> PlayerStateChanged;
 
         bool IsPlaying { get; }

@@ -3,7 +3,7 @@ namespace Ixdalin.Cctv.VideoApi.Streaming
     using System;
 
     /// <summary>
-    /// A player's speed, direction and play state (as they were before the change it reports).
+    /// A player's speed, direction and play state (as they are after the change it reports).
     /// </summary>
     public class PlayerStateChangeEventArgs : EventArgs
     {

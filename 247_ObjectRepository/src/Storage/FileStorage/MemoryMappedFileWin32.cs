@@ -7,7 +7,7 @@ namespace ObjectRepository.Storage.FileStorage
 {
 	/// <summary>
 	/// Opens or creates a file read-write with shared access and maps it read-only; every view
-	/// covers the file size taken at open.
+	/// maps the file size taken at open and reads from its given offset to the end.
 	/// </summary>
 	internal class MemoryMappedFileWin32 : IDisposable
 	{
@@ -73,9 +73,9 @@ namespace ObjectRepository.Storage.FileStorage
 		{
 			System.IntPtr baseAddress = MapViewOfFile(handle, FileMapAccess.FileMapRead, 0, Size);
 			if (baseAddress == System.IntPtr.Zero) throw new Win32Exception();
-			byte* bytes = (byte*)baseAddress.ToPointer();
-			// The view address is both the memory the stream reads and the handle it later unmaps.
-			return new MappedMemoryStreamWin32(baseAddress, bytes, Size, Size, System.IO.FileAccess.Read);
+			byte* bytes = (byte*)baseAddress.ToPointer() + offSet;
+			// The view address is the handle the stream later unmaps; it reads from the offset on.
+			return new MappedMemoryStreamWin32(baseAddress, bytes, Size - offSet, Size - offSet, System.IO.FileAccess.Read);
 		}
 
 		public void Dispose()
